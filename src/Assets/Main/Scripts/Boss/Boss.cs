@@ -1,0 +1,59 @@
+using UnityEngine;
+using DarkTonic.MasterAudio;
+using System;
+
+public class Boss : Character
+{
+    [Header("Boss Class Variables")]
+    public PullSwitch[] allPullSwitchs;
+    public HeightBasedBossFootstep[] footsteps;
+    public TPCamera.ThirdPersonCameraController[] climbAreaCameras;
+    public bool _isPlayerOnCamera;
+
+    public override bool IsDead
+    {
+        get
+        {
+            return isDead;
+        }
+    }
+
+    public void ToggleFootstep(string name, bool active)
+    {
+        for (int i = 0; i < footsteps.Length; i++)
+        {
+            if (footsteps[i].name.Contains(name))
+                footsteps[i].gameObject.SetActive(active);
+        }
+    }
+
+    public Renderer Renderer
+    {
+        set
+        {
+
+        }
+    }
+
+
+    public override void SetPlayerOn(Player inPlayer)
+    {
+
+    }
+    
+    public override void PreAwake()
+    {
+        // make sure player is acquired before anything else is ran
+        player = PlayerController.instance.Player;
+
+    }
+    
+    public override float AffectHealth(float inAmount, Vector3 inPosition, Vector3 inEulerAngle, Transform hit = null, OnHitType inHitType = OnHitType.Ignore, bool inTriggerOnHit = true, bool inDrown = false, bool inIgnoreKnockDown = false)
+    {
+        float tempReturn = 0;
+
+        tempReturn = base.AffectHealth(inAmount, inPosition, inEulerAngle, hit, inHitType, inTriggerOnHit, inDrown, inIgnoreKnockDown);
+
+        return tempReturn;
+    }
+}

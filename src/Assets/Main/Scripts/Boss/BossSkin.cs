@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+public class BossSkin : Skin
+{
+    [Tooltip("Some bosses add their own climb mesh to the ignore colliders of TriggerPlayer")]
+    public Collider ignoreClimbMeshCollider;
+    public bool useForGlow;
+    [Tooltip("Used for when a boss has glow that needs to be hooked up.")]
+    [FormerlySerializedAs("yetiRenderer")]
+    public SkinnedMeshRenderer glowRenderer;
+}

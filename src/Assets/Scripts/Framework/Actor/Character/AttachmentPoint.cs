@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class Character
+{
+    [System.Serializable]
+    public class AttachmentPoint
+    {
+        public string name;
+        public Transform transform;
+    }
+}

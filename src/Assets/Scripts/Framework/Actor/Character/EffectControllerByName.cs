@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class Character
+{
+    [System.Serializable]
+    public class EffectControllerByName
+    {
+        public string name;
+        public EffectController effectController;
+    }
+}

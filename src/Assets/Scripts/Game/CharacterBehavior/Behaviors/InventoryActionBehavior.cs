@@ -1,0 +1,27 @@
+using Kit;
+using UnityEngine;
+
+public class InventoryActionBehavior : FSMBehavior
+{
+    public AnimatorAction action;
+    public Player _player;
+
+    public override void Init(Character inCharacter)
+    {
+        _player = (Player)inCharacter;
+    }
+
+    public override void FSMStyleEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        action.SetOverrdie(true);
+    }
+
+    public override void FSMStyleExit()
+    {
+        if (action.enumAction == AnimatorHelper.Action.ACTION_CONSUME_FOOD)
+        {
+            //---Consume a recovery item at this point---//
+            _player.consumedFood = true;
+        }
+    }
+}

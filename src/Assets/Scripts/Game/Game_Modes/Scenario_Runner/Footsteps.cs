@@ -1,0 +1,62 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.Rendering;
+using System.Runtime.CompilerServices;
+
+public abstract class TriggeredFootstep : Footstep
+{
+    [Serializable]
+    public class TriggeredFootstepContainer : FootstepContainer
+    {
+        [Header("Surface Type")]
+        public GroundSurfaceType type;
+        [Header("Volume")]
+        [Range(0,1)]
+        public float maxVolume = 1f;
+        [Header("Positioning")]
+        public bool useFootstepRotation = false;
+    }
+    public float reTriggerTime;
+
+    public bool _waitForReTrigger;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnDisable()
+    {
+        _waitForReTrigger = false;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public IEnumerator WaitToAllowReTrigger()
+    {
+        _waitForReTrigger = true;
+        yield return new WaitForSeconds(reTriggerTime);
+        _waitForReTrigger = false;
+        yield break;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void OnTriggerEnter(Collider col)
+    {
+        if (col != null && !_waitForReTrigger)
+        {
+            if (Master._fpsCharacter[_playerNum].transform == col.transform)
+            {
+                if (Time.time >= _nextStepTime)
+                {
+                    StartCoroutine(WaitToAllowReTrigger());
+                    if (_dynamicSituation.currentSituation == PoolNames.DynamicSituation.Escape)
+                    {
+                        PlayFootstepAudio(_dynamicSituation);
+                    }
+                    else
+                    {
+                        PlayFootstepAudio(null);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using TalneRex.Agent;
+using TalneRex.Data;
+using TalneRex.Manager;
+using TalneRex.Player;
+using TalneRex.Sound;
+using TalneRex.Systems;
+using PoolNames;
+using UnityEngine;
+
+using ParticleSystem = UnityEngine.ParticleSystem;
+
+public class GrapplingHook : RangedWeapon
+{
+    [Header("Grappling Hook Settings")]
+    public Transform     ropeStart;
+    public float         maxDistance               = 15;
+    public float         pullSpeed                 = 10;
+    public GameObject    onFireFX;
+    public float         shootSpeed                = 10;
+    public float         ropeReelBackSpeed         = 20;
+    public int           ropePointCount            = 5;
+    public GameObject    ropePrefab;
+    public bool          debugPickup;
+
+
+    [Header("Sounds")]
+    public PoolNames.MasterAudioSound fire;
+    public PoolNames.MasterAudioSound pull;
+    public PoolNames.MasterAudioSound aim;
+
+    public SRGrapplingHook         _sdRecord;
+    public GrapplingHookData       _data;
+    public ParticleSystem          _onFireParticleSystem;
+
+    public GrapplingHookData Data => _data != null ? _data : _data = LocalSaveManager.GetData<GrapplingHookData>(id);
+
+    public ParticleSystem OnFireParticleSystem => _onFireParticleSystem != null ? _onFireParticleSystem : _onFireParticleSystem = onFireFX.GetComponentInChildren<ParticleSystem>();
+
+    public override void ProcessStaticID()
+    {
+        base.ProcessStaticID();
+        
+        _sdRecord = FindSRData<SRGrapplingHook>(id);
+    }
+
+    public override void ResetData(ObjectData inData)
+    {
+        base.ResetData(inData);
+
+        _data = default;
+    }
+
+    public override void Start()
+    {
+    }
+    
+    public override void Awake()
+    {
+        base.Awake();
+        
+        Debug.Log("Awake Grapple");
+
+        if (standNet == true)
+        {
+            onFireFX = NetworkManager.Instantiate(onFireFX, ropeStart);
+            onFireFX.SetActive(false);
+        }
+    }
+
+    public override void OnEnterEquipped()
+    {
+        base.OnEnterEquipped();
+    }
+
+    public override void OnExitEquipped()
+    {
+        base.OnExitEquipped();
+    }
+}

@@ -1,0 +1,68 @@
+using UnityEngine;
+using System.Collections;
+using TalneRex.Manager;
+using TalneRex.Utility;
+using TalneRex.Manager.GameEvent;
+using System.Collections.Generic;
+using TalneRex.Data;
+using UnityEngine.EventSystems;
+using AwesomeTechnologies.VegetationStudioPro;
+using UnityEngine.AI;
+using UnityEngine.Rendering;
+using TalneRex;
+using TalneRex.MathUnit;
+
+public class MenuMode : GameMode
+{
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public override void EnterMode() {
+        StartCoroutine(WaitToPlayMenuMusic());
+    }
+    
+    public float waitToPlayMusicTime = 1f;
+    public MusicManager.MusicClip menuMusic = MusicManager.MusicClip.Theme;
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public IEnumerator WaitToPlayMenuMusic() {
+        while (_uiManager == null || _uiManager.SplashScreen == null || _uiManager._splashScreen.isActiveAndEnabled == false){
+            yield return new WaitForEndOfFrame();
+        }
+
+        while (_uiManager != null && _uiManager.SplashScreen != null && _uiManager._splashScreen.gameObject.activeInHierarchy){
+            yield return new WaitForEndOfFrame();
+        }
+
+        _uiManager._inMainMenu = true;
+
+        MusicManager.Instance().Play(menuMusic);
+    }
+    
+    public Camera mainCamera;
+    
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void OnSceneLoaded(GameScene inJustLoaded) {
+    }
+    
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public override void ExitMode() {
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void Awake() {
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void OnDestroy() {
+    }
+
+    public UIManager _uiManager;
+    public GameMain _gameMain;
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void StartMenu() {
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public void StartOptions() {
+    }
+}

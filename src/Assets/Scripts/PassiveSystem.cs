@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using DarkTonic.MasterAudio;
+using TalneRex;
+using TalneRex.Data;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// This class is handle the new passive system.
+/// The passive system suppose to be a base data system for player, AI, and inventory to encapsulate.
+/// The logic is quite simple
+/// 1. Equipment, consumed, add, remove something will trigger an actions
+/// 2. The actions will group passive effects toggle on the CharacterBase(named as character)
+/// </summary>
+public class PassiveSystem
+{
+    // delegation
+    public delegate void OnPassivePostUpdate( PassiveSystem inPassiveSystem );
+    public event OnPassivePostUpdate onPostUpdate;
+
+    // All the passive
+    public List<Passive>                _passives;
+
+    // VIEW states
+    // HEALTH ----------------------------
+    public float                        healthDull;
+    public float                        healthMax;
+    public float                        damageResist;
+
+    // TEMP ------------------------------
+    public float                        coldDull;
+    public float                        coldMax;
+    public float                        coldResist;
+
+    public float                        hungerDull;
+    public float                        hungerMax;
+    public float                        hungerResist;
+    
+    public float                        exhaustionDull;
+    public float                        exhaustionMax;
+    public float                        exhaustionResist;
+
+    // STAMINA ----------------------------
+    public float                        staminaMax;
+    public float                        staminaBurnResist;
+    public float                        staminaOneTimeAdd;
+
+    public float                        jumpDistanceAdd;
+
+    public float                        jumpStaminaBurnAdd;
+
+    public float                        inWaterColdResist;
+
+    // SPEED ------------------------------
+    public float                        movementSpeedScale;
+    
+    public float                        climbStaminaBurnAdd;
+
+    public float rollstaminaBurnAdd;
+    
+    // pYSHICS ----------------------------
+    public float                        fallInAirControl;
+    public float                        fallLandDamageResist;
+
+    // OTHER -----------------------------
+    public float                        intoxication;
+
+    public float                        sailClothWindResist;
+
+    public float                        bagSlots;
+
+
+    // notes
+    // sailclothway = percentage reduction of wind force
+    // bagslots = number of slots add Equipment Slots by Type +1
+    // damage resist = percentage reduction of damage 
+    // inwatercold resist = percentage reduction of water cooling
+    // movementspeed scale = player normal movement speed
+
+
+    // Functions
+    /// <summary>
+    /// Destroy the PassiveSystem
+    /// </summary>
+    public void Destroy()
+    {
+        for( var i = 0; i < _passives.Count; i++ )
+        {
+            _passives[ i ].passiveType.Call();
+        }
+
+        _passives.Clear();
+    }
+
+    public void AddPassives(SRItemWithPassive inPassives, PassiveActive inActive ) 
+    {
+        foreach( var srPassive in inPassives.passives.TypeList )
+        {
+            var pPassive = new SRPassive();
+            pPassive.type   = Passive.DBTypeToPassiveType( srPassive.name );
+            pPassive.amount = srPassive.fiAmount;
+            pPassive.maxAmount = srPassive.fiMaxAmount;
+            pPassive.activeType = srPassive.eActiveType;
+            pPassive.isTemporary = srPassive.bIsTemporary;
+            pPassive.duration = srPassive.dDuration;
+            pPassive.refreshesDuration = srPassive.bRefreshesDuration;
+            
+            var    type    = pPassive.type;
+            var    action  = inActive== PassiveActive.Add ? PassiveFunction.Add : PassiveFunction.Remove;
+
+            _passives.Add(new Passive( type, action, pPassive));
+
+        }
+    }
+
+    // Each Passive is affecting the
+    // Wearable (outfit, weapon),
+    // Consumed Item
+    // Skills (skill point assignable)
+    // One time traits (such as gathering and merchants' deal)
+    // Environments (depth based, sea vs air)
+    public void AddPassive(SRPassive inPassive)
+    {
+        _passives.Add( new Passive( inPassive.type, PassiveFunction.Add, inPassive ) );
+    }
+
+    public void RemovePassives( SRItemWithPassive inPassives, PassiveActive inActive ) { }
+
+    public void RemovePassive( SRPassive inPassive )
+    {
+        _passives.Add( new Passive( inPassive.type, PassiveFunction.Remove, inPassive ) );
+    }
+    /// <summary>
+    /// Updates the added temporary passives of the given type with a new value.
+    /// </summary>
+    public void UpdateTempValue(PassiveType inPassiveType, float inValue)
+    {
+        for( var i = 0; i < _passives.Count; i++ )
+        {
+            var passive = _passives[ i ];
+            
+            // Update temporary only
+            if (passive.passiveType.type != inPassiveType || passive.function != PassiveFunction.Add || passive.passiveType.IsTemporary == false ) continue;
+            passive.passiveType.Update( inValue );
+        }
+    }
+
+    /// <summary>
+    /// This will update VIEW-end state information only.
+    /// After this, the script will call GD.OnPassivePostUpdate to trigger the other script
+    /// which need this information like the HUD or other system.
+    /// If you don't have intentions to use passive system data directly for some computation,
+    /// Please don't keep updating passive system.
+    /// It also include the special case for temporary passives whose health is decreasing over time.
+    /// </summary>
+    public int Update()
+    {
+        // Debug
+        var i = 0;
+
+        // Convenient Variables
+        for( i = 0; i < _passives.Count; i++ )
+        {
+            var passive = _passives[ i ];
+            passive.passiveType.Call();
+
+            foreach (SRPassive.ActiveItem enumerable in passive.passiveType.LinkedSkill)
+            {
+
+                switch (enumerable)
+                {
+                    case SRPassive.ActiveItem.FreeClimb:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            GD.player.wallRunner.IsFree = true;                            
+                        }
+                        else
+                        {
+                            GD.player.wallRunner.IsFree=false;
+                            gGUIEvent.OnReserveStamina?.Invoke("Climb", false);
+                        }
+                        break;
+                    
+                    case SRPassive.ActiveItem.FreeRoll:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            GD.player.fpMotor.RollIsFree = true;
+                        }
+                        else
+                        {
+                            GD.player.fpMotor.RollIsFree = false;
+                            gGUIEvent.OnReserveStamina?.Invoke("Roll",false);
+                        }
+                        break;
+                    case SRPassive.ActiveItem.FreeLedgeHang:
+
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            GD.player.wallLedger._correctHangFoot = false;
+
+                            GD.player.wallLedger._hasFallenOff = false;
+                        }
+                        else
+                        {
+                            GD.player.wallLedger._hasFallenOff = true;
+                        }
+                        break;
+
+                    case SRPassive.ActiveItem.FreeDodge:
+                        break;
+
+                    case SRPassive.ActiveItem.FreeJump:
+                        
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            GD.player.motor.movement.isJumpFree = true;
+                        }
+                        else
+                        {                            
+                            GD.player.fpMotor.isJumpFree = false;
+                            gGUIEvent.OnReserveStamina?.Invoke("Jump", false);
+                        }
+                        break;
+
+                    case SRPassive.ActiveItem.FreePunchParry:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            GD.player.inventory.equipped.OnPostGetHit(GD.player);
+                        }
+                        else
+                        {
+                             GD.player.inventory.equipped.OnPostGetHit(GD.player);
+                        }
+                        break;
+
+                    case SRPassive.ActiveItem.FreeStone:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            if (GD.player.inventory.equipped.GetItemData().staticID == 900003 || GD.player.inventory.equipped.GetItemData().staticID == 900004)
+                            {
+                                GD.player.inventory.equipped.resourceGrowthState = 0;
+                            }
+                        }
+                        else
+                        {
+                            if (GD.player.inventory.equipped.GetItemData().staticID == 900003 || GD.player.inventory.equipped.GetItemData().staticID == 900004)
+                            {
+                                GD.player.inventory.equipped.resourceGrowthState = 2;
+                            }
+                        }
+                            break;
+
+                    case SRPassive.ActiveItem.FreeHooked:
+
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                             GD.player.inventory.CalculateMaxSlots();
+                        }
+                        else
+                        {
+                             GD.player.inventory.CalculateMaxSlots();
+                        }
+                        break;
+                }
+            }
+        }
+
+        // Debug
+        return i;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.CompilerServices;
+
+namespace TalneRex.Data
+{
+    public class SRCraftMaterial : SRItem
+    {
+        public int rating;
+    }
+}

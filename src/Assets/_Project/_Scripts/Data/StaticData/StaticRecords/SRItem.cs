@@ -1,0 +1,26 @@
+using TalneRex.Manager;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace TalneRex.Data
+{
+    public class SRItem : StaticRecord
+    {
+        public float spawnHeightOffset;
+        public float durabilityMin;
+        public float durabilityMax;
+        public SRBlueprint repairBlueprint;
+        public SRBlueprint dismantleBlueprint;
+        public string damagedID;
+        public string progressionType;
+        public string prefabPath;
+        public AddressableCount<Sprite> icon;
+        public float onFireWarmIntensity;
+        public float notificationHeight;
+
+        public virtual bool AbleToEquip     { [MethodImpl(MethodImplOptions.NoInlining)] get => false; }
+        public virtual bool AbleToDrop      { [MethodImpl(MethodImplOptions.NoInlining)] get => true; }
+        public virtual bool AbleToUpgrade   { [MethodImpl(MethodImplOptions.NoInlining)] get => false; }
+        public virtual int StackCount       { [MethodImpl(MethodImplOptions.NoInlining)] get => 1; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace TalneRex.Data
+{
+    public class SRRange : SRItemWithPassive
+    {
+        public SubCategory subCategory;
+        public int rating;
+        public float damage;
+
+        public override bool AbleToEquip { [MethodImpl(MethodImplOptions.NoInlining)] get => true; }
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using PoolNames;
+using UnityEngine;
+
+using DarkTonic.MasterAudio;
+using TalneRex;
+using TalneRex.Objects;
+
+public abstract class InteractableItem : Item, IInteractable
+{
+    [Serializable]
+    public class Whittlable
+    {
+        [Header("Creation")]
+        public string itemID;
+        public int arrowCraftAmount;
+    }
+
+    [Header("Extra")]
+    [Tooltip("If the renderer for the item isn't part of the base hook it up here.")]
+    public Renderer extraRenderer;
+
+    [Header("Sounds")]
+    public MasterAudioSound pickupItem;
+    public MasterAudioSound onEquipSound;
+    public MasterAudioSound onEquipExtraSound;
+    public Transform pickupIconLocation;
+    public Transform PickupIconLocation => pickupIconLocation;
+
+    public override void Awake()
+    {
+        base.Awake();
+    }
+
+	public virtual InteractType InteractType => InteractType.LongRange;
+
+	public virtual Sprite InteractIcon => null;
+
+	public virtual string CanInteract => "Press Earthmover Button to pickup " + plyrType;
+	public virtual bool IsInteracted
+	{
+		get { return false; }
+		set { }
+	}
+
+	public virtual bool ShowPrompt
+	{
+		get
+		{
+			return true;
+		}
+	}
+
+    public virtual void OnExitEquipped() { }
+    public virtual void OnEnterEquipped() {}
+
+    public override void OnEnterInRange()
+    {
+	    if ((IsEquipped(GameMaster.Plyr) == false))
+	    {
+		    if (GameMaster.Plyr != null)
+		    {
+			    if (!(inventory is null))
+			    {
+				    if ((!doesMatchItemRestrictions || !inventory.failsItemRestrictions))
+				    {
+					    PInt32 poolIndex = new PInt32(poolSceningStatic.poolYr.indexOfPool);
+					    if(!(poolSceningStatic.poolYr.pullYourselfFromThePool))
+					    {
+						    PInt32 iOfOPool = new PInt32(inventory.poolYr.indexOfPool);
+						    if(!(inventory.poolYr.pullYourselfFromThePool))
+						    {
+							    PoolManager.IndividualObjectPools[poolIndex] = inventory.poolOriginal;
+							    PoolManager.IndividualObjectPools[iOfOPool] = null;
+							    PoolManager.IndividualPoolPositions[iOfOPool] = default;
+							    inventory.poolYr.pullYourselfFromThePool = true;
+						    }
+					    }
+					    GameMaster.Plyr.SetKillzoneObj(default, transform.gameObject.name, false, LevelMaster.gravityMagnitude, Vector3.forward, Vector3.forward);
+					    IInteractable.wonEnd(GameMaster.Plyr);
+	    		    }
+    		    }
+		    }
+	    }
+
+		base.OnEnterInRange();
+    }
+
+    public override void Despawn()
+    {
+        inventory.SendToPool();
+    }
+	public virtual bool StartInteract(Player inActivator)
+	{
+        inactiveFlash = inFlash;
+
+        HasBeenInteracted = true;
+
+        return false;
+	}
+
+	public virtual bool InteractCallback(Player inActivator)
+	{
+        return false;
+	}
+
+    public void PlayPickupSound()
+    {
+        MasterAudio.PlaySound3DFollowTransform(pickupItem.soundType, transform, pickupItem.variationName);
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace TalneRex.Manager
+{
+    public class PuzzleSystemManager : AbstractGameManager
+    {
+        public List<PuzzleDamageableObjectMagnet> _pdomList = new List<PuzzleDamageableObjectMagnet>();
+        public List<PuzzleDamageableObjectMagnet> PdomList => _pdomList;
+
+        public static PuzzleSystemManager _inst;
+        public static bool Available { get { return _inst != null; } }
+        public static PuzzleSystemManager Inst { get { return _inst; } }
+
+        public override IEnumerator Init()
+        {
+
+            yield return null;
+        }
+
+        public void RegisterMagnet(PuzzleDamageableObjectMagnet inPdom)
+        {
+            if(_pdomList.Contains(inPdom) == false)
+                _pdomList.Add(inPdom);
+            else
+                Debug.LogError("List already contains this PDOM");
+        }
+
+        public void UnregisterMagnet(PuzzleDamageableObjectMagnet inPdom)
+        {
+            if(_pdomList.Contains(inPdom))
+                _pdomList.Remove(inPdom);
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using UnityEngine;
+using RootMotion.FinalIK;
+
+[Serializable]
+public class EffectorCurve
+{
+    [Serializable]
+    public class WeightCurve
+    {
+        [Serializable]
+        public enum Type
+        {
+            PositionWeight,                 // IKEffector.positionWeight
+            RotationWeight,                 // IKEffector.rotationWeight
+            PositionOffsetX,                // offset from the interpolation direction relative to the target rotation X axis
+            PositionOffsetY,                // offse from the interpolation direction relative to the target rotation Y axis
+            PositionOffsetZ,                // offset from the interpolation direction relative to the target rotation Z axis
+            PositionOffsetWorldUpX,         // offset from the interpolation direction relative to the target rotation x axis and world up
+            PositionOffsetWorldUp,          // offset from the interpolation direction relative to world up
+            PositionOffsetWorldUpZ,         // offset from the interpolation direction relative to the target rotation z axis and world up
+            ShiftTargetRotation,            // Separate curve to shift target rotation
+            OwnerOffsetX,                   // offset from the interpolation direction relative to the owner(character) rotation X axis
+            OwnerOffsetY,                   // offset from the interpolation direction relative to the owner(character) rotation Y axis
+            OwnerOffsetZ,                   // offset from the interpolation direction relative to the owner(character) rotation Z axis
+        }
+
+        [Tooltip ("What kind of offset type:\r\n    PositionWeight, IKEffector.positionWeight.\r\n    RotationWeight, IKEffector.rotationWeight.\r\n    PositionOffsetX, offset from the interpolation direction relative to the target rotation X axis.\r\n    PositionOffsetY, offse from the interpolation direction relative to the target rotation Y axis.\r\n    PositionOffsetZ, offset from the interpolation direction relative to the target rotation Z axis.\r\n    PositionOffsetWorldUpX, offset from the interpolation direction relative to the target rotation x axis and world up.\r\n    PositionOffsetWorldUp, offset from the interpolation direction relative to world up.\r\n    PositionOffsetWorldUpZ, offset from the interpolation direction relative to the target rotation z axis and world up.\r\n    ShiftTargetRotation, Separate curve to shift target rotation.\r\n    OwnerOffsetX, offset from the interpolation direction relative to the owner(character) rotation X axis.\r\n    OwnerOffsetY, offset from the interpolation direction relative to the owner(character) rotation Y axis.\r\n    OwnerOffsetZ, offset from the interpolation direction relative to the owner(character) rotation Z axis")]
+        public Type             m_Type;
+        [Tooltip ("The actual curve for this offset")]
+        public AnimationCurve   m_Curve;
+
+        public void Apply (Transform inOwnerForm, IKEffector inEffector, Transform inTargetForm, float inTime, bool inExcludeWeight = false)
+        {
+            EffectorCurve.WeightCurve  weightCurve = this;
+
+            switch (weightCurve.m_Type)
+            {
+                case EffectorCurve.WeightCurve.Type.PositionWeight:
+                {
+                    inEffector.positionWeight = inExcludeWeight ? 0 : weightCurve.m_Curve.Evaluate(inTime);
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.RotationWeight:
+                {
+                    inEffector.rotationWeight = inExcludeWeight ? 0 : weightCurve.m_Curve.Evaluate(inTime);
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.PositionOffsetX:
+                {
+                    inTargetForm.localPosition = (inTargetForm.localPosition) + new Vector3(weightCurve.m_Curve.Evaluate(inTime), 0, 0);
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.PositionOffsetY:
+                {
+                    inTargetForm.localPosition = (inTargetForm.localPosition) + new Vector3(0, weightCurve.m_Curve.Evaluate(inTime), 0);
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.PositionOffsetZ:
+                {
+                    inTargetForm.localPosition = (inTargetForm.localPosition) + new Vector3(0, 0, weightCurve.m_Curve.Evaluate(inTime));
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.PositionOffsetWorldUpX:
+                {
+                    inTargetForm.position = (inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(weightCurve.m_Curve.Evaluate(inTime), 0, 0)).XZ();
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.PositionOffsetWorldUp:
+                {
+                    inTargetForm.position = (inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(0, weightCurve.m_Curve.Evaluate(inTime), 0)).XZ();
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.PositionOffsetWorldUpZ:
+                {
+                    inTargetForm.position = (inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(0, 0, weightCurve.m_Curve.Evaluate(inTime))).XZ();
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.ShiftTargetRotation:
+                {
+                    // Not implement, already controlled in the other node
+                    break;
+                }
+
+                case EffectorCurve.WeightCurve.Type.OwnerOffsetX:
+                {
+                    inTargetForm.position = inOwnerForm.position + (((inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(weightCurve.m_Curve.Evaluate(inTime), 0, 0)) - inOwnerForm.position) - inTargetForm.position).XZ();
+                    break;
+                }
+                case EffectorCurve.WeightCurve.Type.OwnerOffsetY:
+                {
+                    inTargetForm.position = inOwnerForm.position + (((inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(0, weightCurve.m_Curve.Evaluate(inTime), 0)) - inOwnerForm.position) - inTargetForm.position).XZ();
+                    break;
+                }
+                case EffectorCurve.WeightCurve.Type.OwnerOffsetZ:
+                {
+                    inTargetForm.position = inOwnerForm.position + (((inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(0, 0, weightCurve.m_Curve.Evaluate(inTime))) - inOwnerForm.position) - inTargetForm.position).XZ();
+                    break;
+                }
+            }
+        }
+    }
+
+    [Tooltip ("We use this string ID as identifier")]           
+                        public string     m_StringID;
+
+    [Tooltip ("How fast we want to add delta time. Usually match animation state speed")]
+                        public float      m_DeltaTimeSpeed;
+
+    [Tooltip ("the animation curve for move target effector from curent place to the next place. The first key need to start at (0, 0) and the last key need to end at (time, 1)")]
+                        public AnimationCurve m_ShiftTarget;
+
+    [Tooltip ("The extra curve we want to apply when we move InteractionTarget from curent place to the next place.")]
+                        public WeightCurve[] m_ExtraCurve;
+}

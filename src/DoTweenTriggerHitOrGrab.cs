@@ -1,0 +1,56 @@
+using System;
+using System.Runtime.CompilerServices;
+using AwesomeTechnologies.Billboards;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.Serialization;
+using Random = System.Random;
+
+public class DoTweenTriggerHitOrGrab : DoTweenScale
+{
+    public TriggerHitOrGrab triggerHitOrGrab;
+    public float startMinDistance;
+    public float endMinDistance;
+    public float startMaxDistance;
+    public float endMaxDistance;
+    public Tweener _minTweener;
+    public Tweener _maxTweener;
+    
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void PerformTween()
+    {
+        base.PerformTween();
+
+        _minTweener = DOTween.To(GetStartMinDistance, SetStartMinDistance, endMinDistance, time);
+        _minTweener.SetUpdate(false);
+        _minTweener.SetEase(ease);
+        _maxTweener = DOTween.To(GetStartMaxDistance, SetStartMaxDistance, endMaxDistance, time);
+        _maxTweener.SetUpdate(false);
+        _maxTweener.SetEase(ease);
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public float GetStartMinDistance()
+    {
+        return triggerHitOrGrab.startMinDistance;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetStartMinDistance(float x)
+    {
+        triggerHitOrGrab.startMinDistance = x;
+    }
+    
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public float GetStartMaxDistance()
+    {
+        return triggerHitOrGrab.startMaxDistance;
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void SetStartMaxDistance(float x)
+    {
+        triggerHitOrGrab.startMaxDistance = x;
+    }
+}

@@ -1,0 +1,26 @@
+using NodeCanvas.Framework;
+using ParadoxNotion.Design;
+using UnityEngine;
+using TalneRex.AI;
+namespace NodeCanvas.Tasks.Conditions
+{
+    [Category("Enemy Tactics")]
+    [Description("A condition node for EnemyTactics to check if Player is running at the enemy/agent or not")]
+    public class CheckPlayerIsRunningAtMe : ConditionTask<EnemyTactics>
+    {
+        public BBParameter<bool> value;
+
+        public override string info
+        {
+            get
+            {
+                return "IsPlayerRunningAtMe is " + value;
+            }
+        }
+
+        public override bool OnCheck()
+        {
+            return agent.IsPlayerRunningAtMe == value.value;
+        }
+    }
+}

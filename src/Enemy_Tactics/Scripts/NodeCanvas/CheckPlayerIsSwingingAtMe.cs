@@ -1,0 +1,27 @@
+using NodeCanvas.Framework;
+using ParadoxNotion.Design;
+using UnityEngine;
+using TalneRex.AI;
+
+namespace NodeCanvas.Tasks.Conditions
+{
+    [Category("Enemy Tactics")]
+    [Description("A condition node for EnemyTactics to check if Player is swinging at the enemy/agent or not")]
+    public class CheckPlayerIsSwingingAtMe : ConditionTask<EnemyTactics>
+    {
+        public BBParameter<bool> value;
+        public override string info
+        {
+            get
+            {
+                return "IsPlayerSwingingAtMe is " + value;
+            }
+        }
+
+        public override bool OnCheck()
+        {
+            return agent.IsPlayerSwingingAtMe == value.value;
+        }
+
+    }
+}

@@ -1,0 +1,78 @@
+using UnityEngine;
+
+public class MeleeBehavior : FSMBehavior
+{
+    public PoolNames.MasterAudioSound attackSound;
+    [Space]
+    public bool turnPlayerToBetterFaceForwardEnemy;
+
+	public float maxAttackReachRange;
+	public float maxPullPlayerRange;
+	public float pullTime;
+	[Range(-1.0f, 1.0f)]
+	public float pullPlayerDot;
+	[Range(-1.0f, 1.0f)]
+	public float minForwardDot;
+    public float turnSpeed;
+    public float maxMoveSpeedToPull;
+
+	public Player _player;
+	public MasterAI _masterAI;
+    public Vector3 _pullPlayerAmount;
+    public float _pullTimer;
+    public bool _pulled;
+    public Vector3 _momentum;
+
+	public override void Init ( Character inCharacter )
+	{
+		base.Init( inCharacter );
+		_player = inCharacter as Player;
+	}
+
+	public override void FSMStyleEnter ( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+	{
+		_player.DetachFromClimbObject( stateInfo );
+        _player.m_skeletonHandler.Ragdoll( false );
+        animator.SetLookAtWeight( 0 );
+        _pulled = false;
+        _momentum = Vector3.zero;
+
+        AIStateHandler aiStateHandler = _player.m_targetCharacter.GetComponent<AIStateHandler>();
+        if ( aiStateHandler != null )
+        {
+            _masterAI = aiStateHandler.masterAI;
+        }
+
+        if ( turnPlayerToBetterFaceForwardEnemy )
+        {
+            _player.m_skeletonHandler.AdjustForwardToFaceBestOf(
+                _masterAI.m_transform.position, _masterAI.m_transform.position, 90.0f );
+        }
+    }
+
+    public override void FSMStyleUpdate( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+    {
+        if ( _pullTimer > 0.0f )
+        {
+            _pullTimer = Mathf.MoveTowards( _pullTimer, 0.0f, Time.deltaTime );
+            _player.m_transform.position = Vector3.Lerp(
+                _player.m_transform.position + _pullPlayerAmount, _masterAI.m_transform.position, 1.0f - ( _pullTimer / pullTime ) );
+        }
+    }
+
+    public override void OnStateMove ( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
+    {
+        if ( _pullTimer <= 0.0f )
+        {
+            animator.rootPosition = _masterAI.m_transform.position;
+            animator.rootRotation =
+				Quaternion.RotateTowards( _player.m_transform.rotation, _masterAI.m_transform.rotation, 360.0f * Time.deltaTime );
+		}
+        else
+        {
+            animator.rootPosition = _player.m_transform.position;
+            animator.rootRotation =
+                Quaternion.RotateTowards( _player.m_transform.rotation, _masterAI.m_transform.rotation, turnSpeed * Time.deltaTime );
+        }
+	}
+}

@@ -1,0 +1,18 @@
+using System.Runtime.CompilerServices;
+using TalneRex;
+using TalneRex.Collectable;
+using TalneRex.Player;
+using UnityEngine;
+
+public class HideAllPuzzleDamageableObjects : MonoBehaviour
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void HideAll()
+    {
+        foreach (var o in FindObjectsOfType<PuzzleDamageableObject>())
+        {
+            o.gameObject.SetActive(false);
+            o.OnTriggerHit(SP.player);
+        }
+    }
+}

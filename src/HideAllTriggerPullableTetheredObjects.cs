@@ -1,0 +1,20 @@
+using System.Runtime.CompilerServices;
+using TalneRex;
+using TalneRex.Collectable;
+using TalneRex.Player;
+using UnityEngine;
+
+public class HideAllTriggerPullableTetheredObjects : MonoBehaviour
+{
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void HideAll()
+    {
+        foreach (var o in FindObjectsOfType<TriggerPullableTetheredObject>())
+        {
+            o.gameObject.SetActive(false);
+            o.OnTriggerHit(SP.player);
+        }
+
+        HP.effects.StopVisualEffects(EffectTarget.BothArrow);
+    }
+}

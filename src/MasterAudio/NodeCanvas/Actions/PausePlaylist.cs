@@ -1,0 +1,40 @@
+using DarkTonic.MasterAudio;
+using NodeCanvas.Framework;
+using ParadoxNotion.Design;
+
+namespace NodeCanvas.Tasks.MasterAudioIntegration
+{
+    [Category("Third Party/MasterAudio/Playlist")]
+    [Icon("MasterAudio")]
+    public class PausePlaylist : ActionTask
+    {
+        public bool allPlaylists;
+        public BBParameter<PlaylistController> playlistController;
+
+        public override string info
+        {
+            get
+            {
+                return "Pause " + (allPlaylists ? "ALL Song Playlist" : playlistController + "'s playlist") + " MasterAudio";
+            }
+        }
+
+        public override string OnInit()
+        {
+            if (allPlaylists)
+            {
+                MasterPlaylistController.PausePlaylist();
+            }
+            return null;
+        }
+        public override void OnExecute()
+        {
+            if (!allPlaylists)
+            {
+                MasterPlaylistController.PausePlaylist(playlistController.value.PlaylistName);
+            }
+            EndAction();
+        }
+
+    }
+}

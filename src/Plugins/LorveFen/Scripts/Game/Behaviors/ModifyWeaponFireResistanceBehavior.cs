@@ -1,0 +1,35 @@
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class ModifyWeaponFireResistanceBehavior : BaseBehavior
+{
+    public float fireResistanceTimeWhileInState;
+
+    public Player _player;
+    public Item _item;
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void Init(Character inCharacter)
+    {
+        if (character is Player)
+        {
+            _player = character as Player;
+        }
+
+        _item = _player.currentWeaponItem;
+        if (_item == null)
+        {
+            _item = _player.CharacterEquipment.itemsEquipped[(int)EquipmentModel.EquipmentType.PrimaryWeapon1];
+        }
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+    }
+}

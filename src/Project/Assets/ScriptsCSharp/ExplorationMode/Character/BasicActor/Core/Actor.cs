@@ -1,0 +1,228 @@
+using System;
+using UnityEngine;
+using TalneRex.Data;
+using TalneRex.Manager;
+using PathologicalGames;
+using DarkTonic.MasterAudio;
+using RootMotion.FinalIK;
+using System.Runtime.CompilerServices;
+using UnityEngine.Serialization;
+
+public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Player, Character }
+
+	public const float AnimFadeTime = 0.5f;
+
+	[Header("Actor Class Variables")]
+	[Tooltip("What's the static data ID for this")]
+	public string staticDataID = "";
+
+	[Tooltip("What's the root tranform we want to attach back when we despawn this.")]
+	public Transform despawnRoot;
+
+	[FormerlySerializedAs("zeroHealthGameObjectDestroy")]
+	[Tooltip("When this actor is 0 health we want to automatic call Destroy. Otherwise outside force like NodeCanvas will take care Destroy.")]
+	public bool zeroHealthAutoDestroy = false;
+
+	public Actor.Type m_Type;
+
+	//Sound//	
+	public Transform hitEffectAttach;
+    public PoolNames.PoolManagerObj onStabHitEffect = PoolNames.PoolManagerObj.placeHolder; //In
+    public PoolNames.MasterAudioSound onStabHitSound;
+	public PoolNames.PoolManagerObj onSlashHitEffect = PoolNames.PoolManagerObj.placeHolder; //slash
+	public PoolNames.MasterAudioSound onSlashHitSound = PoolNames.MasterAudioSound.placeHolder; 
+	public PoolNames.PoolManagerObj onSlashDamagedHitEffect = PoolNames.PoolManagerObj.placeHolder; //slashdamaged
+	public PoolNames.MasterAudioSound onSlashDamagedHitSound = PoolNames.MasterAudioSound.placeHolder; 
+	public PoolNames.PoolManagerObj onArrowHitEffect = PoolNames.PoolManagerObj.placeHolder;//arrow
+	public PoolNames.MasterAudioSound onArrowHitSound = PoolNames.MasterAudioSound.placeHolder; 
+	public PoolNames.PoolManagerObj onBluntHitEffect = PoolNames.PoolManagerObj.placeHolder;//blunt
+	public PoolNames.MasterAudioSound onBluntHitSound = PoolNames.MasterAudioSound.placeHolder; 
+	public PoolNames.PoolManagerObj onBluntDamagedHitEffect = PoolNames.PoolManagerObj.placeHolder; //bluntdamaged
+	public PoolNames.MasterAudioSound onBluntDamagedHitSound = PoolNames.MasterAudioSound.placeHolder; 
+
+	//Misc
+	public PoolNames.MasterAudioSound onAggroSound = PoolNames.MasterAudioSound.placeHolder;
+	public PoolNames.MasterAudioSound onHurtSound = PoolNames.MasterAudioSound.placeHolder;
+	public PoolNames.PoolManagerObj onDeathEffect = PoolNames.PoolManagerObj.placeHolder;
+	public PoolNames.MasterAudioSound onDeathSound = PoolNames.MasterAudioSound.placeHolder;
+	[Tooltip("Used with FootstepAnimationEvent, called from AnimationEvent in an Animation")]
+	public PoolNames.MasterAudioSound footstepSound = PoolNames.MasterAudioSound.placeHolder;
+
+	public bool despawnArrowOnDeath = false;
+
+	public System.Action<Actor> onDeath;
+
+	[Tooltip("If set, when this destroys the spawner will be used to determine what to spawn.")]
+	public SRSpawner onDeathSpawner;
+
+	[Tooltip("Should the on death spawner, spawn the item at the same rotation.")]
+	public bool spawnAtSameRotation;
+
+	[Tooltip("Optional, requires FBBIK to work and allows hit reactions based on point of hit and velocity")]
+	public HitReaction onHitReaction;
+
+	// Following are variable to handle Despawn properly, Actors are managed by NodeCanvas. 
+	// During their PreDestroy, we must disconnect them, properly despawn them.
+	// Their transfrom and rotation needs to be faithfully recorded & stored for future resource save system.
+	public bool useCustomArrowBreakChance = false;
+	public float arrowBreakChance = 0.5f;
+	public float _arrowBreakChance;
+	public Vector3 _despawnLocalPosition = Vector3.zero;
+	public Quaternion _despawnLocalRotation = Quaternion.identity;
+	public Vector3 _despawnLocalScale = Vector3.zero;
+	public InGameMode _inGameMode;
+	public InGameMode InGameMode { [MethodImpl(MethodImplOptions.NoInlining)] get { return _inGameMode; } }
+	public string _poolName = "NPCPool";
+	public SRActor _sdRecord;
+	public virtual SRActor SDRecord
+	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		get { return _sdRecord; }
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		set { _sdRecord = value; }
+	}
+	public ActorData _data;
+	public ActorData Data { [MethodImpl(MethodImplOptions.NoInlining)] get { return _data; } }
+	public float MaxHealth { [MethodImpl(MethodImplOptions.NoInlining)] get { return Data.maxHealth; } }
+	public float Health { [MethodImpl(MethodImplOptions.NoInlining)] get { return Data.health; } }
+
+	public Transform _cacheForm = null;
+	public Transform CacheForm { [MethodImpl(MethodImplOptions.NoInlining)] get { return _cacheForm; } }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual float ModifyAffectHealth(float inAmount) { return inAmount; }
+
+	public enum OnHitType { Ignore, Stab, Slash, Arrow, Blunt, SlashDamaged, BluntDamaged }
+
+    /// <summary> Applies health change to the target. Positive values mean the target is healed while negative values mean that the target receives damage.</summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual float AffectHealth(float inAmount, Vector3 inPosition, Vector3 inEulerAngle, Transform hit = null, OnHitType inHitType = OnHitType.Ignore, bool inTriggerOnHit = true, bool inDrown = false, bool inIgnoreKnockDown = false) { return 0f; }
+
+    /// <summary> Spawns effects by Actors. </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual GameObject SpawnHitEffect(Vector3 inPosition, Vector3 inEulerAngle, OnHitType inHitType) { return null; }
+
+    /// <summary> Triggers step sound effects by Actors. </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void FootstepAnimationEvent()
+	{
+		EffectAndSound(PoolNames.PoolManagerObj.placeHolder, footstepSound, transform.position, transform.eulerAngles);
+	}
+
+    /// <summary> Spawns audio and effects by Actors. </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void EffectAndSound(PoolNames.PoolManagerObj inObj, PoolNames.MasterAudioSound inSound, Vector3 inPosition, Vector3 inEulerAngle)
+    {
+		if (inObj != PoolNames.PoolManagerObj.placeHolder)
+			InitObj(inObj, inPosition, inEulerAngle);
+
+		if (inSound != PoolNames.MasterAudioSound.placeHolder)
+			inSound.PlayOneShot();
+	}
+
+    /// <summary> Set Actor to aggro, normally mobs only </summary>
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void SetAggro(Vector3 inSource) { }
+
+	public virtual bool IsDead { [MethodImpl(MethodImplOptions.NoInlining)]
+	get { return true; } }
+
+	public string ResourcesPath { [MethodImpl(MethodImplOptions.NoInlining)]
+	get { return "Prefabs/Characters/Actor/" + ObjectData.ActorStaticDataText[(int)Data.staticDataID]; } }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void PreAwake()
+	{
+		//Keeping watch over empty Actors
+		if (GetComponent<Actor>().Data == null)
+			Logging.LogError("Playable:" + name + " has missing Data");
+
+		_cacheForm = transform;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void ProcessStaticID()
+	{
+		if (string.IsNullOrEmpty(staticDataID))
+		{
+			staticDataID = name;
+
+			// Remove (Clone) string if it's part of the name.
+			if (staticDataID.Contains(UnknownName.Clone))
+				staticDataID = staticDataID.Replace(UnknownName.Clone, string.Empty);
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void Awake()
+	{
+		ProcessStaticID();
+
+		if (SDRecord == null)
+		{
+			var inSourceRef = DataManager.Inst.GetDynamicActorSource(ObjectData.ActorStaticDataText[(int)Data.staticDataID]);
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void ResetData(ObjectData inData) { _data = inData as ActorData; }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void ResetValue() { }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void Start()
+	{
+		if (Data != null && !Data.spawned && Data.dynamicDataID != DynamicDataID.PlayableActor)
+		{
+			Logging.LogWarning("Actor: " + Data.spawnID + " is being spawned by an unknown manner");
+			_despawnLocalPosition = _cacheForm.localPosition;
+			_despawnLocalRotation = _cacheForm.localRotation;
+			_despawnLocalScale = _cacheForm.localScale;
+			Data.spawned = true;
+		}
+
+		if(!IsDeSpawnable() && !(GetComponent<PlayableActor>() is PlayableActor))
+			onDeath = (inActor) => { if (inActor != null && !DataManager.Inst.GetActorTag(inActor.ToString().Split('(')[0], DynTag.permanentObj)) DataManager.Inst.RemoveActorStat("_alive", inActor.Data.spawnID); };
+		if (!GetComponent<PlayableActor>())
+			_inGameMode = InGameMode.Exploration;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void Destroy()
+	{
+		EffectAndSound(onDeathEffect, onDeathSound, transform.position, transform.eulerAngles);
+		if (onDeath != null)
+		{
+			onDeath(this);
+			onDeath = null;
+		}
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void OutOfRange() { }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void InRange() { }
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	public virtual void Despawn()
+	{
+		if (!GameLogic.Inst.combat._killingActor && Data != null && Data.dynamicDataID != DynamicDataID.PlayableActor)
+		{
+			var inStore = DataManager.Inst.GetActorSourceData(ObjectData.ActorStaticDataText[(int)Data.staticDataID]);
+			if (inStore != null && !inStore.permanent)
+			{
+				Data.spawned = false;
+				//POOLING OPTIMIZATION STEP//
+				var RootObj = _cacheForm.parent;
+				_cacheForm.parent = despawnRoot;
+				_cacheForm.localPosition = _despawnLocalPosition;
+				_cacheForm.localRotation = _despawnLocalRotation;
+				_cacheForm.localScale = _despawnLocalScale;
+				if (_inGameMode == InGameMode.Exploration)
+					RootObj.gameObject.SetActive(false);
+			}
+		}
+	}
+}

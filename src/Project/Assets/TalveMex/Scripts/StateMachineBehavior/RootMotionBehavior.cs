@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class RootMotionBehavior : BaseBehavior
+{
+    [Tooltip("Do we want to use root motion to move/translate?")]
+    public bool rootMotionMove;
+
+    [Tooltip("Do we want to use root motion to turn/rotate")]
+    public bool rootMotionTurn;
+
+    [Tooltip("Do we want to apply root motion while this state is transitioning out?")]
+    public bool rootMotionTransistioningOut;
+
+    public override void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        // if destination locked, follow root motion through the locked destination
+        if (Player.localAgent.locomotion.ignoreRootMotionDestinationLocked)
+        {
+            Player.localAgent.locomotion.ApplyDestinationLockedRootMotion(animator.deltaPosition);
+        }
+        else if (stateInfo.normalizedTime < 1)
+        {
+            Player.localAgent.locomotion.MoveWithRootMotion(animator.deltaPosition);
+        }
+        else if (rootMotionTransistioningOut)
+        {
+            Player.localAgent.locomotion.MoveWithRootMotion(animator.deltaPosition);
+        }
+    }
+
+}

@@ -1,0 +1,25 @@
+using System.Runtime.CompilerServices;
+using TalneRex.Asset;
+using UnityEngine;
+
+namespace TalneRex.Utility
+{
+    public class EditorOnly : MonoBehaviour
+    {
+        [Description("Note!", "For game object saved in scene, this will process in build time. Otherwise, it will process in runtime", 2)]
+        [Tooltip("This game object is editor only or not")]
+        public bool applyGameObject;
+        [Tooltip("Which scripts are editor only.")]
+        public MonoBehaviour[] applyScripts;
+
+        #region Set/Get
+
+        #endregion
+        #region Public
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Awake() { }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Process() { }
+        #endregion
+    }
+}

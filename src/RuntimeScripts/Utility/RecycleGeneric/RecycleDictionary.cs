@@ -1,0 +1,21 @@
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
+
+namespace TalneRex.Utility
+{
+    public class RecycleDictionary<T1, T2>
+    {
+        public Stack<Dictionary<T1, T2>> _recycle;
+        public int _newCapacity;
+
+        #region Set/Get
+
+        #endregion
+        #region Public
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Dictionary<T1, T2> Request() { return default; }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Return(Dictionary<T1, T2> inRecycle) { }
+        #endregion
+    }
+}

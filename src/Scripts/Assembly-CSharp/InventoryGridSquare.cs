@@ -1,0 +1,73 @@
+using TalneRex.Data;
+using TalneRex.Manager;
+using UnityEngine;
+using UnityEngine.UI;
+using TalneRex.UI;
+
+public class InventoryGridSquare : MonoBehaviour
+{
+    public string id;
+    public Image icon;
+    public Image equipHighlight;
+    public MultiImageToggle toggle;
+    public Text stackText;
+    public RectTransform tierStarContent;
+    public Toggle[] tierStars;
+    public GameObject breadcrumb;
+    public GameObject upgradeReady;
+
+    public Image[] durabilityBackgrounds;
+    public Image[] durabilityFills;
+
+    public GameObject meleeDamaged;
+    public GameObject rangeDamaged;
+    public GameObject grapplingHookDamaged;
+    public Slider meleeDurability;
+    public Slider rangeDurability;
+    public Slider grapplingHookDurability;
+    public Text damageText;
+    public Color weaponBackgroundDefaultColor;
+    public Color weaponBackgroundDamagedColor;
+
+
+    public ItemData _itemData;
+    public UIManager _uiMgr;
+    [HideInInspector]
+    public bool isLoading;
+
+    public AddressableCount<Sprite> SpriteResource
+    {
+        get
+        {
+            return _spriteResource;
+        }
+        set
+        {
+            _spriteResource = value;
+        }
+    }
+
+    public AddressableCount<Sprite> _spriteResource;
+    public RectTransform CacheRect
+    {
+        get
+        {
+            return default(RectTransform);
+        }
+    }
+    
+    public RectTransform _cacheRect;
+    public void Awake()
+    {
+        
+    }
+
+    public void Populate(ItemData inItemData)
+    {
+        
+    }
+    public void OnSpriteLoaded(AddressableCount<Sprite> inAddressableCount)
+    {
+        
+    }
+}

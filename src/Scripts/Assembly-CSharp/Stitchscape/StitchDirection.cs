@@ -1,0 +1,8 @@
+namespace Stitchscape
+{
+	public enum StitchDirection
+	{
+		Across,
+		Down
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace TPCamera
+{
+	[Serializable]
+	public class CCValueBool
+	{
+		public bool Value;
+
+		public bool Set;
+
+		public bool SetNewDefault;
+	}
+}

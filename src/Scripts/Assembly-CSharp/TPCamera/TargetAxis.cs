@@ -1,0 +1,12 @@
+using System;
+
+namespace TPCamera
+{
+	[Serializable]
+	public enum TargetAxis
+	{
+		X,
+		Y,
+		Z
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace TPCamera
+{
+	[Serializable]
+	public enum ThirdPersonCameraMode
+	{
+		Default,
+		Controller
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace TerrainPainter
+{
+	[Serializable]
+	public enum BrushState
+	{
+		Disabled,
+		Enabled,
+		Paint
+	}
+}

@@ -1,0 +1,10 @@
+namespace TerrainPainter
+{
+	public enum UndoType
+	{
+		All,
+		Splatmap,
+		DetailMap,
+		HeightMap
+	}
+}

@@ -1,0 +1,9 @@
+namespace TriangleNet.Geometry
+{
+    public interface ISegment : IEdge
+    {
+        Vertex GetVertex(int index);
+
+        ITriangle GetTriangle(int index);
+    }
+}

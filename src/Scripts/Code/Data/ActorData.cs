@@ -1,0 +1,196 @@
+using System;
+using UnityEngine.Animations;
+using DarkTonic.MasterAudio;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using TalneRex.Data.StaticDataEditor;
+
+namespace TalneRex.Data
+{
+	public class ActorData : ObjectData
+	{
+		#region Public
+		public override bool SaveToFile
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return false; }
+		}
+
+		public override StaticDataType StaticDataType
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return StaticDataType.Actor; }
+		}
+
+		public SRActor SDRecord
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				if(_sdRecord == null)
+				{
+					_sdRecord = App.StaticDataWrapper.FindDataByID<SRActor>(StaticID);
+				}
+
+				return _sdRecord;
+			}
+		}
+
+		public Actor Actor
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				if (_actor != null && _actor.gameObject == null)
+                {
+					_actor = null;
+                }
+
+				return _actor;
+			}
+		}
+
+		public override Vector3 Position
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return base.Position;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if(_actor != null)
+				{
+					_actor.transform.position = value;
+				}
+			}
+		}
+
+		public override Quaternion Rotation
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return base.Rotation;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if (_actor != null)
+				{
+					Actor.transform.rotation = value;
+				}
+			}
+		}
+
+        public float MaxHealth
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return _maxHealth;  }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { _maxHealth = value; }
+        }
+        public float Health
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return _health;  }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set 
+			{
+				if(value < 0 && Actor != null && Actor is Character)
+                {
+					(Actor as Character)._doDeath = true;
+				}
+
+				if (Mathf.Approximately(_health, value) == false)
+				{
+					onHealthChange?.Invoke(_health, value, _maxHealth);
+					_health = value;
+				}
+			}
+        }
+        #endregion
+
+        #region Public Virtual
+        [MethodImpl(MethodImplOptions.NoInlining)]
+		public virtual void ResetRecord(SRActor inRecord)
+		{
+			Clear();
+
+			_sdRecord = inRecord;
+			_maxHealth = 0;
+			_health = 0;
+
+			onHealthChange = null;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public virtual void ResetActor(Actor inActor)
+		{
+			_actor = inActor;
+
+			if(_actor != null)
+			{
+				enabled = false;
+				_actor.data = this;
+				useCamera = false;
+			}
+		}
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public virtual void ResetValue()
+        {
+            _actor = null;
+        }
+        #endregion
+
+        #region Actor(Data) Function
+        [MethodImpl(MethodImplOptions.NoInlining)]
+		public override void Destroy(bool inIncludeGameObject = true)
+		{
+			if (_actor != null && _actor.gameObject == null)
+			{
+				ResetValue();
+			}
+			else
+			{
+				base.Destroy(inIncludeGameObject);
+			}
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void OnExitInRange()
+		{
+			enabled = false;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override bool OnEnterInRange()
+		{
+			if(Vector3.Distance(Position, Player.Instance.Position) <= maxDistance && Contains(Mouse.Instance._rayHit.point))
+			{
+				enabled = true;
+				return true;
+			}
+
+			return false;
+		}
+		#endregion
+
+		#region Private Serialize
+		public SRActor _sdRecord;
+		#endregion
+
+		#region Private Non Serialize
+		public Actor _actor;
+		public float _maxHealth;
+		public float _health;
+
+		public Action<float, float, float> onHealthChange;
+		#endregion
+	}
+}

@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using UnityEngine.Animations;
+using System.Runtime.CompilerServices;
+using TalneRex.Data.StaticDataEditor;
+using UnityEngine;
+
+namespace TalneRex.Data
+{
+	public class CharacterData : ActorData
+	{
+        #region Public
+        public const int InvalidSubType   = -1;
+
+        public override StaticDataType StaticDataType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return StaticDataType.Character; }
+        }
+
+		public PassiveSystem PassiveSystem { [MethodImpl(MethodImplOptions.NoInlining)] get { return _passiveSystem; } }
+
+        public SRCharacter SDRecord
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (_sdRecord == null)
+                {
+                    _sdRecord = App.StaticDataWrapper.FindDataByID<SRCharacter>(StaticID);
+                }
+
+                return _sdRecord;
+            }
+        }
+
+		public Character Actor { [MethodImpl(MethodImplOptions.NoInlining)] get { return (Character)_actor; } }
+
+		public Vector3 ChaseCenter
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get 
+			{
+				return _chaseCenter;
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set 
+			{
+				_chaseCenter = value;
+				Actor.chaseCenter = value;
+			}
+		}
+
+		public int SubType
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				return _subType;
+			}
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+				if(Mathf.Approximately(_subType, value))
+				{
+					return;
+				}
+
+				_subType				= value;
+			}
+		}
+		#endregion
+
+		#region Public Function
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void Destroy(bool inIncludeGameObject = true)
+		{
+			if (_actor != null && ((Character)_actor)._factionInfo != null)
+			{
+				((Character)_actor)._factionInfo.allies.Remove((Character)_actor);
+			}
+
+			base.Destroy(inIncludeGameObject);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void ResetRecord(SRActor inRecord)
+		{
+			base.ResetRecord(inRecord);
+
+			if (_passiveSystem == null)
+			{
+				_passiveSystem = new PassiveSystem();
+				_passiveSystem._character = (Character)_actor;
+			}
+			_passiveSystem.Reset();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void ResetActor(Actor inActor)
+		{
+			base.ResetActor(inActor);
+			_actor = inActor as Character;
+
+			_resetFaction = false;
+
+			SetFaction(Actor.factionInfo.factionId);
+
+			if(_passiveSystem == null)
+			{
+				_passiveSystem = new PassiveSystem();
+				_passiveSystem._character = Actor;
+			}
+
+			((Character)_actor)._factionInfo = Character._factions[Actor.factionInfo.factionId];
+			((Character)_actor)._factionInfo.allies.Add((Character)_actor);
+		}
+		#endregion
+
+		#region Private Serialize
+		public PassiveSystem _passiveSystem;
+
+		public SRCharacter _sdRecord;
+		#endregion
+
+		#region Private Non Serilize
+		public Character _actor;
+		public Vector3 _chaseCenter;
+		public int _subType = InvalidSubType;
+		#endregion
+	}
+}

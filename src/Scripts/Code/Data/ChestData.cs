@@ -1,0 +1,57 @@
+using UnityEngine.Animations;
+using System.Runtime.CompilerServices;
+using TalneRex.Data.StaticDataEditor;
+using UnityEngine;
+using DarkTonic.MasterAudio;
+
+namespace TalneRex.Data
+{
+	public class ChestData : ItemData
+	{
+		#region Public
+		public override StaticDataType StaticDataType
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return StaticDataType.Chest; }
+		}
+
+		public SRChest SDRecord
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			get
+			{
+				if (_sdRecord == null)
+				{
+					_sdRecord = App.StaticDataWrapper.FindDataByID<SRChest>(StaticID);
+				}
+
+				return _sdRecord;
+			}
+		}
+
+		public Chest Item { [MethodImpl(MethodImplOptions.NoInlining)] get { return (Chest)_item; } }
+		#endregion
+
+		#region Public Function
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void ResetRecord(SRItem inRecord)
+		{
+			base.ResetRecord(inRecord);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public override void ResetItem(Item inItem)
+		{
+			base.ResetItem(inItem);
+		}
+		#endregion
+
+		#region Private Serilize
+		public SRChest _sdRecord;
+		#endregion
+		
+		#region Private Non Serilize
+		public Chest _item;
+		#endregion
+	}
+}

@@ -1,0 +1,169 @@
+using TalneRex;
+using TalneRex.Manager;
+using UnityEngine;
+
+using InControl;
+using TalneRex.Data;
+using System.Collections;
+
+public class Controls : AbstractGameManager
+{
+    #region PROPERTIES
+    public UIActions UIAction => _uiAction;
+    public ViewActions ViewAction => _viewAction;
+    public ClimbActions ClimbAction => _climbAction;
+    public GeneralActions GeneralAction => _generalAction;
+    public SecondaryActions SecondaryAction => _secondaryAction;
+    public PhotoModeActions PhotoModeAction => _photoModeAction;
+    #endregion
+
+
+    #region CLASS FIELDS
+
+    public UIActions _uiAction;
+    public ViewActions _viewAction;
+    public ClimbActions _climbAction;
+    public GeneralActions _generalAction;
+    public SecondaryActions _secondaryAction;
+    public PhotoModeActions _photoModeAction;
+    
+    #endregion
+
+
+    #region INITIALIZE SINGLETON
+
+
+    public static Controls _inst;
+    public int _controllerType;
+
+    public static bool Available => GameManager.Available && _inst.initialized;
+    public static Controls Inst => _inst;
+
+    public int ControllerType => _controllerType;
+    public bool AnyButtonWasPressed()
+    {
+        return _uiAction.AnyButtonWasPressed
+               || _viewAction.AnyButtonWasPressed
+               || _secondaryAction.AnyButtonWasPressed
+               || _generalAction.AnyButtonWasPressed
+               || _photoModeAction.AnyButtonWasPressed;
+    }
+    
+    public bool AnyButtonIsPressed()
+    {
+        return _uiAction.AnyButtonIsPressed
+               || _viewAction.AnyButtonIsPressed
+               || _secondaryAction.AnyButtonIsPressed
+               || _generalAction.AnyButtonIsPressed
+               || _photoModeAction.AnyButtonIsPressed;
+    }
+    
+    public bool AnyButtonWasReleased()
+    {
+        return _uiAction.AnyButtonWasReleased
+               || _viewAction.AnyButtonWasReleased
+               || _secondaryAction.AnyButtonWasReleased
+               || _generalAction.AnyButtonWasReleased
+               || _photoModeAction.AnyButtonWasReleased;
+    }
+    
+    public override IEnumerator Init()
+    {
+        _uiAction = new UIActions();
+        _viewAction = new ViewActions();
+        _climbAction = new ClimbActions();
+        _generalAction = new GeneralActions();
+        _secondaryAction = new SecondaryActions();
+        _photoModeAction = new PhotoModeActions();
+
+        LoadBindings();
+        SetControllerType(true, 0);
+        
+
+        _inst = this;
+        
+        yield break;
+    }
+
+    #endregion
+    
+    public void LoadBindings()
+    {
+        SetControllerBinding(UIAction.MoveRight, new DeviceBindingSource(InputControlType.DPadRight));
+        SetControllerBinding(UIAction.MoveLeft, new DeviceBindingSource(InputControlType.DPadLeft));
+        SetControllerBinding(UIAction.MoveUp, new DeviceBindingSource(InputControlType.DPadUp));
+        SetControllerBinding(UIAction.MoveDown, new DeviceBindingSource(InputControlType.DPadDown));
+        SetControllerBinding(UIAction.Select, new DeviceBindingSource(InputControlType.Action1));
+        SetControllerBinding(UIAction.Cancel, new DeviceBindingSource(InputControlType.Action2));
+        
+        SetControllerBinding(SecondaryAction.Crouch, new DeviceBindingSource(InputControlType.LeftStickButton));
+        SetControllerBinding(SecondaryAction.Attack, new DeviceBindingSource(InputControlType.Action3));
+        SetControllerBinding(SecondaryAction.Throw, new DeviceBindingSource(InputControlType.Action4));
+        SetControllerBinding(SecondaryAction.Activate, new DeviceBindingSource(InputControlType.LeftTrigger));
+        SetControllerBinding(SecondaryAction.Boost, new DeviceBindingSource(InputControlType.RightTrigger));
+        
+        SetControllerBinding(GeneralAction.Jump, new DeviceBindingSource(InputControlType.Action1));
+        SetControllerBinding(GeneralAction.Attack, new DeviceBindingSource(InputControlType.Action2));
+        SetControllerBinding(GeneralAction.Crouch, new DeviceBindingSource(InputControlType.Action3));
+        SetControllerBinding(GeneralAction.Interact, new DeviceBindingSource(InputControlType.Action4));
+        SetControllerBinding(GeneralAction.Throw, new DeviceBindingSource(InputControlType.LeftTrigger));
+        SetControllerBinding(GeneralAction.Sprint, new DeviceBindingSource(InputControlType.LeftStickButton));
+        SetControllerBinding(GeneralAction.Pause, new DeviceBindingSource(InputControlType.Command));
+    }
+    public void SetControllerBinding(PlayerAction inPlayerAction, BindingSource inBindingSource, int controllerIndex = 0)
+    {
+        inPlayerAction.ClearControllerBindings();
+        inPlayerAction.AddBinding(inBindingSource);
+    }
+    
+    public void SetControllerType(bool inFirstInit, int inIndex)
+    {
+        _controllerType = inIndex;
+        
+        _uiAction = new UIActions();
+        _viewAction = new ViewActions();
+        _climbAction = new ClimbActions();
+        _generalAction = new GeneralActions();
+        _secondaryAction = new SecondaryActions();
+        _photoModeAction = new PhotoModeActions();
+        LoadBindings();
+        
+        if(!inFirstInit)
+            GameManager.Events.GetEvent(EEvents.ControllerInputChanged).Call(InputManager.ActiveDevice);
+    }
+
+    public PlayerAction FindPlayerAction(ControlAction inControlAction)
+    {
+        switch (inControlAction)
+        {
+            case ControlAction.UI:
+                return GameManager.MarbleInputSystem.gamepads[_controllerType].ui.AnyButton;
+            case ControlAction.Secondary:
+                return GameManager.MarbleInputSystem.gamepads[_controllerType].secondary.Take;
+            case ControlAction.General:
+                return GameManager.MarbleInputSystem.gamepads[_controllerType].general.Interact;
+            case ControlAction.Map:
+                break;
+            case ControlAction.PhotoMode:
+                return GameManager.MarbleInputSystem.gamepads[_controllerType].photoMode.Snap;
+            default:
+                return GameManager.MarbleInputSystem.gamepads[_controllerType].ui.AnyButton;
+        }
+        
+        return GameManager.MarbleInputSystem.gamepads[_controllerType].ui.AnyButton;
+}
+    #region CONSTRUCTOR
+    public Controls()
+    {
+        GameManager.Events.GetEvent(EEvents.DeviceConnected).AddListener((data) =>
+        {
+            if (_controllerType == InputManager.ActiveDevicesList.Count)
+            {
+                SetControllerType(true, InputManager.ActiveDevicesList.Count - 1);
+                GameManager.Events.GetEvent(EEvents.ControllerInputChanged).Call(InputManager.ActiveDevice);
+            }
+        });
+
+    }
+    #endregion
+}

@@ -1,0 +1,104 @@
+using UnityEngine;
+using System;
+using System.Runtime.CompilerServices;
+namespace TalneRex.Data
+{
+    public class RangeData : ItemData
+    {
+        public const EquipLocationType EquipLocation = EquipLocationType.Range;
+        public SRRange _sdRecord;
+        public RangedWeapon _item;
+
+        public override InventoryTabType InventoryTab
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return InventoryTabType.Range;
+            }
+        }
+        public override StaticDataType StaticDataType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return StaticDataType.Range;
+            }
+        }
+        public SRRange SDRecord
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _sdRecord;
+            }
+        }
+        public RangedWeapon Item
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _item;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void ResetRecord(SRItem inRecord)
+        {
+            _sdRecord = inRecord as SRRange;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void ResetItem(Item inItem)
+        {
+            _item = inItem as RangedWeapon;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Repair()
+        {
+            int tmp;
+            NotificationQueue.Message message;
+            tmp = PlayerData.Get().compatibleProjectileCounts[_sdRecord.ProjectileTypeIndex];
+            if (tmp > 0)
+            {
+                PlayerData.Get().compatibleProjectileCounts[_sdRecord._projectileTypeIndex] = tmp - 1;
+            }
+            else
+            {
+                message.cause = NotificationQueue.Message.Cause.Quest;
+                message.times = NotificationQueue.Message.Times.Once;
+                message.textureName = NotificationQueueUI.CurrencyTextureName;
+                message.title = GameData.CR.InfoWarning.location_description_no_ammo + ":\n" + _sdRecord.displayName;
+                message.connectionTitle = GameData.CR.Menu.notification_inventory;
+                message.connectionCallback = AccessMenu().MenuOn_Inventory;
+                NotificationQueue.Get().Add(message);
+                return;
+            }
+            _item._maximumHealth = _sdRecord._maximumHealth;
+            if (PlayerData.Get().HasOneTimeCondition(OneTimeConditionType.RangedHealth))
+            {
+                _item._maximumHealth *= 2f;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public override void Destroy(bool inIncludeGameObject=true)
+        {
+            if (IsDestroyed)
+            {
+                return;
+            }
+            base.Destroy();
+            if (_tag != GameDefines.InvalidConvertTag)
+            {
+                GameManager.Get().ConvertObject(_tag, this, GameData.CR.InfoWarning.text_world_object_convert_not_found);
+                _tag = GameDefines.InvalidConvertTag;
+            }
+            if (inIncludeGameObject)
+            {
+                DestroyGameObject();
+            }
+        }
+    }
+}

@@ -1,0 +1,439 @@
+using System;
+using UnityEngine;
+using System.Security;
+using System.Security.Cryptography;
+using System.Runtime.CompilerServices;
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class BossSave
+    {
+        public const int LatestVersion = 1;
+        public bool yetiAlive;
+        public bool yetiEchoFinished;
+        public bool yetiWalkupEvent01Finished;
+        public bool yetiWalkupEvent02Finished;
+        public bool yetiWalkupEvent03Finished;
+        public float yetiDefeatedTime;
+        public bool phoenixAlive;
+        public bool phoenixEchoFinished;
+        public float phoenixPlatform1Power;
+        public float phoenixPlatform2Power;
+        public bool phoenixWalkupEvent01Finished;
+        public bool phoenixWalkupEvent02Finished;
+        public bool phoenixWalkupEvent03Finished;
+        public float phoenixDefeatedTime;
+        public bool tutorialBossAlive;
+        public bool tutorialBossEchoFinished;
+        public float tutorialBossDefeatedTime;
+        public bool boarBossAlive;
+        public bool boarBossEchoFinished;
+        public float boarBossDefeatedTime;
+        public bool parasiteBossAlive;
+        public bool parasiteBossEchoFinished;
+        public float parasiteBossDefeatedTime;
+        public bool serpentBossAlive;
+        public bool serpentBossEchoFinished;
+        public float serpentBossDefeatedTime;
+        public bool castleBossAlive;
+        public bool castleBossEchoFinished;
+        public float castleBossDefeatedTime;
+        public bool serpent02BossAlive;
+        public bool serpent02BossEchoFinished;
+        public float serpent02BossDefeatedTime;
+        public string lastBossDefeated;
+        public bool gameFinished;
+        public int echoBossCount;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static BossSave Load(int inVersion, string inJson)
+        {
+            return JsonUtility.FromJson<BossSave>(inJson);
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class PairFloat
+    {
+        public string key;
+        [SerializeField]
+        public float value;
+        [NonSerialized]
+        private Action<float> _onValueChange;
+        public float Value
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return value;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if(value.Equals(this.value))
+                {
+                    return;
+                }
+                this.value = value;
+                if (Utility.AreEqual(null,_onValueChange))
+                {
+                    return;
+                }
+                _onValueChange(this.value);
+            }
+        }
+
+        public event Action<float> onValueChange
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                if (Utility.AreEqual(value, null))
+                {
+                    return;
+                }
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    this._onValueChange = value;
+                    return;
+                }
+                this._onValueChange += value;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                if (Utility.AreEqual(value, null))
+                {
+                    return;
+                }
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    return;
+                }
+                this._onValueChange -= value;
+            }
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class PairInt
+    {
+        public string key;
+        [SerializeField]
+        public int value;
+        [NonSerialized]
+        private Action<int> _onValueChange;
+        public int Value
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return value;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if(value.Equals(this.value))
+                {
+                    return;
+                }
+                this.value = value;
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    return;
+                }
+                _onValueChange(this.value);
+            }
+        }
+
+        public event Action<int> onValueChange
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                if (Utility.AreEqual(value, null))
+                {
+                    return;
+                }
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    this._onValueChange = value;
+                    return;
+                }
+                this._onValueChange += value;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                if (Utility.AreEqual(value, null))
+                {
+                    return;
+                }
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    return;
+                }
+                this._onValueChange -= value;
+            }
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class PairBool
+    {
+        public string key;
+        [SerializeField]
+        public bool value;
+        [NonSerialized]
+        private Action<bool> _onValueChange;
+        public bool Value
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return value;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                if(value.Equals(this.value))
+                {
+                    return;
+                }
+                this.value = value;
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    return;
+                }
+                _onValueChange(this.value);
+            }
+        }
+
+        public event Action<bool> onValueChange
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            add
+            {
+                if (Utility.AreEqual(value, null))
+                {
+                    return;
+                }
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    this._onValueChange = value;
+                    return;
+                }
+                this._onValueChange += value;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            remove
+            {
+                if (Utility.AreEqual(value, null))
+                {
+                    return;
+                }
+                if (Utility.AreEqual(null, _onValueChange))
+                {
+                    return;
+                }
+                this._onValueChange -= value;
+            }
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class FilePosition
+    {
+        public const int InvalidVersion = 0;
+        public int version;
+        public long index;
+        public int count;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Set(int inVersion, long inIndex, int inCount)
+        {
+            version = inVersion;
+            index = inIndex;
+            count = inCount;
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class FileHeader
+    {
+        public const int LatestVersion = 1;
+        public const int ScreenshotVersion = 1;
+        public string gameVersion;
+        public float playTime;
+        public FilePosition player;
+        public FilePosition boss;
+        public FilePosition prefas;
+        public FilePosition world;
+        public FilePosition screenShot;
+
+        public bool VersionNeedRespawn
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return
+                    player.version < PlayerSave.LatestVersion ||
+                    world.version < WorldSave.LatestVersion;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static FileHeader Load(int inVersion, string inJson)
+        {
+            return JsonUtility.FromJson<FileHeader>(inJson);
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class PlayerSave
+    {
+        public const int LatestVersion = 7;
+        public const int InvalidIndex = -1;
+        public Difficulty difficulty;
+        public LocationType locationType;
+        public string location;
+        public Vector3 position;
+        public Quaternion rotation;
+        public float health;
+        public float maxHealth;
+        public float stamina;
+        public float maxStamina;
+        public float exhaustion;
+        public float hunger;
+        public float cold;
+        public int totemAmountForUpgrade;
+        public float totemStaminaGainAmount;
+        public float totemHealthGainAmount;
+        public float godVision;
+        public float staminaOneTimeAdd;
+        public int undeadKillCount;
+        public int cookCount;
+        public int craftCount;
+        public int animalKillCount;
+        public int treeChopCount;
+        public int mapCount;
+        public int championKillCount;
+        public int firesStarted;
+        public int totemAmount;
+        public int totemUsedAmount;
+        public bool hasSailCloth;
+        public bool hasRavenPet;
+        public float ravenPetSpawnTime;
+        public bool hasOverlord;
+        public bool hasPumpkinPet;
+        public bool canWhittleArrows;
+        public bool firstPOIEvent;
+        public bool firstCombatEvent;
+        public bool firstMeleeEvent;
+        public bool firstBowEvent;
+        public bool firstGrapplingHookEvent;
+        public bool firstAxeEvent;
+        public bool firstTotemEvent;
+        public int currentNornExitIndex;
+        public ItemSave[] meleeInventory;
+        public ItemSave[] rangeInventory;
+        public ItemSave[] grapplingHookInventory;
+        public ItemSave[] consumableInventory;
+        public ItemSave[] outfitInventory;
+        public ItemSave[] projectileInventory;
+        public CraftMaterialSave[] craftMaterialInventory;
+        public string[] breadcrumbs;
+        public string[] upgradeReady;
+        public string[] quests;
+        public int linkedMeleeIndex;
+        public int linkedRangeIndex;
+        public int linkedGrapplingHookIndex;
+        public int linkedProjectileListIndex;
+        public int equippedOutfitBodyIndex;
+        public int equippedOutfitHandsIndex;
+        public int equippedOutfitFeetIndex;
+        public int equippedSailClothIndex;
+        public int equippedBagIndex;
+        public int _convertVersion;
+        public int ConvertVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _convertVersion;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static PlayerSave Load(int inVersion, string inJson)
+        {
+            return JsonUtility.FromJson<PlayerSave>(inJson);
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class PrefsSave
+    {
+        public const int LatestVersion = 3;
+        public PairFloat[] floatPrefs;
+        public PairInt[] intPrefs;
+        public PairBool[] boolPrefs;
+        public OptionSave optionSetting;
+        public int _convertVersion;
+        public int ConvertVersion
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _convertVersion;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static PrefsSave Load(int inVersion, string inJson)
+        {
+            return JsonUtility.FromJson<PrefsSave>(inJson);
+        }
+    }
+}
+
+namespace TalneRex.Data
+{
+    [Serializable]
+    public class WorldSave
+    {
+        public const int LatestVersion = 3;
+        public uint spawnEventID;
+        public float timeOfDay;
+        public float respawnTimer;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static WorldSave Load(int inVersion, string inJson)
+        {
+            return JsonUtility.FromJson<WorldSave>(inJson);
+        }
+
+        public SectorSave[] allSectors;
+    }
+}

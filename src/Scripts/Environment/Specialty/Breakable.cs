@@ -1,0 +1,69 @@
+using System.Collections;
+using UnityEngine;
+using NodeCanvas.Framework;
+
+public class Breakable : MonoBehaviour
+{
+    public MeshRenderer mesh;
+    public Collider col;
+    public Rigidbody rb;
+    public GameObject debrisParent;
+    public Rigidbody[] debris;
+    public float breakForceMin;
+    public float breakForceMax;
+    public float explosionRadiusMin;
+    public float explosionRadiusMax;
+	public OnDestroySpawn[] onDestroyObjects;
+	public PoolNames.PoolManagerObj fx;
+    public PoolNames.MasterAudioSound sound;
+    public float dieTime;
+
+    public void BreakObject()
+    {
+        mesh.enabled = false;
+        col.enabled = false;
+        rb.isKinematic = true;
+
+        for(int i = 0; i < debris.Length; i ++)
+        {
+            debris[i].isKinematic = false;
+            debris[i].AddExplosionForce(Random.Range(breakForceMin, breakForceMax), rb.position, Random.Range(explosionRadiusMin, explosionRadiusMax));
+        }
+
+		for (int i = 0; i < onDestroyObjects.Length; i++)
+		{
+			if (Random.value < onDestroyObjects[i].chance && onDestroyObjects[i].item != null)
+            {
+				PoolMaster.GetPoolManager(onDestroyObjects[i].item.poolName, PoolNames.PoolManagerObj.Interactable).Spawn(transform.position, transform.eulerAngles);
+				break;
+			}
+		}
+
+        if (sound != PoolNames.MasterAudioSound.None)
+            MAH.PlaySfx(sound);
+		
+		if(fx != PoolNames.PoolManagerObj.None) {
+			Vector3 tempPos = transform.position;
+			tempPos.y = col.bounds.max.y;
+			
+			PoolMaster.GetPoolManager(fx, PoolNames.PoolManagerObj.Vfx).Spawn(tempPos, transform.rotation);
+		}
+
+        StartCoroutine(WaitToDestroy());
+    }
+
+    public IEnumerator WaitToDestroy()
+    {
+        yield return new WaitForSeconds(dieTime);
+
+        Destroy(gameObject);
+    }
+
+    [System.Serializable]
+	public class OnDestroySpawn
+	{
+        [Tooltip("Leave 1 item null to have a chance to spawn nothing.")]
+        public InteractableItem item;
+		public float chance;
+	}
+}

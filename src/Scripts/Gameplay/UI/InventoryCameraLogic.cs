@@ -1,0 +1,46 @@
+using UnityEngine;
+
+namespace TalneRex.UI
+{
+    public class InventoryCameraLogic : MonoBehaviour
+    {
+        public TPCamera.ThirdPersonCameraController inventoryCamera;
+        public Player _player;
+
+        public void Awake()
+        {
+            inventoryCamera.target = Player.instance.transform;
+            inventoryCamera.releasedTarget = Player.instance.transform;
+            inventoryCamera.aims = Player.instance.aims;
+            inventoryCamera.controlTable = Player.instance.controlTable;
+        }
+
+        public void SetupInventoryCamera(bool inInstant)
+        {
+            if(inInstant)
+            {
+                inventoryCamera.enabled = true;
+                inventoryCamera.offsetXZ = 90;
+                inventoryCamera.orbitHeightPercent = 1;
+                inventoryCamera.boomLength = 4;
+            }
+            else
+            {
+                StartCoroutine(inventoryCamera.IntoInventoryLerp());
+            }
+        }
+
+        public void EndInventoryCamera()
+        {
+            StartCoroutine(inventoryCamera.ExitInventoryLerp());
+        }
+
+        public void OnDisable()
+        {
+            if(inventoryCamera.lerpMoving)
+            {
+                EndInventoryCamera();
+            }
+        }
+    }
+}

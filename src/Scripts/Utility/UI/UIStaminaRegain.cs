@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class UIStaminaRegain : MonoBehaviour
+{
+    public float fadeOutSpeed;
+    public Color fullColor;
+    public Renderer mainRingRenderer;
+    public WheelMesh mainRingWheelMesh;
+    public Renderer outsideRingRenderer;
+    public WheelMesh outsideRingWheelMesh;
+
+    public Player _player;
+
+    #region Member_Get
+
+    public Player Player
+    {
+        get
+        {
+            if (_player == null)
+                _player = PlayerManager.Instance.GetPlayer(0);
+            return _player;
+        }
+    }
+
+    #endregion
+
+    public void RegainStamina(float amount)
+    {
+        enabled = true;
+    }
+
+    public void UpdateStaminaImage(Renderer renderer, WheelMesh wheelMesh, float current, float gainAmount)
+    {
+        //update material settings
+        if (wheelMesh.amount.min - gainAmount < 0f)
+            gainAmount = wheelMesh.amount.min;
+
+        wheelMesh.amount.min = wheelMesh.amount.min - gainAmount;
+        wheelMesh.amount.max = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
+
+        Color gainColor = Color.Lerp(renderer.material.GetColor("_MainColor"), fullColor, ((wheelMesh.amount.max / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement)) / fadeOutSpeed) * Time.unscaledDeltaTime);
+        renderer.material.SetColor("_MainColor", gainColor);
+        renderer.material.SetColor("_BackgroundColor", fullColor);
+        if(wheelMesh.amount.min <= 0f)
+            enabled = false;
+    }
+
+    public void Update()
+    {
+        UpdateStaminaImage(mainRingRenderer, mainRingWheelMesh, Player.CurrentStamina, Mathf.Min(Mathf.Abs(mainRingWheelMesh.amount.min - mainRingWheelMesh.amount.max) / 10f + 0.006f, 0.03f));
+        UpdateStaminaImage(outsideRingRenderer, outsideRingWheelMesh, Player.CacheMaxStamina, Mathf.Min(Mathf.Abs(outsideRingWheelMesh.amount.min - outsideRingWheelMesh.amount.max) / 10f + 0.006f, 0.03f));
+        if (mainRingWheelMesh.amount.min == 0f)
+            enabled = false;
+    }
+}

@@ -1,0 +1,36 @@
+using DG.Tweening;
+using TalneRex.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ActionPromptIcon : MonoBehaviour
+{
+    public Image image;
+    public Image stopImage;
+    public Text text;
+    public UIOnEnableTweening uiOnEnableTweening;
+
+    public RectTransform _cacheRectForm;
+    public LocalizationText _localization;
+    
+    public RectTransform CacheRectForm
+    {
+        get
+        {
+            if (_cacheRectForm == null)
+                _cacheRectForm = GetComponent<RectTransform>();
+            return _cacheRectForm;
+        }   
+    }
+
+    public void Awake()
+    {
+        _localization = text.GetComponent<LocalizationText>();
+    }
+
+    public void SetText(string inText)
+    {
+        text.text = Localization.Get(inText);
+        _localization.ID = inText;
+    }
+}

@@ -1,0 +1,28 @@
+using InControl;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class AddSpriteInputIcon : MonoBehaviour
+{
+    [Tooltip("What's the action we want to show the input")]
+    public TalneRex.ControlAction controlAction;
+    public Image targetImage;
+    [Tooltip("Enable this icon when use keyboard and mouse")]
+    public bool enableKeyboardMouse;
+    [Tooltip("Enable this icon when use controller")]
+    public bool enableController;
+
+    public InputIconManager.InputIcon _inputIcon;
+    
+    public void Start()
+    {
+        ControlAction actionName = TalneRex.ControlActionToAction[controlAction];
+        InputIconManager.instance.iconDict.Add(targetImage, new InputIconManager.MaterialIconData(
+            InputIconManager.instance.actions[actionName], enableKeyboardMouse, enableController));
+    }
+
+    public void OnDestroy()
+    {
+        InputIconManager.instance.iconDict.Remove(targetImage);
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using TPCamera;
+using AwesomeTechnologies.VegetationStudio;
+
+[RequireComponent(typeof(Camera))]
+public class InventoryCamera : MonoBehaviour {
+
+	public Camera main;
+	public Camera _inventoryCam;
+	public Frost _frost;
+	public CameraEffectsManager _cameraEffectsManager;
+	public bool _init = false;
+
+	public void Init() {
+		_inventoryCam = GetComponent<Camera>();
+		_inventoryCam.rect = main.rect;
+		_frost = Frost.inst;
+		_cameraEffectsManager = CameraEffectsManager.Inst;
+
+		_init = true;
+	}
+
+	public void LateUpdate() {
+	}
+
+	public void OnEnable() {
+	}
+
+	public void OnDisable() {
+	}
+}

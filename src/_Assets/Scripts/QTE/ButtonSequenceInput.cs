@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ButtonSequenceInput : MonoBehaviour {
+	public void Start() {
+		
+	}
+
+	public void Update() {
+		
+	}
+}
