@@ -373,7 +373,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 	
 	public void CloseFeedbackQuestion()
 	{
-		Player mainPlayer = GameManager.GetMainPlayer();
+		Player mainPlayer = Player.Instance;
 		if (mainPlayer != null)
 		{
 			PlayerMenuTree menuTree = mainPlayer.playerUITree as PlayerMenuTree;

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using AwesomeTechnologies.Billboards;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -37,7 +37,7 @@ public class DynamicLightRig : MonoBehaviour
 		
 		if (player == null)
 		{
-			player = Player.GetMainPlayer();
+			player = Player.Instance;
 		}
 	}
 

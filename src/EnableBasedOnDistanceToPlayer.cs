@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Leguar.TotalJSON;
 using TalneRex;
 using TalneRex.Input;
 using UnityEngine;

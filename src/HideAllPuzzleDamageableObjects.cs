@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using TalneRex;
 using TalneRex.Collectable;
-using TalneRex.Player;
 using UnityEngine;
 
 public class HideAllPuzzleDamageableObjects : MonoBehaviour

@@ -1,4 +1,3 @@
-using Leguar.TotalJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -126,7 +126,7 @@ public partial class RangeLogic : MonoBehaviour
     public void Awake()
     {
         _bow = GetComponent<Range>();
-        _player = GameController.instance.player;
+        _player = Player.Instance;
     }
 
     public void Reset()

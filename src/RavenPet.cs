@@ -144,8 +144,8 @@ public class RavenPet : MonoBehaviour
 
     public void Update()
     {
-        Player player = GameController.instance.player;
-        UberlightAnimator uberlightAnimator = (UberlightAnimator)player._animator;
+        Player player = Player.Instance;
+        UberlightAnimator uberlightAnimator = (UberlightAnimator)player.Animator;
         Vector3 position = player.transform.position;
         position.y = this.transform.position.y;
         switch (this._state)
@@ -200,7 +200,7 @@ public class RavenPet : MonoBehaviour
                 this._animal.Direction = this._followOffset;
                 this._totalRotateAngle += inAngleSin;
 
-                Vector3 currentDeltaPosition = player.animator.deltaPosition;
+                Vector3 currentDeltaPosition = player.Animator.deltaPosition;
                 this._animal.transform.position += currentDeltaPosition;
 
                 string debugMessage = 
@@ -272,7 +272,7 @@ public class RavenPet : MonoBehaviour
 
     public bool SpawnNearPlayer()
     {
-        Player player = GameController.instance.player;
+        Player player = Player.Instance;
         if (player == null)
         {
             return false;

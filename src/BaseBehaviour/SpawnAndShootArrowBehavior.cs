@@ -75,7 +75,7 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 
 			if (bowAnimator != null)
 			{
-				var bowAnimatorTransform = bowAnimator.GetChildTransformFromName(transformName);
+				var bowAnimatorTransform = bowAnimator.transform.FindDeepChild(transformName);
 
 				if (bowAnimatorTransform != null)
 					_bowAnimator = bowAnimatorTransform.GetComponent<Animator>();

@@ -207,7 +207,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
     }
     public void Awake()
     {
-        _player = gameObject.GetComponentInParents<Player>();
+        _player = gameObject.GetComponentInParent<Player>();
     }
     #endregion
 
@@ -353,10 +353,10 @@ public partial class GrapplingHookLogic : MonoBehaviour
             if (IsObstructionTimeBodyTag(tag))
             {
                 var go = hit.collider.transform.gameObject;
-                var rigidBody = go.GetComponentInParents<Rigidbody>();
+                var rigidBody = go.GetComponentInParent<Rigidbody>();
 
-                _hitCharacter = go.GetComponentInParents<Character>();
-                _hitRigidbody = go.GetComponentInParents<Rigidbody>();
+                _hitCharacter = go.GetComponentInParent<Character>();
+                _hitRigidbody = go.GetComponentInParent<Rigidbody>();
 
                 if (rigidBody)
                 {

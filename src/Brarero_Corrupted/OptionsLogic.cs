@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using HandyLib.Data;
 using UnityEngine;
 using RootMotion.Dynamics;
 using UnityEngine.UI;

@@ -5,7 +5,6 @@ using UnityEngine.Profiling;
 using UnityEngine.Serialization;
 using NodeCanvas.Framework;
 using Object = UnityEngine.Object;
-using HighlightPlus;
 using TalneRex;
 
 public class AreaTriggerPlayer : MonoBehaviour
@@ -220,7 +219,7 @@ public class AreaTriggerPlayer : MonoBehaviour
                     if (damageAmount > 0)
                     {
                         inMeshCollision.hitInfo.hitPoint = transform.position;
-                        Actor.SetHitInfo(ref inMeshCollision.hitInfo, inMeshCollision.Area.triggerName, string.Empty, WildernessPlayer.Inst.unit.universalID, ComplexVOTable.Inst.name, (int)damageType, ComplexVOTable.Inst.damage, true, inMeshCollision.highlight);
+                        Actor.SetHitInfo(ref inMeshCollision.hitInfo, inMeshCollision.Area.triggerName, string.Empty, Player.Instance.unit.universalID, ComplexVOTable.Inst.name, (int)damageType, ComplexVOTable.Inst.damage, true, inMeshCollision.highlight);
                     }
                 }
             }
@@ -268,16 +267,16 @@ public class AreaTriggerPlayer : MonoBehaviour
 
 				if (_damageTimer < 0)
 				{
-					if (WildernessPlayer.Inst.unit != null)
+					if (Player.Instance.unit != null)
 					{
 						if (string.IsNullOrEmpty(damageDifficulty))
 						{
-							WildernessPlayer.Inst.unit.TakeDamage(damageAmount, WildernessPlayer.Inst.unit.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
+							Player.Instance.unit.TakeDamage(damageAmount, Player.Instance.unit.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
 						}
 						else
 						{
 							float tryDamage = WorldGlobal.GetDamage(_mainCollisionArea.triggerName, damageDifficulty);
-							WildernessPlayer.Inst.unit.TakeDamage(tryDamage, WildernessPlayer.Inst.unit.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
+							Player.Instance.unit.TakeDamage(tryDamage, Player.Instance.unit.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
 						}
 
 						_damageTimer = attackTimeGap;

@@ -266,7 +266,7 @@ public class AttractProjectile : MonoBehaviour
         if (_ignoreAllCollisionCurrentTime < _ignoreAllCollisionTime)
             return;
 
-        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>() ?? WildernessPlayer.Inst.playerHazardCheck;
+        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>() ?? Player.Instance.playerHazardCheck;
 
         if (hitLayers == (hitLayers | (1 << inOther.gameObject.layer)) || (phc != null && hitLayers == (hitLayers | (1 << phc.PlayerLayer))))
         {
@@ -283,7 +283,7 @@ public class AttractProjectile : MonoBehaviour
         if (!enabled || _ignoreAllCollisionCurrentTime < _ignoreAllCollisionTime)
             return;
 
-        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>() ?? WildernessPlayer.Inst.playerHazardCheck;
+        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>() ?? Player.Instance.playerHazardCheck;
 
         if (hitLayers == (hitLayers | (1 << inOther.gameObject.layer)) || (phc != null && hitLayers == (hitLayers | (1 << phc.PlayerLayer))))
         {

@@ -124,12 +124,12 @@ public class AutoStompPush : TriggerParent
         if(camController)
             TPCameraController.ApplyController(camController);
 
-        WildernessPlayer.Inst.dragonFoot.health.SetLevel(0);
+        Player.Instance.dragonFoot.health.SetLevel(0);
 
-        for (int i = 0; i < WildernessPlayer.Inst.dragonFoot.spawnedParticles.Count; i++)
-            Destroy(WildernessPlayer.Inst.dragonFoot.spawnedParticles[i]);
+        for (int i = 0; i < Player.Instance.dragonFoot.spawnedParticles.Count; i++)
+            Destroy(Player.Instance.dragonFoot.spawnedParticles[i]);
         
-        WildernessPlayer.Inst.dragonFoot.spawnedParticles.Clear();
+        Player.Instance.dragonFoot.spawnedParticles.Clear();
 
         TriggerPush.Apply(this, _hitInfos, forceScale * m_TriggerPush.m_ForceScale);
     }
@@ -155,15 +155,15 @@ public class AutoStompPush : TriggerParent
     {
         m_TriggerPush.m_ForceScale = 1;
 
-        if (!WildernessPlayer.Inst.playerMove.ground)
+        if (!Player.Instance.playerMove.ground)
         {
-            if (m_highest < WildernessPlayer.Inst.transform.position.y)
-                m_highest = WildernessPlayer.Inst.transform.position.y;
+            if (m_highest < Player.Instance.transform.position.y)
+                m_highest = Player.Instance.transform.position.y;
 
             if (m_onGround)
             {
                 {                    
-                    float height = m_highest - WildernessPlayer.Inst.transform.position.y;
+                    float height = m_highest - Player.Instance.transform.position.y;
                     
                     if (height >= m_MinHeight)
                     {
@@ -181,7 +181,7 @@ public class AutoStompPush : TriggerParent
         }
         else
         {
-            m_highest = WildernessPlayer.Inst.transform.position.y;
+            m_highest = Player.Instance.transform.position.y;
             m_onGround = true;
         }
     }

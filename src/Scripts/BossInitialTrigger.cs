@@ -54,7 +54,7 @@ public class BossInitialTrigger : MonoBehaviour
                     _animator = gameObject.GetComponent<Animator>();
 
                 if (_animator == null)
-                    _animator = WildernessPlayer.Inst.playerSkin.bossInit;
+                    _animator = Player.Instance.playerSkin.bossInit;
 				
                 AnimancerWrapper aw = _animator.GetComponent<AnimancerWrapper>();
                 if (aw != null)
@@ -84,7 +84,7 @@ public class BossInitialTrigger : MonoBehaviour
     {
         yield return new WaitForSeconds(lockOnDelay);
 
-        WildernessPlayer.Inst.unit.fsmOwner.SetValue(timedLockOnCamera.lockOnTargetBlackboardValue, timedLockOnCamera.lockOnTargetInit);
+        Player.Instance.unit.fsmOwner.SetValue(timedLockOnCamera.lockOnTargetBlackboardValue, timedLockOnCamera.lockOnTargetInit);
         TPCameraController.ApplyController(timedLockOnCamera);
         WorldGlobal.FindGlobalStatic<LockOnController>().LockOn(null);
 

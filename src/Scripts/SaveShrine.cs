@@ -61,14 +61,14 @@ public class SaveShrine :  MonoBehaviour, IInteractable
     public void InternalFinish()
     {
         IsInteracted = false;
-        GameManager.Player.State.Rigidbody.isKinematic = false;
-        GameManager.Player.Gandalf.godMode = _originalGodMode;
+        Player.Instance.state.Rigidbody.isKinematic = false;
+        Player.Instance.isGod = _originalGodMode;
         
         // Since were getting the player's position after going up the sequence, we can't lerp it.
-        GameManager.Player.transform.position = glowMatFade.transform.position + glowMatFade.transform.up * .5f;
+        Player.Instance.transform.position = glowMatFade.transform.position + glowMatFade.transform.up * .5f;
         
-        if( GameManager.Player.interactable == this )
-            GameManager.Player.interactable = null;
+        if( Player.Instance.interactable == this )
+            Player.Instance.interactable = null;
     }
 
 
@@ -99,17 +99,17 @@ public class SaveShrine :  MonoBehaviour, IInteractable
     {
         _player = inActivator;
         
-        GameManager.Player.State.StartInteraction();
-        GameManager.Player.interactable = this;
-        GameManager.Player.State.Rigidbody.isKinematic = true;
-        GameManager.Player.State.Rigidbody.velocity = Vector3.zero;
-        _originalGodMode = GameManager.Player.Gandalf.godMode;
-        GameManager.Player.Gandalf.godMode = true;
-        GameManager.Player.State.Stamina.staminaDisabled = GameManager.Player.State.Stamina.ReachedRollCost;
+        Player.Instance.state.StartInteraction();
+        Player.Instance.interactable = this;
+        Player.Instance.state.Rigidbody.isKinematic = true;
+        Player.Instance.state.Rigidbody.velocity = Vector3.zero;
+        _originalGodMode = Player.Instance.isGod;
+        Player.Instance.isGod = true;
+        Player.Instance.state.Stamina.staminaDisabled = Player.Instance.state.Stamina.ReachedRollCost;
         
         StartCoroutine(CheckForFinish());
         
-        GameManager.Player.Spawn = playerSpawn;
+        Player.Instance.Spawn = playerSpawn;
         GameManager.Save.Save(0, true);
 
         return true;
@@ -120,7 +120,7 @@ public class SaveShrine :  MonoBehaviour, IInteractable
         var player = _player;
         yield return null;
         yield return null;
-        player.State.enabled = true;
-        player.State.StateCallback = InternalFinish;
+        player.state.enabled = true;
+        player.state.StateCallback = InternalFinish;
     }
 }

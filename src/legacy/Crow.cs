@@ -1,6 +1,3 @@
-using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tasks;
-using MBTasks;
 using TalneRex.Agent.AI;
 using TalneRex.Manager;
 using TalneRex.Sound;

@@ -103,7 +103,6 @@ namespace UnityEngine.AddressableAssets
         public AsyncOperationHandle OperationHandle => m_Handle;
         public virtual Object Asset => m_Handle.IsValid() ? m_Handle.Result as Object : null;
         public bool IsValid() => m_Handle.IsValid();
-        public bool IsDone => m_Handle.IsDone;
 
         public virtual AsyncOperationHandle<TObject> LoadAssetAsync<TObject>()
         {
@@ -115,6 +114,5 @@ namespace UnityEngine.AddressableAssets
         public virtual AsyncOperationHandle<GameObject> InstantiateAsync(Transform parent = null, bool instantiateInWorldSpace = false) => Addressables.InstantiateAsync(this, parent, instantiateInWorldSpace);
         public virtual void ReleaseAsset() { if (m_Handle.IsValid()) Addressables.Release(m_Handle); m_Handle = default; }
         public virtual void ReleaseInstance(GameObject obj) => Addressables.ReleaseInstance(obj);
-        public override string ToString() => "[" + m_AssetGUID + "]";
     }
 }

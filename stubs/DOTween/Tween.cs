@@ -18,7 +18,8 @@ namespace DG.Tweening
         internal int loops = 1;
         internal Ease ease = Ease.OutQuad;
         internal LoopType loopType;
-        internal bool unscaled, autoKill = true, playing = true, active = true, started, complete;
+        internal bool unscaled, autoKill = true, playing = true, started, complete;
+        public bool active { get; internal set; } = true;
         internal Sequence parent;
 
         internal float FullDuration => loops < 0 ? float.PositiveInfinity : duration * loops;

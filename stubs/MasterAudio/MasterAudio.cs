@@ -9,6 +9,14 @@ namespace DarkTonic.MasterAudio
     {
         public bool SoundPlayed, SoundScheduled;
         public SoundGroupVariation ActingVariation;
+
+        // Shortcuts the game calls on a result.
+        public Transform transform => ActingVariation != null ? ActingVariation.transform : null;
+        public bool HasSound => ActingVariation != null && (SoundPlayed || SoundScheduled);
+        public bool IsPlaying => ActingVariation != null && ActingVariation.IsPlaying;
+        public int VoiceCount => IsPlaying ? 1 : 0;
+        public float cachedClipLength => ActingVariation != null ? ActingVariation.ClipLength : 0;
+        public void StopSound() { if (ActingVariation != null) ActingVariation.Stop(); }
     }
 
     // Stand-in only: what MasterAudio.PlaySound(PlaySoundParams) takes (the game's NodeCanvas action fills it).
@@ -62,6 +70,7 @@ namespace DarkTonic.MasterAudio
         // ---- stand-in only: the scene's setup of groups ----
         public static MasterAudioGroup AddSoundGroup(string name, float clipLength, int voices = 1, string busName = null, bool loop = false)
         {
+            if (groups.TryGetValue(name, out var old) && old != null) DestroyImmediate(old.gameObject);
             var go = new GameObject(name);
             go.transform.SetParent(Instance.transform, false);
             var g = go.AddComponent<MasterAudioGroup>();
@@ -71,6 +80,7 @@ namespace DarkTonic.MasterAudio
                 var v = new GameObject(name + (voices > 1 ? (i + 1).ToString() : "")).AddComponent<SoundGroupVariation>();
                 v.transform.SetParent(go.transform, false);
                 v.ParentGroup = g;
+                v.VarAudio.clip = AudioClip.Create(name, clipLength);
                 g.variations.Add(v);
             }
             groups[name] = g;
@@ -103,6 +113,13 @@ namespace DarkTonic.MasterAudio
 
         public static PlaySoundResult PlaySound(string sType, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
             => Play(sType, volumePercentage, pitch, delaySoundTime, variationName, null, null, false);
+        // The game's form: at a transform, optionally looping.
+        public static PlaySoundResult PlaySound(string sType, Transform sourceTrans, float? pitch, float delaySoundTime, string variationName, bool loop)
+        {
+            var r = Play(sType, 1, pitch, delaySoundTime, variationName, sourceTrans, null, false);
+            if (r.ActingVariation != null) r.ActingVariation.VarAudio.loop = loop;
+            return r;
+        }
         public static PlaySoundResult PlaySound(PlaySoundParams p)
             => Play(p.soundType, p.volumePercentage, p.pitch, p.delaySoundTime, p.variationName, p.sourceTrans, p.spawnPos, false);
         public static bool PlaySoundAndForget(string sType, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
@@ -259,19 +276,29 @@ namespace DarkTonic.MasterAudio
         public bool IsPlaying { get; private set; }
         internal Transform source;
         internal float elapsed, delayLeft, volumePercentage = 1, fade = 1, pitch = 1;
+        internal bool follow;
+        internal Vector3? position;
         AudioSource audio;
 
         public AudioSource VarAudio => audio != null ? audio : (audio = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>());
         public AudioSource VarAudioSource => VarAudio;
         public string VariationName => name;
         public Transform VariationTransform => transform;
+        public AudioSource ActingClip => VarAudio;
+        public float CurrentTime => elapsed;
+        public float ClipLength => VarAudio.clip != null ? VarAudio.clip.length : ParentGroup.clipLength;
+        public float MixerVolume { get; set; } // dB
 
-        internal void Begin(float volume, float pitchValue, float delay, Transform src, Vector3? pos, bool follow)
+        public void Play() => Begin(volumePercentage, pitch, 0, source, position, follow);
+        public void PlaySound() => Play();
+        public void StopVariation(float fadeTime = 0) { if (fadeTime > 0) FadeOutNow(fadeTime); else Stop(); }
+
+        internal void Begin(float volume, float pitchValue, float delay, Transform src, Vector3? pos, bool doFollow)
         {
-            volumePercentage = volume; pitch = pitchValue; delayLeft = delay; source = src;
+            volumePercentage = volume; pitch = pitchValue; delayLeft = delay; source = src; follow = doFollow; position = pos;
             elapsed = 0; fade = 1; IsPlaying = true;
             MasterAudio.fades.RemoveAll(f => f.key == (object)this);
-            ObjectToFollow = follow ? src : null;
+            ObjectToFollow = doFollow ? src : null;
             if (src != null) transform.position = src.position;
             else if (pos.HasValue) transform.position = pos.Value;
             ApplyVolume();
@@ -290,13 +317,13 @@ namespace DarkTonic.MasterAudio
             }
             elapsed += dt * Math.Abs(pitch);
             ApplyVolume();
-            if (!ParentGroup.loop && elapsed >= ParentGroup.clipLength) Stop();
+            if (!VarAudio.loop && elapsed >= ClipLength) Stop();
         }
 
         void ApplyVolume()
         {
             var g = ParentGroup;
-            VarAudio.volume = g.isMuted ? 0 : volumePercentage * fade * g.groupMasterVolume * MasterAudio.BusVolume(g.busName) * MasterAudio.MasterLevel;
+            VarAudio.volume = g.isMuted ? 0 : volumePercentage * fade * g.groupMasterVolume * MasterAudio.BusVolume(g.busName) * MasterAudio.MasterLevel * Mathf.Pow(10, MixerVolume / 20);
             VarAudio.pitch = pitch;
             VarAudio.panStereo = g.panStereo;
         }
@@ -306,7 +333,7 @@ namespace DarkTonic.MasterAudio
         public void Stop()
         {
             if (!IsPlaying) return;
-            IsPlaying = false; ObjectToFollow = null; source = null;
+            IsPlaying = false; ObjectToFollow = null;
             MasterAudio.fades.RemoveAll(f => f.key == (object)this);
             VarAudio.Stop();
         }

@@ -86,6 +86,15 @@ namespace DarkTonic.MasterAudio
             PlaySong(0);
         }
 
+        public void ChangePlaylistByName(string playlistName, bool playFirstClip = true)
+        {
+            var p = MasterAudio.FindPlaylist(playlistName);
+            if (p == null) { Debug.LogWarning("Could not find Playlist '" + playlistName + "'."); return; }
+            CurrentPlaylist = p;
+            if (playFirstClip) PlaySong(0); else StopPlaylist();
+        }
+        public void ChangePlaylistVolume(float newVolume) => Volume = newVolume;
+
         void PlaySong(int index)
         {
             if (CurrentPlaylist == null || CurrentPlaylist.MusicSettings.Count == 0) { StopPlaylist(); return; }

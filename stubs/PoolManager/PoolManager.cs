@@ -61,6 +61,8 @@ namespace PathologicalGames
         public List<Transform> despawnedItems => despawned;
         public int totalCount => spawned.Count + despawned.Count;
 
+        public static bool IsValidSpawn(SpawnPool pool, Transform instance) => pool != null && pool.IsSpawned(instance);
+
         internal Transform Take()
         {
             despawned.RemoveAll(t => t == null);
@@ -173,6 +175,17 @@ namespace PathologicalGames
         {
             foreach (var pp in prefabPools)
                 foreach (var t in pp.spawned.ToArray()) Despawn(t);
+        }
+
+        // The game's names: despawn everything, then destroy the despawned instances.
+        public void CacheDespawnAll() => DespawnAll();
+        public void Clean()
+        {
+            foreach (var pp in prefabPools)
+            {
+                foreach (var t in pp.despawned) if (t != null) Destroy(t.gameObject);
+                pp.despawned.Clear();
+            }
         }
 
         // OnSpawned/OnDespawned reach the instance and its children, with the pool where the receiver takes it.

@@ -9,6 +9,9 @@ namespace Game.Tests
     // Every test starts on a clean stand-in engine: the engine's state is static, as Unity's is.
     public abstract class EngineTest : IDisposable
     {
+        static EngineTest() => Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
+            System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
+
         protected EngineTest() => EngineLoop.Reset();
         public void Dispose() => EngineLoop.Reset();
 

@@ -5,7 +5,6 @@ using TalneRex.Manager.GameEvent;
 using TalneRex.Data;
 using TPCamera;
 using UnityEngine.EventSystems;
-using AwesomeTechnologies.VegetationStudioPro;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
 using TalneRex;

@@ -8,7 +8,6 @@ using System.Linq;
 using TalneRex.Data;
 using TPCamera;
 using UnityEngine.EventSystems;
-using AwesomeTechnologies.VegetationStudioPro;
 using System;
 using UnityEngine.AI;
 using UnityEngine.Rendering;

@@ -6,7 +6,6 @@ using TalneRex.Manager.GameEvent;
 using System.Collections.Generic;
 using TalneRex.Data;
 using UnityEngine.EventSystems;
-using AwesomeTechnologies.VegetationStudioPro;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
 using TalneRex;

@@ -1,4 +1,3 @@
-using AwesomeTechnologies.Vegetation.PersistentStorage;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using MEC;
@@ -6,7 +5,6 @@ using TalneRex;
 using TalneRex.Utility;
 using PathologicalGames;
 using PoolNames;
-using Unity.Linq;
 using UnityEngine;
 
 /// <summary>

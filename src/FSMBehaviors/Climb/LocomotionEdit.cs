@@ -1,5 +1,4 @@
 using DarkTonic.MasterAudio;
-using MoreMountains.NiceVibrations;
 using UnityEngine;
 
 public class Locomotion : FSMBehavior

@@ -1,11 +1,8 @@
 using System;
-using AmazingAssets.TerrainToMesh;
 using DarkTonic.MasterAudio;
-using MoreMountains.NiceVibrations;
 using TalneRex.Manager;
 using UnityEngine;
 using UnityEngine.UI;
-using VectorCollection.Extension;
 
 public class PendulumBehavior : FSMBehavior
 {
@@ -160,7 +157,7 @@ public class PendulumBehavior : FSMBehavior
         _player.m_totalTimeSpentOtherThanClimbing += Time.time - _player.m_climbingTimeStart;
         _player.m_climbingTimeStart = Time.time;
         _player.m_pendulumTimes++;
-        _player.animator.SetInteger( _player.m_parameterHolder.dynamicJumpIndexParam, 0 );
+        _player.m_animator.SetInteger( _player.m_parameterHolder.dynamicJumpIndexParam, 0 );
 
         if ( _player.m_showTutorialPrompts )
         {
@@ -192,12 +189,12 @@ public class PendulumBehavior : FSMBehavior
         {
             _tryUseFootCache = true;
             _handMovePauseTime = _player.m_parameterHolder.pauseTimeHand;
-            _player.animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, 0 );
+            _player.m_animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, 0 );
             _player.SwitchPauseState( PauseState.PullingOut );
         }
         else
         {
-            _player.animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, 1 );
+            _player.m_animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, 1 );
         }
 
         _player.m_currentRightHandOffset.y = 0;
@@ -241,7 +238,7 @@ public class PendulumBehavior : FSMBehavior
 
             if ( !_player.m_useCache && _player.m_timeInThisState == 0.0f )
             {
-                _player.m_soundComponent.PlayClimbSlipSound( GetFootPosition() );
+                _player.soundComponent.PlayClimbSlipSound( GetFootPosition() );
             }
 
             _player.m_animator.SetFloat(
@@ -259,7 +256,7 @@ public class PendulumBehavior : FSMBehavior
 
             if ( _player.m_grabHoldStaminaRecoverer.currentStamina <= 0.1f )
             {
-                _player.animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, -3 );
+                _player.m_animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, -3 );
             }
 
             if ( _player.m_tutorialPromptProperties.PromptProgress
@@ -290,7 +287,7 @@ public class PendulumBehavior : FSMBehavior
 
             if ( CataclysmMain.ActionButtonDown( PlayerAction.Jump ) )
             {
-                _player.animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, -6 );
+                _player.m_animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, -6 );
                 return;
             }
 
@@ -301,7 +298,7 @@ public class PendulumBehavior : FSMBehavior
 
     public void StopPendulum()
     {
-        _player.animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, 0 );
+        _player.m_animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, 0 );
         
         _inGameHUD.SceneCaptureHolder().InWorldSpaceParameters = false;
         _inGameHUD.visibilityTimer = 1.0f;

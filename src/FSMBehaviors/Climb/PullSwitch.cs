@@ -1,6 +1,5 @@
 using System;
 using DarkTonic.MasterAudio;
-using MoreMountains.NiceVibrations;
 using UnityEngine;
 
 public class PullSwitchBehavior : FSMBehavior

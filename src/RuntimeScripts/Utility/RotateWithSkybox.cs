@@ -7,7 +7,7 @@ namespace TalneRex.Utility
     {
         public bool invert;
         public Transform sunMoonRiseSetXRotation;
-        public AzureSky_Controller.AzureSky_Controller skyController;
+        public AzureSky_Controller skyController;
         public AnimationCurve minMaxXRotation;
 
         public Material _skyboxMaterial;

@@ -65,14 +65,14 @@ namespace TalneRex.Camera
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Awake()
 		{
-			_player = App.Get<PlayerController>().ActiveCharacter as Player;
+			_player = Player.Instance;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AssignTarget(Transform target)
 		{
 			targetTransform = target;
-			_player = App.Get<PlayerController>().ActiveCharacter as Player;
+			_player = Player.Instance;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

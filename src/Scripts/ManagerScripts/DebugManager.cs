@@ -1,4 +1,3 @@
-using Kingmaker.Utility;
 using TalneRex.Data;
 using TalneRex.Manager;
 using System;
@@ -6,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using TPCamera;
 using UnityEngine;
-using VideoRecording;
 
 public class DebugManager : AbstractGameManager
 {

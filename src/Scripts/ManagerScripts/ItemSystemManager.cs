@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using VectorExtension;
 
 public class ItemSystemManager : AbstractGameManager
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using AwesomeTechnologies.TouchReactSystemPro;
 using InControl;
 using TalneRex.Data;
 using TalneRex.Manager;
@@ -873,7 +872,7 @@ public class GameMain : MonoBehaviour
         }
         if(_bestSpawn != null)
         {
-            var _player = FindObjectOfType<TalneRex.Player>();
+            var _player = FindObjectOfType<Player>();
             var _side = _player.launchOrientation.right;
             _player.mirrorDetector.TryEnterSide(_bestSpawn.GetComponentInParent<TalneRex.World.MirrorLightBridge>(), _side);
             var _bestPos = _bestSpawn.transform.position;

@@ -122,7 +122,7 @@ public class WaterTrigger : MonoBehaviour
         if (col.transform == transform)
             return;
         
-        if (Global.Player.transform == col.transform || Player.Local.character.characterController.transform == col.transform)
+        if (Player.Instance.transform == col.transform || Player.Local.character.characterController.transform == col.transform)
         {
             _lastPosition = Player.Local.transform.position;
 
@@ -305,7 +305,7 @@ public class WaterTrigger : MonoBehaviour
 
     public void OnTriggerExit(Collider col)
     {
-        if (Global.Player.transform == col.transform || Player.Local.character.characterController.transform == col.transform)
+        if (Player.Instance.transform == col.transform || Player.Local.character.characterController.transform == col.transform)
         {
             Player triggeredPlayer = Player.Local;
             if (triggeredPlayer == null)
@@ -338,7 +338,7 @@ public class WaterTrigger : MonoBehaviour
             }
 
             if (GameMaster.Instance != null)
-                EventManager.Instance.PostEvent("Player/Exit_water", EventAction.PlaySound, null, Global.Player.gameObject);
+                EventManager.Instance.PostEvent("Player/Exit_water", EventAction.PlaySound, null, Player.Instance.gameObject);
         }
         else
         {

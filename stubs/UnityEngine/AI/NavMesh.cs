@@ -102,27 +102,21 @@ namespace UnityEngine.AI
         public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public bool autoBraking { get; set; } = true;
-        public bool autoRepath { get; set; } = true;
-        public bool autoTraverseOffMeshLink { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
-        public bool updateUpAxis { get; set; } = true;
         public bool isStopped { get; set; }
         public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public int areaMask { get; set; } = NavMesh.AllAreas;
-        public int agentTypeID { get; set; }
         public int avoidancePriority { get; set; } = 50;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public bool isOnNavMesh => isActiveAndEnabled;
         public bool isOnOffMeshLink => false;
         public OffMeshLinkData currentOffMeshLinkData => default;
-        public OffMeshLinkData nextOffMeshLinkData => default;
         public bool pathPending => false;
         public bool hasPath => m_Path.status == NavMeshPathStatus.PathComplete;
         public NavMeshPathStatus pathStatus => m_Path.status;
-        public bool isPathStale => false;
         public NavMeshPath path { get => m_Path; set { m_Path = value; if (value.m_Corners.Length > 0) m_Destination = value.m_Corners[value.m_Corners.Length - 1]; } }
 
         Vector3 Sim => m_HasSim && !updatePosition ? m_Sim : transform.position;
@@ -139,13 +133,10 @@ namespace UnityEngine.AI
             return NavMesh.CalculatePath(Sim, target, areaMask, m_Path);
         }
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) => NavMesh.CalculatePath(Sim, targetPosition, areaMask, path);
-        public bool SetPath(NavMeshPath path) { this.path = path; return path.status != NavMeshPathStatus.PathInvalid; }
         public void ResetPath() { m_Path.ClearCorners(); m_Velocity = Vector3.zero; }
         public bool Warp(Vector3 newPosition) { m_Sim = newPosition; m_HasSim = true; transform.position = newPosition; ResetPath(); return true; }
         public void Move(Vector3 offset) => nextPosition = Sim + offset;
         public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) => NavMesh.Raycast(Sim, targetPosition, out hit, areaMask);
-        public bool SamplePathPosition(int areaMask, float maxDistance, out NavMeshHit hit) => NavMesh.SamplePosition(Sim, out hit, maxDistance, areaMask);
-        public void CompleteOffMeshLink() { }
 
         // Each frame: straight toward the destination at speed, stopping within stoppingDistance; turns toward it at angularSpeed.
         static void UpdateAll()

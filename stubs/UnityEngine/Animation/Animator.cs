@@ -111,6 +111,9 @@ namespace UnityEngine
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => P(id, AnimatorControllerParameterType.Trigger).v = 0;
 
+        public AnimatorControllerParameter[] parameters => _ctrl?.parameters.ToArray() ?? new AnimatorControllerParameter[0];
+        public int parameterCount => _ctrl?.parameters.Count ?? 0;
+
         // ---- layers and states ----
         public int layerCount => R.layers.Length;
         public string GetLayerName(int layer) => L(layer)?.def.name;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     // Stand-in only API for building a controller in code:
     //   var c = new RuntimeAnimatorController();
-    //   c.AddLayer("Base Layer").AddState(0, "Idle", 1f, true).AddState(0, "Jump", 0.5f, false, "Air", new MyBehaviour())
+    //   c.AddLayer("Base Layer").AddState(0, "Idle", 1f, true).AddState(0, "Jump", 0.5f, false, "Air", ScriptableObject.CreateInstance<MyBehaviour>())
     //    .AddParameter("Jump", AnimatorControllerParameterType.Trigger)
     //    .AddTransition(0, "Idle", "Jump", "Jump").AddTransition(0, "Jump", "Idle", exitTime: 1f);
     // State names may carry a sub-state-machine path ("Climb.Start"); AddStateMachine(layer, "Climb", behaviours) gives that

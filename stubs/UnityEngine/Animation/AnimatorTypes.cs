@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: AnimatorStateInfo, AnimatorTransitionInfo, AnimatorClipInfo, AnimatorControllerParameter and the animator enums.
+// Stand-in for UnityEngine: AnimatorStateInfo, AnimatorTransitionInfo, AnimatorControllerParameter and the animator enums.
 namespace UnityEngine
 {
     public struct AnimatorStateInfo
@@ -28,13 +28,6 @@ namespace UnityEngine
         public float normalizedTime => _time;
         public float normalizedTransitionTime => _time;   // the game reads this name too
         public bool anyState => _any;
-    }
-
-    public struct AnimatorClipInfo
-    {
-        internal AnimationClip _clip; internal float _weight;
-        public AnimationClip clip => _clip;
-        public float weight => _weight;
     }
 
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }

@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
     public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
-    public enum AudioSourceCurveType { CustomRolloff, SpatialBlend, ReverbZoneMix, Spread }
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
     public sealed class AudioClip : Object
     {
@@ -16,9 +14,6 @@ namespace UnityEngine
         public int channels { get; private set; } = 1;
         public int frequency { get; private set; } = 44100;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-        public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
@@ -48,33 +43,25 @@ namespace UnityEngine
         public AudioMixerGroup outputAudioMixerGroup;
         public float volume = 1f, pitch = 1f, spatialBlend, panStereo, spread, dopplerLevel = 1f, reverbZoneMix = 1f;
         public float minDistance = 1f, maxDistance = 500f;
-        public bool loop, mute, playOnAwake = true, bypassEffects, bypassListenerEffects, bypassReverbZones, ignoreListenerPause, ignoreListenerVolume, spatialize;
+        public bool loop, mute, playOnAwake = true, bypassEffects, ignoreListenerPause, ignoreListenerVolume;
         public int priority = 128;
         public AudioRolloffMode rolloffMode;
         public AudioVelocityUpdateMode velocityUpdateMode;
-        AnimationCurve[] curves = new AnimationCurve[4];
 
         float m_time, delay;
         bool playing, paused;
         readonly List<float> oneShots = new List<float>();
 
         public float time { get => m_time; set => m_time = clip != null ? Mathf.Clamp(value, 0f, clip.length) : 0f; }
-        public int timeSamples { get => clip != null ? (int)(m_time * clip.frequency) : 0; set => time = clip != null && clip.frequency > 0 ? (float)value / clip.frequency : 0f; }
         public bool isPlaying => (playing && !paused) || oneShots.Count > 0;
-        public bool isVirtual => false;
 
         public void Play() { if (clip == null) return; playing = true; paused = false; delay = 0f; m_time = 0f; }
-        public void Play(ulong delaySamples) => PlayDelayed(clip != null && clip.frequency > 0 ? (float)delaySamples / clip.frequency : 0f);
         public void PlayDelayed(float delay) { Play(); this.delay = Math.Max(0f, delay); }
-        public void PlayScheduled(double time) => PlayDelayed((float)(time - AudioSettings.dspTime));
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null && clip.length > 0f) oneShots.Add(clip.length); }
         public void Stop() { playing = paused = false; m_time = 0f; delay = 0f; oneShots.Clear(); }
         public void Pause() { if (playing) paused = true; }
         public void UnPause() => paused = false;
-
-        public void SetCustomCurve(AudioSourceCurveType type, AnimationCurve curve) => curves[(int)type] = curve;
-        public AnimationCurve GetCustomCurve(AudioSourceCurveType type) => curves[(int)type];
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => PlayClipAtPoint(clip, position, 1f);
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
@@ -111,11 +98,5 @@ namespace UnityEngine
             if (loop && len > 0f) m_time %= len;
             else { playing = false; m_time = 0f; }
         }
-    }
-
-    public static class AudioSettings
-    {
-        public static double dspTime => Time.unscaledTimeAsDouble;
-        public static int outputSampleRate { get; set; } = 48000;
     }
 }

@@ -81,8 +81,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in GameObject.All.ToArray()) if (!g.destroyed && g.transform.parentT == null) Object.DestroyNow(g);
-            foreach (var o in Object.Live.Values.ToArray()) o.MarkDestroyed();
-            Object.Live.Clear(); Object.PendingDestroy.Clear();
+            foreach (var o in Object.Live.Values.ToArray()) if (o is Component || o is GameObject || o is ScriptableObject) o.MarkDestroyed();
+            Object.PendingDestroy.Clear();
             GameObject.All.Clear(); Component.All.Clear();
             Coroutines.Running.Clear(); Coroutines.FixedSteps = 0; Coroutines.InEndOfFrame = false;
             MonoBehaviour.Invokes.Clear();

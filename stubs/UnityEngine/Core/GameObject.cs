@@ -276,42 +276,43 @@ namespace UnityEngine
     // Finds and calls engine messages by name on any component or ScriptableObject, at any access level.
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string, int), MethodInfo> Cache = new Dictionary<(Type, string, int), MethodInfo>();
+        internal sealed class Msg { public MethodInfo m; public Type[] ps; }
+        static readonly Dictionary<(Type, string, int), Msg> Cache = new Dictionary<(Type, string, int), Msg>();
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static MethodInfo Find(Type type, string name, int maxArgs)
+        internal static MethodInfo Find(Type type, string name, int maxArgs) => Lookup(type, name, maxArgs)?.m;
+        static Msg Lookup(Type type, string name, int maxArgs)
         {
             var key = (type, name, maxArgs);
-            if (Cache.TryGetValue(key, out var m)) return m;
+            if (Cache.TryGetValue(key, out var found)) return found;
+            MethodInfo m = null;
             for (var t = type; m == null && t != null && t != typeof(Object); t = t.BaseType)
                 foreach (var mi in t.GetMethods(Flags))
                     if (mi.Name == name && !mi.IsGenericMethodDefinition && mi.GetParameters().Length <= maxArgs && (m == null || mi.GetParameters().Length > m.GetParameters().Length)) m = mi;
-            return Cache[key] = m;
+            return Cache[key] = m == null ? null : new Msg { m = m, ps = m.GetParameters().Select(p => p.ParameterType).ToArray() };
         }
-        internal static bool Has(Type type, string name, int maxArgs = 0) => Find(type, name, maxArgs) != null;
+        internal static bool Has(Type type, string name, int maxArgs = 0) => Lookup(type, name, maxArgs) != null;
 
         internal static bool Send(Object target, string name, params object[] args)
         {
-            var m = Find(target.GetType(), name, args.Length);
-            if (m == null) return false;
-            var ps = m.GetParameters();
-            var pass = ps.Length == args.Length ? args : args.Take(ps.Length).ToArray();
-            for (int i = 0; i < ps.Length; i++) if (pass[i] != null && !ps[i].ParameterType.IsInstanceOfType(pass[i])) return false;
-            Invoke(target, m, pass);
+            var msg = Lookup(target.GetType(), name, args.Length);
+            if (msg == null) return false;
+            var pass = msg.ps.Length == args.Length ? args : args.Take(msg.ps.Length).ToArray();
+            for (int i = 0; i < msg.ps.Length; i++) if (pass[i] != null && !msg.ps[i].IsInstanceOfType(pass[i])) return false;
+            Invoke(target, msg.m, pass);
             return true;
         }
         internal static void SendValue(Object target, string name, object value)
         {
-            var m = Find(target.GetType(), name, 1);
-            if (m == null) return;
-            var ps = m.GetParameters();
+            var msg = Lookup(target.GetType(), name, 1);
+            if (msg == null) return;
             object arg = value;
-            if (ps.Length == 1 && value != null && !ps[0].ParameterType.IsInstanceOfType(value))
+            if (msg.ps.Length == 1 && value != null && !msg.ps[0].IsInstanceOfType(value))
             {
-                try { arg = Convert.ChangeType(value, ps[0].ParameterType); }
+                try { arg = Convert.ChangeType(value, msg.ps[0]); }
                 catch { Debug.LogError("Failed to call function " + name + " of class " + target.GetType().Name + ": wrong parameter type"); return; }
             }
-            Invoke(target, m, ps.Length == 0 ? Array.Empty<object>() : new[] { arg ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) });
+            Invoke(target, msg.m, msg.ps.Length == 0 ? Array.Empty<object>() : new[] { arg ?? (msg.ps[0].IsValueType ? Activator.CreateInstance(msg.ps[0]) : null) });
         }
         internal static object Invoke(Object target, MethodInfo m, object[] args, bool startCoroutine = true)
         {

@@ -28,7 +28,7 @@ namespace UnityEngine
         {
             if (go == null || !go.activeInHierarchy || destroyed)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
             if (routine == null) throw new NullReferenceException("routine is null");

@@ -17,7 +17,8 @@ namespace UnityEngine
         internal bool destroyed;
         internal string m_name = "";
 
-        public Object() { id = ++nextId; Live[id] = this; }
+        public Object() => Register();
+        internal void Register() { id = ++nextId; Live[id] = this; }
 
         public string name
         {
@@ -167,6 +168,7 @@ namespace UnityEngine
         internal static Object CloneLoose(Object src)
         {
             var copy = (Object)New(src.GetType());
+            if (copy.id == 0) copy.Register();
             var seen = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             foreach (var f in Fields(src.GetType())) f.SetValue(copy, Copy(f.GetValue(src), seen, 0, null));
             copy.hideFlags = src.hideFlags;
@@ -184,6 +186,7 @@ namespace UnityEngine
             {
                 if (c is Transform || c.destroyed) continue;
                 var nc = (Component)New(c.GetType());
+                if (nc.id == 0) nc.Register();
                 nc.go = go; go.components.Add(nc); Component.All.Add(nc);
                 if (c is Behaviour b) ((Behaviour)nc).enabledField = b.enabledField;
                 nc.hideFlags = c.hideFlags;

@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 
 namespace UnityEngine
@@ -16,33 +15,32 @@ namespace UnityEngine
     // Kept in memory; Save (and quitting) writes PlayerPrefs.json under Application.persistentDataPath.
     public static class PlayerPrefs
     {
-        static Dictionary<string, JsonNode> values;
+        static Dictionary<string, object> values;
         static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-        static Dictionary<string, JsonNode> Values
+        sealed class FileData { public Dictionary<string, int> ints { get; set; } = new(); public Dictionary<string, float> floats { get; set; } = new(); public Dictionary<string, string> strings { get; set; } = new(); }
+        static Dictionary<string, object> Values
         {
             get
             {
                 if (values != null) return values;
-                values = new Dictionary<string, JsonNode>();
+                values = new Dictionary<string, object>();
                 try
                 {
-                    if (File.Exists(FilePath) && JsonNode.Parse(File.ReadAllText(FilePath)) is JsonObject o)
-                        foreach (var kv in o) values[kv.Key] = kv.Value?.DeepClone();
+                    if (!File.Exists(FilePath)) return values;
+                    var d = JsonSerializer.Deserialize<FileData>(File.ReadAllText(FilePath), new JsonSerializerOptions { NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals });
+                    foreach (var kv in d.ints ?? new()) values[kv.Key] = kv.Value;
+                    foreach (var kv in d.floats ?? new()) values[kv.Key] = kv.Value;
+                    foreach (var kv in d.strings ?? new()) values[kv.Key] = kv.Value;
                 }
                 catch (Exception e) { Debug.LogWarning("PlayerPrefs file unreadable: " + e.Message); }
                 return values;
             }
         }
-        static T Get<T>(string key, T def)
-        {
-            if (!Values.TryGetValue(key, out var n) || !(n is JsonValue v)) return def;
-            if (typeof(T) == typeof(string)) return v.TryGetValue(out string s) ? (T)(object)s : def;
-            return v.TryGetValue(out double d) ? (T)Convert.ChangeType(d, typeof(T)) : def;
-        }
+        static T Get<T>(string key, T def) => Values.TryGetValue(key, out var v) && v is T t ? t : def;
 
-        public static void SetInt(string key, int value) => Values[key] = JsonValue.Create(value);
-        public static void SetFloat(string key, float value) => Values[key] = JsonValue.Create(value);
-        public static void SetString(string key, string value) => Values[key] = JsonValue.Create(value ?? "");
+        public static void SetInt(string key, int value) => Values[key] = value;
+        public static void SetFloat(string key, float value) => Values[key] = value;
+        public static void SetString(string key, string value) => Values[key] = value ?? "";
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
@@ -51,14 +49,15 @@ namespace UnityEngine
         public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
-            var o = new JsonObject();
-            foreach (var kv in Values) o[kv.Key] = kv.Value?.DeepClone();
-            File.WriteAllText(FilePath, o.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
+            var d = new FileData();
+            foreach (var kv in Values)
+                switch (kv.Value) { case int i: d.ints[kv.Key] = i; break; case float f: d.floats[kv.Key] = f; break; case string s: d.strings[kv.Key] = s; break; }
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(d, new JsonSerializerOptions { WriteIndented = true, NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals }));
         }
         // Stand-in only: drops the values in memory and reads the file again on next use (as a fresh start of the game).
         public static void Reload() => values = null;
         internal static void SaveIfLoaded() { if (values != null) try { Save(); } catch (IOException e) { Debug.LogWarning("PlayerPrefs not saved: " + e.Message); } }
-        internal static void ClearMemory() => values = new Dictionary<string, JsonNode>();
+        internal static void ClearMemory() => values = new Dictionary<string, object>();
     }
 
     // Unity's JSON rules on System.Text.Json: public fields and [SerializeField] fields, nested [Serializable] types,

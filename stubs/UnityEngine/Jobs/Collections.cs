@@ -31,24 +31,17 @@ namespace Unity.Collections
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public struct NativeList<T> : IEnumerable<T>, IDisposable where T : struct
+    public struct NativeList<T> : IDisposable where T : struct
     {
         List<T> m_List;
         public NativeList(Allocator allocator) : this(1, allocator) { }
         public NativeList(int initialCapacity, Allocator allocator) { m_List = new List<T>(initialCapacity); }
         public T this[int index] { get => m_List[index]; set => m_List[index] = value; }
         public int Length => m_List?.Count ?? 0;
-        public int Capacity => m_List?.Capacity ?? 0;
         public bool IsCreated => m_List != null;
         public void Add(T value) => m_List.Add(value);
-        public void AddRange(NativeArray<T> array) => m_List.AddRange(array);
-        public void RemoveAtSwapBack(int index) { m_List[index] = m_List[m_List.Count - 1]; m_List.RemoveAt(m_List.Count - 1); }
         public void Clear() => m_List.Clear();
         public void Dispose() { m_List = null; }
-        public T[] ToArray() => m_List.ToArray();
-        public NativeArray<T> AsArray() => new NativeArray<T>(m_List.ToArray(), Allocator.None);
-        public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)(m_List ?? new List<T>())).GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
 

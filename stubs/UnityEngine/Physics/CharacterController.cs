@@ -28,9 +28,6 @@ namespace UnityEngine
         public float slopeLimit { get; set; } = 45f;
         public float stepOffset { get; set; } = 0.3f;
         public float skinWidth { get; set; } = 0.08f;
-        public float minMoveDistance { get; set; } = 0.001f;
-        public bool detectCollisions { get; set; } = true;
-        public bool enableOverlapRecovery { get; set; } = true;
         public Vector3 velocity { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
         public bool isGrounded => (collisionFlags & CollisionFlags.Below) != 0;

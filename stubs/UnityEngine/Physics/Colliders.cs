@@ -1,10 +1,19 @@
-// Stand-in for UnityEngine: Collider, BoxCollider, SphereCollider, CapsuleCollider, MeshCollider, TerrainCollider (world bounds from shape and transform).
+// Stand-in for UnityEngine: Collider, BoxCollider, SphereCollider, CapsuleCollider, MeshCollider, TerrainCollider (world bounds from shape and transform), PhysicMaterial.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum MeshColliderCookingOptions { None = 0, CookForFasterSimulation = 2, EnableMeshCleaning = 4, WeldColocatedVertices = 8, UseFastMidphase = 16 }
+
+    public class PhysicMaterial : Object
+    {
+        public PhysicMaterial() { }
+        public PhysicMaterial(string name) { this.name = name; }
+        public float dynamicFriction { get; set; } = 0.6f;
+        public float staticFriction { get; set; } = 0.6f;
+        public float bounciness { get; set; }
+    }
 
     public class Collider : Component
     {
@@ -14,7 +23,23 @@ namespace UnityEngine
         bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
+        PhysicMaterial m_Material; bool m_OwnMaterial;
+        public PhysicMaterial sharedMaterial { get => m_Material; set { m_Material = value; m_OwnMaterial = false; } }
+        // Reading material gives this collider its own copy of the shared one, as Unity does.
+        public PhysicMaterial material
+        {
+            get
+            {
+                var s = m_Material;
+                if (s != null && !m_OwnMaterial)
+                {
+                    m_Material = new PhysicMaterial(s.name + " (Instance)") { dynamicFriction = s.dynamicFriction, staticFriction = s.staticFriction, bounciness = s.bounciness };
+                    m_OwnMaterial = true;
+                }
+                return m_Material;
+            }
+            set { m_Material = value; m_OwnMaterial = value != null; }
+        }
         public Rigidbody attachedRigidbody => go?.GetComponentInParent<Rigidbody>();
         internal bool Live => !destroyed && m_Enabled && go != null && go.activeInHierarchy;
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using QTI = UnityEngine.QueryTriggerInteraction;
 
 namespace UnityEngine
 {
@@ -49,9 +50,9 @@ namespace UnityEngine
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+        const float Inf = float.PositiveInfinity;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
-        public static float defaultContactOffset { get; set; } = 0.01f;
 
         static Physics() { EngineLoop.AddSystem(LoopPhase.FixedUpdate, Step); EngineLoop.AddReset(ResetState); }
         internal static void Touch() { }
@@ -85,45 +86,45 @@ namespace UnityEngine
         static bool First(List<RaycastHit> hits, out RaycastHit hit) { hit = hits.Count > 0 ? hits[0] : default; return hits.Count > 0; }
         static int Fill<T>(List<T> items, T[] results) { int n = Math.Min(items.Count, results.Length); for (int i = 0; i < n; i++) results[i] = items[i]; return n; }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => First(Sweep(origin, direction, maxDistance, Vector3.zero, 0f, layerMask, queryTriggerInteraction, false), out hitInfo);
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Raycast(origin, direction, out _, maxDistance, layerMask, q);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => First(Sweep(origin, direction, maxDistance, Vector3.zero, 0f, layerMask, q, false), out hitInfo);
+        public static bool Raycast(Ray ray, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out _, maxDistance, layerMask, q);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Sweep(origin, direction, maxDistance, Vector3.zero, 0f, layerMask, queryTriggerInteraction, false).ToArray();
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Fill(Sweep(origin, direction, maxDistance, Vector3.zero, 0f, layerMask, queryTriggerInteraction, false), results);
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Sweep(origin, direction, maxDistance, Vector3.zero, 0f, layerMask, q, false).ToArray();
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, q);
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Fill(Sweep(origin, direction, maxDistance, Vector3.zero, 0f, layerMask, q, false), results);
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, q);
 
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Linecast(start, end, out _, layerMask, queryTriggerInteraction);
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Linecast(start, end, out _, layerMask, q);
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, q);
 
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => First(Sweep(origin, direction, maxDistance, Vector3.zero, radius, layerMask, queryTriggerInteraction, false), out hitInfo);
-        public static bool SphereCast(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => SphereCast(ray.origin, radius, ray.direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Sweep(origin, direction, maxDistance, Vector3.zero, radius, layerMask, queryTriggerInteraction, true).ToArray();
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => First(Sweep(origin, direction, maxDistance, Vector3.zero, radius, layerMask, q, false), out hitInfo);
+        public static bool SphereCast(Ray ray, float radius, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out _, maxDistance, layerMask, q);
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, q);
+        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Sweep(origin, direction, maxDistance, Vector3.zero, radius, layerMask, q, true).ToArray();
 
         static Vector3 SegmentExtents(Vector3 p1, Vector3 p2) { var h = (p2 - p1) * 0.5f; return new Vector3(Math.Abs(h.x), Math.Abs(h.y), Math.Abs(h.z)); }
-        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => CapsuleCast(point1, point2, radius, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
-        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => First(Sweep((point1 + point2) * 0.5f, direction, maxDistance, SegmentExtents(point1, point2), radius, layerMask, queryTriggerInteraction, false), out hitInfo);
-        public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Sweep((point1 + point2) * 0.5f, direction, maxDistance, SegmentExtents(point1, point2), radius, layerMask, queryTriggerInteraction, true).ToArray();
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => CapsuleCast(point1, point2, radius, direction, out _, maxDistance, layerMask, q);
+        public static bool CapsuleCast(Vector3 point1, Vector3 point2, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => First(Sweep((point1 + point2) * 0.5f, direction, maxDistance, SegmentExtents(point1, point2), radius, layerMask, q, false), out hitInfo);
+        public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = Inf, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Sweep((point1 + point2) * 0.5f, direction, maxDistance, SegmentExtents(point1, point2), radius, layerMask, q, true).ToArray();
 
         // ---- overlaps ----
         static Vector3 BoxExtents(Vector3 half, Quaternion rot)
@@ -135,26 +136,26 @@ namespace UnityEngine
         static bool SphereHits(Collider c, Vector3 p, float r) => c is SphereCollider s ? (s.ClosestPoint(p) - p).sqrMagnitude <= r * r : c.bounds.SqrDistance(p) <= r * r;
         static bool BoxHits(Collider c, Bounds b) => c.bounds.Intersects(b);
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Overlap(c => SphereHits(c, position, radius), layerMask, queryTriggerInteraction).ToArray();
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Fill(Overlap(c => SphereHits(c, position, radius), layerMask, queryTriggerInteraction), results);
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QTI q = QTI.UseGlobal)
+            => Overlap(c => SphereHits(c, position, radius), layerMask, q).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QTI q = QTI.UseGlobal)
+            => Fill(Overlap(c => SphereHits(c, position, radius), layerMask, q), results);
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QTI q = QTI.UseGlobal)
         {
             var b = new Bounds(center, BoxExtents(halfExtents, Norm(orientation)) * 2f);
-            return Overlap(c => BoxHits(c, b), layerMask, queryTriggerInteraction).ToArray();
+            return Overlap(c => BoxHits(c, b), layerMask, q).ToArray();
         }
-        public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius, int layerMask = AllLayers, QTI q = QTI.UseGlobal)
         {
             var b = new Bounds((point0 + point1) * 0.5f, (SegmentExtents(point0, point1) + new Vector3(radius, radius, radius)) * 2f);
-            return Overlap(c => BoxHits(c, b), layerMask, queryTriggerInteraction).ToArray();
+            return Overlap(c => BoxHits(c, b), layerMask, q).ToArray();
         }
-        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Candidates(layerMask, queryTriggerInteraction).Any(c => SphereHits(c, position, radius));
-        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layermask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => OverlapBox(center, halfExtents, orientation, layermask, queryTriggerInteraction).Length > 0;
-        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => OverlapCapsule(start, end, radius, layerMask, queryTriggerInteraction).Length > 0;
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => Candidates(layerMask, q).Any(c => SphereHits(c, position, radius));
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layermask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => OverlapBox(center, halfExtents, orientation, layermask, q).Length > 0;
+        public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers, QTI q = QTI.UseGlobal)
+            => OverlapCapsule(start, end, radius, layerMask, q).Length > 0;
         static Quaternion Norm(Quaternion q) => q.x == 0 && q.y == 0 && q.z == 0 && q.w == 0 ? Quaternion.identity : q;
 
         // ---- collision filtering ----

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
     [Flags]
     public enum RigidbodyConstraints
     {
@@ -31,19 +30,14 @@ namespace UnityEngine
         public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 centerOfMass { get; set; }
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
         public float maxAngularVelocity { get; set; } = 7f;
-        public bool freezeRotation
-        {
-            get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
-            set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation;
-        }
+        public Vector3 inertiaTensor { get; set; } = Vector3.one;
+        public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
         public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
         public void WakeUp() => sleeping = false;
@@ -57,7 +51,6 @@ namespace UnityEngine
             _ => f
         };
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (isKinematic) return; sleeping = false; velocity += Change(force, mode, mass); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
         // Torque treats the body as a unit-inertia solid of its mass.
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
@@ -78,7 +71,6 @@ namespace UnityEngine
             float scale = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
             AddForce((d == Vector3.zero ? Vector3.up : d.normalized) * explosionForce * scale, mode);
         }
-        public Vector3 GetPointVelocity(Vector3 worldPoint) => velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
 
         internal void Integrate(float dt)
         {
@@ -105,12 +97,7 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float angularVelocity { get; set; }
-        public bool isKinematic { get; set; }
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (!isKinematic) velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
-        }
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
     }
 
     public class Joint : Component
@@ -118,8 +105,6 @@ namespace UnityEngine
         public Rigidbody connectedBody { get; set; }
         public Vector3 anchor { get; set; }
         public Vector3 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
-        public float breakForce { get; set; } = float.PositiveInfinity;
     }
 
     public class SpringJoint : Joint

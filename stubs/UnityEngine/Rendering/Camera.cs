@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
-    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3, Rectangle = 3, Disc = 4 }
     public enum LightShadows { None, Hard, Soft }
     public enum LightRenderMode { Auto, ForcePixel, ForceVertex }
@@ -21,16 +20,13 @@ namespace UnityEngine
         static Camera() => EngineLoop.AddReset(() => { onPreCull = onPreRender = onPostRender = null; current = null; });
 
         public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
-        public bool orthographic, useOcclusionCulling = true, allowHDR = true, allowMSAA = true, layerCullSpherical;
-        public int cullingMask = -1, eventMask = -1;
+        public bool orthographic, useOcclusionCulling = true, allowHDR = true;
+        public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public DepthTextureMode depthTextureMode;
-        public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-        public float[] layerCullDistances = new float[32];
-        public int targetDisplay;
         float fixedAspect = -1f;
         Matrix4x4? customProjection, customView;
         readonly List<(CameraEvent evt, CommandBuffer cb)> buffers = new List<(CameraEvent, CommandBuffer)>();
@@ -47,8 +43,6 @@ namespace UnityEngine
         public Rect pixelRect { get => new Rect(rect.x * TargetW, rect.y * TargetH, rect.width * TargetW, rect.height * TargetH); set => rect = new Rect(value.x / TargetW, value.y / TargetH, value.width / TargetW, value.height / TargetH); }
         public int pixelWidth => (int)Math.Round(pixelRect.width);
         public int pixelHeight => (int)Math.Round(pixelRect.height);
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
 
         // OpenGL-style clip space, as Unity reports it.
         public Matrix4x4 projectionMatrix
@@ -73,7 +67,6 @@ namespace UnityEngine
         }
         public void ResetWorldToCameraMatrix() => customView = null;
         public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-        public Matrix4x4 previousViewProjectionMatrix => projectionMatrix * worldToCameraMatrix;
 
         // Viewport x/y in 0..1 across the view, z = distance in front of the camera.
         float HalfH(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
@@ -109,33 +102,23 @@ namespace UnityEngine
             onPostRender?.Invoke(this);
             current = null;
         }
-        public void CopyFrom(Camera other)
-        {
-            fieldOfView = other.fieldOfView; nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; orthographic = other.orthographic;
-            orthographicSize = other.orthographicSize; depth = other.depth; cullingMask = other.cullingMask; clearFlags = other.clearFlags;
-            backgroundColor = other.backgroundColor; targetTexture = other.targetTexture; rect = other.rect; fixedAspect = other.fixedAspect;
-            transform.position = other.transform.position; transform.rotation = other.transform.rotation;
-        }
 
         public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) => buffers.Add((evt, buffer));
         public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) => buffers.RemoveAll(b => b.evt == evt && b.cb == buffer);
         public void RemoveCommandBuffers(CameraEvent evt) => buffers.RemoveAll(b => b.evt == evt);
-        public void RemoveAllCommandBuffers() => buffers.Clear();
         public CommandBuffer[] GetCommandBuffers(CameraEvent evt) => buffers.Where(b => b.evt == evt).Select(b => b.cb).ToArray();
-        public int commandBufferCount => buffers.Count;
     }
 
     public sealed class Light : Behaviour
     {
         public LightType type = LightType.Point;
         public Color color = Color.white;
-        public float intensity = 1f, range = 10f, spotAngle = 30f, innerSpotAngle = 21.8f, bounceIntensity = 1f, shadowStrength = 1f, shadowBias = 0.05f, shadowNormalBias = 0.4f, shadowNearPlane = 0.2f, colorTemperature = 6570f, cookieSize = 10f;
+        public float intensity = 1f, range = 10f, spotAngle = 30f, bounceIntensity = 1f, shadowStrength = 1f, colorTemperature = 6570f;
         public LightShadows shadows;
         public LightRenderMode renderMode;
         public int cullingMask = -1;
         public bool useColorTemperature;
         public Texture cookie;
-        public Vector2 areaSize = Vector2.one;
     }
 
     public static class RenderSettings

@@ -10,21 +10,16 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest) { if (dest != null) dest.CopyPixelsFrom(source); }
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
         public static void Blit(Texture source, Material mat, int pass = -1) { }
-        public static void CopyTexture(Texture src, Texture dst) => dst?.CopyPixelsFrom(src);
         public static void ExecuteCommandBuffer(CommandBuffer buffer) => buffer?.Execute();
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera = null, int submeshIndex = 0, MaterialPropertyBlock properties = null, bool castShadows = true, bool receiveShadows = true) { }
         public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer, Camera camera = null, int submeshIndex = 0, MaterialPropertyBlock properties = null) { }
-        public static void DrawMeshInstanced(Mesh mesh, int submeshIndex, Material material, Matrix4x4[] matrices, int count = -1, MaterialPropertyBlock properties = null, ShadowCastingMode castShadows = ShadowCastingMode.On, bool receiveShadows = true, int layer = 0, Camera camera = null) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix, int materialIndex = 0) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat = null, int pass = -1) { }
-        public static void SetRenderTarget(RenderTexture rt) => RenderTexture.active = rt;
     }
 }
 
 namespace UnityEngine.Rendering
 {
     public enum CameraEvent { BeforeDepthTexture, AfterDepthTexture, BeforeDepthNormalsTexture, AfterDepthNormalsTexture, BeforeGBuffer, AfterGBuffer, BeforeLighting, AfterLighting, BeforeFinalPass, AfterFinalPass, BeforeForwardOpaque, AfterForwardOpaque, BeforeImageEffectsOpaque, AfterImageEffectsOpaque, BeforeSkybox, AfterSkybox, BeforeForwardAlpha, AfterForwardAlpha, BeforeImageEffects, AfterImageEffects, AfterEverything, BeforeReflections, AfterReflections, BeforeHaloAndLensFlares, AfterHaloAndLensFlares }
-    public enum BuiltinRenderTextureType { PropertyName = -4, BufferPointer = -3, RenderTexture = -2, None = 0, CurrentActive = 1, CameraTarget = 2, Depth = 3, DepthNormals = 4, ResolvedDepth = 5, GBuffer0 = 10, GBuffer1 = 11, GBuffer2 = 12, GBuffer3 = 13, Reflections = 14, MotionVectors = 15 }
+    public enum BuiltinRenderTextureType { PropertyName = -4, RenderTexture = -2, None = 0, CurrentActive = 1, CameraTarget = 2, Depth = 3 }
     public enum BlendMode { Zero, One, DstColor, SrcColor, OneMinusDstColor, SrcAlpha, OneMinusSrcColor, DstAlpha, OneMinusDstAlpha, SrcAlphaSaturate, OneMinusSrcAlpha }
     public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
     public enum TextureDimension { Unknown = -1, None = 0, Any = 1, Tex2D = 2, Tex3D = 3, Cube = 4, Tex2DArray = 5, CubeArray = 6 }
@@ -44,22 +39,19 @@ namespace UnityEngine.Rendering
 
     // Records its commands; executing it applies the ones with an effect the stand-in can show
     // (global shader values, render target, plain blits). Drawing is a no-op.
-    public class CommandBuffer : IDisposable
+    public class CommandBuffer
     {
         readonly List<Action> commands = new List<Action>();
         public string name { get; set; } = "";
-        public int sizeInBytes => commands.Count * 16;
         internal void Execute() { foreach (var c in commands.ToArray()) c(); }
         void Add(Action a) => commands.Add(a);
 
         public void Clear() => commands.Clear();
         public void Release() => Clear();
-        public void Dispose() => Clear();
         public void SetGlobalFloat(string name, float value) => Add(() => Shader.SetGlobalFloat(name, value));
         public void SetGlobalFloat(int id, float value) => Add(() => Shader.SetGlobalFloat(id, value));
         public void SetGlobalVector(string name, Vector4 value) => Add(() => Shader.SetGlobalVector(name, value));
         public void SetGlobalVector(int id, Vector4 value) => Add(() => Shader.SetGlobalVector(id, value));
-        public void SetGlobalColor(string name, Color value) => Add(() => Shader.SetGlobalColor(name, value));
         public void SetGlobalMatrix(string name, Matrix4x4 value) => Add(() => Shader.SetGlobalMatrix(name, value));
         public void SetGlobalMatrix(int id, Matrix4x4 value) => Add(() => Shader.SetGlobalMatrix(id, value));
         public void SetGlobalTexture(string name, RenderTargetIdentifier value) => Add(() => Shader.SetGlobalTexture(name, value.rt));
@@ -75,6 +67,5 @@ namespace UnityEngine.Rendering
         public void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int submeshIndex = 0, int shaderPass = -1, MaterialPropertyBlock properties = null) { }
         public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer = 0, FilterMode filter = FilterMode.Point, RenderTextureFormat format = RenderTextureFormat.Default) { }
         public void ReleaseTemporaryRT(int nameID) { }
-        public void SetViewProjectionMatrices(Matrix4x4 view, Matrix4x4 proj) { }
     }
 }

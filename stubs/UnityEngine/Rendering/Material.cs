@@ -27,7 +27,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
         static readonly PropStore globals = new PropStore();
         static readonly HashSet<string> globalKeywords = new HashSet<string>();
-        static Shader() => EngineLoop.AddReset(() => { found.Clear(); globals.Clear(); globalKeywords.Clear(); globalMaximumLOD = int.MaxValue; });
+        static Shader() => EngineLoop.AddReset(() => { found.Clear(); globals.Clear(); globalKeywords.Clear(); });
 
         internal readonly HashSet<int> known = new HashSet<int>();
         // Stand-in only: shaders come from the project's assets; Find makes one per name.
@@ -35,9 +35,7 @@ namespace UnityEngine
         public Shader() { }
 
         public int renderQueue { get; set; } = 2000;
-        public int maximumLOD { get; set; } = int.MaxValue;
         public bool isSupported => true;
-        public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
         public static Shader Find(string name)
         {
@@ -49,8 +47,7 @@ namespace UnityEngine
         {
             lock (idTable) { if (!idTable.TryGetValue(name ?? "", out int id)) idTable[name ?? ""] = id = idTable.Count + 1; return id; }
         }
-        // Stand-in only: the name behind a property id.
-        public static string IDToName(int id) { lock (idTable) return idTable.FirstOrDefault(p => p.Value == id).Key; }
+        internal static string IDToName(int id) { lock (idTable) return idTable.FirstOrDefault(p => p.Value == id).Key; }
 
         public static void SetGlobalFloat(string name, float value) => globals.Set(PropertyToID(name), value);
         public static void SetGlobalFloat(int id, float value) => globals.Set(id, value);
@@ -79,7 +76,6 @@ namespace UnityEngine
         public static void EnableKeyword(string keyword) => globalKeywords.Add(keyword);
         public static void DisableKeyword(string keyword) => globalKeywords.Remove(keyword);
         public static bool IsKeywordEnabled(string keyword) => globalKeywords.Contains(keyword);
-        public static void WarmupAllShaders() { }
     }
 
     public class Material : Object
@@ -98,9 +94,7 @@ namespace UnityEngine
         public Shader shader { get => m_shader; set { m_shader = value; } }
         public int renderQueue { get => queue >= 0 ? queue : m_shader != null ? m_shader.renderQueue : 2000; set => queue = value; }
         public bool enableInstancing { get; set; }
-        public bool doubleSidedGI { get; set; }
         public MaterialGlobalIlluminationFlags globalIlluminationFlags { get; set; } = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
-        public int passCount => 1;
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
@@ -115,7 +109,6 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => Put(id, value);
         public void SetInt(string name, int value) => Put(Shader.PropertyToID(name), (float)value);
         public void SetInt(int id, int value) => Put(id, (float)value);
-        public void SetInteger(string name, int value) => SetInt(name, value);
         public void SetColor(string name, Color value) => Put(Shader.PropertyToID(name), value);
         public void SetColor(int id, Color value) => Put(id, value);
         public void SetVector(string name, Vector4 value) => Put(Shader.PropertyToID(name), value);
@@ -124,8 +117,6 @@ namespace UnityEngine
         public void SetMatrix(int id, Matrix4x4 value) => Put(id, value);
         public void SetTexture(string name, Texture value) => Put(Shader.PropertyToID(name), value);
         public void SetTexture(int id, Texture value) => Put(id, value);
-        public void SetFloatArray(string name, float[] values) => Put(Shader.PropertyToID(name), values?.ToArray());
-        public void SetVectorArray(string name, Vector4[] values) => Put(Shader.PropertyToID(name), values?.ToArray());
 
         public float GetFloat(string name) => props.GetFloat(Shader.PropertyToID(name));
         public float GetFloat(int id) => props.GetFloat(id);
@@ -139,8 +130,6 @@ namespace UnityEngine
         public Matrix4x4 GetMatrix(int id) => props.Get<Matrix4x4>(id);
         public Texture GetTexture(string name) => props.Get<Texture>(Shader.PropertyToID(name));
         public Texture GetTexture(int id) => props.Get<Texture>(id);
-        public float[] GetFloatArray(string name) => props.Get<float[]>(Shader.PropertyToID(name));
-        public string[] GetTexturePropertyNames() => props.ids.Where((id, i) => props.vals[i] is Texture).Select(Shader.IDToName).ToArray();
 
         // Texture offset and scale are kept as "<name>_ST" = (scale.x, scale.y, offset.x, offset.y), as shaders see them.
         Vector4 ST(string name) { int id = Shader.PropertyToID(name + "_ST"); return props.Has(id) ? props.Get<Vector4>(id) : new Vector4(1f, 1f, 0f, 0f); }
@@ -164,8 +153,6 @@ namespace UnityEngine
         }
         public string GetTag(string tag, bool searchFallbacks, string defaultValue = "") { int i = tagNames.IndexOf(tag); return i >= 0 ? tagValues[i] : defaultValue; }
         public string GetTag(string tag, bool searchFallbacks) => GetTag(tag, searchFallbacks, "");
-        public void SetShaderPassEnabled(string passName, bool enabled) { }
-        public bool SetPass(int pass) => true;
 
         public void CopyPropertiesFromMaterial(Material mat) { props.CopyFrom(mat.props); keywords = mat.keywords.ToList(); }
 

@@ -7,9 +7,6 @@ namespace UnityEngine
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
     public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
     public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
-    public enum ParticleSystemSimulationSpace { Local, World, Custom }
-    public enum ParticleSystemScalingMode { Hierarchy, Local, Shape }
-    public enum ParticleSystemStopAction { None, Disable, Destroy, Callback }
     public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5, Mesh = 6, ConeVolume = 7, Circle = 10, SingleSidedEdge = 12, MeshRenderer = 13, SkinnedMeshRenderer = 14, BoxShell = 15, BoxEdge = 16, Donut = 17, Rectangle = 18, Sprite = 19, SpriteRenderer = 20 }
 
     public sealed class ParticleSystem : Component
@@ -66,21 +63,17 @@ namespace UnityEngine
         internal sealed class Data
         {
             internal float duration = 5f, simulationSpeed = 1f;
-            internal bool loop = true, prewarm, playOnAwake = true, useUnscaledTime;
-            internal MinMaxCurve startDelay = 0f, startLifetime = 5f, startSpeed = 5f, startSize = 1f, startRotation = 0f, gravityModifier = 0f;
+            internal bool loop = true, playOnAwake = true;
+            internal MinMaxCurve startDelay = 0f, startLifetime = 5f, startSpeed = 5f, startSize = 1f;
             internal MinMaxGradient startColor = Color.white;
             internal int maxParticles = 1000;
-            internal ParticleSystemSimulationSpace simulationSpace;
-            internal ParticleSystemScalingMode scalingMode = ParticleSystemScalingMode.Local;
-            internal ParticleSystemStopAction stopAction;
             internal bool emission = true;
             internal MinMaxCurve rateOverTime = 10f, rateOverDistance = 0f;
             internal bool shape = true;
             internal ParticleSystemShapeType shapeType = ParticleSystemShapeType.Cone;
-            internal float radius = 1f, angle = 25f, length = 5f, arc = 360f, randomPositionAmount, randomDirectionAmount, sphericalDirectionAmount, radiusThickness = 1f;
-            internal Vector3 position, rotation, scale = Vector3.one;
+            internal float radius = 1f, angle = 25f, length = 5f, randomPositionAmount;
+            internal Vector3 position, rotation;
             internal Texture2D texture;
-            internal Mesh mesh;
         }
 
         public struct MainModule
@@ -88,9 +81,7 @@ namespace UnityEngine
             readonly Data d; internal MainModule(Data d) { this.d = d; }
             public float duration { get => d.duration; set => d.duration = Math.Max(0.05f, value); }
             public bool loop { get => d.loop; set => d.loop = value; }
-            public bool prewarm { get => d.prewarm; set => d.prewarm = value; }
             public bool playOnAwake { get => d.playOnAwake; set => d.playOnAwake = value; }
-            public bool useUnscaledTime { get => d.useUnscaledTime; set => d.useUnscaledTime = value; }
             public float simulationSpeed { get => d.simulationSpeed; set => d.simulationSpeed = value; }
             public MinMaxCurve startDelay { get => d.startDelay; set => d.startDelay = value; }
             public float startDelayMultiplier { get => d.startDelay.Mult; set => d.startDelay.Mult = value; }
@@ -100,14 +91,8 @@ namespace UnityEngine
             public float startSpeedMultiplier { get => d.startSpeed.Mult; set => d.startSpeed.Mult = value; }
             public MinMaxCurve startSize { get => d.startSize; set => d.startSize = value; }
             public float startSizeMultiplier { get => d.startSize.Mult; set => d.startSize.Mult = value; }
-            public MinMaxCurve startRotation { get => d.startRotation; set => d.startRotation = value; }
-            public MinMaxCurve gravityModifier { get => d.gravityModifier; set => d.gravityModifier = value; }
-            public float gravityModifierMultiplier { get => d.gravityModifier.Mult; set => d.gravityModifier.Mult = value; }
             public MinMaxGradient startColor { get => d.startColor; set => d.startColor = value; }
             public int maxParticles { get => d.maxParticles; set => d.maxParticles = Math.Max(0, value); }
-            public ParticleSystemSimulationSpace simulationSpace { get => d.simulationSpace; set => d.simulationSpace = value; }
-            public ParticleSystemScalingMode scalingMode { get => d.scalingMode; set => d.scalingMode = value; }
-            public ParticleSystemStopAction stopAction { get => d.stopAction; set => d.stopAction = value; }
         }
 
         public struct EmissionModule
@@ -126,18 +111,12 @@ namespace UnityEngine
             public bool enabled { get => d.shape; set => d.shape = value; }
             public ParticleSystemShapeType shapeType { get => d.shapeType; set => d.shapeType = value; }
             public float radius { get => d.radius; set => d.radius = value; }
-            public float radiusThickness { get => d.radiusThickness; set => d.radiusThickness = value; }
             public float angle { get => d.angle; set => d.angle = value; }
             public float length { get => d.length; set => d.length = value; }
-            public float arc { get => d.arc; set => d.arc = value; }
             public float randomPositionAmount { get => d.randomPositionAmount; set => d.randomPositionAmount = value; }
-            public float randomDirectionAmount { get => d.randomDirectionAmount; set => d.randomDirectionAmount = value; }
-            public float sphericalDirectionAmount { get => d.sphericalDirectionAmount; set => d.sphericalDirectionAmount = value; }
             public Vector3 position { get => d.position; set => d.position = value; }
             public Vector3 rotation { get => d.rotation; set => d.rotation = value; }
-            public Vector3 scale { get => d.scale; set => d.scale = value; }
             public Texture2D texture { get => d.texture; set => d.texture = value; }
-            public Mesh mesh { get => d.mesh; set => d.mesh = value; }
         }
 
         static readonly List<ParticleSystem> all = new List<ParticleSystem>();
@@ -163,9 +142,6 @@ namespace UnityEngine
         public bool isEmitting => emitting && playing && !paused;
         public int particleCount => count;
         public float time { get => m_time; set => m_time = Mathf.Clamp(value, 0f, d.duration); }
-        public uint randomSeed { get; set; }
-        public bool useAutoRandomSeed { get; set; } = true;
-        public float totalTime => m_time;
 
         // Older single-value forms, kept by Unity as shortcuts into the modules.
         public float startSize { get => d.startSize.constant; set => d.startSize = value; }
@@ -174,11 +150,6 @@ namespace UnityEngine
         public float startDelay { get => d.startDelay.constant; set => d.startDelay = value; }
         public Color startColor { get => d.startColor.color; set => d.startColor = value; }
         public float emissionRate { get => d.rateOverTime.constant; set => d.rateOverTime = value; }
-        public bool enableEmission { get => d.emission; set => d.emission = value; }
-        public bool loop { get => d.loop; set => d.loop = value; }
-        public float duration => d.duration;
-        public float playbackSpeed { get => d.simulationSpeed; set => d.simulationSpeed = value; }
-        public int maxParticles { get => d.maxParticles; set => d.maxParticles = value; }
 
         void Each(bool withChildren, Action<ParticleSystem> a)
         {
@@ -235,7 +206,7 @@ namespace UnityEngine
             all.RemoveAll(p => p == null);
             foreach (var p in all.ToArray())
                 if (p.playing && !p.paused && p.gameObject.activeInHierarchy)
-                    p.Advance((p.d.useUnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * p.d.simulationSpeed);
+                    p.Advance(Time.deltaTime * p.d.simulationSpeed);
         }
 
         // Emitting lasts the duration (again and again when looping); afterwards the live particles die
@@ -249,21 +220,11 @@ namespace UnityEngine
                 if (m_time < d.duration) return;
                 if (d.loop) { m_time %= d.duration; return; }
                 dt = m_time - d.duration; m_time = d.duration; emitting = false;
-                if (count == 0) { Finish(); Stopped(); return; }
+                if (count == 0) { Finish(); return; }
             }
             dying += dt;
             float life = Math.Max(d.startLifetime.constantMin, d.startLifetime.Mult);
-            if (dying >= life) { Finish(); Stopped(); }
-        }
-
-        void Stopped()
-        {
-            switch (d.stopAction)
-            {
-                case ParticleSystemStopAction.Disable: gameObject.SetActive(false); break;
-                case ParticleSystemStopAction.Destroy: Destroy(gameObject); break;
-                case ParticleSystemStopAction.Callback: foreach (var c in GetComponents<MonoBehaviour>()) EngineLoop.SendMessageTo(c, "OnParticleSystemStopped"); break;
-            }
+            if (dying >= life) Finish();
         }
     }
 }

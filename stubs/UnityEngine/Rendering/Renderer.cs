@@ -6,10 +6,6 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-    public enum LineAlignment { View, TransformZ }
-    public enum LineTextureMode { Stretch, Tile, DistributePerSegment, RepeatPerSegment }
-    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
-    public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
     public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
 
     public class Renderer : Component
@@ -22,19 +18,6 @@ namespace UnityEngine
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public bool receiveShadows { get; set; } = true;
         public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;
-        public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
-        public MotionVectorGenerationMode motionVectorGenerationMode { get; set; } = MotionVectorGenerationMode.Object;
-        public Transform probeAnchor { get; set; }
-        public bool allowOcclusionWhenDynamic { get; set; } = true;
-        public bool forceRenderingOff { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
-        public int lightmapIndex { get; set; } = -1;
-        public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
-        public Matrix4x4 localToWorldMatrix => transform.localToWorldMatrix;
-        public Matrix4x4 worldToLocalMatrix => transform.worldToLocalMatrix;
 
         public Material sharedMaterial
         {
@@ -75,7 +58,7 @@ namespace UnityEngine
         // The local box of what is drawn, if any; bounds is its world-space box.
         internal virtual Bounds? LocalBox => null;
         internal virtual Transform BoxSpace => transform;
-        public Bounds localBounds { get => LocalBox ?? default; set { } }
+        public Bounds localBounds => LocalBox ?? default;
         public Bounds bounds
         {
             get
@@ -98,7 +81,6 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
         internal override Bounds? LocalBox => GetComponent<MeshFilter>()?.sharedMesh?.bounds;
     }
 
@@ -107,8 +89,7 @@ namespace UnityEngine
         public Mesh sharedMesh;
         public Transform[] bones = new Transform[0];
         public Transform rootBone;
-        public SkinQuality quality;
-        public bool updateWhenOffscreen, skinnedMotionVectors = true;
+        public bool updateWhenOffscreen;
         Bounds? customBounds;
         List<float> weights = new List<float>();
 
@@ -131,14 +112,11 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         internal List<Vector3> points = new List<Vector3>();
-        internal Color startCol = Color.white, endCol = Color.white;
         internal Gradient gradient;
         AnimationCurve m_widthCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
-        public bool useWorldSpace = true, loop, generateLightingData;
-        public float widthMultiplier = 1f, shadowBias;
+        public bool useWorldSpace = true, loop;
+        public float widthMultiplier = 1f;
         public int numCapVertices, numCornerVertices;
-        public LineAlignment alignment;
-        public LineTextureMode textureMode;
 
         public int positionCount
         {
@@ -153,7 +131,6 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) => index >= 0 && index < points.Count ? points[index] : Vector3.zero;
         public void SetPositions(Vector3[] positions) { for (int i = 0; i < Math.Min(positions.Length, points.Count); i++) points[i] = positions[i]; }
         public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, points.Count); points.CopyTo(0, positions, 0, n); return n; }
-        public void Simplify(float tolerance) { }
 
         public AnimationCurve widthCurve { get => m_widthCurve; set => m_widthCurve = value ?? AnimationCurve.Linear(0f, 1f, 1f, 1f); }
         public float startWidth { get => m_widthCurve.length > 0 ? m_widthCurve.Evaluate(0f) : 0f; set => m_widthCurve = AnimationCurve.Linear(0f, value, 1f, endWidth); }
@@ -205,17 +182,11 @@ namespace UnityEngine
     {
         public ParticleSystemRenderMode renderMode;
         public Mesh mesh;
-        public float minParticleSize, maxParticleSize = 0.5f, lengthScale = 2f, velocityScale, cameraVelocityScale, sortingFudge;
-        public Material trailMaterial;
-        public Vector3 pivot;
-        public ParticleSystemRenderSpace alignment;
+        public float minParticleSize, maxParticleSize = 0.5f;
     }
-    public enum ParticleSystemRenderSpace { View, World, Local, Facing, Velocity }
 }
 
 namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-    public enum LightProbeUsage { Off = 0, BlendProbes = 1, UseProxyVolume = 2, CustomProvided = 4 }
-    public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
 }

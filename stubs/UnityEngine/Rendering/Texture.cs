@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: Texture, Texture2D (pixels stored), RenderTexture, Sprite, Font and texture enums.
+// Stand-in for UnityEngine: Texture, Texture2D (pixels stored), RenderTexture, Sprite, Font, TextMesh and texture enums.
 using System;
 using UnityEngine.Experimental.Rendering;
 using UnityEngine.Rendering;
@@ -11,7 +11,6 @@ namespace UnityEngine
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
     public enum VRTextureUsage { None, OneEye, TwoEyes, DeviceSpecific }
-    public enum RenderTextureMemoryless { None = 0, Color = 1, Depth = 2, MSAA = 4 }
 
     public class Texture : Object
     {
@@ -26,11 +25,7 @@ namespace UnityEngine
         public TextureWrapMode wrapModeW { get; set; }
         public int anisoLevel { get; set; } = 1;
         public float mipMapBias { get; set; }
-        public int mipmapCount { get; protected set; } = 1;
         public virtual TextureDimension dimension { get; set; } = TextureDimension.Tex2D;
-        public virtual GraphicsFormat graphicsFormat { get; set; }
-        public bool isReadable => true;
-        public Vector2 texelSize => new Vector2(w > 0 ? 1f / w : 0f, h > 0 ? 1f / h : 0f);
 
         internal Color[] Pix() => pixels ??= new Color[Math.Max(0, w * h)];
         int Wrap(int i, int n, TextureWrapMode m) => n <= 0 ? 0 : m == TextureWrapMode.Clamp ? Mathf.Clamp(i, 0, n - 1) : ((i % n) + n) % n;
@@ -49,31 +44,15 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) { w = width; h = height; format = textureFormat; }
         public TextureFormat format { get; private set; }
-        public static Texture2D whiteTexture => Filled("UnityWhite", Color.white);
-        public static Texture2D blackTexture => Filled("UnityBlack", Color.black);
-        static Texture2D Filled(string name, Color c) { var t = new Texture2D(4, 4) { name = name }; var p = t.Pix(); for (int i = 0; i < p.Length; i++) p[i] = c; return t; }
 
         public Color GetPixel(int x, int y) => Pixel(x, y);
-        public Color GetPixelBilinear(float u, float v) => Pixel((int)Math.Floor(u * w), (int)Math.Floor(v * h));
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) Pix()[y * w + x] = color; }
         public Color[] GetPixels() => (Color[])Pix().Clone();
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = Pixel(x + i, y + j);
-            return r;
-        }
         public void SetPixels(Color[] colors) { if (colors.Length < w * h) throw new ArgumentException("Array size must be at least width*height"); Array.Copy(colors, Pix(), w * h); }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
         public Color32[] GetPixels32() => Array.ConvertAll(Pix(), c => (Color32)c);
         public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public bool Resize(int width, int height) { w = width; h = height; pixels = null; return true; }
-        public void Reinitialize(int width, int height) => Resize(width, height);
 
         // Reads 8-bit channels in the texture's byte order (ARGB32, RGBA32, BGRA32, RGB24, R8/Alpha8).
         public void LoadRawTextureData(byte[] data)
@@ -127,19 +106,14 @@ namespace UnityEngine
         public GraphicsFormat depthStencilFormat { get; set; }
         public int antiAliasing { get; set; } = 1;
         public bool autoGenerateMips { get; set; } = true;
-        public bool useMipMap { get; set; }
         public bool bindTextureMS { get; set; }
         public bool enableRandomWrite { get; set; }
-        public bool sRGB { get; set; }
         public int volumeDepth { get; set; } = 1;
         public VRTextureUsage vrUsage { get; set; }
-        public RenderTextureMemoryless memorylessMode { get; set; }
         bool created;
         public bool Create() => created = true;
         public bool IsCreated() => created;
         public void Release() { created = false; pixels = null; }
-        public void DiscardContents() { }
-        public void MarkRestoreExpected() { }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default, int antiAliasing = 1) =>
             new RenderTexture(width, height, depthBuffer, format, readWrite) { antiAliasing = antiAliasing };
@@ -153,25 +127,28 @@ namespace UnityEngine
         public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
         public Bounds bounds => new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0.2f));
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f, uint extrude = 0, SpriteMeshType meshType = SpriteMeshType.Tight, Vector4 border = default) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, border = border };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
+            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
     }
-    public enum SpriteMeshType { FullRect, Tight }
 
     public sealed class Font : Object
     {
         public Font() { }
         public Font(string name) { this.name = name; }
         public Material material { get; set; }
-        public string[] fontNames { get; set; } = new string[0];
-        public bool dynamic => true;
         public int fontSize { get; set; }
-        public int lineHeight { get; set; }
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontNames = new[] { fontname }, fontSize = size };
-        public static string[] GetOSInstalledFontNames() => new string[0];
+    }
+
+    public sealed class TextMesh : Component
+    {
+        public string text = "";
+        public Font font;
+        public int fontSize;
+        public Color color = Color.white;
+        public float characterSize = 1f, lineSpacing = 1f;
+        public TextAnchor anchor;
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Timeline: TimelineAsset (duration fixed or from its clips) and TrackAsset outputs.
+// Stand-in for UnityEngine.Timeline: TimelineAsset (duration fixed or from its tracks' ends) and TrackAsset outputs.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Playables;

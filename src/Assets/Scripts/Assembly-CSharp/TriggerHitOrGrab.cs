@@ -38,17 +38,17 @@ public class TriggerHitOrGrab : TriggerByActor
         {
             return;
         }
-        if (this.ignorePlayer && (other.CompareTag("Player") || PlayerMgr.IsAncestor(other.transform)))
+        if (this.ignorePlayer && (other.CompareTag("Player") || Player.IsAncestor(other.transform)))
         {
             return;
         }
-        if (PlayerMgr.IsAncestor(other.transform) && CharacterHandler.Instance.player.IsDead())
+        if (Player.IsAncestor(other.transform) && Player.Instance.IsDead)
         {
             return;
         }
-        if (this.allowShieldRecoil && PlayerMgr.IsAncestor(other.transform) && CharacterHandler.Instance.player.Shield != null && CharacterHandler.Instance.player.Shield.IsHitZone(other) && CharacterHandler.Instance.player.Shield.CanRecoil())
+        if (this.allowShieldRecoil && Player.IsAncestor(other.transform) && Player.Instance.Shield != null && Player.Instance.Shield.IsHitZone(other) && Player.Instance.Shield.CanRecoil())
         {
-            CharacterHandler.Instance.player.Shield.Recoil(base.transform.forward * 2f);
+            Player.Instance.Shield.Recoil(base.transform.forward * 2f);
             return;
         }
         base.TriggerEnter(other, trigger);
@@ -94,9 +94,9 @@ public class TriggerHitOrGrab : TriggerByActor
         {
             this._activateFrame = Time.frameCount;
         }
-        if (this.forceReleaseClimb && CharacterHandler.Instance.player && CharacterHandler.Instance.player.InClimb && (!this.onlyForceReleaseIfOverPushFlyThreshold || CharacterHandler.Instance.player.PushBackCharacter.CalcFlyForce(CharacterHandler.Instance.player.actor, this.damageAmount) > 1f))
+        if (this.forceReleaseClimb && Player.Instance && Player.Instance.InClimb && (!this.onlyForceReleaseIfOverPushFlyThreshold || Player.Instance.PushBackCharacter.CalcFlyForce(Player.Instance, this.damageAmount) > 1f))
         {
-            CharacterHandler.Instance.player.EnterClimb(null, Vector3.zero, false);
+            Player.Instance.EnterClimb(null, Vector3.zero, false);
         }
         if (this.damageOnlyOnceOnEnter)
         {
@@ -147,12 +147,12 @@ public class TriggerHitOrGrab : TriggerByActor
             this._attackActors.Clear();
             return;
         }
-        else if (this.forceReleaseClimb && CharacterHandler.Instance.player.InClimb && CharacterHandler.Instance.player.climbingController.currentClimbable != null && CharacterHandler.Instance.player.climbingController.currentClimbable.TopTarget != null)
+        else if (this.forceReleaseClimb && Player.Instance.InClimb && Player.Instance.climbingController.currentClimbable != null && Player.Instance.climbingController.currentClimbable.TopTarget != null)
         {
             float y;
-            if ((!Actor.IsParent(CharacterHandler.Instance.player.actor.transform, base.transform, out y) && !Actor.IsParent(base.transform, CharacterHandler.Instance.player.actor.transform, out y)) || !CharacterHandler.Instance.player.climbingController.currentClimbable.TopTarget.IsParentOf(base.transform))
+            if ((!Actor.IsParent(Player.Instance.transform, base.transform, out y) && !Actor.IsParent(base.transform, Player.Instance.transform, out y)) || !Player.Instance.climbingController.currentClimbable.TopTarget.IsParentOf(base.transform))
             {
-                CharacterHandler.Instance.player.climbingController.Release(null, Vector3.zero, false);
+                Player.Instance.climbingController.Release(null, Vector3.zero, false);
             }
         }
     }

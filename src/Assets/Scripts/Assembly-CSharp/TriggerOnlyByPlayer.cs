@@ -48,7 +48,7 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
     public override void Awake()
     {
         base.Awake();
-        this._playerGameObject = PlayerMgr.Instance.gameObject;
+        this._playerGameObject = Player.Instance.gameObject;
         if (this._playerGameObject)
         {
             this._player = this._playerGameObject.GetComponent<Player>();
@@ -115,7 +115,7 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
 
     public override void TriggerEnter(Collider other, Transform trigger)
     {
-        if ((other.CompareTag("Player") || PlayerMgr.IsAncestor(other.transform)) && base.enabled)
+        if ((other.CompareTag("Player") || Player.IsAncestor(other.transform)) && base.enabled)
         {
             this._triggers.Add(trigger);
             if (this._delayRemove == -1f)
@@ -128,7 +128,7 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
 
     public override void TriggerExit(Collider other, Transform trigger)
     {
-        if (other.CompareTag("Player") || PlayerMgr.IsAncestor(other.transform))
+        if (other.CompareTag("Player") || Player.IsAncestor(other.transform))
         {
             if (this._triggers.Contains(trigger))
             {
@@ -143,7 +143,7 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
 
     public virtual void Update()
     {
-        if (this.Player.IsDead())
+        if (this.Player.IsDead)
         {
             this.DisableTriggers();
         }

@@ -174,7 +174,7 @@ public class TriggerPlayer : TriggerOnlyByPlayer
         {
             this.blackboardOwner.SetVariableValue(this.bvPlayerTarget, false);
         }
-        if (!this.Player.IsDead() && this.bvGameObjectTarget != "" && this.Player != null)
+        if (!this.Player.IsDead && this.bvGameObjectTarget != "" && this.Player != null)
         {
             this.blackboardOwner.SetVariableValue(this.bvGameObjectTarget, null);
         }

@@ -4,7 +4,6 @@ using TalneRex.Data;
 using TalneRex.Lib;
 using TalneRex.Manager;
 using TalneRex.Objects;
-using TalneRex.Player;
 using PoolNames;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using TalneRex.Data;
 using TalneRex.Manager;
-using TalneRex.Player;
 using UnityEngine;
 
 public class Consumable : InteractableItem

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using TalneRex.Manager;
-using MLSpace;
 using RootMotion.Dynamics;
 using PoolNames;
 

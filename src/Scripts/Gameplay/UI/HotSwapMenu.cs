@@ -86,7 +86,7 @@ namespace TalneRex.UI
                 default:
                     {
                         _selectedIndex += change;
-                        change = Player.instance.inventory.GetItemsInACategory(_currentType).Count;
+                        change = Player.Instance.inventory.GetItemsInACategory(_currentType).Count;
                         if(_selectedIndex >= change)
                             _selectedIndex = change - 1;
                         else if(_selectedIndex < 0)
@@ -103,7 +103,7 @@ namespace TalneRex.UI
 
             hotSwapContent.anchoredPosition = startPosition;
             _currentType = type;
-            _currentDatas = Player.instance.inventory.GetItemsInACategory(type);
+            _currentDatas = Player.Instance.inventory.GetItemsInACategory(type);
             switch(type)
             {
                 case InventoryTabType.Weapons:
@@ -128,7 +128,7 @@ namespace TalneRex.UI
                         bowIcon.SetActive(false);
                         arrowIcon.SetActive(false);
                         grapplingHookIcon.SetActive(false);
-                        Player.instance.playerAttackV2.fireConfig.firingTimer = 0;
+                        Player.Instance.playerAttackV2.fireConfig.firingTimer = 0;
                         switch(index)
                         {
                             case 0:
@@ -190,11 +190,11 @@ namespace TalneRex.UI
 
         public void UpdateSelectedIndex(bool inForceUpdate = false)
         {
-            if((int)_currentType < Player.instance.inventory.activeItemList.Length)
+            if((int)_currentType < Player.Instance.inventory.activeItemList.Length)
             {
-                Player.instance.inventory.activeItemList[(int)_currentType] = _selectedIndex;
-                Player.instance.playerAttackV2.fireConfig.firingTimer = 0.25f;
-                Player.instance.playerAttackV2._currentlyEquipedWeapon = -1;
+                Player.Instance.inventory.activeItemList[(int)_currentType] = _selectedIndex;
+                Player.Instance.playerAttackV2.fireConfig.firingTimer = 0.25f;
+                Player.Instance.playerAttackV2._currentlyEquipedWeapon = -1;
                 _inventoryGridSquares[(int)_currentType]._selectedDecorator.SetActive(true);
                 switch(_currentType)
                 {
@@ -205,19 +205,19 @@ namespace TalneRex.UI
                                 case 0:
                                     {
                                         if(inForceUpdate)
-                                            Player.instance.TweenWeaponSwitch(PlayerAttackEquipment.MELEE);
+                                            Player.Instance.TweenWeaponSwitch(PlayerAttackEquipment.MELEE);
                                         break;
                                     }
                                 case 1:
                                     {
                                         if(inForceUpdate)
-                                            Player.instance.TweenWeaponSwitch(PlayerAttackEquipment.BOW);
+                                            Player.Instance.TweenWeaponSwitch(PlayerAttackEquipment.BOW);
                                         break;
                                     }
                                 case 2:
                                     {
                                         if(inForceUpdate)
-                                            Player.instance.TweenWeaponSwitch(PlayerAttackEquipment.THROWING_WEAPON);
+                                            Player.Instance.TweenWeaponSwitch(PlayerAttackEquipment.THROWING_WEAPON);
                                         break;
                                     }
                             }

@@ -9,10 +9,10 @@ namespace TalneRex.UI
 
         public void Awake()
         {
-            inventoryCamera.target = Player.instance.transform;
-            inventoryCamera.releasedTarget = Player.instance.transform;
-            inventoryCamera.aims = Player.instance.aims;
-            inventoryCamera.controlTable = Player.instance.controlTable;
+            inventoryCamera.target = Player.Instance.transform;
+            inventoryCamera.releasedTarget = Player.Instance.transform;
+            inventoryCamera.aims = Player.Instance.aims;
+            inventoryCamera.controlTable = Player.Instance.controlTable;
         }
 
         public void SetupInventoryCamera(bool inInstant)

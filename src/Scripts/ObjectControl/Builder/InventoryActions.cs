@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GambitUtils;
 using TalneRex.Data;
 using TalneRex.Data.shared;
 using PathologicalGames;
@@ -110,7 +109,7 @@ public class InventoryActions : MonoBehaviour
         _player.playerIndicator.disableForThisRoll = true;
         _player._pushingObject = false;
         _player._lastPushingObject = null;
-        _player.ChangeState(Player.PlayerState.DefaultMove);
+        _player.state.ChangeState(PlayerStateType.DefaultMove);
         _player._playerInputScript.ToggleCC(true, 0);
         _player._playerControllerWrapper._character.transform.position = playerPosition;
         _player._playerControllerWrapper._character.transform.rotation = playerRotation;
@@ -146,7 +145,7 @@ public class InventoryActions : MonoBehaviour
 
     public void StartInCampfireAction()
     {
-        _player.ChangeState(Player.PlayerState.DefaultMove);
+        _player.state.ChangeState(PlayerStateType.DefaultMove);
         _player._playerInputScript.ToggleCC(true, 0);
 
         PlayCampfireCameraDefault(true);
@@ -196,7 +195,7 @@ public class InventoryActions : MonoBehaviour
         SleepCameras[_lastSleepCameraIndex].gameObject.SetActive(true);
         _player._cameraController._world_Camera.GetComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>()
             .ResetHistory();
-        _player.ChangeState(Player.PlayerState.Empty);
+        _player.state.ChangeState(PlayerStateType.Empty);
         _player._playerInputScript.ToggleCC(false);
 
         _player._playerControllerWrapper._char_CharacterMotor.ResetMotorPos();

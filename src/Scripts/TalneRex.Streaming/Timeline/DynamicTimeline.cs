@@ -4,7 +4,6 @@ using InControl;
 using TalneRex.Audio;
 using TalneRex.Data;
 using TalneRex.Manager;
-using TalneRex.Player;
 using TalneRex.Save;
 using TalneRex.Scriptables;
 using System;

@@ -35,7 +35,7 @@ public class UIHealthUpgradeGain : MonoBehaviour
         get
         {
             if (_player == null)
-                _player = PlayerManager.Instance.GetPlayer(0);
+                _player = Player.Instance;
             return _player;
         }
     }
@@ -100,8 +100,8 @@ public class UIHealthUpgradeGain : MonoBehaviour
     // Whole thing complete
     public void SequenceComplete()
     {
-        if (Player.GetFire().IsOnFire)
-            Player.GetFire().StopFireDontDeleteFireStart();
+        if (Player.GetFire().OnFire)
+            Player.GetFire().PutOutFire();
         Player.AddHealth(1f, false, OnAddingHealthType.HealthUpgrade);
 
         gameObject.SetActive(false);

@@ -24,7 +24,7 @@ public class UIStaminaBurnPerSecond : MonoBehaviour
         get
         {
             if (_player == null)
-                _player = PlayerManager.Instance.GetPlayer(0);
+                _player = Player.Instance;
             return _player;
         }
     }

@@ -26,7 +26,7 @@ public class UIStaminaLoss : MonoBehaviour
         get
         {
             if (_player == null)
-                _player = PlayerManager.Instance.GetPlayer(0);
+                _player = Player.Instance;
             return _player;
         }
     }

@@ -18,7 +18,7 @@ public class UIStaminaRegain : MonoBehaviour
         get
         {
             if (_player == null)
-                _player = PlayerManager.Instance.GetPlayer(0);
+                _player = Player.Instance;
             return _player;
         }
     }

@@ -37,7 +37,7 @@ public class UIStaminaUpgradeGain : MonoBehaviour
         get
         {
             if (_player == null)
-                _player = PlayerManager.Instance.GetPlayer(0);
+                _player = Player.Instance;
             return _player;
         }
     }

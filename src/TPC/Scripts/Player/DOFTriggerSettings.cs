@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
-using AwesomeTechnologies.VegetationStudio;
 
 public class DOFTriggerSettings : TriggerOnlyByPlayer {
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TPCamera;
-using AwesomeTechnologies.VegetationStudio;
 
 [RequireComponent(typeof(Camera))]
 public class InventoryCamera : MonoBehaviour {

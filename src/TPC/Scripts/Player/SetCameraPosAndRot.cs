@@ -20,7 +20,7 @@ public class SetCameraPosAndRot : MonoBehaviour {
     #region Camera Position and Rotation
 
     public void SetCameraPositionAndRotation() {
-        _tpcc.ControlledReset(Player.inst.transform.rotation.eulerAngles.y);
+        _tpcc.ControlledReset(Player.Instance.transform.rotation.eulerAngles.y);
     }
 
     #endregion

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AwesomeTechnologies.VegetationStudio;
 
 [RequireComponent(typeof(Camera))]
 [ExecuteInEditMode]

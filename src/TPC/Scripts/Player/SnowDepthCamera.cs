@@ -213,7 +213,7 @@ public class SnowDepthCamera : MonoBehaviour {
         m_snowDepthCommand = new CommandBuffer();
         m_snowDepthCommand.name = "Snow Depth";
 
-        m_camera = gameObject.GetOrAddComponent<Camera>();
+        m_camera = gameObject.AddComponentIfDoesntExist<Camera>();
         m_camera.clearFlags = CameraClearFlags.SolidColor;
         m_camera.backgroundColor = Color.black;
         m_camera.orthographic = true;

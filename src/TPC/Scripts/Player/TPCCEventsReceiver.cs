@@ -1,6 +1,5 @@
 using UnityEngine;
 using TPCamera;
-using AwesomeTechnologies.VegetationStudio.Types;
 
 public class TPCCEventsReceiver : MonoBehaviour {
 
@@ -28,7 +27,7 @@ public class TPCCEventsReceiver : MonoBehaviour {
 		if (tpcc == null) tpcc = GetComponent<ThirdPersonCameraController>();
 
 		if(player == null) {
-			player = Player.inst;
+			player = Player.Instance;
 		}
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TC.FX;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Playables;

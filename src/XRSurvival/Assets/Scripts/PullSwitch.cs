@@ -15,7 +15,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     public const string ShaderEmissionProperty = "_EmissionColor";
     public const string LocationLoopingSound = "BellLocationLoop";
 
-    public MasterAudio.PlaySoundResult _locationLoopingSound;
+    public PlaySoundResult _locationLoopingSound;
 
     [Header("Logic")]
     [Description("Attach To Skin", "If you want to attach this to skin, not bone. Then you can add AttachPoint component", 2)]
@@ -250,7 +250,7 @@ public class PullSwitch : TriggerOnlyByPlayer
         [MethodImpl(MethodImplOptions.NoInlining)]
         set
         {
-            _cacheForm = value.transform.FindInAllChildren("ModelHolderPullSwitch");
+            _cacheForm = value.transform.FindDeepChild("ModelHolderPullSwitch");
         }
     }
 
@@ -317,8 +317,8 @@ public class PullSwitch : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override bool TriggerEnterExtraCheck(Collider other)
     {
-        return (other == null || other.transform == Level.Player.Trans) && Level.Player.bodyPart != null &&
-               !Level.Player.bodyPart.colliderOnDeath && !_syncPlayerHand && _cacheTransform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject.activeInHierarchy == false;
+        return (other == null || other.transform == Player.Instance.transform) && Player.Instance.bodyPart != null &&
+               !Player.Instance.bodyPart.colliderOnDeath && !_syncPlayerHand && _cacheTransform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject.activeInHierarchy == false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -339,7 +339,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     public override void ExitTriggerAction()
     {
         SyncPlayerHand = false;
-        Level.Player.IKOffsetReset();
+        Player.Instance.IKOffsetReset();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -374,9 +374,9 @@ public class PullSwitch : TriggerOnlyByPlayer
 
         Power = Mathf.Min(Power + pressPower, MaxPower);
 
-        if (Level.Player.bodyPart != null)
+        if (Player.Instance.bodyPart != null)
         {
-            Level.Player.bodyPart.CutOff(0.5f, 0.01f, 0.5f, true, true);
+            Player.Instance.bodyPart.CutOff(0.5f, 0.01f, 0.5f, true, true);
         }
 
         Tools.Rumble(this, RumbleType.BellPush);
@@ -412,13 +412,13 @@ public class PullSwitch : TriggerOnlyByPlayer
 
         if (_status != TriggerStatus.FullyExit)
         {
-            if (Level.Player.bodyPart == null)
+            if (Player.Instance.bodyPart == null)
             {
                 _status = TriggerStatus.FullyExit;
                 _cacheAgent.isTrigger = false;
                 SyncPlayerHand = false;
             }
-            else if (Level.Player.bodyPart.colliderOnDeath)
+            else if (Player.Instance.bodyPart.colliderOnDeath)
             {
                 SyncPlayerHand = false;
             }
@@ -434,9 +434,9 @@ public class PullSwitch : TriggerOnlyByPlayer
             godray.SetActive(false);
         }
 
-        if (_syncPlayerHand && Level.Player.bodyPart != null)
+        if (_syncPlayerHand && Player.Instance.bodyPart != null)
         {
-            Level.Player.bodyPart._arrowDidPush = false;
+            Player.Instance.bodyPart._arrowDidPush = false;
         }
 
         if (!_bellGlow)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using TalneRex.Puzzle;
-using MoreMountains.Feedbacks;
 
 public class PuzzleDamageableObject : MonoBehaviour {
     public GameObject onStateGO;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using TalneRex.Puzzle;
-using MoreMountains.Feedbacks;
 using MoreMountains.Tools;
 
 public class PuzzleDamageableObjectWithUpdate : PuzzleDamageableObject {

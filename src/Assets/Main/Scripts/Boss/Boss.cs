@@ -44,7 +44,7 @@ public class Boss : Character
     public override void PreAwake()
     {
         // make sure player is acquired before anything else is ran
-        player = PlayerController.instance.Player;
+        player = Player.Instance;
 
     }
     

@@ -1,4 +1,3 @@
-using TalneRex.Player;
 using PoolNames;
 using UnityEngine;
 using UnityEngine.Rendering;

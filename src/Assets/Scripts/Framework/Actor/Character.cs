@@ -156,7 +156,7 @@ public partial class Character : Actor
     protected BehaviourTreeOwner _behaviourTree;
     public BehaviourTreeOwner BehaviourTree { get { return _behaviourTree; } }
 
-    protected Animator m_animator;
+    public Animator m_animator;
     public Animator Animator { get { return m_animator; } }
 
     protected bool _externalOverride = false;

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AwesomeTechnologies;
-using AwesomeTechnologies.Terrain;
-using AwesomeTechnologies.VegetationStudio;
 using AwesomeTechnologies.VegetationSystem;
-using AwesomeTechnologiesCore;
-using BitStrap;
 using TalneRex;
 using TalneRexLibrary;
 using TalneRexLibrary.Utilities;

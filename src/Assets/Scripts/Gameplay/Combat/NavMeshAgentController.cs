@@ -1,13 +1,9 @@
 using System;
-using BitStrap;
 using TalneRexLibrary;
 using RootMotion.FinalIK;
 using UnityEngine.SceneManagement;
-using FIMSpace.FLook;
 using UnityEngine;
 using Animation = TalneRex.Animation;
-using MotionMixer;
-using NaughtyAttributes;
 using UnityEngine.AI;
 using Utility = TalneRex.Utility;
 

@@ -34,7 +34,7 @@ public class PhysicsAttractToPlayer : TriggerOnlyByPlayer
 		}
 		
 		attractForce = Mathf.Lerp(attractForce, 5.0f, Time.fixedDeltaTime * 5.0f);
-		Vector3 distance = (Utility.Player().transform.position + Vector3.up) - transform.position;
+		Vector3 distance = (Player.Instance.transform.position + Vector3.up) - transform.position;
 
 		Vector3 force = new Vector3();
 		force.x = distance.x * xScale;

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Beans.StandardAssets.Scripts;
 using RootMotion.FinalIK;
-using NaughtyAttributes;
 
 public class PlayerAutoLookAt : MonoBehaviour
 {
@@ -160,7 +158,7 @@ public class PlayerAutoLookAt : MonoBehaviour
     {
         if (player == null)
         {
-            player = VectorUtils.Player();
+            player = Player.Instance;
             
             if (player == null)
             {

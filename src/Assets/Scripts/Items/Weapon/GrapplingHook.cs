@@ -1,7 +1,6 @@
 using TalneRex.Agent;
 using TalneRex.Data;
 using TalneRex.Manager;
-using TalneRex.Player;
 using TalneRex.Sound;
 using TalneRex.Systems;
 using PoolNames;

@@ -242,7 +242,7 @@ public partial class FadeFBBIKBehavior : BaseBehavior
 
 							if (raycast.transform.gameObject.IsTouchable2())
 							{
-								Actor targetActor = raycast.transform.gameObject.GetActorInParent();
+								Actor targetActor = raycast.transform.gameObject.GetComponentInParent<Actor>();
 
 								if (targetActor != null)
 								{

@@ -34,21 +34,21 @@ public class ActiveBasedOnPlayerState : MonoBehaviour
             switch (activeActions[i])
             {
                 case AnimatorAction.GrapplingHook:
-                    if(PlayerManager.Instance.GetPlayer().GetGrapplingHook().IsOn)
+                    if(Player.Instance.GetGrapplingHook().IsOn)
                     {
                         target.SetActive(true);
                         return;
                     }
                     break;
                 case AnimatorAction.Dash:
-                    if(PlayerManager.Instance.GetPlayer().isDodging)
+                    if(Player.Instance.isDodging)
                     {
                         target.SetActive(true);
                         return;
                     }
                     break;
                 case AnimatorAction.PullSwitch:
-                    if(PlayerManager.Instance.GetPlayer().grabSwitchPoint.currPlayerPullSwitch != null)
+                    if(Player.Instance.grabSwitchPoint.currPlayerPullSwitch != null)
                     {
                         target.SetActive(true);
                         return;

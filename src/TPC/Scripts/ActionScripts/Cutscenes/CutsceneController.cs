@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using FluffyUnderware.Curvy;
 using TPCamera;
-using AwesomeTechnologies.VegetationStudio;
-using FullInspector;
 using DG.Tweening;
 
 public class CutsceneController : EffectController {
@@ -203,8 +201,8 @@ public class CutsceneController : EffectController {
 		}
 
 		if(godMode) {
-			if (player == null) player = Player.inst;
-			player.GodMode = true;
+			if (player == null) player = Player.Instance;
+			player.isGod = true;
 		}
 
 		if(_manualHUDToggling) {
@@ -226,11 +224,11 @@ public class CutsceneController : EffectController {
 			player.normalizedMoveVector = Vector3.zero;
 			_moveControlsDisabled = true;
 
-			player.anim.SetFloat("Speed_f", 0f);
+			player.Animator.SetFloat("Speed_f", 0f);
 			
 		}
 
-		player.anim.SetBool("InCutscene", true);
+		player.Animator.SetBool("InCutscene", true);
 
 		EnableCutsceneCameraMode(true);
 		ApplySceneValues();
@@ -278,7 +276,7 @@ public class CutsceneController : EffectController {
 		tpcc.maxLookDownAngle = 55f;
 
 		if (_enabled) {
-			player.anim.SetBool("InCutscene", false);
+			player.Animator.SetBool("InCutscene", false);
 			
 			player.GetComponent<CinematicSideOffset>().DisableSideOffsets();
 

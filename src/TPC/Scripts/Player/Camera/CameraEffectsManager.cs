@@ -3,7 +3,6 @@ using UnityEngine;
 using VolumetricFogAndMist;
 using UnityStandardAssets.ImageEffects;
 using UnityEngine.Rendering.PostProcessing;
-using AwesomeTechnologies.VegetationStudio;
 using Colorful;
 
 public class CameraEffectsManager : MonoBehaviour {

@@ -1,5 +1,3 @@
-using MoreMountains.CorgiEngine;
-using MoreMountains.Feedbacks;
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.DialogueTrees;
 using NodeCanvas.Framework;
@@ -78,7 +76,7 @@ public class Yeti : Boss {
         yield return new WaitForSeconds(0.4f);
         Transform hand = _heldPlayer.transform;
         hand.SetParent(null);
-        _player.state.ChangeState(Player.State.Idle);
+        _player.state.ChangeState(PlayerStateType.Idle);
         KillPlayer();
 	}
 
@@ -100,7 +98,7 @@ public class Yeti : Boss {
 			_player.transform.position = hit.position;
 			Character playerChar = RestoreCharacterProperties(_player.transform, PlayerCharacter);
 			_player.gameObject.SetActive(true);
-			_player.state.ChangeState(Player.State.Climbing);
+			_player.state.ChangeState(PlayerStateType.Climbing);
 		} else {
 			_heldPlayer.ChangeToRootMotion();
 			Vector3 offset = _player.transform.position - transform.position;
@@ -109,9 +107,9 @@ public class Yeti : Boss {
 			_player.transform.position = hit.position;
 			Character playerChar = RestoreCharacterProperties(_player.transform, PlayerCharacter);
 			_player.gameObject.SetActive(true);
-			_player.state.ChangeState(Player.State.Climbing);
+			_player.state.ChangeState(PlayerStateType.Climbing);
         }
-        CutsceneController cutscene = Instantiate(endCutscene, _player.mouthTrans, false);
+        CutsceneController cutscene = Instantiate(endCutscene, _player.body.mouth, false);
         CutsceneTimelineController timelineController = cutscene.timelineController;
         timelineController.bossBattle = this;
         cutscene.gameObject.SetActive(true);

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DarkTonic.MasterAudio;
-using AwesomeTechnologies.VegetationStudio;
 
 public class AirDragon : Boss
 {
@@ -140,7 +139,7 @@ public class AirDragon : Boss
         if (IsDead) return;
 
         _altitudeSound = null;
-        ThresholdBasedSounds(PlayerController.instance.PlayerObj.transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
+        ThresholdBasedSounds(Player.Instance.transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
         _materialsSound = null;
         ThresholdBasedSounds(_weatherManager.curSpeed / _weatherManager.maxSpeed, speedSounds, ref _speedIndex, ref _speedSound, onlyWhenInAir: true);
         ThresholdBasedSounds(_weatherManager.transform.position.y + _weatherManager.curAltitude, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);

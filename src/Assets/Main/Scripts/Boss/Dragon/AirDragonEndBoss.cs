@@ -1,6 +1,5 @@
 using UnityEngine;
 using DarkTonic.MasterAudio;
-using AwesomeTechnologies.VegetationStudio;
 
 public class AirDragonEndBoss : Boss
 {
@@ -89,7 +88,7 @@ public class AirDragonEndBoss : Boss
         if (IsDead) return;
 
         _altitudeSound = null;
-        ThresholdBasedSounds(PlayerController.instance.PlayerObj.transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
+        ThresholdBasedSounds(Player.Instance.transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
         _materialsSound = null;
         ThresholdBasedSounds(_weatherManager.curSpeed / _weatherManager.maxSpeed, speedSounds, ref _speedIndex, ref _speedSound, onlyWhenInAir: true);
         ThresholdBasedSounds(_weatherManager.transform.position.y + _weatherManager.curAltitude, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);

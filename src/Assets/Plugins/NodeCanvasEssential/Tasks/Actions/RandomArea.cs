@@ -1,5 +1,4 @@
 using NodeCanvas.Framework;
-using TalneRex;
 using ParadoxNotion.Design;
 using UnityEngine;
 using UnityEngine.AI;

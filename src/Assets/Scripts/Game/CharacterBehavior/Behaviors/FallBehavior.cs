@@ -1,6 +1,5 @@
 using Kit;
 using UnityEngine;
-using MasterAudio;
 
 public class FallBehavior : FSMBehavior
 {

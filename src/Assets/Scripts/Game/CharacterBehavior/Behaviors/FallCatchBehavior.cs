@@ -1,7 +1,6 @@
 using Kit;
 using UnityEngine;
 using UnityEngine.Events;
-using MasterAudio;
 
 public class FallCatchBehavior : FSMBehavior
 {

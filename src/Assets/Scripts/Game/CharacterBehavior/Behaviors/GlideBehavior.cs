@@ -1,6 +1,5 @@
 using UnityEngine;
 using Kit;
-using MasterAudio;
 using PoolNames;
 
 public class GlideBehavior : FSMBehavior

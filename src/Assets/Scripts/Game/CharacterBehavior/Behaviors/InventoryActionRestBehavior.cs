@@ -42,7 +42,7 @@ public class InventoryActionRestBehavior : FSMBehavior
                 _player.rigidbodyExpanded.DoHeal(_player.maxHp, StatChangeData.Default);
             }
 
-            _player.currentStamina = _player.totalStamina;
+            _player.CurrentStamina = _player.CacheMaxStamina;
         }
         if (_actualTime >= targetActionTime)
         {

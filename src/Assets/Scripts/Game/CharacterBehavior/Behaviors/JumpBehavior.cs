@@ -1,6 +1,5 @@
 using Kit;
 using UnityEngine;
-using MasterAudio;
 using PoolNames;
 
 public class JumpBehavior : FSMBehavior

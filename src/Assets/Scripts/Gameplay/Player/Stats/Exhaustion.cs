@@ -544,8 +544,8 @@ public class Exhaustion : MonoBehaviour
         Init();
 
         onHeartBeat += OnHeartBeat;
-        _player.player.stats.current.health.OnValueChange += OnHealthChange;
-        _player.player.stats.current.stamina.OnValueChange += OnStaminaChange;
+        _player.stats.current.health.OnValueChange += OnHealthChange;
+        _player.stats.current.stamina.OnValueChange += OnStaminaChange;
 
         SetPlayerWind();
     }
@@ -576,7 +576,7 @@ public class Exhaustion : MonoBehaviour
         if (steamBreath.isPlaying)
         {
             steamBreath.gameObject.transform.position =
-                _player.player.body.mouth.transform.position;
+                _player.body.mouth.transform.position;
 
             float start = startSize.Evaluate(CurrentExhaustion / 100);
             float startS = startSpeed.Evaluate(CurrentExhaustion / 100);
@@ -589,8 +589,8 @@ public class Exhaustion : MonoBehaviour
         {
             if (_coldFreezeLoop.SoundPlayed)
             {
-                Transform bip3 = _player.player.anim.GetBoneTransform(HumanBodyBones.Head);
-                Transform bip1 = _player.player.anim.GetBoneTransform(HumanBodyBones.Hips);
+                Transform bip3 = _player.Animator.GetBoneTransform(HumanBodyBones.Head);
+                Transform bip1 = _player.Animator.GetBoneTransform(HumanBodyBones.Hips);
                 var lookrotation = Quaternion.LookRotation(bip3.position - bip1.position);
 
                 _coldFreezeLoop.ActingVariation.transform.rotation = Quaternion.Slerp(
@@ -639,7 +639,7 @@ public class Exhaustion : MonoBehaviour
             }
             else
             {
-                _player.player.stats.Health -=
+                _player.stats.Health -=
                     coldLoseHealthAmount.Evaluate(_player.stats.current.cold.percent);
             }
         }
@@ -658,13 +658,13 @@ public class Exhaustion : MonoBehaviour
             _cameraEffectsMgr.ModifyFrostRendering(true);
         }
 
-        _player.player
+        _player
             .moveSettings.ApplyModifiers(_exhaustionResist, false);
 
         if (_coldLoseHealthTimer >= coldLoseHealthTime.keys[coldLoseHealthTime.length - 1].time)
         {
             _coldLoseHealthTimer = 0;
-            _player.player.moveSettings.ApplyModifiers(_exhaustionResist, true);
+            _player.moveSettings.ApplyModifiers(_exhaustionResist, true);
         }
         else
         {
@@ -683,7 +683,7 @@ public class Exhaustion : MonoBehaviour
 
     public void Update()
     {
-        if (_player.player.moveSettings != null)
+        if (_player.moveSettings != null)
         {
             UpdateStatPerTimeAmount();
         }
@@ -740,7 +740,7 @@ public class Exhaustion : MonoBehaviour
 
     public void SetPlayerWind()
     {
-        _player.stats.Stamina = _player.stats.maxStamina.current.value;
+        _player.stats.Stamina = _player.stats.current.stamina.max;
     }
 
     public void CheckEffectQueue()
@@ -844,22 +844,22 @@ public class Exhaustion : MonoBehaviour
 
     public bool AllowExhaustionAnimation()
     {
-        if (!_player.player.state.onGround)
+        if (!_player.state.onGround)
         {
             return false;
         }
 
         //We check jump speed becuase of the crest; it poses a possibility for a highFall
         //state to occur
-        if (_player.player.moveSettings.jumpStart > 0f)
+        if (_player.moveSettings.jumpStart > 0f)
         {
             return false;
         }
 
         //CHECKS FOR PLAYER ACTION
-        for (var i = 0; i < _player.player.body.actionBlocking.Count; i++)
+        for (var i = 0; i < _player.body.actionBlocking.Count; i++)
         {
-            if (_player.player.body.actionBlocking[i].value > 0)
+            if (_player.body.actionBlocking[i].value > 0)
             {
                 return false;
             }
@@ -870,22 +870,22 @@ public class Exhaustion : MonoBehaviour
 
     public bool AllowPromptWindow()
     {
-        if (!_player.player.state.onGround)
+        if (!_player.state.onGround)
         {
             return false;
         }
 
         //We check jump speed becuase of the crest; it poses a possibility for a highFall
         //state to occur
-        if (_player.player.moveSettings.jumpStart > 0f)
+        if (_player.moveSettings.jumpStart > 0f)
         {
             return false;
         }
 
         //CHECKS FOR PLAYER ACTION
-        for (var i = 0; i < _player.player.body.actionBlocking.Count; i++)
+        for (var i = 0; i < _player.body.actionBlocking.Count; i++)
         {
-            if (_player.player.body.actionBlocking[i].value > 0)
+            if (_player.body.actionBlocking[i].value > 0)
             {
                 return false;
             }
@@ -989,8 +989,8 @@ public class Exhaustion : MonoBehaviour
         heartBeatMultiplier =
             Mathf.Clamp(
                 lowHealthHeartRateMultiplier.Evaluate(
-                    _player.player.stats.Health) *
-                _player.player.stats.Cold,
+                    _player.stats.Health) *
+                _player.stats.Cold,
                 minHeartBeatMultiplier, maxHeartBeatMultiplier);
 
         if (heartBeatMultiplier > 1)
@@ -998,7 +998,7 @@ public class Exhaustion : MonoBehaviour
             _cameraEffectsMgr.EnableLowHealthVignette();
         }
 
-        if (_player.player.state.injured || _player.player.state.health.value < minHealthLoseThreshold)
+        if (_player.state.injured || _player.stats.current.health.value < minHealthLoseThreshold)
         {
             _healthFlash = false;
         }
@@ -1030,7 +1030,7 @@ public class Exhaustion : MonoBehaviour
 
         heartBeat = AnimationCurve.Linear(0f, 0.4f, 1f, 0.4f);
 
-        if (heartBeat.Evaluate(_player.player.stats.Health * 0.01f) / 3f <=
+        if (heartBeat.Evaluate(_player.stats.Health * 0.01f) / 3f <=
             _heartRateTimer)
         {
             _heartRateTimer = 0f;

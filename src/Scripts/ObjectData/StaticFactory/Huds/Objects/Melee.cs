@@ -1,8 +1,6 @@
 using DG.Tweening;
-using GambitUtils;
 using TalneRex.Data;
 using TalneRex.Data.shared;
-using UnitySampleAssets.CrossPlatformInput;
 using UnityEngine;
 
 public class Melee : InteractableItem

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using EasyButtons;
 using TalneRex.Manager;
 using PathologicalGames;
 using TalneRex.Data;
@@ -8,7 +7,6 @@ using System;
 using DarkTonic.MasterAudio;
 using UnityEngine.Rendering.PostProcessing;
 using UnityStandardAssets.ImageEffects;
-using AwesomeTechnologies.VegetationStudio;
 using System.Runtime.CompilerServices;
 public partial class WeatherManager : MonoBehaviour { public const int BaseLevel = -1;
     public static WeatherManager inst;
@@ -334,22 +332,22 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
-        _dataManager = DataManager.Inst;
+        _dataManager = DataManager.Instance;
 
         // Game Checkpooint: _data
-        if (_dataManager._data.autoSaveData.ContainsKey("SnowLevel"))
+        if (_dataManager.WorldData.autoSaveData.ContainsKey("SnowLevel"))
         {
-            var GameTime = TimeManager.Inst.timer;
+            var GameTime = Time.time;
 
             if (_snowLevel == null)
                 _snowLevel = new Level();
 
-            _snowLevel.countdown = (float)_dataManager._data.autoSaveData["SnowCountdown"] + GameTime;
-            _snowLevel._transistion = (float)_dataManager._data.autoSaveData["SnowTransistion"];
-            _snowLevel._totalFrequency = (float)_dataManager._data.autoSaveData["SnowTotalFrequency"];
-            _snowLevel._index = (int)_dataManager._data.autoSaveData["SnowLevel"];
-            _snowLevel._target = (int)_dataManager._data.autoSaveData["SnowTargetLevel"];
-            _snowLevel._lerpTo = (int)_dataManager._data.autoSaveData["SnowLerpTo"];
+            _snowLevel.countdown = (float)_dataManager.WorldData.autoSaveData["SnowCountdown"] + GameTime;
+            _snowLevel._transistion = (float)_dataManager.WorldData.autoSaveData["SnowTransistion"];
+            _snowLevel._totalFrequency = (float)_dataManager.WorldData.autoSaveData["SnowTotalFrequency"];
+            _snowLevel._index = (int)_dataManager.WorldData.autoSaveData["SnowLevel"];
+            _snowLevel._target = (int)_dataManager.WorldData.autoSaveData["SnowTargetLevel"];
+            _snowLevel._lerpTo = (int)_dataManager.WorldData.autoSaveData["SnowLerpTo"];
 
             ResetActiveVibration();
             _activeVibration.vibrationTag = weatherSoundVibrationTags[_snowLevel.Index + 1];
@@ -437,16 +435,16 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
         {
             RenderSettings.sun.shadows = _lightShadows;
 
-            if (_dataManager != null && _dataManager._data.autoSaveData.ContainsKey("SnowLevel"))
+            if (_dataManager != null && _dataManager.WorldData.autoSaveData.ContainsKey("SnowLevel"))
             {
-                var GameTime = TimeManager.Inst.timer;
+                var GameTime = Time.time;
 
-                _dataManager._data.autoSaveData["SnowCountdown"] = _snowLevel.countdown - GameTime;
-                _dataManager._data.autoSaveData["SnowTransistion"] = _snowLevel._transistion;
-                _dataManager._data.autoSaveData["SnowTotalFrequency"] = _snowLevel._totalFrequency;
-                _dataManager._data.autoSaveData["SnowLevel"] = _snowLevel._index;
-                _dataManager._data.autoSaveData["SnowTargetLevel"] = _snowLevel._target;
-                _dataManager._data.autoSaveData["SnowLerpTo"] = _snowLevel._lerpTo;
+                _dataManager.WorldData.autoSaveData["SnowCountdown"] = _snowLevel.countdown - GameTime;
+                _dataManager.WorldData.autoSaveData["SnowTransistion"] = _snowLevel._transistion;
+                _dataManager.WorldData.autoSaveData["SnowTotalFrequency"] = _snowLevel._totalFrequency;
+                _dataManager.WorldData.autoSaveData["SnowLevel"] = _snowLevel._index;
+                _dataManager.WorldData.autoSaveData["SnowTargetLevel"] = _snowLevel._target;
+                _dataManager.WorldData.autoSaveData["SnowLerpTo"] = _snowLevel._lerpTo;
             }
         }
     }
@@ -462,16 +460,16 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
     {
         if (Application.isPlaying && !_quitting)
         {
-            if (_dataManager != null && _dataManager._data.autoSaveData.ContainsKey("SnowLevel"))
+            if (_dataManager != null && _dataManager.WorldData.autoSaveData.ContainsKey("SnowLevel"))
             {
-                var GameTime = TimeManager.Inst.timer;
+                var GameTime = Time.time;
 
-                _dataManager._data.autoSaveData["SnowCountdown"] = _snowLevel.countdown - GameTime;
-                _dataManager._data.autoSaveData["SnowTransistion"] = _snowLevel._transistion;
-                _dataManager._data.autoSaveData["SnowTotalFrequency"] = _snowLevel._totalFrequency;
-                _dataManager._data.autoSaveData["SnowLevel"] = _snowLevel._index;
-                _dataManager._data.autoSaveData["SnowTargetLevel"] = _snowLevel._target;
-                _dataManager._data.autoSaveData["SnowLerpTo"] = _snowLevel._lerpTo;
+                _dataManager.WorldData.autoSaveData["SnowCountdown"] = _snowLevel.countdown - GameTime;
+                _dataManager.WorldData.autoSaveData["SnowTransistion"] = _snowLevel._transistion;
+                _dataManager.WorldData.autoSaveData["SnowTotalFrequency"] = _snowLevel._totalFrequency;
+                _dataManager.WorldData.autoSaveData["SnowLevel"] = _snowLevel._index;
+                _dataManager.WorldData.autoSaveData["SnowTargetLevel"] = _snowLevel._target;
+                _dataManager.WorldData.autoSaveData["SnowLerpTo"] = _snowLevel._lerpTo;
             }
         }
     }
@@ -491,7 +489,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
         if (add)
         {
             if (!weatherOverrides.Contains(index))
-                weatherOverrides.AddSafely(index);
+                weatherOverrides.AddUnique(index);
         }
         else
             weatherOverrides.RemoveSafely(index);

@@ -13,7 +13,7 @@ public class GetCurrentAnimatorStateInfo : ActionTask<Animator> {
 	public BBParameter<float> length; //the animation length.
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    protected override void OnExecute(){
+    public override void OnExecute(){
 	
 		var info = agent.GetCurrentAnimatorStateInfo(layerIndex.value);
 		if ( !string.IsNullOrEmpty(specificStateName.value) && !info.IsName(specificStateName.value)){

@@ -1,0 +1,4 @@
+public static class AnimatorActionAdditive
+{
+    public enum ActionType { Nothing, Arm, UpperBody }
+}

@@ -1,0 +1,8 @@
+public enum GroundSurfaceType
+{
+    None,
+    Rock,
+    Snow,
+    InWater,
+    All
+}

@@ -1,0 +1,6 @@
+namespace TalneRex.AI
+{
+    public enum SlotType
+    {
+    }
+}

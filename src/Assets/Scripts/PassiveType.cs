@@ -1,0 +1,13 @@
+public enum PassiveType
+{
+    OnFire,
+    AdeptFighter,
+    SwordMaster,
+    WayOfTheAxe,
+    BuiltLikeARockWall,
+    SpearHead,
+    RangeMaster,
+    MoreMeatThanBone,
+    NimbleFeet,
+    StaminaCore
+}

@@ -1,0 +1,9 @@
+namespace TalneRex.Data
+{
+    public enum Difficulty
+    {
+        Undefined,
+        Veteran,
+        Expert
+    }
+}

@@ -1,0 +1,11 @@
+namespace TalneRex.Data
+{
+    public enum LocationType
+    {
+        Invalid,
+        CaveName,
+        Wilds,
+        Special,
+        Feedback
+    }
+}

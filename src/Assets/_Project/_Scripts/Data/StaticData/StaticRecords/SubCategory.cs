@@ -1,0 +1,7 @@
+namespace TalneRex.Data
+{
+    public enum SubCategory
+    {
+        Food
+    }
+}

@@ -1,0 +1,12 @@
+namespace TalneRex
+{
+    public enum ControlAction
+    {
+        None,
+        UI,
+        Secondary,
+        General,
+        Map,
+        PhotoMode
+    }
+}

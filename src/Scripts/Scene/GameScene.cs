@@ -1,0 +1,6 @@
+public enum GameScene
+{
+    Menu,
+    World,
+    Empty
+}

@@ -1,0 +1,13 @@
+public enum InteractType
+{
+    LongRange,
+    PickUpItem,
+    PickUpMemory,
+    ButtonPanel,
+    Chest,
+    ACT,
+    Puzzle,
+    Quest,
+    HapticsFeedBack,
+    Locational
+}
