@@ -5,6 +5,7 @@ using DG.Tweening;
 using TalneRex;
 using TalneRex.Manager;
 using TalneRex.Data;
+using UnityEngine.SceneManagement;
 
 public class BossTempleCutsceneController : TriggerOnlyByPlayer
 {
@@ -111,7 +112,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 				
 				if ((bossGodray != null) && (bossGodray.enabled))
 				{
-					if (!bossGodray.alive.value)
+					if (!bossGodray.alive.Value)
 					{
 						_deadBossCount += 1;
 					}
@@ -130,9 +131,9 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 	
 	public override void EnterTriggerAction()
 	{
-		if (player != null)
+		if (Player != null)
 		{
-			if (player.opsManager != null)
+			if (Player.isActiveAndEnabled)
 			{
 				// don't trigger anymore once all bosses are dead
 				AssignDeadBossCount();
@@ -149,9 +150,8 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 				
 				if (shouldCutsceneTrigger)
 				{
-					player.inputController.MovementImmobilized(player);
-					player.inputController.AttackImmobilized(player);
-					player.inputController.StopMomentum();
+					Player.EnableInput(false);
+					Player.ZeroInputValues();
 					
 					EnableCutscenesAdds();
 					ToggleCutsceneToggles();
@@ -173,7 +173,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 			if (indexInRange)
 			{
 				string nextCutscene = bossTempleCutscenes[indexOfCutscene];
-				AddressableCount<GameObject>.LoadAssetAsync(nextCutscene, CutscenePrefabLoaded, this.name + " add cutscene");
+				new AddressableCount<GameObject> { resourcePath = nextCutscene }.AddReferenceAsync(CutscenePrefabLoaded, false);
 			}
 		}
 	}
@@ -182,11 +182,11 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 	{
 		if (inAddressableCount != null)
 		{
-			if (player != null)
+			if (Player != null)
 			{
-				GameObject gameObjectResult = inAddressableCount.asset;
+				GameObject gameObjectResult = inAddressableCount.resource;
 				
-				StoryCutscene.Instance.StartCutscene(gameObjectResult, null, null, null, null);
+				Instantiate(gameObjectResult).GetComponentInChildren<TalneRex.Streaming.DynamicTimeline>(true)?.PlayDyanmicTimeline();
 			}
 		}
 	}
@@ -207,7 +207,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 					if (bossKillCountInRange)
 					{
 						string nextAdd = bossCutsceneAdds[i];
-						SceneAdd.EnableSceneAdd(nextAdd, null, this);
+						if (!SceneManager.GetSceneByName(nextAdd).isLoaded) SceneManager.LoadSceneAsync(nextAdd, LoadSceneMode.Additive);
 					}
 				}
 			}
@@ -230,7 +230,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 					if (bossKillCountInRange)
 					{
 						string nextToggle = bossCutsceneToggles[i];
-						SceneToggle.EnableSceneToggle(nextToggle, null, this);
+						GameObject.Find(nextToggle)?.SetActive(true);
 					}
 				}
 			}
@@ -247,7 +247,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 				
 				if (bossGodray != null)
 				{
-					if (!bossGodray.alive.value)
+					if (!bossGodray.alive.Value)
 					{
 						// check godray
 						if (bossGodray.godray != null)
@@ -290,7 +290,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 						if (bossGodray.burnEffect != null)
 						{
 							bossGodray.burnEffect.gameObject.SetActive(true);
-							bossGodray.burnEffect.PlayEffect(true);
+							bossGodray.burnEffect.Play();
 						}
 					}
 				}
@@ -340,7 +340,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 					if (bossGodray.glowEffect != null)
 					{
 						bossGodray.glowEffect.gameObject.SetActive(true);
-						bossGodray.glowEffect.PlayEffect(true);
+						bossGodray.glowEffect.Play();
 					}
 				}
 			}
@@ -350,15 +350,14 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 	public void DisplayEndGameDialog()
 	{
 		// demo ended! no more!
-		Dialog.Show("title_bosstemple_end", "msg_bosstemple_end", false, new Actor[] {}, new DialogButtonInfo(), new DialogButtonInfo());
+		FindObjectOfType<QuestionDlg>(true)?.ShowQuestion("msg_bosstemple_end", "ok", null, null, null);
 	}
 	
 	public void DisplayEndGameAndReturnToMenu()
 	{
 		// demo ended! no more!
-		Dialog.Show("title_bosstemple_end", "msg_bosstemple_end", false, new Actor[] {}, new DialogButtonInfo(), new DialogButtonInfo());
-		GameState.Instance.SetGoalPayload(0);
-		GameState.Instance.LoadMainMenu();
+		FindObjectOfType<QuestionDlg>(true)?.ShowQuestion("msg_bosstemple_end", "ok", null, null, null);
+		GameMain.Inst.LoadEmptyThenMenu();
 	}
 	
 	public void OpenFeedback()
@@ -376,17 +375,11 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 		Player mainPlayer = Player.Instance;
 		if (mainPlayer != null)
 		{
-			PlayerMenuTree menuTree = mainPlayer.playerUITree as PlayerMenuTree;
-			if (menuTree != null)
+			QuestionDlg question = FindObjectOfType<QuestionDlg>();
+			if (question != null)
 			{
-				// toggle the spacebar glow element off
-				if (menuTree.hud != null)
-				{
-					menuTree.hud.worldSpaceCutscenePrompt.SetActive(false);
-				}
-				
-				// unloadImmediate will close the curtain in the UI screen space temple HUD
-				menuTree.stack.UnloadImmediate();
+				// close the feedback question
+				question.gameObject.SetActive(false);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using PathologicalGames;
 using UnityEngine;
 
 public partial class DespawnPoolObject : MonoBehaviour
@@ -40,10 +41,16 @@ public partial class DespawnPoolObject : MonoBehaviour
         }
         else
         {
-            PoolManager.Despawn(PoolManager.GetPool(pool), this.gameObject, 0, null);
+            PoolManager.Pools[pool.ToString()].Despawn(transform);
         }
         
         // we'll also disable a component
         DisableComponentIfSet();
+	}
+
+	public void DisableComponentIfSet()
+	{
+		if (disableComponentOnDespawn)
+			enabled = false;
 	}
 }

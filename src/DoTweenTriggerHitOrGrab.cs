@@ -32,24 +32,24 @@ public class DoTweenTriggerHitOrGrab : DoTweenScale
     [MethodImpl(MethodImplOptions.NoInlining)]
     public float GetStartMinDistance()
     {
-        return triggerHitOrGrab.startMinDistance;
+        return triggerHitOrGrab.m_MinDistance;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStartMinDistance(float x)
     {
-        triggerHitOrGrab.startMinDistance = x;
+        triggerHitOrGrab.m_MinDistance = x;
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
     public float GetStartMaxDistance()
     {
-        return triggerHitOrGrab.startMaxDistance;
+        return triggerHitOrGrab.m_MaxDistance;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStartMaxDistance(float x)
     {
-        triggerHitOrGrab.startMaxDistance = x;
+        triggerHitOrGrab.m_MaxDistance = x;
     }
 }

@@ -34,24 +34,24 @@ public class DoTweenTriggerPush : DoTweenScale
     [MethodImpl(MethodImplOptions.NoInlining)]
     public float GetStartMinDistance()
     {
-        return triggerPush.startMinDistance;
+        return triggerPush.m_MinDistance;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStartMinDistance(float x)
     {
-        triggerPush.startMinDistance = x;
+        triggerPush.m_MinDistance = x;
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
     public float GetStartMaxDistance()
     {
-        return triggerPush.startMaxDistance;
+        return triggerPush.m_MaxDistance;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetStartMaxDistance(float x)
     {
-        triggerPush.startMaxDistance = x;
+        triggerPush.m_MaxDistance = x;
     }
 }

@@ -46,7 +46,7 @@ public class DynamicLightRig : MonoBehaviour
 		if ((_weatherManager != null) && (player != null))
 		{
 			float timeOfDay = _weatherManager.TimeOfDay;
-			float weatherType = _weatherManager.Weather;
+			float weatherType = _weatherManager.WeatherIntensity;
 			
 			if (_weatherManager.GetComponent<WeatherVolumeTrigger>())
 			{

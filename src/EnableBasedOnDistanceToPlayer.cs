@@ -11,7 +11,7 @@ public class EnableBasedOnDistanceToPlayer : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void DoEnable()
     {
-        var dis = Vector3.Distance(transform.position, SP.player.transform.position);
+        var dis = Vector3.Distance(transform.position, Player.Instance.transform.position);
         foreach (var obj in gameObjects)
         {
             obj.SetActive(dis < enableDistance);

@@ -78,11 +78,39 @@ public static class ExtensionMethods
 
     public static bool Raycast(this Ray inRay, out RaycastHit outHit, float inDistance) => Physics.Raycast(inRay, out outHit, inDistance);
 
-    public static bool RaycastDebugFlip(this Ray inRay, out RaycastHit outHit, float inDistance)
+    // The hit, none when the ray hits nothing.
+    public static bool RaycastDebugFlip(this Ray inRay, out RaycastHit? outHit, float inDistance)
     {
-        bool hit = Physics.Raycast(inRay, out outHit, inDistance);
-        Debug.DrawRay(inRay.origin, inRay.direction * (hit ? outHit.distance : inDistance), hit ? Color.green : Color.red);
+        bool hit = Physics.Raycast(inRay, out RaycastHit info, inDistance);
+        Debug.DrawRay(inRay.origin, inRay.direction * (hit ? info.distance : inDistance), hit ? Color.green : Color.red);
+        outHit = hit ? info : (RaycastHit?)null;
         return hit;
+    }
+
+    public static bool Raycast(this Ray inRay, Vector3 inTarget, float inRadius)
+    {
+        Vector3 toTarget = inTarget - inRay.origin;
+        return Vector3.Cross(inRay.direction.normalized, toTarget).magnitude <= inRadius && Vector3.Dot(inRay.direction, toTarget) >= 0f;
+    }
+
+    public static Transform Prefab(this Transform t) => t;
+
+    // The centre of what the transform holds (its colliders' bounds), else its position.
+    public static Vector3 DestinationCenter(this Transform t)
+    {
+        Collider collider = t.GetComponentInChildren<Collider>();
+        return collider != null ? collider.bounds.center : t.position;
+    }
+
+    // The layer of the collider, else of the first transform up from this one that is not on the default layer.
+    public static int GetFirstLayerInParent(this Transform t, Collider inCollider)
+    {
+        if (inCollider != null)
+            return inCollider.gameObject.layer;
+        for (Transform p = t; p != null; p = p.parent)
+            if (p.gameObject.layer != 0)
+                return p.gameObject.layer;
+        return 0;
     }
 
     public static bool IsUpsideDown(this Quaternion q) => (q * Vector3.up).y < 0f;
@@ -123,6 +151,8 @@ public static class ExtensionMethods
         return found;
     }
 
+    // The object's own copy of its renderer's material.
+    public static Material GetNonsharedMaterial(this GameObject go) => go.GetComponent<Renderer>().material;
     public static T AddComponentIfDoesntExist<T>(this GameObject go) where T : Component
     {
         T found = go.GetComponent<T>();

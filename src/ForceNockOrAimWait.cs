@@ -7,7 +7,7 @@ public class ForceNockOrAimWait : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
-        _player = SP.player;
+        _player = Player.Instance;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,7 +11,7 @@ public class HideAllPuzzleDamageableObjects : MonoBehaviour
         foreach (var o in FindObjectsOfType<PuzzleDamageableObject>())
         {
             o.gameObject.SetActive(false);
-            o.OnTriggerHit(SP.player);
+            o.OnTriggerHit(Player.Instance);
         }
     }
 }

@@ -11,7 +11,7 @@ public class HideAllTriggerPullableTetheredObjects : MonoBehaviour
         foreach (var o in FindObjectsOfType<TriggerPullableTetheredObject>())
         {
             o.gameObject.SetActive(false);
-            o.OnTriggerHit(SP.player);
+            o.OnTriggerHit(Player.Instance);
         }
 
         HP.effects.StopVisualEffects(EffectTarget.BothArrow);

@@ -6,7 +6,6 @@ using TalneRex;
 using TalneRex.Data;
 using UnityEngine;
 using LedCSharp;
-using TalneRex.Game;
 using Random = UnityEngine.Random;
 
 

@@ -25,6 +25,9 @@ public class MeshCollision : MonoBehaviour
     public float inAirMoveSpeedMultiplier;
 
     public AreaTriggerPlayer _areaTriggerPlayer;
+    public Collider _collider;
+    [Tooltip("The triangle an effector cast last found on this mesh, -1 for none")]
+    public int _triangleIndex = -1;
     public AreaTriggerPlayer AreaTriggerPlayer { [MethodImpl(MethodImplOptions.NoInlining)] set => _areaTriggerPlayer = value; }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -53,6 +56,8 @@ public class MeshCollision : MonoBehaviour
             GetComponent<MeshCollider>().cookingOptions = MeshColliderCookingOptions.WeldColocatedVertices;
         }
 
+        _collider = GetComponent<Collider>();
+
         #endregion
     }
 
@@ -63,6 +68,12 @@ public class MeshCollision : MonoBehaviour
         {
             _areaTriggerPlayer.ExitCurrentMeshCollisionAreaFrame();
         }
+    }
+
+    // The deforming collision this mesh belongs to.
+    public T GetDeformingObject<T>() where T : MeshCollision
+    {
+        return GetComponentInParent<T>();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -292,7 +292,7 @@ public partial class RangeLogic : MonoBehaviour
         rl.StartCoroutine(rl.SetGrounder(0.5f));
 
         if (!_player.aimIKOverride)
-            _player.cameraController.TransitionFov(12.5f, 10);
+            _player.CameraController.TransitionFov(12.5f, 10);
     }
 
     public void ToggleOffCrosshair()
@@ -315,8 +315,8 @@ public partial class RangeLogic : MonoBehaviour
 
         _player.IKControl._pushBackArm = false;
         _player.IKControl._ikGoalsStarted = false;
-        _player.cameraController.TransitionFov(35, 10);
-        _player.cameraController.TransitionFov(35, 10);
+        _player.CameraController.TransitionFov(35, 10);
+        _player.CameraController.TransitionFov(35, 10);
     }
 
     #endregion
@@ -466,12 +466,12 @@ public partial class RangeLogic : MonoBehaviour
             if (_player.clothLockState == 1)
             {
 
-                _player.IKControl._bowIKAttachPoint.position = _player.cameraController.CamTransform.position + _player.cameraController.CamTransform.forward.normalized * 0.2f;
+                _player.IKControl._bowIKAttachPoint.position = _player.CameraController.CamTransform.position + _player.CameraController.CamTransform.forward.normalized * 0.2f;
                 _randPos = _player.IKControl._bowIKAttachPoint.position;
             }
             else
             {
-                _player.IKControl._bowIKAttachPoint.position = _randPos = _player.cameraController.CamTransform.position + _player.cameraController.CamTransform.forward.normalized * 0.5f;
+                _player.IKControl._bowIKAttachPoint.position = _randPos = _player.CameraController.CamTransform.position + _player.CameraController.CamTransform.forward.normalized * 0.5f;
                 _randPos = _player.IKControl._bowIKAttachPoint.position;
             }
         }

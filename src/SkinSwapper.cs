@@ -9,6 +9,12 @@ public class SkinSwapper : MonoBehaviour
     public Transform retargetRoot;
     [InspectorButton("Apply Skin", nameof(ApplySkin), 100f)]
     public Skin skin;
+    [Tooltip("The skin's tattoo material, whose glow the death sequence drives")]
+    public Material sharedMaterial;
+    [Tooltip("The skin's second glowing material")]
+    public Material sharedMaterial2;
+    [Tooltip("The second material glows with the first instead of staying at its base glow")]
+    public bool alwaysOn;
 
     public const string sourceSkinnedMeshName = "SourceSkinnedMeshRenderer";
 

@@ -27,7 +27,7 @@ public class SetActiveGroupBehavior : BaseBehavior
             if (inCurrentTime >= normalizedTime)
             {
                 _called = true;
-                inTarget.SetActiveGroup(group, false);
+                inTarget.InternalActive(group, false);
             }
         }
 
@@ -41,7 +41,7 @@ public class SetActiveGroupBehavior : BaseBehavior
 			if ( transitionCheck &&
                     _called == false && normalizedTime <= inCurrentTime && (playOnEnterCount <= 0 || playOnEnterCount == inEnterCount))
             {
-                inTarget.SetActiveGroup(group, active);
+                inTarget.InternalActive(group, active);
                 _called = true;
             }
         }

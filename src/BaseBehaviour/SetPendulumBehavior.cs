@@ -1,3 +1,4 @@
+using NodeCanvas.Framework;
 using UnityEngine;
 
 public class SetPendulumBehavior : BaseBehavior {
@@ -105,10 +106,13 @@ public class SetPendulumBehavior : BaseBehavior {
 	public bool setPendulumOnTransitionOut = false;
 
 	public int _currentLoop;
+	public NodeCanvas.Framework.Blackboard _blackboard;
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 	public override void Init (Character inCharacter)
 	{
+		base.Init(inCharacter);
+		_blackboard = inCharacter.Blackboard;
 	}
 
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

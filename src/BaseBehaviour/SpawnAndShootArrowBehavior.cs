@@ -98,7 +98,7 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 		if (attachmentPoint != "" && _attachmentPoint == null)
 		{
 			var character = GetCharacter(animator);
-			_attachmentPoint = character.GetAttachementPoint(attachmentPoint);
+			_attachmentPoint = character.GetAttachmentPoint(attachmentPoint);
 		}
 	}
 	
@@ -196,9 +196,9 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 		}
 
 		if (targetAll)
-			character.faction = Character.Faction.Neutral;
-		else if (character.faction == Character.Faction.Player)
-			character.faction = Character.Faction.Enemy;
+			character.Faction = Actor.FactionEnum.Neutral;
+		else if (character.Faction == Actor.FactionEnum.Player)
+			character.Faction = Actor.FactionEnum.Enemy;
 		arrowData.weaponHolder = character;
 
 		_projectile.GetComponent<Rigidbody> ().isKinematic = true;

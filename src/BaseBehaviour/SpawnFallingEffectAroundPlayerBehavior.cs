@@ -61,9 +61,9 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
                 }
 
                 var player = _player;
-                var randomTowardsPlayer = (player.IsGrounded() || player.IsFalling()) && toSpawn.randomRadiusFromPlayer >= 0.1f;
-                var topPos = player.IsClimbing() && player.ClimbDir() == PlayerClimbing.ClimbDirection.Up
-                    ? player.GetHoldTransform().position + Vector3.up * toSpawn.startHeightFromPlayer
+                var randomTowardsPlayer = (player.isGrounded || player.IsFalling()) && toSpawn.randomRadiusFromPlayer >= 0.1f;
+                var topPos = player.InClimb && player.m_climbDirection == ClimbDirection.Up
+                    ? player.GetClimbingAttachPoint().position + Vector3.up * toSpawn.startHeightFromPlayer
                     : player.GetCenter() + Vector3.up * toSpawn.startHeightFromPlayer;
                 var groundedPos = randomTowardsPlayer
                     ? player.transform.position + UnityEngine.Random.insideUnitSphere * toSpawn.randomRadiusFromPlayer
@@ -71,11 +71,11 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
 
                 if (toSpawn.leadPlayer)
                     groundedPos += Vector3.Scale(new Vector3(1f, 0f, 1f),
-                        player.World.GetVelocity(player.transform)) * toSpawn.leadAmount;
+                        player.velocity) * toSpawn.leadAmount;
 
                 //If the player is climbing towards the bottom or is no longer on the ground, we will just guess the fall position below the player.
-                if (player.IsClimbing() && player.ClimbDir() == PlayerClimbing.ClimbDirection.Down ||
-                    player.IsGrounded() == false)
+                if (player.InClimb && player.m_climbDirection == ClimbDirection.Down ||
+                    player.isGrounded == false)
                 {
                     foreach (var hit in Physics.RaycastAll(player.GetCenter(), Vector3.down, 100,
                         GameData.gameData.GetCombatLayerMask()))

@@ -80,7 +80,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 				
 				if (attachmentPoint != "")
 				{
-					Transform attachmentPointTransform = inCharacter.GetAttachementPoint(attachmentPoint);
+					Transform attachmentPointTransform = inCharacter.GetAttachmentPoint(attachmentPoint);
 
 					if (attachmentPointTransform != null)
 					{
@@ -155,7 +155,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 				
 				if (attachmentPoint != "")
 				{
-					Transform attachmentPointTransform = inCharacter.GetAttachementPoint(attachmentPoint);
+					Transform attachmentPointTransform = inCharacter.GetAttachmentPoint(attachmentPoint);
 
 					if (attachmentPointTransform != null)
 					{

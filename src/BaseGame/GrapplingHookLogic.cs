@@ -140,10 +140,10 @@ public partial class GrapplingHookLogic : MonoBehaviour
     {
         if (_following == null)
         {
-            if (GameMaster.Plyr.AttachPoints.Count > 0)
+            if (Player.Instance.AttachPoints.Count > 0)
             {
                 _following = null;
-                foreach (AttachPoint ap in GameMaster.Plyr.AttachPoints)
+                foreach (AttachPoint ap in Player.Instance.AttachPoints)
                 {
                     Item itm = ap.CurrentItem;
                     if (itm != null && itm.Type == Item.ItemType.Mobility)
@@ -153,7 +153,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
                     }
                 }
                 if (_following == null)
-                    _following = GameMaster.Plyr.ItemAttachPointFollowingID;
+                    _following = Player.Instance.ItemAttachPointFollowingID;
                 _grapplingHook = _following.currentItem as GrapplingHook;
             }
         }
@@ -221,15 +221,15 @@ public partial class GrapplingHookLogic : MonoBehaviour
         _cameraEffectsMgr.enabled = true;
         _cameraEffectsMgr.radialBlur.Strength.Override(0f);
 
-        _player.health.OnHealthChange += OnHealthChange;
+        _player.stats.current.health.OnValueChange += OnHealthChange;
 
         _playerDistance = .25f;
     }
 
     public void OnDestroy()
     {
-        if (_player != null && _player.health != null)
-            _player.health.OnHealthChange -= OnHealthChange;
+        if (_player != null && _player.stats.current.health != null)
+            _player.stats.current.health.OnValueChange -= OnHealthChange;
     }
 
     public void Reset()
@@ -461,7 +461,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
             {
                 var pTrans = _player.transform;
 
-                var defiCam = GameMaster.Plyr.DeficatedCam;
+                var defiCam = Player.Instance.DeficatedCam;
 
                 var itAng = pTrans.forward;
                 var rayStart = new Ray(defiCam.transform.position, itAng);
@@ -651,7 +651,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         {
             var item = _player.QueryAttachPoints(AttachPoint.LeftHand);
             var useItem = item == null;
-            var health = _player.self;
+            var health = _player;
             var actAdj = useItem ? 0.1f : 0.6f;
 
             var velocityAdj = posMag + (2f * (_obstructionEndT / 100));
@@ -767,7 +767,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         _controls.Grounded = false;
         _grounder = false;
 
-        GameMaster.Plyr.CharacterVelocity = Vector3.zero;
+        Player.Instance.velocity = Vector3.zero;
 
         _playerDistance = 0.25f;
         EndGrapple();
@@ -850,7 +850,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         var cams = ModController.CameraMain;
 
         var vector3Up = Vector3.up;
-        var hPh = GameMaster.Plyr.HangingPowerHang;
+        var hPh = Player.Instance.HangingPowerHang;
         var inCnt = hPh.transform.position;
         var voloidTest = new Voloid(inCnt, Vector3.zero);
         var numOfActors = hPh.Actors.Count;
@@ -1018,7 +1018,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         {
             ToggleOnGrapplingHookCrosshair();
 #if UNITY_EDITOR
-            var item = GameMaster.Plyr.itemModel;
+            var item = Player.Instance.itemModel;
 
             if (item != null)
             {
@@ -1126,7 +1126,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         if (UnityEngine.Input.GetKeyDown(KeyCode.O))
         {
             var sObj = new PoolNames.MasterAudioSound("InteractibleItems", "Bow miss");
-            var item = GameMaster.Plyr.itemModel;
+            var item = Player.Instance.itemModel;
             if (item != null)
             {
                 var ren = item.RopeRenderer;

@@ -56,9 +56,9 @@ public abstract class InteractableItem : Item, IInteractable
 
     public override void OnEnterInRange()
     {
-	    if ((IsEquipped(GameMaster.Plyr) == false))
+	    if ((IsEquipped(Player.Instance) == false))
 	    {
-		    if (GameMaster.Plyr != null)
+		    if (Player.Instance != null)
 		    {
 			    if (!(inventory is null))
 			    {
@@ -76,8 +76,8 @@ public abstract class InteractableItem : Item, IInteractable
 							    inventory.poolYr.pullYourselfFromThePool = true;
 						    }
 					    }
-					    GameMaster.Plyr.SetKillzoneObj(default, transform.gameObject.name, false, LevelMaster.gravityMagnitude, Vector3.forward, Vector3.forward);
-					    IInteractable.wonEnd(GameMaster.Plyr);
+					    Player.Instance.SetKillzoneObj(default, transform.gameObject.name, false, LevelMaster.gravityMagnitude, Vector3.forward, Vector3.forward);
+					    IInteractable.wonEnd(Player.Instance);
 	    		    }
     		    }
 		    }

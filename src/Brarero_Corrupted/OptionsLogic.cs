@@ -106,8 +106,8 @@ public class OptionsLogic : UIWindow {
         Canvas.ForceUpdateCanvases ();
 
         TPCamera.ThirdPersonCamera lCamera = GetCamera ();
-        if (invertCameraVerticalToggle != null) invertCameraVerticalToggle.isOn = lCamera.invertAxisY;
-        if (invertCameraHorizontalToggle != null) invertCameraHorizontalToggle.isOn = lCamera.invertAxisX;
+        if (invertCameraVerticalToggle != null) invertCameraVerticalToggle.isOn = lCamera.invertVertical;
+        if (invertCameraHorizontalToggle != null) invertCameraHorizontalToggle.isOn = lCamera.invertHorizontal;
         if (logitechLightsToggle != null) {
             logitechLightsToggle.isOn = PlayerPrefs.GetInt(prefsLogitechLights, logitechLights ? 1 : 0) == 1;
             IRSControl.SetUsingMemoryColor(PlayerPrefs.GetInt(prefsLogitechLights, logitechLights ? 1 : 0) == 1);
@@ -118,11 +118,11 @@ public class OptionsLogic : UIWindow {
         }
         if (horizontalViewSensitivitySlider != null) {
             horizontalViewSensitivitySlider.value = (float)(System.Math.Sqrt(PlayerPrefs.GetFloat(prefsHorizontalViewSensitivity, viewSensitivity)));
-            lCamera.horizontalAngularSpeed = PlayerPrefs.GetFloat(prefsHorizontalViewSensitivity, viewSensitivity);
+            lCamera.horizontalViewSensitivity = PlayerPrefs.GetFloat(prefsHorizontalViewSensitivity, viewSensitivity);
         }
         if (verticalViewSensitivitySlider != null) {
             verticalViewSensitivitySlider.value = (float)(System.Math.Sqrt(PlayerPrefs.GetFloat(prefsVerticalViewSensitivity, viewSensitivity)));
-            lCamera.verticalAngularSpeed = PlayerPrefs.GetFloat(prefsVerticalViewSensitivity, viewSensitivity);
+            lCamera.verticalViewSensitivity = PlayerPrefs.GetFloat(prefsVerticalViewSensitivity, viewSensitivity);
         }
         if (cinematicSideOffsetSlider != null) {
             cinematicSideOffsetSlider.value = PlayerPrefs.GetFloat(prefsCinematicSideOffset, cinematicSideOffset);
@@ -131,7 +131,7 @@ public class OptionsLogic : UIWindow {
         if (cameraShakeSlider != null) {
             float lValue = PlayerPrefs.GetFloat(prefsCameraShake, cameraShake);
             cameraShakeSlider.value = lValue;
-            lCamera.cameraShakeScale = lValue;
+            lCamera.shakeIntensityScale = lValue;
         }
 
         if (soundVolumeSlider != null) {
@@ -172,13 +172,13 @@ public class OptionsLogic : UIWindow {
         }
 
         if (dockedHUDDropdown != null) {
-            UIManager.instance.dockedHUD = (UIManager.HUDShowOption)PlayerPrefs.GetInt (prefsDockedHUD, (int)dockedHUD);
-            dockedHUDDropdown.value = (int)UIManager.instance.dockedHUD;
+            UIManager.instance.DockedHUD = (UIManager.HUDShowOption)PlayerPrefs.GetInt (prefsDockedHUD, (int)dockedHUD);
+            dockedHUDDropdown.value = (int)UIManager.instance.DockedHUD;
         }
 
         if (floatingHUDDropdown != null) {
-            UIManager.instance.floatingHUD = (UIManager.HUDShowOption)PlayerPrefs.GetInt (prefsFloatingHUD, (int)floatingHUD);
-            floatingHUDDropdown.value = (int)UIManager.instance.floatingHUD;
+            UIManager.instance.FloatingHUD = (UIManager.HUDShowOption)PlayerPrefs.GetInt (prefsFloatingHUD, (int)floatingHUD);
+            floatingHUDDropdown.value = (int)UIManager.instance.FloatingHUD;
         }
 
         if (bossShakeDropdown != null) bossShakeDropdown.value = (int)TalneRex.Data.Options.bossShakeIntensity;
@@ -230,6 +230,41 @@ public class OptionsLogic : UIWindow {
         }
     }
 
+    // Writes each option's default where it is not set yet, or everywhere when forced.
+    public void LoadDefaultOptionValues (bool inForce = false) {
+        DefaultFloat (prefsHorizontalViewSensitivity, viewSensitivity, inForce);
+        DefaultFloat (prefsVerticalViewSensitivity, viewSensitivity, inForce);
+        DefaultFloat (prefsCameraDistance, cameraDistance, inForce);
+        DefaultInt (prefsInvertCameraVertical, invertCameraVertical ? 1 : 0, inForce);
+        DefaultInt (prefsInvertCameraHorizontal, invertCameraHorizontal ? 1 : 0, inForce);
+        DefaultInt (prefsLockOnRequiresEnemies, lockOnRequiresEnemies ? 1 : 0, inForce);
+        DefaultFloat (prefsCinematicSideOffset, cinematicSideOffset, inForce);
+        DefaultFloat (prefsCameraShake, cameraShake, inForce);
+        DefaultFloat (prefsSoundVolume, audioVolume, inForce);
+        DefaultFloat (prefsMusicVolume, audioVolume, inForce);
+        DefaultFloat ("Vibration_Intensity", defaultVibration, inForce);
+        DefaultInt (prefsNoRapidTap, noRapidTap ? 1 : 0, inForce);
+        DefaultInt (prefsDockedHUD, (int)dockedHUD, inForce);
+        DefaultInt (prefsFloatingHUD, (int)floatingHUD, inForce);
+        DefaultInt (prefsAutoHideHUD, autoHideHUD ? 1 : 0, inForce);
+        DefaultInt (prefsFont, defaultFont, inForce);
+        DefaultInt (prefsPostProcessPreset, defaultPostProcessPreset, inForce);
+        DefaultInt (prefsLogitechLights, logitechLights ? 1 : 0, inForce);
+        NoRapidTap = PlayerPrefs.GetInt (prefsNoRapidTap) == 1;
+        PlayerPrefs.SetInt ("IsFirstRun", 1);
+        PlayerPrefs.Save ();
+    }
+
+    public void DefaultFloat (string inKey, float inValue, bool inForce) {
+        if (inForce || !PlayerPrefs.HasKey (inKey))
+            PlayerPrefs.SetFloat (inKey, inValue);
+    }
+
+    public void DefaultInt (string inKey, int inValue, bool inForce) {
+        if (inForce || !PlayerPrefs.HasKey (inKey))
+            PlayerPrefs.SetInt (inKey, inValue);
+    }
+
     public void ApplyOptionValues () {
         PlayerPrefs.SetFloat (prefsHorizontalViewSensitivity, (float)System.Math.Round((double)(horizontalViewSensitivitySlider.value * horizontalViewSensitivitySlider.value)));
         PlayerPrefs.SetFloat (prefsVerticalViewSensitivity, (float)System.Math.Round((double)(verticalViewSensitivitySlider.value * verticalViewSensitivitySlider.value)));
@@ -246,8 +281,8 @@ public class OptionsLogic : UIWindow {
 
         PlayerPrefs.SetInt (prefsPostProcessPreset, postProcessPresetDropdown.value);
 
-        PlayerPrefs.SetInt (prefsDockedHUD, (int)UIManager.instance.dockedHUD);
-        PlayerPrefs.SetInt (prefsFloatingHUD, (int)UIManager.instance.floatingHUD);
+        PlayerPrefs.SetInt (prefsDockedHUD, (int)UIManager.instance.DockedHUD);
+        PlayerPrefs.SetInt (prefsFloatingHUD, (int)UIManager.instance.FloatingHUD);
         PlayerPrefs.SetInt (prefsFont, fontDropdown.value);
         PlayerPrefs.SetInt (prefsNoRapidTap, NoRapidTap ? 1 : 0);
 
@@ -480,20 +515,20 @@ public class OptionsLogic : UIWindow {
     public void VerticalViewSensitivity () {
         TPCamera.ThirdPersonCamera lCamera = GetCamera ();
         if (lCamera != null) {
-            lCamera.verticalAngularSpeed = (int)(verticalViewSensitivitySlider.value * verticalViewSensitivitySlider.value);
+            lCamera.verticalViewSensitivity = (int)(verticalViewSensitivitySlider.value * verticalViewSensitivitySlider.value);
         }
     }
     public void HorizontalViewSensitivity () {
         TPCamera.ThirdPersonCamera lCamera = GetCamera ();
         if (lCamera != null) {
-            lCamera.horizontalAngularSpeed = (int)(horizontalViewSensitivitySlider.value * horizontalViewSensitivitySlider.value);
+            lCamera.horizontalViewSensitivity = (int)(horizontalViewSensitivitySlider.value * horizontalViewSensitivitySlider.value);
         }
     }
 
     public void CameraShakeScale () {
         TPCamera.ThirdPersonCamera lCamera = GetCamera ();
         if (lCamera != null) {
-            lCamera.cameraShakeScale = cameraShakeSlider.value;
+            lCamera.shakeIntensityScale = cameraShakeSlider.value;
         }
     }
 
@@ -538,11 +573,11 @@ public class OptionsLogic : UIWindow {
     }
 
     public void InvertCameraVerticalToggle(bool inToggle) {
-        GetCamera().invertAxisY = inToggle;
+        GetCamera().invertVertical = inToggle;
     }
 
     public void InvertCameraHorizontalToggle(bool inToggle) {
-        GetCamera().invertAxisX = inToggle;
+        GetCamera().invertHorizontal = inToggle;
     }
 
     public void LockOnRequiresEnemiesToggle (bool inToggle) {
@@ -639,11 +674,11 @@ public class OptionsLogic : UIWindow {
     }
 
     public void DockedHUDOnChanged(int inIndex) {
-        UIManager.instance.dockedHUD = (UIManager.HUDShowOption)(inIndex);
+        UIManager.instance.DockedHUD = (UIManager.HUDShowOption)(inIndex);
     }
 
     public void FloatingHUDOnChanged(int inIndex) {
-        UIManager.instance.floatingHUD = (UIManager.HUDShowOption)(inIndex);
+        UIManager.instance.FloatingHUD = (UIManager.HUDShowOption)(inIndex);
     }
 
     public void BossShakeOnChanged (int inIndex) {

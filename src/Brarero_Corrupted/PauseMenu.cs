@@ -59,20 +59,20 @@ public class PauseMenu : UIWindow {
 
     public void ManualSave() {
         GameManager.Instance.ManualSave();
-        UIManager.instance.SwitchWindow(UIManager.instance.titleWindow);
+        UIManager.instance.SwitchWindow(UIManager.instance.PauseMenu);
     }
 
     public void LoadGame() {
         if (GameManager.Instance.enemiesBlockFullHeal && Main.IsJokerGame()) {
             TalneRex.Data.GlobalManager.isLoadingGame = true;
 
-            mainWindow.inTransition = true;
+            inTransition = true;
             SceneManager.LoadScene ("Boot");
         } else {
             if (GameManager.Instance.limboType == GameManager.LimboType.Lonely) {
                 LimboMotionDetector.Instance.SetDieRotation ();
             } else {
-                UIManager.instance.SwitchWindow (UIManager.instance.loadSceneWindow);
+                UIManager.instance.SwitchWindow (UIManager.instance.SaveFileMenu);
             }
         }
     }
@@ -82,19 +82,19 @@ public class PauseMenu : UIWindow {
     }
 
     public void GiveFeedback() {
-        UIManager.instance.SwitchWindow(UIManager.instance.feedbackPage);
+        UIManager.instance.SwitchWindow(UIManager.instance.FeedbackMenu);
     }
 
     public void StatPage () {
-        UIManager.instance.SwitchWindow (UIManager.instance.statPageWindow);
+        UIManager.instance.SwitchWindow (UIManager.instance.StatPageMenu);
     }
 
     public void StartPhotoMode () {
-        UIManager.instance.SwitchWindow (UIManager.instance.mainWindow);
+        UIManager.instance.SwitchWindow (UIManager.instance.PhotoModeMenu);
     }
 
     public void Settings() {
-        UIManager.instance.SwitchWindow(UIManager.instance.optionWindow);
+        UIManager.instance.SwitchWindow(UIManager.instance.SettingsMenu);
     }
 
     public void QuitToMainMenu(){
@@ -109,7 +109,7 @@ public class PauseMenu : UIWindow {
 
     public void LoadMenuScene()
     {
-        UIManager.instance.SwitchWindow(UIManager.instance.stateMenuWindow);
+        UIManager.instance.SwitchWindow(UIManager.instance.MainMenu);
     }
 
     public void ExitEchoMode () {
@@ -126,7 +126,15 @@ public class PauseMenu : UIWindow {
             avatar.ForceStateChange((avatar.rideStateOld as DialogStateGeneric).nextState);
         }
         GameManager.Instance.frameDelta = 1;
-        UIManager.instance.SwitchWindow (UIManager.instance.titleWindow);
+        UIManager.instance.SwitchWindow (UIManager.instance.PauseMenu);
+    }
+
+    // Resuming unpauses the game; GameMain closes the open menus.
+    public void Resume () {
+        if (GameMain.Paused)
+            GameMain.Inst.Pause (false);
+        else
+            Close (false, true);
     }
 
     public override void Back () {

@@ -2,8 +2,6 @@ using TalneRex.Data;
 using RootMotion.FinalIK;
 using UnityEngine;
 using AwesomeTechnologies.VegetationSystem;
-using TalneRex.Generics;
-using TalneRex.Interaction;
 using TalneRex.Manager;
 using System.Runtime.CompilerServices;
 
@@ -20,16 +18,31 @@ public class TriggerGenericPush : TriggerOnlyByPlayer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void EnterTriggerAction()
 	{
-
+		_inTrigger = true;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void ExitTriggerAction()
 	{
+		_inTrigger = false;
 	}
 
+	// Pushes the player along this trigger's forward, or away from its pivot; harder while gliding on the sail.
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Update()
 	{
+		base.Update();
+		if (!_inTrigger || Player == null)
+			return;
+		Vector3 direction = transform.forward;
+		if (forceDirectionAwayFromPivot)
+		{
+			direction = Player.transform.position - transform.position;
+			if (zeroOutHeight)
+				direction.y = 0f;
+			direction.Normalize();
+		}
+		float push = Player.glidingDetail.gliding ? forceWithSail : force;
+		Player.rigidbodyExpanded.AddImpact(direction, push * Time.deltaTime);
 	}
 }

@@ -23,7 +23,7 @@ public class TriggerLookAtPlayer : TriggerOnlyByPlayer
 		for (int i = 0; i < lookAts.Length; i++)
 		{
 			_target[i] = lookAts[i].solver.target;
-			lookAts[i].solver.target = LevelSerializer.PlayerIdentity().transform;
+			lookAts[i].solver.target = Player.transform;
 		}
 	}
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
-using TalneRex.Themes;
 
 public class TriggerNoWeather : TriggerOnlyByPlayer
 {
@@ -9,11 +8,16 @@ public class TriggerNoWeather : TriggerOnlyByPlayer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void EnterTriggerAction()
 	{
-		
+		if (_weatherManager == null)
+			_weatherManager = WeatherManager.Inst;
+		if (_weatherManager != null)
+			_weatherManager.WeatherActiveToggle(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void ExitTriggerAction()
 	{
+		if (_weatherManager != null)
+			_weatherManager.WeatherActiveToggle(true);
 	}
 }

@@ -28,6 +28,12 @@ public class Floater : MonoBehaviour
     public int voxelsLimit = 16;
 
     public bool isMeshCollider;
+
+    // How deep under the surface this floater is fully submerged.
+    public float depth { get { return Mathf.Max(voxelHalfHeight * 4f, 0.01f); } }
+
+    // The body's mass as the water feels it: heavier than its weight when lighter than water.
+    public float relativeMass { get { return rb != null ? rb.mass * WATER_DENSITY / Mathf.Max(density, 1f) : 0f; } }
     public void Start()
     {
 

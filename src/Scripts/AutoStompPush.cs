@@ -155,7 +155,7 @@ public class AutoStompPush : TriggerParent
     {
         m_TriggerPush.m_ForceScale = 1;
 
-        if (!Player.Instance.playerMove.ground)
+        if (!Player.Instance.isGrounded)
         {
             if (m_highest < Player.Instance.transform.position.y)
                 m_highest = Player.Instance.transform.position.y;

@@ -6,7 +6,7 @@ using InControl;
 using TalneRex.Data;
 using System.Collections;
 
-public class Controls : AbstractGameManager
+public partial class Controls : AbstractGameManager
 {
     #region PROPERTIES
     public UIActions UIAction => _uiAction;
@@ -40,6 +40,19 @@ public class Controls : AbstractGameManager
     public static Controls Inst => _inst;
 
     public int ControllerType => _controllerType;
+
+    // The keys bound to an action, by the action's name.
+    public class KeyBinding
+    {
+        public System.Collections.Generic.List<KeyCode> Keys = new System.Collections.Generic.List<KeyCode>();
+    }
+
+    public System.Collections.Generic.Dictionary<string, KeyBinding> _keys = new System.Collections.Generic.Dictionary<string, KeyBinding>();
+
+    public KeyBinding key(string inActionName)
+    {
+        return _keys.TryGetValue(inActionName, out KeyBinding binding) ? binding : null;
+    }
     public bool AnyButtonWasPressed()
     {
         return _uiAction.AnyButtonWasPressed
@@ -137,20 +150,20 @@ public class Controls : AbstractGameManager
         switch (inControlAction)
         {
             case ControlAction.UI:
-                return GameManager.MarbleInputSystem.gamepads[_controllerType].ui.AnyButton;
+                return _uiAction.AnyButton;
             case ControlAction.Secondary:
-                return GameManager.MarbleInputSystem.gamepads[_controllerType].secondary.Take;
+                return _secondaryAction.Take;
             case ControlAction.General:
-                return GameManager.MarbleInputSystem.gamepads[_controllerType].general.Interact;
+                return _generalAction.Interact;
             case ControlAction.Map:
                 break;
             case ControlAction.PhotoMode:
-                return GameManager.MarbleInputSystem.gamepads[_controllerType].photoMode.Snap;
+                return _photoModeAction.Snap;
             default:
-                return GameManager.MarbleInputSystem.gamepads[_controllerType].ui.AnyButton;
+                return _uiAction.AnyButton;
         }
         
-        return GameManager.MarbleInputSystem.gamepads[_controllerType].ui.AnyButton;
+        return _uiAction.AnyButton;
 }
     #region CONSTRUCTOR
     public Controls()

@@ -3,10 +3,30 @@ using UnityEngine;
 
 public class DebugDraw
 {
+    public enum Type { Arrow, Box, CloseSegments, Sphere, Capsule }
+
     public Color color;
+    public Type type;
+    public Vector3 start;
+    public Vector3 end;
+    public Vector3 vector;
+    public Vector3 vector2;
+    public Vector3[] points;
+    public float radius;
+    public bool debugBreak;
+
     public virtual void Draw()
     {
-            
+        switch (type)
+        {
+            case Type.Arrow: new DebugArrow { draw = true, arrowStart = start, arrowDirection = vector, color = color }.Draw(); break;
+            case Type.Box: DebugDrawer.DrawBoxLocal(start, vector, vector2, 10, color); break;
+            case Type.CloseSegments: DebugDrawer.DrawCloseSegments(points, color); break;
+            case Type.Sphere: DebugDrawer.DrawSphere(new Sphere(start, radius), color); break;
+            case Type.Capsule: DebugDrawer.DrawCapsule(new Capsule(start, end, radius), color); break;
+        }
+        if (debugBreak)
+            Debug.Break();
     }
 
     public virtual Vector3 LabelPosiion => Vector3.zero;

@@ -5,7 +5,6 @@ using TalneRex;
 using TalneRex.Manager;
 using TalneRex.Objects;
 using TalneRex.Utility;
-using TalneRex.Utility.MarbleTouchPoint;
 using TMPro;
 using UnityEngine;
 using TalneRex.Data;
@@ -76,23 +75,26 @@ public class SaveShrine :  MonoBehaviour, IInteractable
     {
         if (onSaveCutscene)
         {
-            onSaveCutscene.Play((_) =>
-            {
-                 InteractCallback(inActivator);
-            });
+            onSaveCutscene.Play();
         }
+        InteractCallback(inActivator);
+
+        // The glow fades the other way; once it has, the main title comes up.
+        if (glowMatFade._reverse)
+            glowMatFade.Forward();
         else
-        {
-            InteractCallback(inActivator);
-        }
-        glowMatFade.FadeTo(glowMatFade._enabled ? glowMatFade._disabledValue : glowMatFade._enabledValue,
-            glowMatFade._enabled ? glowMatFade._fadeOutTime : glowMatFade._fadeInTime, () =>
-            {
-                UnityEngine.Debug.LogError("Activate Main Title");
-                GameManager.Events.GetEvent(EEvents.MainTitle).Call();
-            });
+            glowMatFade.Reverse();
+        StartCoroutine(ActivateMainTitleAfterFade());
 
         return true;
+    }
+
+    public IEnumerator ActivateMainTitleAfterFade()
+    {
+        yield return new WaitForSeconds(glowMatFade._time);
+
+        UnityEngine.Debug.Log("Activate Main Title");
+        GameManager.Events.GetEvent(EEvents.MainTitle).Call();
     }
     
     public virtual bool InteractCallback(Player inActivator)
@@ -110,7 +112,7 @@ public class SaveShrine :  MonoBehaviour, IInteractable
         StartCoroutine(CheckForFinish());
         
         Player.Instance.Spawn = playerSpawn;
-        GameManager.Save.Save(0, true);
+        GameMain.inst.Save(false, false);
 
         return true;
     }

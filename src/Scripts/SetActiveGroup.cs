@@ -22,6 +22,13 @@ public class SetActiveGroup : MonoBehaviour
         InternalActive(inGroup, false);
     }
 
+    // True while the animator that drives these groups blends between states.
+    public bool IsEventInTransition()
+    {
+        Animator animator = GetComponentInParent<Animator>();
+        return animator != null && animator.IsInTransition(0);
+    }
+
     public void InternalActive(string inGroup, bool inActive)
     {
         for (int i = 0; i < m_Groups.Length; i++)

@@ -103,5 +103,19 @@ public class SplashScreen : UIWindow
     {
         // Spinner
         _spinner.transform.rotation = Quaternion.Euler(_spinner.transform.rotation.eulerAngles + new Vector3(0,0,360 * 2 * Time.deltaTime));
+
+        // Fade out, then hide
+        if (_fadeOut)
+        {
+            CanvasGroup.alpha = _fadeOutTime > 0 ? CanvasGroup.alpha - Time.unscaledDeltaTime / _fadeOutTime : 0;
+
+            if (CanvasGroup.alpha <= 0)
+            {
+                _fadeOut = false;
+                gameObject.SetActive(false);
+                CanvasGroup.alpha = 1;
+                onFinished?.Invoke();
+            }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using TalneRex;
 using TalneRex.Manager;
-using TalneRex.Utility.MarbleTouchPoint;
 using RootMotion.FinalIK;
 using TMPro;
 using UnityEngine;

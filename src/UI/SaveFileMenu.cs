@@ -3,7 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using TalneRex.Data;
+using TalneRex.Manager;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class SaveFileMenu : TalneRex.UI.UIWindow
@@ -62,12 +65,11 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		button.onClick.AddListener (Back);
 		if (inIsLoadGame)
 		{
-			Debug.Log ("_savefilepath " + Main.Instance.saveLoadManager._savePath);
-			DirectoryInfo info = new DirectoryInfo (Main.Instance.saveLoadManager._savePath);
-			DirectoryInfo[] fileDirectories = info.GetDirectories ();
-			for (int i = 0; i < fileDirectories.Length; i++)
+			Debug.Log ("_savefilepath " + Application.persistentDataPath);
+			FileInfo[] saveFiles = DataManager.Instance.GetSaveFiles (true, true);
+			for (int i = 0; i < saveFiles.Length; i++)
 			{
-				FileButton button2 = AddFileButton (fileDirectories[i].Name, "", inIsLoadGame);
+				FileButton button2 = AddFileButton (Path.GetFileNameWithoutExtension (saveFiles[i].Name), saveFiles[i].LastWriteTime.ToString (), inIsLoadGame);
 				if (i == 0 && _lastSelectFileButton == null)
 				{
 					button2.ButtonClickEvent.Invoke (button2.MainButton);
@@ -95,18 +97,28 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		FileButton button = Instantiate (fileButtonPrefab);
 		button.transform.SetParent (filesScrollContent, false);
 		button.ButtonName = inFileName;
-		button.FileContainTexts [0] = inIsLoadGame ? File.ReadAllText (Main.Instance.saveLoadManager._fileFolderPath + "/" + inFileName + "/" + Main.Instance.saveLoadManager._fileName) : "";
+		button.FileContainTexts [0] = inIsLoadGame ? SaveFilePath (inFileName) : "";
 		button.FileContainTexts [1] = inDateTime;
+		if (inIsLoadGame)
+			DataManager.Instance.PeekHeader (button.FileContainTexts [0], button);
 
 		_tempFiles.Add (button.MainButton);
 		return button;
+	}
+
+	/// <summary>
+	/// Where the save file of that name is.
+	/// </summary>
+	public static string SaveFilePath (string inFileName)
+	{
+		return Path.Combine (Application.persistentDataPath, inFileName + DataManager.SaveFileExtension);
 	}
 
 	public void AddJustSaveNewFile (bool inResult)
 	{
 		if (inResult)
 		{
-			FileButton newButton = AddFileButton ("File_" + Main.Instance.saveLoadManager.SlotID, " ", true);
+			FileButton newButton = AddFileButton (DataManager.Instance.SaveFileName, " ", true);
 			newButton.transform.SetAsFirstSibling ();
 			newButton.ButtonClickEvent.AddListener (FileButtonOnClick);
 			newButton.ButtonImageInfoEvent.Invoke (newButton.ButtonName, newButton.FileContainTexts [0]);
@@ -116,7 +128,7 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 
 	public void OnGameSaved ()
 	{
-		if (Main.Instance.saveLoadManager.JustSaveNewFile)
+		if (DataManager.Instance.SaveResult)
 		{
 			RectTransform[] rectTransforms = new RectTransform[filesScrollContent.childCount];
 			for (int i = 0; i < filesScrollContent.childCount; i++)
@@ -127,56 +139,33 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 					button.SetSiblingIndex (1);
 			}
 
-			FileButton newButton = AddFileButton ("File_" + Main.Instance.saveLoadManager.SlotID, " ", true);
+			FileButton newButton = AddFileButton (DataManager.Instance.SaveFileName, DateTime.Now.ToString (), true);
 			newButton.MainButton.onClick.AddListener (() =>
 			{
-				screenshot.texture = SaveLoadManager.Instance.GetScreenshot (Main.Instance.saveLoadManager.SlotID);
+				screenshot.texture = newButton.image != null ? newButton.image.texture : null;
 				
 				newButton.transform.SetAsFirstSibling ();
 				
-				selectedFileName.text = "File_" + Main.Instance.saveLoadManager.SlotID;
+				selectedFileName.text = newButton.ButtonName;
 				selectedFileLastTime.text = DateTime.Now.ToString ();
-				DifficultySettings.DifficultyEnum difficultySetting = DifficultySettings.Instance.difficulty;
+				Difficulty difficultySetting = DataManager.Instance.PlayerData.Difficulty;
 				switch (difficultySetting)
 				{
-				case DifficultySettings.DifficultyEnum.easy:
-					selectedFileDifficulty.text = "Easy";
+				case Difficulty.Veteran:
+					selectedFileDifficulty.text = "Veteran";
 					break;
-				case DifficultySettings.DifficultyEnum.medium:
-					selectedFileDifficulty.text = "Medium";
+				case Difficulty.Expert:
+					selectedFileDifficulty.text = "Expert";
 					break;
-				case DifficultySettings.DifficultyEnum.hard:
-					selectedFileDifficulty.text = "Hard";
+				default:
+					selectedFileDifficulty.text = "Normal";
 					break;
 				}
-				float playTime = Main.Instance.saveLoadManager._gameDuration > 6000000 ? 6000000 : Main.Instance.saveLoadManager._gameDuration;
-				int hours = Mathf.FloorToInt (playTime / 60);
-        		int seconds = Mathf.FloorToInt(playTime % 60);
-				selectedFilePlayTime.text = hours.ToString () + "hr " + seconds.ToString () + "m";
+				float playTime = DataManager.Instance.PlayTime > 6000000 ? 6000000 : DataManager.Instance.PlayTime;
+				int hours = Mathf.FloorToInt (playTime / 3600);
+        		int minutes = Mathf.FloorToInt(playTime / 60 % 60);
+				selectedFilePlayTime.text = hours.ToString () + "hr " + minutes.ToString () + "m";
 			});
-
-			if (ButtonController.Instance.CurrentSelection.GetComponent<FileButton> ().IsNewFileButton)
-			{
-				//	If Save screen & New File button selected
-				string newFilePath = Application.persistentDataPath + "/SaveFiles/" + "File_" + Main.Instance.saveLoadManager.SlotID;
-				if (!Directory.Exists(newFilePath))
-				{
-					Directory.CreateDirectory (newFilePath);
-				}
-				if (!File.Exists (newFilePath + "/" + Main.Instance.saveLoadManager._fileName))
-				{
-					using (StreamWriter streamWriter = File.CreateText (newFilePath + "/" + Main.Instance.saveLoadManager._fileName));
-				}
-
-				if (File.ReadLines (Main.Instance.saveLoadManager._fileNamesPath).Count() <= 25)
-				{
-					StreamWriter writer = new StreamWriter (Main.Instance.saveLoadManager._fileNamesPath, true);
-					writer.WriteLine ("File_" + Main.Instance.saveLoadManager.SlotID);
-					writer.Close ();
-				}
-
-				PhotoModeManager.Instance.TurnOffAndClearRenderTexture ();
-			}
 		}
 	}
 
@@ -184,8 +173,8 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 	{
 		yield return new WaitForEndOfFrame ();
 
-		if (_lastSelectFileButton)
-			ButtonController.Instance.LastButtonInMenu = _lastSelectFileButton;
+		if (_lastSelectFileButton && EventSystem.current != null)
+			EventSystem.current.SetSelectedGameObject (_lastSelectFileButton.gameObject);
 
 		_lastSelectFileButton = null;
 	}
@@ -203,28 +192,24 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 	public void FileButtonOnClick (Button inButton)
 	{
 		bool exitScreen = true;
+		FileButton fileButton = inButton.GetComponent<FileButton> ();
 
-		if (Main.Instance.saveLoadManager._fromTitleScreen)
+		if (loadGameTitle.activeSelf)
 		{
-			Main.Instance.saveLoadManager.LoadFileName = selectedFileName.text;
+			// Load: the file's data goes back into the game, then the game loads it.
+			if (fileButton != null && !fileButton.IsNewFileButton)
+				LoadFile (fileButton.FileContainTexts [0]);
 		}
-		else if (PhotoModeManager.Instance.UsingPhotoMode)
+		else if (fileButton != null && fileButton.IsNewFileButton)
 		{
-			if (inButton.GetComponent<FileButton> ().IsNewFileButton)
-			{
-				Main.Instance.saveLoadManager.JustSaveNewFile = true;
-				Main.Instance.saveLoadManager.SaveGame (Main.Instance.saveLoadManager.SlotID);
-			}
-			else
-			{
-				Close ();
-				PhotoModeManager.Instance.ActuallyDoScreenshotInRenderTexture ();
-			}
+			GameMain.inst.Save (true, false);
 		}
 		else
 		{
+			// Save over the chosen file.
 			exitScreen = false;
-			Menu.Instance.SaveGameQuestion (() => {Main.Instance.saveLoadManager.SaveGame (Main.Instance.saveLoadManager.SlotID); Main.Instance.resumeAction ();});
+			if (fileButton != null && DataManager.Instance.CheckValidFileName (fileButton.ButtonName, true))
+				GameMain.inst.Save (true, false, fileButton.ButtonName);
 		}
 
 		if (exitScreen)
@@ -233,9 +218,30 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		}
 	}
 
+	/// <summary>
+	/// Read the save file into the game's data and hand it to GameMain.
+	/// </summary>
+	public bool LoadFile (string inPath)
+	{
+		DataManager dataManager = DataManager.Instance;
+		if (!dataManager.LoadFileToMemory (inPath, Application.persistentDataPath, out PlayerSave playerSave, out BossSave bossSave, out PrefsSave prefsSave, out WorldSave worldSave) ||
+			!dataManager.LoadMemoryToData (playerSave, bossSave, prefsSave, worldSave))
+			return false;
+
+		GameMain.inst.Load (playerSave, bossSave, prefsSave, worldSave);
+		return true;
+	}
+
 	public void DestroyFileContent ()
 	{
 		for (int i = 1; i < filesScrollContent.transform.childCount; i++)
 			Destroy (filesScrollContent.transform.GetChild (i).gameObject);
+	}
+
+	// The file list is built again the next time the menu opens.
+	public void ForceDataRefresh ()
+	{
+		_lastSelectFileButton = null;
+		DestroyFileContent ();
 	}
 }

@@ -26,14 +26,14 @@ public class CurvySpline : CurvySplineBase
 
     void Start() { Refresh(); IsInitialized = true; }
 
-    public int SegmentCount { get { Refresh(); return points.Length < 2 ? 0 : Closed ? points.Length : points.Length - 1; } }
+    int SegmentCount { get { Refresh(); return points.Length < 2 ? 0 : Closed ? points.Length : points.Length - 1; } }
     public float Length { get { Refresh(); return distances[distances.Length - 1]; } }
     public float blockLength => SegmentCount > 0 ? 1f / SegmentCount : 0f;
     public float[] TimeStampsTFs { get { Refresh(); return tfs; } }
     public float[] TimeStampsDistances { get { Refresh(); return distances; } }
 
-    public Vector3 Interpolate(float tf) => Sample(tf, false);
-    public Vector3 GetTangent(float tf) => Sample(tf, true).normalized;
+    Vector3 Interpolate(float tf) => Sample(tf, false);
+    Vector3 GetTangent(float tf) => Sample(tf, true).normalized;
     public Vector3 InterpolateByDistance(float distance) => Interpolate(DistanceToF(distance));
     public Quaternion GetOrientationFast(float tf)
     {

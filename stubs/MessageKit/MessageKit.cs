@@ -12,5 +12,4 @@ public static class MessageKit
         if (!observers.TryGetValue(messageType, out var list)) observers[messageType] = list = new List<Action>();
         list.Add(handler);
     }
-    public static void post(int messageType) { if (observers.TryGetValue(messageType, out var list)) foreach (var h in list.ToArray()) h(); }
 }

@@ -22,7 +22,7 @@ namespace NodeCanvas.Tasks.Conditions
 
         public override bool OnCheck()
         {
-            return agent.MovementReach == value.value || (orCantMove && value.value == false && agent.agentPath.path.status != UnityEngine.AI.NavMeshPathStatus.PathComplete);
+            return agent.MovementReach == value.value || (orCantMove && value.value == false && agent._agent.path.status != UnityEngine.AI.NavMeshPathStatus.PathComplete);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace NodeCanvas.Tasks.Conditions
 
         public override bool OnCheck()
         {
-            return agent.RotationReach == value.value || (orCantRotate && value.value == false && agent.agentPath.path.status != UnityEngine.AI.NavMeshPathStatus.PathComplete);
+            return agent.RotationReach == value.value || (orCantRotate && value.value == false && agent._agent.path.status != UnityEngine.AI.NavMeshPathStatus.PathComplete);
         }
     }
 }

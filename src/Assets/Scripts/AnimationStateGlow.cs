@@ -5,7 +5,6 @@ using UnityEngine.Rendering;
 
 using DG.Tweening;
 using TalneRex;
-using TalneRex.MathUnit;
 
 public class AnimationStateGlow : MonoBehaviour
 {
@@ -37,6 +36,14 @@ public class AnimationStateGlow : MonoBehaviour
     }
 
     public float _glow;
+
+    public void ForceGlowOn() {
+        Glow = true;
+    }
+
+    public void ForceGlowOff() {
+        Glow = false;
+    }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Update() {

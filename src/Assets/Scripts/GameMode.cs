@@ -1,16 +1,13 @@
 using UnityEngine;
 using TalneRex.Manager;
 using TalneRex.Utility;
-using TalneRex.Manager.GameEvent;
 using TalneRex.Data;
 using TPCamera;
 using UnityEngine.EventSystems;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
 using TalneRex;
-using TalneRex.MathUnit;
 using MotionDataStore = TalneRex.MotionDataStore;
-using WeaponAttribute = TalneRex.WeaponAttribute;
 using UnityEngine.SceneManagement;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.ResourceManagement.AsyncOperations;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TalneRex.Manager;
 using TalneRex.Utility;
-using TalneRex.Manager.GameEvent;
 using System.Collections.Generic;
 using System.Linq;
 using TalneRex.Data;
@@ -12,9 +11,7 @@ using System;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
 using TalneRex;
-using TalneRex.MathUnit;
 using MotionDataStore = TalneRex.MotionDataStore;
-using WeaponAttribute = TalneRex.WeaponAttribute;
 using UnityEngine.SceneManagement;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -129,6 +126,11 @@ public class InGameMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void EnterMode() {
+        _gameMain = GameMain.inst;
+        _uiManager = _gameMain._uiManager;
+        _player = FindObjectOfType<Player>();
+        tpc = FindObjectOfType<ThirdPersonCamera>();
+        mainCamera = Camera.main;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -171,7 +173,7 @@ public class InGameMode : GameMode
     public IEnumerator WaitForRegionLoader(bool inPlayerUseNewLocation, Vector3 inNewLocation, Quaternion inNewRotation, SceneAdditiveLoadTrigger inCave, bool inChangeLocationName, Action inPostLoad = null) {
         _regionLoader = FindObjectOfType<SECTR_RegionLoader>(true);
         
-        var mainPlayer = GameMain.Instance().GetPlayer(0);
+        var mainPlayer = MainPlayer;
 
         // Small delay to prevent not detecting region loader request when pause menu disappears and for the swanky ui transition.
         {
@@ -349,12 +351,12 @@ public class InGameMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public IEnumerator WaitToEnableHUD() {
-        while (_gameMain != null && GameMain.Instance().SplashScreen == null) {
+        while (_gameMain != null && GameMain.inst._uiManager.SplashScreen == null) {
             yield return new WaitForEndOfFrame();
         }
         
-        if (_gameMain != null && GameMain.Instance().SplashScreen.isActiveAndEnabled) {
-            while (GameMain.Instance().SplashScreen != null && GameMain.Instance().SplashScreen.gameObject.activeInHierarchy) {
+        if (_gameMain != null && GameMain.inst._uiManager.SplashScreen.isActiveAndEnabled) {
+            while (GameMain.inst._uiManager.SplashScreen != null && GameMain.inst._uiManager.SplashScreen.gameObject.activeInHierarchy) {
                 yield return new WaitForEndOfFrame();
             }
         }
@@ -368,11 +370,11 @@ public class InGameMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public IEnumerator WaitToFadeBuses() {
-        while (GameMain.Instance().SplashScreen.isActiveAndEnabled) {
+        while (GameMain.inst._uiManager.SplashScreen.isActiveAndEnabled) {
             yield return new WaitForEndOfFrame();
         }
         
-        while (GameMain.Instance().SplashScreen.gameObject.activeInHierarchy) {
+        while (GameMain.inst._uiManager.SplashScreen.gameObject.activeInHierarchy) {
             yield return new WaitForEndOfFrame();
         }
     }
@@ -380,7 +382,7 @@ public class InGameMode : GameMode
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool ExtraWaitDone() {
         for (var walker = _extraWaitForRegionLoader.Count; walker-- > 0;) {
-            if (_extraWaitForRegionLoader[walker].Done) {
+            if (_extraWaitForRegionLoader[walker].IsDone) {
                 _extraWaitForRegionLoader.RemoveAt(walker);
             }
         }
@@ -430,7 +432,7 @@ public class InGameMode : GameMode
                 continue;
             }
 
-            if (spawnLocat.Type == inType && spawnLocat.Name == inName) {
+            if (spawnLocat.locationType == inType && spawnLocat.locationName == inName) {
                 return spawnLocat;
             }
         }
@@ -440,7 +442,7 @@ public class InGameMode : GameMode
     
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool AddPlayerSpawn(PlayerSpawn inLocation) {
-        if (FindPlayerSpawn(inLocation.Type, inLocation.Name) == null) {
+        if (FindPlayerSpawn(inLocation.locationType, inLocation.locationName) == null) {
             _spawnLocation.Add(inLocation);
             return true;
         }
@@ -525,7 +527,7 @@ public class InGameMode : GameMode
 
         // Remove all invalid timer.
         for (var walker = _extraWaitForRegionLoader.Count; walker-- > 0;) {
-            if (_extraWaitForRegionLoader[walker].Done) {
+            if (_extraWaitForRegionLoader[walker].IsDone) {
                 _extraWaitForRegionLoader.RemoveAt(walker);
             }
         }
@@ -562,21 +564,21 @@ public class InGameMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public bool AllowLockOn() {
-        if (_uiManager._gameMain.Loading || _uiManager.Locked) return false;
+        if (GameMain.ChangingScene || _uiManager.Locked) return false;
         
         bool otherUIs = false;
 
         for (int walker = _uiManager._uiRepaintHandlerMenu._uiItemActiveList.Count; walker-- > 0;) {
-            if (_uiManager._uiRepaintHandlerMenu._uiItemActiveList[walker].Type != (int)RepaintHandler.Unit.UIType.Visual) 
+            if (_uiManager._uiRepaintHandlerMenu._uiItemActiveList[walker].Type != (int)UI.RepaintHandler.Unit.UIType.Visual) 
             {
                 otherUIs = true;
                 break;
             }
         }
         
-        otherUIs |= _uiManager.Available != UIManager.AvailableState.MainMenu;
+        otherUIs |= _uiManager.MenuIsOpened;
                 
-        bool lockOnAllowed = otherUIs == false && _gameMain.GetConversationMode() == false;
+        bool lockOnAllowed = otherUIs == false && (_gameMain.ActiveCutsceneCount > 0) == false;
         
         bool containingWearable = TalneRex.PlayerWearableCache.Instance.Find(TalneRex.GameSave.Instance.PlayerEquipmentSettings.inCachedPlayerWearable) != null;
         
@@ -611,7 +613,7 @@ public class InGameMode : GameMode
         // Like "if" check for invalid input.
         do {
             // Conversation...
-            if (_gameMain.GetConversationMode()) {
+            if ((_gameMain.ActiveCutsceneCount > 0)) {
                 _player.PhysicsCharacter.ZeroPlayerInputStick();
 
                 _player.PhysicsCharacter.Movement.inParams.lerpPlayerInputStick = true;

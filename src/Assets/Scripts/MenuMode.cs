@@ -2,14 +2,12 @@ using UnityEngine;
 using System.Collections;
 using TalneRex.Manager;
 using TalneRex.Utility;
-using TalneRex.Manager.GameEvent;
 using System.Collections.Generic;
 using TalneRex.Data;
 using UnityEngine.EventSystems;
 using UnityEngine.AI;
 using UnityEngine.Rendering;
 using TalneRex;
-using TalneRex.MathUnit;
 
 public class MenuMode : GameMode
 {
@@ -19,7 +17,7 @@ public class MenuMode : GameMode
     }
     
     public float waitToPlayMusicTime = 1f;
-    public MusicManager.MusicClip menuMusic = MusicManager.MusicClip.Theme;
+    public MusicManager.MusicClip menuMusic = MusicManager.MusicClip.MenuLoop;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public IEnumerator WaitToPlayMenuMusic() {
@@ -32,8 +30,11 @@ public class MenuMode : GameMode
         }
 
         _uiManager._inMainMenu = true;
+        StartMenu();
 
-        MusicManager.Instance().Play(menuMusic);
+        yield return new WaitForSecondsRealtime(waitToPlayMusicTime);
+
+        MusicManager.Inst.PlayClip(menuMusic);
     }
     
     public Camera mainCamera;
@@ -44,10 +45,14 @@ public class MenuMode : GameMode
     
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ExitMode() {
+        _uiManager._inMainMenu = false;
+        _uiManager.MainMenu.Close();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Awake() {
+        _gameMain = GameMain.inst;
+        _uiManager = _gameMain._uiManager;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -59,6 +64,7 @@ public class MenuMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void StartMenu() {
+        _uiManager.MainMenu.Open();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -270,7 +270,7 @@ public class Phoenix : Boss
 
         ThresholdBasedSounds( _splineFollower.speed, birdAltitudeSounds, ref _altitudeIndex, ref _altitudeSound );
         ThresholdBasedSounds(_splineFollower.offset.z*-1, birdSpeedSounds, ref _speedIndex, ref _speedSound);
-        ThresholdBasedSounds(_player != null ? _player.physicalMotor.velocity.magnitude : 0f, birdWindSounds, ref _windIndex, ref _windSound, false, true);
+        ThresholdBasedSounds(_player != null ? _player.velocity.magnitude : 0f, birdWindSounds, ref _windIndex, ref _windSound, false, true);
 
         // PLAYER OFF
         {
@@ -332,7 +332,7 @@ public class Phoenix : Boss
         }
         
         // Prtect player dying when player is on
-        data.damageGiven = _player && _player.IsAlive ? 50 : 1000000;
+        data.damageGiven = _player && !_player.IsDead ? 50 : 1000000;
 
         if( _player && _player.playerInventory && bufferDetach > 0 )
         {

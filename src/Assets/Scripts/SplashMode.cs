@@ -1,15 +1,15 @@
 using UnityEngine;
 using System.Collections;
-using TalneRex.Manager.GameEvent;
 using TalneRex.Data;
-using TalneRex.MathUnit;
 
 public class SplashMode : MonoBehaviour
 {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public IEnumerator Start() {
-        GameMain.Instance();
+        GameMain _gameMain = GameMain.inst;
 
         yield return new WaitForSecondsRealtime(5f);
+
+        _gameMain.LoadScene(_gameMain.m_MenuSceneName);
     }
 }

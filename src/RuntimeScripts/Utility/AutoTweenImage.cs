@@ -9,7 +9,7 @@ namespace TalneRex.Utility
     [System.Serializable]
     public class AutoTweenImage
     {
-        public Image image;
+        public UnityEngine.UI.Image image;
         [Tooltip("The start alpha value")]
         public float start;
         [Tooltip("The end alpha value. But if both start and end value are 0, then we will not use this at all.")]
@@ -30,13 +30,46 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void DestroyTween() { }
+        public void DestroyTween()
+        {
+            if (_tweener != null)
+                _tweener.Kill();
+            _tweener = null;
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ToStart(float inOverrideDuration = -1, bool inForce = false) { }
+        public void ToStart(float inOverrideDuration = -1, bool inForce = false)
+        {
+            if (start == 0 && end == 0)
+                return;
+            if (!inForce && !_forward && _tweener != null && _tweener.IsActive())
+                return;
+            InitTween(false, inOverrideDuration >= 0 ? inOverrideDuration : toStartDuration);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ToEnd(float inOverrideDuration = -1, bool inForce = false) { }
+        public void ToEnd(float inOverrideDuration = -1, bool inForce = false)
+        {
+            if (start == 0 && end == 0)
+                return;
+            if (!inForce && _forward && _tweener != null && _tweener.IsActive())
+                return;
+            InitTween(true, inOverrideDuration >= 0 ? inOverrideDuration : toEndDuration);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void InitTween(bool inToEnd, float inDuration) { }
+        public void InitTween(bool inToEnd, float inDuration)
+        {
+            DestroyTween();
+            _forward = inToEnd;
+            _duration = inDuration;
+            Color target = image.color;
+            target.a = inToEnd ? end : start;
+            if (inDuration <= 0)
+            {
+                image.color = target;
+                return;
+            }
+            _tweener = DOTween.To(() => image.color, c => image.color = c, target, inDuration);
+            _tweener.SetEase(ease);
+        }
         #endregion
     }
 }

@@ -36,13 +36,34 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnDestroy() { }
+        public void OnDestroy() { AddCehckDisable = false; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnDisable() { }
+        public void OnDisable() {
+            if(!onlyOnSelf || !gameObject.activeSelf)
+                SetLinks(false);
+            else
+                AddCehckDisable = true;
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnEnable() { }
+        public void OnEnable() {
+            AddCehckDisable = false;
+            SetLinks(true);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void CheckDisable() { }
+        public void CheckDisable() {
+            if(!gameObject.activeSelf) {
+                SetLinks(false);
+                AddCehckDisable = false;
+            }
+        }
+
+        public void SetLinks(bool inActive) {
+            if(linkGameObjects == null)
+                return;
+            foreach(var link in linkGameObjects)
+                if(link != null)
+                    link.SetActive(inActive);
+        }
         #endregion
     }
 }

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using TalneRex.Asset;
 using UnityEngine;
 
 namespace TalneRex.Utility

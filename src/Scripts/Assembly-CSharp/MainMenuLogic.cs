@@ -57,7 +57,10 @@ public class MainMenuLogic : UIWindow
 
     public override void Open()
     {
-       
+        base.Open();
+        menuGroup.SetActive(true);
+        nameGroup.SetActive(false);
+        difficultyGroup.SetActive(false);
     }
 
     public void Settings()
@@ -82,7 +85,8 @@ public class MainMenuLogic : UIWindow
 
     public void NewGame()
     {
-       
+        menuGroup.SetActive(false);
+        difficultyGroup.SetActive(true);
     }
 
     public void EnterName()
@@ -107,18 +111,21 @@ public class MainMenuLogic : UIWindow
 
     public void SelectDifficulty()
     {
-       
+        Difficulty difficulty = hardToggle.isOn || legendaryToggle.isOn || brutalToggle.isOn ? Difficulty.Expert : Difficulty.Veteran;
+        StartCoroutine(WaitForNewGame(difficulty));
     }
 
     public IEnumerator WaitForNewGame(Difficulty inDifficulty)
     {
-
-        return default(IEnumerator);
+        // Let the click's frame end before the scene changes.
+        yield return new WaitForEndOfFrame();
+        GameMain.inst.NewGame(inDifficulty);
     }
 
     public void BackDifficulty()
     {
-        
+        difficultyGroup.SetActive(false);
+        menuGroup.SetActive(true);
     }
 
     public void LoadGame()
@@ -139,5 +146,6 @@ public class MainMenuLogic : UIWindow
 
     public void Quit()
     {
+        GameMain.inst.QuitGame();
     }
 }

@@ -599,7 +599,8 @@ namespace PoolNames
 		LavaBossDragonVolcanoProjLoop = 601,
 		UIPromptEnter = 602,
 		UIPromptExit = 603,
-		UndeadFootstepStoneWalk = 604
+		UndeadFootstepStoneWalk = 604,
+		NG_PlayerDamagedGROUP = 605
 	}
 
 	[Serializable]
@@ -637,6 +638,7 @@ namespace PoolNames
 		Particles = 0,
 		Projectiles = 1,
 		Spawnables = 2,
-		VisualOnlyItems = 3
+		VisualOnlyItems = 3,
+		BossAdd = 4
 	}
 }

@@ -241,10 +241,10 @@ namespace TalneRex.Camera
 			float desiredTargetAngleY;
 			float desiredTargetAngleZ;
 
-			if (!_mainCamera._lookAtPOI)
+			if (!_mainCamera.lookAtPOI)
 			{
-				desiredTargetAngleX = Mathf.SmoothDamp(transform.eulerAngles.x, desiredRotation.x, ref _rotVelocityX, GetSmoothTime(_mainCamera._transform.eulerAngles, desiredRotation));
-				desiredTargetAngleY = Mathf.SmoothDamp(transform.eulerAngles.y, desiredRotation.y, ref _rotVelocityY, GetSmoothTime(_mainCamera._transform.eulerAngles, desiredRotation));
+				desiredTargetAngleX = Mathf.SmoothDamp(transform.eulerAngles.x, desiredRotation.x, ref _rotVelocityX, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
+				desiredTargetAngleY = Mathf.SmoothDamp(transform.eulerAngles.y, desiredRotation.y, ref _rotVelocityY, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
 			}
 			else
 			{
@@ -252,13 +252,13 @@ namespace TalneRex.Camera
 				desiredTargetAngleY = targetTransform.eulerAngles.y;
 			}
 
-			if(_mainCamera._lookAtPOI)
+			if(_mainCamera.lookAtPOI)
 			{
 				desiredTargetAngleZ = targetTransform.eulerAngles.z;
 			}
 			else
 			{
-				desiredTargetAngleZ = Mathf.SmoothDamp(transform.eulerAngles.z, desiredRotation.z, ref _rotVelocityZ, GetSmoothTime(_mainCamera._transform.eulerAngles, desiredRotation));
+				desiredTargetAngleZ = Mathf.SmoothDamp(transform.eulerAngles.z, desiredRotation.z, ref _rotVelocityZ, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
 			}		
 			
 			transform.position = smoothedDirection;

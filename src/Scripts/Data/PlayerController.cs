@@ -684,7 +684,7 @@ public partial class PlayerController : MonoBehaviour
             return;
         }
 
-        currentPosition = _player.CharacterController.transform.position;
+        currentPosition = _player.characterController.transform.position;
         currentPosition.y = currentPosition.y + Height;
 
         toGround = (groundPosition - currentPosition);
@@ -1022,7 +1022,7 @@ public partial class PlayerController : MonoBehaviour
             }
             _player.FallTracker.Sensor.SetDeadZone(false);
         }
-        else if (_player.IsInWater == true)
+        else if (_player.InWater == true)
         {
             if (_playerData.physicLimitDepth > _player.SwimmingDeepDot)
             {
@@ -1064,6 +1064,8 @@ public partial class PlayerController : MonoBehaviour
 
     public void LateUpdate()
     {
+        PlayerPreLateUpdate();
+        PlayerPostLateUpdate();
     }
 
     public void PlayerPreLateUpdate()
@@ -1072,10 +1074,10 @@ public partial class PlayerController : MonoBehaviour
         if(_noControlSlide == true)
         {
             var eulr = transform.eulerAngles;
-            eulr.x = Mathf.LerpAngle(eulr.x, Mathf.Asin(_player.CharacterController.velocity.normalized.y) * -Mathf.Rad2Deg, Time.deltaTime * 5);
+            eulr.x = Mathf.LerpAngle(eulr.x, Mathf.Asin(_player.characterController.velocity.normalized.y) * -Mathf.Rad2Deg, Time.deltaTime * 5);
             transform.eulerAngles = eulr;
 
-            _cacheControllerTargetHeight = Mathf.Lerp(regularCapsuleHeight, regularCapsuleHeight * 3, (Vector3.Angle(_playerData.groundLastNormal, _player.CharacterController.velocity) / 90.0f));
+            _cacheControllerTargetHeight = Mathf.Lerp(regularCapsuleHeight, regularCapsuleHeight * 3, (Vector3.Angle(_playerData.groundLastNormal, _player.characterController.velocity) / 90.0f));
             _cacheController.height = Mathf.Lerp(_cacheController.height, _cacheControllerTargetHeight, Time.deltaTime * 10);
         }
         else if (_cacheController.height != _cacheControllerTargetHeight)

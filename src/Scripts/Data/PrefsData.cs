@@ -5,9 +5,9 @@ namespace TalneRex.Data
 {
     public class PrefsData
     {
-        public Dictionary<string, PairFloat> _floatPrefs;
-        public Dictionary<string, PairInt> _intPrefs;
-        public Dictionary<string, PairBool> _boolPrefs;
+        public Dictionary<string, PairFloat> _floatPrefs = new Dictionary<string, PairFloat>();
+        public Dictionary<string, PairInt> _intPrefs = new Dictionary<string, PairInt>();
+        public Dictionary<string, PairBool> _boolPrefs = new Dictionary<string, PairBool>();
 
         public OptionSave _optionSetting;
         public OptionSave OptionSettingSave
@@ -15,7 +15,7 @@ namespace TalneRex.Data
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                _optionSetting = OptionManager.Get().SaveOption();
+                _optionSetting = _optionSetting ?? new OptionSave();
                 return _optionSetting;
             }
         }

@@ -17,7 +17,7 @@ namespace TalneRex.Data
     {
         public const string FilePath = "StaticData/Actor";
 
-        public Dictionary<string, SRActor> _allRecords;
+        public Dictionary<string, SRActor> _allRecords = new Dictionary<string, SRActor>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool LoadStaticData()
@@ -52,6 +52,8 @@ namespace TalneRex.Data
             {
                 _allRecords.Add(sdRecords[i].id, sdRecords[i]);
             }
+
+            _initialized = true;
         }
     }
 }

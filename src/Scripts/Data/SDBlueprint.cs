@@ -17,7 +17,7 @@ namespace TalneRex.Data
     {
         public const string FilePath = "StaticData/Blueprint";
 
-        public Dictionary<string, SRBlueprint> _allRecords;
+        public Dictionary<string, SRBlueprint> _allRecords = new Dictionary<string, SRBlueprint>();
         public Dictionary<string, SRBlueprint> AllRecords
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
@@ -60,6 +60,8 @@ namespace TalneRex.Data
             {
                 _allRecords.Add(sdRecords[i].id, sdRecords[i]);
             }
+
+            _initialized = true;
         }
     }
 }

@@ -12,7 +12,7 @@ namespace TalneRex.Data
     {
         public const string FilePath = "StaticData/Character";
 
-        public Dictionary<string, SRCharacter> _allRecords;
+        public Dictionary<string, SRCharacter> _allRecords = new Dictionary<string, SRCharacter>();
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override bool LoadStaticData()
@@ -47,6 +47,8 @@ namespace TalneRex.Data
             {
                 _allRecords.Add(sdRecords[i].id, sdRecords[i]);
             }
+
+            _initialized = true;
         }
     }
 }

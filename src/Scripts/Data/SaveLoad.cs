@@ -9,6 +9,7 @@ namespace TalneRex.Data
     public class BossSave
     {
         public const int LatestVersion = 1;
+        public int instanceID;
         public bool yetiAlive;
         public bool yetiEchoFinished;
         public bool yetiWalkupEvent01Finished;
@@ -302,6 +303,26 @@ namespace TalneRex.Data
         {
             return JsonUtility.FromJson<FileHeader>(inJson);
         }
+
+        /// <summary>
+        /// The place of a part written after the given one (or first): its version, start and length in bytes.
+        /// </summary>
+        public FilePosition NextPart(FilePosition inPrevious, int inVersion, string inJson)
+        {
+            FilePosition res = new FilePosition();
+            res.Set(inVersion, inPrevious == null ? 0 : inPrevious.index + inPrevious.count, System.Text.Encoding.UTF8.GetByteCount(inJson));
+            return res;
+        }
+
+        public void WriteTo(System.IO.BinaryWriter inBW)
+        {
+            inBW.Write(JsonUtility.ToJson(this));
+        }
+
+        public void FromInputStream(System.IO.BinaryReader inBR)
+        {
+            JsonUtility.FromJsonOverwrite(inBR.ReadString(), this);
+        }
     }
 }
 
@@ -312,9 +333,9 @@ namespace TalneRex.Data
     {
         public const int LatestVersion = 7;
         public const int InvalidIndex = -1;
-        public Difficulty difficulty;
-        public LocationType locationType;
-        public string location;
+        public int difficulty;
+        public int locationType;
+        public string locationName;
         public Vector3 position;
         public Quaternion rotation;
         public float health;
@@ -352,21 +373,44 @@ namespace TalneRex.Data
         public bool firstGrapplingHookEvent;
         public bool firstAxeEvent;
         public bool firstTotemEvent;
-        public int currentNornExitIndex;
-        public ItemSave[] meleeInventory;
-        public ItemSave[] rangeInventory;
-        public ItemSave[] grapplingHookInventory;
-        public ItemSave[] consumableInventory;
-        public ItemSave[] outfitInventory;
-        public ItemSave[] projectileInventory;
+        public int exitIndex;
+        public ItemSave[] meleeTab;
+        public ItemSave[] rangeTab;
+        public ItemSave[] grapplingHookTab;
+        public ItemSave[] consumableTab;
+        public ItemSave[] outfitTab;
+        public ItemSave[] projectileTab;
         public CraftMaterialSave[] craftMaterialInventory;
+        public ItemSave[] inventoryTab;
+        public ItemSave[] craftMaterialTab;
+        public ItemSave[] mapTab;
+        public ItemSave[] totemTab;
+        public ItemSave[] extraLoad;
+        public ItemSave sailCloth;
+        public ItemSave bag;
+        public ItemSave equippedMelee;
+        public ItemSave equippedRange;
+        public ItemSave equippedGrapplingHook;
+        public string[] craftMaterialIDs;
+        public int[] craftMaterialCounts;
+        public string sdActor;
+        public float staminaModifier;
+        public int meleeSlots;
+        public int rangeSlots;
+        public int grapplingHookSlots;
+        public int consumableSlots;
+        public int outfitSlots;
+        public int projectileSlots;
+        public bool firstSailClothEvent;
+        public int wood;
+        public int food;
         public string[] breadcrumbs;
         public string[] upgradeReady;
         public string[] quests;
         public int linkedMeleeIndex;
         public int linkedRangeIndex;
         public int linkedGrapplingHookIndex;
-        public int linkedProjectileListIndex;
+        public int linkedProjectileSlot;
         public int equippedOutfitBodyIndex;
         public int equippedOutfitHandsIndex;
         public int equippedOutfitFeetIndex;
@@ -385,7 +429,10 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static PlayerSave Load(int inVersion, string inJson)
         {
-            return JsonUtility.FromJson<PlayerSave>(inJson);
+            PlayerSave res = JsonUtility.FromJson<PlayerSave>(inJson);
+            if (res != null)
+                res._convertVersion = inVersion;
+            return res;
         }
     }
 }
@@ -396,6 +443,8 @@ namespace TalneRex.Data
     public class PrefsSave
     {
         public const int LatestVersion = 3;
+        public float musicLevel;
+        public float sfxLevel;
         public PairFloat[] floatPrefs;
         public PairInt[] intPrefs;
         public PairBool[] boolPrefs;
@@ -413,7 +462,10 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static PrefsSave Load(int inVersion, string inJson)
         {
-            return JsonUtility.FromJson<PrefsSave>(inJson);
+            PrefsSave res = JsonUtility.FromJson<PrefsSave>(inJson);
+            if (res != null)
+                res._convertVersion = inVersion;
+            return res;
         }
     }
 }
@@ -424,6 +476,10 @@ namespace TalneRex.Data
     public class WorldSave
     {
         public const int LatestVersion = 3;
+        public string version;
+        public bool loadedMusic;
+        public bool loadedSFX;
+        public PlayerExtraData playerExtraData;
         public uint spawnEventID;
         public float timeOfDay;
         public float respawnTimer;

@@ -21,6 +21,7 @@ namespace TalneRex.Data
         public const int ActivateCountPerFrame = 1;
 
         public uint _spawnEventID;
+        public Dictionary<string, object> autoSaveData = new Dictionary<string, object>();
 
         public float _loadedTimeOfDay;
         public float _respawnTimer;

@@ -2,7 +2,6 @@ using Facepunch.Steamworks;
 using InControl;
 using TalneRex;
 using TalneRex.Data;
-using TalneRex.Image;
 using TalneRex.Manager;
 using System;
 using System.Collections;
@@ -10,7 +9,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class InputIconManager : AbstractGameManager
+public partial class InputIconManager : AbstractGameManager
 {
     [Serializable]
     public class KeyIcon

@@ -1,7 +1,6 @@
 using AwesomeTechnologies.VegetationSystem;
 using DarkTonic.MasterAudio;
 using TalneRex.Manager;
-using TalneRex.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

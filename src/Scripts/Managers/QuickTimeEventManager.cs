@@ -77,12 +77,11 @@ public class QuickTimeEventManager : AbstractGameManager
             regainIncrement *= (1.0f / Time.timeScale);
         }
 
-        RapidTapInput input = new RapidTapInput(increment, tapInputNameMain, incrementValue, timed, regainIncrement);
-        if (multiButtonTapInput)
-        {
-            input.CreateMultiButtonTapInput(tapInputNameSecondary, increment);
-        }
+        bool slowTime = rapidTap.slowTimeOnFirst && !_firstRapidTapHappened;
+        RapidTapInput input = new GameObject("RapidTapInput").AddComponent<RapidTapInput>();
+        input.CreateRapidTapInput(increment, tapInputNameMain, incrementValue, timed, multiButtonTapInput, tapInputNameSecondary, slowTime ? rapidTap.slowTimeToScale : 1f, regainIncrement, slowTime);
         _rapidTap = input;
+        _firstRapidTapHappened = true;
 
         if (rapidTap.transform != null)
         {
@@ -113,7 +112,7 @@ public class QuickTimeEventManager : AbstractGameManager
             }
         }
 
-        QuickTimeEvent.OnQuickTimeEventStart(rapidTap.slowTimeOnFirst, rapidTap.slowTimeToScale);
+        QuickTimeEvent.OnQuickTimeEventStart(slowTime, rapidTap.slowTimeToScale);
 
         return input;
     }

@@ -55,14 +55,26 @@ namespace TalneRex.Puzzle
 
         public void FinishPuzzle()
         {   
-           
-
+            if (_totalSuccess)
+                return;
+            _totalSuccess = true;
+            _checkShowOnSuccess = true;
+            if (spawnOnSuccess != null)
+                for (int i = 0; i < spawnOnSuccess.Length; i++)
+                    if (spawnOnSuccess[i] != null)
+                        spawnOnSuccess[i].Spawn();
+            if (showOnSuccess != null)
+                for (int i = 0; i < showOnSuccess.Length; i++)
+                    if (showOnSuccess[i] != null)
+                        showOnSuccess[i].Show();
         }
 
 
         public void OnEnable()
         {
-            
+            if (resetFirstRunOnEnable)
+                _firstRun = false;
+            _requiredOrderCurrentIndex = 0;
         }
 
         public bool CheckRequiredOrder(ActionEventTriggerValues inTrigger)
@@ -92,12 +104,42 @@ namespace TalneRex.Puzzle
 
         public void Update()
         {
+            if (conditionValues == null || _totalSuccess)
+                return;
+            bool ordered = requireOrder != null && requireOrder.Length > 0;
+            bool success = requireAllTrue;
+            for (int i = 0; i < conditionValues.Count; i++)
+            {
+                ActionEventTriggerValues condition = conditionValues[i];
+                bool met = condition.IsMet();
+                if (!ordered)
+                    condition.success = met;
+                else if (met && !condition.success && _requiredOrderCurrentIndex < requireOrder.Length)
+                {
+                    if (!CheckRequiredOrder(condition) && !requireOrderNoBacktracking)
+                        Fail();
+                }
+                else if (!met && condition.success && !requireOrderNoBacktracking)
+                    Fail();
+                success = requireAllTrue ? success && condition.success : success || condition.success;
+            }
+            if (ordered)
+                success = _requiredOrderCurrentIndex >= requireOrder.Length;
+            if (success)
+                FinishPuzzle();
+            else if (!_firstRun && allowStartWithFailure)
+                Fail();
+            _firstRun = true;
         }
 
 
+        // Back to the start: every condition and the required order must be met again.
         public void Fail()
         {
-
+            _requiredOrderCurrentIndex = 0;
+            if (conditionValues != null)
+                for (int i = 0; i < conditionValues.Count; i++)
+                    conditionValues[i].success = false;
         }
     }
 }

@@ -100,11 +100,32 @@ namespace TalneRex.Puzzle
         public float _failDelayCurrentTime;
         public bool _delayLoopPlaying;
 
+        public bool _success;
+        public Transform _startLocation;
+        public Transform _endLocation;
+
         public bool Success { get { return _success; } }
 
         public override void Awake()
         {
             _massThreshold = massThreshold;
+            _inTrigger = new List<Collider>();
+            _inTriggerWeights = new List<float>();
+            if (_startLocation == null)
+                _startLocation = upPoint;
+            if (_endLocation == null)
+                _endLocation = downPoint;
+        }
+
+        // Anything with a body counts, not only the player.
+        public new void OnTriggerEnter(Collider other)
+        {
+            TriggerEnter(other, transform);
+        }
+
+        public new void OnTriggerExit(Collider other)
+        {
+            TriggerExit(other, transform);
         }
 
         public override void TriggerEnter(Collider other, Transform trigger)
@@ -128,8 +149,8 @@ namespace TalneRex.Puzzle
 
                     if(item != null)
                     {
-                        if(item.interactable != null)
-                            item.interactable.EnablePressurePlateTriggersFromPickupObject = false;
+                        foreach (PuzzleTriggerMassDetect plate in item.GetComponentsInChildren<PuzzleTriggerMassDetect>())
+                            plate.enabled = false;
                     }
 
                 }
@@ -270,7 +291,7 @@ namespace TalneRex.Puzzle
             _tweener.OnComplete(() => OnComplete());
 
             PlaySoundGroup(startSound, startSoundPoint, startSoundAttachToPoint);
-            PlayFx(startFx.poolName, startFxPoint, startFxAttachToPoint);
+            PlayFx(startFx.transform, startFxPoint, startFxAttachToPoint);
 
             if(loopSound != null)
             {
@@ -280,12 +301,12 @@ namespace TalneRex.Puzzle
                 _loopingSound = PlaySoundGroup(loopSound, loopSoundPoint, loopSoundAttachToPoint);
             }
 
-            if(loopFx.poolName != null)
+            if(loopFx.transform != null)
             {
                 if (_loopingFx != null)
                     PoolManager.TryGetPoolManager().DespawnObject(_loopingFx);
 
-                _loopingFx = PlayFx(loopFx.poolName, loopFxPoint, loopFxAttachToPoint);
+                _loopingFx = PlayFx(loopFx.transform, loopFxPoint, loopFxAttachToPoint);
             }
 
         }
@@ -322,8 +343,9 @@ namespace TalneRex.Puzzle
 
         }
 
-        public PlaySoundResult PlaySoundGroup(string inSoundGroup, Transform inPoint, bool inAttach)
+        public PlaySoundResult PlaySoundGroup(PoolNames.MasterAudioSound inSound, Transform inPoint, bool inAttach)
         {
+            string inSoundGroup = inSound == null || !inSound.playSound ? null : inSound.group.ToString();
 
             if (inSoundGroup == null)
                 return null;

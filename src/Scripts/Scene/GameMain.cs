@@ -571,6 +571,57 @@ public class GameMain : MonoBehaviour
             GameMain._paused = value;
         }
     }
+
+    // Pause or resume the game: time stops and the audio fades to the pause level. Resuming closes the open menus.
+    public void Pause(bool inPause, bool forceCompleteExit = true)
+    {
+        if(GameMain._paused == inPause)
+            return;
+        GameMain._paused = inPause;
+        if(this._currentMode is InGameMode _inGameMode)
+            _inGameMode._pauseMenu = inPause;
+        if(inPause)
+        {
+            this.AddTimeScale(this, 0f);
+            this.FadeOutAllAudio(true);
+            return;
+        }
+        this.RemoveTimeScale(this);
+        this.FadeInAllAudio(true);
+        if(forceCompleteExit && this._uiManager.MenuIsOpened)
+            this._uiManager.ToggleMenu("Close", -1);
+    }
+    #endregion
+
+    #region Screen Fade Function Declaration
+    // Cover the screen with the splash screen (and the location's name), then call inPostLoad once it is covered.
+    public void FadeOut(bool inUseTitleName, string inLocationText, float inInFadeOut, float inFadeTime, float inOutFadeTime, Action inPostLoad = null)
+    {
+        this.StartCoroutine(this.InternalFadeOut(inUseTitleName, inLocationText, inInFadeOut + inFadeTime, inOutFadeTime, inPostLoad));
+    }
+
+    public IEnumerator InternalFadeOut(bool inUseTitleName, string inLocationText, float inCoverTime, float inOutFadeTime, Action inPostLoad)
+    {
+        SplashScreen _splashScreen = this._uiManager.SplashScreen;
+        _splashScreen.gameObject.SetActive(true);
+        _splashScreen.AsyncProgress(null, 0f, inLocationText, false, inUseTitleName);
+        _splashScreen._fadeOutTime = inOutFadeTime;
+        yield return new WaitForSecondsRealtime(inCoverTime);
+        inPostLoad?.Invoke();
+    }
+
+    // Uncover the screen: the splash screen fades out.
+    public void FadeIn()
+    {
+        this._uiManager.SplashScreen.FinishProgress();
+    }
+
+    public void OnSplashScreenFadeOut(Action inPostLoad = null)
+    {
+        if(this._currentMode is InGameMode _inGameMode)
+            _inGameMode.OnSplashScreenFadeOut();
+        inPostLoad?.Invoke();
+    }
     #endregion
 
     #region Shutting Down Function Declaration
@@ -637,9 +688,11 @@ public class GameMain : MonoBehaviour
         }
         set
         {
-            this._currentMode.Leave();
+            if(this._currentMode != null)
+                this._currentMode.ExitMode();
             this._currentMode = value;
-            this._currentMode.Enter();
+            if(this._currentMode != null)
+                this._currentMode.EnterMode();
         }
     }
 
@@ -765,14 +818,19 @@ public class GameMain : MonoBehaviour
         foreach(var _currentGameManager in this.gameManagers)
         {
             var _currentInstantiatedManager = Instantiate(_currentGameManager);
-            _currentInstantiatedManager.Setup();
+            DontDestroyOnLoad(_currentInstantiatedManager.gameObject);
+            yield return _currentInstantiatedManager.Init();
         }
         GameObject _loadingCanvas = Instantiate(this._uiManager.loadingCanvas);
+        DontDestroyOnLoad(_loadingCanvas);
         yield return this._dataManager.InitEnum(1);
 
 
         _loadingCanvas.SetActive(true);
 
+        // The start of the game is a scene change to the empty scene (Awake): it ends here.
+        this.ClearTimeScale();
+        this.SceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
         yield break;
     }
     #endregion
@@ -863,7 +921,7 @@ public class GameMain : MonoBehaviour
         float _minDist = float.MaxValue;
         foreach(var _currentSpawn in _spawns)
         {
-            var _tempDist = Vector3.Distance(this._reloadPlayerSave.playerPosition, _currentSpawn.transform.position);
+            var _tempDist = Vector3.Distance(this._reloadPlayerSave.position, _currentSpawn.transform.position);
             if(_tempDist < _minDist)
             {
                 _bestSpawn = _currentSpawn.transform;
@@ -1050,11 +1108,18 @@ public class GameMain : MonoBehaviour
         }
 
         GameMain._changingScene = true;
+        this._newScene = inSceneName == this.m_MenuSceneName ? GameScene.Menu : inSceneName == this.m_InGameSceneName ? GameScene.World : GameScene.Empty;
+        this.onSceneAboutToLoad?.Invoke(this._currentScene, this._newScene);
 
         if (inFadeOutSound)
             this.FadeOutAllAudio(false);
 
         SceneManager.sceneLoaded += this.SceneLoaded;
+        SceneManager.sceneUnloaded += this.SceneUnloaded;
+
+        // The splash screen covers the load; it fades out once the scene is loaded.
+        if (this._uiManager.SplashScreen != null)
+            this._uiManager.SplashScreen.gameObject.SetActive(true);
 
         GameMain.inst.StartCoroutine(SingletonSaver.SaveCurrentSingleton());
 
@@ -1077,7 +1142,26 @@ public class GameMain : MonoBehaviour
         StartCoroutine(AimLocator.inst.Refresh());
         StartCoroutine(PhysicsExtended.instance.Refresh());
 
+        this._currentScene = this._newScene;
+        foreach(var _persistentObject in this.persistentObjects)
+            _persistentObject.Process(this._currentScene);
+
+        // Each kind of scene has its mode: the menu scene the MenuMode, the world the InGameMode.
+        GameMode _previousMode = this._currentMode;
+        if(this._currentScene == GameScene.Menu)
+            this.CurrentMode = this.gameObject.AddComponent<MenuMode>();
+        else if(this._currentScene == GameScene.World)
+            this.CurrentMode = this.gameObject.AddComponent<InGameMode>();
+        else
+            this.CurrentMode = null;
+        if(_previousMode != null)
+            Destroy(_previousMode);
+
+        if(this._uiManager.SplashScreen != null && this._uiManager.SplashScreen.isActiveAndEnabled)
+            this._uiManager.SplashScreen.FinishProgress();
+
         GameMain._changingScene = false;
+        this.onSceneLoaded?.Invoke(this._currentScene);
     }
 
     public void SceneUnloaded(Scene inScene)

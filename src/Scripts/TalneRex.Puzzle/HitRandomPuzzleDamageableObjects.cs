@@ -17,12 +17,12 @@ namespace TalneRex.Puzzle
             int randomIndex = Random.Range(0, this.pdos.Length);
             if (this.hitDirection != Vector3.zero)
             {
-                this.pdos[randomIndex].Hit(this.hitDamage, this.hitDirection);
+                this.pdos[randomIndex].HitPuzzleObject(this.hitDamage, this.hitDirection);
             }
             else
             {
                 Vector3 hitDirection = (randomIndex % 2 == 0) ? -base.transform.right : base.transform.right;
-                this.pdos[randomIndex].Hit(this.hitDamage, hitDirection);
+                this.pdos[randomIndex].HitPuzzleObject(this.hitDamage, hitDirection);
             }
             this.hitAmount--;
         }

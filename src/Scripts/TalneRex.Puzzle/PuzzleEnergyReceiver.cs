@@ -36,9 +36,9 @@ namespace TalneRex.Puzzle
         }
         public void SetEnergyOn()
         {
-            var dl = DependencyLibraries.Instance;
+            var dl = Player.Instance;
             if (dl && energyStartSound != null)
-                MasterAudio.PlaySound3DFollowTransformAndForget(energyStartSound, dl.actionController.gameObject.transform); 
+                MasterAudio.PlaySound3DFollowTransformAndForget(energyStartSound.group.ToString(), dl.transform); 
             if (glowParticle)
                 glowParticle.Play();
             this._success = true;
@@ -79,9 +79,9 @@ namespace TalneRex.Puzzle
         }
         public void SetEnergyOff()
         {
-            var dl = DependencyLibraries.Instance;
+            var dl = Player.Instance;
             if (dl && energyStopSound != null)
-                MasterAudio.PlaySound3DAtTransformAndForget(energyStopSound, dl.actionController.gameObject.transform);
+                MasterAudio.PlaySound3DAtTransformAndForget(energyStopSound.group.ToString(), dl.transform);
 
             if (glowParticle)
                 glowParticle.Stop();

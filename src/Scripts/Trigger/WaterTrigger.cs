@@ -389,9 +389,9 @@ public class WaterTrigger : MonoBehaviour
             if (floater.transform.position.y < waterHeight)
             {
                 float forceFactor = (waterHeight - floater.transform.position.y) / floater.depth;
-                floater.RigidBody.AddForce(-Physics.gravity * floater.relativeMass * forceFactor);
-                floater.RigidBody.AddForce(
-                    -floater.RigidBody.velocity * floater.waterDamping * floater.relativeMass * forceFactor,
+                floater.rb.AddForce(-Physics.gravity * floater.relativeMass * forceFactor);
+                floater.rb.AddForce(
+                    -floater.rb.velocity * floater.waterDrag * floater.relativeMass * forceFactor,
                     ForceMode.VelocityChange);   
             }
         }

@@ -9,15 +9,27 @@ public class ColdTrigger : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerEnter(Collider col)
     {
+        if (Player.IsAncestor(col.transform))
+        {
+            _player = Player.Instance;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerStay(Collider col)
     {
+        if (_player != null && Player.IsAncestor(col.transform) && !_player.IsDead)
+        {
+            _player.stats.Cold += coldIncreaseBySecond * SyntaxHolder.coldIncreaseMultiplier * Time.deltaTime;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerExit(Collider col)
     {
+        if (Player.IsAncestor(col.transform))
+        {
+            _player = null;
+        }
     }
 }

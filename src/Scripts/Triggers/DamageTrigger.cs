@@ -13,21 +13,40 @@ public class DamageTrigger : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerEnter(Collider col)
     {
+        if (Player.IsAncestor(col.transform))
+        {
+            _player = Player.Instance;
+            _doDamage = true;
+        }
     }
 
+    // While the player stays inside it is hurt once per damage interval.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerStay(Collider col)
     {
+        if (_doDamage && _player != null && Player.IsAncestor(col.transform) && !_player.IsDead)
+        {
+            _doDamage = false;
+            _player.AffectHealth(-damageAmount, col.transform.position, transform.eulerAngles, col.transform);
+            StartCoroutine(WaitForNextDamage());
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerExit(Collider col)
     {
+        if (Player.IsAncestor(col.transform))
+        {
+            StopAllCoroutines();
+            _player = null;
+            _doDamage = false;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public IEnumerator WaitForNextDamage()
     {
-        yield break;
+        yield return new WaitForSeconds(damageInterval);
+        _doDamage = _player != null;
     }
 }

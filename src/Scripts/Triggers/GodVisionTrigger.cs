@@ -12,6 +12,10 @@ public class GodVisionTrigger : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerStay(Collider col)
     {
+        if (Acted && Player.IsAncestor(col.transform) && Player.PlayerData != null)
+        {
+            Player.PlayerData.GodVision += godVisionIncreaseBySecond * Time.deltaTime;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

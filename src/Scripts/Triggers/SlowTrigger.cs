@@ -13,15 +13,29 @@ public class SlowTrigger : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerEnter(Collider col)
     {
+        if (Player.IsAncestor(col.transform))
+        {
+            _player = Player.Instance;
+            _player.moveSettings.ApplyModifiers(slowAmount, false);
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerStay(Collider col)
     {
+        if (_player == null && Player.IsAncestor(col.transform))
+        {
+            OnTriggerEnter(col);
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerExit(Collider col)
     {
+        if (_player != null && Player.IsAncestor(col.transform))
+        {
+            _player.moveSettings.ApplyModifiers(slowAmount, true);
+            _player = null;
+        }
     }
 }

@@ -16,35 +16,64 @@ public class TriggerAutoSave : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Awake()
     {
+        base.Awake();
+
+        if (linkDataOnAutoSave != null && linkDataOnAutoSave._object != null)
+            linkDataOnAutoSave.Init(true);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
+        if (externalExitTrigger != null)
+            externalExitTrigger.onExitTriggerAction += InteralExitTriggerAction;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnDestroy()
     {
+        base.OnDestroy();
+
+        if (externalExitTrigger != null)
+            externalExitTrigger.onExitTriggerAction -= InteralExitTriggerAction;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Update()
     {
+        base.Update();
+
+        // Save once the game is not changing scene; GameMain fades the audio around the save.
+        if (_delayAutoSave && !GameMain.ChangingScene && GameMain.inst != null)
+        {
+            _delayAutoSave = false;
+            _autoSaved = true;
+            GameMain.inst.Save(true, true);
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void EnterTriggerAction()
     {
+        if (_autoSaved)
+            return;
+
+        if (linkDataOnAutoSave != null && linkDataOnAutoSave.IsValid && linkDataOnAutoSave.Value)
+            _delayAutoSave = true;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ExitTriggerAction()
     {
+        if (externalExitTrigger == null)
+            InteralExitTriggerAction();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void InteralExitTriggerAction()
     {
+        // Leaving lets the next visit save again.
+        _autoSaved = false;
+        _delayAutoSave = false;
     }
 }

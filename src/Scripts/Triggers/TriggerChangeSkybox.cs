@@ -18,19 +18,25 @@ public class TriggerChangeSkybox : TriggerOnlyByPlayer
     public bool _entered;
     public bool _exited;
 
+    public const string BlendProperty = "_Blend";
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Awake()
     {
+        base.Awake();
+        _oldSkybox = RenderSettings.skybox;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void EnterTriggerAction()
     {
+        ForceEnter();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ExitTriggerAction()
     {
+        ForceExit();
     }
 
     /// <summary>
@@ -39,6 +45,14 @@ public class TriggerChangeSkybox : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ForceEnter()
     {
+        if (!_entered && RenderSettings.skybox != skybox)
+            _oldSkybox = RenderSettings.skybox;
+        _entered = true;
+        _exited = false;
+        _currentBlendTime = 0f;
+        RenderSettings.skybox = skybox;
+        if (fadeBlendCubemaps && skybox != null)
+            skybox.SetFloat(BlendProperty, 0f);
     }
 
     /// <summary>
@@ -47,15 +61,39 @@ public class TriggerChangeSkybox : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ForceExit()
     {
+        _entered = false;
+        _exited = true;
+        _currentBlendTime = 0f;
+        if (!fadeBlendCubemaps || skybox == null)
+        {
+            RenderSettings.skybox = _oldSkybox;
+            _exited = false;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Update()
     {
+        base.Update();
+        if (!fadeBlendCubemaps || skybox == null || (!_entered && !_exited))
+            return;
+        _currentBlendTime += Time.deltaTime;
+        float percent = blendTime > 0f ? Mathf.Clamp01(_currentBlendTime / blendTime) : 1f;
+        float amount = blendBasedOnCurve && blendCurve != null ? Mathf.Clamp01(blendCurve.Evaluate(_currentBlendTime)) : percent;
+        skybox.SetFloat(BlendProperty, _entered ? amount : 1f - amount);
+        if (_exited && percent >= 1f)
+        {
+            RenderSettings.skybox = _oldSkybox;
+            _exited = false;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnDisable()
     {
+        base.OnDisable();
+        if (_entered || _exited)
+            RenderSettings.skybox = _oldSkybox;
+        _entered = _exited = false;
     }
 }

@@ -11,31 +11,46 @@ public class TriggerFadeFBBIK : TriggerOnlyByPlayer
     public bool IsInTrigger
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get => default;
+        get => Acted;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Awake()
     {
+        base.Awake();
+        _startPosition = targetObject != null ? targetObject.position : transform.position;
+        _lastPosition = _startPosition;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SpawnParticleAtTrackedPosition(Transform inTransform)
     {
+        if (inTransform != null)
+            Instantiate(inTransform, _lastPosition, Quaternion.identity);
     }
 
+    // The IK target follows the player's position, lifted by the offset.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void TrackPosition(float inHeightOffset)
     {
+        if (Player == null)
+            return;
+        _lastPosition = Player.transform.position + Vector3.up * inHeightOffset;
+        if (targetObject != null)
+            targetObject.position = _lastPosition;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void EnterTriggerAction()
     {
+        _lastPosition = targetObject != null ? targetObject.position : _startPosition;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ExitTriggerAction()
     {
+        _lastPosition = _startPosition;
+        if (targetObject != null)
+            targetObject.position = _startPosition;
     }
 }

@@ -16,20 +16,39 @@ public class TriggerFadeLights : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Awake()
     {
+        base.Awake();
+        _lightIntensity = new float[lights.Length];
+        for (int i = 0; i < lights.Length; i++)
+        {
+            _lightIntensity[i] = lights[i].intensity;
+            lights[i].intensity = 0f;
+            lights[i].enabled = false;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void EnterTriggerAction()
     {
+        _inTrigger = true;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ExitTriggerAction()
     {
+        _inTrigger = false;
     }
 
+    // The lights fade up to their own intensity while the player is inside and back down after.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Update()
     {
+        base.Update();
+        _currentLightFadeTime = Mathf.MoveTowards(_currentLightFadeTime, _inTrigger ? lightFadeTime : 0f, Time.deltaTime);
+        float percent = lightFadeTime > 0f ? _currentLightFadeTime / lightFadeTime : (_inTrigger ? 1f : 0f);
+        for (int i = 0; i < lights.Length; i++)
+        {
+            lights[i].intensity = _lightIntensity[i] * percent;
+            lights[i].enabled = percent > 0f;
+        }
     }
 }

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using TalneRex.GizmoHelper;
 using TalneRex.Utility;
 using NeoFurUnityPlugin;
 using UnityEngine;

@@ -147,12 +147,12 @@ public class TriggerHitOrGrab : TriggerByActor
             this._attackActors.Clear();
             return;
         }
-        else if (this.forceReleaseClimb && Player.Instance.InClimb && Player.Instance.climbingController.currentClimbable != null && Player.Instance.climbingController.currentClimbable.TopTarget != null)
+        else if (this.forceReleaseClimb && Player.Instance.InClimb && Player.Instance.m_targetClimbable != null && Player.Instance.m_targetClimbable.TopTarget != null)
         {
             float y;
-            if ((!Actor.IsParent(Player.Instance.transform, base.transform, out y) && !Actor.IsParent(base.transform, Player.Instance.transform, out y)) || !Player.Instance.climbingController.currentClimbable.TopTarget.IsParentOf(base.transform))
+            if ((!Actor.IsParent(Player.Instance.transform, base.transform, out y) && !Actor.IsParent(base.transform, Player.Instance.transform, out y)) || !Player.Instance.m_targetClimbable.TopTarget.IsParentOf(base.transform))
             {
-                Player.Instance.climbingController.Release(null, Vector3.zero, false);
+                Player.Instance.EnterClimb(null, Vector3.zero, false);
             }
         }
     }
@@ -167,6 +167,91 @@ public class TriggerHitOrGrab : TriggerByActor
             this._attackActors.Clear();
             this.DisableTriggers();
         }
+    }
+
+    // While inside, a trigger that does not damage only on enter keeps attacking, one hit per attack time gap.
+    public override void UpdateTriggerAction(HitInfo inActivator)
+    {
+        if (this.damageOnlyOnceOnEnter || inActivator.owner == null)
+        {
+            return;
+        }
+        if (this._self != null && this._self.Faction == inActivator.owner.Faction && (this._self.Faction == Actor.FactionEnum.Friendly || this._self.Faction == Actor.FactionEnum.Enemy))
+        {
+            return;
+        }
+        this._hitInfo = inActivator;
+        this._hitInfo.inflictor = this.inflictorProxy ? this.inflictorProxy : base.transform;
+        base.Attack(inActivator.owner, this._hitInfo);
+    }
+
+    public override void ApplyAttack(Actor inTarget, HitInfo inHitInfo)
+    {
+        if (inTarget == null || inTarget == this._self || inTarget.IsDead)
+        {
+            return;
+        }
+        float lastTime;
+        if (this.attackTimeGap > 0f && this._lastDamageTime.TryGetValue(inTarget, out lastTime) && Time.time - lastTime < this.attackTimeGap)
+        {
+            this._attackActors.Remove(inTarget);
+            return;
+        }
+        bool friendly = inTarget.Faction == Actor.FactionEnum.Player || inTarget.Faction == Actor.FactionEnum.Friendly;
+        bool enemy = inTarget.Faction == Actor.FactionEnum.Enemy;
+        Player player = inTarget as Player;
+        if (player != null && this.playerJumpHeightCheck > 0f && !player.state.onGround && player.transform.position.y - base.transform.position.y > this.playerJumpHeightCheck)
+        {
+            return;
+        }
+        Vector3 direction = inHitInfo.hitDirection.sqrMagnitude > 0f ? inHitInfo.hitDirection : base.transform.forward;
+        if ((friendly && this.damageFriendlies) || (enemy && this.damageEnemies) || (!friendly && !enemy))
+        {
+            float damage = this.instantKillTrigger ? inTarget.Health : this.damageAmount * DamageTypeMultipliers.Get(this.damageMultipliers, inTarget);
+            inTarget.AffectHealth(-damage, inHitInfo.hitPoint.point, Quaternion.LookRotation(direction).eulerAngles, inHitInfo.collider != null ? inHitInfo.collider.transform : null, this.damageType, this.triggerOnHit);
+            if (player != null)
+            {
+                player.stats.Cold += this.coldAmount;
+                player.stats.Hunger += this.hungerAmount;
+                player.stats.current.exhaustion.value += this.exhaustionAmount;
+                player.stats.Stamina += this.staminaAmount;
+            }
+            this._damaged.Add(inTarget);
+            this._lastDamageTime[inTarget] = Time.time;
+            if (this.hitEffect != null && this.hitEffect.transform != null)
+            {
+                UnityEngine.Object.Instantiate(this.hitEffect.transform, inHitInfo.hitPoint.point, Quaternion.LookRotation(-direction));
+            }
+            if (this.hitEffectSound != null)
+            {
+                this.hitEffectSound.Play(inTarget.transform);
+            }
+            if (this.onStrikeEvent != null)
+            {
+                this.onStrikeEvent();
+            }
+        }
+        Character character = inTarget as Character;
+        if (character != null && this.m_ForceScale > 0f && ((friendly && this.forceFriendlies) || (enemy && this.forceEnemies)))
+        {
+            character.AddOnHitForce((direction + Vector3.up * this.upwardForceAdd).normalized, this.HitForce(inTarget.transform.position), this.ignorePuppetMass, this.puppetForceDivider);
+        }
+        if (this.attackTimeGap > 0f && !this.damageOnlyOnceOnEnter)
+        {
+            this._attackActors.Remove(inTarget);
+        }
+    }
+
+    // The push of a hit: from the trigger's speed or its scale and mass, stronger nearer the pivot, within the min and max.
+    public float HitForce(Vector3 inTargetPosition)
+    {
+        float force = this.useForceFromVelocity ? this._velocity.magnitude * this.m_ForceScale : this.m_ForceScale * (this.mass > 0f ? this.mass : 1f);
+        if (this.forceFromPivot && this.m_MaxDistance > this.m_MinDistance)
+        {
+            float distance = Vector3.Distance(base.transform.position, inTargetPosition);
+            force *= 1f - Mathf.InverseLerp(this.m_MinDistance, this.m_MaxDistance, distance);
+        }
+        return Mathf.Clamp(force, this.m_MinForce, Mathf.Max(this.m_MinForce, this.m_MaxForce));
     }
 
     public bool HitGrabTrigger(HitInfo inHitInfo)

@@ -51,7 +51,7 @@ public class TriggerMoveTowardsPlayer : TriggerOnlyByPlayer
 
     public override void EnterTriggerAction()
     {
-        if (CutSceneMgr.IsPlaying())
+        if (GameMain.Inst != null && GameMain.Inst.ActiveCutsceneCount > 0)
         {
             return;
         }
@@ -64,7 +64,7 @@ public class TriggerMoveTowardsPlayer : TriggerOnlyByPlayer
         {
             if (base.Player)
             {
-                this._moveToTarget = base.Player.FrictionCollider.transform;
+                this._moveToTarget = base.Player.characterController.transform;
             }
             else
             {
@@ -80,7 +80,7 @@ public class TriggerMoveTowardsPlayer : TriggerOnlyByPlayer
 
     public override void ExitTriggerAction()
     {
-        if (CutSceneMgr.IsPlaying())
+        if (GameMain.Inst != null && GameMain.Inst.ActiveCutsceneCount > 0)
         {
             return;
         }

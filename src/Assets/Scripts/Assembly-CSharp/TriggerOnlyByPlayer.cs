@@ -5,9 +5,13 @@ using UnityEngine;
 
 public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
 {
-    public abstract void EnterTriggerAction();
+    public virtual void EnterTriggerAction()
+    {
+    }
 
-    public abstract void ExitTriggerAction();
+    public virtual void ExitTriggerAction()
+    {
+    }
 
     public Player Player
     {
@@ -60,6 +64,22 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
         this._playerCollider = this._player.GetComponent<Collider>();
         this._triggers = new List<Transform>();
         this._delayRemove = this.delayRemove;
+        this._exitTriggerCountdown = -1f;
+    }
+
+    // The player leaves at once: every trigger is forgotten and the exit action runs if the enter action had.
+    public void DisableTriggers()
+    {
+        if (this._triggers != null)
+        {
+            this._triggers.Clear();
+        }
+        this._exitTriggerCountdown = -1f;
+        if (this._acted)
+        {
+            this._acted = false;
+            this.ExitTriggerAction();
+        }
     }
 
     public virtual void OnDisable()
@@ -74,6 +94,15 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
     public void OnTriggerEnter(Collider other)
     {
         if (other == this._playerCollider && this.TriggerEnterExtraCheck(other))
+        {
+            this.TriggerEnter(other, base.transform);
+        }
+    }
+
+    // A player that failed the enter check (facing, line of sight) while inside gets in once it passes.
+    public void OnTriggerStay(Collider other)
+    {
+        if (!this._acted && other == this._playerCollider && this.TriggerEnterExtraCheck(other))
         {
             this.TriggerEnter(other, base.transform);
         }
@@ -120,8 +149,14 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
             this._triggers.Add(trigger);
             if (this._delayRemove == -1f)
             {
-                this._delayRemove = this.delayRemove;
+                this._delayRemove = this.delayRemoveMax != -1f && this.delayRemoveMax > this.delayRemove ? UnityEngine.Random.Range(this.delayRemove, this.delayRemoveMax) : this.delayRemove;
             }
+            this._exitTriggerCountdown = -1f;
+            if (this._acted)
+            {
+                return;
+            }
+            this._acted = true;
             this.EnterTriggerAction();
         }
     }
@@ -146,6 +181,23 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
         if (this.Player.IsDead)
         {
             this.DisableTriggers();
+            return;
+        }
+        if (this._acted && this._exitTriggerCountdown == -1f && !this.TriggerUpdateExtraCheck(base.transform))
+        {
+            this._triggers.Clear();
+            this._exitTriggerCountdown = this._delayRemove;
+        }
+        if (this._exitTriggerCountdown != -1f)
+        {
+            this._exitTriggerCountdown -= Time.deltaTime;
+            if (this._exitTriggerCountdown <= 0f)
+            {
+                this._exitTriggerCountdown = -1f;
+                this._delayRemove = -1f;
+                this._acted = false;
+                this.ExitTriggerAction();
+            }
         }
     }
 

@@ -27,7 +27,7 @@ public class TriggerPlayer : TriggerOnlyByPlayer
             this.ownerCharacter = base.GetComponentInParent<Character>();
             if (this.ownerCharacter != null)
             {
-                this.blackboardOwner = this.ownerCharacter.GetBlackboard();
+                this.blackboardOwner = this.ownerCharacter.Blackboard;
             }
             else
             {
@@ -62,7 +62,7 @@ public class TriggerPlayer : TriggerOnlyByPlayer
         }
         if (base.enabled && (this.registerGroup || this.registerCombat))
         {
-            ActorManager.Instance.TargetGroupLeave(this.ownerCharacter.actor, this.registerCombat, false);
+            ActorManager.Instance.TargetGroupLeave(this.ownerCharacter, this.registerCombat, false);
         }
         base.OnDisable();
     }
@@ -147,7 +147,7 @@ public class TriggerPlayer : TriggerOnlyByPlayer
         }
         if (this.registerGroup || this.registerCombat)
         {
-            ActorManager.Instance.TargetGroupEnter(this.ownerCharacter.actor, this.registerCombat, this.playCombatSkirmishMusic);
+            ActorManager.Instance.TargetGroupEnter(this.ownerCharacter, this.registerCombat, this.playCombatSkirmishMusic);
         }
         if (this.bvPlayerTarget != "")
         {
@@ -168,7 +168,7 @@ public class TriggerPlayer : TriggerOnlyByPlayer
         }
         if (this.registerGroup || this.registerCombat)
         {
-            ActorManager.Instance.TargetGroupLeave(this.ownerCharacter.actor, this.registerCombat, this.playCombatSkirmishMusic);
+            ActorManager.Instance.TargetGroupLeave(this.ownerCharacter, this.registerCombat, this.playCombatSkirmishMusic);
         }
         if (this.bvPlayerTarget != "")
         {

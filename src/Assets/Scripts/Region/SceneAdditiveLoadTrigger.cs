@@ -46,6 +46,16 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 		EnterScene();
     }
 
+	// Enter the additive scene and wait until it is loaded.
+	public System.Collections.IEnumerator SceneAdditiveLoad(bool inUseSplashScreen, bool inDispatchChangeLocationEvent = true)
+	{
+		bool loaded = false;
+		useSplashScreen = inUseSplashScreen;
+		EnterScene(() => loaded = true);
+		while (!loaded)
+			yield return null;
+	}
+
 	public void EnterScene(System.Action inPostLoad)
 	{
 		AdditiveSceneEnter.preLoadAction = inPostLoad;

@@ -27,7 +27,7 @@ public class CharacterChargeBehavior : BaseBehavior
         Vector3 velocity = _character.NavMeshAgent.velocity;
 
         if(applyGravity)
-            velocity.y = _character.physics._baseVelocity.y;
+            velocity.y = _character.MovementController._baseVelocity.y;
 
         _character.MovementController.ApplyVelocity(velocity);
         _character.NavMeshAgent.velocity = _character.MovementController.velocity;

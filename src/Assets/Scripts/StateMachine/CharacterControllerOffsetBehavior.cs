@@ -17,7 +17,7 @@ public class CharacterControllerOffsetBehavior : BaseBehavior
     {
         base.Init(inCharacter);
 
-        _characterController = _character.characterPhysics._characterController;
+        _characterController = _character.GetComponentInChildren<CharacterController>();
 
         if (!_extraCapsule)
         {
@@ -55,5 +55,8 @@ public class CharacterControllerOffsetBehavior : BaseBehavior
     {
         if (animator.IsInTransition(layerIndex))
             return;
+
+        if (setDefaultCenterOnExit && !_extraCapsule)
+            _characterController.center = _defaultCenter;
     }
 }

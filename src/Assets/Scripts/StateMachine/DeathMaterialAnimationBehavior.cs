@@ -94,7 +94,7 @@ public partial class DeathMaterialAnimationBehavior : BaseBehavior
 
         foreach(var v in attachedEffects)
         {
-            v.Index = _deathMaterialSequencer.IndexBody(v.name);
+            v.Index = _deathMaterialSequencer.AdjustAttachedEffect(v.name, 0);
         }
     }
 
@@ -118,13 +118,14 @@ public partial class DeathMaterialAnimationBehavior : BaseBehavior
         // .... sync the materials
         foreach (var v in attachedEffects)
         {
-            _deathMaterialSequencer.AttachedObjects(v.Index, Mathf.InverseLerp(v.inRange.x, v.inRange.y, normalizedTime));
+            if (v.Index >= 0)
+                _deathMaterialSequencer.AdjustAttachedEffect(v.Index, Mathf.InverseLerp(v.inRange.x, v.inRange.y, normalizedTime));
         }
 
-        _deathMaterialSequencer.TattooGlow(Mathf.InverseLerp(tattooGlowInRange.x, tattooGlowInRange.y, normalizedTime) * tattooGlowMaxBrightness);
-        _deathMaterialSequencer.BodyGlow(Mathf.InverseLerp(bodyGlowInRange.x, bodyGlowInRange.y, normalizedTime) * bodyGlowMaxBrightness);
+        _deathMaterialSequencer.AdjustTattooGlow(Mathf.InverseLerp(tattooGlowInRange.x, tattooGlowInRange.y, normalizedTime) * tattooGlowMaxBrightness);
+        _deathMaterialSequencer.AdjustBodyGlow(Mathf.InverseLerp(bodyGlowInRange.x, bodyGlowInRange.y, normalizedTime) * bodyGlowMaxBrightness);
 
-        _deathMaterialSequencer.NeoFurFadeOut(neoFurStartShellCount, Mathf.InverseLerp(neoFurFadeOut.x, neoFurFadeOut.y, normalizedTime));
+        _deathMaterialSequencer.AdjustNeoFurShellCount(Mathf.InverseLerp(neoFurFadeOut.x, neoFurFadeOut.y, normalizedTime));
 
         _deathMaterialSequencer.TattooFadeAway(Mathf.InverseLerp(tattooGlowOutRange.x, tattooGlowOutRange.y, normalizedTime));
         _deathMaterialSequencer.BodyFadeAway(Mathf.InverseLerp(bodyGlowOutRange.x, bodyGlowOutRange.y, normalizedTime));

@@ -25,9 +25,7 @@ public class DespawnAttachedGameObjectBehavior : BaseBehavior
 
         public void Despawn(Character inCharacter)
         {
-            AttachmentPoints points = inCharacter.attachmentPoints;
-
-            Transform parent = points.GetAttachmentPoint(attachmentPoint);
+            Transform parent = inCharacter.GetAttachmentPoint(attachmentPoint);
 
             PoolManager.instance.Despawn(pool, transformName, parent);
 

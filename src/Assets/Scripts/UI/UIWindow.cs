@@ -278,7 +278,7 @@ namespace TalneRex.UI
 
         public virtual bool ProcessInput(Controls inControl)
         {
-            if (inControl == Controls.B)
+            if (inControl.UIAction.Cancel.WasPressed)
             {
                 Back();
                 return true;

@@ -119,7 +119,7 @@ namespace TalneRex.Utility
             yield return new WaitUntil(() =>
             {
                 time += Time.deltaTime;
-                return (Player.Instance != null && Player.Instance.CenterController.velocity.magnitude > 0.5f) || time > 20;
+                return (Player.Instance != null && Player.Instance.characterController.velocity.magnitude > 0.5f) || time > 20;
             });
             Destroy(gameObject);
         }

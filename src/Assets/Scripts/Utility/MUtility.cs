@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using TalneRex;
 using TalneRex.Data;
 using TalneRex.Streaming;
 using TalneRex.Utility;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using TalneRex.Data;
 using TalneRex.Manager;
-using TalneRex.Core;
 
 namespace TalneRex.Utility
 {

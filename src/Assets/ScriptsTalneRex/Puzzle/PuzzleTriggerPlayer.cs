@@ -8,6 +8,7 @@ namespace TalneRex.Puzzle
         public bool onStay = false;
         public bool resetOnDisable = false;
         public bool _isInTrigger = false;
+        public BoxCollider _bc;
 
         public bool IsInTrigger{get{return _isInTrigger;}}
         

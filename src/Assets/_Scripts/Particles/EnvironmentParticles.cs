@@ -1,3 +1,4 @@
+using TalneRex;
 using UnityEngine;
 
 public class EnvironmentParticles : MonoBehaviour

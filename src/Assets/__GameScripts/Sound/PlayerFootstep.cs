@@ -35,7 +35,7 @@ public class PlayerFootstep : TriggeredFootstep
         {
             if (MapManager.MGR.GetSurfaceType(transform.position) == GroundSurfaceType.Snow)
             {
-                PlayerFootstepAction(footsteps[(int)GroundSurfaceType.Snow].groundSurfaceType, GroundSurfaceType.Snow, MapManager.MGR.GetSnowDepth(), Mathf.Clamp(_player.dirCtrl.CurrentVelocity.magnitude, 0.1f, 10), Mathf.Clamp((_player.hpRatio), 0.4f, 1), 1);
+                PlayerFootstepAction(footsteps[(int)GroundSurfaceType.Snow].groundSurfaceType, GroundSurfaceType.Snow, MapManager.MGR.GetSnowDepth(), Mathf.Clamp(_player.velocity.magnitude, 0.1f, 10), Mathf.Clamp((_player.hpRatio), 0.4f, 1), 1);
                 return;
             }
         }
@@ -45,7 +45,7 @@ public class PlayerFootstep : TriggeredFootstep
         {
             var s = MapManager.MGR.GetSurfaceType(transform.position);
             var snowDepth = MapManager.MGR.GetSnowDepth();
-            var speed = Mathf.Clamp(_player.dirCtrl.CurrentVelocity.magnitude, 0.1f, 10);
+            var speed = Mathf.Clamp(_player.velocity.magnitude, 0.1f, 10);
             var health = Mathf.Clamp((_player.hpRatio), 0.4f, 1);
             var volume = 1f;
             PlayerFootstepAction((GroundSurfaceType)m, s, snowDepth, speed, health, volume);

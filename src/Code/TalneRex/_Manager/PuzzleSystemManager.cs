@@ -15,8 +15,16 @@ namespace TalneRex.Manager
 
         public override IEnumerator Init()
         {
+            _inst = this;
 
             yield return null;
+        }
+
+        public override void Destroy()
+        {
+            _pdomList.Clear();
+            if (_inst == this)
+                _inst = null;
         }
 
         public void RegisterMagnet(PuzzleDamageableObjectMagnet inPdom)

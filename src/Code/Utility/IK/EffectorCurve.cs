@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using RootMotion.FinalIK;
+using Kit;
 
 [Serializable]
 public class EffectorCurve
@@ -29,6 +30,44 @@ public class EffectorCurve
         public Type             m_Type;
         [Tooltip ("The actual curve for this offset")]
         public AnimationCurve   m_Curve;
+        public float            m_Weight = 1f;
+
+        public AnimationCurve animationCurve { get { return m_Curve; } }
+
+        public WeightCurve() { }
+
+        public WeightCurve(AnimationCurve inCurve, Type inType)
+        {
+            m_Curve = inCurve ?? new AnimationCurve();
+            m_Type = inType;
+        }
+
+        // A copy of the source curve (its own keys) at the given weight and value scale.
+        public WeightCurve(WeightCurve inSource, float inWeight, float inScale)
+        {
+            m_Type = inSource.m_Type;
+            m_Curve = new AnimationCurve(inSource.m_Curve.keys);
+            for (int i = 0; i < m_Curve.length; ++i)
+            {
+                Keyframe key = m_Curve[i];
+                key.value *= inScale;
+                m_Curve.MoveKey(i, key);
+            }
+            m_Weight = inWeight;
+        }
+
+        public static void SetWeight(WeightCurve inCurve, float inWeight)
+        {
+            inCurve.m_Weight = inWeight;
+        }
+
+        // Moves the curve's first key to the value, keeping its time.
+        public static void SetValueOnly(WeightCurve inCurve, float inValue)
+        {
+            Keyframe key = inCurve.m_Curve[0];
+            key.value = inValue;
+            inCurve.m_Curve.MoveKey(0, key);
+        }
 
         public void Apply (Transform inOwnerForm, IKEffector inEffector, Transform inTargetForm, float inTime, bool inExcludeWeight = false)
         {
@@ -120,4 +159,58 @@ public class EffectorCurve
 
     [Tooltip ("The extra curve we want to apply when we move InteractionTarget from curent place to the next place.")]
                         public WeightCurve[] m_ExtraCurve;
+
+    // The position offset curves of one effector, one per axis.
+    [Serializable]
+    public class PositionOffset
+    {
+        public WeightCurve x;
+        public WeightCurve y;
+        public WeightCurve z;
+    }
+
+    public FullBodyBipedEffector effector;
+    public PositionOffset positionOffset;
+    public AnimCurveCollect animCurveCollect;
+    public float _time;
+    public bool _playing;
+
+    public EffectorCurve() { }
+
+    public EffectorCurve(AnimCurveCollect inCollect, string inID)
+    {
+        animCurveCollect = inCollect;
+        m_StringID = inID;
+    }
+
+    public EffectorCurve(FullBodyBipedEffector inEffector, AnimationCurve inX, AnimationCurve inY, AnimationCurve inZ)
+    {
+        effector = inEffector;
+        positionOffset = new PositionOffset
+        {
+            x = new WeightCurve(inX, WeightCurve.Type.PositionOffsetX),
+            y = new WeightCurve(inY, WeightCurve.Type.PositionOffsetWorldUp),
+            z = new WeightCurve(inZ, WeightCurve.Type.PositionOffsetZ)
+        };
+    }
+
+    public void Init()
+    {
+        Reset();
+    }
+
+    // Plays the curve from its start.
+    public void Start()
+    {
+        _time = 0f;
+        _playing = true;
+    }
+
+    public void Reset()
+    {
+        _time = 0f;
+        _playing = false;
+    }
+
+    public static implicit operator bool(EffectorCurve inCurve) { return inCurve != null; }
 }

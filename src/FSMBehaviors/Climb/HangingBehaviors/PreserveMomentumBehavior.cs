@@ -18,6 +18,7 @@ public class PreserveMomentumBehavior : BaseBehavior
     public Player m_player;
     public Vector3 _momentum;
     public float _timer;
+    public float _deltaTime { get { return Time.deltaTime; } }
 
     public override void Init ( Character inCharacter )
     {

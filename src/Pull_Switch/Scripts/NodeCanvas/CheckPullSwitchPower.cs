@@ -25,7 +25,7 @@ namespace NodeCanvas.Tasks.Conditions
 
         public override bool OnCheck()
         {
-            return OperationTools.Compare(agent.CurrentPower, value.value == -1 ? agent.MaxPower : value.value, checkType, differenceThreshold);
+            return OperationTools.Compare(agent.Power, value.value == -1 ? agent.MaxPower : value.value, checkType, differenceThreshold);
         }
     }
 }

@@ -13,9 +13,22 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Dictionary<T1, T2> Request() { return default; }
+        public Dictionary<T1, T2> Request()
+        {
+            if (_recycle != null && _recycle.Count > 0)
+                return _recycle.Pop();
+            return new Dictionary<T1, T2>(_newCapacity);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Return(Dictionary<T1, T2> inRecycle) { }
+        public void Return(Dictionary<T1, T2> inRecycle)
+        {
+            if (inRecycle == null)
+                return;
+            inRecycle.Clear();
+            if (_recycle == null)
+                _recycle = new Stack<Dictionary<T1, T2>>();
+            _recycle.Push(inRecycle);
+        }
         #endregion
     }
 }

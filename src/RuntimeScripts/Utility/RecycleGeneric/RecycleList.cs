@@ -13,9 +13,22 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public List<T> Request() { return default; }
+        public List<T> Request()
+        {
+            if (_recycle != null && _recycle.Count > 0)
+                return _recycle.Pop();
+            return new List<T>(_newCapacity);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Return(List<T> inRecycle) { }
+        public void Return(List<T> inRecycle)
+        {
+            if (inRecycle == null)
+                return;
+            inRecycle.Clear();
+            if (_recycle == null)
+                _recycle = new Stack<List<T>>();
+            _recycle.Push(inRecycle);
+        }
         #endregion
     }
 }

@@ -4,12 +4,13 @@ using DarkTonic.MasterAudio;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using TalneRex.Data.StaticDataEditor;
 
 namespace TalneRex.Data
 {
 	public class ActorData : ObjectData
 	{
+		public ActorData() : base(null, 0.0f, Vector3.zero, Quaternion.identity, false) { }
+
 		#region Public
 		public override bool SaveToFile
 		{
@@ -28,11 +29,6 @@ namespace TalneRex.Data
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				if(_sdRecord == null)
-				{
-					_sdRecord = App.StaticDataWrapper.FindDataByID<SRActor>(StaticID);
-				}
-
 				return _sdRecord;
 			}
 		}
@@ -119,7 +115,7 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public virtual void ResetRecord(SRActor inRecord)
 		{
-			Clear();
+			ResetValue();
 
 			_sdRecord = inRecord;
 			_maxHealth = 0;
@@ -171,7 +167,7 @@ namespace TalneRex.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool OnEnterInRange()
 		{
-			if(Vector3.Distance(Position, Player.Instance.Position) <= maxDistance && Contains(Mouse.Instance._rayHit.point))
+			if(Player.Instance != null && Vector3.Distance(Position, Player.Instance.transform.position) <= InRangeRadius)
 			{
 				enabled = true;
 				return true;
@@ -187,6 +183,8 @@ namespace TalneRex.Data
 
 		#region Private Non Serialize
 		public Actor _actor;
+		public bool enabled;
+		public bool useCamera;
 		public float _maxHealth;
 		public float _health;
 

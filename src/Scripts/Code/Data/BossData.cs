@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Runtime.CompilerServices;
-using TalneRex.Data.StaticDataEditor;
 using Unity.Collections.LowLevel.Unsafe;
 
 namespace TalneRex.Data
@@ -159,7 +158,7 @@ namespace TalneRex.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool Load(BossSave inSave)
 		{
-			if(inSave == null || inSave.gameName != App.GetBlueprint<GameBlueprint>().folderName)
+			if(inSave == null)
 			{
 				return false;
 			}
@@ -206,7 +205,6 @@ namespace TalneRex.Data
 
 			gameFinised = inSave.gameFinished;
 			lastBossDefeated = inSave.lastBossDefeated;
-			BossesManager.LastBossDefeated = lastBossDefeated;
 
 			return true;
 		}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine.Animations;
 using System.Runtime.CompilerServices;
-using TalneRex.Data.StaticDataEditor;
 using UnityEngine;
 
 namespace TalneRex.Data
@@ -24,11 +23,6 @@ namespace TalneRex.Data
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                if (_sdRecord == null)
-                {
-                    _sdRecord = App.StaticDataWrapper.FindDataByID<SRCharacter>(StaticID);
-                }
-
                 return _sdRecord;
             }
         }
@@ -72,6 +66,14 @@ namespace TalneRex.Data
 		#endregion
 
 		#region Public Function
+		/// <summary>
+		/// The faction this character's data belongs to.
+		/// </summary>
+		public void SetFaction(Character.FactionEnum inFactionId)
+		{
+			_factionId = inFactionId;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Destroy(bool inIncludeGameObject = true)
 		{
@@ -126,6 +128,8 @@ namespace TalneRex.Data
 		#region Private Non Serilize
 		public Character _actor;
 		public Vector3 _chaseCenter;
+		public Character.FactionEnum _factionId;
+		public bool _resetFaction;
 		public int _subType = InvalidSubType;
 		#endregion
 	}

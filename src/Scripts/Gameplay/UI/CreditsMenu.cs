@@ -14,6 +14,8 @@ namespace TalneRex.UI
         [Tooltip("How many seconds we will wait to start auto scroll when we manually scroll")]
         public float waitToAutoScroll;
         public GameObject[] backButtonGameObjects;
+        [Tooltip("The menu object that takes the selection when the credits get the focus")]
+        public GameObject menu;
         public float _waitTime;
         public float _autoScroll;
         public bool _tryStopEndCredits;

@@ -10,7 +10,7 @@ namespace TalneRex.UI
         public Image[] alternateIcons;
         public Image fireFill;
         public Text text;
-        public InventoryMenu.ActionType type;
+        public InventoryActions.ActionType type;
         public bool _greyedOut;
         public bool IsGreyedOut
         {
@@ -39,14 +39,14 @@ namespace TalneRex.UI
             if(overrideColor == default)
             {
                 overrideColor = Color.grey;
-                foreach(Graphic g in colorTintables)
+                foreach(Graphic g in Graphics)
                 {
                     g.color = Color.grey;
                 }
             }
             else
             {
-                foreach(Graphic g in colorTintables)
+                foreach(Graphic g in Graphics)
                 {
                     g.color = overrideColor;
                 }
@@ -61,12 +61,12 @@ namespace TalneRex.UI
 
         public void UnGreyOut()
         {
-            foreach(Graphic g in colorTints)
+            foreach(Graphic g in Graphics)
             {
-                g.color = allColors.normalColor;
+                g.color = colors.normalColor;
             }
             if(text != null)
-                text.color = allColors.normalColor;
+                text.color = colors.normalColor;
 
             _greyedOut = false;
             interactable = true;

@@ -41,11 +41,40 @@ public class UIOnEnableTweening : MonoBehaviour
         }
     }
 
+    public void Play()
+    {
+        OnEnable();
+    }
+
+    // Plays the enable tween, and on an animated prompt the state to start from and the one to move to.
+    public void Play(string inFromState, string inToTrigger)
+    {
+        Animator animator = GetComponent<Animator>();
+        if (animator != null)
+        {
+            animator.Play(inFromState);
+            animator.SetTrigger(inToTrigger);
+        }
+        OnEnable();
+    }
+
     public void OnDisable()
     {
         if (_scaleUpTweener != null)
             _scaleUpTweener.Pause();
         if (_fadeInTweener != null)
             _fadeInTweener.Pause();
+    }
+}
+
+public static class CanvasGroupTweens
+{
+    // Tweens the group's alpha to the value, calling back when it gets there.
+    public static Tweener LerpFloat(this CanvasGroup inGroup, float inTo, float inTime, TweenCallback inOnComplete = null)
+    {
+        Tweener tweener = inGroup.DOFade(inTo, inTime);
+        if (inOnComplete != null)
+            tweener.OnComplete(inOnComplete);
+        return tweener;
     }
 }

@@ -324,52 +324,22 @@ public class ActionPromptHUD : UIWindow
     
     public Sprite GetInputIcon(TalneRex.ControlAction inControlAction)
     {
-        string icon = "";
-        var lastDeviceUsed = InputIconManager.controls.GetLastDeviceClass();
-        
-        TalneRex.Dict<string, Sprite> iconDict;
-        TalneRex.Dict<string, Sprite>.pair keyvalue;
-        
-        switch (lastDeviceUsed)
-        {
-            case InControl.InputDeviceClass.Keyboard:
-                icon = TalneRex.ControlActionToInd[inControlAction].Split('>')[0] + ">";
-                iconDict = InputIconManager.instance.inputIcons;
+        InputIconManager manager = InputIconManager.Inst;
+        if (manager == null)
+            return null;
 
-                if (iconDict.TryGetFirst(inFirst => inFirst.Contains(icon), out keyvalue))
-                {
-                    return iconDict[keyvalue];
-                }
+        switch (manager.CurrentControlType)
+        {
+            case CurrentControlType.KeyboardMouse:
+                InputIconManager.KeyIcon keyIcon;
+                InputIconManager.MouseIcon mouseIcon;
+                if (manager.GetKeyboardMouseIcon(inControlAction, out keyIcon, out mouseIcon))
+                    return keyIcon != null ? keyIcon.sprite : mouseIcon.sprite;
                 break;
             default:
-                var bindings = InputIconManager.instance.actions[inControlAction].Bindings;
-                int bindingsCount = bindings.Count;
-                for (int i = bindingsCount - 1; i >= 0 ; i--)
-                {
-                    var pc = bindings[i];
-                    var controlName = pc.BindingSourceType == InControl.BindingSourceType.DeviceBindingSource
-                        ? ((InControl.DeviceBindingSource) pc).Control.Name + "_"
-                        : ((InControl.MouseBindingSource) pc).Control.ToString() + "_";
-
-                    var deviceName = lastDeviceUsed.ToString() + "_";
-
-                    if (lastDeviceUsed != InControl.InputDeviceClass.Keyboard)
-                    {
-                        deviceName += InputManager.controls.GetDevice(InputControlSchemes.Gamepad_Standard).Name + "_";
-                    }
-                    
-                    StringBuilder iconBuilder = new StringBuilder(deviceName, deviceName.Length + controlName.Length);
-                    iconBuilder.Append(controlName);
-                    iconBuilder.Append('<');
-                        
-                    icon = iconBuilder.ToString();
-                    iconDict = InputIconManager.instance.inputIcons;
-
-                    if (iconDict.TryGetFirst(inFirst => inFirst.Contains(icon), out keyvalue))
-                    {
-                        return iconDict[keyvalue];
-                    }
-                }
+                InputIconManager.ControlIcon controlIcon = manager.GetControlIcon(inControlAction);
+                if (controlIcon != null)
+                    return controlIcon.PlatformSprite;
                 break;
         }
         return null;
@@ -411,4 +381,10 @@ public class ActionPromptHUD : UIWindow
         actionPrompt.stopImage.raycastTarget = true;
         return actionPrompt;
     }
+}
+
+// The radial hot swap menu is the one that hides the engage prompt while it is open.
+public static class UI_Radial
+{
+    public static bool IsActive => UIManager.Instance != null && UIManager.Instance.HotSwapMenu != null && UIManager.Instance.HotSwapMenu.IsOpen;
 }

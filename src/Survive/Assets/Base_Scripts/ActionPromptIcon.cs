@@ -31,6 +31,6 @@ public class ActionPromptIcon : MonoBehaviour
     public void SetText(string inText)
     {
         text.text = Localization.Get(inText);
-        _localization.ID = inText;
+        _localization.id = inText;
     }
 }

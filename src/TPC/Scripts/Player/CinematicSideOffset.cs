@@ -90,10 +90,10 @@ public class CinematicSideOffset : MonoBehaviour {
 
         // Set side offset toggles
         bool isSprinting = _player._isSprinting;
-        bool isClimbing = _player._isOnClimbableSurface;
-        bool isRunning = _player._isRunning && _player._isInputtingMovementStick;
-        bool isMovingBackwards = Vector3.Angle(transform.forward, _player._normalizedMoveVector) > 100f;
-        bool isSwimming = _player._isOnWater && _player._isInputtingMovementStick;
+        bool isClimbing = _player.InClimb;
+        bool isRunning = _player._isRunning && _player.GetIsTryingToMove();
+        bool isMovingBackwards = Vector3.Angle(transform.forward, _player.normalizedMoveVector) > 100f;
+        bool isSwimming = _player.InWater && _player.GetIsTryingToMove();
 
         if ((!isSprinting && !isClimbing && !isSwimming) || isMovingBackwards) {
             SetSideOffset(0f);
@@ -136,7 +136,7 @@ public class CinematicSideOffset : MonoBehaviour {
         if (lerpTarget > 0f) {
             if (_schduleJob) {
                 Vector3 forwardOffset = transform.forward * 1f;
-                Vector3 upperPos = _player.anim.GetBoneTransform(HumanBodyBones.Spine).position;
+                Vector3 upperPos = _player.Animator.GetBoneTransform(HumanBodyBones.Spine).position;
 
                 // Rotate to face relative to us
                 Vector3 targetCenterRay = transform.position + transform.forward + new Vector3(0, 1f, 0f);

@@ -50,6 +50,7 @@ namespace TalneRex.FX
         public Material deathMaterial;
 
         public Material stoneMaterial;
+        public Material liquidMaterial;
         public Color startTattooColor;
         public Color startBodyColor;
 
@@ -78,6 +79,55 @@ namespace TalneRex.FX
         public UnityEngine.UI.Image[] _childImages;
 
         public string[] ignoreRendererByName;
+
+        public void Awake()
+        {
+            Renderer[] source = renderers != null && renderers.Length > 0 ? renderers : GetComponentsInChildren<Renderer>(true);
+            foreach (Renderer tempRenderer in source)
+            {
+                if (tempRenderer == null || (ignoreRendererByName != null && IsIgnore(tempRenderer.name)))
+                    continue;
+                _renderers.Add(tempRenderer);
+                _materials.Add(new List<Material>());
+            }
+
+            _neoFurs = GetComponentsInChildren<NeoFurUnityPlugin.NeoFurAsset>(true);
+            _neoFurStartShellCounts = new int[_neoFurs.Length];
+            for (int i = 0; i < _neoFurs.Length; ++i)
+                _neoFurStartShellCounts[i] = _neoFurs[i].shellNum;
+        }
+
+        // Follows the death state's time: the death materials go on once, when it starts.
+        public void TimeSync(float inNormalizedTime)
+        {
+            if (!_applied)
+            {
+                _applied = true;
+                Apply();
+            }
+        }
+
+        public void TattooFadeAway(float t)
+        {
+            if (skinSwapper != null && skinSwapper.sharedMaterial != null)
+                skinSwapper.sharedMaterial.SetFloat("_Fade", t);
+        }
+
+        public void BodyFadeAway(float t)
+        {
+            for (int i = 0; i < _renderers.Count; ++i)
+                if (_renderers[i] && _renderers[i].material.shader == stoneMaterial.shader)
+                    _renderers[i].material.SetFloat("_Fade", t);
+        }
+
+        // Puts back the materials the renderers had before the death materials went on.
+        public void ResetMaterials()
+        {
+            for (int i = 0; i < _renderers.Count; ++i)
+                if (_renderers[i] && _materials[i].Count > 0)
+                    _renderers[i].sharedMaterials = _materials[i].ToArray();
+            _applied = false;
+        }
         
         public void Apply()
         {
@@ -170,10 +220,10 @@ namespace TalneRex.FX
                 {
                     Material m = attachedEffects[effectIndex].renderers[i].materials[j];
                     
-                    if (Math.Abs(AssetManager.GetColor("bottomPanel").r - m.color.r) < 0.001f &&
-                        Math.Abs(AssetManager.GetColor("bottomPanel").g - m.color.g) < 0.001f &&
-                        Math.Abs(AssetManager.GetColor("bottomPanel").b - m.color.b) < 0.001f &&
-                        Math.Abs(AssetManager.GetColor("bottomPanel").a - m.color.a) < 0.001f)
+                    if (Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.r - m.color.r) < 0.001f &&
+                        Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.g - m.color.g) < 0.001f &&
+                        Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.b - m.color.b) < 0.001f &&
+                        Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.a - m.color.a) < 0.001f)
                     {
                         m.color = Color.Lerp(m.color, new Color(0, 0, 0, 0), t);
                     }

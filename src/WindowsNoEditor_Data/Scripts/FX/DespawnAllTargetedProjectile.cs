@@ -11,7 +11,7 @@ namespace TalneRex.FX
             {
                 if (projectiles[i])
                 {
-                    projectiles[i].Despawn();
+                    projectiles[i].QuietDespawn();
                 }
             }
         }

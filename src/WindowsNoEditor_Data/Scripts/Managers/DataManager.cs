@@ -41,9 +41,12 @@ namespace TalneRex.Manager
         public float _justLoadedTime;
 
         public FileHeader _fileHeader;
+        public float _playTimeMark;
 
         public bool _allowManualSave;
         public bool _saveResult;
+
+        public System.Collections.Generic.List<string> requestPersists = new System.Collections.Generic.List<string>();
 
         public static DataManager Instance
         {
@@ -124,18 +127,16 @@ namespace TalneRex.Manager
         public static DataManager Init()
         {
             if (_instance == null)
-            {
                 _instance = new DataManager();
-                
+
+            if (_instance._playerData == null)
+            {
 				_instance._playerData = new PlayerData();
 				_instance._worldData = new WorldData();
                 _instance._bossData = new BossData();
                 _instance._extraBossData = new BossData();
                 _instance._prefsData = new PrefsData();
                 _instance._autoSaveCountdown = DataManager.AutoSaveCountdown;
-
-                _instance._playerData.LocationSystem.LinkPlayerData(_instance._playerData);
-                _instance._prefsData.LocationSystem.LinkPlayerData(_instance._playerData);
 
                 _instance._needRespawnEvent = false;
                 _instance._justLoaded = false;
@@ -150,6 +151,16 @@ namespace TalneRex.Manager
             return _instance;
         }
 
+        // Init as a coroutine: sets up the data, then lets the given number of frames pass.
+        public IEnumerator InitEnum(int inFrames)
+        {
+            if (_instance == null)
+                _instance = this;
+            Init();
+            for (int i = 0; i < inFrames; i++)
+                yield return null;
+        }
+
         public byte[] Save(PlayerData.SaveOption inPlayerSaveOption, bool inResetAutoSaveCountdown = false)
         {
             if (inResetAutoSaveCountdown)
@@ -159,10 +170,7 @@ namespace TalneRex.Manager
             
             MemoryStream ms = new MemoryStream();
             BinaryWriter bw = new BinaryWriter(ms);
-            _playerData.Save(bw);
-            _worldData.Save(bw);
-            _bossData.Save(bw);
-            _prefsData.Save(bw);
+            InternalSave(inPlayerSaveOption, ms, bw);
             
             return ms.ToArray();
         }
@@ -189,12 +197,13 @@ namespace TalneRex.Manager
 
         public IEnumerator Save(bool inUseCurrentPosition, bool inAutosave, string inOverrideFileName = null)
         {
-            PlayerData.SaveOption tempSaveOption = PlayerData.SaveOption.SaveAllGameState;
+            PlayerData.SaveOption tempSaveOption = inUseCurrentPosition ? PlayerData.SaveOption.UseCurrentPosition : PlayerData.SaveOption.UseCurrentLocation;
 
+            // Only the world is saved: not the menu, not the empty scene.
             try
             {
-                if (insta.currentSceneFlag == null ||
-                    insta.currentSceneFlag.Equals(insta.startSceneFlag))
+                if (GameMain.inst == null ||
+                    GameMain.inst.CurrentScene != GameScene.World)
                 {
                     _saveResult = false;
                     
@@ -210,7 +219,7 @@ namespace TalneRex.Manager
             
             try
             {
-                if (insta.isRespawning)
+                if (GameMain.ChangingScene)
                 {
                     _saveResult = false;
                     
@@ -224,46 +233,25 @@ namespace TalneRex.Manager
                 yield break;
             }
             
-            if (inUseCurrentPosition)
-            {
-                try
-                {
-                    if (StatePlayer.Instance != null &&
-                        TalneRex.Manager.SceneHelper.Instance != null &&
-                        StatePlayer.Instance.currentState != null &&
-                        StatePlayer.Instance.currentState.isEndPlayerAction &&
-                        TalneRex.Manager.SceneHelper.Instance.PlayerInvisible &&
-                        TalneRex.Manager.SceneHelper.Instance.PlayerDead)
-                    {
-                        tempSaveOption = PlayerData.SaveOption.SaveWithoutPlayerAction;
-                    }
-                }
-                catch
-                {
-                }
-            }
-
+            // A manual save goes to the chosen file (or the quick save name); each autosave to a new autosave file.
+            string saveFileName = _saveFileName;
             try
             {
                 if (!inAutosave)
                 {
-                    if (string.IsNullOrEmpty(inOverrideFileName))
+                    if (!string.IsNullOrEmpty(inOverrideFileName))
                     {
-                        _prefsData.LocationSystem.OnManualSave();
+                        saveFileName = inOverrideFileName;
                     }
-                    else
+                    else if (string.IsNullOrEmpty(saveFileName))
                     {
-                        _prefsData.LocationSystem.OnManualSaveQuickSave();
+                        saveFileName = _saveFileName = ManualSaveFileName;
                     }
                 }
                 else
                 {
-                    if (insta.assetBundleLoaderHelper.State != null)
-                    {
-                        _autoSaveCountdown = DataManager.AutoSaveCountdown;
-                    }
-                    
-                    _prefsData.LocationSystem.OnAutoSave();
+                    _autoSaveCountdown = DataManager.AutoSaveCountdown;
+                    saveFileName = AutoSaveFileName + " " + DateTime.Now.ToString("yyyyMMdd-HHmmss-fffffff") + AutoSaveAppend;
                 }
             }
             catch (Exception e)
@@ -274,33 +262,16 @@ namespace TalneRex.Manager
                 yield break;
             }
             
-            _playerData.SetPlayTime(insta.countUpPlayTime);
-            _playerData.LocationSystem.SetPlayerTransform(_playerData, tempSaveOption);
-            _playerData.LocationSystem.LinkPlayerData(_playerData);
+            _playerData.SetPlayTime(_playerData.CountUpPlayTime + Time.unscaledTime - _playTimeMark);
+            _playTimeMark = Time.unscaledTime;
 
-            try
-            {
-                _prefsData.audioAndVisual.Before();
-            }
-            catch (Exception e)
-            {
-                _saveResult = false;
-                Debug.LogError(e);
-                
-                yield break;
-            }
-            
-            if (!inUseCurrentPosition)
-                TalneRex.Utility.LocationSystem.SetToLastUnlockPosition(_playerData);
-
-            bool haveTexture = false;
             bool haveData = false;
             
             // save to file
             try
             {
                 string appLocalFolder = Application.persistentDataPath;
-                string saveFile = appLocalFolder + "/" + _saveFileName + ".sav";
+                string saveFile = appLocalFolder + "/" + saveFileName + SaveFileExtension;
                 
                 FileStream fs = new FileStream(saveFile, FileMode.Create);
                 BinaryWriter bw = new BinaryWriter(fs);
@@ -318,28 +289,6 @@ namespace TalneRex.Manager
                 Debug.LogError(e);
                 
                 yield break;
-            }
-
-            // create preview
-            try
-            {
-                if (haveData)
-                {
-                    MainCanvas.Instance.saveLoadCanvas.SaveFileTextureAvailable();
-                    haveTexture = true;
-                }
-            }
-            catch (Exception e)
-            {
-                _saveResult = false;
-                Debug.LogError(e);
-                
-                yield break;
-            }
-
-            if (haveTexture)
-            {
-                _prefsData.UpdateReferenceForReplay(_saveFileName);
             }
 
             _saveResult = true;
@@ -389,21 +338,31 @@ namespace TalneRex.Manager
 
         public void InternalSave(PlayerData.SaveOption inPlayerSaveOption, Stream inStream, BinaryWriter inBW)
         {
+            // The header first (versions and places of the parts), then the player, world, boss and prefs parts as JSON.
+            string player = JsonUtility.ToJson(_playerData.Save(inPlayerSaveOption));
+            string world = JsonUtility.ToJson(_worldData.Save());
+            string boss = JsonUtility.ToJson(_bossData.Save());
+            string prefs = JsonUtility.ToJson(_prefsData.Save(true));
+
+            _fileHeader.gameVersion = Application.version;
+            _fileHeader.playTime = PlayTime;
+            _fileHeader.player = _fileHeader.NextPart(null, PlayerSave.LatestVersion, player);
+            _fileHeader.world = _fileHeader.NextPart(_fileHeader.player, WorldSave.LatestVersion, world);
+            _fileHeader.boss = _fileHeader.NextPart(_fileHeader.world, BossSave.LatestVersion, boss);
+            _fileHeader.prefas = _fileHeader.NextPart(_fileHeader.boss, PrefsSave.LatestVersion, prefs);
             _fileHeader.WriteTo(inBW);
-            
-            _playerData.Save(inBW);
-            _worldData.Save(inBW);
-            _bossData.Save(inBW);
-            _prefsData.Save(inBW);
+
+            inBW.Write(player);
+            inBW.Write(world);
+            inBW.Write(boss);
+            inBW.Write(prefs);
         }
 
         public void CountAutoSaveTime()
         {
             if (Time.timeScale.Equals(1) &&
-                StatePlayer.Instance.currentState == null &&
-                !insta.cardGameOpen &&
-                !insta.challengeStarted &&
-                !insta.player.isDying &&
+                !GameMain.Paused &&
+                (Player.Instance == null || !Player.Instance.IsDead) &&
                 Application.isFocused &&
                 _allowManualSave)
             {
@@ -412,28 +371,25 @@ namespace TalneRex.Manager
                 {
                     _autoSaveCountdown += AutoSaveCountdown;
 
-                    MainCanvas.Instance.StartModal();
-                    insta.StartCoroutine(Save(false, true));
-                    insta.StartCoroutine(TalneRex.Utility.Constant.WaitForFrames(120, MainCanvas.Instance.EndModal));
+                    GameMain.inst.Save(false, true);
                 }
             }
         }
 
         public void NewGame(Difficulty inDifficulty)
         {
-            _saveFileName = TalneRex.Utility.Constant.SaveFileDefaultName;
+            _saveFileName = ManualSaveFileName;
+            _playTimeMark = Time.unscaledTime;
             
 			_playerData.NewGame(inDifficulty);
-            _worldData.NewGame(inDifficulty);
-            _bossData.NewGame(inDifficulty);
+            _playerData.SetPlayTime(0f);
+            _worldData.Clear();
+            _bossData.ResetValue();
 			
 			_extraBossData = null;
             _isNewGame = true;
             _needRespawnEvent = true;
             _justLoaded = false;
-            
-            _playerData.LocationSystem.LinkPlayerData(_playerData);
-            _prefsData.LocationSystem.OnNewGame();
         }
         
         public bool LoadFileToMemory(string inFileName, string inFolder, out PlayerSave outPlayerSave, out BossSave outBossSave, out PrefsSave outPrefSave, out WorldSave outWorldSave)
@@ -475,12 +431,13 @@ namespace TalneRex.Manager
             FileHeader header = new FileHeader();
             header.FromInputStream(inBR);
             
-            outPlayerSave = new PlayerSave(inBR);
-            outWorldSave = new WorldSave(inBR);
-            outBossSave = new BossSave(inBR);
-            outPrefSave = new PrefsSave(inBR);
+            outPlayerSave = PlayerSave.Load(header.player.version, inBR.ReadString());
+            outWorldSave = WorldSave.Load(header.world.version, inBR.ReadString());
+            outBossSave = BossSave.Load(header.boss.version, inBR.ReadString());
+            outPrefSave = PrefsSave.Load(header.prefas.version, inBR.ReadString());
+            _fileHeader = header;
 
-            return true;
+            return outPlayerSave != null && outWorldSave != null && outPrefSave != null;
         }
         
         public bool LoadMemoryToData(PlayerSave inPlayerSave, BossSave inBossSave, PrefsSave inPrefsSave, WorldSave inWorldSave)
@@ -488,29 +445,30 @@ namespace TalneRex.Manager
             try
             {
                 if (inPlayerSave != null)
-                    _playerData.FromSave(inPlayerSave);
+                {
+                    _playerData.Load(inPlayerSave);
+                    _playerData.SetPlayTime(_fileHeader.playTime);
+                }
                 
                 if (inPrefsSave != null)
-                    _prefsData.FromSave(inPrefsSave);
+                    _prefsData.Load(inPrefsSave);
                 
                 if (inWorldSave != null)
-                    _worldData.FromSave(inWorldSave);
+                    _worldData.Load(inWorldSave);
 
                 if (inBossSave != null)
                 {
-                    if (inBossSave.BossFlag != 0)
-                    {
-                        _extraBossData = _bossData;
-                        
-                        _bossData = new BossData();
-                        _bossData.FromSave(inBossSave);
-                    }
+                    _extraBossData = _bossData;
+
+                    _bossData = new BossData();
+                    _bossData.Load(inBossSave);
                 }
 
                 _isNewGame = false;
                 _needRespawnEvent = true;
                 _justLoaded = true;
                 _justLoadedTime = 0;
+                _playTimeMark = Time.unscaledTime;
                 
                 return true;
             }
@@ -566,44 +524,11 @@ namespace TalneRex.Manager
             FileHeader header = new FileHeader();
             header.FromInputStream(inBR);
             
-            outDifficulty = (Difficulty) inBR.ReadInt32();
-
-            int num = inBR.ReadInt32();
-            switch (num)
-            {
-                case 0:
-                    outPlayTime = (float)inBR.ReadSingle();
-            
-                    {
-                        int temp = 4 + 2 + 2;
-                        temp += 364 + 4 * 2 + 4 + 8;
-                        inStream.Seek(temp, SeekOrigin.Begin);
-                    }
-                    break;
-                
-                case 1:
-                    outPlayTime = (float)inBR.ReadDouble();
-            
-                    {
-                        int temp = 4 + 2 + 2;
-                        temp += 364 + 4 * 2 + 4 + 8;
-                        inStream.Seek(temp, SeekOrigin.Begin);
-                    }
-                    break;
-                
-                case 2:
-                    outPlayTime = 0;
-                    break;
-                
-                default:
-                    UnityEngine.Debug.Log("peek header play time casting issue. we reach some parts we should have never reach");
-                    outPlayTime = 0;
-                    break;
-            }
+            // The play time is in the header, the difficulty in the player part; nothing is rendered, so the preview is blank.
+            outPlayTime = header.playTime;
+            outDifficulty = (Difficulty)PlayerSave.Load(header.player.version, inBR.ReadString()).difficulty;
 
             outTexture = new Texture2D(256, 144, TextureFormat.ARGB32, false);
-            outTexture.LoadRawTextureData(inBR.ReadBytes(256 * 144 * 4));
-
             outTexture.Apply();
         }
 
@@ -615,7 +540,7 @@ namespace TalneRex.Manager
                 
             if (DataManager.Instance.ExtraBossData != null)
             {
-                DataManager.Instance.ExtraBossData.DestroyRecordedData();
+                DataManager.Instance.ExtraBossData = null;
             }
         }
         
@@ -676,7 +601,7 @@ namespace TalneRex.Manager
 
         public void Reset()
         {
-            _saveFileName = TalneRex.Utility.Constant.SaveFileDefaultName;
+            _saveFileName = ManualSaveFileName;
             _isNewGame = false;
             _needRespawnEvent = false;
             _justLoaded = false;

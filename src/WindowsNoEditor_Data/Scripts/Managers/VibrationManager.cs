@@ -118,6 +118,11 @@ namespace TalneRex.Manager
             public Vector2 intensity;
 
             public System.Action resetCallback;
+
+            public string vibrationTag;
+            public float lerpSpeed = 1;
+            public float _defaultLerpSpeed = 1;
+            public int _priority;
             
             public VibrationSetting _setting;
             public Transform _source;
@@ -145,17 +150,17 @@ namespace TalneRex.Manager
                 _count = 0;
                 _pause = false;
 
-                if (insta.gamepadLightControl != null &&
-                    insta.gamepadLightControl.isActiveAndEnabled)
+                if (Inst.gamepadLightControl != null &&
+                    Inst.gamepadLightControl.isActiveAndEnabled)
                 {
-                    insta.gamepadLightControl.StartUseColor(new Vector3(1, 1, 0));
+                    Inst.gamepadLightControl.StartUseColor(new Vector3(1, 1, 0));
                 }
                 
                 if (inSetting.vibrationClip)
                 {
                     if (MasterAudio.GroupIsPlaying(inSetting.vibrationClip.name))
                     {
-                        if (insta.LOGVIBRATION)
+                        if (Inst.LOGVIBRATION)
                         {
                             Debug.Log("play vibration " + inSetting.vibrationClip.name + " but seems it is already playing. Reset volume to 0."); 
                         }
@@ -166,7 +171,7 @@ namespace TalneRex.Manager
                     }
                     else
                     {
-                        if (insta.LOGVIBRATION)
+                        if (Inst.LOGVIBRATION)
                         {
                             Debug.Log("play vibration " + inSetting.vibrationClip.name);
                         }
@@ -182,7 +187,7 @@ namespace TalneRex.Manager
                     {
                         if (!string.IsNullOrEmpty(inSetting.name) && !MasterAudio.GroupIsPlaying(inSetting.name))
                         {
-                            if (insta.LOGVIBRATION)
+                            if (Inst.LOGVIBRATION)
                             {
                                 Debug.Log("play vibration " + inSetting.name + " but it's not playing");
                             }
@@ -196,7 +201,7 @@ namespace TalneRex.Manager
                 {
                     if (MasterAudio.GroupIsPlaying(inSetting.speakerClip.name))
                     {
-                        if (insta.LOGVIBRATION)
+                        if (Inst.LOGVIBRATION)
                         {
                             Debug.Log("play vibration speaker " + inSetting.speakerClip.name + " but it's already playing. reset volume to 0."); 
                         }
@@ -207,7 +212,7 @@ namespace TalneRex.Manager
                     }
                     else
                     {
-                        if (insta.LOGVIBRATION)
+                        if (Inst.LOGVIBRATION)
                         {
                             Debug.Log("play vibration speaker " + inSetting.speakerClip.name);
                         }
@@ -322,6 +327,11 @@ namespace TalneRex.Manager
         }
         
         public static VibrationManager inst;
+
+        public bool LOGVIBRATION;
+        public GamepadLightControl gamepadLightControl;
+        public ActiveVibration _nextLevel = new ActiveVibration();
+        public string _activeTag;
         
         public VibrationSetting[] settings;
         
@@ -572,7 +582,7 @@ namespace TalneRex.Manager
                     
                     float panStereo = 0;
                     
-                    if (Audio.current && UnityEngine.Mathf.Approximately(Audio.current.pan2D, 1) == false)
+                    if (TalneRex.Utility.Audio.current && UnityEngine.Mathf.Approximately(TalneRex.Utility.Audio.current.pan2D, 1) == false)
                     {
                         Vector3[] screenToTransform = {
                             Vector3.right, Vector3.right * 2, Vector3.right * 4,
@@ -594,14 +604,14 @@ namespace TalneRex.Manager
 
                     float panStereo2 = 0;
                     
-                    if (Audio.current && UnityEngine.Mathf.Approximately(Audio.current.pan2D, 0) == false)
+                    if (TalneRex.Utility.Audio.current && UnityEngine.Mathf.Approximately(TalneRex.Utility.Audio.current.pan2D, 0) == false)
                     {
                         panStereo2 = TalneRex.Utility.Audio.ScreenLocationToCameraHorizontalLook(_active[i].Source.position, 33, Mathf.Infinity);
                     }
                     
                     if (Application.platform == RuntimePlatform.PS5)
                     {
-                        float pan = (panStereo * Audio.current.pan2D) + (panStereo2 * (1 - Audio.current.pan2D));
+                        float pan = (panStereo * TalneRex.Utility.Audio.current.pan2D) + (panStereo2 * (1 - TalneRex.Utility.Audio.current.pan2D));
                         
                         _active[i].SetIntensityVolumePitch(_active[i].intensity.x, _active[i].intensity.y, volumeScale * distanceScale, pitch, pan);
                     }
@@ -620,6 +630,19 @@ namespace TalneRex.Manager
             }
         }
         
+        // The ongoing vibration (weather, ambience): a new tag stops the previous one and starts its own.
+        public void ChangeActiveVibration(ActiveVibration inVibration)
+        {
+            _nextLevel = inVibration;
+            if (inVibration.vibrationTag == _activeTag)
+                return;
+            if (!string.IsNullOrEmpty(_activeTag))
+                StopVibration(_activeTag, transform);
+            _activeTag = inVibration.vibrationTag;
+            if (!string.IsNullOrEmpty(_activeTag))
+                SetVibration(_activeTag, transform, null, null);
+        }
+
         public void SetVibrationZero()
         {
             UnityEngine.Shader.SetGlobalFloat("_VibrationIntensityX", 0);

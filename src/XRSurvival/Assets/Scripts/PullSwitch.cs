@@ -1,3 +1,5 @@
+using System.Collections;
+using NodeCanvas.Framework;
 using System.Runtime.CompilerServices;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
@@ -301,7 +303,80 @@ public class PullSwitch : TriggerOnlyByPlayer
 
         _bellMat.SetColor("_EmissionColor", powerGlowNormal);
         _powerImageMat.SetColor("_EmissionColor", powerGlowNormal);
-        Level.Instance.StartCoroutine(Co_OnEnableSmoke());
+        StartCoroutine(Co_OnEnableSmoke());
+    }
+
+    // A switch that comes back finished (loaded power) smokes again once its frame is set up.
+    public IEnumerator Co_OnEnableSmoke()
+    {
+        yield return null;
+        if (ReachMaxPower && smoke != null && smoke.transform != null && _smoke == null)
+        {
+            _smoke = Instantiate(smoke.transform, transform.position, transform.rotation, transform);
+            _smokeAttachPoint = _smoke.GetComponent<AttachPoint>();
+        }
+    }
+
+    // Fills the power meter up to the new power, glows finished segments and finishes the switch at max power.
+    public IEnumerator co_FillImg(float inPercent)
+    {
+        int segmentsBefore = (int)(_preFillAmount * MaxPower / segmentPower);
+        bool finishing = ReachMaxPower;
+        float target = MaxPower > 0f ? Power / MaxPower : 0f;
+        while (_powerImageMat != null && _preFillAmount < target)
+        {
+            _preFillAmount = Mathf.MoveTowards(_preFillAmount, target, Time.deltaTime * (inPercent / 100f) * 2f);
+            _powerImageMat.SetFloat("_FillAmount", _preFillAmount);
+            yield return null;
+        }
+        _preFillAmount = target;
+        if (FinishedSegments > segmentsBefore)
+        {
+            _segmentGlow = true;
+            _segmentGlowCount = FinishedSegments - 1;
+            if (segmentFinishedEffect != null && segmentFinishedEffect.transform != null)
+                Instantiate(segmentFinishedEffect.transform, transform.position, transform.rotation);
+        }
+        else if (pushInFinishedEffect != null && pushInFinishedEffect.transform != null)
+        {
+            Instantiate(pushInFinishedEffect.transform, transform.position, transform.rotation);
+        }
+        if (finishing)
+        {
+            Finish();
+        }
+    }
+
+    // Full power: finish effects, the objects to turn off, the smoke, and the warmth it gives the player.
+    public void Finish()
+    {
+        if (pullswitchFinishedEffect != null && pullswitchFinishedEffect.transform != null)
+            Instantiate(pullswitchFinishedEffect.transform, transform.position, transform.rotation);
+        if (disableOnFinish != null)
+            foreach (GameObject go in disableOnFinish)
+                if (go != null)
+                    go.SetActive(false);
+        if (godray != null)
+            godray.SetActive(false);
+        if (bellHolderRenderer != null && bellHolderOnMaterial != null)
+            bellHolderRenderer.sharedMaterial = bellHolderOnMaterial;
+        StartCoroutine(Co_OnEnableSmoke());
+        Player player = Player.Instance;
+        if (player != null)
+        {
+            player.stats.Cold -= _coldDecreaseOnFinish;
+            player.stats.Hunger -= _hungerDecreaseOnFinish;
+            player.stats.current.exhaustion.value -= _exhaustionDecreaseOnFinish;
+            player.stats.Stamina += _staminaIncreaseOnFinish;
+            player.stats.Health += _healthIncreaseOnFinish;
+        }
+    }
+
+    public void PlayResetSwitch(string inSoundGroup)
+    {
+        if (!string.IsNullOrEmpty(inSoundGroup))
+            MasterAudio.PlaySound3DAtTransform(inSoundGroup, transform);
+        ResetPower();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -317,8 +392,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override bool TriggerEnterExtraCheck(Collider other)
     {
-        return (other == null || other.transform == Player.Instance.transform) && Player.Instance.bodyPart != null &&
-               !Player.Instance.bodyPart.colliderOnDeath && !_syncPlayerHand && _cacheTransform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject.activeInHierarchy == false;
+        return (other == null || Player.IsAncestor(other.transform)) && !Player.Instance.IsDead && !_syncPlayerHand;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -339,7 +413,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     public override void ExitTriggerAction()
     {
         SyncPlayerHand = false;
-        Player.Instance.IKOffsetReset();
+        BellGlow = false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -350,7 +424,8 @@ public class PullSwitch : TriggerOnlyByPlayer
             return;
         }
 
-        if (Level.TryGetBySceneRef(blackboardOwnerSceneRef, out TalneRexInGameSceneRef reference))
+        GameObject reference = GameObjectSceneReferences.GetGameObjectRef(blackboardOwnerSceneRef);
+        if (reference != null)
         {
             blackboardOwner = reference.GetComponent<NodeCanvas.Framework.Blackboard>();
 
@@ -374,14 +449,9 @@ public class PullSwitch : TriggerOnlyByPlayer
 
         Power = Mathf.Min(Power + pressPower, MaxPower);
 
-        if (Player.Instance.bodyPart != null)
-        {
-            Player.Instance.bodyPart.CutOff(0.5f, 0.01f, 0.5f, true, true);
-        }
-
         Tools.Rumble(this, RumbleType.BellPush);
 
-        Level.Instance.StartCoroutine(co_FillImg(inPercent));
+        StartCoroutine(co_FillImg(inPercent));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -410,33 +480,15 @@ public class PullSwitch : TriggerOnlyByPlayer
     {
         base.Update();
 
-        if (_status != TriggerStatus.FullyExit)
+        if (_syncPlayerHand && (Player.Instance.IsDead || _playerGameObject.activeInHierarchy == false))
         {
-            if (Player.Instance.bodyPart == null)
-            {
-                _status = TriggerStatus.FullyExit;
-                _cacheAgent.isTrigger = false;
-                SyncPlayerHand = false;
-            }
-            else if (Player.Instance.bodyPart.colliderOnDeath)
-            {
-                SyncPlayerHand = false;
-            }
-            else if (_playerGameObject.activeInHierarchy == false)
-            {
-                SyncPlayerHand = false;
-            }
+            SyncPlayerHand = false;
         }
 
 
         if (_godrayScript == null && godray != null)
         {
             godray.SetActive(false);
-        }
-
-        if (_syncPlayerHand && Player.Instance.bodyPart != null)
-        {
-            Player.Instance.bodyPart._arrowDidPush = false;
         }
 
         if (!_bellGlow)
@@ -487,7 +539,7 @@ public class PullSwitch : TriggerOnlyByPlayer
             }
         }
 
-        if (_power > 0)
+        if (_power > 0 && !ReachMaxPower)
         {
             _power -= (Time.deltaTime * PowerReduceSpeed) >= _power ? _power : (Time.deltaTime * PowerReduceSpeed);
 
@@ -524,23 +576,21 @@ public class PullSwitch : TriggerOnlyByPlayer
             return;
         }
 
-        _locationLoopingSound = MasterAudio.PlaySound3DAtTransform(LocationLoopingSound, CameraScripts.Trans);
+        _locationLoopingSound = MasterAudio.PlaySound3DAtTransform(LocationLoopingSound, Camera.main.transform);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void StopLoopingLocationSound()
     {
-        MasterAudio.StopSoundGroupOfTransform(CameraScripts.Trans, PoolNames._BellLocationBlockLoop);
+        MasterAudio.StopSoundGroupOfTransform(Camera.main.transform, LocationLoopingSound);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SmokeAttachDisable()
     {
         PullSwitch pullSwitch = this;
-        Level.Instance.AddRunOnceAction(() =>
-        {
-            pullSwitch._smokeAttachPoint.Disable();
-        });
+        if (pullSwitch._smokeAttachPoint != null)
+            pullSwitch._smokeAttachPoint.enabled = false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -562,9 +612,9 @@ public class PullSwitch : TriggerOnlyByPlayer
                 pullSwitchCameraLookAtPositionTrans.position.y,
                 pullSwitchCameraLookAtPositionTrans.position.z - 0.221f);
 
-            playerLocal = new Vector3(_cacheTransform.position.x,
+            playerLocal = new Vector3(transform.position.x,
                 pullSwitchCameraLookAtPositionTrans.position.y,
-                _cacheTransform.position.z);
+                transform.position.z);
 
             const float Addition = 0.25f;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using TalneRex.Manager;
 
 public class PuzzleDamageableObjectMagnet : MonoBehaviour {
     public float range;
@@ -9,10 +10,12 @@ public class PuzzleDamageableObjectMagnet : MonoBehaviour {
     public Item attachedItem;
 
     public void OnEnable() {
-        PuzzleController.instance.magnetTrigger.RegisterMagnet(this);
+        if (PuzzleSystemManager.Available)
+            PuzzleSystemManager.Inst.RegisterMagnet(this);
     }
 
     public void OnDisable() {
-        PuzzleController.instance.magnetTrigger.DeregisterMagnet(this);
+        if (PuzzleSystemManager.Available)
+            PuzzleSystemManager.Inst.UnregisterMagnet(this);
     }
 }

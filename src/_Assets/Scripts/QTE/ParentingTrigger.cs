@@ -5,7 +5,7 @@ public class ParentingTrigger : MonoBehaviour {
     public LayerMask layers;
 
     public void OnTriggerEnter(Collider col) {
-        if (Func.ObjectIsInLayerMask(col.gameObject, layers)) {
+        if (((1 << col.gameObject.layer) & layers) != 0) {
             col.transform.SetParent(transform);
         }
     }

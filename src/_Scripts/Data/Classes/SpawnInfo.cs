@@ -54,7 +54,7 @@ namespace TalneRex.Data
                 ModifyChance modifyChance = modifyChances[i];
 
                 float percentAdd;
-                if (!GameManager.Instance.StaticData.sdDifficulty.GetFloat(modifyChance.difficultyID, GameManager.Instance.SelectedOptions.difficulty, out percentAdd))
+                if (!StaticDataManager.Instance._sdDifficulty.GetFloat(modifyChance.difficultyID, DataManager.Instance.PlayerData.Difficulty, out percentAdd))
                     percentAdd = modifyChance.percentAdd;
                 
                 resultChance += percentAdd * 0.01f;

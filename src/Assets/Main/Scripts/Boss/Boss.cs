@@ -1,6 +1,7 @@
 using UnityEngine;
 using DarkTonic.MasterAudio;
 using System;
+using System.Collections;
 
 public class Boss : Character
 {
@@ -9,6 +10,8 @@ public class Boss : Character
     public HeightBasedBossFootstep[] footsteps;
     public TPCamera.ThirdPersonCameraController[] climbAreaCameras;
     public bool _isPlayerOnCamera;
+    public bool isDead;
+    public Player player;
 
     public override bool IsDead
     {
@@ -45,7 +48,27 @@ public class Boss : Character
     {
         // make sure player is acquired before anything else is ran
         player = Player.Instance;
+        base.PreAwake();
+    }
 
+    protected override void OnZeroHealth()
+    {
+        isDead = true;
+        base.OnZeroHealth();
+    }
+
+    // Plays the boss's effect controllers of that name.
+    public IEnumerator FxEvent(string inName, object inParameter)
+    {
+        if (effectControllers != null)
+        {
+            foreach (EffectControllerByName e in effectControllers)
+            {
+                if (e != null && e.name == inName && e.effectController != null)
+                    e.effectController.Play();
+            }
+        }
+        yield return null;
     }
     
     public override float AffectHealth(float inAmount, Vector3 inPosition, Vector3 inEulerAngle, Transform hit = null, OnHitType inHitType = OnHitType.Ignore, bool inTriggerOnHit = true, bool inDrown = false, bool inIgnoreKnockDown = false)

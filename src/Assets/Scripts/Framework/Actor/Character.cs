@@ -4,15 +4,12 @@ using UnityEngine;
 using UnityEngine.Events;
 using TalneRex;
 using TalneRex.Data;
-using TalneRex.Narrative;
 using RootMotion.Dynamics;
 using TalneRex.Utility;
 using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
 using TalneRex.AI;
 using ParadoxNotion.Design;
-using TalneRex.Locomotion;
-using TalneRex.Locomotion.Swim;
 using XftWeapon;
 
 public partial class Character : Actor
@@ -112,6 +109,8 @@ public partial class Character : Actor
     [Header("Surface Type Check")]
     public float castDistance;
     public float originOffset;
+    public bool debugSurfaceOverride;
+    public GroundSurfaceType debugSurfaceType;
     
     [Header("Melee Weapon FX")]
     public XWeaponTrail meleeWeaponTrail;
@@ -158,6 +157,9 @@ public partial class Character : Actor
 
     public Animator m_animator;
     public Animator Animator { get { return m_animator; } }
+
+    protected LocomotionController m_LocomotionController;
+    protected GameController gameController;
 
     protected bool _externalOverride = false;
     protected bool _staminaSetOverride = false;
@@ -403,7 +405,11 @@ public partial class Character : Actor
         }
         else
         {
-            return base.AffectHealth(inAmount, inPosition, inEulerAngle, hit, inHitType, inTriggerOnHit, inDrown, inIgnoreKnockDown);
+            inAmount *= AreaDamageMultiplierFor(hit, inHitType, inAmount);
+            float affected = base.AffectHealth(inAmount, inPosition, inEulerAngle, hit, inHitType, inTriggerOnHit, inDrown, inIgnoreKnockDown);
+            if (inTriggerOnHit)
+                TriggerOnHit(-affected);
+            return affected;
         }
     }
 
@@ -533,6 +539,7 @@ public partial class Character : Actor
     {
         if (_data == null)
             _data = new TalneRex.Data.CharacterData(this);
+        data = _data;
     }
 
     public override void ProcessStaticID()
@@ -540,6 +547,10 @@ public partial class Character : Actor
         base.ProcessStaticID();
         if (m_animator == null)
             m_animator = GetComponent<Animator>();
+        if (_blackboard == null)
+            _blackboard = GetComponent<Blackboard>();
+        if (_behaviourTree == null)
+            _behaviourTree = GetComponent<BehaviourTreeOwner>();
     }
 
     public override void Awake()
@@ -549,6 +560,7 @@ public partial class Character : Actor
         {
             m_animator.SetBool("DebugStay", DebugFightManager.instance.stay);
         }
+        InitStateBehaviours();
         if (meleeWeaponTrail != null)
         {
             meleeWeaponTrail.Deactive();
@@ -575,6 +587,7 @@ public partial class Character : Actor
 
     public virtual void Update()
     {
+        Actor.InvokeUpdateEvent();
         if(_invincibleTime > 0)
         {
             _invincibleTime -= Time.deltaTime;

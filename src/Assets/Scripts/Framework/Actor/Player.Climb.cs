@@ -301,6 +301,7 @@ public partial class Player
     public BlobShadow m_blobShadow = new BlobShadow();
     public BoostMeter _boostMeter = new BoostMeter();
     public ClimbSoundComponent soundComponent;
+    public Character m_targetCharacter;
     public AudioClip soundClimbingSound;
     public PlaySoundResult m_soundPlayer;
     public Transform visibleHandForVelocityLimits;
@@ -324,7 +325,6 @@ public partial class Player
     public bool m_gtmp;
     public bool foundClimbableInput;
     public bool continuousAutoLigePull;
-    public bool _inputEnabled = true;
 
     public int m_pendulumTimes;
     public int m_bumpCount;
@@ -365,8 +365,6 @@ public partial class Player
     public Vector3 m_supportNormal = Vector3.up;
     public Vector3 m_rootMotionDelta;
     public Vector3 m_handHoldMovement;
-    public Vector3 velocity;
-    public Vector2 _inputAxis;
 
     public ClimbDirection m_climbDirection;
     public PauseState m_pauseState;
@@ -376,10 +374,7 @@ public partial class Player
     public PlayMountState m_mountState;
     public PendulumTransitionType m_pendulumTransition;
 
-    public Transform m_transform { get { return transform; } }
-    public float velocityMagnitude { get { return velocity.magnitude; } }
     public float m_climbingTimeSinceStart { get { return Time.time - m_climbingTimeStart; } }
-    public Vector2 InputAxis { get { return _inputEnabled ? _inputAxis : Vector2.zero; } set { _inputAxis = value; } }
     public bool InClimb { get { return m_targetClimbable != null; } }
 
     partial void AwakeClimb()
@@ -442,6 +437,13 @@ public partial class Player
     public void SwitchClimbType(ClimbType inType, bool inForce = false) { m_climbType = inType; }
     public void SwitchMovementMode(MovementMode inMode) { m_movementMode = inMode; }
     public void SwitchMountState(PlayMountState inState) { m_mountState = inState; }
+
+    // The sound's name for the context, e.g. the locomotion sound of the climbing sound.
+    public string GetSoundName(AudioClip inSound, string inContext)
+    {
+        string name = inSound != null ? inSound.name : string.Empty;
+        return string.IsNullOrEmpty(inContext) ? name : inContext + name;
+    }
 
     public void EnableInput(bool inEnable) { _inputEnabled = inEnable; }
 
@@ -625,6 +627,7 @@ public partial class Player
         if (inClimbable != null)
         {
             m_lastClimbable.Set(inClimbable.transform);
+            _climbAttachPoint = inClimbable.transform;
             m_climbingTimeStart = Time.time;
         }
     }

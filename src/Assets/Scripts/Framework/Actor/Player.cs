@@ -161,6 +161,8 @@ public partial class Player : Character
 
     [Header("Player Stats")]
     public PlayerStats stats = new PlayerStats();
+    [Tooltip("How well the player resists getting cold")]
+    public Stat ColdResistance = new Stat { _value = 0f };
     [Tooltip("At or below this hp the player is critical")]
     public int criticalHp = 4;
     [Tooltip("Extra hp that is taken before the regular hp")]
@@ -169,6 +171,10 @@ public partial class Player : Character
     public bool consumedFood;
 
     public Body body = new Body();
+    public Vector3 velocity;
+    public Vector2 _inputAxis;
+    public bool _inputEnabled = true;
+    public Transform _climbAttachPoint;
     public MoveSettings moveSettings = new MoveSettings();
     public StateMachine state = new StateMachine();
 
@@ -193,6 +199,10 @@ public partial class Player : Character
 
     public override bool IsDead { get { return stats.current.health.value <= 0f && hpOverride <= 0; } }
 
+    public Transform m_transform { get { return transform; } }
+    public float velocityMagnitude { get { return velocity.magnitude; } }
+    public Vector2 InputAxis { get { return _inputEnabled ? _inputAxis : Vector2.zero; } set { _inputAxis = value; } }
+
     public Vector3 Position { get { return transform.position; } }
     public Quaternion Rotation { get { return transform.rotation; } }
 
@@ -214,6 +224,23 @@ public partial class Player : Character
     partial void AwakeHud();
     partial void AwakeClimb();
     partial void UpdateClimb();
+    partial void AwakeMovement();
+    partial void UpdateMovement();
+    partial void AwakeLocomotion();
+    partial void UpdateLocomotion();
+    partial void AwakePendulum();
+    partial void UpdatePendulum();
+    partial void AwakeEquipment();
+    partial void UpdateCamera();
+    partial void AwakeController();
+    partial void UpdateController();
+    partial void AwakeAim();
+    partial void UpdateAim();
+    partial void AwakeWorld();
+    partial void UpdateSequence();
+    partial void AwakeCamp();
+    partial void UpdateCamp();
+    partial void UpdateTriggers();
 
     public override void Awake()
     {
@@ -223,6 +250,14 @@ public partial class Player : Character
             state.Rigidbody = GetComponent<Rigidbody>();
         AwakeHud();
         AwakeClimb();
+        AwakeMovement();
+        AwakeLocomotion();
+        AwakePendulum();
+        AwakeEquipment();
+        AwakeController();
+        AwakeAim();
+        AwakeWorld();
+        AwakeCamp();
         base.Awake();
     }
 
@@ -230,6 +265,15 @@ public partial class Player : Character
     {
         base.Update();
         UpdateClimb();
+        UpdateMovement();
+        UpdateLocomotion();
+        UpdatePendulum();
+        UpdateCamera();
+        UpdateController();
+        UpdateAim();
+        UpdateSequence();
+        UpdateCamp();
+        UpdateTriggers();
     }
 
     public override void OnDestroy()

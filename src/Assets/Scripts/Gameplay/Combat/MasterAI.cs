@@ -46,6 +46,13 @@ public class MasterAI : MonoBehaviour
 
     public static MasterAI inst;
 
+    public bool _weatherActive;
+
+    public void WeatherToggle(bool inActive)
+    {
+        _weatherActive = inActive;
+    }
+
     public static MasterAI Inst
     {
         get

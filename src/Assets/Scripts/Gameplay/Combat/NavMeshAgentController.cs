@@ -3,7 +3,7 @@ using TalneRexLibrary;
 using RootMotion.FinalIK;
 using UnityEngine.SceneManagement;
 using UnityEngine;
-using Animation = TalneRex.Animation;
+using Animation = TalneRex.Animations;
 using UnityEngine.AI;
 using Utility = TalneRex.Utility;
 

@@ -31,6 +31,31 @@ public class GrapplingHook : RangedWeapon
     public GrapplingHookData       _data;
     public ParticleSystem          _onFireParticleSystem;
 
+    public enum State
+    {
+        Idle,
+        ShootingTowards,
+        Moving
+    }
+
+    public State _grapplingHookState;
+
+    public State GrapplingHookState => _grapplingHookState;
+
+    // Stop shooting the hook towards its target.
+    public void CancelTowards()
+    {
+        if (_grapplingHookState == State.ShootingTowards)
+            _grapplingHookState = State.Idle;
+    }
+
+    // Stop pulling the player along the rope.
+    public void CancelMove()
+    {
+        if (_grapplingHookState == State.Moving)
+            _grapplingHookState = State.Idle;
+    }
+
     public GrapplingHookData Data => _data != null ? _data : _data = LocalSaveManager.GetData<GrapplingHookData>(id);
 
     public ParticleSystem OnFireParticleSystem => _onFireParticleSystem != null ? _onFireParticleSystem : _onFireParticleSystem = onFireFX.GetComponentInChildren<ParticleSystem>();

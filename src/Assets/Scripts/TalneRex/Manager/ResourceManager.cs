@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using TalneRex.FX;
 using TalneRex.Streaming;
-using TalneRex.Utilities;
 using UnityEngine;
 
 namespace TalneRex.Manager
@@ -58,7 +57,7 @@ namespace TalneRex.Manager
             get
             {
                 if (_missingSprite == null)
-                    _missingSprite = new AddressableCount<Sprite>(PoolNames.Instance.MissingSprite, DynamicResource.ResourceType.Icon);
+                    _missingSprite = new AddressableCount<Sprite> { resourcePath = "MissingSprite" };
 
                 return _missingSprite;
             }
@@ -93,6 +92,7 @@ namespace TalneRex.Manager
 
         public override System.Collections.IEnumerator Init()
         {
+            _instance = this;
             yield return null;
         }
 

@@ -53,9 +53,67 @@ namespace TalneRex.Manager
         public SDLocalization SDLocalization => _sdLocalization;
         public SDQuest SDQuest => _sdQuest;
         
+        /// <summary>
+        /// Create every static data table and load it; done once all loads have come back.
+        /// </summary>
         public override System.Collections.IEnumerator Init()
         {
-            yield return null;
+            _instance = this;
+            _initialized = false;
+
+            _sdDifficulty = ScriptableObject.CreateInstance<SDDifficulty>();
+            _sdActor = ScriptableObject.CreateInstance<SDActor>();
+            _sdCharacter = ScriptableObject.CreateInstance<SDCharacter>();
+            _sdItem = ScriptableObject.CreateInstance<SDItem>();
+            _sdConsumable = ScriptableObject.CreateInstance<SDConsumable>();
+            _sdGrappingHook = ScriptableObject.CreateInstance<SDGrapplingHook>();
+            _sdMelee = ScriptableObject.CreateInstance<SDMelee>();
+            _sdOutfit = ScriptableObject.CreateInstance<SDOutfit>();
+            _sdProjectile = ScriptableObject.CreateInstance<SDProjectile>();
+            _sdRange = ScriptableObject.CreateInstance<SDRange>();
+            _sdChest = ScriptableObject.CreateInstance<SDChest>();
+            _sdCraftMaterial = ScriptableObject.CreateInstance<SDCraftMaterial>();
+            _sdBlueprint = ScriptableObject.CreateInstance<SDBlueprint>();
+            _sdLocalization = ScriptableObject.CreateInstance<SDLocalization>();
+            _sdQuest = ScriptableObject.CreateInstance<SDQuest>();
+
+            StaticData[] tables = { _sdDifficulty, _sdActor, _sdCharacter, _sdItem, _sdConsumable, _sdGrappingHook, _sdMelee, _sdOutfit,
+                _sdProjectile, _sdRange, _sdChest, _sdCraftMaterial, _sdBlueprint, _sdLocalization, _sdQuest };
+
+            foreach (StaticData table in tables)
+            {
+                if (!table.LoadStaticData())
+                    Debug.LogError(table.GetType().Name + " could not start loading");
+            }
+
+            while (AddressableCache.Instance.Loading)
+                yield return null;
+
+            _initialized = true;
+        }
+
+        /// <summary>
+        /// The active record with the given ID from the table that holds records of that type.
+        /// </summary>
+        public static T GetItemData<T>(string inID) where T : StaticRecord
+        {
+            if (!Available || string.IsNullOrEmpty(inID))
+                return null;
+
+            StaticDataManager sdm = _instance;
+            System.Func<string, StaticRecord>[] tables =
+            {
+                sdm.SDQuest.GetRecord, sdm.SDMelee.GetRecord, sdm.SDRange.GetRecord, sdm.SDConsumable.GetRecord, sdm.SDOutfit.GetRecord,
+                sdm.SDProjectile.GetRecord, sdm.SDGrapplingHook.GetRecord, sdm.SDChest.GetRecord, sdm.SDCraftMaterial.GetRecord, sdm.SDItem.GetRecord
+            };
+
+            foreach (var getRecord in tables)
+            {
+                if (getRecord(inID) is T record)
+                    return record;
+            }
+
+            return null;
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AwesomeTechnologies.Vegetation;
-using TalneRex.Inventory;
-using TalneRex.Utilities;
 using UnityEngine;
 
 namespace TalneRex.Manager
@@ -46,6 +44,7 @@ namespace TalneRex.Manager
         /// </summary>
         public override System.Collections.IEnumerator Init()
         {
+            _inst = this;
             yield return null;
         }
     }

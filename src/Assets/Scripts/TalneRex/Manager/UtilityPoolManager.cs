@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using TalneRex.Inventory;
-using TalneRex.Utilities;
 using UnityEngine;
 
 namespace TalneRex.Manager
@@ -24,6 +22,7 @@ namespace TalneRex.Manager
 
         public override System.Collections.IEnumerator Init()
         {
+            _instance = this;
             yield return null;
         }
     }

@@ -40,7 +40,7 @@ namespace TalneRex.Puzzle
 
             _actor = other.GetComponentInParent<Actor>();
 
-            if (_actor == null || _actor.Id != actorId)
+            if (_actor == null || _actor.staticDataID != actorId)
                 return;
 
             _success = true;
@@ -59,7 +59,7 @@ namespace TalneRex.Puzzle
             if (_actor == null)
                 return;
 
-            if (_actor.Id != actorId)
+            if (_actor.staticDataID != actorId)
                 return;
 
             _success = false;

@@ -20,7 +20,7 @@ namespace TalneRex.Data
 		{
 			bool result = base.Init(inReadonly);
 			
-			FieldInfo fieldInfo = _object.GetType().GetField($"{_fieldName}{DataHandler.enumerate}", BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo fieldInfo = _object.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Instance);
 			
 			if (fieldInfo != null && fieldInfo.FieldType == typeof(PairBool))
 				_pairValue = (PairBool)fieldInfo.GetValue(_object);

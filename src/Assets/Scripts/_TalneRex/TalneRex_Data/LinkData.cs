@@ -13,7 +13,7 @@ namespace TalneRex.Data
 	[Serializable]
 	public abstract class LinkData<T1, T2>
 	{
-		public  string FieldName => $"{_fieldName}{DataHandler.enumerate}";
+		public  string FieldName => _fieldName;
 
 		[SerializeField]
 		public string _className;
@@ -31,7 +31,7 @@ namespace TalneRex.Data
 		public T2 _pairValue;
 		public bool _readonly;
 		
-		public virtual bool IsValid => _fieldInfo != null && _fieldInfo.FieldType == typeof(T2) && _pairValue != null;
+		public virtual bool IsValid => (_fieldInfo != null && _fieldInfo.FieldType == typeof(T2) || _object is PrefsData) && _pairValue != null;
 		
 		public virtual T1 Value
 		{
@@ -71,6 +71,17 @@ namespace TalneRex.Data
 		public virtual bool Init(bool inReadonly)
 		{
 			_readonly = inReadonly;
+
+			// The prefs keep their values by key rather than in fields.
+			if (_object is PrefsData prefs)
+			{
+				object pair = typeof(T2) == typeof(PairBool) ? prefs.GetBool(FieldName, (bool)(object)_defaultValue)
+					: typeof(T2) == typeof(PairInt) ? (object)prefs.GetInt(FieldName, (int)(object)_defaultValue)
+					: prefs.GetFloat(FieldName, (float)(object)_defaultValue);
+				_fieldInfo = null;
+				_pairValue = (T2)pair;
+				return IsValid;
+			}
 
 			FieldInfo fieldInfo = _object.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Instance);
 

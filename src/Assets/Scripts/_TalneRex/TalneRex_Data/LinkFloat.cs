@@ -25,7 +25,7 @@ namespace TalneRex.Data
 		{
 			bool result = base.Init(inReadonly);
 			
-			FieldInfo fieldInfo = _object.GetType().GetField($"{_fieldName}{DataHandler.enumerate}", BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo fieldInfo = _object.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Instance);
 			
 			if (fieldInfo != null && fieldInfo.FieldType == typeof(PairFloat))
 				_pairValue = (PairFloat)fieldInfo.GetValue(_object);

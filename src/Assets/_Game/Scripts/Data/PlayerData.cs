@@ -7,8 +7,15 @@ namespace TalneRex.Data
     /// <summary>
     /// Stores data and functional skeletons related to an <see cref="Actor"/> object's runtime logic.
     /// </summary>
-    public class PlayerData : CharacterData
+    public partial class PlayerData : CharacterData
     {
+        // The player's settings saved in that file of the save folder; new settings when there is none yet.
+        public static PlayerData LoadFromFile(string inFileName)
+        {
+            string path = System.IO.Path.Combine(Application.persistentDataPath, inFileName);
+            return System.IO.File.Exists(path) ? JsonUtility.FromJson<PlayerData>(System.IO.File.ReadAllText(path)) : new PlayerData();
+        }
+
         #region EDITOR VARIABLES
         #endregion
 
@@ -166,6 +173,7 @@ namespace TalneRex.Data
             }
         }
         public Dictionary<string, int> CraftMaterialTab { get { return _craftMaterialTab; } }
+        public float CountUpPlayTime { get { return _countUpPlayTime; } }
         #endregion
 
         #region PUBLIC FIELDS
@@ -174,6 +182,7 @@ namespace TalneRex.Data
         public event Action<PlayerData, ItemData, EquipLocationType, bool> onEquip;
         public event Action<PlayerData, ItemData, EquipLocationType, bool> onUnequip;
         public float loadRavenPetSpawnTime = 1.5f;
+        public float _countUpPlayTime;
         public bool _hasRavenPet;
         public bool _hasOverlord;
         // Pumpkin pet
@@ -719,9 +728,17 @@ namespace TalneRex.Data
             base.Destroy(inIncludeGameObject);
         }
 
+        /// <summary>
+        /// Set how long this game has been played, in seconds.
+        /// </summary>
+        public void SetPlayTime(float inPlayTime)
+        {
+            _countUpPlayTime = inPlayTime;
+        }
+
         public void NewGame(Difficulty inDifficulty)
         {
-            _sdRecord = (SRPlayer)StaticDataHandler.GetStaticData(StaticDataType.Player, TalneRexConstants.DefaultPlayerID);
+            _sdRecord = TalneRex.Manager.StaticDataManager.Instance.srPlayer;
             _difficulty = inDifficulty;
             string sceneName = TalneRexConstants.NornHomeSceneName;
             LocationData locationData = TalneRexExtension.FindLocation(sceneName);

@@ -622,7 +622,7 @@ public partial class EffectController : MonoBehaviour
     public void GetPlayer()
     {
         if (TalneRex.GameController.Instance != null)
-            player = TalneRex.GameController.Instance.player;
+            player = Player.Instance;
 
         if (player == null)
             Debug.LogWarning("Expected To Find A Player!");
@@ -1182,7 +1182,7 @@ public partial class EffectController : MonoBehaviour
             #region Weather
 
             case EffectEventType.TimeOfDay:
-                WeatherManager.Instance.timeOfDay = sequence[curIdx].floatValue;
+                WeatherManager.Instance.SetTimeOfDay(sequence[curIdx].floatValue);
                 break;
 
             case EffectEventType.Longitude:
@@ -1194,7 +1194,7 @@ public partial class EffectController : MonoBehaviour
                 break;
 
             case EffectEventType.WeatherIntensity:
-                WeatherManager.Instance.weatherIntensity = sequence[curIdx].floatValue;
+                WeatherManager.Instance.WeatherIntensity = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.WindYRotation:
@@ -1302,7 +1302,7 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.ToggleHUD:
                 HeadUpDisplay.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
-                GameController.Instance.player.HeadUpDisplay.gameObject.SetActive(sequence[curIdx].boolValue);
+                Player.Instance.HeadUpDisplay.gameObject.SetActive(sequence[curIdx].boolValue);
                 break;
 
             case EffectEventType.BlackScreenOverlay:
@@ -1529,7 +1529,7 @@ public partial class EffectController : MonoBehaviour
             #region Player
 
             case EffectEventType.SetPlayerAtTransform:
-                player.MyCharacterController.transform.SetPositionAndRotation(transform.position, transform.rotation);
+                player.characterController.transform.SetPositionAndRotation(transform.position, transform.rotation);
 
                 player.transform.parent = transform.parent;
 
@@ -1565,7 +1565,7 @@ public partial class EffectController : MonoBehaviour
                 break;
 
             case EffectEventType.ToggleMoveControl:
-                player.MyInputController.canMove = sequence[curIdx].boolValue;
+                player.EnableInput(sequence[curIdx].boolValue);
                 break;
 
             case EffectEventType.TeleportPlayer:
@@ -1573,14 +1573,14 @@ public partial class EffectController : MonoBehaviour
                 if (sequence[curIdx].moveIndex)
                     curIdx += sequence[curIdx].intValue;
 
-                player.MyCharacterController.enabled = false;
+                player.characterController.enabled = false;
                 player.transform.position = transform.position;
 
                 float yRot = transform.rotation.eulerAngles.y;
 
                 player.transform.rotation = Quaternion.Euler(new Vector3(player.transform.eulerAngles.x, yRot, player.transform.eulerAngles.z));
 
-                player.MyCharacterController.enabled = true;
+                player.characterController.enabled = true;
 
                 break;
 
@@ -1678,30 +1678,30 @@ public partial class EffectController : MonoBehaviour
             #region RagdollDiscover
 
             case EffectEventType.SetPlayerHealth:
-                GameController.Instance.player.MyHealth.CurrentHealth = sequence[curIdx].floatValue;
+                Player.Instance.stats.Health = sequence[curIdx].floatValue;
                 break;
             case EffectEventType.SetPlayerCold:
-                GameController.Instance.player.ColdResistance.CurrentValue = sequence[curIdx].floatValue;
+                Player.Instance.ColdResistance.value = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.SetPlayerExhaustion:
-                GameController.Instance.player.MyStamina.CurrentValue = sequence[curIdx].floatValue;
+                Player.Instance.stats.Stamina = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.SetPlayerHunger:
-                GameController.Instance.player.Hunger.CurrentValue = sequence[curIdx].floatValue;
+                Player.Instance.stats.Hunger = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.SetPlayerHasSailCloth:
-                GameController.Instance.player.Inventory.hasSailCloth = sequence[curIdx].boolValue;
+                Player.Instance.inventory.hasSailCloth = sequence[curIdx].boolValue;
                 break;
 
 
             case EffectEventType.SetPlayerCanWhittle:
-                GameController.Instance.player.Inventory.hasWhittledTool = sequence[curIdx].boolValue;
+                Player.Instance.inventory.hasWhittledTool = sequence[curIdx].boolValue;
                 break;
             case EffectEventType.SetPlayerFirstMeleeEvent:
-                GameController.Instance.player.Equipment.GetEquipment(TalneRex.Data.EquipLocationType.MainHand).GetComponent<EquipInfiniteMelee>().SetFirstMeleeTime();
+                Player.Instance.Equipment.GetEquipment(TalneRex.Data.EquipLocationType.MainHand).GetComponent<EquipInfiniteMelee>().SetFirstMeleeTime();
                 break;
 
             #endregion RagdollDiscover
@@ -1911,11 +1911,11 @@ public partial class EffectController : MonoBehaviour
     // Prevent the camera from controlling the player's movement direction
     public void ControllerDistanceCheck(TPCamera.ThirdPersonCameraController tpcc, float controllerDistanceCheck)
     {
-        float dist = Vector3.Distance(GameController.Instance.player.CameraController.transform.position, transform.position);
+        float dist = Vector3.Distance(Player.Instance.CameraController.transform.position, transform.position);
 
         if (dist < controllerDistanceCheck)
         {
-            GameController.Instance.player.CameraController.StartCoroutine(tpcc.ControllerDistanceCheck(controllerDistanceCheck, GameController.Instance.player.CameraController));
+            Player.Instance.CameraController.StartCoroutine(tpcc.ControllerDistanceCheck(controllerDistanceCheck, Player.Instance.CameraController));
         }
     }
 

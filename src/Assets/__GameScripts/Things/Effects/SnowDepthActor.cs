@@ -69,8 +69,7 @@ public class SnowDepthActor : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        if (SnowDepthManager.MGR != null)
-            SnowDepthManager.MGR.AddActor(this);
+        SnowDepthCamera.RegisterSnowDepthActor(this);
 
         if (_cacheForm == null)
         {
@@ -87,7 +86,6 @@ public class SnowDepthActor : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        if (SnowDepthManager.MGR != null)
-            SnowDepthManager.MGR.RemoveActor(this);
+        SnowDepthCamera.UnregisterSnowDepthActor(this);
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using AwesomeTechnologies.VegetationSystem;
 using TalneRex.AI;
 using TalneRex.Data;
+using TalneRex.Streaming;
 using TalneRex.FX;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

@@ -10,6 +10,9 @@ public struct AnimatorParameter
     [SerializeField]
     public int _hash;
 
+    [Tooltip("The value the parameter goes back to")]
+    public float defaultValue;
+
     public bool IsValid
     {
         get
@@ -41,5 +44,6 @@ public struct AnimatorParameter
     {
         _name = inName;
         _hash = Animator.StringToHash(inName);
+        defaultValue = 0f;
     }
 }

@@ -34,7 +34,7 @@ public class ActiveBasedOnPlayerState : MonoBehaviour
             switch (activeActions[i])
             {
                 case AnimatorAction.GrapplingHook:
-                    if(Player.Instance.GetGrapplingHook().IsOn)
+                    if(Player.Instance.CurrentGrapplingHook.IsOn)
                     {
                         target.SetActive(true);
                         return;

@@ -4,12 +4,12 @@ public class TriggerStepOffsetChange : TriggerOnlyByPlayer
     public float _cacheStepOffset;
     public override void EnterTriggerAction()
     {
-        _cacheStepOffset = Player.Local.Character.CharacterController.stepOffset;
-        Player.Local.Character.CharacterController.stepOffset = stepOffset;
+        _cacheStepOffset = Player.Local.GetComponent<UnityEngine.CharacterController>().stepOffset;
+        Player.Local.GetComponent<UnityEngine.CharacterController>().stepOffset = stepOffset;
     }
 
     public override void ExitTriggerAction()
     {
-        Player.Local.Character.CharacterController.stepOffset = _cacheStepOffset;
+        Player.Local.GetComponent<UnityEngine.CharacterController>().stepOffset = _cacheStepOffset;
     }
 }

@@ -34,7 +34,7 @@ public class TriggerWeatherOverride : TriggerOnlyByPlayer
     {
         if (overrideBlizzardWaitTime)
         {
-            WeatherManager.instance.ForceTimesUntilBlizzard(minBlizzardTimer,maxBlizzardTimer);
+            WeatherManager.Inst.ChangeBlizzardTimer(minBlizzardTimer,maxBlizzardTimer);
         }
 
         if (increaseColdEffect)
@@ -42,6 +42,9 @@ public class TriggerWeatherOverride : TriggerOnlyByPlayer
             DOVirtual.Float( 0, 1, 1f, (a)=>SyntaxHolder.coldIncreaseMultiplier = a );
             DOVirtual.Float(SyntaxHolder.coldIncreaseMultiplier, coldIncreaseMultiplier, 5f, (a)=>SyntaxHolder.coldIncreaseMultiplier = a );
         }
+
+        if (WeatherManager.Inst != null)
+            UpdateSnowEffects();
 
     }
     
@@ -52,11 +55,18 @@ public class TriggerWeatherOverride : TriggerOnlyByPlayer
         _tweener = DOVirtual.Float(SyntaxHolder.coldIncreaseMultiplier, 1, duration, (a) => SyntaxHolder.coldIncreaseMultiplier = a)
             .OnComplete(OnCompleteFadeOutTweener).SetEase(easeType);
         
-        if (WeatherManager.instance != null)
+        if (WeatherManager.Inst != null)
         {
-            WeatherManager.instance.ResetTimesUntilBlizzard();
+            WeatherManager.Inst.ResetBlizzardTimerToDefault();
             UpdateSnowEffects();
         }
+    }
+
+    // While the player is inside, the weather holds the overriding snow level; outside it goes back.
+    public void UpdateSnowEffects()
+    {
+        if (m_IntensityOverrideIndex != -1)
+            WeatherManager.Inst.SetWeatherOverride(m_IntensityOverrideIndex, Acted);
     }
 
     public void OnCompleteFadeOutTweener()

@@ -15,16 +15,13 @@ public class AddMaterialInputIcon : MonoBehaviour
 
     public void Start()
     {
-        ControlAction actionName = TalneRex.ControlActionToAction[controlAction];
-        InputIconManager.instance.iconDict.Add(targetRenderer.material, new InputIconManager.MaterialIconData(
-            InputIconManager.instance.actions[actionName], enableKeyboardMouse, enableController));
+        if (InputIconManager.Inst != null)
+            _inputIcon = InputIconManager.Inst.AddInputIcon(controlAction, targetRenderer, null, enableKeyboardMouse, enableController);
     }
 
     public void OnDestroy()
     {
-        if (!enabled)
-            return;
-        
-        InputIconManager.instance.iconDict.Remove(targetRenderer.material);
+        if (_inputIcon != null && InputIconManager.Inst != null)
+            InputIconManager.Inst.RemoveInputIcon(_inputIcon);
     }
 }

@@ -16,13 +16,13 @@ public class AddSpriteInputIcon : MonoBehaviour
     
     public void Start()
     {
-        ControlAction actionName = TalneRex.ControlActionToAction[controlAction];
-        InputIconManager.instance.iconDict.Add(targetImage, new InputIconManager.MaterialIconData(
-            InputIconManager.instance.actions[actionName], enableKeyboardMouse, enableController));
+        if (InputIconManager.Inst != null)
+            _inputIcon = InputIconManager.Inst.AddInputIcon(controlAction, null, targetImage, enableKeyboardMouse, enableController);
     }
 
     public void OnDestroy()
     {
-        InputIconManager.instance.iconDict.Remove(targetImage);
+        if (_inputIcon != null && InputIconManager.Inst != null)
+            InputIconManager.Inst.RemoveInputIcon(_inputIcon);
     }
 }

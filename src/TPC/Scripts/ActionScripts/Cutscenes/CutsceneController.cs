@@ -220,7 +220,7 @@ public class CutsceneController : EffectController {
 
 		if (moveControlsDisabled) {
 			player.moving = false;
-			player.inputVector = Vector3.zero;
+			player.InputAxis = Vector2.zero;
 			player.normalizedMoveVector = Vector3.zero;
 			_moveControlsDisabled = true;
 
@@ -291,7 +291,7 @@ public class CutsceneController : EffectController {
 
             UI_HUD.inst.GetComponent<TransparentGroup>().FadeInObject();
 
-            player.collider.enabled = true;
+            player.characterController.enabled = true;
 			
 			tpcc.DisableK_ExternalControl();
 

@@ -5,7 +5,7 @@ using UnityStandardAssets.ImageEffects;
 using UnityEngine.Rendering.PostProcessing;
 using Colorful;
 
-public class CameraEffectsManager : MonoBehaviour {
+public partial class CameraEffectsManager : MonoBehaviour {
 
     public VolumetricFog volumetricFog;
     public Frost frost;

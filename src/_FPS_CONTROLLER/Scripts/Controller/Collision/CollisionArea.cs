@@ -7,10 +7,15 @@ public partial class CollisionArea : ScriptableObject
     [Flags]
     public enum ReserveArea
     {
+        Null        = 0,
         Climb       = 1 << 0,
         PullUp      = 1 << 1,
         HookShot    = 1 << 2,
-        Damage      = 1 << 3
+        Damage      = 1 << 3,
+        Trigger     = 1 << 4,
+        CameraArea  = 1 << 5,
+        ClimbingWall = Climb,
+        DamageArea  = Damage
     }
     
     public const int ClimbArea    = 0;

@@ -7,7 +7,7 @@ using Unity.Jobs;
 using UnityEngine;
 using UnityEngine.PlayerLoop;
 
-public class DeformCollision : MeshCollision
+public partial class DeformCollision : MeshCollision
 {
 	public struct BakeJob : IJob
 	{

@@ -157,7 +157,7 @@ public partial class Campfire : MonoBehaviour, IInteractable
 
     public virtual bool InteractCallback(Player inActivator)
     {
-        StartCoroutine(inActivator.cameraController.LerpFov(PlayerCamera.CampfireFov));
+        StartCoroutine(inActivator.CameraController.LerpFov(PlayerCamera.CampfireFov));
 
         inActivator.hpOnCamera.IncreaseCounter();
         dynamicTimeline.PlayAll();

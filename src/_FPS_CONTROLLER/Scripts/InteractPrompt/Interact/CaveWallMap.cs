@@ -59,7 +59,8 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 
     public void Awake() 
     { 
-        AllManager.instance.GetManager<MemoryGame>().QueueForLinkActivation(linkDataMap, TurnOffMaterialSheenAndLogic);
+        if (linkDataMap != null && linkDataMap.IsValid && linkDataMap.Value)
+            TurnOffMaterialSheenAndLogic();
     }
 
     public void OnDestroy()
@@ -79,9 +80,9 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 
     public void StopLoopingSound()
     {
-        if (_locationLoopSoundResult.IsPlaying)
+        if (_locationLoopSoundResult != null && _locationLoopSoundResult.IsPlaying)
         {
-            MasterAudio.StopSoundGroupOfTransform(gameObject.transform, locationLoopSound.SoundType);
+            MasterAudio.StopSoundGroupOfTransform(gameObject.transform, locationLoopSound.group.ToString());
         }
     }
     
@@ -89,9 +90,13 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 
 	public virtual bool InteractCallback(Player inActivator)
 	{ 
-		_locationLoopSoundResult = MasterAudio.PlaySound(locationLoopSound);
+		_locationLoopSoundResult = MasterAudio.PlaySound(locationLoopSound.group.ToString());
 
-        MasterAudio.PlaySound(locationRevealSound);
+        MasterAudio.PlaySound(locationRevealSound.group.ToString());
+
+        if (linkDataMap != null && linkDataMap.IsValid)
+            linkDataMap.Value = true;
+        TurnOffMaterialSheenAndLogic();
 
         inActivator.hpOnCamera.IncreaseCounter();
 

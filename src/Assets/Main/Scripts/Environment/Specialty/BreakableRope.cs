@@ -8,7 +8,8 @@ public class BreakableRope : MonoBehaviour
 
     public void BreakRope()
     {
-        MAH.PlaySfx(snapSound);
+        if (snapSound != null && snapSound.playSound)
+            DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(snapSound.group.ToString(), transform);
         Destroy(body);
         Destroy(ropeSwingAnim);
     }

@@ -18,10 +18,10 @@ namespace NodeCanvas.Tasks.Actions
 
         public override void OnExecute()
         {
-            if (pullSwitch.value.power == true)
+            if (pullSwitch.value.Power > 0f)
                 pullSwitch.value.PlayResetSwitch(resetPowerSoundGroup);
             else
-                pullSwitch.value.ResetSwitch();
+                pullSwitch.value.ResetPower();
             EndAction();
         }
     }

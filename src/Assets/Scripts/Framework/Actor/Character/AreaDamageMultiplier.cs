@@ -1,4 +1,3 @@
-using TalneRex.Narrative;
 using UnityEngine;
 
 public partial class Character
@@ -27,5 +26,26 @@ public partial class Character
         public Quaternion startLocalRot;
         [HideInInspector]
         public Transform startParent;
+
+        // The multiplier for this hit; a hit below the threshold breaks the part off first.
+        public float Apply(float inAmount)
+        {
+            if (dmgThreshold >= 0f || brokeDamageThreshold)
+                return damageMultiplier;
+            if (inAmount > dmgThreshold)
+                return beforeBreakDamageMultiplier;
+            brokeDamageThreshold = true;
+            if (breakRb != null)
+            {
+                startParent = breakRb.transform.parent;
+                startLocalPos = breakRb.transform.localPosition;
+                startLocalRot = breakRb.transform.localRotation;
+                breakRb.transform.SetParent(null, true);
+                breakRb.isKinematic = false;
+                breakRb.AddRelativeForce(localForceOnBreak, ForceMode.Impulse);
+                breakRb.AddRelativeTorque(localTorqueOnBreak, ForceMode.Impulse);
+            }
+            return damageMultiplier;
+        }
     }
 }

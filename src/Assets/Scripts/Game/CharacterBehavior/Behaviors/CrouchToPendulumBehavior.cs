@@ -70,7 +70,7 @@ public class CrouchToPendulumBehavior : FSMBehavior
         var rightHandInvertRatio = 1f - Mathf.Pow(Mathf.InverseLerp(0.7f, 0f, _rightHandCurve.animCurveCollect.tagValue), 3);
         var transformRatio = Mathf.InverseLerp(1f, 0f, _transformCurve.animCurveCollect.tagValue);
 
-        var normalized = animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 1f;
+        var normalized = _player.m_animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 1f;
 
         if (normalized && _leftHandCurve.animCurveCollect.tagValue >= 0.99f) leftHandInvertRatio = 1f;
         if (normalized && _rightHandCurve.animCurveCollect.tagValue >= 0.99f) rightHandInvertRatio = 1f;

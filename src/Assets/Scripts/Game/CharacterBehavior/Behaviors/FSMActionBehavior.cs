@@ -8,6 +8,6 @@ public class FSMActionBehavior : FSMBehavior
     
     public override void FSMStyleEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        action.SetOverrdie(true);
+        _character.CurrentAction = action;
     }
 }

@@ -43,8 +43,8 @@ public class FallBehavior : FSMBehavior
 		base.Init(inCharacter);
 		m_player = (Player)inCharacter;
 
-		animator.SetFloat(animParameterFallTurn.hash, animParameterFallTurn.defaultValue);
-		animator.SetFloat(animParameterFallMomentum.hash, animParameterFallMomentum.defaultValue);
+		animator.SetFloat(animParameterFallTurn.Hash, animParameterFallTurn.defaultValue);
+		animator.SetFloat(animParameterFallMomentum.Hash, animParameterFallMomentum.defaultValue);
 	}
 
 	public override void FSMStyleEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
@@ -70,7 +70,7 @@ public class FallBehavior : FSMBehavior
 		}
 		else
 		{
-			var targetRotation = m_player.cameraController.GetYRotation();
+			var targetRotation = m_player.CameraController.GetYRotation();
 			m_player.TurnToFaceTarget(targetRotation, true);
 		}
 
@@ -89,11 +89,11 @@ public class FallBehavior : FSMBehavior
 	{
 		// Get the turning angle to add to fall
 		var projectVelocityOnRightVector = Vector3.Dot(m_player.movementHandler.velocity, m_player.characterCoreTransformDetail.right);
-		animator.SetFloat(animParameterFallTurn.hash, projectVelocityOnRightVector * 0.2f);
+		animator.SetFloat(animParameterFallTurn.Hash, projectVelocityOnRightVector * 0.2f);
 
 		// A moment of momentum based on whether the player has there foot pushed down on the ground.
 		if (m_player.IsCritical() == false || MISSION_STATE.GetState("Skydive") == MISSION_STATE_TYPE.ACTIVE)
-			animator.SetFloat(animParameterFallMomentum.hash, m_player.isGrounded ? 15f : 0f);
+			animator.SetFloat(animParameterFallMomentum.Hash, m_player.isGrounded ? 15f : 0f);
 		else
 		{
 			float targetMomentumValue = 0f;
@@ -106,9 +106,9 @@ public class FallBehavior : FSMBehavior
 				default: targetMomentumValue = 0f; break;
 			}
 
-			float currValue = animator.GetFloat(animParameterFallMomentum.hash);
+			float currValue = animator.GetFloat(animParameterFallMomentum.Hash);
 			currValue = MathUtilities.AsymptoticAverage(currValue, targetMomentumValue, 0.5f);
-			animator.SetFloat(animParameterFallMomentum.hash, currValue);
+			animator.SetFloat(animParameterFallMomentum.Hash, currValue);
 		}
 
 		if (stateInfo.normalizedTime < 1)
@@ -116,14 +116,14 @@ public class FallBehavior : FSMBehavior
 			_jumpFallTime += Time.deltaTime / totalJumpFallTime;
 			_jumpFallTime = Mathf.Min(1, _jumpFallTime);
 		}
-		animator.SetFloat(animParameterJumpFallTime.hash, _jumpFallTime);
+		animator.SetFloat(animParameterJumpFallTime.Hash, _jumpFallTime);
 
 		// Calculate how far deep we are in the fall state
 		float tryClimbThreshold = fallStartTurnTime / fallTimeInSecond;
 		float fallNormalizedTime = stateInfo.normalizedTime - tryClimbThreshold; // Get the time in the state not including the no control time. Used for brackets in the tryclimb condition
 		if (fallNormalizedTime > 0)
 		{
-			_targetAxisY = Mathf.Lerp(_targetAxisY, m_player.GetInputAxis().y, 0.9f);
+			_targetAxisY = Mathf.Lerp(_targetAxisY, m_player.InputAxis.y, 0.9f);
 
 			m_player.TrySetMaxFallTimeForSound(fallTimeForScream);
 
@@ -213,7 +213,7 @@ public class FallBehavior : FSMBehavior
 					{
 						m_player.AddMasterAudioSoundToPlayQueue(fallStartSound);
 					}
-					var playerTargetRotation = m_player.cameraController.GetYRotation();
+					var playerTargetRotation = m_player.CameraController.GetYRotation();
 					m_player.SetInputAxisStickRunning();
 					m_player.TurnToFaceTarget(playerTargetRotation, true);
 				}

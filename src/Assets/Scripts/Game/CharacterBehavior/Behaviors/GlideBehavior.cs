@@ -186,8 +186,8 @@ public class GlideBehavior : FSMBehavior
             if (m_player.failSafeTime <= 0f)
             {
                 // Add Wind affect
-                float dot = Vector3.Dot(m_player.movementHandler.velocity.normalized, m_player.characterCoreTransform.forward);
-                m_player.movementHandler.velocity += m_player.characterCoreTransform.forward * dot *
+                float dot = Vector3.Dot(m_player.movementHandler.velocity.normalized, m_player.characterCore.forward);
+                m_player.movementHandler.velocity += m_player.characterCore.forward * dot *
                     MathUtils.Clamp(_weatherManager.currentForceApplied * m_player.movementHandler.velocity.magnitude, windSettings.z, windSettings.w) * Time.deltaTime;
 
                 // Increase rate of fall when not moving forward.

@@ -64,7 +64,7 @@ public class HopOverBehavior : FSMBehavior
 
         _player.colliderExpanded.SetSlopeLimit(90f, 5);
 
-        var terrainAngleY = Vector3.Angle(_player.colliderExpanded.NormalOnGround(), _player.characterCoreTransform.up);
+        var terrainAngleY = Vector3.Angle(_player.colliderExpanded.NormalOnGround(), _player.characterCore.up);
 
         //we don't need to wall slide when falling from short walls, only allow this functionality
         //if the angle is greater than the slope of the normal standing surface

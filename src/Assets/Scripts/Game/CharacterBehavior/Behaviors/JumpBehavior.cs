@@ -63,7 +63,7 @@ public class JumpBehavior : FSMBehavior
         var terrainType = _player.characterCore != null ? GameLayers.GetTerrainType(_player.characterCore.position) : TerrainRendering.TerrainType.Default;
         var jumpVel = terrainType == TerrainRendering.TerrainType.Water ? waterJumpHeightVelocity : jumpHeightVelocity;
         
-		_player.targetVelocity = _player.characterCoreTransform.forward * _player.jumpStraightForwardMagnitude * jumpDistanceScale;
+		_player.targetVelocity = _player.characterCore.forward * _player.jumpStraightForwardMagnitude * jumpDistanceScale;
 
         if (_player.targetVelocity.sqrMagnitude > 1f)
         {
@@ -127,7 +127,7 @@ public class JumpBehavior : FSMBehavior
             PlayJumpSound();
         }
 
-        _player.targetVelocity = _player.characterCoreTransform.forward * _player.jumpStraightForwardMagnitude * jumpDistanceScale;
+        _player.targetVelocity = _player.characterCore.forward * _player.jumpStraightForwardMagnitude * jumpDistanceScale;
 
         if (_player.targetVelocity.sqrMagnitude > 1f)
         {

@@ -58,6 +58,9 @@ public class Exhaustion : MonoBehaviour
     public float _exhaustionDull;
     public float _exhaustionResist;
 
+    [Tooltip("Hunger rate the player's active skill adds")]
+    public float activeSkillHunger;
+
     public PoolNames.MasterAudioGroupNames yawnSounds;
 
     [Tooltip("Debug Exhaustion slider for testing post effects")]
@@ -541,6 +544,12 @@ public class Exhaustion : MonoBehaviour
     public void Start()
     {
         gameMixer = Globals.Instance.audioMixer;
+        _player = GetComponentInParent<Player>();
+        _playerData = _player.PlayerData;
+        _uiManager = UIManager.Instance;
+        _weatherMgr = FindObjectOfType<WeatherManager>();
+        _cameraEffectsMgr = FindObjectOfType<CameraEffectsManager>();
+        _effectQueue = new List<ExEffects>();
         Init();
 
         onHeartBeat += OnHeartBeat;
@@ -694,19 +703,19 @@ public class Exhaustion : MonoBehaviour
         HeartBeat();
         UpdateExhaustionEffects();
 
-        if (lastHunger != _playerData.profile.hunger.current)
+        if (lastHunger != Mathf.RoundToInt(CurrentHunger) && _uiManager != null)
         {
             _uiManager
-                .UpdateHungerAudioReverb(_playerData.profile.hunger.current);
+                .UpdateHungerAudioReverb(Mathf.RoundToInt(CurrentHunger));
 
-            lastHunger = _playerData.profile.hunger.value;
+            lastHunger = Mathf.RoundToInt(CurrentHunger);
         }
 
-        if (lastExhaustion != _playerData.profile.exhaustion.current)
+        if (lastExhaustion != Mathf.RoundToInt(CurrentExhaustion) && _uiManager != null)
         {
-            _uiManager.UpdateExhaustionAudioReverb(_playerData.profile.exhaustion.current);
+            _uiManager.UpdateExhaustionAudioReverb(Mathf.RoundToInt(CurrentExhaustion));
 
-            lastExhaustion = _playerData.profile.exhaustion.value;
+            lastExhaustion = Mathf.RoundToInt(CurrentExhaustion);
         }
     }
 
@@ -722,7 +731,7 @@ public class Exhaustion : MonoBehaviour
         else
         {
             _player.stats.Cold += (coldIncreaseBySecond * Time.deltaTime
-                                  + _weatherMgr.CurrentWeatherIntensity
+                                  + _weatherMgr.WeatherIntensity
                                   * coldWeatherAdd
                                   * Time.deltaTime) * ColdResist *
                 (UnityEngine.Random.Range(coldLoseHealthMultiplier,
@@ -732,7 +741,7 @@ public class Exhaustion : MonoBehaviour
 
         _player.stats.Hunger = _player.stats.Hunger +
             (hungerIncreaseBySecond * Time.deltaTime) * (HungerResist +
-                _playerData.profile.activeSkillHunger) *
+                activeSkillHunger) *
             (hungerMultiplier +
                 Mathf.Lerp(0, 1,
                     (CurrentExhaustion + UnityEngine.Random.Range(-10f, 10f)) * 0.01f));
@@ -788,8 +797,41 @@ public class Exhaustion : MonoBehaviour
     {
     }
 
+    // Effort raises exhaustion (OnStaminaChange); at rest, once the recover delay has passed, it falls at the recover rate.
+    // Past the high threshold the exhaustion effects play every exEffectsPlayTime seconds.
     public void UpdateExhaustionEffects()
     {
+        if (_increaseOverTime)
+        {
+            CurrentExhaustion += exIncreaseBySecond * Time.deltaTime;
+            _currentExhaustionRecoverDelay = exhaustionRecoverDelay;
+        }
+        else if (_currentExhaustionRecoverDelay > 0f)
+        {
+            _currentExhaustionRecoverDelay -= Time.deltaTime;
+        }
+        else if (CurrentExhaustion > 0f)
+        {
+            CurrentExhaustion -= exhaustionRecoverRateCurve.Evaluate(CurrentExhaustion * 0.01f) * Time.deltaTime;
+        }
+
+        if (CurrentExhaustion >= highExThreshold && CurrentExhaustion > 0f)
+        {
+            if (!_effectQueue.Contains(ExEffects.Exhaustion))
+                _effectQueue.Add(ExEffects.Exhaustion);
+
+            _exEffectsTimer += Time.deltaTime;
+            if (_exEffectsTimer >= exEffectsPlayTime.Evaluate(CurrentExhaustion * 0.01f))
+            {
+                _exEffectsTimer = 0f;
+                PlayExhaustion();
+            }
+        }
+        else
+        {
+            _effectQueue.Remove(ExEffects.Exhaustion);
+            _exEffectsTimer = 0f;
+        }
     }
 
     public void ToggleSteamBreathParticle(bool inToggle)
@@ -896,23 +938,74 @@ public class Exhaustion : MonoBehaviour
 
     public void PlayExhaustion()
     {
+        MasterAudio.PlaySound3DAtTransform(yawnSounds.ToString(), transform);
+
+        if (steamBreath != null)
+            PlayFullSizeSteamBreathParticle();
     }
 
+    // An injured or poisoned player coughs, the more often the lower the health.
     public void UpdateCoughingSoundAndAnim()
     {
+        if (poisonTimer > 0f)
+        {
+            poisonTimer -= Time.deltaTime;
+            _poisonCoughTimer += Time.deltaTime;
+            if (_poisonCoughTimer >= poisonCoughTime)
+            {
+                _poisonCoughTimer = 0f;
+                PlayCough();
+            }
+        }
+
+        if (!_player.state.injured)
+        {
+            _coughTimer = 0f;
+            return;
+        }
+
+        _coughTimer += Time.deltaTime;
+        if (_coughTimer >= injuredCoughTime.Evaluate(_player.hpRatio))
+        {
+            _coughTimer = 0f;
+            PlayCough();
+        }
     }
 
     public void PlayCough()
     {
+        MasterAudio.PlaySound3DAtTransform(injuredCough.ToString(), transform, injuredCoughVolume.Evaluate(_player.hpRatio));
     }
 
+    // The breath heard follows the player's state, louder the less stamina is left.
     public void UpdateBreathingVolumeAndPitch()
     {
+        newVolume = heavyBreathingVolume.Evaluate(1f - _player.stats.current.stamina.percent);
+
+        if (playSoundGroupContinuous == null)
+            return;
+
+        PoolNames.MasterAudioSound breath = _player.IsCritical() ? lowHealthBreath
+            : CurrentExhaustion >= highExThreshold ? exhaustedBreath
+            : _player.stats.current.stamina.percent < 1f ? sprintBreath
+            : idleBreath;
+
+        if (breath != null)
+            playSoundGroupContinuous.ChangeSoundGroup(breath.group.ToString());
+        playSoundGroupContinuous.ChangeVolume(newVolume);
     }
 
+    // Stamina spent tires the player and makes them hungry; exhaustion only recovers a while after the last effort.
     public void OnStaminaChange(float inMaxStamina, float inCombinedMaxStamina, float inPrevious,
         float inCurrent)
     {
+        float used = inPrevious - inCurrent;
+        if (used <= 0f)
+            return;
+
+        CurrentExhaustion += used * exIncreaseByStamina * exhaustionMultiplier;
+        CurrentHunger += used * hungerIncreaseByStamina;
+        _currentExhaustionRecoverDelay = exhaustionRecoverDelay;
     }
 
     public void ChangeLowHealthSnapshot(LowHealthSnapshot inLowHealthSnapshot,

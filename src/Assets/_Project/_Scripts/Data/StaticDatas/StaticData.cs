@@ -1,9 +1,10 @@
 using TalneRex.Manager;
 using System.Runtime.CompilerServices;
+using UnityEngine;
 
 namespace TalneRex.Data
 {
-    public abstract class StaticData
+    public abstract class StaticData : ScriptableObject
     {
         public delegate bool AppendLoadStaticData();
 
@@ -11,5 +12,10 @@ namespace TalneRex.Data
 
         public bool _initialized;
         public bool Initialized { [MethodImpl(MethodImplOptions.NoInlining)] get => _initialized; }
+
+        public void AssetRequest(LoadRequest inRequest)
+        {
+            AddressableCache.Instance.LoadAsset<JSONStaticDataRecords>(inRequest.path, inRequest.Complete);
+        }
     }
 }

@@ -19,7 +19,7 @@ public class WeatherObject : MonoBehaviour
     {
         if (_weatherManager == null)
         {
-            _weatherManager = WeatherManager.Instance;
+            _weatherManager = WeatherManager.Inst;
         }
     }
 
@@ -30,12 +30,12 @@ public class WeatherObject : MonoBehaviour
     {
         if (_weatherManager == null)
         {
-            _weatherManager = WeatherManager.Instance;
+            _weatherManager = WeatherManager.Inst;
         }
 
         if (registerWeatherBasedSound && weatherBasedSound != null)
         {
-            _weatherManager.AddWeatherBasedSound(weatherBasedSound);
+            _weatherManager.RegisterWeatherBasedSound(weatherBasedSound);
         }
 
         if (registerCloth && cloth != null)
@@ -45,7 +45,7 @@ public class WeatherObject : MonoBehaviour
 
         if (registerDynamicBone && dynamicBoneWindObject != null)
         {
-            _weatherManager.RegisterDynamicBone(dynamicBoneWindObject);
+            _weatherManager.RegisterDynamicBoneWindObject(dynamicBoneWindObject);
         }
 
         if (registerAnimatorWindObject && animatorWindObject != null)
@@ -59,22 +59,22 @@ public class WeatherObject : MonoBehaviour
     {
         if (registerWeatherBasedSound && weatherBasedSound != null)
         {
-            WeatherManager.Instance.RemoveWeatherBasedSound(weatherBasedSound);
+            WeatherManager.Inst.UnregisterWeatherBasedSound(weatherBasedSound);
         }
 
         if (registerCloth && cloth != null)
         {
-            WeatherManager.Instance.DestroyedCloth(cloth);
+            WeatherManager.Inst.UnregisterCloth(cloth);
         }
 
         if (registerDynamicBone && dynamicBoneWindObject != null)
         {
-            WeatherManager.Instance.DestroyedDynamicBone(dynamicBoneWindObject);
+            WeatherManager.Inst.UnregisterDynamicBoneWindObject(dynamicBoneWindObject);
         }
 
         if (registerAnimatorWindObject && animatorWindObject != null)
         {
-            WeatherManager.Instance.DestroyedAnimatorWindObject(animatorWindObject);
+            WeatherManager.Inst.UnregisterAnimatorWindObject(animatorWindObject);
         }
     }
 }

@@ -40,15 +40,15 @@ public class ModifyWeaponMassBehavior : BaseBehavior
     {
         if(_mwpash != null)
         {
-            _previousMass = _mwpash.weaponMass;
+            _previousMass = _mwpash.mass;
 
             if (weaponMassBelowOneMultiply && massWhileInState < 1)
             {
-                _mwpash.weaponMass *= massWhileInState;
+                _mwpash.mass *= massWhileInState;
             }
             else
             {
-                _mwpash.weaponMass = massWhileInState;
+                _mwpash.mass = massWhileInState;
             }
         }
     }
@@ -58,7 +58,7 @@ public class ModifyWeaponMassBehavior : BaseBehavior
     {
         if(_mwpash != null)
         {
-            _mwpash.weaponMass = _previousMass;
+            _mwpash.mass = _previousMass;
         }
     }
 }

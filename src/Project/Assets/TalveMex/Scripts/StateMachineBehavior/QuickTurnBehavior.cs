@@ -19,6 +19,6 @@ public class QuickTurnBehavior : FSMBehavior
 
     public override void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        _player.RootTurnTowards(_player.realAnimator.deltaRotation);
+        _player.RootTurnTowards(_player.Animator.deltaRotation);
     }
 }

@@ -23,11 +23,11 @@ public class RandomSpeedModifierBehavior : BaseBehavior
             _originalModifier = animator.GetFloat(BaseTransistion.keySpeedMultiplier);
         }
 
-        animator.SetFloat(animParameterSpeedModifier.animKeyName, _originalModifier * speedRandomRange.RandomInRange);
+        animator.SetFloat(animParameterSpeedModifier.Hash, _originalModifier * speedRandomRange.RandomInRange);
     }
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        animator.SetFloat(animParameterSpeedModifier.animKeyName, _originalModifier);
+        animator.SetFloat(animParameterSpeedModifier.Hash, _originalModifier);
     }
 }

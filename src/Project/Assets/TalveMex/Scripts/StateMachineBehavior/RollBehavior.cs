@@ -39,7 +39,7 @@ public class RollBehavior : FSMBehavior
         m_player.SetAnimatorInfo(Player.AnimatorInfo.Action);
         m_player.SetRootMotionTurn(true, -1f);
 
-        var normalizedTime = (stateInfo.normalizedTime - stateInfo.normalizedTime.Floor());
+        var normalizedTime = (stateInfo.normalizedTime - Mathf.Floor(stateInfo.normalizedTime));
 
         _capsuleCenter = new Vector3(m_player.capsuleCenter.x, m_player.capsuleCenter.y, m_player.capsuleCenter.z);
         _capsuleHeight = m_player.capsuleHeight;

@@ -14,17 +14,17 @@ public class RootMotionBehavior : BaseBehavior
     public override void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         // if destination locked, follow root motion through the locked destination
-        if (Player.localAgent.locomotion.ignoreRootMotionDestinationLocked)
+        if (Player.Instance.locomotion.ignoreRootMotionDestinationLocked)
         {
-            Player.localAgent.locomotion.ApplyDestinationLockedRootMotion(animator.deltaPosition);
+            Player.Instance.locomotion.ApplyDestinationLockedRootMotion(animator.deltaPosition);
         }
         else if (stateInfo.normalizedTime < 1)
         {
-            Player.localAgent.locomotion.MoveWithRootMotion(animator.deltaPosition);
+            Player.Instance.locomotion.MoveWithRootMotion(animator.deltaPosition);
         }
         else if (rootMotionTransistioningOut)
         {
-            Player.localAgent.locomotion.MoveWithRootMotion(animator.deltaPosition);
+            Player.Instance.locomotion.MoveWithRootMotion(animator.deltaPosition);
         }
     }
 

@@ -26,7 +26,7 @@ public class ToggleWindArmBehavior : BaseBehavior
         if (_player.actionType == (int)(Player.ActionMapType.WindDash))
         {
             _player.actionType = 0;
-            _player.actionIndex = GetDesireActionIndex();
+            _player.actionIndex = _player.GetDesireActionIndex();
         }
     }
 }

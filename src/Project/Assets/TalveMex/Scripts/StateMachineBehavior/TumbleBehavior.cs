@@ -29,7 +29,7 @@ public class TumbleBehavior : FSMBehavior
     {
         if (ableGrabRange.Contains(stateInfo.normalizedTime))
         {
-            Player.ledgeHangBehavior.AbleToGrabLedge();
+            _player.ledgeHangBehavior.AbleToGrabLedge();
         }
     }
 

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using Input = TalneRex.Input;
 using UIEvent = UnityEngine.EventSystems.BaseEventData;
 
-public class UIManager : AbstractGameManager
+public partial class UIManager : AbstractGameManager
 {
 	public static UIManager inst;
 
@@ -58,6 +58,17 @@ public class UIManager : AbstractGameManager
 	public float saveGameTextFadeTime;
 	public Tweener _saveGameTweener;
 	public Image spinner;
+	public GameObject loadingCanvas;
+	public bool _inMainMenu;
+	public bool _locked;
+	public UI.RepaintHandler _uiRepaintHandlerMenu = new UI.RepaintHandler();
+
+	public bool Locked { get { return this._locked; } }
+
+	public void SetRepaintQueue(params UI.RepaintHandler.Unit.UIType[] inTypes)
+	{
+		this._uiRepaintHandlerMenu.SetRepaintQueue(inTypes);
+	}
 
 	[Header("Generic Colors")]
 	public Color genericNormalColor;
@@ -317,6 +328,8 @@ public class UIManager : AbstractGameManager
 
 	public void Update()
 	{
+		if (ProcessWindowInput())
+			return;
 		if (Input.Pause.Pressed)
 			GameManager.Inst.TogglePause();
 	}

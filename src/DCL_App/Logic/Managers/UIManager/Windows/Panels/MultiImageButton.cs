@@ -37,6 +37,8 @@ namespace TalneRex.UI
             if (!gameObject.activeInHierarchy)
                 return;
 
+            SetHighlighted(state == SelectionState.Highlighted || state == SelectionState.Selected);
+
             if (applyColorToChildren)
             {
                 Color _color = Color.white;
@@ -136,5 +138,27 @@ namespace TalneRex.UI
                 _graphic.CrossFadeColor(targetColor, instant ? 0f : colors.fadeDuration, true, true);
             }
         }
+
+        public void OnHighlight(UnityEngine.Events.UnityAction<bool> inCallback)
+        {
+            (onHighlighted ??= new UnityEventOnHighlighted()).AddListener(inCallback);
+        }
+
+        public void RemoveOnHighlight(UnityEngine.Events.UnityAction<bool> inCallback)
+        {
+            onHighlighted?.RemoveListener(inCallback);
+        }
+
+        // Tells the listeners when the button gets or loses the highlight.
+        public void SetHighlighted(bool inHighlighted)
+        {
+            if (_highlighted == inHighlighted)
+                return;
+            _highlighted = inHighlighted;
+            onHighlighted?.Invoke(inHighlighted);
+        }
     }
+
+    [System.Serializable]
+    public class UnityEventOnHighlighted : UnityEngine.Events.UnityEvent<bool> { }
 }

@@ -39,6 +39,8 @@ namespace TalneRex.UI
             if (!gameObject.activeInHierarchy)
                 return;
 
+            SetHighlighted(state == SelectionState.Highlighted || state == SelectionState.Selected);
+
             var _color = Color.white;
             string _trigger = string.Empty;
 
@@ -135,5 +137,20 @@ namespace TalneRex.UI
                 _graphic.CrossFadeColor(targetColor, instant ? 0f : colors.fadeDuration, true, true);
             }
         }
+
+        public UnityEventMultiImageToggle OnHighlighted => onHighlighted ?? (onHighlighted = new UnityEventMultiImageToggle());
+
+        // Tells the listeners when the toggle gets the highlight.
+        public void SetHighlighted(bool inHighlighted)
+        {
+            if (_highlighted == inHighlighted)
+                return;
+            _highlighted = inHighlighted;
+            if (inHighlighted)
+                OnHighlighted.Invoke(this);
+        }
     }
+
+    [System.Serializable]
+    public class UnityEventMultiImageToggle : UnityEngine.Events.UnityEvent<MultiImageToggle> { }
 }

@@ -101,7 +101,7 @@ namespace TalneRex.UI
 
                 for (int _i = 0; _i < id.Length; _i++)
                 {
-                    _dropdown.options[_i].text = LocalizationManager.Instance.Text(id[_i]);
+                    _dropdown.options[_i].text = Localization.Get(id[_i]);
                 }
 
                 _language = GameSettings.Instance.Language;
@@ -154,12 +154,12 @@ namespace TalneRex.UI
         {
             if (_meshText != null)
             {
-                _meshText.text = LocalizationManager.Instance.Text(id) ;
+                _meshText.text = Localization.Get(id) ;
                 _language = GameSettings.Instance.Language;
             }
             if (_uiText != null)
             {
-                _uiText.text = (dynamic&&Application.isPlaying )? TutorialDynamicText.Replace(LocalizationManager.Instance.Text(id)) : LocalizationManager.Instance.Text(id);
+                _uiText.text = (dynamic&&Application.isPlaying )? TutorialDynamicText.Replace(Localization.Get(id)) : Localization.Get(id);
                 _language = GameSettings.Instance.Language;
             }
         }

@@ -83,8 +83,8 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 	}
 	public ActorData _data;
 	public ActorData Data { [MethodImpl(MethodImplOptions.NoInlining)] get { return _data; } }
-	public float MaxHealth { [MethodImpl(MethodImplOptions.NoInlining)] get { return Data.maxHealth; } }
-	public float Health { [MethodImpl(MethodImplOptions.NoInlining)] get { return Data.health; } }
+	public float MaxHealth { [MethodImpl(MethodImplOptions.NoInlining)] get { return Data.MaxHealth; } }
+	public float Health { [MethodImpl(MethodImplOptions.NoInlining)] get { return Data.Health; } }
 
 	public Transform _cacheForm = null;
 	public Transform CacheForm { [MethodImpl(MethodImplOptions.NoInlining)] get { return _cacheForm; } }
@@ -96,11 +96,41 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 
     /// <summary> Applies health change to the target. Positive values mean the target is healed while negative values mean that the target receives damage.</summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public virtual float AffectHealth(float inAmount, Vector3 inPosition, Vector3 inEulerAngle, Transform hit = null, OnHitType inHitType = OnHitType.Ignore, bool inTriggerOnHit = true, bool inDrown = false, bool inIgnoreKnockDown = false) { return 0f; }
+	public virtual float AffectHealth(float inAmount, Vector3 inPosition, Vector3 inEulerAngle, Transform hit = null, OnHitType inHitType = OnHitType.Ignore, bool inTriggerOnHit = true, bool inDrown = false, bool inIgnoreKnockDown = false)
+	{
+		if (Data == null || IsDead)
+			return 0f;
+		inAmount = ModifyAffectHealth(inAmount);
+		float before = Data.Health;
+		Data.Health = Mathf.Clamp(before + inAmount, 0f, Mathf.Max(MaxHealth, before));
+		if (inAmount < 0f && inTriggerOnHit)
+			SpawnHitEffect(inPosition, inEulerAngle, inHitType);
+		if (before > 0f && Data.Health <= 0f)
+			OnZeroHealth();
+		return Data.Health - before;
+	}
 
     /// <summary> Spawns effects by Actors. </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
-	public virtual GameObject SpawnHitEffect(Vector3 inPosition, Vector3 inEulerAngle, OnHitType inHitType) { return null; }
+	public virtual GameObject SpawnHitEffect(Vector3 inPosition, Vector3 inEulerAngle, OnHitType inHitType)
+	{
+		PoolNames.PoolManagerObj effect = PoolNames.PoolManagerObj.placeHolder;
+		PoolNames.MasterAudioSound sound = PoolNames.MasterAudioSound.placeHolder;
+		switch (inHitType)
+		{
+			case OnHitType.Stab: effect = onStabHitEffect; sound = onStabHitSound; break;
+			case OnHitType.Slash: effect = onSlashHitEffect; sound = onSlashHitSound; break;
+			case OnHitType.SlashDamaged: effect = onSlashDamagedHitEffect; sound = onSlashDamagedHitSound; break;
+			case OnHitType.Arrow: effect = onArrowHitEffect; sound = onArrowHitSound; break;
+			case OnHitType.Blunt: effect = onBluntHitEffect; sound = onBluntHitSound; break;
+			case OnHitType.BluntDamaged: effect = onBluntDamagedHitEffect; sound = onBluntDamagedHitSound; break;
+		}
+		if (hitEffectAttach != null)
+			inPosition = hitEffectAttach.position;
+		GameObject spawned = effect != null && effect != PoolNames.PoolManagerObj.placeHolder ? InitObj(effect, inPosition, inEulerAngle) : null;
+		EffectAndSound(PoolNames.PoolManagerObj.placeHolder, sound, inPosition, inEulerAngle);
+		return spawned;
+	}
 
     /// <summary> Triggers step sound effects by Actors. </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -125,17 +155,17 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 	public virtual void SetAggro(Vector3 inSource) { }
 
 	public virtual bool IsDead { [MethodImpl(MethodImplOptions.NoInlining)]
-	get { return true; } }
+	get { return Data == null || Data.Health <= 0f; } }
 
 	public string ResourcesPath { [MethodImpl(MethodImplOptions.NoInlining)]
-	get { return "Prefabs/Characters/Actor/" + ObjectData.ActorStaticDataText[(int)Data.staticDataID]; } }
+	get { return "Prefabs/Characters/Actor/" + staticDataID; } }
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public virtual void PreAwake()
 	{
 		//Keeping watch over empty Actors
 		if (GetComponent<Actor>().Data == null)
-			Logging.LogError("Playable:" + name + " has missing Data");
+			Debug.LogError("Playable:" + name + " has missing Data");
 
 		_cacheForm = transform;
 	}
@@ -148,19 +178,20 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 			staticDataID = name;
 
 			// Remove (Clone) string if it's part of the name.
-			if (staticDataID.Contains(UnknownName.Clone))
-				staticDataID = staticDataID.Replace(UnknownName.Clone, string.Empty);
+			if (staticDataID.Contains("(Clone)"))
+				staticDataID = staticDataID.Replace("(Clone)", string.Empty);
 		}
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public virtual void Awake()
 	{
+		PreAwake();
 		ProcessStaticID();
 
-		if (SDRecord == null)
+		if (SDRecord == null && StaticDataManager.Available && StaticDataManager.Instance.SDActor != null)
 		{
-			var inSourceRef = DataManager.Inst.GetDynamicActorSource(ObjectData.ActorStaticDataText[(int)Data.staticDataID]);
+			var inSourceRef = StaticDataManager.Instance.SDActor.GetRecord(staticDataID);
 		}
 	}
 
@@ -173,19 +204,19 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public virtual void Start()
 	{
-		if (Data != null && !Data.spawned && Data.dynamicDataID != DynamicDataID.PlayableActor)
+		if (Data != null && Data.CurrentLocation == ObjectData.Location.None && !(this is Player))
 		{
-			Logging.LogWarning("Actor: " + Data.spawnID + " is being spawned by an unknown manner");
+			Debug.LogWarning("Actor: " + staticDataID + " is being spawned by an unknown manner");
 			_despawnLocalPosition = _cacheForm.localPosition;
 			_despawnLocalRotation = _cacheForm.localRotation;
 			_despawnLocalScale = _cacheForm.localScale;
-			Data.spawned = true;
+			Data.CurrentLocation = ObjectData.Location.WorldInRange;
 		}
 
-		if(!IsDeSpawnable() && !(GetComponent<PlayableActor>() is PlayableActor))
-			onDeath = (inActor) => { if (inActor != null && !DataManager.Inst.GetActorTag(inActor.ToString().Split('(')[0], DynTag.permanentObj)) DataManager.Inst.RemoveActorStat("_alive", inActor.Data.spawnID); };
-		if (!GetComponent<PlayableActor>())
-			_inGameMode = InGameMode.Exploration;
+		if(!IsDeSpawnable() && !(GetComponent<Player>() is Player))
+			onDeath = (inActor) => { if (inActor != null && inActor.Data != null && DataManager.Instance != null && DataManager.Instance.WorldData != null) DataManager.Instance.WorldData.Remove(inActor.Data); };
+		if (!GetComponent<Player>())
+			_inGameMode = FindObjectOfType<InGameMode>();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -208,19 +239,18 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public virtual void Despawn()
 	{
-		if (!GameLogic.Inst.combat._killingActor && Data != null && Data.dynamicDataID != DynamicDataID.PlayableActor)
+		if (Data != null && !(this is Player))
 		{
-			var inStore = DataManager.Inst.GetActorSourceData(ObjectData.ActorStaticDataText[(int)Data.staticDataID]);
-			if (inStore != null && !inStore.permanent)
+			if (IsDeSpawnable())
 			{
-				Data.spawned = false;
+				Data.CurrentLocation = ObjectData.Location.None;
 				//POOLING OPTIMIZATION STEP//
 				var RootObj = _cacheForm.parent;
 				_cacheForm.parent = despawnRoot;
 				_cacheForm.localPosition = _despawnLocalPosition;
 				_cacheForm.localRotation = _despawnLocalRotation;
 				_cacheForm.localScale = _despawnLocalScale;
-				if (_inGameMode == InGameMode.Exploration)
+				if (_inGameMode != null)
 					RootObj.gameObject.SetActive(false);
 			}
 		}

@@ -590,7 +590,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
                         _vibrationManager.ChangeActiveVibration(_activeVibration);
 
                         // Play Sounds
-                        weatherSounds.ChangePlaylistWithCTClipClips(null);
+                        weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
                         break;
                     case 1:
                         // Control Vibration Manager
@@ -600,7 +600,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
                         // Play Sounds
                         MasterAudio.FadeSoundGroupToVolume("MicroSoundBank", 0.8f, 0.7f, () => {
-                            weatherSounds.ChangePlaylistWithCTClipClips(null);
+                            weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
                         });
                         break;
                     case 2:
@@ -610,7 +610,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
                         _vibrationManager.ChangeActiveVibration(_activeVibration);
                         // Play Sounds
                         MasterAudio.FadeSoundGroupToVolume("MicroSoundBank", 0.8f, 0.7f, () => {
-                            weatherSounds.ChangePlaylistWithCTClipClips(null);
+                            weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
                         });
                         break;
                     case 3:
@@ -621,7 +621,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
                         // Play Sounds
                         MasterAudio.FadeSoundGroupToVolume("MicroSoundBank", 0.8f, 0.7f, () => {
-                            weatherSounds.ChangePlaylistWithCTClipClips(null);
+                            weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
                         });
                         break;
                     default:

@@ -1,0 +1,4 @@
+// The HUD's round crosshair graphic.
+public class Circle : UnityEngine.UI.MaskableGraphic
+{
+}

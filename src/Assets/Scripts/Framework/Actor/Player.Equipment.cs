@@ -1,0 +1,245 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using TalneRex.Data;
+using UnityEngine;
+
+// What the player carries and holds: the inventory, the weapon in hand and the gear's models on the bones.
+public partial class Player
+{
+    [Serializable]
+    public class Pickable
+    {
+        public Transform placement;
+        [Tooltip("Resources path of the model of the item held")]
+        public string equipResource;
+    }
+
+    [Serializable]
+    public class EquippedGear
+    {
+        [Tooltip("The collision of the gear worn")]
+        public GameObject collide;
+    }
+
+    [Serializable]
+    public class PlayerInventory
+    {
+        public Player _owner;
+        public Pickable pickable = new Pickable();
+        public EquippedGear equipped = new EquippedGear();
+        public bool hasSailCloth;
+        public bool hasWhittledTool;
+        [Tooltip("The selected item of each inventory tab")]
+        public int[] activeItemList = new int[Enum.GetValues(typeof(InventoryTabType)).Length];
+
+        public List<InventorySlot> GetItemsInACategory(InventoryTabType inTab)
+        {
+            PlayerData data = _owner != null ? _owner.PlayerData : null;
+            if (data == null || data._inventory == null || (int)inTab < 0 || (int)inTab >= data._inventory.Length || data._inventory[(int)inTab] == null)
+                return new List<InventorySlot>();
+            return data._inventory[(int)inTab];
+        }
+    }
+
+    [Serializable]
+    public class QuestHandler
+    {
+        public List<SRQuest> quests = new List<SRQuest>();
+        public event Action<SRQuest, object> onQuestAdded;
+
+        public void AddQuest(SRQuest inQuest, object inSource)
+        {
+            if (inQuest == null || quests.Contains(inQuest))
+                return;
+            quests.Add(inQuest);
+            onQuestAdded?.Invoke(inQuest, inSource);
+        }
+    }
+
+    [Serializable]
+    public class CharacterEquipmentModel
+    {
+        public Item[] itemsEquipped = new Item[8];
+    }
+
+    [Serializable]
+    public class OutfitPath
+    {
+        public string path;
+    }
+
+    [Serializable]
+    public class SkinResources
+    {
+        public OutfitPath naked = new OutfitPath();
+    }
+
+    [Serializable]
+    public class RagdollCamera
+    {
+        public bool deathRagdollMode;
+    }
+
+    [Serializable]
+    public class FireConfig
+    {
+        public float firingTimer;
+    }
+
+    [Serializable]
+    public class AttackState
+    {
+        public FireConfig fireConfig = new FireConfig();
+        public int _currentlyEquipedWeapon = -1;
+    }
+
+    [Serializable]
+    public class SwitchPoint
+    {
+        public PullSwitch currPlayerPullSwitch;
+    }
+
+    [Header("Equipment")]
+    public PlayerInventory inventory = new PlayerInventory();
+    public QuestHandler questHandler = new QuestHandler();
+    public CharacterEquipmentModel CharacterEquipment = new CharacterEquipmentModel();
+    public SkinResources resources = new SkinResources();
+    public RagdollCamera camera = new RagdollCamera();
+    public AttackState playerAttackV2 = new AttackState();
+    public SwitchPoint grabSwitchPoint = new SwitchPoint();
+    public ItemData hasWeapon;
+    public Item currentWeaponItem;
+    public GameObject itemModel;
+    public Transform carryBone;
+    public Transform weaponBone;
+    public EffectorAction transformAction;
+    public EffectorAction defaultTransformAction;
+    public PlayerAttackEquipment currentAttackEquipment;
+    [Tooltip("Seconds the weapon switch takes")]
+    public float weaponSwitchTime = 0.25f;
+    public bool ragdoll;
+    public bool _twoHanded;
+    public Queue<ItemData> _pickupQueue = new Queue<ItemData>();
+
+    public Vector3 currentVelocity
+    {
+        get
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            return body != null ? body.velocity : velocity;
+        }
+    }
+
+    public Vector3 currentAngularVelocity
+    {
+        get
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            return body != null ? body.angularVelocity : Vector3.zero;
+        }
+    }
+
+    public bool isDodging { get { return state.current == PlayerStateType.Dash; } }
+
+    public PlayerData CurrentActorData { get { return PlayerData; } }
+
+    partial void AwakeEquipment()
+    {
+        inventory._owner = this;
+        if (transformAction == null)
+            transformAction = defaultTransformAction;
+    }
+
+    // Queues the item for the pickup animation.
+    public void PushPickupItem(ItemData inItem)
+    {
+        if (inItem != null)
+            _pickupQueue.Enqueue(inItem);
+    }
+
+    // Loads the weapon model and puts it in the hand after the delay; it despawns after the despawn time when above 0.
+    public IEnumerator EquipWeapon(string inResource, float inDelay, float inDespawnSeconds, bool inPlayAnimation)
+    {
+        if (inDelay > 0f)
+            yield return new WaitForSeconds(inDelay);
+        _twoHanded = false;
+        AttachItemModel(inResource, weaponBone != null ? weaponBone : carryBone);
+        if (inPlayAnimation && m_animator != null)
+            m_animator.SetTrigger("EquipWeapon");
+        if (inDespawnSeconds > 0f && itemModel != null)
+            Destroy(itemModel, inDespawnSeconds);
+    }
+
+    public IEnumerator EquipTwohandedWeapon(string inResource, bool inPlayAnimation)
+    {
+        yield return null;
+        _twoHanded = true;
+        AttachItemModel(inResource, weaponBone != null ? weaponBone : carryBone);
+        if (inPlayAnimation && m_animator != null)
+            m_animator.SetTrigger("EquipTwohandedWeapon");
+    }
+
+    void AttachItemModel(string inResource, Transform inBone)
+    {
+        if (itemModel != null)
+            Destroy(itemModel);
+        itemModel = null;
+        if (string.IsNullOrEmpty(inResource))
+            return;
+        GameObject prefab = Resources.Load<GameObject>(inResource);
+        if (prefab == null)
+            return;
+        itemModel = Instantiate(prefab, inBone != null ? inBone : transform);
+        itemModel.transform.localPosition = Vector3.zero;
+        itemModel.transform.localRotation = Quaternion.identity;
+    }
+
+    // Switches the held weapon and gives the attack a short delay before it may fire.
+    public void TweenWeaponSwitch(PlayerAttackEquipment inEquipment)
+    {
+        currentAttackEquipment = inEquipment;
+        playerAttackV2.fireConfig.firingTimer = Mathf.Max(playerAttackV2.fireConfig.firingTimer, weaponSwitchTime);
+        if (m_animator != null)
+            m_animator.SetInteger("AttackEquipment", (int)inEquipment);
+    }
+
+    // Makes this the player the game runs with.
+    public bool Load()
+    {
+        _instance = this;
+        inventory._owner = this;
+        return true;
+    }
+
+    public void Unload(bool inSave, bool inDestroy)
+    {
+        if (inDestroy && gameObject != null)
+            Destroy(gameObject);
+    }
+
+    public void LoadObject(OutfitData inOutfit, EquipLocationType inLocation, bool inPlayAnimation)
+    {
+        if (inPlayAnimation && m_animator != null)
+            m_animator.SetTrigger("Equip" + inLocation);
+    }
+
+    public void UnloadObject(EquipLocationType inLocation, bool inPlayAnimation)
+    {
+        if (inLocation == EquipLocationType.Melee || inLocation == EquipLocationType.Range)
+        {
+            if (itemModel != null)
+                Destroy(itemModel);
+            itemModel = null;
+        }
+        if (inPlayAnimation && m_animator != null)
+            m_animator.SetTrigger("Unequip" + inLocation);
+    }
+}
+
+public enum PlayerAttackEquipment
+{
+    MELEE,
+    BOW,
+    THROWING_WEAPON
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class GroundSurfaceInfo
+{
+    public GroundSurfaceType surfaceType;
+    public bool isWater;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks a graphic that pulses its colour while a binding waits for input.
+public class ColorPulseUI : MonoBehaviour
+{
+}

@@ -1,0 +1,10 @@
+namespace TalneRex.Streaming
+{
+    public enum ResourceStatus
+    {
+        Init,
+        UnLoaded,
+        Loading,
+        Loaded
+    }
+}

@@ -1,0 +1,4 @@
+// Something the world spawns and despawns (actors, items).
+public interface ISpawnable
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// The graphics settings menu.
+public class GraphicsLogic : TalneRex.UI.UIWindow
+{
+}

@@ -1,0 +1,4 @@
+// The help screen.
+public class HelpMenu : TalneRex.UI.UIWindow
+{
+}

@@ -1,0 +1,4 @@
+// The inventory screen.
+public class InventoryMenu : TalneRex.UI.UIWindow
+{
+}

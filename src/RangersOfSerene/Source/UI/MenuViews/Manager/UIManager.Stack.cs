@@ -1,0 +1,145 @@
+using TalneRex.UI;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The window stack: windows open on top of it, the top open interactable window takes the input, closing one focuses the next.
+public partial class UIManager
+{
+	public static UIManager Instance { get { return UIManager.inst != null ? UIManager.inst : (UIManager.inst = FindObjectOfType<UIManager>()); } }
+	public static UIManager instance { get { return UIManager.Instance; } }
+
+	public UIWindow taxmanGameplayWindow;
+	public float _fadeTimingSpeedUp = 1f;
+	public float _minimumTimeUnscaled;
+	public bool _checkControllerType;
+	public bool holdForText;
+	public int _holdFocusFrame = -1;
+	public GameObject _mouseObject;
+	public bool _devFeatures;
+
+	[Header("Option Texts Kept In Their Own Font")]
+	public Text fontButtonText;
+	public Text fontClassicUIText;
+	public Text dockedHUDButtonText;
+	public Text floatingHUDButtonText;
+	public Text tutorialAssistText;
+	public Text fontText;
+	public Text optionResetToDefaultText;
+
+	public float _actualUIFadeInUnscaledTime { get { return this.UIWindowFadeInTime; } }
+	public UIWindow currentWindow { get { return this.PeekAtFocusStack(); } }
+
+	// The pointer that windows carry under them while they are open.
+	public GameObject _mouse
+	{
+		get
+		{
+			if (this._mouseObject == null)
+			{
+				this._mouseObject = new GameObject("Mouse");
+				this._mouseObject.transform.SetParent(this.transform, false);
+			}
+			return this._mouseObject;
+		}
+	}
+
+	public bool MenuIsOpened
+	{
+		get { return this.TopInteractableWindow() != null; }
+	}
+
+	// The window that opened this frame does not take this frame's input.
+	public void HoldFocusForFrame()
+	{
+		this._holdFocusFrame = Time.frameCount;
+	}
+
+	public void AddToStack(UIWindow inWindow)
+	{
+		if (this._focusOrderStack == null)
+			this._focusOrderStack = new System.Collections.Generic.List<UIWindow>();
+		if (this._uiWindows == null)
+			this._uiWindows = new System.Collections.Generic.List<UIWindow>();
+		this._focusOrderStack.Remove(inWindow);
+		inWindow._isOpen = true;
+		if (!inWindow.fadeInOnEnable)
+			inWindow.CanvasGroup.alpha = 1f;
+		if (!inWindow.gameObject.activeSelf)
+			inWindow.gameObject.SetActive(true);
+		this.UnFocusOtherWindows(inWindow);
+		inWindow.SetFocused();
+		inWindow.OnWindowOpen();
+	}
+
+	public void EnableInteractable()
+	{
+		UIWindow top = this.TopInteractableWindow();
+		if (top != null)
+			top.EnableInteraction(true);
+	}
+
+	public UIWindow TopInteractableWindow()
+	{
+		if (this._focusOrderStack == null)
+			return null;
+		for (int i = this._focusOrderStack.Count - 1; i >= 0; i--)
+		{
+			UIWindow window = this._focusOrderStack[i];
+			if (window != null && window.IsOpen && window.isWindowInteractable)
+				return window;
+		}
+		return null;
+	}
+
+	// The top open interactable window gets the controls; true when it used them.
+	public bool ProcessWindowInput()
+	{
+		if (Controls.Inst == null || !Controls.Inst.initialized || this._holdFocusFrame == Time.frameCount)
+			return false;
+		UIWindow top = this.TopInteractableWindow();
+		return top != null && !top.inTransition && top.ProcessInput(Controls.Inst);
+	}
+
+	// "Close" closes every open menu; another name toggles the window of that name (its object's or its type's).
+	public void ToggleMenu(string inMenu, int inIndex)
+	{
+		if (inMenu == "Close")
+		{
+			UIWindow top;
+			while ((top = this.TopInteractableWindow()) != null)
+				top.Close(true, false);
+			return;
+		}
+		UIWindow window = this._uiWindows.Find(w => w != null && (w.name == inMenu || w.GetType().Name == inMenu));
+		if (window == null)
+			return;
+		if (window.IsOpen)
+			window.Close(false, true);
+		else
+			window.Open();
+	}
+
+	// Shows or hides the in game HUD.
+	public void VisualizeHUD()
+	{
+		if (this._inGameHUD != null)
+			this._inGameHUD.gameObject.SetActive(!this._inGameHUD.gameObject.activeSelf);
+	}
+
+	public void EnableDevFeatures(bool inEnable)
+	{
+		this._devFeatures = inEnable;
+	}
+
+	// Opens the given window over the current one, which stays open below it; a plain component is shown.
+	public void SwitchWindow(MonoBehaviour inWindow)
+	{
+		if (inWindow == null)
+			return;
+		UIWindow window = inWindow as UIWindow;
+		if (window != null)
+			window.Open();
+		else
+			inWindow.gameObject.SetActive(true);
+	}
+}

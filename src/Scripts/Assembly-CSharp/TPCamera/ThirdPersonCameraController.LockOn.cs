@@ -1,0 +1,7 @@
+namespace TPCamera
+{
+	public partial class ThirdPersonCameraController
+	{
+		public UnitLockOn unitLockOn;
+	}
+}

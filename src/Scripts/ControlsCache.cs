@@ -1,0 +1,16 @@
+using UnityEngine;
+
+// The Controls objects by name (InGameMode takes the "GameSetting" ones).
+public class ControlsCache
+{
+    public static ControlsCache _instance;
+    public static ControlsCache Instance => _instance ?? (_instance = new ControlsCache());
+
+    public Controls Find(string inName)
+    {
+        foreach (Controls controls in Object.FindObjectsOfType<Controls>())
+            if (controls.name == inName)
+                return controls;
+        return null;
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.Audio;
+
+// Settings the whole game shares, kept on one object of the scene (made when the scene has none).
+public partial class Globals : MonoBehaviour
+{
+    [Tooltip("The mixer every game sound goes through")]
+    public AudioMixer audioMixer;
+
+    static Globals _instance;
+
+    public static Globals Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = FindObjectOfType<Globals>() ?? new GameObject("Globals").AddComponent<Globals>();
+            return _instance;
+        }
+    }
+}

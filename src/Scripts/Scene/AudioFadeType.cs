@@ -1,0 +1,5 @@
+public enum AudioFadeType
+{
+    In,
+    Out
+}

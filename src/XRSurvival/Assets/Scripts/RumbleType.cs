@@ -1,0 +1,8 @@
+namespace TalneRex.Data.PublicEnum
+{
+    // Controller rumbles; each names a vibration setting.
+    public enum RumbleType
+    {
+        BellPush
+    }
+}

@@ -1,0 +1,468 @@
+using NodeCanvas.BehaviourTrees;
+using NodeCanvas.Framework;
+using NodeCanvas.Tasks.Actions;
+using NodeCanvas.Tasks.Conditions;
+using TalneRex.AI;
+using TalneRex.Data;
+using TalneRex.Manager;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CombatTests : EngineTest
+    {
+        // An inactive object gets its components set up, then wakes like a scene object.
+        static T Spawn<T>(string name, Vector3 position, System.Action<T> setup = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.position = position;
+            var c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        static T Enemy<T>(string name, Vector3 position, float health, System.Action<T> setup = null) where T : Character
+        {
+            var enemy = Spawn<T>(name, position, e =>
+            {
+                var box = e.gameObject.AddComponent<BoxCollider>();
+                box.size = new Vector3(1f, 2f, 1f);
+                setup?.Invoke(e);
+            });
+            enemy.Data.MaxHealth = health;
+            enemy.Data.Health = health;
+            return enemy;
+        }
+
+        static Player MakePlayer(Vector3 position)
+        {
+            return Spawn<Player>("Player", position, p => p.gameObject.AddComponent<Rigidbody>().isKinematic = true);
+        }
+
+        // A blade of two points, swung along +x; the player's update drives its sweep.
+        static MeleeWeaponPointArraySweepHit Blade(Vector3 position, float damage)
+        {
+            MakePlayer(new Vector3(0f, 0f, -5f));
+            return Spawn<MeleeWeaponPointArraySweepHit>("Blade", position, b =>
+            {
+                var tip = new GameObject("tip").transform;
+                tip.SetParent(b.transform, false);
+                tip.localPosition = new Vector3(0f, 0f, 0.5f);
+                b.pointArray = new[] { b.transform, tip };
+                b.hitLayers = ~0;
+                b.damageAmount = damage;
+                b.damageType = Actor.OnHitType.Slash;
+                b.damageMultipliers = new DamageTypeMultipliers[0];
+            });
+        }
+
+        static void Swing(MeleeWeaponPointArraySweepHit blade, Vector3 step, int frames)
+        {
+            blade._doAttack = true;
+            EngineLoop.Step();
+            for (int i = 0; i < frames; i++)
+            {
+                blade.transform.position += step;
+                EngineLoop.Step();
+            }
+            blade._doAttack = false;
+            EngineLoop.Step();
+        }
+
+        [Fact]
+        public void MeleeSwingDamagesTheEnemyItsSweepReachesAndNotOneOutsideIt()
+        {
+            var reached = Enemy<Character>("Reached", new Vector3(2f, 0f, 0.5f), 100f);
+            var outside = Enemy<Character>("Outside", new Vector3(2f, 0f, 6f), 100f);
+            var blade = Blade(new Vector3(-1f, 0f, 0.25f), 30f);
+
+            Swing(blade, new Vector3(0.5f, 0f, 0f), 12);
+
+            Assert.Equal(70f, reached.Health);
+            Assert.Equal(100f, outside.Health);
+        }
+
+        [Fact]
+        public void OneSwingHitsAnEnemyOnceAndTheNextSwingAgain()
+        {
+            var enemy = Enemy<Character>("Enemy", new Vector3(2f, 0f, 0.5f), 100f);
+            var blade = Blade(new Vector3(-1f, 0f, 0.25f), 10f);
+
+            Swing(blade, new Vector3(0.5f, 0f, 0f), 12);
+            Assert.Equal(90f, enemy.Health);
+            Swing(blade, new Vector3(-0.5f, 0f, 0f), 12);
+            Assert.Equal(80f, enemy.Health);
+        }
+
+        [Fact]
+        public void AHitOnAnAreaIsScaledByItsMultiplier()
+        {
+            var enemy = Enemy<Character>("Enemy", Vector3.zero, 100f, e =>
+            {
+                var head = new GameObject("Head");
+                head.transform.SetParent(e.transform, false);
+                e.damageMultipliers = new[] { new Character.AreaDamageMultiplier { transform = head.transform, damageMultiplier = 2f, hitType = Actor.OnHitType.Ignore } };
+            });
+            var head = enemy.transform.Find("Head");
+
+            enemy.AffectHealth(-10f, Vector3.zero, Vector3.zero, head, Actor.OnHitType.Slash);
+            Assert.Equal(80f, enemy.Health);
+            enemy.AffectHealth(-10f, Vector3.zero, Vector3.zero, enemy.transform, Actor.OnHitType.Slash);
+            Assert.Equal(70f, enemy.Health);
+        }
+
+        [Fact]
+        public void AHardHitBreaksAPartOffAndLaterHitsUseTheBrokenMultiplier()
+        {
+            Rigidbody helmet = null;
+            var enemy = Enemy<Character>("Enemy", Vector3.zero, 100f, e =>
+            {
+                helmet = new GameObject("Helmet").AddComponent<Rigidbody>();
+                helmet.isKinematic = true;
+                helmet.transform.SetParent(e.transform, false);
+                e.damageMultipliers = new[] { new Character.AreaDamageMultiplier
+                {
+                    transform = helmet.transform, hitType = Actor.OnHitType.Blunt, breakRb = helmet,
+                    dmgThreshold = -15f, beforeBreakDamageMultiplier = 0.5f, damageMultiplier = 1.5f,
+                } };
+            });
+
+            enemy.AffectHealth(-10f, Vector3.zero, Vector3.zero, helmet.transform, Actor.OnHitType.Blunt);
+            Assert.Equal(95f, enemy.Health);
+            Assert.Same(enemy.transform, helmet.transform.parent);
+
+            enemy.AffectHealth(-40f, Vector3.zero, Vector3.zero, helmet.transform, Actor.OnHitType.Blunt);
+            Assert.Equal(35f, enemy.Health);
+            Assert.Null(helmet.transform.parent);
+            Assert.False(helmet.isKinematic);
+        }
+
+        [Fact]
+        public void AnInvincibleCharacterTakesNoDamage()
+        {
+            var enemy = Enemy<Character>("Enemy", Vector3.zero, 50f, e => e.invincible = true);
+            enemy.AffectHealth(-20f, Vector3.zero, Vector3.zero);
+            Assert.Equal(50f, enemy.Health);
+            enemy.SetInvincible(false);
+            enemy.AffectHealth(-20f, Vector3.zero, Vector3.zero);
+            Assert.Equal(30f, enemy.Health);
+        }
+
+        [Fact]
+        public void DamageTypeMultipliersScaleTheBladeForTheKindOfTarget()
+        {
+            var enemy = Enemy<Character>("Enemy", new Vector3(2f, 0f, 0.5f), 100f, e => e.m_Type = Actor.Type.Character);
+            var blade = Blade(new Vector3(-1f, 0f, 0.25f), 10f);
+            blade.damageMultipliers = new[] { new DamageTypeMultipliers { actorType = Actor.Type.Character, multiplier = 3f } };
+
+            Swing(blade, new Vector3(0.5f, 0f, 0f), 12);
+
+            Assert.Equal(70f, enemy.Health);
+        }
+
+        [Fact]
+        public void AProjectileFliesOverFixedStepsAtThePlayerAndHitsWhatIsInTheWay()
+        {
+            MakePlayer(new Vector3(0f, 0f, 30f));
+            var wall = Enemy<Character>("Wall", new Vector3(0f, 0f, 15f), 100f);
+            var projectile = Spawn<TargetedProjectile>("Projectile", Vector3.zero, p =>
+            {
+                var body = p.gameObject.AddComponent<Rigidbody>();
+                body.useGravity = false;
+                p.rb = body;
+                p.moveSpeed = 10f;
+                p.damage = 25f;
+                p.hitLayers = ~0;
+                p.killTime = 10f;
+                p.faceMovementDirection = true;
+            });
+
+            EngineLoop.RunSeconds(1f);
+            Assert.True(projectile.gameObject.activeSelf);
+            Assert.InRange(projectile.transform.position.z, 9f, 11f);
+            Assert.Equal(100f, wall.Health);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(projectile.gameObject.activeSelf);
+            Assert.Equal(75f, wall.Health);
+        }
+
+        [Fact]
+        public void AProjectileThatFliesTooLongDespawnsWithoutAHit()
+        {
+            var projectile = Spawn<TargetedProjectile>("Projectile", Vector3.zero, p =>
+            {
+                p.moveSpeed = 10f;
+                p.killTime = 0.5f;
+            });
+            EngineLoop.RunSeconds(0.4f);
+            Assert.True(projectile.gameObject.activeSelf);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(projectile.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ABeamTracksThePlayerThenShootsAndExplodesWhereItAimed()
+        {
+            var player = MakePlayer(new Vector3(0f, 0f, 10f));
+            player.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+            var blast = new GameObject("Blast");
+            var beam = Spawn<TargetedBeamProjectile>("Beam", Vector3.zero, b =>
+            {
+                b.projectile = new GameObject("Shot").transform;
+                b.projectile.SetParent(b.transform, false);
+                b.targetIsPlayer = true;
+                b.hitLayers = ~0;
+                b.maxBeamDistance = 50f;
+                b.trackingTime = 0.5f;
+                b.shootSpeed = 20f;
+                b.heightOffset = 0f;
+                b.despawnAfterExplodeTime = 0.5f;
+                b.explosion = new PoolNames.PoolManagerObj { transform = blast.transform };
+            });
+
+            EngineLoop.RunSeconds(0.4f);
+            Assert.False(beam._shot);
+            Assert.Equal(0f, beam.transform.rotation.eulerAngles.y, 3);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(beam._shot);
+            Assert.False(beam._exploded);
+
+            EngineLoop.RunSeconds(0.6f);
+            Assert.True(beam._exploded);
+            Assert.InRange(beam.projectile.position.z, 9.4f, 9.6f);
+            var spawned = GameObject.Find("Blast(Clone)");
+            Assert.NotNull(spawned);
+            Assert.InRange(spawned.transform.position.z, 9.4f, 9.6f);
+
+            EngineLoop.RunSeconds(0.6f);
+            Assert.False(beam.gameObject.activeSelf);
+        }
+
+        static Character Target(string name, Vector3 position, Actor.FactionEnum faction)
+        {
+            var target = Enemy<Character>(name, position, 100f, e =>
+            {
+                e.Faction = faction;
+                e.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            });
+            return target;
+        }
+
+        // An enemy with a claw trigger, placed at the given position.
+        static TriggerHitOrGrab Claw(Vector3 position, System.Action<TriggerHitOrGrab> setup)
+        {
+            var owner = Enemy<Character>("Owner", position + new Vector3(0f, 0f, -3f), 100f);
+            var claw = new GameObject("Claw");
+            claw.SetActive(false);
+            claw.transform.SetParent(owner.transform, false);
+            claw.transform.position = position;
+            var box = claw.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            var trigger = claw.AddComponent<TriggerHitOrGrab>();
+            trigger.m_TriggerLinks = new TriggerLink[0];
+            trigger.damageAmount = 20f;
+            trigger.damageType = Actor.OnHitType.Slash;
+            setup(trigger);
+            claw.SetActive(true);
+            return trigger;
+        }
+
+        [Fact]
+        public void AnEnemyClawTriggerHurtsTheFriendlySideButNotItsOwn()
+        {
+            var friend = Target("Friend", new Vector3(0f, 0f, 0f), Actor.FactionEnum.Friendly);
+            var ally = Target("Ally", new Vector3(4f, 0f, 0f), Actor.FactionEnum.Enemy);
+            var claw = Claw(new Vector3(-3f, 0f, 0f), t => { t.damageFriendlies = true; t.damageOnlyOnceOnEnter = true; });
+
+            for (int i = 0; i < 40; i++)
+            {
+                claw.transform.position += new Vector3(0.25f, 0f, 0f);
+                EngineLoop.Step();
+            }
+
+            Assert.Equal(80f, friend.Health);
+            Assert.Equal(100f, ally.Health);
+        }
+
+        [Fact]
+        public void StayingInADamageTriggerHurtsOncePerAttackTimeGap()
+        {
+            var friend = Target("Friend", Vector3.zero, Actor.FactionEnum.Friendly);
+            Claw(Vector3.zero, t => { t.damageFriendlies = true; t.attackTimeGap = 0.5f; t.damageAmount = 10f; });
+
+            EngineLoop.RunSeconds(1.2f);
+
+            Assert.Equal(70f, friend.Health);
+        }
+
+        [Fact]
+        public void ADamageTriggerHurtsThePlayerOncePerIntervalWhileInside()
+        {
+            var player = MakePlayer(new Vector3(0f, 0f, 10f));
+            player.gameObject.AddComponent<BoxCollider>();
+            player.stats.Health = 100f;
+            Spawn<DamageTrigger>("Thorns", Vector3.zero, t =>
+            {
+                t.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+                t.damageAmount = 5f;
+                t.damageInterval = 1f;
+            });
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(100f, player.stats.Health);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(2.5f);
+            Assert.Equal(85f, player.stats.Health);
+
+            player.transform.position = new Vector3(0f, 0f, 10f);
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(85f, player.stats.Health);
+        }
+
+        [Fact]
+        public void ThePlayersOverrideHpIsUsedUpBeforeItsHealth()
+        {
+            var player = MakePlayer(Vector3.zero);
+            player.stats.Health = 10f;
+            player.hpOverride = 3;
+
+            player.AffectHealth(-5f, Vector3.zero, Vector3.zero);
+            Assert.Equal(0, player.hpOverride);
+            Assert.Equal(8f, player.stats.Health);
+
+            player.isGod = true;
+            player.AffectHealth(-5f, Vector3.zero, Vector3.zero);
+            Assert.Equal(8f, player.stats.Health);
+        }
+
+        static BoarBoss Boar(float health, System.Action<BossDefeatTimer> setupTimer = null)
+        {
+            var boss = Spawn<BoarBoss>("BoarBoss", Vector3.zero, b =>
+            {
+                var timer = b.gameObject.AddComponent<BossDefeatTimer>();
+                timer.boss = BossDefeatTimer.Boss.Boar;
+                setupTimer?.Invoke(timer);
+            });
+            boss.Data.MaxHealth = health;
+            boss.Data.Health = health;
+            return boss;
+        }
+
+        // The save's boss data for the length of a test.
+        static void WithBossData(BossData inData, System.Action inTest)
+        {
+            DataManager._instance = new DataManager { _bossData = inData };
+            try { inTest(); }
+            finally { DataManager._instance = null; }
+        }
+
+        [Fact]
+        public void BossTakesDamageToDefeatAndItsDefeatTimeIsRecorded()
+        {
+            WithBossData(new BossData(), () =>
+            {
+                var boss = Boar(100f);
+
+                EngineLoop.RunSeconds(2f);
+                boss.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+                Assert.False(boss.IsDead);
+                EngineLoop.RunSeconds(1f);
+                boss.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+
+                Assert.True(boss.IsDead);
+                Assert.Equal(0f, boss.Health);
+                Assert.InRange(DataManager.Instance.BossData.boarBossDefeatedTime, 2.9f, 3.1f);
+                boss.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+                Assert.Equal(0f, boss.Health);
+            });
+        }
+
+        [Fact]
+        public void ABossAlreadyDefeatedOnLoadKeepsItsRecordedTime()
+        {
+            WithBossData(new BossData { boarBossDefeatedTime = 42f }, () =>
+            {
+                BossDefeatTimer timer = null;
+                var boss = Boar(10f, t => timer = t);
+
+                EngineLoop.RunSeconds(1f);
+                boss.AffectHealth(-10f, Vector3.zero, Vector3.zero);
+
+                Assert.True(boss.IsDead);
+                Assert.False(timer.enabled);
+                Assert.Equal(42f, DataManager.Instance.BossData.boarBossDefeatedTime);
+            });
+        }
+
+        [Fact]
+        public void ACharacterDeathSetsItsDeathAnimatorBoolAndTellsListeners()
+        {
+            Character died = null;
+            System.Action<Character> listener = c => died = c;
+            Actor.onDeathEvent += listener;
+            try
+            {
+                var enemy = Enemy<Character>("Enemy", Vector3.zero, 10f, e =>
+                {
+                    e.gameObject.AddComponent<Animator>();
+                    e.onDeathAnimatorBool = "Dead";
+                });
+                enemy.AffectHealth(-10f, Vector3.zero, Vector3.zero);
+                Assert.Same(enemy, died);
+                Assert.True(enemy.Animator.GetBool("Dead"));
+                Assert.True(enemy.ShouldDespawn);
+            }
+            finally { Actor.onDeathEvent -= listener; }
+        }
+
+        [Fact]
+        public void AConditionOfTheEnemyTurnsItsTreeWhenThePlayerComesIntoRange()
+        {
+            var player = MakePlayer(new Vector3(0f, 0f, 100f));
+            var enemy = Spawn<EnemyTactics>("Wolf", Vector3.zero, e =>
+            {
+                e.lostPlayerDistance = 20f;
+                var bb = e.gameObject.AddComponent<Blackboard>();
+                bb.AddVariable("Chasing", false);
+                var chase = new SetBoolean { boolVariable = new BBParameter<bool> { name = "Chasing" }, setTo = SetBoolean.BoolSetModes.True };
+                var idle = new SetBoolean { boolVariable = new BBParameter<bool> { name = "Chasing" }, setTo = SetBoolean.BoolSetModes.False };
+                var tree = new BehaviourTree(new Selector(
+                    new Sequencer(new ConditionNode(new CheckLostPlayer { value = false }), new ActionNode(chase)),
+                    new ActionNode(idle)));
+                e.gameObject.AddComponent<BehaviourTreeOwner>().behaviour = tree;
+            });
+            var bb = enemy.GetComponent<Blackboard>();
+
+            EngineLoop.Run(5);
+            Assert.False(bb.GetVariableValue<bool>("Chasing"));
+
+            player.transform.position = new Vector3(0f, 0f, 10f);
+            EngineLoop.Run(5);
+            Assert.True(bb.GetVariableValue<bool>("Chasing"));
+
+            player.transform.position = new Vector3(0f, 0f, 50f);
+            EngineLoop.Run(5);
+            Assert.False(bb.GetVariableValue<bool>("Chasing"));
+        }
+
+        [Fact]
+        public void EnemyTacticsSeesThePlayerRunningAtItButNotAway()
+        {
+            var player = MakePlayer(new Vector3(0f, 0f, 20f));
+            var tactics = Spawn<EnemyTactics>("Enemy", Vector3.zero, e => e.runningSpeed = 3f);
+
+            for (int i = 0; i < 10; i++) { player.transform.position += new Vector3(0f, 0f, -0.1f); EngineLoop.Step(); }
+            Assert.True(tactics.IsPlayerRunningAtMe);
+            Assert.True(tactics.IsFacingPlayer);
+
+            for (int i = 0; i < 10; i++) { player.transform.position += new Vector3(0f, 0f, 0.1f); EngineLoop.Step(); }
+            Assert.False(tactics.IsPlayerRunningAtMe);
+        }
+    }
+}
