@@ -95,6 +95,17 @@ public static class ExtensionMethods
 
     public static Transform Prefab(this Transform t) => t;
 
+    // Something the body can touch: active, with a solid (not trigger) collider.
+    public static bool IsTouchable2(this GameObject go)
+    {
+        if (go == null || !go.activeInHierarchy)
+            return false;
+        foreach (Collider collider in go.GetComponents<Collider>())
+            if (collider.enabled && !collider.isTrigger)
+                return true;
+        return false;
+    }
+
     // The centre of what the transform holds (its colliders' bounds), else its position.
     public static Vector3 DestinationCenter(this Transform t)
     {
@@ -196,7 +207,7 @@ public static class ExtensionMethods
         => inAnimator.IsInTransition(inLayer)
            && inAnimator.GetNextAnimatorStateInfo(inLayer).fullPathHash != inAnimator.GetCurrentAnimatorStateInfo(inLayer).fullPathHash;
 
-    public static void CrossFadeInFixedTimeNoAbort(this Animator inAnimator, string inStateName, float inTransitionTime, int inLayer, float inTimeOffset)
+    public static void CrossFadeInFixedTimeNoAbort(this Animator inAnimator, string inStateName, float inTransitionTime, int inLayer = 0, float inTimeOffset = 0f)
     {
         int hash = Animator.StringToHash(inStateName);
         if (inAnimator.GetCurrentAnimatorStateInfo(inLayer).shortNameHash == hash

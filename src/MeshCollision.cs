@@ -124,9 +124,9 @@ public class MeshCollision : MonoBehaviour
         {
             if (inNewMeshCollision._areaTriggerPlayer == null)
             {
-                inNewMeshCollision.AreaTriggerPlayer = new AreaTriggerPlayer(inNewMeshCollision);
+                inNewMeshCollision.AreaTriggerPlayer = inNewMeshCollision.gameObject.AddComponent<AreaTriggerPlayer>();
             }
-            inNewMeshCollision._areaTriggerPlayer.EnterTriangleIndex(inNewTriangleIndex, inPlayer, inHand);
+            inNewMeshCollision._areaTriggerPlayer.PlayerEnterTriangleIndex(inNewMeshCollision, inNewTriangleIndex, inPlayer, inHand);
             inNewMeshCollision._areaTriggerPlayer.e_TriggerAll(inPlayer);
         }
         else if (inPrvMeshCollision && inPrvMeshCollision._areaTriggerPlayer != null)

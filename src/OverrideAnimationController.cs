@@ -53,8 +53,8 @@ public class OverrideAnimationController : MonoBehaviour
         public BehaviourPuppet.State[] checkIfEqualToStatesPuppet;
         public BehaviourPuppet.State[] checkIfNotEqualToStatesPuppet;
 
-        public Player.Equipment[] checkIfEqualEquipment;
-        public Player.Equipment[] checkIfNotEqualEquipment;
+        public PlayerAttackEquipment[] checkIfEqualEquipment;
+        public PlayerAttackEquipment[] checkIfNotEqualEquipment;
         #endregion
     }
 

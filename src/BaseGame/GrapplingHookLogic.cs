@@ -187,7 +187,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
     {
         if (!_aiming)
         {
-            _ropeRelease = MasterAudio.PlaySound3DFollowTransform(hookShotRopeRelease, transform);
+            _ropeRelease = MasterAudio.PlaySound3DFollowTransform(hookShotRopeRelease.ToString(), transform);
         }
 
         _aiming = true;
@@ -437,7 +437,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
             if (GrapplingHookMod._ropeSetting == 1)
             {
                 SetLineTextureScale();
-                _ropeExtendLoop = MasterAudio.PlaySound3DFollowTransform(hookShotRopeLoop, transform);
+                _ropeExtendLoop = MasterAudio.PlaySound3DFollowTransform(hookShotRopeLoop.ToString(), transform);
             }
 
         }
@@ -575,7 +575,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
                 if (isEnough || inTryClimb)
                 {
                     if (GrapplingHookMod._ropeSetting == 1)
-                        _ropeRelease = MasterAudio.PlaySound3DFollowTransform(hookShotAttach, transform);
+                        _ropeRelease = MasterAudio.PlaySound3DFollowTransform(hookShotAttach.ToString(), transform);
 
                     _missSoundPlayed = false;
                     if ((inTryClimb || _hitClimbArea) && !_hitCharacter)
@@ -609,7 +609,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
                         {
                             _missSoundPlayed = true;
                             MasterAudio.StopBus("GH_Loop_Bus");
-                            _ropeExtendLoop = MasterAudio.PlaySound3DFollowTransform(hookShotMiss, transform);
+                            _ropeExtendLoop = MasterAudio.PlaySound3DFollowTransform(hookShotMiss.ToString(), transform);
                         }
                     }
                 }
@@ -776,7 +776,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
     public void EndAllRopeSound()
     {
         MasterAudio.StopBus("GH_Loop_Bus");
-        _ropeExtendLoop = MasterAudio.PlaySound3DFollowTransform(hookShotRopeRelease, transform);
+        _ropeExtendLoop = MasterAudio.PlaySound3DFollowTransform(hookShotRopeRelease.ToString(), transform);
     }
     #endregion
     public void ReelBack()

@@ -1,3 +1,4 @@
+using TalneRex.Data;
 using UnityEngine;
 
 // What the pause menu reaches besides the windows: loading, limbo, help, echo mode and the respawn save.

@@ -21,16 +21,20 @@ public class TriggerReduceSurvivalBurn : TriggerOnlyByPlayer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void EnterTriggerAction()
 	{
-		PlayerStatistics playerStatistics = Character.localCharacter.GetComponent<PlayerStatistics>();
-		playerStatistics.hungerBurnMultiplier *= _hungerMultiplier;
-		playerStatistics.exhaustionBurnMultiplier *= _exhaustionMultiplier;
+		Exhaustion playerStatistics = PlayerGameObject.GetComponentInChildren<Exhaustion>();
+		if (playerStatistics == null)
+			return;
+		playerStatistics.hungerMultiplier *= _hungerMultiplier;
+		playerStatistics.exhaustionMultiplier *= _exhaustionMultiplier;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void ExitTriggerAction()
 	{
-		PlayerStatistics playerStatistics = Character.localCharacter.GetComponent<PlayerStatistics>();
-		playerStatistics.hungerBurnMultiplier /= _hungerMultiplier;
-		playerStatistics.exhaustionBurnMultiplier /= _exhaustionMultiplier;
+		Exhaustion playerStatistics = PlayerGameObject.GetComponentInChildren<Exhaustion>();
+		if (playerStatistics == null || _hungerMultiplier == 0f || _exhaustionMultiplier == 0f)
+			return;
+		playerStatistics.hungerMultiplier /= _hungerMultiplier;
+		playerStatistics.exhaustionMultiplier /= _exhaustionMultiplier;
 	}
 }

@@ -227,6 +227,28 @@ public class AreaTriggerPlayer : MonoBehaviour
 	}
 	#endregion
 
+	// The player left the mesh collision areas this frame: the areas entered hear it with no player.
+	public void ExitCurrentMeshCollisionAreaFrame()
+	{
+		foreach (int index in _enterIndex)
+		{
+			if (index >= 0 && index < onTriggers.Length && onTriggers[index] != null)
+				onTriggers[index](null);
+		}
+		_enterIndex.Clear();
+		_playerOnMeshCollision = _playerHandMeshCollision = _playerFootMeshCollision = null;
+	}
+
+	// Tells every area the player is in that the player is there.
+	public void e_TriggerAll(Player inPlayer)
+	{
+		foreach (int index in _enterIndex)
+		{
+			if (index >= 0 && index < onTriggers.Length && onTriggers[index] != null)
+				onTriggers[index](inPlayer);
+		}
+	}
+
     #region Collider on/off
     [MethodImpl(MethodImplOptions.NoInlining)]
 	public void DisableAllColliders()

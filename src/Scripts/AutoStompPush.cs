@@ -122,7 +122,7 @@ public class AutoStompPush : TriggerParent
     {
         //Camera effects
         if(camController)
-            TPCameraController.ApplyController(camController);
+            ThirdPersonCamera.ApplyController(camController);
 
         Player.Instance.dragonFoot.health.SetLevel(0);
 

@@ -85,7 +85,7 @@ public class BossInitialTrigger : MonoBehaviour
         yield return new WaitForSeconds(lockOnDelay);
 
         Player.Instance.unit.fsmOwner.SetValue(timedLockOnCamera.lockOnTargetBlackboardValue, timedLockOnCamera.lockOnTargetInit);
-        TPCameraController.ApplyController(timedLockOnCamera);
+        ThirdPersonCamera.ApplyController(timedLockOnCamera);
         WorldGlobal.FindGlobalStatic<LockOnController>().LockOn(null);
 
         yield return new WaitForSeconds(0.5f);

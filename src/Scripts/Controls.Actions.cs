@@ -191,14 +191,15 @@ public partial class Controls
             InputIconManager.Inst.RefreshController();
     }
 
-    // Every action of every set, the sets in the order Controls holds them.
-    public System.Collections.Generic.IEnumerable<PlayerAction> AllActions()
+    public System.Collections.Generic.IEnumerable<PlayerActionSet> ActionSets()
     {
         foreach (PlayerActionSet set in new PlayerActionSet[] { _uiAction, _viewAction, _climbAction, _generalAction, _secondaryAction, _photoModeAction })
             if (set != null)
-                foreach (PlayerAction action in set.Actions)
-                    yield return action;
+                yield return set;
     }
+
+    // Every action of every set, the sets in the order Controls holds them.
+    public System.Collections.Generic.IEnumerable<PlayerAction> AllActions() => ActionSets().SelectMany(s => s.Actions);
 }
 
 namespace TalneRex.Input

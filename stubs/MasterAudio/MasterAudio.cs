@@ -132,6 +132,13 @@ namespace DarkTonic.MasterAudio
             => Play(sType, volumePercentage, pitch, delaySoundTime, variationName, sourceTrans, null, true);
         public static PlaySoundResult PlaySound3DAtTransformAndForget(string sType, Transform sourceTrans, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
             => PlaySound3DAtTransform(sType, sourceTrans, volumePercentage, pitch, delaySoundTime, variationName);
+        // The game's form: at a transform, calling onStart when it starts and onEnd when it stops.
+        public static PlaySoundResult PlaySound3DAndForget(string sType, Transform sourceTrans, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, Action onStart = null, Action onEnd = null)
+        {
+            var r = PlaySound3DAtTransform(sType, sourceTrans, volumePercentage, pitch, delaySoundTime);
+            if (r.ActingVariation != null) { r.ActingVariation.ended = onEnd; onStart?.Invoke(); }
+            return r;
+        }
         public static PlaySoundResult PlaySound3DFollowTransformAndForget(string sType, Transform sourceTrans, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
             => PlaySound3DFollowTransform(sType, sourceTrans, volumePercentage, pitch, delaySoundTime, variationName);
 
@@ -209,6 +216,7 @@ namespace DarkTonic.MasterAudio
         public static PlaylistController PlaylistsController => PlaylistController.Default;
         public static PlaylistController GrabPlaylist(string controllerName) => PlaylistController.InstanceByName(controllerName);
         public static PlaylistController GetPlaylistController(string controllerName) => PlaylistController.InstanceByName(controllerName);
+        public static bool TriggerPlaylistClip(string clipName, float atTime = 0) => PlaylistController.Default.TriggerPlaylistClip(clipName);
         public static void StartPlaylist(string playlistName) => PlaylistController.Default.StartPlaylist(playlistName);
         public static void StopPlaylist() { foreach (var c in PlaylistController.Instances.ToArray()) c.StopPlaylist(); }
         public static void StopPlaylist(string controllerName) => PlaylistController.InstanceByName(controllerName)?.StopPlaylist();
@@ -278,6 +286,7 @@ namespace DarkTonic.MasterAudio
         internal float elapsed, delayLeft, volumePercentage = 1, fade = 1, pitch = 1;
         internal bool follow;
         internal Vector3? position;
+        internal Action ended;
         AudioSource audio;
 
         public AudioSource VarAudio => audio != null ? audio : (audio = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>());
@@ -295,7 +304,7 @@ namespace DarkTonic.MasterAudio
 
         internal void Begin(float volume, float pitchValue, float delay, Transform src, Vector3? pos, bool doFollow)
         {
-            volumePercentage = volume; pitch = pitchValue; delayLeft = delay; source = src; follow = doFollow; position = pos;
+            volumePercentage = volume; pitch = pitchValue; delayLeft = delay; source = src; follow = doFollow; position = pos; ended = null;
             elapsed = 0; fade = 1; IsPlaying = true;
             MasterAudio.fades.RemoveAll(f => f.key == (object)this);
             ObjectToFollow = doFollow ? src : null;
@@ -336,6 +345,7 @@ namespace DarkTonic.MasterAudio
             IsPlaying = false; ObjectToFollow = null;
             MasterAudio.fades.RemoveAll(f => f.key == (object)this);
             VarAudio.Stop();
+            var e = ended; ended = null; e?.Invoke();
         }
 
         public void FadeToVolume(float newVolume, float fadeTime)

@@ -20,6 +20,7 @@ namespace NodeCanvas.Framework
     {
         public List<Variable> variables = new List<Variable>();
         List<Variable> IBlackboard.variables => variables;
+        public Variable<T> GetVariable<T>(string name) => BlackboardExtensions.GetVariable<T>(this, name);
         public override string ToString() => name;
     }
 

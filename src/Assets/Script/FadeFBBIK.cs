@@ -15,6 +15,20 @@ public class FadeFBBIK : MonoBehaviour {
 
     public TriggerFadeFBBIK[] triggerFadeFBBIKs;
 
+    [Tooltip("What the attacks' tracking rays hit")]
+    public LayerMask attackRaycastLayer = ~0;
+
+    // Which limbs still need their IK put back after an attack state.
+    [System.Serializable]
+    public class IKReset
+    {
+        public bool leftHand, rightHand, leftFoot, rightFoot;
+    }
+
+    public IKReset ikReset = new IKReset();
+
+    public IKSolverFullBodyBiped solver { get { return fullBodyBipedIK.solver; } }
+
     public bool CheckIfInTrigger(string inName)
     {
         for(int i = 0; i < triggerFadeFBBIKs.Length; i++)
@@ -57,18 +71,18 @@ public class FadeFBBIK : MonoBehaviour {
     {
         for(int i = 0; i < triggerFadeFBBIKs.Length; i++)
         {
-            if(string.Compare(triggerFadeFBBIKs[i].nameOfTrigger, inName) == 0)
+            if(string.Compare(triggerFadeFBBIKs[i].triggerName, inName) == 0)
             {
                 switch(inTarget)
                 {
                     case FadeFBBIKBehavior.IKTarget.LeftHand:
-                        SetupIKEffector(fullBodyBipedIK.solver.leftHandEffector, leftHandLimbIK, triggerFadeFBBIKs[i].leftHandTransformTarget, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.leftHandEffector, leftHandLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
                         break;
                     case FadeFBBIKBehavior.IKTarget.RightHand:
-                        SetupIKEffector(fullBodyBipedIK.solver.rightHandEffector, rightHandLimbIK, triggerFadeFBBIKs[i].rightHandTransformTarget, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.rightHandEffector, rightHandLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
                         break;
                     case FadeFBBIKBehavior.IKTarget.LeftFoot:
-                        SetupIKEffector(fullBodyBipedIK.solver.leftFootEffector, leftFootLimbIK, triggerFadeFBBIKs[i].leftFootTransformTarget, inPositionWeight, inRotationWeight, inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.leftFootEffector, leftFootLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight, inRaycast, inHeightPercentage);
 
                         ParticlePool.GetOrCreateGlobalParticle(triggerFadeFBBIKs[i].particleObject, fullBodyBipedIK.solver.leftFootIK.transform);
                         if(inSetTracking)
@@ -78,7 +92,7 @@ public class FadeFBBIK : MonoBehaviour {
 
                         break;
                     case FadeFBBIKBehavior.IKTarget.RightFoot:
-                        SetupIKEffector(fullBodyBipedIK.solver.rightFootEffector, rightFootLimbIK, triggerFadeFBBIKs[i].rightFootTransformTarget, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.rightFootEffector, rightFootLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
 
                         ParticlePool.GetOrCreateGlobalParticle(triggerFadeFBBIKs[i].particleObject, fullBodyBipedIK.solver.rightFootIK.transform);
                         if(inSetTracking)

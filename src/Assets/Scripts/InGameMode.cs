@@ -597,7 +597,7 @@ public class InGameMode : GameMode
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public void ReEquipLastWeapon(Player.Equipment inEquip) {
+    public void ReEquipLastWeapon(PlayerAttackEquipment inEquip) {
         MainPlayer.Equip(inEquip, inLastFrameEquipped: new Player.LastFrameEquipped() { dequip = false, lastStance = -1 }, inForceChange: true);
     }
 
@@ -726,5 +726,5 @@ public class InGameMode : GameMode
     
     public bool _unequippedMelee;
 
-    public Player.Equipment _pushPullCacheEquippedWeapon;
+    public PlayerAttackEquipment _pushPullCacheEquippedWeapon;
 }

@@ -21,7 +21,10 @@ public class PassiveSystem
     public event OnPassivePostUpdate onPostUpdate;
 
     // All the passive
-    public List<Passive>                _passives;
+    public List<Passive>                _passives = new List<Passive>();
+
+    // Free actions (no stamina) granted by the passives, see SRPassive.ActiveItem
+    public HashSet<SRPassive.ActiveItem> freeActions = new HashSet<SRPassive.ActiveItem>();
 
     // VIEW states
     // HEALTH ----------------------------
@@ -96,16 +99,18 @@ public class PassiveSystem
 
     public void AddPassives(SRItemWithPassive inPassives, PassiveActive inActive ) 
     {
-        foreach( var srPassive in inPassives.passives.TypeList )
+        foreach( var srPassive in inPassives.passives )
         {
             var pPassive = new SRPassive();
-            pPassive.type   = Passive.DBTypeToPassiveType( srPassive.name );
-            pPassive.amount = srPassive.fiAmount;
-            pPassive.maxAmount = srPassive.fiMaxAmount;
-            pPassive.activeType = srPassive.eActiveType;
-            pPassive.isTemporary = srPassive.bIsTemporary;
-            pPassive.duration = srPassive.dDuration;
-            pPassive.refreshesDuration = srPassive.bRefreshesDuration;
+            pPassive.type   = Passive.DBTypeToPassiveType( srPassive.id );
+            pPassive.id = srPassive.id;
+            pPassive.value = srPassive.value;
+            pPassive.amount = srPassive.amount;
+            pPassive.maxAmount = srPassive.maxAmount;
+            pPassive.activeType = srPassive.activeType;
+            pPassive.isTemporary = srPassive.isTemporary;
+            pPassive.duration = srPassive.duration;
+            pPassive.refreshesDuration = srPassive.refreshesDuration;
             
             var    type    = pPassive.type;
             var    action  = inActive== PassiveActive.Add ? PassiveFunction.Add : PassiveFunction.Remove;
@@ -126,12 +131,32 @@ public class PassiveSystem
         _passives.Add( new Passive( inPassive.type, PassiveFunction.Add, inPassive ) );
     }
 
-    public void RemovePassives( SRItemWithPassive inPassives, PassiveActive inActive ) { }
+    public void RemovePassives( SRItemWithPassive inPassives, PassiveActive inActive )
+    {
+        AddPassives( inPassives, inActive == PassiveActive.Add ? PassiveActive.Remove : PassiveActive.Add );
+    }
 
     public void RemovePassive( SRPassive inPassive )
     {
         _passives.Add( new Passive( inPassive.type, PassiveFunction.Remove, inPassive ) );
     }
+    public bool IsFree( SRPassive.ActiveItem inItem )
+    {
+        return freeActions.Contains( inItem );
+    }
+
+    /// <summary>
+    /// The latest added passive of the given type, or an empty one.
+    /// </summary>
+    public Passive GetPassive( int inType )
+    {
+        for( var i = _passives.Count - 1; i >= 0; i-- )
+        {
+            if( (int)_passives[ i ].passiveType.type == inType && _passives[ i ].function == PassiveFunction.Add ) return _passives[ i ];
+        }
+        return new Passive( (PassiveType)inType, PassiveFunction.Add, null );
+    }
+
     /// <summary>
     /// Updates the added temporary passives of the given type with a new value.
     /// </summary>
@@ -169,103 +194,18 @@ public class PassiveSystem
             foreach (SRPassive.ActiveItem enumerable in passive.passiveType.LinkedSkill)
             {
 
-                switch (enumerable)
+                if (passive.function == PassiveFunction.Add)
                 {
-                    case SRPassive.ActiveItem.FreeClimb:
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                            GD.player.wallRunner.IsFree = true;                            
-                        }
-                        else
-                        {
-                            GD.player.wallRunner.IsFree=false;
-                            gGUIEvent.OnReserveStamina?.Invoke("Climb", false);
-                        }
-                        break;
-                    
-                    case SRPassive.ActiveItem.FreeRoll:
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                            GD.player.fpMotor.RollIsFree = true;
-                        }
-                        else
-                        {
-                            GD.player.fpMotor.RollIsFree = false;
-                            gGUIEvent.OnReserveStamina?.Invoke("Roll",false);
-                        }
-                        break;
-                    case SRPassive.ActiveItem.FreeLedgeHang:
-
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                            GD.player.wallLedger._correctHangFoot = false;
-
-                            GD.player.wallLedger._hasFallenOff = false;
-                        }
-                        else
-                        {
-                            GD.player.wallLedger._hasFallenOff = true;
-                        }
-                        break;
-
-                    case SRPassive.ActiveItem.FreeDodge:
-                        break;
-
-                    case SRPassive.ActiveItem.FreeJump:
-                        
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                            GD.player.motor.movement.isJumpFree = true;
-                        }
-                        else
-                        {                            
-                            GD.player.fpMotor.isJumpFree = false;
-                            gGUIEvent.OnReserveStamina?.Invoke("Jump", false);
-                        }
-                        break;
-
-                    case SRPassive.ActiveItem.FreePunchParry:
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                            GD.player.inventory.equipped.OnPostGetHit(GD.player);
-                        }
-                        else
-                        {
-                             GD.player.inventory.equipped.OnPostGetHit(GD.player);
-                        }
-                        break;
-
-                    case SRPassive.ActiveItem.FreeStone:
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                            if (GD.player.inventory.equipped.GetItemData().staticID == 900003 || GD.player.inventory.equipped.GetItemData().staticID == 900004)
-                            {
-                                GD.player.inventory.equipped.resourceGrowthState = 0;
-                            }
-                        }
-                        else
-                        {
-                            if (GD.player.inventory.equipped.GetItemData().staticID == 900003 || GD.player.inventory.equipped.GetItemData().staticID == 900004)
-                            {
-                                GD.player.inventory.equipped.resourceGrowthState = 2;
-                            }
-                        }
-                            break;
-
-                    case SRPassive.ActiveItem.FreeHooked:
-
-                        if (passive.function == PassiveFunction.Add)
-                        {
-                             GD.player.inventory.CalculateMaxSlots();
-                        }
-                        else
-                        {
-                             GD.player.inventory.CalculateMaxSlots();
-                        }
-                        break;
+                    freeActions.Add(enumerable);
+                }
+                else
+                {
+                    freeActions.Remove(enumerable);
                 }
             }
         }
+
+        onPostUpdate?.Invoke(this);
 
         // Debug
         return i;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LedgeHangBehavior : FSMBehavior
+public partial class LedgeHangBehavior : FSMBehavior
 {
     [Tooltip("The left hand original offset from character transform position in character space on ledge. Negative z mean the character can reach behind.")]
     public Vector3 m_LedgeLeftHandOffset;

@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class Locomotion : FSMBehavior
 {
+	const string sLocomotionSoundNameContext = "Locomotion";
+
 	[Tooltip("How long we want to lerp from climb to this state for the player rotation.")]
 	public float climbToThisMaxLerpTime = 0.25f;
 	[Tooltip("We will start tumbling after we are sliding this seconds later")]
@@ -153,7 +155,7 @@ public class Locomotion : FSMBehavior
         if ( _player.soundComponent && _player.soundClimbingSound )
         {
             string locomotionSoundName =
-                _player.GetSoundName( _player.soundClimbingSound, PoolNames.sLocomotionSoundNameContext );
+                _player.GetSoundName( _player.soundClimbingSound, sLocomotionSoundNameContext );
 
             if ( _player.m_soundPlayer == null )
             {

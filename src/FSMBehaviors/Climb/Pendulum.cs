@@ -4,7 +4,7 @@ using TalneRex.Manager;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PendulumBehavior : FSMBehavior
+public partial class PendulumBehavior : FSMBehavior
 {
     [Range(0.0f, 1.0f)]
     [Tooltip("If the player stamina percent lost more than this will become one hand pendulum")]
@@ -274,7 +274,7 @@ public class PendulumBehavior : FSMBehavior
                     handler.Value.ForceSetInput( 1.0f - _player.m_grabHoldStaminaRecoverer.currentStamina );
             }
 
-            if ( CataclysmMain.ActionButtonBuffer( PlayerAction.BumpUp ) )
+            if ( CataclysmMain.ActionButtonBuffer( CataclysmMain.PlayerAction.BumpUp ) )
             {
                 ShakeTapResult result = ShakeTap();
 
@@ -285,7 +285,7 @@ public class PendulumBehavior : FSMBehavior
             if (_player.m_parameterHolder.TryStamina())
                 IncrementStamina( _player.m_grabHoldStaminaRecoverer.currentStamina );
 
-            if ( CataclysmMain.ActionButtonDown( PlayerAction.Jump ) )
+            if ( CataclysmMain.ActionButtonDown( CataclysmMain.PlayerAction.Jump ) )
             {
                 _player.m_animator.SetInteger( _player.m_parameterHolder.pendulumTypeParam, -6 );
                 return;

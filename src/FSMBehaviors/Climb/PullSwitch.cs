@@ -2,7 +2,7 @@ using System;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 
-public class PullSwitchBehavior : FSMBehavior
+public partial class PullSwitchBehavior : FSMBehavior
 {
     public enum PullSwitchAction
     {

@@ -24,7 +24,7 @@ public class EnabledToggleSound : MonoBehaviour
 
 		if (toggledSound != PoolNames.MasterAudioGroupNames.NONE)
 		{
-			MasterAudio.TriggerPlaylistClip(toggledSound, Time.time);
+			MasterAudio.TriggerPlaylistClip(toggledSound.ToString(), Time.time);
 		}
 
 		if (onEnableSounds.Length > 0)

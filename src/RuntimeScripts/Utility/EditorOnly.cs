@@ -16,9 +16,25 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Awake() { }
+        public void Awake()
+        {
+            if (!Application.isEditor)
+                Process();
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Process() { }
+        public void Process()
+        {
+            if (applyGameObject)
+            {
+                Destroy(gameObject);
+                return;
+            }
+            if (applyScripts != null)
+                foreach (MonoBehaviour script in applyScripts)
+                    if (script != null)
+                        Destroy(script);
+            Destroy(this);
+        }
         #endregion
     }
 }

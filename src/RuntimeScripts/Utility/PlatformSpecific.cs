@@ -34,11 +34,56 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Awake() { }
+        public void Awake()
+        {
+            Process(false);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Process(bool inBuild) { }
+        public void Process(bool inBuild)
+        {
+            BuildTarget current = Application.isEditor && !inBuild ? BuildTarget.Editor : BuildTarget.Standalone;
+            if (contents == null)
+                return;
+            foreach (Content content in contents)
+            {
+                if ((content.support & current) != 0)
+                    continue;
+                if (content.script != null)
+                {
+                    if (content.destroy)
+                        Destroy(content.script);
+                    else
+                        content.script.enabled = false;
+                }
+                if (content.gameObject != null)
+                {
+                    UnityEngine.UI.Selectable selectable = content.gameObject.GetComponent<UnityEngine.UI.Selectable>();
+                    if (selectable != null)
+                        ReOrderSelectableNav(selectable);
+                    if (content.destroy)
+                        Destroy(content.gameObject);
+                    else
+                        content.gameObject.SetActive(false);
+                }
+            }
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void ReOrderSelectableNav(UnityEngine.UI.Selectable inSelectable) { }
+        public void ReOrderSelectableNav(UnityEngine.UI.Selectable inSelectable)
+        {
+            // The selectables that led to the removed one now lead past it.
+            UnityEngine.UI.Navigation removed = inSelectable.navigation;
+            foreach (UnityEngine.UI.Selectable other in FindObjectsOfType<UnityEngine.UI.Selectable>())
+            {
+                if (other == inSelectable)
+                    continue;
+                UnityEngine.UI.Navigation nav = other.navigation;
+                if (nav.selectOnUp == inSelectable) nav.selectOnUp = removed.selectOnUp;
+                if (nav.selectOnDown == inSelectable) nav.selectOnDown = removed.selectOnDown;
+                if (nav.selectOnLeft == inSelectable) nav.selectOnLeft = removed.selectOnLeft;
+                if (nav.selectOnRight == inSelectable) nav.selectOnRight = removed.selectOnRight;
+                other.navigation = nav;
+            }
+        }
         #endregion
     }
 

@@ -58,94 +58,169 @@ public class MainMenuLogic : UIWindow
     public override void Open()
     {
         base.Open();
-        menuGroup.SetActive(true);
-        nameGroup.SetActive(false);
-        difficultyGroup.SetActive(false);
+        ShowGroup(menuGroup);
+        if (logo != null)
+        {
+            if (_logoTweener != null)
+                _logoTweener.Kill();
+            logo.color = new Color(logo.color.r, logo.color.g, logo.color.b, 0f);
+            _logoTweener = DOTween.To(() => logo.color.a, a => logo.color = new Color(logo.color.r, logo.color.g, logo.color.b, a), 1f, UIManager.Inst != null ? UIManager.Inst.UIWindowFadeInTime : 0f).SetUpdate(true);
+        }
+    }
+
+    // Shows one of the menu's groups: the main buttons, the name entry or the difficulty choice.
+    public void ShowGroup(GameObject inGroup)
+    {
+        menuGroup.SetActive(inGroup == menuGroup);
+        nameGroup.SetActive(inGroup == nameGroup);
+        difficultyGroup.SetActive(inGroup == difficultyGroup);
     }
 
     public void Settings()
     {
-      
+        UIManager.Inst.SettingsMenu.Open();
     }
 
     public void Credits()
     {
-      
+        UIManager.Inst.CreditsMenu.Open();
     }
 
     public void StartNormalDemoGame()
     {
-       
+        StartCoroutine(WaitForNewGame(Difficulty.Veteran));
     }
 
     public void StartAdvancedDemoGame()
     {
-  
+        StartCoroutine(WaitForNewGame(Difficulty.Expert));
     }
 
     public void NewGame()
     {
-        menuGroup.SetActive(false);
-        difficultyGroup.SetActive(true);
+        ShowGroup(nameGroup);
+        if (nameInput != null)
+        {
+            nameInput.text = PlayerPrefs.GetString("Player_Name", nameInput.text);
+            nameInput.Select();
+        }
     }
 
     public void EnterName()
     {
-     
+        if (nameInput != null)
+        {
+            if (string.IsNullOrWhiteSpace(nameInput.text))
+                return;
+            PlayerPrefs.SetString("Player_Name", nameInput.text.Trim());
+        }
+        ShowGroup(difficultyGroup);
+        if (normalToggle != null && !AnyDifficultyOn())
+            normalToggle.isOn = true;
+        OnDifficultyChange(true);
     }
 
     public void CancelName()
     {
-     
+        ShowGroup(menuGroup);
     }
 
+    // Each difficulty's description shows while its toggle is on.
     public void OnDifficultyChange(bool inOn)
     {
-      
+        SetDescription(easyDifficultyDescription, easyToggle);
+        SetDescription(normalDifficultyDescription, normalToggle);
+        SetDescription(hardDifficultyDescription, hardToggle);
+        SetDescription(legendaryDifficultyDescription, legendaryToggle);
+        SetDescription(brutalDifficultyDescription, brutalToggle);
+        SetDescription(storyDescription, storyToggle);
     }
 
+    // Survival and boost exclude each other: the one that is off while the other is on shows faded.
     public void OnSurvivalChange(bool inOn)
     {
-     
+        if (inOn && survivalToggle != null && boostToggle != null && survivalToggle.isOn && boostToggle.isOn)
+            boostToggle.isOn = false;
+        SetDescription(survivalDescription, survivalToggle);
+        SetDescription(boostDescription, boostToggle);
+        FadeToggle(boostToggle, survivalToggle != null && survivalToggle.isOn);
+        FadeToggle(survivalToggle, boostToggle != null && boostToggle.isOn);
+    }
+
+    public void SetDescription(GameObject inDescription, Toggle inToggle)
+    {
+        if (inDescription != null)
+            inDescription.SetActive(inToggle != null && inToggle.isOn);
+    }
+
+    public void FadeToggle(Toggle inToggle, bool inFaded)
+    {
+        if (inToggle != null && inToggle.targetGraphic != null)
+            inToggle.targetGraphic.color = inFaded ? new Color(greyedOut.r, greyedOut.g, greyedOut.b, boostSurvivalOffAlpha) : normalColor;
+    }
+
+    public bool AnyDifficultyOn()
+    {
+        foreach (Toggle toggle in new[] { easyToggle, normalToggle, hardToggle, legendaryToggle, brutalToggle })
+            if (toggle != null && toggle.isOn)
+                return true;
+        return false;
+    }
+
+    // Hard is the veteran game, legendary and brutal the expert one; easy and normal leave the difficulty undefined.
+    public Difficulty ChosenDifficulty()
+    {
+        if ((legendaryToggle != null && legendaryToggle.isOn) || (brutalToggle != null && brutalToggle.isOn))
+            return Difficulty.Expert;
+        if (hardToggle != null && hardToggle.isOn)
+            return Difficulty.Veteran;
+        return Difficulty.Undefined;
     }
 
     public void SelectDifficulty()
     {
-        Difficulty difficulty = hardToggle.isOn || legendaryToggle.isOn || brutalToggle.isOn ? Difficulty.Expert : Difficulty.Veteran;
-        StartCoroutine(WaitForNewGame(difficulty));
+        StartCoroutine(WaitForNewGame(ChosenDifficulty()));
     }
 
     public IEnumerator WaitForNewGame(Difficulty inDifficulty)
     {
-        // Let the click's frame end before the scene changes.
-        yield return new WaitForEndOfFrame();
-        GameMain.inst.NewGame(inDifficulty);
+        Close(false, true);
+        yield return new WaitForSecondsRealtime(fadeOutTime);
+        GameMain.Inst.NewGame(inDifficulty);
     }
 
     public void BackDifficulty()
     {
-        difficultyGroup.SetActive(false);
-        menuGroup.SetActive(true);
+        ShowGroup(nameGroup);
     }
 
     public void LoadGame()
     {
-       
+        UIManager.Inst.SaveFileMenu.OpenMenu(true);
     }
 
 
     public override void Focus()
     {
+        base.Focus();
     }
 
+    // Cancel steps back from the difficulty choice to the name, and from the name to the main buttons.
     public override bool ProcessInput(Controls inControl)
     {
-    
-        return default(bool);
+        if (!inControl.UIAction.Cancel.WasPressed)
+            return false;
+        if (difficultyGroup.activeSelf)
+            BackDifficulty();
+        else if (nameGroup.activeSelf)
+            CancelName();
+        else
+            return false;
+        return true;
     }
 
     public void Quit()
     {
-        GameMain.inst.QuitGame();
+        GameMain.Inst.QuitGame();
     }
 }

@@ -1,9 +1,12 @@
 using System;
+using DarkTonic.MasterAudio;
+using UnityEngine;
 
 namespace PoolNames
 {
 	public enum MasterAudioGroupNames
 	{
+		NONE = -1,
 		FootstepsCompactGravel = 0,
 		FootstepsLooseSnow = 1,
 		FootstepsHuge = 2,
@@ -613,6 +616,50 @@ namespace PoolNames
 		public MasterAudioGroupNames group;
 
 		public bool playSound;
+
+		// A sound names its MasterAudio group by soundType, or by group when playSound is set; it plays at transform when no place is given.
+		public string soundType, variationName;
+		public float volume = 1f;
+		public float? pitch;
+		public Transform transform;
+		public Action call, callback;
+		[NonSerialized] PlaySoundResult _last;
+
+		public static readonly MasterAudioSound placeHolder = new MasterAudioSound(), none = placeHolder, None = placeHolder, NONE = placeHolder, MAS_None = placeHolder;
+		public static readonly MasterAudioSound GlideStart60 = new MasterAudioSound("GlideStart60", null), EmoteYetiBiteHappy = new MasterAudioSound("EmoteYetiBiteHappy", null),
+			SFX_Foley_Footstep_OnSnow = new MasterAudioSound("SFX_Foley_Footstep_OnSnow", null), SFX_Foley_Footstep_OnDirt = new MasterAudioSound("SFX_Foley_Footstep_OnDirt", null),
+			WAMP_SkirmishIntro = new MasterAudioSound("WAMP_SkirmishIntro", null), WAMP_SkirmishLoop = new MasterAudioSound("WAMP_SkirmishLoop", null),
+			WAMP_Skirmish_Outro = new MasterAudioSound("WAMP_Skirmish_Outro", null), WAMP_Skirmish_Outro_After_Boss = new MasterAudioSound("WAMP_Skirmish_Outro_After_Boss", null);
+
+		public MasterAudioSound() { }
+		public MasterAudioSound(string inSoundType, string inVariationName) { soundType = inSoundType; variationName = inVariationName; }
+
+		public string SoundType => !string.IsNullOrEmpty(soundType) ? soundType : playSound ? group.ToString() : null;
+		public string VariationName => string.IsNullOrEmpty(variationName) ? null : variationName;
+		public bool IsZero => string.IsNullOrEmpty(SoundType);
+		public bool IsValid => !IsZero;
+
+		public PlaySoundResult Play() => Play(transform);
+		public PlaySoundResult PlayOneShot() => Play();
+		public PlaySoundResult PlayStationary() => Play();
+		public PlaySoundResult Play(Transform inTransform)
+		{
+			if (IsZero) return null;
+			return _last = inTransform != null ? MasterAudio.PlaySound3DAtTransform(SoundType, inTransform, volume, pitch, 0, VariationName) : MasterAudio.PlaySound(SoundType, volume, pitch, 0, VariationName);
+		}
+		public PlaySoundResult Play(Vector3 inPosition, float inVolume, Quaternion inRotation, string inVariation, bool inModifyVibration, bool inRightFoot)
+		{
+			if (IsZero) return null;
+			return _last = MasterAudio.PlaySound3DAtVector3(SoundType, inPosition, volume * inVolume, pitch, 0, string.IsNullOrEmpty(inVariation) ? VariationName : inVariation);
+		}
+		public bool PlaySoundAndForget(Vector3 inPosition) => !IsZero && MasterAudio.PlaySound3DAtVector3(SoundType, inPosition, volume, pitch, 0, VariationName).SoundPlayed;
+		public void Stop() { if (_last != null) _last.StopSound(); _last = null; }
+
+		public static implicit operator string(MasterAudioSound inSound) => inSound?.SoundType;
+		public static bool operator ==(MasterAudioSound a, MasterAudioSound b) => ReferenceEquals(a, b) || (a is object && b is object && a.SoundType == b.SoundType);
+		public static bool operator !=(MasterAudioSound a, MasterAudioSound b) => !(a == b);
+		public override bool Equals(object obj) => obj is MasterAudioSound s && this == s;
+		public override int GetHashCode() => SoundType?.GetHashCode() ?? 0;
 	}
 
 	[Serializable]
@@ -631,6 +678,8 @@ namespace PoolNames
 		public UnityEngine.Transform transform;
 
 		public PoolManagerPoolNames pool;
+
+		public static readonly PoolManagerObj placeHolder = new PoolManagerObj(), none = placeHolder, None = placeHolder, NONE = placeHolder;
 	}
 
 	public enum PoolManagerPoolNames

@@ -77,6 +77,18 @@ public partial class GameManager : MonoBehaviour
     public Player _secondaryPlayer;
     public PostProcessVolume _postProcessVolume;
 
+    public CameraEffectsManager _cameraEffectsManagerFound;
+
+    public CameraEffectsManager _cameraEffectsManager
+    {
+        get
+        {
+            if (_cameraEffectsManagerFound == null)
+                _cameraEffectsManagerFound = CameraEffectsManager.Inst != null ? CameraEffectsManager.Inst : FindObjectOfType<CameraEffectsManager>();
+            return _cameraEffectsManagerFound;
+        }
+    }
+
     public PostProcessVolume postProcessVolume
     {
         get

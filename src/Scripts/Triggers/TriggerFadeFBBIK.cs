@@ -5,6 +5,10 @@ public class TriggerFadeFBBIK : TriggerOnlyByPlayer
 {
     public string triggerName;
     public Transform targetObject;
+    [Tooltip("The limb this trigger drives")]
+    public FadeFBBIKBehavior.IKTarget isInTriggerOrDefaultBehavior;
+    [Tooltip("The particle shown where the limb lands")]
+    public Transform particleObject;
     public Vector3 _startPosition;
     public Vector3 _lastPosition;
 

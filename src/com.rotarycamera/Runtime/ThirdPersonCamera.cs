@@ -25,6 +25,7 @@ namespace TPCamera
 		[Tooltip("Side offset scale chosen in the options, multiplied into the cinematic side offset")]
 		public float optionCinematicSideOffsetScale = 1f;
 		public int postProcessPreset;
+		public ThirdPersonCameraController activeController;
 		public int debugCameraIndex;
 		public Camera[] debugCameras = new Camera[0];
 
@@ -47,6 +48,18 @@ namespace TPCamera
 		}
 
 		public static void SetCinematicMode(bool inOn) { cinematicMode = inOn; }
+
+		// The camera follows this controller from now on; the one before it stops.
+		public static void ApplyController(ThirdPersonCameraController inController)
+		{
+			if (instance == null || inController == null || instance.activeController == inController)
+				return;
+			if (instance.activeController != null)
+				instance.activeController.enabled = false;
+			instance.activeController = inController;
+			inController.enabled = true;
+			instance.onControlChange?.Invoke();
+		}
 		public static void SetFPSMode(bool inOn) { fpsMode = inOn; }
 
 		public void SetCinematicSideOffsetScale(float inScale)

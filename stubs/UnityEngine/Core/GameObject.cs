@@ -99,6 +99,7 @@ namespace UnityEngine
                 foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             var c = (Component)Activator.CreateInstance(type, true);
+            JsonUtility.FillSerializedDefaults(c);
             c.go = this; components.Add(c); Component.All.Add(c);
             if (activeInHierarchy) c.Wake();
             return c;

@@ -91,6 +91,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            JsonUtility.FillSerializedDefaults(so);
             Messages.Send(so, "Awake"); Messages.Send(so, "OnEnable");
             return so;
         }

@@ -97,6 +97,7 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type, bool includeInactive) => Query(type, includeInactive).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Query(typeof(T), false).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Query(typeof(T), includeInactive).Cast<T>().ToArray();
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
         public static Object[] FindObjectsOfType(Type type) => Query(type, false).ToArray();
         public static Object[] FindObjectsOfType(Type type, bool includeInactive) => Query(type, includeInactive).ToArray();
 
@@ -259,4 +260,5 @@ namespace UnityEngine
             return v;
         }
     }
+    public enum FindObjectsSortMode { None, InstanceID }
 }

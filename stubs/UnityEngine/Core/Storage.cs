@@ -92,6 +92,30 @@ namespace UnityEngine
             !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute)) &&
             (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))) && IsSerializableType(f.FieldType);
 
+        // What Unity's serializer gives a new component or asset of the game: null serialized arrays, lists, strings and
+        // [Serializable] class fields become empty ones (nested up to Unity's depth).
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (target == null || depth > 7) return;
+            for (var t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f)) continue;
+                    var ft = f.FieldType; var v = f.GetValue(target);
+                    if (v == null)
+                    {
+                        if (ft == typeof(string)) v = "";
+                        else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                        else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                            v = Activator.CreateInstance(ft, true);
+                        else continue;
+                        f.SetValue(target, v);
+                    }
+                    if (ft.IsClass && ft != typeof(string) && !ft.IsArray && !typeof(Object).IsAssignableFrom(ft) && !(v is IEnumerable)) FillSerializedDefaults(v, depth + 1);
+                }
+        }
+
         static bool IsSerializableType(Type t)
         {
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());

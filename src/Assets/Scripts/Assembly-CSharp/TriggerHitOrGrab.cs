@@ -150,7 +150,7 @@ public class TriggerHitOrGrab : TriggerByActor
         else if (this.forceReleaseClimb && Player.Instance.InClimb && Player.Instance.m_targetClimbable != null && Player.Instance.m_targetClimbable.TopTarget != null)
         {
             float y;
-            if ((!Actor.IsParent(Player.Instance.transform, base.transform, out y) && !Actor.IsParent(base.transform, Player.Instance.transform, out y)) || !Player.Instance.m_targetClimbable.TopTarget.IsParentOf(base.transform))
+            if ((!Actor.IsParent(Player.Instance.transform, base.transform, out y) && !Actor.IsParent(base.transform, Player.Instance.transform, out y)) || !base.transform.IsChildOf(Player.Instance.m_targetClimbable.TopTarget))
             {
                 Player.Instance.EnterClimb(null, Vector3.zero, false);
             }

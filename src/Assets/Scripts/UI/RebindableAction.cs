@@ -7,6 +7,7 @@ using UnityEngine.Events;
 using DG.Tweening;
 using TalneRex.Data;
 using TalneRex.Manager;
+using TalneRex.InputSystem;
 
 namespace TalneRex.UI
 {
@@ -45,8 +46,27 @@ namespace TalneRex.UI
             }
         }
 
+        public bool _current;
+        public bool Current
+        {
+            get { return _current; }
+            set { _current = value; }
+        }
+
         #endregion
         #region Methods
+
+        // Shows this row for the action: one button per binding, up to maxRebindButtons.
+        public void SetAction(InputMaster inRebind, PlayerAction inPlayerAction)
+        {
+            if (_keyboardControlsMenu == null)
+                _keyboardControlsMenu = GetComponentInParent<KeyboardControlsMenu>();
+            _playerAction = inPlayerAction;
+            int count = Mathf.Min(Mathf.Max(inPlayerAction.Bindings.Count, 1), maxRebindButtons);
+            for (int i = 0; i < count; ++i)
+                AddRebindableActionButton(i, inPlayerAction);
+            RefreshAction();
+        }
 
         public void DestroyButtons()
         {

@@ -14,5 +14,17 @@ namespace TalneRex.UI
         {
             header.text = inHeader;
         }
+
+        public TalneRex.InputSystem.InputMaster _rebind;
+
+        public void SetItem(TalneRex.InputSystem.InputMaster inRebind)
+        {
+            _rebind = inRebind;
+        }
+
+        public void SetActionName(string inName)
+        {
+            UpdateHeader(inName);
+        }
     }
 }

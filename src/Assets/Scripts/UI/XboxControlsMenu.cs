@@ -67,6 +67,7 @@ namespace TalneRex.UI
 
         public void SelectControlType(int inIndex)
         {
+            SaveManager.Instance._appSettingsData._inputControlType = (InputStyle)inIndex;
             _savePrefs = true;
         }
     }

@@ -29,6 +29,9 @@ public partial class EffectorAction
             }
         }
 
+        public Vector3 worldPosition { get { return attachPoint.target.position; } }
+        public Vector3 worldNormal { get { return LatestSurfaceNormal; } }
+
         public void Init(string inName, Transform inParent)
         {
             attachPoint = new AttachPoint(inName, inParent);

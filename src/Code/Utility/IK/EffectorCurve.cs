@@ -199,11 +199,14 @@ public class EffectorCurve
         Reset();
     }
 
-    // Plays the curve from its start.
-    public void Start()
+    public bool _reverse;
+
+    // Plays the curve from its start, or backward from its end.
+    public void Start(bool inReverse = false)
     {
         _time = 0f;
         _playing = true;
+        _reverse = inReverse;
     }
 
     public void Reset()

@@ -98,6 +98,14 @@ public class Effectors : MonoBehaviour
     {
     }
 
+    // Fires the animator trigger of that name on the animator these effectors pose.
+    public void TriggerAnimationEffectors(string inTrigger)
+    {
+        Animator animator = GetComponentInParent<Animator>();
+        if (animator != null && !string.IsNullOrEmpty(inTrigger))
+            animator.SetTrigger(inTrigger);
+    }
+
     public void UpdateIK()
     {
         if (_onPostUpdate != null)

@@ -142,6 +142,15 @@ namespace TalneRex.Manager
             public float OriginalVibrationVolume { get { return _originalVibrationVolume; } set { _originalVibrationVolume = value; } }
             public float OriginalSpeakerVolume { get { return _originalSpeakerVolume; } set { _originalSpeakerVolume = value; } }
 
+            // Ends the vibration at once; with inCallReset its owner hears that it was reset.
+            public void ForceStop(bool inCallReset)
+            {
+                _countdown = 0f;
+                _pause = true;
+                if (inCallReset && resetCallback != null)
+                    resetCallback();
+            }
+
             public bool Init(VibrationSetting inSetting, Transform inSource)
             {
                 _setting = inSetting;
@@ -414,6 +423,14 @@ namespace TalneRex.Manager
                 _recycleActiveVibration.Enqueue(_active[i]);
                 _active.RemoveAt(i);
             }
+        }
+
+        public static void Remove(ActiveVibration inVibration)
+        {
+            if (inVibration == null || inst == null || !inst._active.Remove(inVibration))
+                return;
+            inVibration.Reset(inst);
+            inst._recycleActiveVibration.Enqueue(inVibration);
         }
 
         public VibrationManager.ActiveVibration SetVibration(string inTag, Transform inSource, DarkTonic.MasterAudio.MasterAudio.AudioInfo inAudioInfo, System.Action inResetCallback)

@@ -55,6 +55,11 @@ public class RapidTapInput : BaseQuickTimeEvent {
         _timer = Time.unscaledTime + 1;
     }
 
+    // Leaves only a moment of the tap cooldown.
+    public void AlmostOffCooldown() {
+        _timer = Mathf.Min(_timer, Time.unscaledTime + 0.1f);
+    }
+
     public void Update() {
         bool timedIncrement;
 

@@ -57,17 +57,10 @@ public class Boss : Character
         base.OnZeroHealth();
     }
 
-    // Plays the boss's effect controllers of that name.
+    // Plays the boss's effect controller of that name.
     public IEnumerator FxEvent(string inName, object inParameter)
     {
-        if (effectControllers != null)
-        {
-            foreach (EffectControllerByName e in effectControllers)
-            {
-                if (e != null && e.name == inName && e.effectController != null)
-                    e.effectController.Play();
-            }
-        }
+        PlayEffectController(inName);
         yield return null;
     }
     

@@ -18,14 +18,6 @@ public enum LockOnCycleType
 // What InGameMode drives on the player each frame: the input stick, lock-on, equipment and the moves it allows.
 public partial class Player
 {
-    public enum Equipment
-    {
-        None,
-        Melee,
-        Range,
-        GrapplingHook
-    }
-
     public class LastFrameEquipped
     {
         public bool dequip;
@@ -63,7 +55,7 @@ public partial class Player
     public VisibleParams _visibleParameters = new VisibleParams();
     public List<(string, Filter)> _filters = new List<(string, Filter)>();
     public GrapplingHook _currentGrapplingHook;
-    public Equipment _equipped;
+    public PlayerAttackEquipment _equipped;
     public LastFrameEquipped _lastFrameEquipped;
     public PlayerEquipmentState _abilityStates;
     public string _wearable;
@@ -77,7 +69,7 @@ public partial class Player
     public VisibleParams VisibleParameters => _visibleParameters;
     public List<(string, Filter)> Filters => _filters;
     public GrapplingHook CurrentGrapplingHook => _currentGrapplingHook;
-    public Equipment Equipped => _equipped;
+    public PlayerAttackEquipment Equipped => _equipped;
     public bool Locked => _locked;
     public bool IsGameplayLocked { get; set; }
     public bool ForceJump { get; set; }
@@ -123,7 +115,7 @@ public partial class Player
         LockOnState = best != null ? LockOnStateType.Acquired : LockOnStateType.Lost;
     }
 
-    public void Equip(Equipment inEquip, LastFrameEquipped inLastFrameEquipped = null, bool inForceChange = false)
+    public void Equip(PlayerAttackEquipment inEquip, LastFrameEquipped inLastFrameEquipped = null, bool inForceChange = false)
     {
         if (_equipped == inEquip && !inForceChange)
             return;

@@ -14,6 +14,8 @@ public partial class Player
 
     public enum StaminaUseDelay { None, SwimMovement }
 
+    public enum PuppetRagdollState { Animated, Ragdoll, GettingUp }
+
     [Serializable]
     public class SurfaceDetector
     {
@@ -221,6 +223,7 @@ public partial class Player
     public bool _rootMotionTurn;
     public bool _physicsPaused;
     public bool _ragdollGetUp;
+    public PuppetRagdollState puppetRagdollState;
     public Vector2 m_desiredLocalPush;
     public Vector2 _desireMotorTurnDirection;
     public Vector3 capsuleExtendVector = new Vector3(0f, 1.8f, 0f);
@@ -267,7 +270,12 @@ public partial class Player
 
     public int GetDesireActionIndex() { return desiredActionIndex; }
 
-    public void SetAnimatorInfo(AnimatorInfo inInfo) { currentAnimatorInfo = inInfo; }
+    public void SetAnimatorInfo(AnimatorInfo inInfo)
+    {
+        currentAnimatorInfo = inInfo;
+        if (inInfo == AnimatorInfo.GetUp)
+            puppetRagdollState = PuppetRagdollState.GettingUp;
+    }
 
     public void SetCapsuleCenter(Vector3 inCenter)
     {
@@ -385,7 +393,11 @@ public partial class Player
             m_animator.SetTrigger(inTrigger);
     }
 
-    public void SetRagdollController(RagdollController inRagdoll) { ragdollController = inRagdoll; }
+    public void SetRagdollController(RagdollController inRagdoll)
+    {
+        ragdollController = inRagdoll;
+        puppetRagdollState = inRagdoll != null ? PuppetRagdollState.Ragdoll : PuppetRagdollState.Animated;
+    }
 
     public void ResetAdditiveStateInfo()
     {
@@ -396,6 +408,7 @@ public partial class Player
     public void StopRagdollGetup(bool inBlend)
     {
         _ragdollGetUp = false;
+        puppetRagdollState = PuppetRagdollState.Animated;
         if (puppetMaster != null)
             puppetMaster.enabled = !inBlend;
     }

@@ -37,6 +37,22 @@ public partial class Player
         public float AverageHeat { get { return _owner != null ? _owner.stats.current.cold.max - _owner.stats.current.cold.value : 0f; } }
     }
 
+    [Serializable]
+    public class FootHealth
+    {
+        public int level = 1;
+
+        public void SetLevel(int inLevel) { level = inLevel; }
+    }
+
+    // The dragon's foot the player rides on top of, and the effects it left.
+    [Serializable]
+    public class DragonFoot
+    {
+        public FootHealth health = new FootHealth();
+        public List<GameObject> spawnedParticles = new List<GameObject>();
+    }
+
     [Header("World")]
     public IInteractable interactable;
     public PlayerSpawn Spawn;
@@ -45,6 +61,7 @@ public partial class Player
     public PlayerSkin playerSkin = new PlayerSkin();
     public TemperatureStats TempLocalStats = new TemperatureStats();
     public MonoBehaviour playerUITree;
+    public DragonFoot dragonFoot = new DragonFoot();
 
     partial void AwakeWorld()
     {

@@ -14,7 +14,8 @@ namespace TalneRex.Manager
 {
     /// <summary>
     /// Loads assets by address and keeps them, calling back once an asset is ready (with null when it is missing).
-    /// Static data is read from the JSON data files shipped in the data folder, at the address plus ".json".
+    /// An address with a JSON data file in the shipped data folder (address plus ".json") is read from it at once;
+    /// any other goes through Addressables and comes back on a later frame.
     /// </summary>
     public class AddressableCache
     {
@@ -42,12 +43,20 @@ namespace TalneRex.Manager
                 return true;
             }
 
+            Object fromFile = ReadDataFile(typeof(T), inPath);
+            if (fromFile != null)
+            {
+                _assets[inPath] = fromFile;
+                inCallback?.Invoke(fromFile);
+                return true;
+            }
+
             _loadingCount++;
             AsyncOperationHandle<T> handle = Addressables.LoadAssetAsync<T>(inPath);
             handle.Completed += h =>
             {
                 _loadingCount--;
-                Object asset = h.Status == AsyncOperationStatus.Succeeded ? h.Result : ReadDataFile(typeof(T), inPath);
+                Object asset = h.Status == AsyncOperationStatus.Succeeded ? h.Result : null;
                 if (asset != null)
                     _assets[inPath] = asset;
                 inCallback?.Invoke(asset);

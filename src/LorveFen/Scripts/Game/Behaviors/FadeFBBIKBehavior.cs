@@ -246,7 +246,7 @@ public partial class FadeFBBIKBehavior : BaseBehavior
 
 								if (targetActor != null)
 								{
-									if (targetActor.iD == 1)
+									if (targetActor is Player)
 									{
                                         if (ikGroup.requirePlayerInTrigger == false)
                                         {

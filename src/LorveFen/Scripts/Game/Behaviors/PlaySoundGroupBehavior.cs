@@ -157,13 +157,13 @@ public partial class PlaySoundGroupBehavior : BaseBehavior
 
 					if (attachPoint != null)
 					{
-						_result = MasterAudio.PlaySound3DFollowTransform(PoolNames.Instance.GetMasterAudioString(sound), attachPoint);
+						_result = MasterAudio.PlaySound3DFollowTransform(sound, attachPoint);
 						t = attachPoint;
 					}
 				}
 				else
 				{
-					_result = MasterAudio.PlaySound3DAtTransform(PoolNames.Instance.GetMasterAudioString(sound), inAnimator.transform);
+					_result = MasterAudio.PlaySound3DAtTransform(sound, inAnimator.transform);
 					t = inAnimator.transform;
 				}
 

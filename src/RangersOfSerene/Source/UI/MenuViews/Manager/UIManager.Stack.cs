@@ -28,6 +28,8 @@ public partial class UIManager
 
 	public float _actualUIFadeInUnscaledTime { get { return this.UIWindowFadeInTime; } }
 	public UIWindow currentWindow { get { return this.PeekAtFocusStack(); } }
+	// The prompt that asks the player before a change (the question dialog).
+	public QuestionDlg _prompt { get { return this._questionDialog; } }
 
 	// The pointer that windows carry under them while they are open.
 	public GameObject _mouse

@@ -13,7 +13,7 @@ namespace TalneRex.UI
 	/// <summary>
 	/// Controls menu with built in rebinding.
 	/// </summary>
-	public class KeyboardControlsMenu : UIWindow
+	public partial class KeyboardControlsMenu : UIWindow
     {
 		public string[] excludeActions;
 		public AllowDuplicates[] allowDuplicatePairs;
@@ -129,6 +129,7 @@ namespace TalneRex.UI
 		public void StartMenu()
 		{
 			blockInput.SetActive(true);
+			DestroyActions();
 
 			NeedsSave = false;
 			CurrentRebindableAction = null;
@@ -139,8 +140,9 @@ namespace TalneRex.UI
 				if (excludeActions.Contains(_action.Name))
 					continue;
 
-				_action.ListenForBindingReplacementsOptions = RebindListenOptions.IncludeKeyboard;
-				_action.ListenForBindingReplacementsOptions.IncludeMouseButtons = includeMouseButtons;
+				_action.ListenOptions = RebindListenOptions.IncludeKeyboard;
+				_action.ListenOptions.IncludeMouseButtons = includeMouseButtons;
+				SetupAction(_action);
 			}
 
 			blockInput.SetActive(false);

@@ -1,0 +1,14 @@
+using DarkTonic.MasterAudio;
+
+// Plays the game's sound settings through MasterAudio.
+public class MASTER_AUDIO_BRIDGE
+{
+    public static readonly MASTER_AUDIO_BRIDGE instance = new MASTER_AUDIO_BRIDGE();
+
+    public PlaySoundResult PlaySound(PoolNames.MasterAudioSound inSound)
+    {
+        if (inSound == null || !inSound.playSound)
+            return null;
+        return MasterAudio.PlaySound(inSound.group.ToString());
+    }
+}

@@ -1,0 +1,174 @@
+using System.IO;
+using TalneRex;
+using TalneRex.Data;
+using TalneRex.Util;
+using TalneRex.World;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The start (G01): GameMain boots through the splash to the main menu, a new game enters in-game mode, the game quits,
+    // saves and loads, all on the first scene that the start builds (play/FirstScene.cs).
+    public class StartTests : EngineTest
+    {
+        public StartTests()
+        {
+            GameMain.alreadyCreate = false;
+            GameMain._changingScene = false;
+            GameMain._shuttingDown = false;
+            GameMain._paused = false;
+        }
+
+        static GameMain BootToMenu()
+        {
+            GameMain gameMain = FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            return gameMain;
+        }
+
+        [Fact]
+        public void BootReachesTheMainMenuAndItsMusic()
+        {
+            GameMain gameMain = FirstScene.Build();
+            var second = new GameObject("GameMain").AddComponent<GameMain>();
+            EngineLoop.RunSeconds(8f);
+
+            Assert.Same(gameMain, GameMain.inst);
+            Assert.True(second == null);
+            Assert.NotNull(gameMain._dataManager);
+            Assert.True(AudioProperties.Loaded);
+            Assert.NotNull(gameMain.GetComponent<RecoilManager>());
+            Assert.True(MusicManager.Inst.gameObject.activeInHierarchy);
+            Assert.True(gameMain.firstUpdate.gameObject.activeSelf && gameMain.lastUpdate.gameObject.activeSelf);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(FirstScene.MenuScene, SceneManager.GetActiveScene().name);
+            Assert.Equal(GameScene.Menu, gameMain.CurrentScene);
+            Assert.IsType<MenuMode>(gameMain.CurrentMode);
+            Assert.False(gameMain._uiManager.SplashScreen.gameObject.activeSelf);
+            Assert.True(gameMain._uiManager._inMainMenu);
+            Assert.True(gameMain._uiManager.MainMenu.gameObject.activeInHierarchy);
+            Assert.Equal(MusicManager.MusicClip.MenuLoop, MusicManager.Inst.CurrentClip);
+        }
+
+        [Fact]
+        public void ANewGameAtADifficultyEntersInGameMode()
+        {
+            GameMain gameMain = BootToMenu();
+            MainMenuLogic menu = gameMain._uiManager.MainMenu;
+
+            menu.NewGame();
+            menu.hardToggle.isOn = true;
+            menu.SelectDifficulty();
+            // The world scene has no content here (no player): stop once the world is in, before its frames run.
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+
+            Assert.Equal(Difficulty.Expert, gameMain._reloadDifficulty);
+            Assert.Equal(FirstScene.WorldScene, SceneManager.GetActiveScene().name);
+            Assert.Equal(GameScene.World, gameMain.CurrentScene);
+            Assert.IsType<InGameMode>(gameMain.CurrentMode);
+            Assert.Same(gameMain, gameMain.InGameMode._gameMain);
+            Assert.False(gameMain._uiManager._inMainMenu);
+            Assert.False(menu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void QuitFromTheMenuEndsTheLoop()
+        {
+            GameMain gameMain = BootToMenu();
+
+            gameMain._uiManager.MainMenu.Quit();
+            EngineLoop.RunSeconds(10f);
+
+            Assert.True(EngineLoop.QuitRequested);
+            Assert.True(GameMain.ShuttingDown);
+            Assert.Equal(FirstScene.EmptyScene, SceneManager.GetActiveScene().name);
+            gameMain.gameMixer.GetFloat(AudioUtils.MasterVol, out float master);
+            Assert.Equal(-80f, master);
+        }
+
+        [Fact]
+        public void ASaveIsLoadedBack()
+        {
+            GameMain gameMain = BootToMenu();
+            var counter = SingletonManager.Get<WorldHookCounter>();
+            counter.hooksRemaining = 3;
+            QuickTeleportSpot.SetActive("bridge", true);
+            bool saved = false;
+            gameMain.onSaveGame += autosave => saved = !autosave;
+
+            gameMain.Save(false, false, "StartTests");
+            EngineLoop.RunSeconds(2f);
+            var file = JsonUtility.FromJson<WorldLoader.SaveFile>(File.ReadAllText(WorldLoader.SavePath(false, "StartTests")));
+            counter.hooksRemaining = 0;
+            QuickTeleportSpot.SetActive("bridge", false);
+            gameMain.MusicVolumeLevel = 0.1f;
+            file.world.version = "0.9.0";
+            gameMain.Load(file.player, null, file.prefs, file.world);
+
+            Assert.True(saved);
+            Assert.Equal(3, counter.hooksRemaining);
+            Assert.True(QuickTeleportSpot._activeSpots["bridge"]);
+            Assert.Equal(0.7f, gameMain.MusicVolumeLevel, 3);
+        }
+
+        [Fact]
+        public void LoadEmptyThenMenuResetsTheMenuOnceTheEmptySceneIsIn()
+        {
+            GameMain gameMain = BootToMenu();
+            var menuManager = new GameObject("MenuManager").AddComponent<MenuManager>();
+            var fpsView = menuManager.gameObject.AddComponent<FpsViewManager>();
+            Object.DontDestroyOnLoad(menuManager.gameObject);
+            menuManager._menuState = (MenuState)(-1);
+
+            gameMain.LoadEmptyThenMenu();
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Equal(FirstScene.EmptyScene, SceneManager.GetActiveScene().name);
+            Assert.Null(gameMain.CurrentMode);
+            Assert.Equal(MenuState.Root, menuManager.State);
+            Assert.Equal(FpsViewManager.FPSMode.SwitchMissileVacuum, fpsView.Mode);
+
+            // The next load takes the return-to-menu handlers off.
+            gameMain.NewGame(Difficulty.Veteran);
+            Assert.Null(gameMain.onSceneLoaded);
+            Assert.Null(gameMain.onSceneAboutToLoad);
+        }
+
+        [Fact]
+        public void AudioFadesInOverItsTimeAndOutAtOnce()
+        {
+            GameMain gameMain = BootToMenu();
+
+            gameMain.FadeAudio(AudioType.Music, AudioFadeType.Out, 0f);
+            gameMain.gameMixer.GetFloat(AudioUtils.MusicVol, out float silent);
+            gameMain.FadeAudio(AudioType.Music, AudioFadeType.In, 1f, 1f);
+            EngineLoop.RunSeconds(0.5f);
+            gameMain.gameMixer.GetFloat(AudioUtils.MusicVol, out float halfway);
+            EngineLoop.RunSeconds(1f);
+            gameMain.gameMixer.GetFloat(AudioUtils.MusicVol, out float full);
+
+            Assert.Equal(-80f, silent);
+            Assert.InRange(halfway, -79f, -1f);
+            Assert.InRange(full, -0.5f, 0.5f);
+        }
+
+        [Fact]
+        public void PauseStopsTimeAndLowersTheAudio()
+        {
+            GameMain gameMain = BootToMenu();
+
+            gameMain.Pause(true);
+            float pausedScale = Time.timeScale;
+            gameMain.gameMixer.GetFloat(AudioUtils.UIVol, out float pausedUI);
+            gameMain.Pause(false);
+
+            Assert.Equal(0f, pausedScale);
+            Assert.Equal(gameMain.GetDBFromVolume(AudioType.UI, gameMain.pauseFadeOutVolume), pausedUI);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(GameMain.Paused);
+        }
+    }
+}
