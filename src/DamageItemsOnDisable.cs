@@ -13,7 +13,7 @@ public class DamageItemsOnDisable : MonoBehaviour
 			{
 				if (item != null)
 				{
-					item.CheckAndApplyDamage(damageAmount);
+					item.ApplyDamage(damageAmount, item.transform.position, Vector3.zero);
 				}
 			}
 		}

@@ -95,6 +95,27 @@ public static class ExtensionMethods
 
     public static Transform Prefab(this Transform t) => t;
 
+    // One axis of an effector curve of the character (e.g. "LeftHandEffector.PositionOffset.x" of the curve ID); a flat zero
+    // curve when the character has no such curve.
+    public static AnimationCurve GetSubCurve(this Animator inAnimator, string inCurveID, string inSubCurve)
+    {
+        EffectorCurves curves = inAnimator.GetComponentInParent<EffectorCurves>();
+        EffectorCurve curve = curves != null && curves.m_AllCurves != null ? curves.FindCurve(inCurveID) : null;
+        string axis = inSubCurve.Substring(inSubCurve.LastIndexOf('.') + 1).ToUpperInvariant();
+        if (curve != null && curve.m_ExtraCurve != null)
+            foreach (EffectorCurve.WeightCurve weight in curve.m_ExtraCurve)
+                if (weight.m_Type.ToString() == "PositionOffset" + axis)
+                    return weight.m_Curve;
+        return AnimationCurve.Linear(0f, 0f, 1f, 0f);
+    }
+
+    // A state behaviour "has" a behaviour kind when it is one.
+    public static bool TryGetComponent<T>(this StateMachineBehaviour inBehaviour, out T outResult) where T : StateMachineBehaviour
+    {
+        outResult = inBehaviour as T;
+        return outResult != null;
+    }
+
     // Something the body can touch: active, with a solid (not trigger) collider.
     public static bool IsTouchable2(this GameObject go)
     {

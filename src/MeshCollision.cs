@@ -28,6 +28,18 @@ public class MeshCollision : MonoBehaviour
     public Collider _collider;
     [Tooltip("The triangle an effector cast last found on this mesh, -1 for none")]
     public int _triangleIndex = -1;
+    // The last hit this mesh's areas dealt the player (see Actor.SetHitInfo); detail12 carries the cold it adds this frame.
+    public struct AreaHitInfo
+    {
+        public Vector3 hitPoint;
+        public string areaName, detail, source;
+        public int attackerID, damageType;
+        public float damage, detail12;
+        public bool environment, highlight;
+    }
+    public AreaHitInfo hitInfo;
+    [Tooltip("Highlight the area when it hurts the player")]
+    public bool highlight;
     public AreaTriggerPlayer AreaTriggerPlayer { [MethodImpl(MethodImplOptions.NoInlining)] set => _areaTriggerPlayer = value; }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -16,7 +16,7 @@ public class Skin : MonoBehaviour
         {
             foreach (var copy in this.copyRootAndBones)
             {
-                copy.gameObject.layer = (value ? Utilities.Layers.Player_Fur_UI : Utilities.Layers.Player_Fur);
+                copy.gameObject.layer = LayerMask.NameToLayer(value ? "Player_Fur_UI" : "Player_Fur");
 
                 foreach (var mr in copy.meshRendererList)
                 {

@@ -110,7 +110,9 @@ public static class StaticUtility
         Rigidbody source = inSource.GetComponent<Rigidbody>();
         if (source == null)
             return;
-        Rigidbody rb = inBone.GetComponent<Rigidbody>() ?? inBone.gameObject.AddComponent<Rigidbody>();
+        Rigidbody rb = inBone.GetComponent<Rigidbody>();
+        if (rb == null)
+            rb = inBone.gameObject.AddComponent<Rigidbody>();
         rb.mass = source.mass;
         rb.drag = source.drag;
         rb.angularDrag = source.angularDrag;

@@ -4,6 +4,7 @@ using UnityEngine;
 
 using DarkTonic.MasterAudio;
 using TalneRex;
+using TalneRex.Data;
 using TalneRex.Objects;
 
 public abstract class InteractableItem : Item, IInteractable
@@ -36,11 +37,11 @@ public abstract class InteractableItem : Item, IInteractable
 
 	public virtual Sprite InteractIcon => null;
 
-	public virtual string CanInteract => "Press Earthmover Button to pickup " + plyrType;
+	public virtual string CanInteract => "Press Earthmover Button to pickup " + name;
 	public virtual bool IsInteracted
 	{
-		get { return false; }
-		set { }
+		get { return Data != null && Data.IsInteracted; }
+		set { if (Data != null) Data.IsInteracted = value; }
 	}
 
 	public virtual bool ShowPrompt
@@ -56,31 +57,9 @@ public abstract class InteractableItem : Item, IInteractable
 
     public override void OnEnterInRange()
     {
-	    if ((IsEquipped(Player.Instance) == false))
+	    if (Player.Instance != null && Data != null && Data.CurrentLocation != ObjectData.Location.Equipped && ItemSystemManager.Available)
 	    {
-		    if (Player.Instance != null)
-		    {
-			    if (!(inventory is null))
-			    {
-				    if ((!doesMatchItemRestrictions || !inventory.failsItemRestrictions))
-				    {
-					    PInt32 poolIndex = new PInt32(poolSceningStatic.poolYr.indexOfPool);
-					    if(!(poolSceningStatic.poolYr.pullYourselfFromThePool))
-					    {
-						    PInt32 iOfOPool = new PInt32(inventory.poolYr.indexOfPool);
-						    if(!(inventory.poolYr.pullYourselfFromThePool))
-						    {
-							    PoolManager.IndividualObjectPools[poolIndex] = inventory.poolOriginal;
-							    PoolManager.IndividualObjectPools[iOfOPool] = null;
-							    PoolManager.IndividualPoolPositions[iOfOPool] = default;
-							    inventory.poolYr.pullYourselfFromThePool = true;
-						    }
-					    }
-					    Player.Instance.SetKillzoneObj(default, transform.gameObject.name, false, LevelMaster.gravityMagnitude, Vector3.forward, Vector3.forward);
-					    IInteractable.wonEnd(Player.Instance);
-	    		    }
-    		    }
-		    }
+		    ItemSystemManager.Inst.RegisterOnGroundInteractableItem(Data);
 	    }
 
 		base.OnEnterInRange();
@@ -88,24 +67,44 @@ public abstract class InteractableItem : Item, IInteractable
 
     public override void Despawn()
     {
-        inventory.SendToPool();
+        if (ItemSystemManager.Available && Data != null)
+        {
+            ItemSystemManager.Inst.UnRegisterOnGroundInteractableItem(Data);
+        }
+
+        base.Despawn();
     }
 	public virtual bool StartInteract(Player inActivator)
 	{
-        inactiveFlash = inFlash;
-
-        HasBeenInteracted = true;
+        IsInteracted = true;
 
         return false;
 	}
 
+	// Picking up: the item goes into the activator's inventory and leaves the world.
 	public virtual bool InteractCallback(Player inActivator)
 	{
-        return false;
+        if (inActivator == null || inActivator.PlayerData == null || Data == null)
+            return false;
+
+        if (!inActivator.PlayerData.AddToInventory(Data, InventoryTabType.Invalid, true))
+            return false;
+
+        PlayPickupSound();
+
+        if (ItemSystemManager.Available)
+        {
+            ItemSystemManager.Inst.UnRegisterOnGroundInteractableItem(Data);
+        }
+
+        Data.CurrentLocation = ObjectData.Location.Inventory;
+        gameObject.SetActive(false);
+
+        return true;
 	}
 
     public void PlayPickupSound()
     {
-        MasterAudio.PlaySound3DFollowTransform(pickupItem.soundType, transform, pickupItem.variationName);
+        pickupItem.Play(transform);
     }
 }

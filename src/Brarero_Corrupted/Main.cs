@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
-// The scene's main object as the menus reach it: the player's avatar, the save files, the screen effects of the main canvas.
+// The scene's main object as the menus reach it: the player's avatar, the post process presets, the screen effects of the main canvas.
 public partial class Main : MonoBehaviour
 {
 	[Serializable]
@@ -32,7 +31,6 @@ public partial class Main : MonoBehaviour
 	public SaveLoadManager saveLoadManager = new SaveLoadManager();
 	public MainCanvas _mainCanvas = new MainCanvas();
 	public RestoreGravity _restoreGravity = new RestoreGravity();
-	public Action resumeAction = () => { if (GameMain.Paused) GameMain.Inst.Pause(false); };
 
 	public void Awake()
 	{
@@ -73,38 +71,11 @@ public class PostProcessPreset
 	public bool grain;
 }
 
-// The save slots on disk: one folder per file under the save path, its names listed in a text file.
+// The save settings the menus read: the post process presets the player can choose.
 [Serializable]
 public class SaveLoadManager
 {
-	public static SaveLoadManager Instance => Main.Instance != null ? Main.Instance.saveLoadManager : null;
-
-	public int SlotID;
-	public string _fileName = "save.dat";
-	public string _screenshotName = "screenshot.png";
-	public float _gameDuration;
-	public bool JustSaveNewFile;
-	public bool _fromTitleScreen;
-	public string LoadFileName;
 	public PostProcessPreset[] PostProcessPresets = new PostProcessPreset[0];
-
-	public string _savePath => Path.Combine(Application.persistentDataPath, "SaveFiles");
-	public string _fileFolderPath => _savePath;
-	public string _fileNamesPath => Path.Combine(_savePath, "FileNames.txt");
-
-	public void SaveGame(int inSlotID)
-	{
-		Directory.CreateDirectory(Path.Combine(_savePath, "File_" + inSlotID));
-		GameMain.Inst.Save(true, false, "File_" + inSlotID);
-	}
-
-	public Texture GetScreenshot(int inSlotID)
-	{
-		string path = Path.Combine(_savePath, "File_" + inSlotID, _screenshotName);
-		if (!File.Exists(path))
-			return null;
-		return new Texture2D(2, 2) { name = path };
-	}
 }
 
 // The rider the menus know: teleports, states and its bike.

@@ -161,26 +161,26 @@ public class AreaTriggerPlayer : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
 	public void DisableCollisionArea(MeshCollision inDisable)
 	{
-		inDisable.Area.outline.enabled = false;
-        inDisable.Area.glow.SetActive(false);
-        inDisable.Area.cGlow.SetActive(false);
-        inDisable.Area.enabled = false;
-		inDisable.Collider.enabled = false;
-		if(onTriggers[inDisable.Area.triggerAreaIndex] != null)
-			onTriggers[inDisable.Area.triggerAreaIndex](null);
+		inDisable.collisionArea.outline.enabled = false;
+        inDisable.collisionArea.glow.SetActive(false);
+        inDisable.collisionArea.cGlow.SetActive(false);
+        inDisable.collisionArea.enabled = false;
+		inDisable._collider.enabled = false;
+		if(onTriggers[inDisable.collisionArea.triggerAreaIndex] != null)
+			onTriggers[inDisable.collisionArea.triggerAreaIndex](null);
 	}
 	
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void PlayerEnterTriangleIndex(MeshCollision inMeshCollision, int inTriangleIndex, Player inPlayer, bool inHand)
 	{
-		_mainCollisionArea = inMeshCollision.Area;
+		_mainCollisionArea = inMeshCollision.collisionArea;
 		if(inHand)
 		{
 			_playerHandMeshCollision = inMeshCollision;
 			_playerHandTriangleIndex = inTriangleIndex;
 			
             if (_playerOnMeshCollision == null)
-                _enterIndex.Add(inMeshCollision.Area.triggerAreaIndex);
+                _enterIndex.Add(inMeshCollision.collisionArea.triggerAreaIndex);
             return;
 		}
 
@@ -194,13 +194,13 @@ public class AreaTriggerPlayer : MonoBehaviour
         
 		if(_playerOnMeshCollision != inMeshCollision)
 		{
-            if (inMeshCollision.triangleFlags != null)
+            if (inMeshCollision.collisionArea.areas != null)
             {
                 if (probablyLastStandingOnCollider != null)
                 {
                     if (_playerOnMeshCollision != null)
                     {
-                        int index = _enterIndex.FindIndex(i => i == _playerOnMeshCollision.Area.triggerAreaIndex);
+                        int index = _enterIndex.FindIndex(i => i == _playerOnMeshCollision.collisionArea.triggerAreaIndex);
                         if (index != -1)
                         {
                             _enterIndex.RemoveAt(index);
@@ -210,16 +210,16 @@ public class AreaTriggerPlayer : MonoBehaviour
                 }
                 _playerOnMeshCollision = inMeshCollision;
                 _playerOnTriangleIndex = inTriangleIndex;
-                if (!_enterIndex.Contains(inMeshCollision.Area.triggerAreaIndex))
+                if (!_enterIndex.Contains(inMeshCollision.collisionArea.triggerAreaIndex))
                 {
-                    _enterIndex.Add(inMeshCollision.Area.triggerAreaIndex);
-                    if (onTriggers[inMeshCollision.Area.triggerAreaIndex] != null)
-                        onTriggers[inMeshCollision.Area.triggerAreaIndex](inPlayer);
+                    _enterIndex.Add(inMeshCollision.collisionArea.triggerAreaIndex);
+                    if (onTriggers[inMeshCollision.collisionArea.triggerAreaIndex] != null)
+                        onTriggers[inMeshCollision.collisionArea.triggerAreaIndex](inPlayer);
 
                     if (damageAmount > 0)
                     {
                         inMeshCollision.hitInfo.hitPoint = transform.position;
-                        Actor.SetHitInfo(ref inMeshCollision.hitInfo, inMeshCollision.Area.triggerName, string.Empty, Player.Instance.unit.universalID, ComplexVOTable.Inst.name, (int)damageType, ComplexVOTable.Inst.damage, true, inMeshCollision.highlight);
+                        Actor.SetHitInfo(ref inMeshCollision.hitInfo, inMeshCollision.collisionArea.triggerName, string.Empty, Player.Instance.GetInstanceID(), name, (int)damageType, damageAmount, true, inMeshCollision.highlight);
                     }
                 }
             }
@@ -289,16 +289,16 @@ public class AreaTriggerPlayer : MonoBehaviour
 
 				if (_damageTimer < 0)
 				{
-					if (Player.Instance.unit != null)
+					if (Player.Instance != null)
 					{
 						if (string.IsNullOrEmpty(damageDifficulty))
 						{
-							Player.Instance.unit.TakeDamage(damageAmount, Player.Instance.unit.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
+							Player.Instance.TakeDamage(damageAmount, Player.Instance.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
 						}
 						else
 						{
-							float tryDamage = WorldGlobal.GetDamage(_mainCollisionArea.triggerName, damageDifficulty);
-							Player.Instance.unit.TakeDamage(tryDamage, Player.Instance.unit.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
+							float tryDamage = KernelHelper.GetKeyFloatValue(damageDifficulty, damageAmount);
+							Player.Instance.TakeDamage(tryDamage, Player.Instance.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
 						}
 
 						_damageTimer = attackTimeGap;

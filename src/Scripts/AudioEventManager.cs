@@ -13,8 +13,11 @@ public class AudioEventManager : AbstractGameManager
         audioEvents = new List<AudioEvent>();
         
         _inst = this;
+        initialized = true;
         yield break;
     }
+
+    public bool initialized;
 
     public List<AudioEvent> audioEvents;
 
@@ -41,6 +44,13 @@ public class AudioEventManager : AbstractGameManager
         });
     }
     
+    // A continuous sound group asks for a callback at a percent of the sound it plays.
+    public void SendAudioEvent(float eventPercent, Action eventCallback, PlaySoundGroupContinuous inSource)
+    {
+        if (inSource != null && inSource._sound != null)
+            AddAudioEvent(inSource._sound, eventPercent, eventCallback);
+    }
+
     public void AddDistanceTriggerBasedSound(DistanceTriggerBasedSound inAdd)
     {
         _distanceTriggerBasedSounds.Add(inAdd);

@@ -170,6 +170,7 @@ public partial class Controls
         if (_inst != null)
             return _inst;
         Controls controls = new GameObject("Controls").AddComponent<Controls>();
+        Object.DontDestroyOnLoad(controls.gameObject);
         var init = controls.Init();
         while (init.MoveNext()) { }
         return controls;

@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using PathologicalGames;
 using UnityEngine;
 
 public class CrowSpawner : MonoBehaviour
@@ -17,10 +18,10 @@ public class CrowSpawner : MonoBehaviour
             if (crowFlockPrefabs != null && crowFlockPrefabs.Length > 0 && UnityEngine.Random.Range(0, 100.0f) <= spawnChance)
             {
                 _crowFlock = crowFlockPrefabs[UnityEngine.Random.Range(0, crowFlockPrefabs.Length)];
-                PoolBoss inst;
-                if (WorldGlobal.spawnManager && (inst = WorldGlobal.spawnManager.GetPool("General", _crowFlock, 1)) != null)
+                SpawnPool inst;
+                if (PoolManager.Pools.TryGetValue("General", out inst))
                 {
-                    inst.Spawn(transform.position, Quaternion.identity).transform.SetParent(transform, true);
+                    _crowFlock = inst.Spawn(_crowFlock.transform, transform.position, Quaternion.identity, transform).gameObject;
                 }
             }
             else
@@ -37,7 +38,9 @@ public class CrowSpawner : MonoBehaviour
     {
         if (_crowFlock != null)
         {
-            WorldGlobal.spawnManager.DeSpawn(_crowFlock);
+            SpawnPool pool;
+            if (PoolManager.Pools.TryGetValue("General", out pool) && pool.IsSpawned(_crowFlock.transform))
+                pool.Despawn(_crowFlock.transform);
             _spawnTried = false;
         }
     }

@@ -39,6 +39,7 @@ public class QuestionDlg : TalneRex.UI.UIWindow
 		rightLable.text = inRightButtonName;
 		_rightClick = inClickRight;
 		_cancelAutoClick = inCancelAutoClick;
+		_ignoreCleanup = false;
 	}
 	
 	public void ClickLeft ()
@@ -47,6 +48,7 @@ public class QuestionDlg : TalneRex.UI.UIWindow
 		
 		if (_leftClick != null)
 			_leftClick ();
+		CleanupAndClose ();
 	}
 
 	public void ClickRight ()
@@ -55,6 +57,18 @@ public class QuestionDlg : TalneRex.UI.UIWindow
 		
 		if (_rightClick != null)
 			_rightClick ();
+		CleanupAndClose ();
+	}
+
+	// Cancelling answers with the button the question named for it, else just closes.
+	public override void Back ()
+	{
+		if (_cancelAutoClick == CancelAutoClick.LeftClick)
+			ClickLeft ();
+		else if (_cancelAutoClick == CancelAutoClick.RightClick)
+			ClickRight ();
+		else
+			base.Back ();
 	}
 
 	public void CleanupAndClose ()

@@ -124,6 +124,7 @@ namespace DarkTonic.MasterAudio
             => Play(p.soundType, p.volumePercentage, p.pitch, p.delaySoundTime, p.variationName, p.sourceTrans, p.spawnPos, false);
         public static bool PlaySoundAndForget(string sType, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
             => PlaySound(sType, volumePercentage, pitch, delaySoundTime, variationName).SoundPlayed;
+        public static bool PlaySoundAndForget(string sType, GameObject source) => PlaySound3DAtTransform(sType, source != null ? source.transform : null).SoundPlayed;
         public static PlaySoundResult PlaySound3DAtVector3(string sType, Vector3 sourcePosition, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
             => Play(sType, volumePercentage, pitch, delaySoundTime, variationName, null, sourcePosition, false);
         public static PlaySoundResult PlaySound3DAtTransform(string sType, Transform sourceTrans, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)

@@ -18,6 +18,9 @@ public class Outfit : InteractableItem
     // The skin value tells the skin this outfit going to use.
     public Skin           skin;
     public GameObject     onGroundVersion;
+    [Tooltip("How many inventory slots this outfit gives while worn (bags)")]
+    public int            inventorySlotCount;
+    public int            InventorySlotCount => inventorySlotCount;
     public SROutfit       _sdRecord;
     // BEHAVIOR
     public OutfitData _data;
@@ -27,7 +30,8 @@ public class Outfit : InteractableItem
         {
             if( _data == null)
             {
-                _data = new OutfitData(this);
+                _data = new OutfitData();
+                _data.ResetItem(this);
             }
 
             return _data;
@@ -37,7 +41,7 @@ public class Outfit : InteractableItem
     public override void ProcessStaticID()
     {
         // Prepare Data
-        Data.staticID = staticID;
+        Data.ResetRecord(StaticDataManager.GetItemData<SROutfit>(staticDataID));
 
         base.ProcessStaticID();
     }
@@ -52,20 +56,27 @@ public class Outfit : InteractableItem
     public override void Start()
     {
         base.Start();
-        _sdRecord = gDatabases.DBOutfit.Find(staticID.ToString());
-        Data.maxDurability = _sdRecord.durabilityMax;
+        _sdRecord = StaticDataManager.GetItemData<SROutfit>(staticDataID);
+        if( _sdRecord != null )
+        {
+            Data._durability = _sdRecord.durabilityMax;
+        }
     }
 
     // EQUIP
     public override void OnEnterEquipped()
     {
         // Tell the player to attach an outfit with this skin onto them
-        BodyMask.TryAdd(_sdRecord.bodyMask);
+        var player = Player.Instance;
+        if( player != null )
+        {
+            EquipSkin( player.transform, player.transform, player.transform );
+        }
     }
 
     public override void OnExitEquipped()
     {
-        
+        UnequipSkin();
     }
 
     // INTERACT
@@ -76,7 +87,10 @@ public class Outfit : InteractableItem
     
     public void EnableCloth(bool inEnable)
     {
-        
+        if( skin != null )
+        {
+            skin.EnableCloth( inEnable );
+        }
     }
     
     /// <summary>
@@ -85,7 +99,10 @@ public class Outfit : InteractableItem
     /// </summary>
     public void ClearClothTransformMotion()
     {
-        
+        if( skin != null )
+        {
+            skin.ClearClothTransformMotion();
+        }
     }
     
     /// <summary>
@@ -94,7 +111,21 @@ public class Outfit : InteractableItem
     /// </summary>
     public void EquipSkin( Transform inOwner, Transform inRootBone, Transform inRendererRoot, bool inUI = false )
     {
-        
+        if( skin == null )
+        {
+            return;
+        }
+
+        if( onGroundVersion != null )
+        {
+            onGroundVersion.SetActive( false );
+        }
+
+        skin.ApplySkin( inOwner, inRootBone, inRendererRoot );
+        if( inUI )
+        {
+            skin.FurInUI = true;
+        }
     }
     
     /// <summary>
@@ -102,7 +133,21 @@ public class Outfit : InteractableItem
     /// </summary>
     public void UnequipSkin( bool inUI = false)
     {
-        
+        if( skin == null )
+        {
+            return;
+        }
+
+        if( inUI )
+        {
+            skin.FurInUI = false;
+        }
+        skin.Destroy();
+
+        if( onGroundVersion != null )
+        {
+            onGroundVersion.SetActive( true );
+        }
     }
 }
 
@@ -157,6 +202,14 @@ public class Overlord : Outfit
     // For ground detection
     public int              _groundRayFrame;
     public int              _collisionMask;
+    public RaycastHit[]     pHitsResult = new RaycastHit[ 1 ];
+    public RaycastHit[]     hitResult   = new RaycastHit[ 5 ];
+
+    [Tooltip( "The base the overlord stands on, shown once it is out of hiding" )]
+    public GameObject       _collide;
+    public GameObject       collide => _collide;
+
+    public Player           player => Player.Instance;
 
     public override void Awake()
     {
@@ -175,7 +228,7 @@ public class Overlord : Outfit
     {
         _delayToInventory = _data;
         
-        inActivator.WriteCommand(Command.Variant.CommandStealOutfit, this);
+        StartCoroutine( DelayBackToInventory() );
         return false;
     }
 
@@ -258,7 +311,7 @@ public class Overlord : Outfit
                         RotateBaseOnGround();
                         
                         // Check free space
-                        var viewVector = player.display.aimCenterPosition - transform.position;
+                        var viewVector = player.transform.position - transform.position;
                         var bCastHit   = Physics.Raycast( transform.position, viewVector, out var raycastHit, viewVector.magnitude, _collisionMask );
                         
                         // We are compute the rotation:
@@ -421,7 +474,7 @@ public class Overlord : Outfit
 
         if( _delayToInventory != null )
         {
-            player.inventory.Add( _delayToInventory, 0, true );
+            player.PlayerData.AddToInventory( _delayToInventory, InventoryTabType.Invalid, true );
             _delayToInventory = null;
         }
 

@@ -38,7 +38,7 @@ public class PassiveIcon
     {
         if ( iconPath == "" ||  _icon != null ) return;
 
-        gAssetEx.InstantiateAddressableMono<Sprite>(iconPath, result =>
+        AddressableAssets.AddressableLoadAsset<Sprite>(iconPath, result =>
         {
             _icon          = result;
         } );

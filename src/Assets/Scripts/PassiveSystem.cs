@@ -23,6 +23,9 @@ public class PassiveSystem
     // All the passive
     public List<Passive>                _passives = new List<Passive>();
 
+    // The character the passives toggle on
+    public Character                    _character;
+
     // Free actions (no stamina) granted by the passives, see SRPassive.ActiveItem
     public HashSet<SRPassive.ActiveItem> freeActions = new HashSet<SRPassive.ActiveItem>();
 
@@ -95,6 +98,12 @@ public class PassiveSystem
         }
 
         _passives.Clear();
+    }
+
+    public void Reset()
+    {
+        Destroy();
+        freeActions.Clear();
     }
 
     public void AddPassives(SRItemWithPassive inPassives, PassiveActive inActive ) 

@@ -35,8 +35,8 @@ public partial class PendulumBehavior
         _lastShakeGain = shakeTapGripGain * _player.ShakeTapGtmpMultiplier(_player.m_gtmp) * (1f - _player.m_lastShakeTapAdditionWeight);
         _player.m_lastShakeTapAdditionWeight = Mathf.Min(1f, _player.m_lastShakeTapAdditionWeight + _lastShakeGain);
 
-        StaminaRecovererGrip grip = new StaminaRecovererGrip(_player.m_grabHoldStaminaRecoverer);
-        return grip.After(_lastShakeGain) >= grip.Max ? ShakeTapResult.Regained : ShakeTapResult.Shaken;
+        Player.StaminaRecoverer grip = _player.m_grabHoldStaminaRecoverer;
+        return grip.currentStamina + _lastShakeGain >= grip.maxStamina ? ShakeTapResult.Regained : ShakeTapResult.Shaken;
     }
 
     public void ProcessShakeTapResult(ShakeTapResult inResult)
@@ -49,13 +49,5 @@ public partial class PendulumBehavior
         _player.m_bumpPromptStickStick++;
         if (_shakeTapRegain != null)
             _shakeTapRegain.ResetTimer();
-    }
-
-    struct StaminaRecovererGrip
-    {
-        readonly Player.StaminaRecoverer _grip;
-        public StaminaRecovererGrip(Player.StaminaRecoverer inGrip) { _grip = inGrip; }
-        public float Max { get { return _grip.maxStamina; } }
-        public float After(float inGain) { return _grip.currentStamina + inGain; }
     }
 }

@@ -64,13 +64,13 @@ public class DistanceTriggerBasedSound : MonoBehaviour
 
         _acted = true;
 
-        if (PlayerController.Instance != null)
+        if (Player.Instance != null)
         {
-            CheckDistance(PlayerController.Instance.transform.position);
+            CheckDistance(Player.Instance.transform.position);
         }
-        else if (CameraManager.Instance != null)
+        else if (CameraManager.inst != null)
         {
-            CheckDistance(CameraManager.Instance.transform.position);
+            CheckDistance(CameraManager.inst.transform.position);
 
         }
         else if (Camera.main != null)

@@ -42,7 +42,7 @@ public class PlaySoundGroupContinuous : MonoBehaviour
 	{
 		if (_audioEventManager == null)
 		{
-			_audioEventManager = AudioEventManager.instance;
+			_audioEventManager = AudioEventManager.Inst;
 		}
 
 		StartSoundGroup (group);

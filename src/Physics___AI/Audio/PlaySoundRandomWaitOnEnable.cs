@@ -28,7 +28,7 @@ public class PlaySoundRandomWaitOnEnable : MonoBehaviour
 
         if (actor != null)
         {
-            actor.OnDeath += OnDeath;
+            actor.onDeath += OnDeath;
         }
 
         if (randomSounds != null && randomSounds.Length > 0)
@@ -56,7 +56,7 @@ public class PlaySoundRandomWaitOnEnable : MonoBehaviour
 
         if (actor != null)
         {
-            actor.OnDeath -= OnDeath;
+            actor.onDeath -= OnDeath;
         }
 
         if (_sound == null)
@@ -125,7 +125,7 @@ public class PlaySoundRandomWaitOnEnable : MonoBehaviour
     {
         if (actor != null)
         {
-            actor.OnDeath -= OnDeath;
+            actor.onDeath -= OnDeath;
         }
 
         var actingSource = _sound.ActingVariation;

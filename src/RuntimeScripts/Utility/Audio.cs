@@ -17,7 +17,7 @@ namespace TalneRex.Utility
         // Pan (-1 left .. 1 right) of a world position by its camera-space x, scaled by the widest reference point.
         public static float ScreenLocationToRelativeTransform(Vector3 inPosition, Vector3[] inScreenToTransform)
         {
-            Camera cam = Camera.main;
+            UnityEngine.Camera cam = UnityEngine.Camera.main;
             if (cam == null)
                 return 0;
             float width = 0;
@@ -30,7 +30,7 @@ namespace TalneRex.Utility
         // Pan (-1 left .. 1 right) of a world position by its horizontal angle from the camera's look, full at inAngle degrees.
         public static float ScreenLocationToCameraHorizontalLook(Vector3 inPosition, float inAngle, float inMaxDistance)
         {
-            Camera cam = Camera.main;
+            UnityEngine.Camera cam = UnityEngine.Camera.main;
             if (cam == null)
                 return 0;
             Vector3 toSource = inPosition - cam.transform.position;

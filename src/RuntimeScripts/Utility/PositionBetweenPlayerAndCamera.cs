@@ -20,21 +20,36 @@ namespace TalneRex.Utility
         #region Set/Get
         public Transform PlayerTransform { [MethodImpl(MethodImplOptions.NoInlining)]get {
             if(_playerTransform == null) {
-                var r = Camera.main.transform.root.GetComponent<RigidBodyFPSController>();
+                var r = UnityEngine.Camera.main.transform.root.GetComponent<Player>();
                 _playerTransform = r.transform;
             }
             return _playerTransform;
         }}
         public Transform CameraTransform { [MethodImpl(MethodImplOptions.NoInlining)]get {
             if(_cameraTransform == null) {
-                _cameraTransform = Camera.main.transform;
+                _cameraTransform = UnityEngine.Camera.main.transform;
             }
             return _cameraTransform;
         }}
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void LateUpdate() { }
+        public void LateUpdate() {
+            if(overrideDefaultTransform != null) {
+                transform.SetPositionAndRotation(overrideDefaultTransform.position, overrideDefaultTransform.rotation);
+                return;
+            }
+            Transform player = PlayerTransform, cam = CameraTransform;
+            Vector3 toCamera = cam.position - player.position;
+            toCamera.y = 0f;
+            _ray = new Ray(player.position + Vector3.up * playerHeightOffset, toCamera.sqrMagnitude > 0f ? toCamera.normalized : -player.forward);
+            Vector3 position = _ray.GetPoint(offsetBackwardFromPlayer) + cam.right * offsetRightFromPlayer;
+            if(useCameraHeight)
+                position.y = cam.position.y;
+            transform.position = position;
+            if(lookAtTarget != null)
+                transform.LookAt(lookAtTarget);
+        }
         #endregion
     }
 }

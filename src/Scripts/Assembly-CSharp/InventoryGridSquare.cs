@@ -30,6 +30,15 @@ public class InventoryGridSquare : MonoBehaviour
     public Color weaponBackgroundDamagedColor;
 
 
+    [Header("Hot Swap")]
+    public GameObject _selectedDecorator;
+    [HideInInspector]
+    public int index;
+    [HideInInspector]
+    public int row;
+    [HideInInspector]
+    public bool hotSwapping;
+
     public ItemData _itemData;
     public UIManager _uiMgr;
     [HideInInspector]
@@ -52,14 +61,15 @@ public class InventoryGridSquare : MonoBehaviour
     {
         get
         {
-            return default(RectTransform);
+            return _cacheRect;
         }
     }
     
     public RectTransform _cacheRect;
     public void Awake()
     {
-        
+        _cacheRect = GetComponent<RectTransform>();
+        _uiMgr = UIManager.Instance;
     }
 
     public void Populate(ItemData inItemData)

@@ -167,14 +167,13 @@ public class MainMenuLogic : UIWindow
         return false;
     }
 
-    // Hard is the veteran game, legendary and brutal the expert one; easy and normal leave the difficulty undefined.
+    // Hard, legendary and brutal are the expert game; easy and normal the veteran one.
     public Difficulty ChosenDifficulty()
     {
-        if ((legendaryToggle != null && legendaryToggle.isOn) || (brutalToggle != null && brutalToggle.isOn))
-            return Difficulty.Expert;
-        if (hardToggle != null && hardToggle.isOn)
-            return Difficulty.Veteran;
-        return Difficulty.Undefined;
+        foreach (Toggle toggle in new[] { hardToggle, legendaryToggle, brutalToggle })
+            if (toggle != null && toggle.isOn)
+                return Difficulty.Expert;
+        return Difficulty.Veteran;
     }
 
     public void SelectDifficulty()

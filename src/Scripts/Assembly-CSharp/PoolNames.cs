@@ -680,10 +680,39 @@ namespace PoolNames
 		public PoolManagerPoolNames pool;
 
 		public static readonly PoolManagerObj placeHolder = new PoolManagerObj(), none = placeHolder, None = placeHolder, NONE = placeHolder;
+
+		// How the next spawn sits: attached to and turned with its parent, or relocated to the ground under its last place.
+		public bool attachToTransform, attachRotation, reloactePosition;
+		public float volume = 1f;
+		[NonSerialized] Vector3? _lastPosition;
+
+		public RaycastHit GetRaycastHit()
+		{
+			RaycastHit hit = default;
+			if (_lastPosition.HasValue)
+				Physics.Raycast(_lastPosition.Value + Vector3.up, Vector3.down, out hit, 2f);
+			return hit;
+		}
+
+		public Transform Spawn(Transform parent = null)
+		{
+			if (transform == null)
+				return null;
+			if (!PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out var spawnPool))
+				spawnPool = PathologicalGames.PoolManager.Pools.Create(pool.ToString());
+			Vector3 position = parent != null ? parent.position : Vector3.zero;
+			if (reloactePosition && GetRaycastHit().collider != null)
+				position = GetRaycastHit().point;
+			Transform spawned = spawnPool.Spawn(transform, position, attachRotation && parent != null ? parent.rotation : transform.rotation, attachToTransform ? parent : null);
+			if (spawned != null)
+				_lastPosition = spawned.position;
+			return spawned;
+		}
 	}
 
 	public enum PoolManagerPoolNames
 	{
+		NoPool = -1,
 		Particles = 0,
 		Projectiles = 1,
 		Spawnables = 2,

@@ -19,6 +19,10 @@ public class ToggleBehaviourTreeOwnerBehavior : BaseBehavior
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Execute(BehaviourTreeOwner bto, float inCurrentTime)
         {
+            if (toggled || inCurrentTime < normalizedTime)
+                return;
+            toggled = true;
+            bto.enabled = toggle;
         }
     };
 
@@ -29,15 +33,24 @@ public class ToggleBehaviourTreeOwnerBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init(Character inCharacter)
     {
+        base.Init(inCharacter);
+        _bto = inCharacter.GetComponent<BehaviourTreeOwner>();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        foreach (BehaviourTreeOwnerToggle t in toggles)
+            t.toggled = false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)       
     {
+        if (_bto == null)
+            return;
+        float time = GetNormalizedTime(animator, stateInfo, layerIndex);
+        foreach (BehaviourTreeOwnerToggle t in toggles)
+            t.Execute(_bto, time);
     }
 }

@@ -22,10 +22,11 @@ public class TriggerParameterBehavior : BaseBehavior
         public bool IsDone
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => default;
+            get => _isDone;
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
+                _isDone = value;
             }
         }
     }
@@ -35,15 +36,30 @@ public class TriggerParameterBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        foreach (TriggerParameter t in triggers)
+            t.IsDone = false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        float time = GetNormalizedTime(animator, stateInfo, layerIndex);
+        foreach (TriggerParameter t in triggers)
+        {
+            if (t.executeOnExit || t.IsDone || time < t.normalizedTime)
+                continue;
+            t.IsDone = true;
+            animator.SetTrigger(t.valueName);
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        foreach (TriggerParameter t in triggers)
+        {
+            if (t.executeOnExit)
+                animator.SetTrigger(t.valueName);
+        }
     }
 }

@@ -49,13 +49,9 @@ namespace TalneRex.FX
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnEnable()
 		{
-			if (DebugConsole.InstanceExists)
-			{
-				DebugConsole.Clear();
-				DebugConsole.Log("ParticleSystemsLOD: OnEnabled", this);
-			}
+			Debug.Log("ParticleSystemsLOD: OnEnabled", this);
 
-			Graphics.sParticles    = this;
+			GraphicsSettings.sParticles    = this;
 			
 			Start();
 		}
@@ -111,18 +107,18 @@ namespace TalneRex.FX
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnDisable()
 		{
-			if(Graphics.sParticles == this)
+			if(GraphicsSettings.sParticles == this)
 			{
-				Graphics.sParticles = null;
+				GraphicsSettings.sParticles = null;
 			}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnDestroy()
 		{
-			if (Graphics.sParticles == this)
+			if (GraphicsSettings.sParticles == this)
 			{
-				Graphics.sParticles = null;
+				GraphicsSettings.sParticles = null;
 			}
 		}
 

@@ -1,4 +1,4 @@
-using TalneRex.Graphics.PostProcessing;
+using PathologicalGames;
 using TalneRex.Utility;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -38,7 +38,7 @@ namespace TalneRex.FX
 				return;
 			}
 
-			if(App.IsSceneChanging)
+			if(GameMain._changingScene)
 			{
 				return;
 			}
@@ -55,7 +55,7 @@ namespace TalneRex.FX
 			if(Vector3.Distance(_lastPosition, currentPosition) > 3)
 			{
 				_lastSpawnFrame = Time.frameCount;
-				PoolManager.Pools[PoolNames.FX].Spawn(spawnFX, currentPosition + new Vector3(0, 0.1f, 0), Quaternion.identity);
+				PoolManager.Pools[PoolNames.PoolManagerPoolNames.Particles.ToString()].Spawn(spawnFX, currentPosition + new Vector3(0, 0.1f, 0), Quaternion.identity);
 			}
 
 			_lastPosition = currentPosition;

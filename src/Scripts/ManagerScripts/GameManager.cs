@@ -99,6 +99,8 @@ public partial class GameManager : MonoBehaviour
         }
     }
 
+    public TPCamera.ThirdPersonCamera gameCamera => TPCamera.ThirdPersonCamera.instance;
+
     public Player GetPrimaryPlayer() => Player.Instance;
     public Player GetSecondaryPlayer1() => _secondaryPlayer;
 

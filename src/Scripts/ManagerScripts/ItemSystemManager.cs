@@ -1,5 +1,4 @@
 using TalneRex.Data;
-using TalneRex.Entity;
 using TalneRex.Manager;
 using System;
 using System.Collections;
@@ -24,6 +23,7 @@ public class ItemSystemManager : AbstractGameManager
         Cloth = 80,
         Glass = 90,
         Bone = 100,
+        Stone = 110,
     }
 
     public const float NoStarDamageMax = 5f;
@@ -50,6 +50,11 @@ public class ItemSystemManager : AbstractGameManager
 
         public AssignableMeshEffect damageDestroyEffect;
         public AssignableMeshEffect damageEffect;
+
+        [Tooltip("Multiplies the damage that items of this material take")]
+        public float durabilityModifier = 1f;
+        [Tooltip("How heavy items of this material are against attacks")]
+        public float mass = 1f;
     }
 
     #region Sound and FX
@@ -76,6 +81,7 @@ public class ItemSystemManager : AbstractGameManager
     #endregion Sound and FX
 
     public static ItemSystemManager _inst;
+    public bool _available;
 
     public static bool Available
     {
@@ -146,15 +152,15 @@ public class ItemSystemManager : AbstractGameManager
 
         if (amount >= smallThreshold && amount <= mediumThreshold)
         {
-            PoolManager.Inst.GetPrefabMasterAudio(MasterAudioGroups.MusicAndSFX.SFX, small, itemTransform.position);
+            small.PlaySoundAndForget(itemTransform.position);
         }
         else if (amount > mediumThreshold && amount < largeThreshold)
         {
-            PoolManager.Inst.GetPrefabMasterAudio(MasterAudioGroups.MusicAndSFX.SFX, med, itemTransform.position);
+            med.PlaySoundAndForget(itemTransform.position);
         }
         else if (amount >= largeThreshold)
         {
-            PoolManager.Inst.GetPrefabMasterAudio(MasterAudioGroups.MusicAndSFX.SFX, large, itemTransform.position);
+            large.PlaySoundAndForget(itemTransform.position);
         }
     }
 
@@ -204,7 +210,7 @@ public class ItemSystemManager : AbstractGameManager
 
         if (playSound)
         {
-            PoolManager.Inst.GetPrefabMasterAudio(MasterAudioGroups.MusicAndSFX.SFX, mas, trans.position);
+            mas.PlaySoundAndForget(trans.position);
         }
 
         if (am == null)
@@ -221,6 +227,33 @@ public class ItemSystemManager : AbstractGameManager
             }
         }
     }
+    public ItemMaterial FindMaterial(MaterialType type)
+    {
+        if (itemMaterials != null)
+        {
+            foreach (ItemMaterial im in itemMaterials)
+            {
+                if (im.type == type)
+                {
+                    return im;
+                }
+            }
+        }
+
+        return null;
+    }
+
+    public float GetDurabilityModifer(MaterialType type)
+    {
+        ItemMaterial im = FindMaterial(type);
+        return im != null ? im.durabilityModifier : 1f;
+    }
+
+    public float GetItemMass(MaterialType type)
+    {
+        ItemMaterial im = FindMaterial(type);
+        return im != null && im.mass > 0f ? im.mass : 1f;
+    }
     #endregion Impact
 
     #region Pick Up
@@ -231,8 +264,8 @@ public class ItemSystemManager : AbstractGameManager
     {
         if(_onGroundPickUpNotifications.ContainsKey(inData) == false)
         {
-            Transform newParticle = PoolManager.Inst.GetPooledObject(pickUpNotificationParticle, Vector3.zero, Quaternion.identity, true).transform;
-            newParticle.SetParent(inData._transform);
+            Transform newParticle = Instantiate(pickUpNotificationParticle.transform, Vector3.zero, Quaternion.identity);
+            newParticle.SetParent(inData.Item.transform);
             newParticle.localPosition = Vector3.zero;
             newParticle.localRotation = Quaternion.identity;
             _onGroundPickUpNotifications.Add(inData, newParticle);
@@ -243,7 +276,7 @@ public class ItemSystemManager : AbstractGameManager
     {
         if (_pickUpNotifications.ContainsKey(inTransform) == false)
         {
-            Transform newParticle = PoolManager.Inst.GetPooledObject(pickUpNotificationParticle, Vector3.zero, Quaternion.identity, true).transform;
+            Transform newParticle = Instantiate(pickUpNotificationParticle.transform, Vector3.zero, Quaternion.identity);
             newParticle.localPosition = Vector3.zero;
             newParticle.localRotation = Quaternion.identity;
             _pickUpNotifications.Add(inTransform, new PickUpNotifications { particleTransform = newParticle, heightOffset = inHeightOffset });
@@ -255,7 +288,7 @@ public class ItemSystemManager : AbstractGameManager
         if (_onGroundPickUpNotifications.ContainsKey(inData) == true)
         {
             _onGroundPickUpNotifications[inData].gameObject.SetActive(false);
-            _onGroundPickUpNotifications[inData].SetParent(PoolManager.Inst.PoolObjectsHolder.transform);
+            _onGroundPickUpNotifications[inData].SetParent(transform);
             _onGroundPickUpNotifications.Remove(inData);
         }
     }
@@ -265,7 +298,7 @@ public class ItemSystemManager : AbstractGameManager
         if (_pickUpNotifications.ContainsKey(inTransform) == true)
         {
             _pickUpNotifications[inTransform].particleTransform.gameObject.SetActive(false);
-            _pickUpNotifications[inTransform].particleTransform.SetParent(PoolManager.Inst.PoolObjectsHolder.transform);
+            _pickUpNotifications[inTransform].particleTransform.SetParent(transform);
             _pickUpNotifications.Remove(inTransform);
         }
     }
@@ -284,7 +317,7 @@ public class ItemSystemManager : AbstractGameManager
                 continue;
             }
 
-            kv.Value.position = kv.Key._retOnCollider.bounds.max;
+            kv.Value.position = kv.Key.Item.CacheCollider.bounds.max;
             kv.Value.gameObject.SetActive(false);
         }
 
@@ -293,7 +326,7 @@ public class ItemSystemManager : AbstractGameManager
             if (_onGroundPickUpNotifications.ContainsKey(d))
             {
                 _onGroundPickUpNotifications[d].gameObject.SetActive(false);
-                _onGroundPickUpNotifications[d].SetParent(PoolManager.Inst.PoolObjectsHolder.transform);
+                _onGroundPickUpNotifications[d].SetParent(transform);
                 _onGroundPickUpNotifications.Remove(d);
             }
         }
@@ -316,7 +349,7 @@ public class ItemSystemManager : AbstractGameManager
             if (_pickUpNotifications.ContainsKey(t))
             {
                 _pickUpNotifications[t].particleTransform.gameObject.SetActive(false);
-                _pickUpNotifications[t].particleTransform.SetParent(PoolManager.Inst.PoolObjectsHolder.transform);
+                _pickUpNotifications[t].particleTransform.SetParent(transform);
                 _pickUpNotifications.Remove(t);
             }
         }
@@ -336,7 +369,7 @@ public class ItemSystemManager : AbstractGameManager
                 continue;
             }
 
-            kv.Value.position = kv.Key._retOnCollider.bounds.max;
+            kv.Value.position = kv.Key.Item.CacheCollider.bounds.max;
             kv.Value.gameObject.SetActive(true);
         }
 
@@ -345,7 +378,7 @@ public class ItemSystemManager : AbstractGameManager
             if (_onGroundPickUpNotifications.ContainsKey(d))
             {
                 _onGroundPickUpNotifications[d].gameObject.SetActive(false);
-                _onGroundPickUpNotifications[d].SetParent(PoolManager.Inst.PoolObjectsHolder.transform);
+                _onGroundPickUpNotifications[d].SetParent(transform);
                 _onGroundPickUpNotifications.Remove(d);
             }
         }
@@ -375,7 +408,7 @@ public class ItemSystemManager : AbstractGameManager
             if (_pickUpNotifications.ContainsKey(t))
             {
                 _pickUpNotifications[t].particleTransform.gameObject.SetActive(false);
-                _pickUpNotifications[t].particleTransform.SetParent(PoolManager.Inst.PoolObjectsHolder.transform);
+                _pickUpNotifications[t].particleTransform.SetParent(transform);
                 _pickUpNotifications.Remove(t);
             }
         }

@@ -124,6 +124,47 @@ public class MusicManager : AbstractGameManager
         }
     }
 
+    // Second names that the music triggers and behaviours use.
+    public static MusicManager instance => _inst;
+    public event Action<MusicClip> OnClipChange { add => onPlayClipChange += value; remove => onPlayClipChange -= value; }
+    public void PlayMusic(MusicClip musicClip) => PlayClip(musicClip);
+
+    public int triggeredClipPlayMax = int.MaxValue;
+    public int PlayClipCount { get; private set; }
+    public Dictionary<MusicClip, float> _crossFadeTimes = new Dictionary<MusicClip, float>();
+
+    public bool ClipIsPlaying(MusicClip musicClip)
+    {
+        return musicClip != MusicClip.None && _currentClip == musicClip && _playlistControllerMusic != null && _playlistControllerMusic.IsPlaying;
+    }
+
+    public void SetCurrentCrossFadeTime(MusicClip musicClip, float fadeTime)
+    {
+        _crossFadeTimes[musicClip] = fadeTime;
+    }
+
+    // Stops the clip if it is the one playing, fading out over its cross-fade time (fadeOutMusicTime unless set).
+    public void StopMusic(MusicClip musicClip)
+    {
+        if (!ClipIsPlaying(musicClip))
+            return;
+        float fadeTime = _crossFadeTimes.TryGetValue(musicClip, out var t) ? t : fadeOutMusicTime;
+        _currentClip = MusicClip.None;
+        if (fadeTime <= 0f)
+            StopMusic();
+        else
+            StartCoroutine(FadeThenStop(fadeTime));
+        onPlayClipChange?.Invoke(_currentClip);
+    }
+
+    IEnumerator FadeThenStop(float fadeTime)
+    {
+        MasterAudio.FadeInPlaylist(0f, fadeTime);
+        yield return new WaitForSeconds(fadeTime);
+        if (_currentClip == MusicClip.None)
+            StopMusic();
+    }
+
     public override IEnumerator Init()
     {
         _inst = this;
@@ -457,6 +498,8 @@ public class MusicManager : AbstractGameManager
                 _currentClip = MusicClip.MainThemeCredits_End;
                 break;
         }
+
+        PlayClipCount++;
 
         // Learn : When Play new clip( = When _currentClip is changed ), we should let other instances to know it
         // Commonly, it is for updating 'PermanenetData'

@@ -10,10 +10,18 @@ public class TriggerChangeAttachVelocityClamp : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void EnterTriggerAction()
     {
+        PlayerController controller = Player != null ? Player.GetComponent<PlayerController>() : null;
+        if (controller == null)
+            return;
+        _attachVelocity = controller.attachVelocityClamp;
+        controller.attachVelocityClamp = attachVelocity;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ExitTriggerAction()
     {
+        PlayerController controller = Player != null ? Player.GetComponent<PlayerController>() : null;
+        if (controller != null)
+            controller.attachVelocityClamp = _attachVelocity;
     }
 }

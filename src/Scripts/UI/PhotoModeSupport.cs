@@ -31,7 +31,7 @@ public class EntityAI_PlayerController : MonoBehaviour
 	public float _snowHeightAdd;
 }
 
-public class PlayerCamera : MonoBehaviour
+public partial class PlayerCamera : MonoBehaviour
 {
 	public static PlayerCamera _instance;
 	public static PlayerCamera Instance => _instance != null ? _instance : (_instance = FindObjectOfType<PlayerCamera>());
@@ -83,7 +83,7 @@ public class TerrianSceneQualityHandler : MonoBehaviour
 	}
 }
 
-// The in game menus' shortcuts: leaving photo mode, asking before a save.
+// The in game menus' shortcut for leaving photo mode.
 public class Menu : MonoBehaviour
 {
 	public static Menu Instance => SingletonManager.Get<Menu>();
@@ -93,17 +93,5 @@ public class Menu : MonoBehaviour
 		UIManager ui = UIManager.Instance;
 		if (ui != null && ui.PhotoModeMenu != null && ui.PhotoModeMenu.IsOpen)
 			ui.PhotoModeMenu.Close(false, true);
-	}
-
-	public void SaveGameQuestion(Action inOnYes)
-	{
-		UIManager ui = UIManager.Instance;
-		if (ui == null || ui.QuestionDialog == null)
-		{
-			inOnYes?.Invoke();
-			return;
-		}
-		ui.QuestionDialog.ShowQuestion(Localization.Get("LID_SaveGameQuestion"), Localization.Get("LID_Yes"), inOnYes, Localization.Get("LID_No"), null, QuestionDlg.CancelAutoClick.RightClick);
-		ui.QuestionDialog.Open();
 	}
 }

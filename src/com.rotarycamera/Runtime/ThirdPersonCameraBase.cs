@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using DG.Tweening;
 using InControl;
-using MUtility;
+using static MUtility;
 using TalneRex.Camera;
-using Props.WorldActionSystem;
 using UI;
-using UI.Inventory;
-using UI.Settings;
-using UIPrompts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using PathologicalGames;
 using UnityEngine.SceneManagement;
 
-public class RagdollController : MonoBehaviour {
+public partial class RagdollController : MonoBehaviour {
 	public float forceScale;
 	public Transform rootBone;
 	public Transform bagAttach;

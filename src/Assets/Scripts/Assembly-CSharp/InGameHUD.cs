@@ -7,7 +7,7 @@ using TalneRex.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class InGameHUD : UIWindow
+public partial class InGameHUD : UIWindow
 {
     [Serializable]
     public class StatusIcon

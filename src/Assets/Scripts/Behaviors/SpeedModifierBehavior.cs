@@ -37,20 +37,42 @@ public class SpeedModifierBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init(Character inCharacter)
     {
+        base.Init(inCharacter);
+        MecanimStateVariables variables = string.IsNullOrEmpty(curveOnGameObject) ? null : inCharacter.GetComponentInChildren<MecanimStateVariables>();
+        _curveOnGameObject = variables != null ? variables.FindCurve(curveOnGameObject) : null;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        _originalModifier = multiplyModifier ? animator.GetFloat(animParameterSpeedModifier.Hash) : 1f;
+        if (useRandomSpeed)
+            _difficultySpeed = Random.Range(randomSpeed.x, randomSpeed.y);
+        else if (!string.IsNullOrEmpty(speedBasedOnDifficulty))
+            _difficultySpeed = TalneRex.KernelHelper.GetKeyFloatValue(speedBasedOnDifficulty);
     }
 
+    // The speed follows the timeline over the state's time, unless a random or difficulty speed overrides it.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        AnimationCurve timeline = _curveOnGameObject ?? speedTimeline;
+        float speed = useRandomSpeed || !string.IsNullOrEmpty(speedBasedOnDifficulty) ? _difficultySpeed
+            : timeline != null ? timeline.Evaluate(GetNormalizedTime(animator, stateInfo, layerIndex)) : 1f;
+
+        if (multiplyModifier)
+        {
+            speed *= _originalModifier;
+            if (useSecondAnimParameterSpeed)
+                speed *= animator.GetFloat(secondAnimParameterSpeedMultiplyModifier.Hash);
+        }
+
+        animator.SetFloat(animParameterSpeedModifier.Hash, speed);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        animator.SetFloat(animParameterSpeedModifier.Hash, _originalModifier);
     }
 }

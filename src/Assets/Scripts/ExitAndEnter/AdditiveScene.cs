@@ -23,7 +23,7 @@ public class AdditiveScene : MonoBehaviour
 
 	public void Awake()
 	{
-		SpawnOnUse[] objects = SceneObjectManager.FindObjectsOfType<SpawnOnUse>();
+		SpawnOnUse[] objects = FindObjectsOfType<SpawnOnUse>();
 
 		foreach (SpawnOnUse o in objects)
 		{
@@ -95,10 +95,10 @@ public class AdditiveScene : MonoBehaviour
 	{
 		if(disableCinematicSideOffset)
 		{
-			CinematicSideBars.CustomSideOffset = 0;
+			CinematicSideOffset.CustomSideOffset = 0;
 		}
 
-		string inName = CharacterManager.playerComponent._characterName + "(" + inExitIndex.ToString() + ")";
+		string inName = Player.Instance.name + "(" + inExitIndex.ToString() + ")";
 		CheckpointSystem.CheckpointData data = CheckpointSystem.GetMainCheckpointData(gameObject.scene);
 		if(data.hasTransform)
 		{
@@ -107,13 +107,13 @@ public class AdditiveScene : MonoBehaviour
 		}
 		else
 		{
-			Transform firstSpawnPoint = SpawnPoints.GetClosestSpawn(spawnPoints, CharacterManager.playerComponent.transform.position);
+			Transform firstSpawnPoint = SpawnPoints.GetClosestSpawn(spawnPoints, Player.Instance.transform.position);
 			CheckpointSystem.SetMainCheckpointData(firstSpawnPoint.name, firstSpawnPoint.position, firstSpawnPoint.rotation);
 		}
 
 		if(inAutoSave)
 		{
-			Game.Save();
+			GameMain.inst.StartCoroutine(TalneRex.Manager.DataManager.Instance.Save(true, true));
 		}
 	}
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TalneRex.Data;
-using TalneRex.Lib;
+using DarkTonic.MasterAudio;
 using TalneRex.Manager;
 using TalneRex.Objects;
 using PoolNames;
@@ -47,32 +47,29 @@ public class Chest : InteractableItem
 
     public ChestData _data;
 
-    public ChestData Data => _data != null ? _data : _data = LocalSaveManager.GetData<ChestData>(id);
+    public ChestData Data => _data != null ? _data : _data = (base.Data as ChestData) ?? new ChestData();
     public override InteractType InteractType => InteractType.Chest;
     
     public override Sprite InteractIcon => _itemNeedSprite != null
-        ? _itemNeedSprite.obj
+        ? _itemNeedSprite.resource
         : null;
 
-    public override string CanInteract  => Data.interacted            ? "Opened"          : $"Open with {_sdRecord.itemNeedReference.Name}";
+    public override string CanInteract  => Data.interacted            ? "Opened"          : $"Open with {ItemNeedReference?.id}";
+
+    // The record of the first needed item, the minimum requirement.
+    public SRItem ItemNeedReference => itemNeed != null && itemNeed.Length > 0 ? StaticDataManager.GetItemData<SRItem>(itemNeed[0]) : null;
     
     public override bool IsInteracted
     {
         get => Data.interacted;
         set{
                 Data.interacted = value;
-                
-                if(value)
-                    LocalSaveManager.DeleteData(uniqueID);
         }
     }
 
     public override void Awake()
     {
         base.Awake();
-
-        UpdateID();
-        UpdateGlow();
 
         _animator = GetComponentInChildren<Animator>();
     }
@@ -83,9 +80,9 @@ public class Chest : InteractableItem
     {
         base.ProcessStaticID();
         
-        _sdRecord = FindSRData<SRChest>(id);
+        _sdRecord = StaticDataManager.GetItemData<SRChest>(staticDataID);
         
-        _itemNeedSprite = AddressableManager.Count<Sprite>(_sdRecord.itemNeedReference.icon.ToString(), SpriteLoaded);
+        _itemNeedSprite = ItemNeedReference?.icon;
     }
 
     public override void ResetData(ObjectData inData)
@@ -102,7 +99,7 @@ public class Chest : InteractableItem
 
     public override void OnDestroy()
     {
-        _itemNeedSprite?.Remove();
+        _itemNeedSprite = null;
 
         base.OnDestroy();
     }
@@ -120,35 +117,32 @@ public class Chest : InteractableItem
         for (int i = 0; i < objectActivation.Length; i++)
             objectActivation[i].gameObject.SetActive(objectActivation[i].startInteractActive);
         
-        Achievement_QuestHandler.Loot();
         return true;
     }
 
     public override bool InteractCallback(Player inActivator)
     {
-        if (CanUse == false || IsInteracted )
+        if (inActivator == null || inActivator.PlayerData == null || IsInteracted )
             return false;
         
-        BackPackItem item = Player.Instance.inventoryManager.GetFirstItem(_sdRecord.itemNeed);
+        ItemData item = FindItemNeed(inActivator.PlayerData);
 
-        if (item == null)
+        if (item == null && itemNeed != null && itemNeed.Length > 0)
         {
-            ShowToast.NoItem(_sdRecord.itemNeedReference);
+            Debug.Log("Chest needs " + itemNeed[0]);
             return false;
         }
         
-        inActivator.inventoryManager.RemoveItem(item);
+        if (item != null)
+            inActivator.PlayerData.RemoveFromInventory(item);
         
         if (totemCount > 0)
-        {
-            LocalSaveManager.GetOverallGameDataCount().totemChestCount += totemCount;
-            inActivator.inventoryManager.CheckForTotemFragments();
-        }
+            inActivator.PlayerData.TotemAmount += totemCount;
 
-        if (!string.IsNullOrWhiteSpace(spawner.LootTableName))
+        if (spawner != null)
         {
-            Vector3 spawnPosition = spawnLocation != null ? spawnLocation.position : transform.position;
-            spawner.Spawn(inActivator, spawnPosition);
+            Transform at = spawnLocation != null ? spawnLocation : transform;
+            spawner.Spawn(at.position, at.rotation);
         }
         
         interactState.Active(_animator, fxSpawnLocation != null ? fxSpawnLocation : transform);
@@ -156,17 +150,34 @@ public class Chest : InteractableItem
         for (int i = 0; i < objectActivation.Length; i++)
             objectActivation[i].gameObject.SetActive(objectActivation[i].interactActive);
         
-        if(linkDataOpen.link)
-            linkDataOpen.data.IntValue = 1;
-        
-        if (linkDataOpen.link == false)
-            Difficulty.IncreaseDifficulty();
+        if (linkDataOpen != null && linkDataOpen.IsValid)
+            linkDataOpen.Value = true;
 
         IsInteracted = true;
-        _data.openCount++;
+        Data.openCount++;
         
-        Sound.Play("ActInteractChestLoot");
+        MasterAudio.PlaySound("ActInteractChestLoot");
         return true;
+    }
+
+    // The first item in the inventory that is one of the needed items.
+    public ItemData FindItemNeed(PlayerData inPlayerData)
+    {
+        if (itemNeed == null || inPlayerData._inventory == null)
+            return null;
+
+        foreach (List<InventorySlot> tab in inPlayerData._inventory)
+        {
+            if (tab == null)
+                continue;
+            foreach (InventorySlot slot in tab)
+            {
+                if (slot.ObjectData != null && Array.IndexOf(itemNeed, slot.ObjectData.Id) >= 0)
+                    return slot.ObjectData;
+            }
+        }
+
+        return null;
     }
     
     [Serializable]
@@ -187,7 +198,8 @@ public class Chest : InteractableItem
             if (fxSpawn != null)
             {
                 for (int i = 0; i < fxSpawn.Length; i++)
-                    fxSpawn[i].Spawn(inFXSpawnLocation.position, inFXSpawnLocation.rotation);
+                    if (fxSpawn[i] != null && fxSpawn[i].transform != null)
+                        UnityEngine.Object.Instantiate(fxSpawn[i].transform, inFXSpawnLocation.position, inFXSpawnLocation.rotation);
             }
         }
     }

@@ -1,6 +1,4 @@
-using TalneRex.Agent;
 using TalneRex.Data;
-using TalneRex.Lib;
 using TalneRex.Manager;
 using UnityEngine;
 
@@ -8,13 +6,13 @@ public class CraftMaterial : InteractableItem
 {
     public SRCraftMaterial         _sdRecord;
     public CraftMaterialData       _data;
-    public CraftMaterialData Data => _data != null ? _data : _data = LocalSaveManager.GetData<CraftMaterialData>(id);
+    public CraftMaterialData Data => _data != null ? _data : _data = base.Data as CraftMaterialData;
 
     public override void ProcessStaticID()
     {
         base.ProcessStaticID();
         
-        _sdRecord = FindSRData<SRCraftMaterial>(id);
+        _sdRecord = StaticDataManager.GetItemData<SRCraftMaterial>(staticDataID);
     }
 
     public override void ResetData(ObjectData inData)

@@ -39,7 +39,7 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 		if (_entering)
 			return;
 
-		if(!col.CompareTag(Tags.player))
+		if(!col.CompareTag("Player"))
 			return;
 
 
@@ -59,7 +59,7 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 	public void EnterScene(System.Action inPostLoad)
 	{
 		AdditiveSceneEnter.preLoadAction = inPostLoad;
-		AdditiveSceneEnter.enterExitScene = returnSpawnPoint.GetComponentInParent<ILevelInfo>().LevelData().sceneName;
+		AdditiveSceneEnter.enterExitScene = returnSpawnPoint.gameObject.scene.name;
 		AdditiveSceneEnter.enterSpawnPoint = returnSpawnPoint.name;
 		AdditiveSceneEnter.autoSave = autoSave;
 
@@ -76,7 +76,7 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 		}
 		else if(autoSave)
 		{
-			Game.Save();
+			GameMain.inst.StartCoroutine(TalneRex.Manager.DataManager.Instance.Save(true, true));
 		}
 
 		DoEnterScene(null);
@@ -92,21 +92,21 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 
 		AdditiveGameLoader.GetAdditiveScene(sceneName, out additiveScene, out effectData);
 
-		Animator overlayFadeAnimator = GameManager.instance.FadeAnimator;
+		Animator overlayFadeAnimator = GameManager.Instance.FadeAnimator;
 
 		Weather.LightningEvents.AllowLightning = false;
 
-		DirectMusicManager.Inst.MainPlayerFadeOut(2f);
+		MusicManager.Inst.FadeOutMusic();
 
 		if (fadeAudio == false)
 		{
-			GameManager.instance.FadeOutImmediately();
+			GameManager.Instance.FadeOutImmediately();
 
 			AdditiveGameLoader.LoadScene(target, sceneName, inPostLoad, useSplashScreen);
 
 			if (0 < effectData.spawnPoints.Length)
 			{
-				var config = CharacterManager.playerComponent.playerConfiguration;
+				var config = Player.Instance.playerConfiguration;
 
 				Transform firstSpawnPoint = SpawnPoints.GetClosestSpawn(effectData.spawnPoints, target.position);
 
@@ -120,13 +120,13 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 
 				config.Return(true);
 
-				GameManager.instance.FadeIn();
+				GameManager.Instance.FadeIn();
 			}
 
 			if (effector)
 			{
 				// Do the effects
-				effector.DoEffects(true);
+				effector.Play();
 			}
 		}
 		else
@@ -142,7 +142,7 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 
 				if (0 < effectData.spawnPoints.Length)
 				{
-					var config = CharacterManager.playerComponent.playerConfiguration;
+					var config = Player.Instance.playerConfiguration;
 
 					Transform firstSpawnPoint = SpawnPoints.GetClosestSpawn(effectData.spawnPoints, target.position);
 
@@ -156,18 +156,18 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 
 					config.Return(true);
 
-					GameManager.instance.FadeIn();
+					GameManager.Instance.FadeIn();
 				}
 
 				if (effector)
 				{
 					// Do the effects
-					effector.DoEffects(true);
+					effector.Play();
 				}
 			};
 
-			GameManager.instance.CancelFadeOut();
-			GameManager.instance.DoFadeOut(action, 3, 0.5f);
+			GameManager.Instance.CancelFadeOut();
+			GameManager.Instance.DoFadeOut(action, 3, 0.5f);
 		}
 	}
 }

@@ -27,7 +27,9 @@ public class DespawnAttachedGameObjectBehavior : BaseBehavior
         {
             Transform parent = inCharacter.GetAttachmentPoint(attachmentPoint);
 
-            PoolManager.instance.Despawn(pool, transformName, parent);
+            Transform spawned = parent != null ? parent.Find(transformName) : null;
+            if (spawned != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out PathologicalGames.SpawnPool spawnPool))
+                spawnPool.Despawn(spawned);
 
             despawned = true;
         }

@@ -137,7 +137,31 @@ public class MUtility
         PlayerLeftHand,
         PlayerRightFoot,
         PlayerLeftFoot,
-        SceneReference
+        SceneReference,
+        SecondarySceneReference,
+        Animator,
+        Transform
+    }
+
+    // Where the view from the camera to a position first meets the layers; the position itself when nothing is hit.
+    public static bool FindRaycastPosition(Camera inCamera, Vector3 inPosition, LayerMask inLayers, out Vector3 outPosition)
+    {
+        outPosition = inPosition;
+        if (inCamera == null)
+            return false;
+        Vector3 direction = inPosition - inCamera.transform.position;
+        RaycastHit hit;
+        if (!Physics.Raycast(inCamera.transform.position, direction.normalized, out hit, direction.magnitude, inLayers))
+            return false;
+        outPosition = hit.point;
+        return true;
+    }
+
+    // The animator of the character a target type names: the player's for every player target.
+    public static Animator GetTargetCharacter(TargetTransformType inType)
+    {
+        Player player = Player.Instance;
+        return player != null ? player.Animator : null;
     }
 
     public enum LineOfSightAccuracy

@@ -19,7 +19,7 @@ public class PlayerFootstep : TriggeredFootstep
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Start()
     {
-        GameObject player = PersistentUIManager.Instance.GetCurrentPlayerGameObject;
+        GameObject player = Player.Instance != null ? Player.Instance.gameObject : null;
         if (player != null)
         {
             _player = player.GetComponentInParent<Player>();
@@ -35,7 +35,7 @@ public class PlayerFootstep : TriggeredFootstep
         {
             if (MapManager.MGR.GetSurfaceType(transform.position) == GroundSurfaceType.Snow)
             {
-                PlayerFootstepAction(footsteps[(int)GroundSurfaceType.Snow].groundSurfaceType, GroundSurfaceType.Snow, MapManager.MGR.GetSnowDepth(), Mathf.Clamp(_player.velocity.magnitude, 0.1f, 10), Mathf.Clamp((_player.hpRatio), 0.4f, 1), 1);
+                PlayerFootstepAction(footsteps[(int)GroundSurfaceType.Snow].type, GroundSurfaceType.Snow, MapManager.MGR.GetSnowDepth(), Mathf.Clamp(_player.velocity.magnitude, 0.1f, 10), Mathf.Clamp((_player.hpRatio), 0.4f, 1), 1);
                 return;
             }
         }
@@ -66,7 +66,7 @@ public class PlayerFootstep : TriggeredFootstep
                     if (WithinThreshold(item.speed, _player.VelocityNormalized))
                         if (item.surfaceSensitive)
                         {
-                            if (item.groundSurfaceType == inSurface)
+                            if (item.type == inSurface)
                             {
                                 if (WithinThreshold(item.snowDepth, inSnowDepth))
                                 {
@@ -92,6 +92,11 @@ public class PlayerFootstep : TriggeredFootstep
         return true;
     }
 
+    public static bool WithinThreshold(Vector2 inRange, float inValue)
+    {
+        return inValue >= inRange.x && inValue <= inRange.y;
+    }
+
     [Serializable]
     public class PlayerFootstepContainer : TriggeredFootstepContainer
     {
@@ -99,5 +104,7 @@ public class PlayerFootstep : TriggeredFootstep
         public Vector2 snowDepth;
         public Vector2 speed;
         public Vector2 health;
+        [Tooltip("Only plays on its surface type")]
+        public bool surfaceSensitive;
     }
 }

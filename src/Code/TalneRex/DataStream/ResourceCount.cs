@@ -136,7 +136,7 @@ namespace TalneRex.Manager
         }
     }
 
-    public class AddressableCount<T> : BaseCount where T : UnityEngine.Object
+    public partial class AddressableCount<T> : BaseCount where T : UnityEngine.Object
     {
         public T resource = null;
         public AsyncOperationHandle<T> _asyncRequest;

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Facepunch.Steamworks;
-using TalneRex.Character;
+using TalneRex.Utility;
 
 namespace TalneRex.Manager
 {
@@ -18,7 +18,11 @@ namespace TalneRex.Manager
             HalloweenPack
         }
         
+        public enum ManagerType { Scene, Runtime }
+
         public static DLCManager _instance = null;
+        [Tooltip("Whether the manager came with the scene's manager list or was made when first asked for")]
+        public ManagerType managerType = ManagerType.Scene;
         public const string ElitePouchID = "ID_BagElite";
         public const string RavenPetID = "ID_PetRaven";
         public const string OutfitRavenBody = "ID_OutfitRavenBody";
@@ -160,9 +164,14 @@ namespace TalneRex.Manager
                 _steamClient.Screenshots.Trigger();
         }
 
+        // Achievements are stats that reach their count: the pair's stat is set to it.
         public void TriggerAchievement(string inID)
         {
-            
+            if (achievementPairs == null)
+                return;
+            foreach (AchievementPair pair in achievementPairs)
+                if (pair.steamAchievement == inID)
+                    SetAchievementStat(pair.steamStat, pair.statCount);
         }
 
         public override void Destroy()
@@ -276,12 +285,12 @@ namespace TalneRex.Manager
         {
 #if UNITY_STANDALONE || UNITY_META
             bool unlockedPouch = ((MagicArrowUse.HasUnlockedElitePouch == 0 && StaticSettings.Player.HP <= 10) ||
-                                StaticSettings.Player.PouchPresence && StaticSettings.Player.MagicArrowUse == 0) && GameManager.Instance.gameData.currentGameMode == GameMode.Normal;
+                                StaticSettings.Player.PouchPresence && StaticSettings.Player.MagicArrowUse == 0) && StaticSettings.NormalGameMode;
             bool grapplinghook = StaticSettings.Player.CurrentObjective >= (int)ID.BookExplainGreyWolf;
-            bool unlockOutfit = GameManager.Instance.currentDataPhase == 0 && !GameManager.Instance.gameData.unlockedElitePouch;
-            bool wolfPack = GameManager.Instance.currentDataPhase == 0;
-            bool unlockHalloween = GameManager.Instance.currentDataPhase == 0;
-            bool unlockHalloween2 = GameManager.Instance.currentDataPhase == 0;
+            bool unlockOutfit = StaticSettings.DataPhase == 0 && !StaticSettings.UnlockedElitePouch;
+            bool wolfPack = StaticSettings.DataPhase == 0;
+            bool unlockHalloween = StaticSettings.DataPhase == 0;
+            bool unlockHalloween2 = StaticSettings.DataPhase == 0;
 
             if (ObjectiveManager.Instance != null)
             {
@@ -312,16 +321,15 @@ namespace TalneRex.Manager
 
             if (unlockedPouch)
             {
-                var _CM = GameManager.Instance.CallManager;
-
-                _CM.PlaySpecificBark(BarkManager.Instance.unboxingElitePouch, Core.FirstPersonController.Instance.transform, null, BarkManager.BarkSubtitleStatus.Popup, false, 10f);
+                if (Player.Instance != null)
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(StaticSettings.UnboxingElitePouchBark, Player.Instance.transform);
             }
             
 
-            if((MagicArrowUse.HasUnlockedElitePouch == -1 || MagicArrowUse.HasUnlockedElitePouch == 0)  && GameManager.Instance.gameData.currentGameMode == GameMode.Normal)
+            if((MagicArrowUse.HasUnlockedElitePouch == -1 || MagicArrowUse.HasUnlockedElitePouch == 0)  && StaticSettings.NormalGameMode)
                 SetAchievementStat("noelitepouch", 1);
 
-            if (GameManager.Instance.currentDataPhase == 0)
+            if (StaticSettings.DataPhase == 0)
             {
                 if (MagicArrowUse.HasUnlockedElitePouch == 0)
                     SetAchievementStat("nomagicarrowused", 1);
@@ -338,7 +346,8 @@ namespace TalneRex.Manager
         public void Update()
         {
 #if UNITY_STANDALONE || UNITY_META
-            _steamClient.Update();
+            if (_steamClient != null)
+                _steamClient.Update();
 #endif
         }
 

@@ -22,7 +22,7 @@ namespace TalneRex.Manager
 
         public override IEnumerator Init()
         {
-
+            _inst = this;
             yield return null;
         }
 

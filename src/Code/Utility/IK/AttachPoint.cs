@@ -101,6 +101,14 @@ public class AttachPoint : MonoBehaviour
 
     public float GetHitPosition() => isHit ? _result.distance : 0f;
 
+    // The hold found lies on a painted climb area.
+    public bool InClimbZone()
+    {
+        if (!isHit || _result.collider == null) return false;
+        MeshCollision meshCollision = _result.collider.GetComponentInParent<MeshCollision>();
+        return meshCollision != null && meshCollision.IsClimbArea(_result.triangleIndex);
+    }
+
     public bool IsClosestEffectorPoint(Vector3 inPosition, Transform inClosestBone, bool inValidBone)
         => inValidBone && inClosestBone != null && (inClosestBone == transform || inClosestBone == transform.parent);
 

@@ -32,6 +32,12 @@ public partial class EffectorAction
         public Vector3 worldPosition { get { return attachPoint.target.position; } }
         public Vector3 worldNormal { get { return LatestSurfaceNormal; } }
 
+        // Where a hand is sent while catching or retargeting, what it is placed relative to, and the hold found for it.
+        public Transform hand, referenceHand, temporaryReferenceHand, parent, parentHand;
+        public Vector3 referenceVariance, parentVariance, direction;
+        public StickingHit raycastHit;
+        public TerrainRendering.Season season;
+
         public void Init(string inName, Transform inParent)
         {
             attachPoint = new AttachPoint(inName, inParent);

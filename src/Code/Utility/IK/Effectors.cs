@@ -94,8 +94,15 @@ public class Effectors : MonoBehaviour
         m_Body.Destroy();
     }
 
+    // After the animation, the limbs that have a target are moved along their curves, then the IK listeners run.
     public void LateUpdate()
     {
+        foreach (EffectorAction limb in new[] { m_LeftHand, m_RightHand, m_LeftFoot, m_RightFoot })
+        {
+            if (limb != null && limb.HasTarget)
+                limb.Update();
+        }
+        UpdateIK();
     }
 
     // Fires the animator trigger of that name on the animator these effectors pose.

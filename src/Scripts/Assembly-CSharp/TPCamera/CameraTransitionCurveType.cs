@@ -9,6 +9,9 @@ namespace TPCamera
 		Hermite,
 		Sinerp,
 		Coserp,
-		Berp
+		Berp,
+		Linear_0 = Lerp,
+		OyEasingNoOver_10 = 10,
+		OyEasing_1 = 11
 	}
 }

@@ -132,6 +132,8 @@ namespace TPCamera
 					_resetYaw = float.NaN;
 			}
 
+			if (_turnInput == Vector2.zero)
+				_turnInput = new Vector2(Input.GetAxis("Mouse X"), Input.GetAxis("Mouse Y"));
 			if (Manual || lookMode != LookMode.Locked)
 			{
 				offsetXZ += _turnInput.x * unlockMouseSpeed.x * Sensitivity * dt;
@@ -171,7 +173,8 @@ namespace TPCamera
 			}
 
 			transform.position = robust ? Vector3.Lerp(transform.position, desired, Mathf.Clamp01(10f * dt)) : desired;
-			Transform look = LookAtTarget != null ? LookAtTarget : pointOfInterest != null ? pointOfInterest : follow;
+			Transform lockOn = LookAtTarget == null ? LockOnTarget(follow) : null;
+			Transform look = LookAtTarget != null ? LookAtTarget : lockOn != null ? lockOn : pointOfInterest != null ? pointOfInterest : follow;
 			Vector3 forward = look.position - transform.position;
 			if (forward.sqrMagnitude > 0.0001f)
 			{

@@ -7,6 +7,9 @@ namespace TalneRex.Data
 {
 	public class CharacterData : ActorData
 	{
+        public CharacterData() { }
+        public CharacterData(Character inActor) { _actor = inActor; base._actor = inActor; }
+
         #region Public
         public const int InvalidSubType   = -1;
 
@@ -41,7 +44,7 @@ namespace TalneRex.Data
 			set 
 			{
 				_chaseCenter = value;
-				Actor.chaseCenter = value;
+				Actor.ChaseCenter = value;
 			}
 		}
 

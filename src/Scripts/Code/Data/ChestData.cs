@@ -1,6 +1,6 @@
 using UnityEngine.Animations;
 using System.Runtime.CompilerServices;
-using TalneRex.Data.StaticDataEditor;
+using TalneRex.Manager;
 using UnityEngine;
 using DarkTonic.MasterAudio;
 
@@ -22,7 +22,7 @@ namespace TalneRex.Data
 			{
 				if (_sdRecord == null)
 				{
-					_sdRecord = App.StaticDataWrapper.FindDataByID<SRChest>(StaticID);
+					_sdRecord = StaticDataManager.GetItemData<SRChest>(Id);
 				}
 
 				return _sdRecord;
@@ -48,6 +48,8 @@ namespace TalneRex.Data
 
 		#region Private Serilize
 		public SRChest _sdRecord;
+		public bool interacted;
+		public int openCount;
 		#endregion
 		
 		#region Private Non Serilize

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using NodeCanvas.Framework;
+using PathologicalGames;
 
 public class Breakable : MonoBehaviour
 {
@@ -34,19 +35,19 @@ public class Breakable : MonoBehaviour
 		{
 			if (Random.value < onDestroyObjects[i].chance && onDestroyObjects[i].item != null)
             {
-				PoolMaster.GetPoolManager(onDestroyObjects[i].item.poolName, PoolNames.PoolManagerObj.Interactable).Spawn(transform.position, transform.eulerAngles);
+				PoolManager.Pools[Item.poolName].Spawn(onDestroyObjects[i].item.transform, transform.position, transform.rotation);
 				break;
 			}
 		}
 
         if (sound != PoolNames.MasterAudioSound.None)
-            MAH.PlaySfx(sound);
+            AudioManager.Instance.PlayOneShot(sound, transform.position, 1f);
 		
 		if(fx != PoolNames.PoolManagerObj.None) {
 			Vector3 tempPos = transform.position;
 			tempPos.y = col.bounds.max.y;
 			
-			PoolMaster.GetPoolManager(fx, PoolNames.PoolManagerObj.Vfx).Spawn(tempPos, transform.rotation);
+			PoolManager.Pools[fx.pool.ToString()].Spawn(fx.transform, tempPos, transform.rotation);
 		}
 
         StartCoroutine(WaitToDestroy());

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using TalneRex.Data;
-using TalneRex.Data.shared;
+using DarkTonic.MasterAudio;
 using PathologicalGames;
 using UnityEngine;
 using UnityEngine.Events;

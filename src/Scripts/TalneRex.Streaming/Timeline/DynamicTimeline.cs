@@ -4,8 +4,6 @@ using InControl;
 using TalneRex.Audio;
 using TalneRex.Data;
 using TalneRex.Manager;
-using TalneRex.Save;
-using TalneRex.Scriptables;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -255,16 +253,8 @@ namespace TalneRex.Streaming
 
         public override void Awake()
         {
-            if (Application.isPlaying)
-            {
-                var gameManagerObj = GameObject.FindGameObjectWithTag("GameManager");
-                if (gameManagerObj)
-                {
-                    var gameManagerGrass = gameManagerObj.GetComponentInChildren<GameManagerSkipGrass>(true);
-                    if (gameManagerGrass)
-                        gameManagerGrass.LoadCutscene();
-                }
-            }
+            if (Application.isPlaying && preWarmTimelineOnLoad && playableDirector)
+                playableDirector.RebuildGraph();
             base.Awake();
 
         }
@@ -413,7 +403,7 @@ namespace TalneRex.Streaming
             if (preCutsceneSlowdown && !_preCutsceneTimeSlowed)
             {
                 _preCutsceneTimeSlowed = true;
-                if (preCutsceneSlowdownStart && AudioFader.Instance) AudioFader.Instance.FadeStuff(preCutsceneSlowdownStart);
+                if (preCutsceneSlowdownStart) preCutsceneSlowdownStart.EvaluateAudioFaders();
                 if (preCutsceneEvents != null && preCutsceneEvents.Length > 0)
                     for (int i = 0; i < preCutsceneEvents.Length; i++)
                     {
@@ -422,11 +412,11 @@ namespace TalneRex.Streaming
                     }
                 if (preCutsceneSlowTime > 0)
                 {
-                    DependencyLibraries dep = DependencyLibraries.Instance;
-                    if (dep)
-                        yield return dep.gameSlowdownRoutine = StartCoroutine(dep.GameSlowdownPosRoutine(preCutsceneSlowTime, preCutsceneSlowTimeScale));
+                    GameMain.Inst.AddTimeScale(this, preCutsceneSlowTimeScale);
+                    yield return new WaitForSecondsRealtime(preCutsceneSlowTime);
+                    GameMain.Inst.RemoveTimeScale(this);
                 }
-                if (preCutsceneSlowdownEnd && AudioFader.Instance) AudioFader.Instance.FadeStuff(preCutsceneSlowdownEnd);
+                if (preCutsceneSlowdownEnd) preCutsceneSlowdownEnd.EvaluateAudioFaders();
             }
             yield return null;
         }
@@ -437,11 +427,11 @@ namespace TalneRex.Streaming
         }
         public void PlayDyanmicTimeline()
         {
-            if (DependencyLibraries.Instance || GameObject.FindGameObjectWithTag("GameManager") is GameObject g && (DependencyLibraries.Instance = g.GetComponent<DependencyLibraries>()))
+            if (GameMain.Inst != null)
             {
-                if (linkDataBool != null && DependencyLibraries.Instance.saveData &&
-                    (DependencyLibraries.Instance.saveData.GetSaveData(linkDataBool) == true || (_ignoreSaveData == false && disableCutsceneIfLinkBoolTrue &&
-                    DependencyLibraries.Instance.saveData.GetSaveData(linkDataBool) == false)))
+                if (linkDataBool != null && linkDataBool.IsValid &&
+                    (linkDataBool.Value == true || (_ignoreSaveData == false && disableCutsceneIfLinkBoolTrue &&
+                    linkDataBool.Value == false)))
                 {
                     if (disableGameObjectOnStop != null)
                     {
@@ -451,7 +441,7 @@ namespace TalneRex.Streaming
                     if (selfDestroyOnStop) Destroy(gameObject);
                 }
                 if (godMode)
-                    DependencyLibraries.Instance.isGodMode = true;
+                    GameManager.globalInvincible = true;
 
                 if (_parent)
                 {
@@ -459,9 +449,7 @@ namespace TalneRex.Streaming
                     gameObject.transform.rotation = _parent.rotation;
                 }
 
-                if ((_teleportedDuring && _teleportedDuring2) ||
-                        (onStartPlayerTeleportLocation != null &&
-                        DependencyLibraries.Instance.adventureMode.CheckForMode(AdventureNavigator.PlayerModes.vehicle)))
+                if (_teleportedDuring && _teleportedDuring2)
                 {
                     if (disableGameObjectOnStop != null)
                     {
@@ -472,11 +460,17 @@ namespace TalneRex.Streaming
                     return;
                 }
 
-                if (onStartPlayerTeleportLocation && Application.isPlaying)
-                    DependencyLibraries.Instance.adventureMode.DisableAll();
+                if ((onStartPlayerTeleportLocation || disablePlayerMoveControl) && Application.isPlaying && Player.Instance)
+                {
+                    Player.Instance.EnableInput(false);
+                    Player.Instance.ZeroInputValues();
+                    _moveControlDisabled = true;
+                }
 
                 if (hidePickupParticles && Application.isPlaying)
-                    DependencyLibraries.Instance.savablePickup.StopParticles();
+                    foreach (ParticleSystem pickupParticles in FindObjectsOfType<ParticleSystem>())
+                        if (pickupParticles.CompareTag("Pickup"))
+                            pickupParticles.Stop();
                 if (autoUpdateChildFont)
                 {
                     UIFont[] uis = GetComponentsInChildren<UIFont>(true);
@@ -485,13 +479,11 @@ namespace TalneRex.Streaming
                             ui.UpdateFont();
                 }
                 _isPlaying = true;
-                if (!Application.isPlaying || EditorModeManager.Instance.editorMode)
+                if (!Application.isPlaying)
                     return;
 
                 if (playableDirector)
                 {
-                    if (_tpc == null && DependencyLibraries.Instance.adventureMode._tpc is ThirdPersonCamera)
-                        _tpc = DependencyLibraries.Instance.adventureMode._tpc;
                     if (_tpc == null)
                         _tpc = FindObjectOfType<ThirdPersonCamera>();
 
@@ -527,61 +519,61 @@ namespace TalneRex.Streaming
 
                     _isPlaying = true;
                     if (vibrationTag != string.Empty)
-                        _activeVibration = VibrationManager.GetVibration(vibrationTag);
+                        _activeVibration = VibrationManager.Available ? VibrationManager.Inst.SetVibration(vibrationTag, transform, null, null) : null;
                     playableDirector.Play();
 
-                    if (addToActiveCutsceneCount && DependencyLibraries.Instance)
+                    if (addToActiveCutsceneCount)
                     {
-                        DependencyLibraries.Instance.activeCutsceneCount++;
+                        GameMain.Inst.ActiveCutsceneCount++;
                         _cutsceneAdded = true;
                     }
 
-                    if (onStartPlayerTeleportLocation && !DependencyLibraries.Instance.adventureMode.CheckForMode(AdventureNavigator.PlayerModes.vehicle))
-                        DependencyLibraries.Instance.actionController.transform.parent.SetPositionAndRotation(onStartPlayerTeleportLocation.position, onStartPlayerTeleportLocation.rotation);
+                    if (onStartPlayerTeleportLocation && Player.Instance)
+                        Player.Instance.transform.SetPositionAndRotation(onStartPlayerTeleportLocation.position, onStartPlayerTeleportLocation.rotation);
                 
                     if (detachOnStart)
                         gameObject.transform.SetParent(null);
-                    if (cutsceneStart && AudioFader.Instance) AudioFader.Instance.FadeStuff(cutsceneStart);
-                    if (matchCameraToGameCamera && Application.isPlaying && DependencyLibraries.Instance && DependencyLibraries.Instance.mainCamera)
+                    if (cutsceneStart) cutsceneStart.EvaluateAudioFaders();
+                    if (matchCameraToGameCamera && Application.isPlaying && UnityEngine.Camera.main)
                     {
 
-                        matchCameraToGameCamera.gameObject.transform.SetPositionAndRotation(DependencyLibraries.Instance.mainCamera.gameObject.transform.position,
-                            DependencyLibraries.Instance.mainCamera.gameObject.transform.rotation);
+                        matchCameraToGameCamera.gameObject.transform.SetPositionAndRotation(UnityEngine.Camera.main.gameObject.transform.position,
+                            UnityEngine.Camera.main.gameObject.transform.rotation);
                         
-                        matchCameraToGameCamera.m_Lens.FieldOfView = DependencyLibraries.Instance.mainCamera.GetComponent<Camera>().fieldOfView;
+                        matchCameraToGameCamera.m_Lens.FieldOfView = UnityEngine.Camera.main.fieldOfView;
                         
-                        matchCameraToGameCamera.m_Lens.NearClipPlane = DependencyLibraries.Instance.mainCamera.GetComponent<Camera>().nearClipPlane;
+                        matchCameraToGameCamera.m_Lens.NearClipPlane = UnityEngine.Camera.main.nearClipPlane;
 
-                        matchCameraToGameCamera.m_Lens.FarClipPlane = DependencyLibraries.Instance.mainCamera.GetComponent<Camera>().farClipPlane;
+                        matchCameraToGameCamera.m_Lens.FarClipPlane = UnityEngine.Camera.main.farClipPlane;
                     }
                    
-                    if (setFOVOnCutsceneStart != 0 && DependencyLibraries.Instance && DependencyLibraries.Instance.mainCamera)
+                    if (setFOVOnCutsceneStart != 0 && UnityEngine.Camera.main)
                     {
 
-                        DependencyLibraries.Instance.mainCamera.gameObject.SetActive(true);
-                        DependencyLibraries.Instance.thirdPersonCamera.gameObject.SetActive(false);
+                        UnityEngine.Camera.main.gameObject.SetActive(true);
+                        if (_tpc) _tpc.gameObject.SetActive(false);
                     }
 
                     if (waitToDisableGodMode && Application.isPlaying)
                         StartCoroutine(WaitToDisableGodMode());
-                    if (pausePlayerUpdate && Application.isPlaying)
-                        DependencyLibraries.Instance.adventureMode.isPauseActionUpdate = true;
-                    if (toggleHUD && Application.isPlaying && DependencyLibraries.Instance && Application.isPlaying)
-                        DependencyLibraries.Instance.heartMeterHandler.SetActive(false);
+                    if (pausePlayerUpdate && Application.isPlaying && Player.Instance)
+                        Player.Instance.IsGameplayLocked = true;
+                    if (toggleHUD && Application.isPlaying && Player.Instance && Player.Instance.HeadUpDisplay)
+                        Player.Instance.HeadUpDisplay.gameObject.SetActive(false);
                     if (playableDirector && playableDirector.playableAsset && playableDirector.playableAsset is PlayableAsset asset)
-                        this.Trace(TraceLogType.info, this.name + " starting for " + asset.length + " seconds!");
+                        Debug.Log(this.name + " starting for " + asset.length + " seconds!");
 
                 }
-                if (noPauseDuringCutscene && Application.isPlaying)
-                    DependencyLibraries.Instance.adventureMode._input.Actions.Pause.ClearBindings();
+                if (noPauseDuringCutscene && Application.isPlaying && GameMain.Inst._currentMode is InGameMode inGameMode)
+                    inGameMode._allowPauseMenu = false;
             }
         }
         public void ResetActiveVibration()
         {
             if (_activeVibration != null)
             {
-                _activeVibration._tag = string.Empty;
-                _activeVibration._lifeTime = -1;
+                VibrationManager.Remove(_activeVibration);
+                _activeVibration = null;
             }
         }
         public void StopDynamicTimeline()
@@ -590,10 +582,10 @@ namespace TalneRex.Streaming
                 playableDirector.time = playableDirector.duration;
             ResetActiveVibration();
 
-            if (_isPlaying && DependencyLibraries.Instance)
+            if (_isPlaying)
             {
-                if (linkDataBool != null)
-                    DependencyLibraries.Instance.saveData.SetSaveData(linkDataBool, true);
+                if (linkDataBool != null && linkDataBool.IsValid)
+                    linkDataBool.Value = true;
 
                 if (setPositionAndRotationToZero && playableDirector && transform.parent)
                 {
@@ -602,35 +594,61 @@ namespace TalneRex.Streaming
                     transform.parent.localScale = Vector3.one;
                 }
 
+                GiveBackPlayerControl();
+                _isPlaying = false;
             }
+        }
+
+        // What the cutscene took from the player at its start goes back when it stops.
+        public void GiveBackPlayerControl()
+        {
+            Player player = Player.Instance;
+            if (player)
+            {
+                if (_moveControlDisabled)
+                    player.EnableInput(true);
+                if (pausePlayerUpdate)
+                    player.IsGameplayLocked = false;
+                if (toggleHUD && player.HeadUpDisplay)
+                    player.HeadUpDisplay.gameObject.SetActive(true);
+                if (onStopPlayerTeleportLocation)
+                    player.transform.SetPositionAndRotation(onStopPlayerTeleportLocation.position, onStopPlayerTeleportLocation.rotation);
+            }
+            _moveControlDisabled = false;
+            if (godMode && !waitToDisableGodMode)
+                GameManager.globalInvincible = false;
+            if (_cutsceneAdded && GameMain.Inst != null)
+            {
+                GameMain.Inst.ActiveCutsceneCount--;
+                _cutsceneAdded = false;
+            }
+            if (cutsceneEnd) cutsceneEnd.EvaluateAudioFaders();
         }
         public IEnumerator DisableGameObjectAtEndOfFrame()
         {
-            DependencyLibraries dp = DependencyLibraries.Instance;
-            if (dp)
+            if (ResourceManager.Available)
             {
-                dp.isPausedStreaming = true;
+                ResourceManager.Instance.Streaming = false;
                 yield return new WaitForEndOfFrame();
-                dp.isPausedStreaming = false;
+                ResourceManager.Instance.Streaming = true;
             }
             if (disableGameObjectOnStop)
             {
-                this.Trace(TraceLogType.info, this.name + " ending!");
+                Debug.Log(this.name + " ending!");
                 disableGameObjectOnStop.SetActive(false);
-                if (disableGameObjectOnStop.GetComponent<DelayDestroy>())
-                    disableGameObjectOnStop.GetComponent<DelayDestroy>().DestroyAtEndOfFrame();
+                if (selfDestroyOnStop)
+                    Destroy(disableGameObjectOnStop);
             }
         }
         public IEnumerator WaitToDisableGodMode()
         {
             yield return new WaitForSeconds(2);
-            if (DependencyLibraries.Instance) DependencyLibraries.Instance.isGodMode = false;
+            GameManager.globalInvincible = false;
         }
         public IEnumerator WaitToSelfDestory()
         {
             yield return new WaitForEndOfFrame();
-            if (GetComponent<DelayDestroy>())
-                GetComponent<DelayDestroy>().DestroyAtEndOfFrame();
+            Destroy(gameObject);
         }
         public override void OnDisable()
         {
@@ -642,7 +660,7 @@ namespace TalneRex.Streaming
             }
             _isPlaying = false;
             if (vibrationTag != string.Empty)
-                VibrationManager.SetVibration(vibrationTag, 0f);
+                ResetActiveVibration();
             base.OnDisable();
 
         }
@@ -658,6 +676,8 @@ namespace TalneRex.Streaming
         }
         public void LateUpdate()
         {
+            if (_isPlaying && autoStopTimeline && playableDirector && playableDirector.time >= playableDirector.duration)
+                StopDynamicTimeline();
             if (_vegetationSystemPro && setGrassDrawDistance != 0)
                 _vegetationSystemPro.DrawDistance = setGrassDrawDistance;
         }
@@ -698,7 +718,7 @@ namespace TalneRex.Streaming
         }
         public void OnDrawGizmos()
         {
-            if (useGizmos)
+            if (Application.isEditor)
             {
                 if (setPositionAndRotationToZero && playableDirector)
                 {

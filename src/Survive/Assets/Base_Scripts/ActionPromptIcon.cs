@@ -23,6 +23,19 @@ public class ActionPromptIcon : MonoBehaviour
         }   
     }
 
+    // The prompt's text; no text hides it.
+    public string PromptText
+    {
+        get { return text.text; }
+        set
+        {
+            text.text = value ?? "";
+            text.enabled = !string.IsNullOrEmpty(value);
+        }
+    }
+
+    public Graphic ActionGraphic => image;
+
     public void Awake()
     {
         _localization = text.GetComponent<LocalizationText>();

@@ -14,6 +14,9 @@ public class CinematicSideOffset : MonoBehaviour {
     [Tooltip("How fast to lerp in and out")]
     public float fadeSpeed = 2f;
 
+    // Scale of the side offset that a scene asks for: 0 turns it off (AdditiveScene.disableCinematicSideOffset).
+    public static float CustomSideOffset = 1f;
+
     public float sideOffsetLeft = 1.25f;
     public float sideOffsetRight = 1.5f;
     public float offsetSideChangeWeightThreshold = 0.1f;
@@ -224,7 +227,7 @@ public class CinematicSideOffset : MonoBehaviour {
 
         _schduleJob = true;
 
-        _tpcc.SetSideOffsetAmount(Mathf.Lerp(_tpcc.sideOffsetAmount, weight, Time.deltaTime * fadeSpeed));
+        _tpcc.SetSideOffsetAmount(Mathf.Lerp(_tpcc.sideOffsetAmount, weight * CustomSideOffset, Time.deltaTime * fadeSpeed));
 
         float leftSideOffset = sideOffsetLeft;
         // If animation calls for us to climb from the right we need to change the side offset to left

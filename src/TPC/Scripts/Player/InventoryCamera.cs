@@ -20,6 +20,8 @@ public class InventoryCamera : MonoBehaviour {
 	}
 
 	public void LateUpdate() {
+		if (_init && main != null)
+			_inventoryCam.rect = main.rect;
 	}
 
 	public void OnEnable() {

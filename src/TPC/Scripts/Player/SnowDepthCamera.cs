@@ -49,9 +49,7 @@ public class SnowDepthCamera : MonoBehaviour {
 
     public RenderTextureFormat SnowDisplacementRTFormat {
         get {
-            RenderTextureSupportComputeShader rTS = new RenderTextureSupportComputeShader();
-            rTS.CheckHDRSupport();
-            bool supportHDRRender = rTS.supportsHDRTextures;
+            bool supportHDRRender = _snowDisplacementRTFormat == RenderTextureFormat.RGHalf;
 
             if (supportHDRRender) _snowDisplacementRTFormat = RenderTextureFormat.RGHalf;
             else _snowDisplacementRTFormat = RenderTextureFormat.DefaultHDR;
@@ -139,7 +137,7 @@ public class SnowDepthCamera : MonoBehaviour {
 
     public void ResetAllSnow() {
         foreach (SnowTerrain terrain in _snowTerrains) {
-            terrain.ResetSnow();
+            terrain.ResetSnow(m_filterMaterial);
         }
     }
 
@@ -242,10 +240,10 @@ public class SnowDepthCamera : MonoBehaviour {
     public bool UpdateSnowBound() {
         bool snowAvailable = false;
 
-        if (CameraTarget.Inst == null)
+        if (TPCamera.ThirdPersonCameraController.inst == null)
             return snowAvailable;
 
-        _snowBound.center = CameraTarget.Inst.transform.position;
+        _snowBound.center = TPCamera.ThirdPersonCameraController.inst.transform.position;
 
         float underTerrain = m_UnderTerrain;
         float farClipPlaneDistance = m_MaxSnowDepth + underTerrain;
@@ -275,8 +273,8 @@ public class SnowDepthCamera : MonoBehaviour {
         }
 
         //  Limit snow terrain size, only render snow terrains around player
-        if (CameraTarget.Inst != null) {
-            Vector3 planeTarget = CameraTarget.Inst.m_Target.transform.position;
+        if (TPCamera.ThirdPersonCameraController.inst != null) {
+            Vector3 planeTarget = TPCamera.ThirdPersonCameraController.inst.FollowTarget.position;
             Vector3 limitMin = new Vector3(planeTarget.x - useSnowRadius, Mathf.Min(_snowBound.min.y, planeTarget.y - m_UnderTerrain), planeTarget.z - useSnowRadius);
             Vector3 limitMax = new Vector3(planeTarget.x + useSnowRadius, Mathf.Max(_snowBound.max.y, planeTarget.y + m_MaxSnowDepth), planeTarget.z + useSnowRadius);
 
@@ -334,10 +332,10 @@ public class SnowDepthCamera : MonoBehaviour {
             //  To limit the displacement only affecting around player
             Rect planeRect = _snowTerrains[i].RectZX;
 
-            if (planeRect.xMin - CameraTarget.Inst.m_Target.transform.position.x > useSnowRadius
-                || planeRect.xMax - CameraTarget.Inst.m_Target.transform.position.x < -useSnowRadius
-                || planeRect.yMin - CameraTarget.Inst.m_Target.transform.position.z > useSnowRadius
-                || planeRect.yMax - CameraTarget.Inst.m_Target.transform.position.z < -useSnowRadius) {
+            if (planeRect.xMin - TPCamera.ThirdPersonCameraController.inst.FollowTarget.position.x > useSnowRadius
+                || planeRect.xMax - TPCamera.ThirdPersonCameraController.inst.FollowTarget.position.x < -useSnowRadius
+                || planeRect.yMin - TPCamera.ThirdPersonCameraController.inst.FollowTarget.position.z > useSnowRadius
+                || planeRect.yMax - TPCamera.ThirdPersonCameraController.inst.FollowTarget.position.z < -useSnowRadius) {
                 continue;
             }
 

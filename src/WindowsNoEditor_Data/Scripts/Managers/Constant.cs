@@ -2,6 +2,9 @@ namespace TalneRex.Utility
 {
     public static class Constant
     {
+        // Seconds to wait for the platform's client to connect.
+        public const float CONNECTION_LIMIT = 10f;
+
         /// <summary>
         /// Seconds shown as hours, minutes and seconds, e.g. 1:05:09.
         /// </summary>

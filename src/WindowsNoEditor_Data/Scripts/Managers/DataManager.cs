@@ -46,6 +46,9 @@ namespace TalneRex.Manager
         public bool _allowManualSave;
         public bool _saveResult;
 
+        public event Action onRespawnEvent;
+        public event Action onWarpToLandEvent;
+
         public System.Collections.Generic.List<string> requestPersists = new System.Collections.Generic.List<string>();
 
         public static DataManager Instance
@@ -534,6 +537,8 @@ namespace TalneRex.Manager
 
         public void PostNewOrLoadInGame()
         {
+            if (_needRespawnEvent)
+                onRespawnEvent?.Invoke();
             _isNewGame = false;
             _needRespawnEvent = false;
             _justLoaded = false;
@@ -597,6 +602,20 @@ namespace TalneRex.Manager
             }
             
             return files;
+        }
+
+        // A spawn placement joins the sector it stands in, see SectorData.AddSpawnPlacementController.
+        public void AddSpawnPlacement(SpawnPlacementController inNew, out SectorData outSectorData)
+        {
+            outSectorData = inNew._sectorData;
+            if (outSectorData != null)
+                outSectorData.AddSpawnPlacementController(inNew, _worldData.SpawnEventID);
+        }
+
+        public void RemoveSpawnPlacement(SpawnPlacementController inNew)
+        {
+            if (inNew._sectorData != null)
+                inNew._sectorData.RemoveSpawnPlacementController(inNew);
         }
 
         public void Reset()

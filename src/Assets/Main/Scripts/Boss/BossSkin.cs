@@ -9,4 +9,6 @@ public class BossSkin : Skin
     [Tooltip("Used for when a boss has glow that needs to be hooked up.")]
     [FormerlySerializedAs("yetiRenderer")]
     public SkinnedMeshRenderer glowRenderer;
+    [Tooltip("The boss's AreaTriggerPlayer that the swapper's MeshCollisions link to")]
+    public AreaTriggerPlayer AreaTriggerPlayer;
 }

@@ -11,7 +11,7 @@ public class BossSkinSwapper : SkinSwapper
     {
         get
         {
-            return (BossSkin)currentSkin;
+            return (BossSkin)AppliedSkin;
         }
     }
 
@@ -24,15 +24,13 @@ public class BossSkinSwapper : SkinSwapper
         for(int i = 0; i < triggerPlayers.Length; i ++)
         {
             if (CurrentBossSkin.ignoreClimbMeshCollider)
-                triggerPlayers[i].AddIgnoreCollider(CurrentBossSkin.ignoreClimbMeshCollider);
-            else
-                triggerPlayers[i].RemoveIgnoreCollider(CurrentBossSkin.ignoreClimbMeshCollider);
+                triggerPlayers[i].AddToIgnore(CurrentBossSkin.ignoreClimbMeshCollider);
         }
         
         for (int i = 0; i < linkAreaTriggerPlayer.Length; i++)
         {
             if (CurrentBossSkin.AreaTriggerPlayer != null)
-                linkAreaTriggerPlayer[i].area = CurrentBossSkin.AreaTriggerPlayer;
+                linkAreaTriggerPlayer[i].AreaTriggerPlayer = CurrentBossSkin.AreaTriggerPlayer;
         }
 
         return true;

@@ -389,11 +389,11 @@ public partial class Character : Actor
     {
         get
         {
-            return _sdRecord.ID2;
+            return _data.SubType;
         }
         set
         {
-            _sdRecord.ID2 = value;
+            _data.SubType = value;
         }
     }
 
@@ -573,7 +573,7 @@ public partial class Character : Actor
         CharacterData data = (CharacterData)inData;
         if (bvBoolDespawn != null && bvBoolDespawn.Length > 0)
         {
-            if(data.ShouldDespawn)
+            if(ShouldDespawn)
                 _blackboard.SetVariableValue(bvBoolDespawn, true);
             else
                 _blackboard.SetVariableValue(bvBoolDespawn, false);

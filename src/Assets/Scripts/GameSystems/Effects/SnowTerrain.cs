@@ -24,6 +24,19 @@ public class SnowTerrain : MonoBehaviour
 
     public Terrain m_terrain;
 
+    [Tooltip("How much the snow height changes where actors press it: x down, y up, z/w unused")]
+    public Vector4 snowHeightChange = new Vector4(1f, 0f, 0f, 0f);
+    public float _resolution;
+    public RenderTexture SnowDeformationMap;
+    public RenderTexture SnowDisplacementDestinationRT;
+
+    public RenderTexture SnowDeformationDisplacement { get { return _displacementPing; } }
+    public RenderTexture OriginalTerrainHeightMap { get { return _originalHeightRT; } }
+    public float terrainWidth { get { return _terrainBounds.size.x; } }
+    public float terrainLength { get { return _terrainBounds.size.z; } }
+    public float terrainHeight { get { return _terrainBounds.size.y; } }
+    public Rect RectZX { get { return new Rect(_terrainBounds.min.x, _terrainBounds.min.z, _terrainBounds.size.x, _terrainBounds.size.z); } }
+
     public Bounds TerrainBounds { [MethodImpl(MethodImplOptions.NoInlining)]
     get { return _terrainBounds; } }
 
@@ -34,11 +47,20 @@ public class SnowTerrain : MonoBehaviour
     // Use this for initialization
     public void Awake()
     {
+        if (m_terrain == null)
+            m_terrain = GetComponent<Terrain>();
+        Vector3 size = m_terrain != null && m_terrain.terrainData != null ? m_terrain.terrainData.size : Vector3.zero;
+        _terrainBounds = new Bounds(transform.position + size * 0.5f, size);
+        _resolution = Mathf.Max(size.x, size.z);
+        if (SnowDepthCamera.Inst != null)
+            SnowDepthCamera.Inst.RegisterSnowTerrain(this);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void GenerateOriginalHeight(Shader inHeightShader, Camera inSnowCamera, RenderTexture inTarget)
     {
+        if (terrainOriginalHeight != null)
+            Graphics.Blit(terrainOriginalHeight, inTarget);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -46,23 +68,51 @@ public class SnowTerrain : MonoBehaviour
     {
         bool willSetReadyFalse = false;
 
+        if (!_rtCreated)
+        {
+            _originalHeightRT = inSnowDepthCamera.CreateTerrainHeightRenderTexture(m_OriginalHeightMapSize, m_OriginalHeightMapSize);
+            _displacementPing = inSnowDepthCamera.CreateSnowDisplacementRenderTexture(displacementTextureSize, displacementTextureSize);
+            SnowDisplacementDestinationRT = inSnowDepthCamera.CreateSnowDisplacementRenderTexture(displacementTextureSize, displacementTextureSize);
+            SnowDeformationMap = inSnowDepthCamera.CreateSnowDisplacementRenderTexture(displacementTextureSize, displacementTextureSize);
+            GenerateOriginalHeight(inTerrainHeightShader, inSnowCamera, _originalHeightRT);
+            _rtCreated = true;
+            willSetReadyFalse = true;
+        }
+
         return willSetReadyFalse;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void DestroyRenderTextures()
     {
+        foreach (RenderTexture rt in new[] { _originalHeightRT, _displacementPing, SnowDisplacementDestinationRT, SnowDeformationMap })
+            if (rt != null)
+                Destroy(rt);
+        _originalHeightRT = _displacementPing = SnowDisplacementDestinationRT = SnowDeformationMap = null;
         _rtCreated = false;
+    }
+
+    // No longer near the player: its snow textures are freed.
+    public void SnowDestroy()
+    {
+        DestroyRenderTextures();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void GenerateDisplacementMap(CommandBuffer inCommandBuffer, Bounds inActorBounds, Vector3 inActorSnowPos, Camera inSnowCamera, float inUnderTerrain, Material inFilterMaterial, Dictionary<int, RenderTexture> ioExtraBuffer)
     {
+        if (!_rtCreated || !_terrainBounds.Intersects(inActorBounds))
+            return;
+        inCommandBuffer.SetRenderTarget(_displacementPing);
+        inCommandBuffer.Blit(SnowDeformationMap, _displacementPing, inFilterMaterial);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ResetSnow(Material inFilterMaterial)
     {
+        foreach (RenderTexture rt in new[] { _displacementPing, SnowDisplacementDestinationRT, SnowDeformationMap })
+            if (rt != null)
+                Graphics.Blit(_originalHeightRT, rt, inFilterMaterial);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -74,13 +124,8 @@ public class SnowTerrain : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDestroy()
     {
-        if (_originalHeightRT)
-        {
-            _originalHeightRT.Destroy();
-        }
-        if (_displacementPing)
-        {
-            _displacementPing.Destroy();
-        }
+        if (SnowDepthCamera.Inst != null)
+            SnowDepthCamera.Inst.UnregisterSnowTerrain(this);
+        DestroyRenderTextures();
     }
 }

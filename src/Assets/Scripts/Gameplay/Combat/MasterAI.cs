@@ -129,7 +129,7 @@ public class MasterAI : MonoBehaviour
     {
         inst = this;
 
-        _dataManager = DataManager.inst;
+        _dataManager = DataManager.Instance;
 
         _respawnAction = RespawnEvent;
         _dataManager.onRespawnEvent += _respawnAction;
@@ -154,7 +154,7 @@ public class MasterAI : MonoBehaviour
     {
         _actorDeathAction = ActorOnDeath;
         Actor.onDeathEvent += _actorDeathAction;
-        ModGlobal.inst.player.healthController.onHealthChangedEvent += OnPlayerHealthChange;
+        Player.Instance.Data.onHealthChange += OnPlayerHealthChange;
     }
 
     public void OnDestroy()
@@ -162,7 +162,7 @@ public class MasterAI : MonoBehaviour
         _dataManager.onRespawnEvent -= _respawnAction;
         _dataManager.onWarpToLandEvent -= _warpToLandAction;
         Actor.onDeathEvent -= _actorDeathAction;
-        ModGlobal.inst.player.healthController.onHealthChangedEvent -= OnPlayerHealthChange;
+        if (Player.Instance != null) Player.Instance.Data.onHealthChange -= OnPlayerHealthChange;
 
         inst = null;
     }
@@ -239,7 +239,7 @@ public class MasterAI : MonoBehaviour
 
             for (int i = 0; i < _combatMonster.Count; i++)
             {
-                totalMaxHealth += _combatMonster[i].healthController.maxHealth;
+                totalMaxHealth += _combatMonster[i].MaxHealth;
             }
 
             if (totalMaxHealth >= fullSkirmishVolumeTotalMaxHealth)
@@ -310,10 +310,10 @@ public class MasterAI : MonoBehaviour
     {
         for (int i = 0; i < _combatMonster.Count; i++)
         {
-            _combatMonster[i].DespawnSelf();
+            _combatMonster[i].Despawn();
         }
 
-        Utility.FireAndForget(0.1f, delegate() {
+        Utils.DelayCall(0.1f, delegate() {
             
             if (onRespawnFinishedEvent != null)
             {
@@ -348,11 +348,11 @@ public class MasterAI : MonoBehaviour
         }
     }
     
-    public void OnPlayerHealthChange(float inMaxHealth, float inOldHealth, float inCurrentHealth)
+    public void OnPlayerHealthChange(float inOldHealth, float inCurrentHealth, float inMaxHealth)
     {
         if (inCurrentHealth == 0f)
         {
-            onRespawnStartedEvent.SafeInvoke();
+            onRespawnStartedEvent?.Invoke();
         }
     }
 }

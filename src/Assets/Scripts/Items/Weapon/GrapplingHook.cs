@@ -1,8 +1,5 @@
-using TalneRex.Agent;
 using TalneRex.Data;
 using TalneRex.Manager;
-using TalneRex.Sound;
-using TalneRex.Systems;
 using PoolNames;
 using UnityEngine;
 
@@ -20,6 +17,8 @@ public class GrapplingHook : RangedWeapon
     public int           ropePointCount            = 5;
     public GameObject    ropePrefab;
     public bool          debugPickup;
+    [Tooltip("Give the hook its own fire effect under the rope start")]
+    public bool          standNet;
 
 
     [Header("Sounds")]
@@ -56,7 +55,7 @@ public class GrapplingHook : RangedWeapon
             _grapplingHookState = State.Idle;
     }
 
-    public GrapplingHookData Data => _data != null ? _data : _data = LocalSaveManager.GetData<GrapplingHookData>(id);
+    public GrapplingHookData Data => _data != null ? _data : _data = base.Data as GrapplingHookData;
 
     public ParticleSystem OnFireParticleSystem => _onFireParticleSystem != null ? _onFireParticleSystem : _onFireParticleSystem = onFireFX.GetComponentInChildren<ParticleSystem>();
 
@@ -64,7 +63,7 @@ public class GrapplingHook : RangedWeapon
     {
         base.ProcessStaticID();
         
-        _sdRecord = FindSRData<SRGrapplingHook>(id);
+        _sdRecord = StaticDataManager.GetItemData<SRGrapplingHook>(staticDataID);
     }
 
     public override void ResetData(ObjectData inData)
@@ -86,7 +85,7 @@ public class GrapplingHook : RangedWeapon
 
         if (standNet == true)
         {
-            onFireFX = NetworkManager.Instantiate(onFireFX, ropeStart);
+            onFireFX = Instantiate(onFireFX, ropeStart);
             onFireFX.SetActive(false);
         }
     }

@@ -93,6 +93,18 @@ namespace TalneRex.Manager
         }
 
         /// <summary>
+        /// Copy the public fields of one object onto another of the same type.
+        /// </summary>
+        public void CopyObjectLinear(object inFrom, object inTo)
+        {
+            if (inFrom == null || inTo == null || inFrom.GetType() != inTo.GetType())
+                return;
+
+            foreach (System.Reflection.FieldInfo field in inFrom.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+                field.SetValue(inTo, field.GetValue(inFrom));
+        }
+
+        /// <summary>
         /// The active record with the given ID from the table that holds records of that type.
         /// </summary>
         public static T GetItemData<T>(string inID) where T : StaticRecord

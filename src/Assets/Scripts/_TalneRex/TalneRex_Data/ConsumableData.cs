@@ -1,6 +1,7 @@
 using PathologicalGames;
 using System;
 using TalneRex;
+using TalneRex.Manager;
 using TalneRex.Streaming;
 using UnityEngine;
 
@@ -75,7 +76,7 @@ namespace TalneRex.Data
 		{
 			if (!_item.Effect.CanBeCooked) return;
 			
-			SRConsumable record = _SR.Parse(_item.Effect.CookedRecord) as SRConsumable;
+			SRConsumable record = StaticDataManager.GetItemData<SRConsumable>(_item.Effect.CookedRecord);
 
 			if (record == null)
 				throw new Exception("ConsumableData : _SR.Parse(_item.Effect.CookedRecord) is null");
@@ -83,11 +84,11 @@ namespace TalneRex.Data
 			ConsumableData data = new ConsumableData()
 			{
 				_sdRecord = record,
-				_item = record.item,
+				_item = null,
 				_position = _position,
 				_durability = _item.Durability,
 				_isInteracted = false,
-				_resourcesPath = record.item.ResourcesPath,
+				_resourcesPath = record.id,
 			};
 			
 			inInventorySlot.Clear();

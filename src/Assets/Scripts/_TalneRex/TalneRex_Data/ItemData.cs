@@ -1,6 +1,7 @@
 using System;
 using PathologicalGames;
 using TalneRex;
+using TalneRex.Manager;
 using TalneRex.Streaming;
 using UnityEngine;
 // ReSharper disable IdentifierTypo
@@ -45,6 +46,8 @@ namespace TalneRex.Data
 		public bool _isInteracted;
 		public UseType _currentUseType;
 		public bool _spawnDamagedID;
+		public int _stackIndex;
+		public int _count = 1;
 
 		public ItemData() : base(null, 0.0f, Vector3.zero, Quaternion.identity, false) { }
 
@@ -53,6 +56,17 @@ namespace TalneRex.Data
 		public SRItem SDRecord => _sdRecord;
 
 		public Item Item => _item;
+
+		public string Id => _sdRecord != null ? _sdRecord.id : _resourcesPath;
+
+		// How many items of this record one inventory slot stacks.
+		public int _stackAble => _sdRecord != null ? _sdRecord.StackCount : 1;
+
+		public int Count
+		{
+			get => _count;
+			set => _count = value;
+		}
 		
 		public override Vector3 Position
 		{
@@ -75,6 +89,11 @@ namespace TalneRex.Data
 				
 				_onDurabilityChange?.Invoke(_durability, _item.DurabilityRange.Max);
 			}
+		}
+
+		public void OnDurabilityChange(float inDurability)
+		{
+			_onDurabilityChange?.Invoke(inDurability, _item != null ? _item.DurabilityRange.Max : inDurability);
 		}
 
 		public bool IsInteracted
@@ -116,6 +135,8 @@ namespace TalneRex.Data
 			_durability = 0.0f;
 			_isInteracted = false;
 			_currentUseType = UseType.Invalid;
+			_stackIndex = 0;
+			_count = 1;
 		}
 		
 		public override void Destroy(bool inIncludeGameObject = true)
@@ -144,15 +165,13 @@ namespace TalneRex.Data
 		public virtual void Dismantle()
 		{
 			Vector3 initialPosition = _position;
-			Transform transform = PoolManager.Pools[PoolName.Generic].Spawn(_SR.SpawnableElectricSpark._path, initialPosition + (Vector3.up * 0.05f), Quaternion.identity);
-			
-			transform.DisableRecursively();
+			SRBlueprint dismantle = _sdRecord != null ? _sdRecord.dismantleBlueprint : null;
 
 			DataHandler.Instance.PlayerData._playerAudio.PlayerInteract.PlayOneShot(DataHandler.Instance.PlayerData._playerAudio.craftingJunkClip, 1);
 			
-			for (int i = 0; i < _SR.DismantleCount; i++)
+			for (int i = 0; dismantle != null && i < dismantle.spawnCount; i++)
 			{
-				ObjectData objectData = new ObjectData(_SR.SpawnableScrub.item.ResourcesPath, 2, initialPosition + (Vector3.up * 0.15f), Quaternion.identity, false);
+				ObjectData objectData = new ObjectData(dismantle.spawnID, 2, initialPosition + (Vector3.up * 0.15f), Quaternion.identity, false);
 				
 				DataHandler.Instance.CreateObjectData(objectData);
 			}
@@ -166,9 +185,6 @@ namespace TalneRex.Data
 			DataHandler.Instance.RemoveInventory(this);
 			
 			_TalneRexEvent.OnRemoveObjectDataInteraction(this);
-
-			if (transform.TryGetComponent(out AutoDestroy autoDestroy))
-				autoDestroy.Execute();
 			
 			Destroy();
 		}
@@ -205,7 +221,7 @@ namespace TalneRex.Data
 		{
 			if (!_item.Effect.CanBeCooked) return;
 			
-			SRConsumable record = _SR.Parse(_item.Effect.CookedRecord) as SRConsumable;
+			SRConsumable record = StaticDataManager.GetItemData<SRConsumable>(_item.Effect.CookedRecord);
 
 			if (record == null)
 				throw new Exception("ItemData -> Cook : record is null");
@@ -213,11 +229,11 @@ namespace TalneRex.Data
 			ConsumableData consumableData = new ConsumableData
 			{
 				_sdRecord = record,
-				_item = record.item,
+				_item = null,
 				_position = _position,
 				_durability = _item.Durability,
 				_isInteracted = false,
-				_resourcesPath = record.item.ResourcesPath,
+				_resourcesPath = record.id,
 			};
 			
 			inInventorySlot.Clear();
@@ -262,17 +278,6 @@ namespace TalneRex.Data
 			switch (_nextLocation)
 			{
 				case Location.WorldInRange:
-					if (_item is Spawner spawner)
-					{
-						bool activeSelf = spawner.gameObject.activeSelf;
-
-						spawner.gameObject.SetActive(false);
-
-						_SR.SpawnableTutorialPickup.TransferToTransform(_InteractableManager.ObjectHolder.transform);
-
-						spawner.gameObject.SetActive(activeSelf);
-					}
-
 					break;
 			}
 			
@@ -298,8 +303,8 @@ namespace TalneRex.Data
 			if (tr.TryGetComponent(out BoxCollider box))
 				box.size = new Vector3(_inRangeRadius * 2.0f, _inRangeRadius * 2.0f, _inRangeRadius * 2.0f);
 			
-			if (tr.TryGetComponent(out ObjectData objectData))
-				_SR.Copy(this, objectData);
+			if (tr.TryGetComponent(out Item spawnedItem))
+				spawnedItem.ResetData(this);
 
 			if (tr.TryGetComponent(out Rigidbody rigidbody))
 				rigidbody.isKinematic = false;
@@ -360,8 +365,8 @@ namespace TalneRex.Data
 			
 			Transform tr = inSpawnPool.Spawn(inPrefab);
 
-			if (tr.TryGetComponent(out ObjectData data))
-				_SR.Copy(this, data);
+			if (tr.TryGetComponent(out Item equippedItem))
+				equippedItem.ResetData(this);
 		}
 
 		public override void OnExitInventory()

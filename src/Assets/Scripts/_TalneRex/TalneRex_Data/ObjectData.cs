@@ -79,6 +79,8 @@ namespace TalneRex.Data
 		}
 
 		public virtual StaticDataType StaticDataType => StaticDataType.Invalid;
+
+		public bool IsChest => StaticDataType == StaticDataType.Chest;
 		
 		public string _resourcesPath;
 		public ResourceStatus _loadStatus;

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using TalneRex;
 using UnityEngine;
 
 public partial class EffectController : MonoBehaviour
@@ -534,7 +535,7 @@ public partial class EffectController : MonoBehaviour
     {
         yield return new WaitForSeconds(despawnWaitTime);
 
-        PoolManager.DespawnManualDeactivation(transform);
+        DespawnToPool(transform);
 
         sequence = null;
         player = null;
@@ -651,7 +652,7 @@ public partial class EffectController : MonoBehaviour
 
         _waitingForRegionLoader = true;
 
-        while (TalneRex.VolumeLoader.Instance == null || TalneRex.VolumeLoader.Instance.IsRegionLoaderLoading())
+        while (FindObjectOfType<SECTR_RegionLoader>() is SECTR_RegionLoader regionLoader && !regionLoader.IsRegionLoaded)
         {
             yield return null;
         }
@@ -927,8 +928,8 @@ public partial class EffectController : MonoBehaviour
             #region Snow
 
             case EffectEventType.ResetSnow:
-                if (IndicatorManager.instance != null)
-                    IndicatorManager.instance.RemoveSnowAtPosition(sequence[curIdx].vector3Value, sequence[curIdx].floatValue, sequence[curIdx].extraFloatValue);
+                if (SnowDepthCamera.Inst != null)
+                    SnowDepthCamera.Inst.ResetAllSnow();
                 break;
 
             #endregion Snow
@@ -1022,7 +1023,7 @@ public partial class EffectController : MonoBehaviour
             #region Despawn
 
             case EffectEventType.Despawn:
-                PoolManager.DespawnManual(transform);
+                DespawnToPool(transform);
                 break;
 
             case EffectEventType.Spawn:
@@ -1032,7 +1033,7 @@ public partial class EffectController : MonoBehaviour
                 else if (_onPlayParent != null)
                     transform.parent = _onPlayParent;
 
-                PoolManager.SpawnPrefab(sequence[curIdx].poolValue.ToString(), transform);
+                SpawnFromPool(sequence[curIdx].poolValue.ToString(), name, transform.position, transform.rotation);
                 break;
 
             #endregion Despawn
@@ -1061,7 +1062,7 @@ public partial class EffectController : MonoBehaviour
 
                     RaycastHit hit;
 
-                    if (Physics.Raycast(lookPosition + (Vector3.up * 100), Vector3.down, out hit, Mathf.Infinity, GameController.Instance.LayerMasks.ObvsLayerTerrainCentersOnly))
+                    if (Physics.Raycast(lookPosition + (Vector3.up * 100), Vector3.down, out hit, Mathf.Infinity, 1 << LayersAndTags.GroundLayer))
                     {
                         lookPosition = hit.transform.position;
                     }
@@ -1074,16 +1075,7 @@ public partial class EffectController : MonoBehaviour
 
                 transform.LookAt(lookPosition);
 
-                sequence[curIdx].spawnerValue.enabled = false;
-
-                GameObject spawn = Instantiate(sequence[curIdx].spawnerValue.gameObject, transform.position, transform.rotation, transform);
-
-                spawn.GetComponent<TalneRex.Data.SRSpawner>().enabled = true;
-
-                if (spawn.GetComponent<TalneRex.Data.SRSpawner>().spawnOnAwake == false)
-                {
-                    spawn.GetComponent<TalneRex.Data.SRSpawner>().SpawnPrefab();
-                }
+                sequence[curIdx].spawnerValue.Spawn(transform.position, transform.rotation);
 
                 break;
 
@@ -1198,43 +1190,35 @@ public partial class EffectController : MonoBehaviour
                 break;
 
             case EffectEventType.WindYRotation:
-                WindManager.Instance.windYaw = sequence[curIdx].floatValue;
+                WeatherManager.Inst.windYRotation = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.WindXRotation:
-                WindManager.Instance.windPitch = sequence[curIdx].floatValue;
+                WeatherManager.Inst.windXRotation = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.PlaySoundGroup:
-                AudioManager.Instance.PlaySoundGroup(transform, sequence[curIdx].soundGroup.ToString(), transform.parent, sequence[curIdx].vector3Value);
+                DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(sequence[curIdx].soundGroup.ToString(), transform);
                 break;
 
             case EffectEventType.PlayMusicClip:
-                MusicManager.Instance.SwapToMusicClip(sequence[curIdx].musicClipValue);
+                MusicManager.Inst.PlayMusic(sequence[curIdx].musicClipValue);
                 break;
 
             case EffectEventType.VolumeAllAudio:
-                AudioManager.Instance.SetGroupBusVolume(SoundManager.GlobalBusses.AllAudio, sequence[curIdx].floatValue);
+                DarkTonic.MasterAudio.MasterAudio.MasterVolumeLevel = sequence[curIdx].floatValue;
                 break;
 
             case EffectEventType.VolumeAllSounds:
-                AudioManager.Instance.SetGroupBusVolume(SoundManager.GlobalBusses.Sounds, sequence[curIdx].floatValue);
+                AudioManager.Instance.SetMasterSoundVolume(sequence[curIdx].floatValue);
                 break;
 
             case EffectEventType.VolumeAllPlaylists:
-                AudioManager.Instance.SetGroupBusVolume(SoundManager.GlobalBusses.Playlists, sequence[curIdx].floatValue);
+                AudioManager.Instance.SetMasterMusicVolume(sequence[curIdx].floatValue);
                 break;
 
             case EffectEventType.StopAllSoundsOfTransform:
-                DynamicGameAudioSource[] particleSources = transform.GetComponentsInChildren<DynamicGameAudioSource>();
-
-                if (particleSources != null)
-                {
-                    foreach (DynamicGameAudioSource s in particleSources)
-                    {
-                        s.StopSound(0.0f);
-                    }
-                }
+                DarkTonic.MasterAudio.MasterAudio.StopAllSoundsOfTransform(transform);
 
                 AudioSource main = transform.GetComponent<AudioSource>();
                 if (main != null) main.Stop();
@@ -1243,27 +1227,13 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.PlaySoundWithStartTime:
 
-                {
-                    DynamicGameAudioSource particleSource = transform.gameObject.AddComponent<DynamicGameAudioSource>();
-
-                    if (particleSource != null)
-                    {
-                        particleSource.SoundGroupName = sequence[curIdx].soundGroup;
-                        particleSource.MaxStartTime = sequence[curIdx].floatValue;
-                        particleSource.m_spawnPosition = _onPlayParent;
-                        particleSource.m_parentGroup = transform.parent;
-                        particleSource.SourceTrackMode = TrackMode.attachedTransform;
-                        particleSource.m_spawnPosition = transform;
-                        particleSource.StopWhenPoolDeactivated = false;
-                        particleSource.FormerlyPlayed();
-                    }
-                }
+                DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(sequence[curIdx].soundGroup.ToString(), transform, 1f, null, Random.Range(0f, sequence[curIdx].floatValue));
 
                 break;
 
             case EffectEventType.FadeOutMusicManagerMusic:
 
-                MusicManager.Instance.FadeOut();
+                MusicManager.Inst.FadeOutMusic();
 
                 break;
 
@@ -1273,35 +1243,23 @@ public partial class EffectController : MonoBehaviour
             #region PlayerPostEffect
 
             case EffectEventType.PlayerPostEffects:
-                PlayerPostEffectsManager.Instance._playerPhysicalEffects = sequence[curIdx].boolValue;
-                PlayerPostEffectsManager.Instance._playerDisplacementEffects = sequence[curIdx].boolValue;
-                PlayerPostEffectsManager.Instance._playerStatEffects = sequence[curIdx].boolValue;
-
-                StatBar.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
-                ScreenPostEffects.Instance.vignette.enabled = sequence[curIdx].boolValue;
-                ScreenPostEffects.Instance.bloom.enabled = sequence[curIdx].boolValue;
-
-                SafetyVolume.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
-                SafetyVolume.Instance.enabled = sequence[curIdx].boolValue;
-
-                SafetyVolume.Instance.ResetPosition();
+                CameraEffectsManager.Inst.ModifyFrostRendering(sequence[curIdx].boolValue);
+                CameraEffectsManager.Inst.ToggleBloom(sequence[curIdx].boolValue);
+                CameraEffectsManager.Inst.ModifyVignetteRendering(CameraEffectsManager.Inst._vignette, sequence[curIdx].boolValue);
+                CameraEffectsManager.Inst._lowHealthVignette = sequence[curIdx].boolValue;
                 break;
 
 
             case EffectEventType.ChangePlayerHealthPostEffects:
-                SafetyVolume.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
-                SafetyVolume.Instance.enabled = sequence[curIdx].boolValue;
-
-                SafetyVolume.Instance.ResetPosition();
+                CameraEffectsManager.Inst._lowHealthVignette = sequence[curIdx].boolValue;
                 break;
 
 
             case EffectEventType.FrostCoverage:
-                PlayerPostEffectsManager.Instance._frostPostEffect.TargetFrostCoverage = sequence[curIdx].floatValue;
+                CameraEffectsManager.Inst.SetFrostRendering(sequence[curIdx].floatValue);
                 break;
 
             case EffectEventType.ToggleHUD:
-                HeadUpDisplay.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
                 Player.Instance.HeadUpDisplay.gameObject.SetActive(sequence[curIdx].boolValue);
                 break;
 
@@ -1391,8 +1349,8 @@ public partial class EffectController : MonoBehaviour
             #region Spawn
 
             case EffectEventType.SpawnOnGroundSurfaceType:
-                SpawnEffectHandler se = EffectManager.instance.effectSpawner.spawnEffectHandlers[GameController.Instance.environmentSamplingController.GetGroundSurfaceType(transform)];
-                PoolManager.SpawnPrefab(se.GroundSurfacePrefab.name, transform.position, Quaternion.identity);
+                GroundSurfaceType surface = MapManager.MGR != null ? MapManager.MGR.GetSurfaceType(transform.position) : GroundSurfaceType.None;
+                SpawnFromPool(sequence[curIdx].poolValue.ToString(), surface.ToString(), transform.position, Quaternion.identity);
                 break;
 
             #endregion Spawn
@@ -1424,8 +1382,7 @@ public partial class EffectController : MonoBehaviour
                 player.LeanOnWall = false;
                 player.OverrideAim = false;
 
-                player.Equipment.OffHandItem.ForceNock();
-                player.Equipment.OffHandItem.LockForceNockTime(sequence[curIdx].floatValue);
+                player._curTime = player._waitToRelease;
                 break;
 
             case EffectEventType.LookControl:
@@ -1533,11 +1490,11 @@ public partial class EffectController : MonoBehaviour
 
                 player.transform.parent = transform.parent;
 
-                player.SimulationMode = PlayerController.SimulationType.Simulation;
+                player.SimulationMode = PlayerController.SimulationType.Walk;
                 break;
 
             case EffectEventType.ChangeEquip:
-                Equip equipLogic = player.Equipment.FindEquipmentComponentByName(sequence[curIdx].equipmentValue);
+                Item equipLogic = player.CharacterEquipment.itemsEquipped[(int)sequence[curIdx].equipmentValue];
 
                 if (equipLogic == null)
                 {
@@ -1545,7 +1502,7 @@ public partial class EffectController : MonoBehaviour
                     return true;
                 }
 
-                equipLogic.SwitchToTarget();
+                player.currentWeaponItem = equipLogic;
                 break;
 
             case EffectEventType.ChangePlayerSimulation:
@@ -1623,7 +1580,7 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.ToggleSplineFollowerBySceneReference:
 
-                SplineTravel st = sequence[curIdx].transformValue.GetComponent<SplineTravel>();
+                SplineFollower st = sequence[curIdx].transformValue.GetComponent<SplineFollower>();
 
                 if (st != null)
                     st.enabled = sequence[curIdx].boolValue;
@@ -1643,23 +1600,21 @@ public partial class EffectController : MonoBehaviour
             #region Save/Load
 
             case EffectEventType.SaveGame:
-                TalneRex.GameManager.Instance.CreateNewSaveFile("Autosave");
+                GameMain.Inst.Save(true, true);
                 break;
 
             case EffectEventType.ReloadGame:
 
-                string fileName = TalneRex.GameManager.Instance.NewestFileName;
-
-                TalneRex.GameManager.Instance.LoadSaveFileManually(fileName, true);
+                GameMain.Inst.Reload();
 
                 break;
 
             case EffectEventType.LoadMenuScene:
-                TalneRex.GameController.Instance.LevelLoader.LoadNextLevel(1);
+                GameMain.Inst.LoadEmptyThenMenu();
                 break;
 
             case EffectEventType.SetLastBossDefeated:
-                GameController.Instance.DataManager.SetLastBossDefeated(sequence[curIdx].intValue);
+                TalneRex.Manager.DataManager.Instance.BossData.lastBossDefeated = sequence[curIdx].intValue.ToString();
                 break;
 
             #endregion Save/Load
@@ -1668,7 +1623,7 @@ public partial class EffectController : MonoBehaviour
 
 
             case EffectEventType.FinishGame:
-                GameController.Instance._finishCutsceneController.SetActive(true);
+                GameMain.Inst.demoEndCutscene.PlayDyanmicTimeline();
 
                 break;
 
@@ -1701,7 +1656,7 @@ public partial class EffectController : MonoBehaviour
                 Player.Instance.inventory.hasWhittledTool = sequence[curIdx].boolValue;
                 break;
             case EffectEventType.SetPlayerFirstMeleeEvent:
-                Player.Instance.Equipment.GetEquipment(TalneRex.Data.EquipLocationType.MainHand).GetComponent<EquipInfiniteMelee>().SetFirstMeleeTime();
+                Player.Instance.PlayerData.FirstMeleeEvent = true;
                 break;
 
             #endregion RagdollDiscover
@@ -1710,7 +1665,7 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.PlayDynamicTimeline:
 
-                TalneRex.GameController.Instance._finishCutsceneController.SetActive(true);
+                sequence[curIdx].dynamicTimelineValue.PlayDyanmicTimeline();
 
                 break;
 
@@ -1719,10 +1674,7 @@ public partial class EffectController : MonoBehaviour
             #region Spawning
 
             case EffectEventType.SpawnUsingSpawner:
-                {
-                    TalneRex.Data.SRSpawner spawner = sequence[curIdx].transformValue.GetComponent<TalneRex.Data.SRSpawner>();
-                    spawner.SpawnPrefab();
-                }
+                sequence[curIdx].spawnerValue.Spawn(sequence[curIdx].transformValue.position, sequence[curIdx].transformValue.rotation);
                 break;
 
             case EffectEventType.GetAndEquipClub:
@@ -1742,8 +1694,7 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.SpawnControllerForceAwakeAndSpawn:
 
-                sequence[curIdx].transformValue.GetComponent<TalneRex.Data.SRSpawner>().Awake();
-                sequence[curIdx].transformValue.GetComponent<TalneRex.Data.SRSpawner>().SpawnPrefab();
+                sequence[curIdx].transformValue.GetComponent<SpawnPlacementController>().ForceAwakeAndSpawn();
 
                 break;
 
@@ -1752,7 +1703,7 @@ public partial class EffectController : MonoBehaviour
             #region Quit
 
             case EffectEventType.QuitToMainMenu:
-                GameController.Instance.LevelLoader.LoadMainMenu();
+                GameMain.Inst.LoadEmptyThenMenu();
                 break;
 
             #endregion Quit
@@ -1762,9 +1713,9 @@ public partial class EffectController : MonoBehaviour
             case EffectEventType.TriggerAchievement:
                 {
                     if (sequence[curIdx].stringValue != "")
-                        SteamWorksManager.instance.SetAchievement(sequence[curIdx].stringValue);
+                        TalneRex.Manager.DLCManager.Instance.TriggerAchievement(sequence[curIdx].stringValue);
 
-                    CharacterAttributes ca = player.MyCharacterAttributes;
+                    Player.CharacterAttributes ca = player.MyCharacterAttributes;
 
                     string stat = sequence[curIdx].extraStringValue;
 
@@ -1795,7 +1746,7 @@ public partial class EffectController : MonoBehaviour
                             break;
                     }
 
-                    SteamWorksManager.instance.UpdateStats(ca.Kills, ca.SuccessfulCamps, ca.Whittles, ca.ManaFilled, ca.ManaDrained);
+                    ca.UpdateStats(TalneRex.Manager.DLCManager.Instance);
                 }
                 break;
 
@@ -1881,7 +1832,7 @@ public partial class EffectController : MonoBehaviour
 
 
             case EffectEventType.QuitToMainMenu:
-                GameController.Instance.LevelLoader.LoadMainMenu();
+                GameMain.Inst.LoadEmptyThenMenu();
                 break;
         }
 

@@ -51,7 +51,7 @@ public class MusicTrigger : TriggerOnlyByPlayer
     public IEnumerator DelayPlay()
 	{
 		yield return new WaitForSeconds(playDelay);
-        if (checkClipEnter == MusicManager.MusicClip.NONE || MusicManager.instance.ClipIsPlaying(checkClipEnter))
+        if (checkClipEnter == MusicManager.MusicClip.None || MusicManager.instance.ClipIsPlaying(checkClipEnter))
         {
 			MusicManager.instance.PlayMusic(playClipEnter);
 		}

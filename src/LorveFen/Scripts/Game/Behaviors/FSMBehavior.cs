@@ -6,7 +6,13 @@ public class FSMBehavior : BaseBehavior
 	[Tooltip("If this is using in sub-state machine and it can contain multiple state, then we use this tag to know they are the same state behavior or not")]
 	public string stateTag;
 
+	[Tooltip("When two states claim the character at once, the higher priority one keeps it")]
+	public int priority;
+
 	public int _updatedFrame;
+
+	public static bool operator >(FSMBehavior inA, FSMBehavior inB) { return inA.priority > inB.priority; }
+	public static bool operator <(FSMBehavior inA, FSMBehavior inB) { return inA.priority < inB.priority; }
 	public bool Exit
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -91,7 +91,7 @@ public class StatPageMenu : UIWindow
             {
                 case BossType.MiniBoar:
                     anyOrSmall = "Small ";
-                    if(LinkManager.GetLink("ARES").Bool)
+                    if(LinkManager.GetLink("ARES").Value)
                     {
                         changedTo = " -> Aldrnari";
                     }
@@ -100,7 +100,7 @@ public class StatPageMenu : UIWindow
                     break;
                 case BossType.Boar:
                     anyOrSmall = "";
-                    if (LinkManager.GetLink("ARES").Bool)
+                    if (LinkManager.GetLink("ARES").Value)
                     {
                         changedTo = " -> Aldrnari";
                     }
@@ -116,7 +116,7 @@ public class StatPageMenu : UIWindow
                     bossTimeText = devourerDefeated.transform.GetChild(0).GetComponent<Text>();
                     break;
                 case BossType.Crogon:
-                    if (LinkManager.GetLink("ARES").Bool)
+                    if (LinkManager.GetLink("ARES").Value)
                     {
                         changedTo = " -> Aldrnari";
                     }
@@ -134,7 +134,7 @@ public class StatPageMenu : UIWindow
                     bossTimeText = aldrnariDefeated.transform.GetChild(0).GetComponent<Text>();
                     break;
                 case BossType.Yeti:
-                    if (LinkManager.GetLink("ARES").Bool)
+                    if (LinkManager.GetLink("ARES").Value)
                     {
                         changedTo = " -> Aldrnari";
                     }
@@ -145,14 +145,14 @@ public class StatPageMenu : UIWindow
 
             if (bossText != null)
             {
-                if (!bossDefeated.Bool)
+                if (!bossDefeated.Value)
                 {
                     bossText.text = $"{anyOrSmall}{((BossType)i).ToString()}{changedTo}: {SaveManager.GetSave(SaveManager.GetSaveCurrentlyLoaded).BossAttempts[i]} attempts";
                 }
                 else
                 {
                     bossText.text = $"{anyOrSmall}{((BossType)i).ToString()}{changedTo}: Defeated";
-                    TimeSpan timeSpan = new TimeSpan(0, 0, (int)defeatTime.Float);
+                    TimeSpan timeSpan = new TimeSpan(0, 0, (int)defeatTime.Value);
                     Generic_Functions.SetText(bossTimeText, $"{TimeFormat(timeSpan)}");
                 }
             }

@@ -25,9 +25,9 @@ public partial class CameraEffectsManager : MonoBehaviour {
 
     #region Modify Lists
 
-    public List<UserLutValues> _modifyUserLut;
-    public List<DepthOfFieldValues> _modifyDepthOfField;
-    public List<CameraValues> _modifyCamera;
+    public List<UserLutValues> _modifyUserLut = new List<UserLutValues>();
+    public List<DepthOfFieldValues> _modifyDepthOfField = new List<DepthOfFieldValues>();
+    public List<CameraValues> _modifyCamera = new List<CameraValues>();
     public float _motionBlurMaxShutterAngle;
 
     #endregion Modify Lists
@@ -88,7 +88,22 @@ public partial class CameraEffectsManager : MonoBehaviour {
         Debug.Log(toggle);
     }
 
+    // Scales the motion blur shutter angle from the one the profile started with.
     public void MotionBlurScale(float inScale) {
+        MotionBlur motionBlur = GetSetting<MotionBlur>();
+        if (motionBlur == null) return;
+        if (_motionBlurMaxShutterAngle <= 0f) _motionBlurMaxShutterAngle = motionBlur.shutterAngle.value;
+        motionBlur.shutterAngle.value = _motionBlurMaxShutterAngle * inScale;
+        motionBlur.enabled.value = inScale > 0f;
+    }
+
+    T GetSetting<T>() where T : PostProcessEffectSettings {
+        return postProcessVolume != null && postProcessVolume.profile != null ? postProcessVolume.profile.GetSetting<T>() : null;
+    }
+
+    void SetEnabled<T>(bool toggle) where T : PostProcessEffectSettings {
+        T setting = GetSetting<T>();
+        if (setting != null) setting.enabled.value = toggle;
     }
 
     public void ToggleAA(bool toggle) {
@@ -97,20 +112,25 @@ public partial class CameraEffectsManager : MonoBehaviour {
     }
 
     public bool IsCAOn() {
-        return false;
+        ChromaticAberration ca = GetSetting<ChromaticAberration>();
+        return ca != null && ca.enabled.value;
     }
 
     public void ToggleChromaticAberration(bool toggle) {
+        SetEnabled<ChromaticAberration>(toggle);
     }
 
     public bool IsDOFOn() {
-        return false;
+        DepthOfField dof = GetSetting<DepthOfField>();
+        return dof != null && dof.enabled.value;
     }
 
     public void ToggleDOF(bool toggle) {
+        SetEnabled<DepthOfField>(toggle);
     }
 
     public void ToggleBloom(bool toggle) {
+        SetEnabled<Bloom>(toggle);
     }
 
     public int AddCameraController(CameraValues values) {

@@ -5,6 +5,8 @@ public interface IInteractable
 {
     InteractType InteractType { get; }
     InteractType PickupType => InteractType;
+    InteractText ActionText => new InteractText { text = "LID_Interact_" + InteractType };
+    object ContextOverride => null;
     Sprite InteractIcon { get; }
     string CanInteract { get; }
     bool IsInteracted { get; set; }
@@ -14,4 +16,16 @@ public interface IInteractable
     Transform PickupIconLocation { get; }
     bool StartInteract(Player inActivator);
     bool InteractCallback(Player inActivator);
+}
+
+// The text of an interaction's prompt: a localization ID, formatted with the interaction's context when it has one.
+public class InteractText
+{
+    public string text;
+
+    public string Render(object inContext)
+    {
+        string localized = Localization.Get(text);
+        return inContext == null ? localized : string.Format(localized, inContext);
+    }
 }

@@ -17,21 +17,26 @@ namespace NodeCanvas.Tasks.Actions {
         }
 
         public override void OnExecute() {
-            agent.director.Play();
+            agent.playableDirector.Play();
             if ( !waitUntilFinish ) { EndAction(); }
         }
 
         public override void OnUpdate() {
-            if ( Game.controlPlayer ) { Game.controlPlayer = false; }
+            if ( Player.Instance && Player.Instance._inputEnabled ) { Player.Instance.EnableInput(false); }
 
-            if ( waitUntilFinish && agent.director.time >= agent.director.playableAsset.duration * waitUntilPercent ) {
-                DOTween.To(() => agent.director.time, x => agent.director.time = x, agent.director.playableAsset.duration * waitUntilPercent, 0.3f).OnComplete(
+            if ( waitUntilFinish && agent.playableDirector.time >= agent.playableDirector.playableAsset.duration * waitUntilPercent ) {
+                DOTween.To(() => agent.playableDirector.time, x => agent.playableDirector.time = x, agent.playableDirector.playableAsset.duration * waitUntilPercent, 0.3f).OnComplete(
                     () => {
-                        agent.director.time  = agent.director.playableAsset.duration;
-                        agent.director.speed = 0;
+                        agent.playableDirector.time  = agent.playableDirector.playableAsset.duration;
+                        agent.playableDirector.Pause();
                         EndAction();
                     });
             }
+        }
+
+        // The player gets control back when the cutscene task ends.
+        public override void OnStop() {
+            if ( Player.Instance ) { Player.Instance.EnableInput(true); }
         }
     }
 

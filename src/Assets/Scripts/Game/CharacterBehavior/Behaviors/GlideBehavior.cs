@@ -64,7 +64,7 @@ public class GlideBehavior : FSMBehavior
         _weatherManager = GameObject.Find("_Managers/Weather").GetComponent<WeatherManager>();
 
         m_player = (Player)inCharacter;
-        _uiManager = m_player.manager.GetManager<GameManager>().GetUIManager();
+        _uiManager = UIManager.Instance;
 
         UnityEngine.AssertHelper.AssertOnlyLog(sailClothAttachmentPoint != "", "You didn't assign an attachment point! this is bad yo.", "Alex");
 
@@ -188,7 +188,7 @@ public class GlideBehavior : FSMBehavior
                 // Add Wind affect
                 float dot = Vector3.Dot(m_player.movementHandler.velocity.normalized, m_player.characterCore.forward);
                 m_player.movementHandler.velocity += m_player.characterCore.forward * dot *
-                    MathUtils.Clamp(_weatherManager.currentForceApplied * m_player.movementHandler.velocity.magnitude, windSettings.z, windSettings.w) * Time.deltaTime;
+                    Mathf.Clamp(_weatherManager.currentForceApplied * m_player.movementHandler.velocity.magnitude, windSettings.z, windSettings.w) * Time.deltaTime;
 
                 // Increase rate of fall when not moving forward.
                 if (m_player.movementHandler.velocity.magnitude < 18f)

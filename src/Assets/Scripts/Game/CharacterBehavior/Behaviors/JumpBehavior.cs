@@ -40,12 +40,16 @@ public class JumpBehavior : FSMBehavior
 
 		_originalSlopeLimit = _player.colliderExpanded.defaultSlopeLimit;
 
-        actorManager.GetActor().GetManager<PassiveSystem>().onPostUpdate += PassiveOnPostUpdate;
+        PassiveSystem passives = _player.manager.GetManager<PassiveSystem>();
+        if (passives != null)
+            passives.onPostUpdate += PassiveOnPostUpdate;
     }
 
     public void OnDestroy()
     {
-        actorManager.GetActor().GetManager<PassiveSystem>().onPostUpdate -= PassiveOnPostUpdate;
+        PassiveSystem passives = _player != null ? _player.manager.GetManager<PassiveSystem>() : null;
+        if (passives != null)
+            passives.onPostUpdate -= PassiveOnPostUpdate;
     }
 
     public void PassiveOnPostUpdate(PassiveSystem inPassiveSystem)

@@ -7,8 +7,6 @@ public class MASTER_AUDIO_BRIDGE
 
     public PlaySoundResult PlaySound(PoolNames.MasterAudioSound inSound)
     {
-        if (inSound == null || !inSound.playSound)
-            return null;
-        return MasterAudio.PlaySound(inSound.group.ToString());
+        return inSound == null ? null : inSound.Play();
     }
 }

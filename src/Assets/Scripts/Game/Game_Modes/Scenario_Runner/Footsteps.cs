@@ -40,23 +40,10 @@ public abstract class TriggeredFootstep : Footstep
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerEnter(Collider col)
     {
-        if (col != null && !_waitForReTrigger)
+        if (col != null && !_waitForReTrigger && col.transform.root != transform.root)
         {
-            if (Master._fpsCharacter[_playerNum].transform == col.transform)
-            {
-                if (Time.time >= _nextStepTime)
-                {
-                    StartCoroutine(WaitToAllowReTrigger());
-                    if (_dynamicSituation.currentSituation == PoolNames.DynamicSituation.Escape)
-                    {
-                        PlayFootstepAudio(_dynamicSituation);
-                    }
-                    else
-                    {
-                        PlayFootstepAudio(null);
-                    }
-                }
-            }
+            StartCoroutine(WaitToAllowReTrigger());
+            SetupFootstepAction(col);
         }
     }
 }

@@ -41,13 +41,13 @@ public class TouchReactTrail : MonoBehaviour
     {
         _trailSpheres = new Transform[spherePoolSize];
         _trailColliders = new TouchReactCollider[spherePoolSize];
-        GameObject e = Prefabs.Get("frostdeath_trail_indicator");
+        GameObject e = Resources.Load<GameObject>("frostdeath_trail_indicator");
         for (int i = 0; i < spherePoolSize; i++)
         {
-            var g = RuntimeHelper.SpawnInactive(e) as GameObject;
+            var g = Instantiate(e);
             _trailSpheres[i] = g.transform;
             g.transform.localScale = Vector3.one * (sphereRadius * 2);
-            _trailColliders[i] = BoltPool.Instantiate<TouchReactCollider>(PoolPrefabNames.TouchReactColliderSpring, Vector3.zero, Quaternion.identity);
+            _trailColliders[i] = new GameObject("TouchReactColliderSpring").AddComponent<TouchReactCollider>();
             _trailColliders[i].transform.parent = g.transform;
             _trailColliders[i].transform.localPosition = Vector3.zero;
             _trailColliders[i].transform.localEulerAngles = new Vector3(0f, 0f, 0f);
@@ -67,8 +67,8 @@ public class TouchReactTrail : MonoBehaviour
     {
         for (int i = 0; i < spherePoolSize; i++)
         {
-            _trailColliders[i].Recycle();
-            _trailSpheres[i].gameObject.Recycle();
+            Destroy(_trailColliders[i].gameObject);
+            Destroy(_trailSpheres[i].gameObject);
         }
         _setupFinished = false;
     }
@@ -82,13 +82,18 @@ public class TouchReactTrail : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        BetterEventManager.Subscribe(SystemEvents.OnScenarioSceneLoad, OnSceneLoaded);
+        if (GameMain.Inst != null)
+        {
+            GameMain.Inst.onSceneLoaded -= OnSceneLoaded;
+            GameMain.Inst.onSceneLoaded += OnSceneLoaded;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        BetterEventManager.Unsubscribe(SystemEvents.OnScenarioSceneLoad, OnSceneLoaded);
+        if (GameMain.Inst != null)
+            GameMain.Inst.onSceneLoaded -= OnSceneLoaded;
 
         if (_setupFinished)
         {
@@ -99,7 +104,8 @@ public class TouchReactTrail : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDestroy()
     {
-        BetterEventManager.Clear(SystemEvents.OnScenarioSceneLoad);
+        if (GameMain.Inst != null)
+            GameMain.Inst.onSceneLoaded -= OnSceneLoaded;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

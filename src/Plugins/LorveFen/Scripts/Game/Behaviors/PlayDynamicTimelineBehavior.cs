@@ -8,6 +8,8 @@ public class PlayDynamicTimelineBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        SceneManager.Instance.PlayDynamicTimeline(dyanmicTimelineSceneReference);
+        GameObject timeline = GameObject.Find(dyanmicTimelineSceneReference);
+        if (timeline != null)
+            timeline.GetComponent<TalneRex.Streaming.DynamicTimeline>()?.PlayDyanmicTimeline();
     }
 }

@@ -2,7 +2,7 @@ using RootMotion.FinalIK;
 using TalneRex.Utility;
 using UnityEngine;
 
-public class PullUpBehavior : FSMBehavior
+public partial class PullUpBehavior : FSMBehavior
 {
     [Tooltip("Curves ID we want to apply to left hand effector while the character is pulling up")]
     public string m_LeftHandCurveID;

@@ -58,10 +58,9 @@ public partial class UIManager
 
 	public void AddToStack(UIWindow inWindow)
 	{
-		if (this._focusOrderStack == null)
-			this._focusOrderStack = new System.Collections.Generic.List<UIWindow>();
-		if (this._uiWindows == null)
-			this._uiWindows = new System.Collections.Generic.List<UIWindow>();
+		this.EnsureWindowLists();
+		if (!this._uiWindows.Contains(inWindow))
+			this._uiWindows.Add(inWindow);
 		this._focusOrderStack.Remove(inWindow);
 		inWindow._isOpen = true;
 		if (!inWindow.fadeInOnEnable)
@@ -71,6 +70,23 @@ public partial class UIManager
 		this.UnFocusOtherWindows(inWindow);
 		inWindow.SetFocused();
 		inWindow.OnWindowOpen();
+	}
+
+	// The window lists as Init makes them, for windows that open before the manager has run its set up.
+	public void EnsureWindowLists()
+	{
+		if (this._focusOrderStack == null)
+			this._focusOrderStack = new System.Collections.Generic.List<UIWindow>();
+		if (this._uiWindows == null)
+		{
+			this._uiWindows = new System.Collections.Generic.List<UIWindow>();
+			foreach (UIWindow window in this.windowLayerOrder ?? new UIWindow[0])
+				if (window != null)
+					this._uiWindows.Add(window);
+			foreach (UIWindow window in this.GetComponentsInChildren<UIWindow>(true))
+				if (!this._uiWindows.Contains(window))
+					this._uiWindows.Add(window);
+		}
 	}
 
 	public void EnableInteractable()
@@ -112,6 +128,7 @@ public partial class UIManager
 				top.Close(true, false);
 			return;
 		}
+		this.EnsureWindowLists();
 		UIWindow window = this._uiWindows.Find(w => w != null && (w.name == inMenu || w.GetType().Name == inMenu));
 		if (window == null)
 			return;
@@ -119,6 +136,13 @@ public partial class UIManager
 			window.Close(false, true);
 		else
 			window.Open();
+	}
+
+	// A stat ring's size follows the value (the ring's radius, which its mesh is rebuilt from).
+	public void UpdateMaterialWheelMesh(WheelMesh inWheelMesh, float inValue)
+	{
+		if (inWheelMesh != null)
+			inWheelMesh.radius = inValue;
 	}
 
 	// Shows or hides the in game HUD.

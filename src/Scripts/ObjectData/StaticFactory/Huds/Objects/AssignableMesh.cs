@@ -2,8 +2,9 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+// The mesh of an item that effects (fire, smoke, damage) take their shape and place from.
 [System.Serializable]
-public class AssignableMesh
+public class AssignableMesh : MonoBehaviour
 {
     [Serializable]
     public class MeshInfoRequests
@@ -15,7 +16,6 @@ public class AssignableMesh
 
     public  MeshRenderer meshRenderer;
     public SkinnedMeshRenderer skinnedMeshRenderer;
-    public Transform transform;
     public Transform unscaledTransform;
 
     public bool copySettings = true;

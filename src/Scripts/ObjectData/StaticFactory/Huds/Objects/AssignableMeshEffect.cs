@@ -3,10 +3,18 @@ using UnityEngine;
 // An effect (fire, smoke, damage, destroy) that takes the shape and place of an item's AssignableMesh.
 public class AssignableMeshEffect : MonoBehaviour
 {
-    public AssignableMesh assignableMesh = new AssignableMesh();
+    public AssignableMesh assignableMesh;
     public Vector3 meshExtensions;
     public bool disableMeshOnStart;
     public AssignableMesh _target;
+
+    public void Awake()
+    {
+        if (assignableMesh == null)
+            assignableMesh = GetComponent<AssignableMesh>();
+        if (assignableMesh == null)
+            assignableMesh = gameObject.AddComponent<AssignableMesh>();
+    }
 
     public void SetMesh(AssignableMesh inMesh)
     {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using TalneRex.Data;
-using TalneRex.Data.shared;
 using TalneRex.Manager;
 using TalneRex.Objects;
 using TalneRex.Streaming;
@@ -22,7 +21,7 @@ public class Item : MonoBehaviour, ISpawnable
         Ice,
     }
 
-    public static readonly string poolName = PoolNames.Objects;
+    public static readonly string poolName = "Objects";
     public const float DamageToDurabilityModifer = 0.2f;
 
     [HideInInspector]
@@ -41,7 +40,24 @@ public class Item : MonoBehaviour, ISpawnable
         public float coldAmount;
         public float hungerAmount;
         public float exhaustionAmount;
+
+        [Tooltip("The consumable record this becomes once cooked, empty when it can't be cooked")]
+        public string CookedRecord;
+        [Tooltip("The object this becomes when set on fire, empty when it can't burn")]
+        public string SetOnFireResourcePath;
+        public UnityEngine.Events.UnityEvent OnUseInRest = new UnityEngine.Events.UnityEvent();
+        public UnityEngine.Events.UnityEvent OnRecovery = new UnityEngine.Events.UnityEvent();
+        public UnityEngine.Events.UnityEvent OnFat = new UnityEngine.Events.UnityEvent();
+        public UnityEngine.Events.UnityEvent OnSicken = new UnityEngine.Events.UnityEvent();
+        public Action OnUseInInventory;
+        public Action OnUse;
+
+        public bool CanBeCooked => !string.IsNullOrEmpty(CookedRecord);
+        public bool CanBeSetOnFire => !string.IsNullOrEmpty(SetOnFireResourcePath);
     }
+
+    [Tooltip("What using this item does")]
+    public Consumable Effect = new Consumable();
 
     [System.Serializable]
     public class DamageState
@@ -151,7 +167,7 @@ public class Item : MonoBehaviour, ISpawnable
 
     public float Durability
     {
-        get { return Data.durability; }
+        get { return Data.Durability; }
     }
 
     public FireSystemReceiver FireSystemReceiver
@@ -159,9 +175,14 @@ public class Item : MonoBehaviour, ISpawnable
         get { return _fireSystemReceiver; }
     }
 
+    public (float Min, float Max) DurabilityRange
+    {
+        get { return SDRecord != null ? (SDRecord.durabilityMin, SDRecord.durabilityMax) : (0f, float.MaxValue); }
+    }
+
     public SRItem SDRecord
     {
-        get { return _sdRecord ?? (_sdRecord = StaticData.GetRecord(staticDataID) as SRItem); }
+        get { return _sdRecord ?? (_sdRecord = StaticDataManager.GetItemData<SRItem>(staticDataID)); }
     }
 
     public ItemData Data
@@ -260,9 +281,8 @@ public class Item : MonoBehaviour, ISpawnable
         OnValidate();
 
         _masterAi = FindObjectOfType<MasterAI>();
-        _ism = GracelessDescent.instance.GetSystemManager<ItemSystemManager>();
-        _fsm = GracelessDescent.instance.GetSystemManager<FireSystemManager>();
-        _fsm.RegisterObject(this);
+        _ism = ItemSystemManager.Inst;
+        _fsm = FireSystemManager.Inst;
 
         _cacheForm = transform;
         _collider = GetComponent<Collider>();
@@ -275,16 +295,14 @@ public class Item : MonoBehaviour, ISpawnable
 
     public virtual void ResetData(ObjectData inData)
     {
-        _data = new ItemData();
-        _data.objectRef = this;
-        _data.isDefault = inData.isDefault;
-        _data.durability = inData.durability;
+        _data = inData as ItemData ?? new ItemData();
+        _data.ResetItem(this);
 
         OnChangeDamageState = delegate
         {
             foreach (var damageState in damageStates)
             {
-                if (_data.durability <= damageState.damageThreshold)
+                if (_data.Durability <= damageState.damageThreshold)
                 {
                     if (damageState.visibleGO != null)
                     {
@@ -324,34 +342,32 @@ public class Item : MonoBehaviour, ISpawnable
 
                 if (damageState.playEffectController != null)
                 {
-                    if (_data.durability <= damageState.damageThreshold)
+                    if (_data.Durability <= damageState.damageThreshold)
                     {
-                        damageState.playEffectController.EnableEffect();
+                        damageState.playEffectController.Play();
                     }
                     else
                     {
-                        damageState.playEffectController.DisableEffect();
+                        damageState.playEffectController.Stop();
                     }
                 }
             }
 
-            _data.OnDurabilityChange(_data.durability);
+            _data.OnDurabilityChange(_data.Durability);
         };
 
         OnChangeDamageState();
 
-        FireSystemReceiver._fireSystemManager = FireSystemManager.Instance;
-
-
         // This should make sure that we return all altercations back to normal
         if (_fsm == null)
         {
-            _fsm = GracelessDescent.instance.GetSystemManager<FireSystemManager>();
+            _fsm = FireSystemManager.Inst;
         }
-        _fsm.AllAlterationsChanged(this);
 
-        _durabilityMultiplier = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()
-            .GetDurabilityModifer(materialType);
+        if (ItemSystemManager.Inst != null)
+        {
+            _durabilityMultiplier = ItemSystemManager.Inst.GetDurabilityModifer(materialType);
+        }
 
 
         if (Application.isPlaying && !_hasContinuous)
@@ -375,7 +391,7 @@ public class Item : MonoBehaviour, ISpawnable
     {
         if (continuousNotSleeping && isKinematic == false)
         {
-            _masterAi._cdsm.PrepareForContinuousDetection(this);
+            _hasContinuous = true;
         }
     }
 
@@ -397,7 +413,6 @@ public class Item : MonoBehaviour, ISpawnable
         }
 
         ResetData(Data);
-        _fsm.CheckZoneTimeAndAltezaOnObjectInRange(this);
     }
 
     public virtual void ProcessStaticID()
@@ -407,53 +422,53 @@ public class Item : MonoBehaviour, ISpawnable
 
     public virtual void OnDestroy()
     {
-        if (_fsm != null)
+        if (ItemSystemManager.Available && _data != null)
         {
-            _fsm.UnregisterObject(this);
+            ItemSystemManager.Inst.UnRegisterOnGroundInteractableItem(_data);
         }
     }
 
     public void AffectDurability(float amount, bool fromFire)
     {
         // Make sure everything is reset properly if the item falls out of the world and zero durability
-        var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
+        var isWithinOctTree = !float.IsNaN(_cacheForm.position.sqrMagnitude) && !float.IsInfinity(_cacheForm.position.sqrMagnitude);
         if (!isWithinOctTree || double.IsNaN(amount))
         {
             amount = 0;
-            _data.durability = -1;
+            _data.Durability = -1;
         }
 
-        var objectDurability = _data.durability;
+        var objectDurability = _data.Durability;
 
         if (willDamageFromCollision || willDamageFromAttack)
         {
             if (amount != 0)
             {
                 objectDurability = objectDurability - (objectDurability * amount);
-                if (objectDurability < _data.durability)
-                    _data.durability = objectDurability;
+                if (objectDurability < _data.Durability)
+                    _data.Durability = objectDurability;
             }
         }
 
         if (fromFire)
         {
-            if (SDRecord.fireContinuesAfterDestroy)
+            if (SDRecord != null && SDRecord.onFireWarmIntensity > 0)
             {
-                if (_data.durability > 0)
+                if (_data.Durability > 0)
                 {
-                    objectDurability = _data.durability - (Time.deltaTime * 2);
+                    objectDurability = _data.Durability - (Time.deltaTime * 2);
                 }
             }
             else
             {
-                objectDurability = _data.durability - (Time.deltaTime * (2 * onFireDurabilityModifier));
+                objectDurability = _data.Durability - (Time.deltaTime * (2 * onFireDurabilityModifier));
             }
         }
 
-        if (objectDurability != _data.durability && Math.Abs(objectDurability - _data.durability) > 0)
+        if (objectDurability != _data.Durability && Math.Abs(objectDurability - _data.Durability) > 0)
         {
-            _data.durability = objectDurability;
-            if (_data.durability <= 0)
+            _data.Durability = objectDurability;
+            if (_data.Durability <= 0)
             {
                 DestroyFromDurability(fromFire);
             }
@@ -467,37 +482,17 @@ public class Item : MonoBehaviour, ISpawnable
     public void OnFireStart()
     {
         var currentItemData = Data;
-        ObjectData inData;
-        if (changeToObjectOnFireStartType != StaticDataType.Undefined)
-        {
-            inData = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()._objectManager.CreateItemData(
-                this.gameObject.transform,
-                new Vector3(currentItemData.position.x, currentItemData.position.y + -0.03f,
-                    currentItemData.position.z),
-                currentItemData.rotation, ObjectState.Default, currentItemData.floorMaterial, 10,
-                false, changeToObjectOnFireStartType, changeToObjectOnFireStartID);
 
-            if (overrideDestroyFromFireEffect != PoolNames.PoolManagerObj.none)
-            {
-                inData.effectData.overrideDestroyEffect = true;
-                inData.effectData.overrideDestroyEffectColor = Color.white;
-                inData.effectData.overrideDestroyEffectName = overrideDestroyFromFireEffect;
-            }
+        // Change to a different object that is also on fire (i.e. a log changing into a campfire)
+        if (changeToObjectOnFireStartType != StaticDataType.Undefined && string.IsNullOrEmpty(changeToObjectOnFireStartID) == false)
+        {
+            DataHandler.Instance.CreateObjectData(new ObjectData(changeToObjectOnFireStartID, 10,
+                currentItemData.Position + new Vector3(0f, -0.03f, 0f), currentItemData.Rotation, false));
         }
 
-        inData = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()._objectManager.CreateItemData(this,
-            currentItemData.position, currentItemData.rotation, ObjectState.Destroyed, currentItemData.floorMaterial);
-
-        if (useDestroyFromFireEffect)
+        if (!(materialType == ItemSystemManager.MaterialType.Stone) && spawnFromSpawnerOnDestroy != null)
         {
-            inData.effectData.overrideDestroyEffect = true;
-            inData.effectData.overrideDestroyEffectColor = Color.white;
-            inData.effectData.overrideDestroyEffectName = overrideDestroyFromFireEffect;
-        }
-
-        if (!(materialType == ItemSystemManager.MaterialType.Stone))
-        {
-            GracelessDescent.instance.GetSystemManager<LootSystemManager>().SpawnLoot(currentItemData, this);
+            spawnFromSpawnerOnDestroy.Spawn(transform.position, transform.rotation);
         }
 
         this.gameObject.SetActive(false);
@@ -507,125 +502,30 @@ public class Item : MonoBehaviour, ISpawnable
 
     public virtual void DestroyFromDurability(bool fire)
     {
-        var currentItemData = Data;
-        ObjectData inData;
-        var shouldSpawnOnDestroy = false;
-        if (currentItemData.owningSpawner != null)
-        {
-            shouldSpawnOnDestroy = true;
-        }
-        else
-        {
-            if ((fire == true && spawnOnDestroyFromFireType != StaticDataType.Undefined) ||
-                (fire == false && spawnOnDestroyFromDamageType != StaticDataType.Undefined))
-            {
-                shouldSpawnOnDestroy = true;
-            }
+        StaticDataType spawnType = fire ? spawnOnDestroyFromFireType : spawnOnDestroyFromDamageType;
+        string spawnID = fire ? spawnOnDestroyFromFireID : spawnOnDestroyFromDamageID;
+        Transform inParentTransform = onDestroySpawnLocation == null ? transform : onDestroySpawnLocation;
 
-            if (SDRecord != null)
-            {
-                if ((fire == true && spawnOnDestroyFromFireType != SDRecord.staticDataType) ||
-                    (fire == false && spawnOnDestroyFromDamageType != SDRecord.staticDataType) ||
-                    (fire == false && spawnFromSpawnerOnDestroy != null))
-                {
-                    shouldSpawnOnDestroy = true;
-                }
-            }
+        // The spawner decides what a damaged item drops, else the object set for fire or damage is spawned
+        if (fire == false && spawnFromSpawnerOnDestroy != null)
+        {
+            spawnFromSpawnerOnDestroy.Spawn(inParentTransform.position, inParentTransform.rotation);
+        }
+        else if (spawnType != StaticDataType.Undefined && string.IsNullOrEmpty(spawnID) == false)
+        {
+            DataHandler.Instance.CreateObjectData(new ObjectData(spawnID, 0, inParentTransform.position, inParentTransform.rotation, false));
         }
 
-        if (shouldSpawnOnDestroy)
+        if (fire)
         {
-            SRSpawner spawner;
-            SRSpawnerList records = GracelessDescent.instance.GetSystemManager<LootSystemManager>().FindSpawnerList(
-                this);
-            if (records != null)
+            if (_fsm != null)
             {
-                spawner = records.objectList[0];
-                if (spawner != null)
-                {
-                    Transform inParentTransform;
-                    if (onDestroySpawnLocation == null)
-                    {
-                        inParentTransform = transform;
-                    }
-                    else
-                    {
-                        inParentTransform = onDestroySpawnLocation;
-                    }
-
-                    inData = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()._objectManager
-                        .CreateItemData(
-                            inParentTransform, currentItemData.position, currentItemData.rotation, ObjectState.Default,
-                            currentItemData.floorMaterial, 0, true, spawner.staticDataType_id,
-                            spawner.staticDataType_ref);
-
-                    if (overrideDestroyFromDamageEffect != PoolNames.PoolManagerObj.none)
-                    {
-                        inData.effectData.overrideDestroyEffect = true;
-                        inData.effectData.overrideDestroyEffectColor = Color.white;
-                        inData.effectData.overrideDestroyEffectName =
-                            overrideDestroyFromDamageEffect;
-                    }
-                }
-            }
-            else
-            {
-                inData = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()._objectManager
-                    .CreateItemData(
-                        this,
-                        new Vector3(currentItemData.position.x, currentItemData.position.y,
-                            currentItemData.position.z), currentItemData.rotation, ObjectState.Default,
-                        currentItemData.floorMaterial, 0, true, currentItemData.staticDataType,
-                        currentItemData.staticDataID);
-
-                if (fire == true)
-                {
-                    if (overrideDestroyFromFireEffect != PoolNames.PoolManagerObj.none)
-                    {
-                        inData.effectData.overrideDestroyEffect = true;
-                        inData.effectData.overrideDestroyEffectColor = Color.white;
-                        inData.effectData.overrideDestroyEffectName =
-                            overrideDestroyFromFireEffect;
-                    }
-                }
-                else
-                {
-                    if (overrideDestroyFromDamageEffect != PoolNames.PoolManagerObj.none)
-                    {
-                        inData.effectData.overrideDestroyEffect = true;
-                        inData.effectData.overrideDestroyEffectColor = Color.white;
-                        inData.effectData.overrideDestroyEffectName =
-                            overrideDestroyFromDamageEffect;
-                    }
-                }
+                _fsm.DestroyFromFire(transform, effectAttach);
             }
         }
-
-        inData = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()._objectManager.CreateItemData(this,
-                                                                                                                currentItemData.position, currentItemData.rotation, ObjectState.Destroyed, currentItemData.floorMaterial);
-
-        if (fire == true)
+        else if (_ism != null)
         {
-            if (useDestroyFromFireEffect)
-            {
-                inData.effectData.overrideDestroyEffect = true;
-                inData.effectData.overrideDestroyEffectColor = Color.white;
-                inData.effectData.overrideDestroyEffectName = overrideDestroyFromFireEffect;
-            }
-        }
-        else
-        {
-            if (useDestroyFromDamageEffect)
-            {
-                inData.effectData.overrideDestroyEffect = true;
-                inData.effectData.overrideDestroyEffectColor = Color.white;
-                inData.effectData.overrideDestroyEffectName = overrideDestroyFromDamageEffect;
-            }
-        }
-
-        if (!(materialType == ItemSystemManager.MaterialType.Stone))
-        {
-            GracelessDescent.instance.GetSystemManager<LootSystemManager>().SpawnLoot(currentItemData, this);
+            _ism.DestroyFromDamage(materialType, transform, effectAttach, _useEquippableDestroy);
         }
 
         this.gameObject.SetActive(false);
@@ -648,7 +548,7 @@ public class Item : MonoBehaviour, ISpawnable
             {
                 //Seem that after changing prefabs for build objects the pools don't despawn the target instance if there isn't a child attached!!!
                 int prefabIndex = transform.childCount - 1;
-                if (transform.GetChild(prefabIndex).Equals(Data.itemContainer.loadPoolPrefabBin) == false)
+                if (PoolManager.Pools[poolName].IsSpawned(transform.GetChild(prefabIndex)))
                 {
                     prefabChild = transform.GetChild(prefabIndex);
                     prefabChild.SetParent(null);
@@ -691,7 +591,7 @@ public class Item : MonoBehaviour, ISpawnable
 
     public void OnCollisionEnter(Collision collision)
     {
-        if (_fireSystemReceiver.isOnFire == false)
+        if (_fireSystemReceiver == null || _fireSystemReceiver.OnFire == false)
         {
             var colliderLayer = collision.collider.gameObject.layer;
 
@@ -699,7 +599,8 @@ public class Item : MonoBehaviour, ISpawnable
                 && collision.transform.GetComponent<Item>() == false
                 && collision.transform.GetComponentInParent<Item>() == false)
             {
-                if (_masterAi._all_Player != null)
+                Player player = Player.Instance;
+                if (player != null)
                 {
                     if (CacheRigidbody)
                     {
@@ -715,7 +616,7 @@ public class Item : MonoBehaviour, ISpawnable
                                     || materialType != ItemSystemManager.MaterialType.Stone)
                                 {
                                     var force = (collision.rigidbody.mass +
-                                                 (_masterAi._all_Player.transform.position - this.transform.position)
+                                                 (player.transform.position - this.transform.position)
                                                  .normalized.magnitude * 3) -
                                                 collision.transform.InverseTransformDirection(
                                                     collision.relativeVelocity +
@@ -736,12 +637,12 @@ public class Item : MonoBehaviour, ISpawnable
 
                                     var itemForceDirection =
                                         (collision.rigidbody.transform.position -
-                                         _masterAi._all_Player._playerControllerWrapper._character.transform.position)
+                                         player.transform.position)
                                         .normalized * force;
 
                                     var negateDirection =
                                         (gameObject.transform.position -
-                                         _masterAi._all_Player._playerControllerWrapper._character.transform.position)
+                                         player.transform.position)
                                         .normalized * force;
 
                                     CacheRigidbody.velocity = itemForceDirection * -1;
@@ -749,13 +650,11 @@ public class Item : MonoBehaviour, ISpawnable
 
                                     if (collision.collider.CompareTag("Head"))
                                     {
-                                        _masterAi._all_Player.AffectHealth(-damage, gameObject,
-                                            collision.contacts[0].point);
+                                        player.AffectHealth(-damage, collision.contacts[0].point, Vector3.zero, transform);
                                     }
                                     else
                                     {
-                                        _masterAi._all_Player.AffectHealth(-damage, gameObject,
-                                            collision.contacts[0].point);
+                                        player.AffectHealth(-damage, collision.contacts[0].point, Vector3.zero, transform);
                                     }
                                 }
                             }
@@ -827,19 +726,18 @@ public class Item : MonoBehaviour, ISpawnable
                                 }
                             }
 
-                            _durabilityMultiplier = GracelessDescent.instance.GetSystemManager<ItemSystemManager>()
-                                .GetDurabilityModifer(materialType);
+                            _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
 
                             // Make sure everything is reset properly if the item falls out of the world and zero durability
-                            var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
+                            var isWithinOctTree = !float.IsNaN(_cacheForm.position.sqrMagnitude) && !float.IsInfinity(_cacheForm.position.sqrMagnitude);
                             if (!isWithinOctTree || double.IsNaN(divider))
                             {
-                                _data.durability = 0;
+                                _data.Durability = 0;
                                 DestroyFromDurability(false);
                             }
 
                             float posNegDivide = divider > 0 ? divider : divider * -1;
-                            AffectDurability(posNegDivide / _data.durability, false);
+                            AffectDurability(posNegDivide / _data.Durability, false);
                         }
 
                         if (collision.rigidbody)
@@ -851,7 +749,7 @@ public class Item : MonoBehaviour, ISpawnable
                             var divideObject = collision.rigidbody.mass * forceDirection;
                             if (divideObject != 0)
                             {
-                                divider = _data.durability - divideObject;
+                                divider = _data.Durability - divideObject;
                                 divider /= 200f;
 
                                 if (divider > 1) divider = 1;
@@ -875,21 +773,17 @@ public class Item : MonoBehaviour, ISpawnable
         {
             if (_durabilityMultiplier == 0)
             {
-                _durabilityMultiplier =
-                    GracelessDescent.instance.GetSystemManager<ItemSystemManager>().GetDurabilityModifer(materialType);
+                _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
             }
 
             if (CacheRigidbody != null && CacheRigidbody.isKinematic == false)
             {
-                CacheRigidbody.velocity += inEulerAngle * (inAmount /
-                                                           GracelessDescent.instance
-                                                               .GetSystemManager<ItemSystemManager>()
-                                                               .GetItemMass(materialType));
+                CacheRigidbody.velocity += inEulerAngle * (inAmount / (_ism != null ? _ism.GetItemMass(materialType) : CacheRigidbody.mass));
             }
 
             if (inAmount > _durabilityMultiplier)
             {
-                _data.durability = 0;
+                _data.Durability = 0;
             }
             else
             {
@@ -915,7 +809,7 @@ public class Item : MonoBehaviour, ISpawnable
                     }
                 }
 
-                AffectDurability(inAmount / _data.durability, false);
+                AffectDurability(inAmount / _data.Durability, false);
             }
 
             return true;
@@ -926,7 +820,7 @@ public class Item : MonoBehaviour, ISpawnable
 
     public void ApplyDelayedForceAtPosition(Vector3 inForce, Vector3 inPosition)
     {
-        if (_ism._masterAi.gameObject.activeSelf == true)
+        if (gameObject.activeInHierarchy == true)
         {
             StartCoroutine(WaitToApplyForceAtPosition(inForce, inPosition));
         }
@@ -950,7 +844,7 @@ public class Item : MonoBehaviour, ISpawnable
 
         if (inPlayEffectController != null)
         {
-            inPlayEffectController.EnableEffect();
+            inPlayEffectController.Play();
         }
 
         if (string.IsNullOrEmpty(inTriggerAnimator) == false)
@@ -960,7 +854,7 @@ public class Item : MonoBehaviour, ISpawnable
 
         if (inPoolManagerObj != PoolNames.PoolManagerObj.none)
         {
-            PoolManager.Pools["Objects"].Spawn(PoolUtils.objectPoolsPrefabsCache[InterfaceList.Objects][inPoolManagerObj],
+            PoolManager.Pools["Objects"].Spawn(inPoolManagerObj.transform,
                 inAttachPoint == null
                     ? _cacheForm.transform.position
                     : inAttachPoint.position,
@@ -983,9 +877,7 @@ public class Item : MonoBehaviour, ISpawnable
             {
                 if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
                 {
-                    if (_masterAi._cdsm.transformContinuousDetections.Contains(this.transform) == false)
-                        _masterAi._cdsm.transformContinuousDetections.Add(this.transform);
-                    _fsm.RegisterFrequentObject(this);
+                    _hasContinuous = true;
                 }
             }
         }
@@ -993,9 +885,7 @@ public class Item : MonoBehaviour, ISpawnable
         {
             if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
             {
-                if (_masterAi._cdsm.transformContinuousDetections.Contains(this.transform) == false)
-                    _masterAi._cdsm.transformContinuousDetections.Add(this.transform);
-                _fsm.RegisterFrequentObject(this);
+                _hasContinuous = true;
             }
         }
     }
@@ -1004,10 +894,7 @@ public class Item : MonoBehaviour, ISpawnable
     {
         if (_hasContinuous == true)
         {
-            if (_masterAi._cdsm.transformContinuousDetections.Contains(this.transform))
-                _masterAi._cdsm.transformContinuousDetections.Remove(this.transform);
-            _masterAi._cdsm.StopPreparingForContinuousDetection(transform);
-            _fsm.UnregisterFrequentObject(this);
+            _hasContinuous = false;
         }
     }
 }

@@ -47,6 +47,7 @@ namespace TalneRex.Data
             FromTopArea = 2,
             NearPositionNoWall = 3,
             NearPosition = 19,
+            FireOnce = 20,
         }
 
         public const string FolderPath = "Prefabs/Spawners/";
@@ -138,7 +139,7 @@ namespace TalneRex.Data
                 else
                 {
                     SpawnInfo spawnTableNodeCopy = new SpawnInfo();
-                    GameManager.Instance.StaticData.CopyObjectLinear(spawnTable[i], spawnTableNodeCopy);
+                    StaticDataManager.Instance.CopyObjectLinear(spawnTable[i], spawnTableNodeCopy);
                     _modifiedChanceSpawnTable[i] = spawnTableNodeCopy;
 
                     maxChance += outItemChances[i] = spawnTable[i].CalculateChance();  

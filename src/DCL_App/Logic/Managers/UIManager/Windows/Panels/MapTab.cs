@@ -184,6 +184,13 @@ namespace TalneRex.UI
             noteHighlightGameObject.SetActive(CurrentMap != MapStatus.Enlarge);
         }
 
+        // The note selection shows while the map is enlarged, the highlight otherwise.
+        public void SetMapNoteActive()
+        {
+            noteSelectedGameObject.SetActive(CurrentMap == MapStatus.Enlarge);
+            noteHighlightGameObject.SetActive(CurrentMap != MapStatus.Enlarge);
+        }
+
         /// <summary>
         /// Move the icon to its map location from its world position
         /// </summary>

@@ -137,7 +137,7 @@ namespace TalneRex.Manager
     }
 
     // The application's own settings file: the pad layout chosen in the controls screen.
-    public class SaveManager
+    public partial class SaveManager
     {
         public class AppSettingsData
         {

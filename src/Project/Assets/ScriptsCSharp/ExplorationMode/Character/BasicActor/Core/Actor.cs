@@ -110,6 +110,26 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 		return Data.Health - before;
 	}
 
+    // Damage from the world (areas, traps): the hit's effect and sound play where it lands.
+	public float TakeDamage(float inAmount, Vector3 inPosition, OnHitType inHitType, Transform inHit, Actor inAttacker, bool inTriggerOnHit, PoolNames.MasterAudioSound inSound, PoolNames.PoolManagerObj inEffect)
+	{
+		EffectAndSound(inEffect, inSound, inPosition, transform.eulerAngles);
+		return AffectHealth(-inAmount, inPosition, transform.eulerAngles, inHit, inHitType, inTriggerOnHit);
+	}
+
+	// Record a hit of an area on its mesh's hit info.
+	public static void SetHitInfo(ref MeshCollision.AreaHitInfo ioInfo, string inAreaName, string inDetail, int inAttackerID, string inSource, int inDamageType, float inDamage, bool inEnvironment, bool inHighlight)
+	{
+		ioInfo.areaName = inAreaName;
+		ioInfo.detail = inDetail;
+		ioInfo.attackerID = inAttackerID;
+		ioInfo.source = inSource;
+		ioInfo.damageType = inDamageType;
+		ioInfo.damage = inDamage;
+		ioInfo.environment = inEnvironment;
+		ioInfo.highlight = inHighlight;
+	}
+
     /// <summary> Spawns effects by Actors. </summary>
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public virtual GameObject SpawnHitEffect(Vector3 inPosition, Vector3 inEulerAngle, OnHitType inHitType)

@@ -13,6 +13,7 @@ public partial class WeatherManager
     [Tooltip("Game seconds that pass for each real second.")] public float globalSpeed = 1f;
     [Tooltip("Hours that pass at once on the next frame.")] public float passTime;
     public Vector2 sunAngle;
+    [Range(-90f, 90f)] public float windXRotation;
     public bool enableInsideToggle;
     public Vector3 _windDirection = Vector3.forward;
 
@@ -75,7 +76,7 @@ public partial class WeatherManager
             if (!overrideWind)
                 windYRotation = Random.Range(0f, 360f);
         }
-        _windDirection = Vector3.Slerp(_windDirection, Quaternion.Euler(0f, windYRotation, 0f) * Vector3.forward, Mathf.Clamp01(windChangeLerpSpeed * lastTime));
+        _windDirection = Vector3.Slerp(_windDirection, Quaternion.Euler(windXRotation, windYRotation, 0f) * Vector3.forward, Mathf.Clamp01(windChangeLerpSpeed * lastTime));
 
         if (wind != null)
         {

@@ -1,0 +1,125 @@
+// What the game's first (splash) scene holds, built in code with the settings the editor would have given it: the GameMain
+// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen and main menu
+// windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
+using System.Collections.Generic;
+using DarkTonic.MasterAudio;
+using TalneRex.Manager;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class FirstScene
+{
+    public const string Name = "Splash", MenuScene = "Menu", WorldScene = "World", EmptyScene = "Empty";
+
+    public static GameMain Build()
+    {
+        var scene = SceneManager.GetActiveScene();
+        scene.name = Name;
+
+        // Prefabs: templates outside the scene, under an inactive holder so that they do not wake.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        Object.DontDestroyOnLoad(prefabs);
+        var musicManager = Child<MusicManager>(prefabs, "MusicManager");
+        var loadingCanvas = Child<Canvas>(prefabs, "LoadingCanvas").gameObject;
+
+        // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.
+        var masterAudio = new GameObject("MasterAudio").AddComponent<MasterAudio>();
+        Object.DontDestroyOnLoad(masterAudio.gameObject);
+        Child<PlaylistController>(masterAudio.gameObject, MusicManager.MusicPlaylistName);
+        MasterAudio.AddPlaylist("MenuLoop", "MenuLoop");
+        MasterAudio.AddSoundGroup("MasterBus", 0f);
+
+        // The GameMain object, set up while inactive, as a scene object is before it wakes.
+        var main = new GameObject("GameMain");
+        main.SetActive(false);
+        var gameMain = main.AddComponent<GameMain>();
+        var ui = main.AddComponent<UIManager>();
+        main.AddComponent<Canvas>();
+
+        gameMain.m_GameVersion = "1.0.0";
+        gameMain.needRespawnVersion = "1.0.0";
+        gameMain.startInMenuMode = true;
+        gameMain.m_MenuSceneName = MenuScene;
+        gameMain.m_InGameSceneName = WorldScene;
+        gameMain.emptySceneName = EmptyScene;
+
+        // Audio: the mixer and, per channel, the curve from decibels (time) to volume (value); GameMain builds the inverse ones.
+        gameMain.audioListener = Child<Transform>(main, "AudioListener");
+        gameMain.gameMixer = new AudioMixer("GameMixer");
+        gameMain.masterVolumeToDBCurve = DecibelCurve();
+        gameMain.musicVolumeToDBCurve = DecibelCurve();
+        gameMain.cutsceneVolumeToDBCurve = DecibelCurve();
+        gameMain.environmentVolumeToDBCurve = DecibelCurve();
+        gameMain.characterVolumeToDBCurve = DecibelCurve();
+        gameMain.uiVolumeToDBCurve = DecibelCurve();
+        gameMain._masterDBToVolumeCurve = new AnimationCurve();
+        gameMain._musicDBToVolumeCurve = new AnimationCurve();
+        gameMain._cutsceneDBToVolumeCurve = new AnimationCurve();
+        gameMain._environmentDBToVolumeCurve = new AnimationCurve();
+        gameMain._characterDBToVolumeCurve = new AnimationCurve();
+        gameMain._uiDBToVolumeCurve = new AnimationCurve();
+        gameMain.pauseFadeOutTime = 0.5f;
+        gameMain.pauseFadeOutVolume = 0.2f;
+        gameMain.pauseFadeInTime = 0.5f;
+        gameMain.sceneFadeInTime = 1f;
+        gameMain.cutsceneHoldToSkipTime = 1f;
+
+        gameMain.firstUpdate = Child<FirstUpdate>(main, "FirstUpdate");
+        gameMain.lastUpdate = Child<LastUpdate>(main, "LastUpdate");
+        gameMain.firstUpdate.gameObject.SetActive(false);
+        gameMain.lastUpdate.gameObject.SetActive(false);
+        gameMain.gameManagers = new AbstractGameManager[] { musicManager };
+        gameMain.persistentObjects = new List<GameMain.PersistentObject>();
+        gameMain.postProcessProfiles = new GameMain.PostProcessProfileContainer[0];
+
+        // UI: the splash (and loading) screen and the main menu, windows under GameMain's canvas.
+        ui.loadingCanvas = loadingCanvas;
+        var splash = Child<SplashScreen>(main, "SplashScreen");
+        splash.gameObject.SetActive(false);
+        splash.windowStartsActive = true;
+        splash.progressBar = Child<Slider>(splash.gameObject, "ProgressBar");
+        splash.progressBar.gameObject.SetActive(false);
+        splash.progressMessage = Child<Text>(splash.gameObject, "ProgressMessage");
+        splash.splashBackground = Child<Image>(splash.gameObject, "Background");
+        splash.splashScreens = new[] { Child<Image>(splash.gameObject, "Logo") };
+        splash._spinner = Child<Image>(splash.gameObject, "Spinner");
+        splash._fadeOutTime = 0.5f;
+        ui._splashScreen = splash;
+
+        var menu = Child<MainMenuLogic>(main, "MainMenu");
+        menu.menuGroup = Child<RectTransform>(menu.gameObject, "MenuGroup").gameObject;
+        menu.nameGroup = Child<RectTransform>(menu.gameObject, "NameGroup").gameObject;
+        menu.difficultyGroup = Child<RectTransform>(menu.gameObject, "DifficultyGroup").gameObject;
+        menu.nameInput = Child<InputField>(menu.nameGroup, "NameInput");
+        menu.logo = Child<Image>(menu.gameObject, "Logo");
+        Toggle Difficulty(string name) => Child<Toggle>(menu.difficultyGroup, name + "Toggle");
+        menu.easyToggle = Difficulty("Easy");
+        menu.normalToggle = Difficulty("Normal");
+        menu.hardToggle = Difficulty("Hard");
+        menu.legendaryToggle = Difficulty("Legendary");
+        menu.brutalToggle = Difficulty("Brutal");
+        menu.survivalToggle = Difficulty("Survival");
+        menu.boostToggle = Difficulty("Boost");
+        menu.storyToggle = Difficulty("Story");
+        menu.normalToggle.isOn = true;
+        ui._mainMenu = menu;
+
+        // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
+        new GameObject("SplashMode").AddComponent<SplashMode>();
+
+        main.SetActive(true);
+        return gameMain;
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    static AnimationCurve DecibelCurve() => new AnimationCurve(new Keyframe(-80f, 0f), new Keyframe(-20f, 0.5f), new Keyframe(0f, 1f));
+}

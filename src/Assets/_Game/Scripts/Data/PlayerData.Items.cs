@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+
+namespace TalneRex.Data
+{
+    // What the item data use of the player's data: the sounds of using items and the inventory.
+    public partial class PlayerData
+    {
+        [Serializable]
+        public class PlayerAudio
+        {
+            public PlayerData _owner;
+            public AudioSource _source;
+            public AudioClip craftingJunkClip;
+            public AudioClip hookRepairClip;
+            public AudioClip meleeRepairClip;
+            public AudioClip setOnFireClip;
+
+            // The player's own audio source, added on the player when it has none.
+            public AudioSource PlayerSource
+            {
+                get
+                {
+                    if (_source == null && _owner != null && _owner.Actor != null)
+                    {
+                        _source = _owner.Actor.GetComponent<AudioSource>();
+                        if (_source == null)
+                            _source = _owner.Actor.gameObject.AddComponent<AudioSource>();
+                    }
+                    return _source;
+                }
+            }
+
+            public AudioSource PlayerInteract => PlayerSource;
+        }
+
+        public PlayerAudio _playerAudioData;
+        public PlayerAudio _playerAudio => _playerAudioData ?? (_playerAudioData = new PlayerAudio { _owner = this });
+
+        public Inventory Inventory => Inventory.Instance;
+    }
+}

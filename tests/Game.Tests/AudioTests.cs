@@ -1,0 +1,169 @@
+using DarkTonic.MasterAudio;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Music through MusicManager and sounds through the MasterAudio stand-in.
+    public class AudioTests : EngineTest
+    {
+        internal static MusicManager MakeMusicManager()
+        {
+            MasterAudio.AddPlaylist("YetiIntroLoop", "Yeti Intro");
+            MasterAudio.AddPlaylist("NornsLoop", "Norns");
+            var music = Make<MusicManager>();
+            var init = music.Init();
+            while (init.MoveNext()) { }
+            return music;
+        }
+
+        [Fact]
+        public void PlayingAClipSwitchesTheMusicPlaylistAndTellsListeners()
+        {
+            var music = MakeMusicManager();
+            MusicManager.MusicClip told = MusicManager.MusicClip.None;
+            music.OnClipChange += c => told = c;
+            music.PlayMusic(MusicManager.MusicClip.NornsLoop);
+            Assert.Equal("NornsLoop", music.PlaylistControllerMusic.PlaylistName);
+            music.PlayClip(MusicManager.MusicClip.YetiIntroLoop);
+            EngineLoop.Step();
+            Assert.Equal(MusicManager.MusicClip.YetiIntroLoop, told);
+            Assert.Equal("YetiIntroLoop", music.PlaylistControllerMusic.PlaylistName);
+            Assert.True(music.ClipIsPlaying(MusicManager.MusicClip.YetiIntroLoop));
+            Assert.False(music.ClipIsPlaying(MusicManager.MusicClip.NornsLoop));
+            Assert.Equal(2, music.PlayClipCount);
+        }
+
+        [Fact]
+        public void StoppingAClipFadesTheMusicOutOverItsCrossFadeTime()
+        {
+            var music = MakeMusicManager();
+            music.PlayClip(MusicManager.MusicClip.YetiIntroLoop);
+            EngineLoop.RunSeconds(2.5f);
+            var controller = music.PlaylistControllerMusic;
+            Assert.Equal(1f, controller.Volume, 3);
+
+            music.StopMusic(MusicManager.MusicClip.NornsLoop);
+            Assert.True(controller.IsPlaying);
+
+            music.SetCurrentCrossFadeTime(MusicManager.MusicClip.YetiIntroLoop, 1f);
+            music.StopMusic(MusicManager.MusicClip.YetiIntroLoop);
+            Assert.Equal(MusicManager.MusicClip.None, music.CurrentClip);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.InRange(controller.Volume, 0.3f, 0.7f);
+            Assert.True(controller.IsPlaying);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.False(controller.IsPlaying);
+
+            music.PlayClip(MusicManager.MusicClip.NornsLoop);
+            music.SetCurrentCrossFadeTime(MusicManager.MusicClip.NornsLoop, 0f);
+            music.StopMusic(MusicManager.MusicClip.NornsLoop);
+            Assert.False(controller.IsPlaying);
+        }
+
+        [Fact]
+        public void TheMapTellsTheSurfaceAndSnowDepthUnderAPoint()
+        {
+            var map = Make<MapManager>();
+            var rock = new GameObject("Rock");
+            rock.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+            rock.AddComponent<GroundSurfaceDesignator>().info.surfaceType = GroundSurfaceType.Rock;
+            var snow = new GameObject("Snow");
+            snow.transform.position = new Vector3(20f, 0f, 0f);
+            snow.AddComponent<BoxCollider>().size = new Vector3(10f, 2f, 10f);
+            snow.AddComponent<GroundSurfaceDesignator>().info.surfaceType = GroundSurfaceType.Snow;
+            var water = new GameObject("Water");
+            water.transform.position = new Vector3(-20f, 0f, 0f);
+            water.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+            water.AddComponent<GroundSurfaceDesignator>().info.isWater = true;
+
+            Assert.Equal(GroundSurfaceType.Rock, map.GetSurfaceType(new Vector3(0f, 0.6f, 0f)));
+            Assert.Equal(GroundSurfaceType.InWater, map.GetSurfaceType(new Vector3(-20f, 0.6f, 0f)));
+            Assert.Equal(GroundSurfaceType.None, map.GetSurfaceType(new Vector3(0f, 5f, 0f)));
+            Assert.Equal(GroundSurfaceType.Snow, map.GetSurfaceType(new Vector3(20f, 1.2f, 0f)));
+            Assert.Equal(1f, map.GetSnowDepth(), 3);
+            Assert.True(map.InDeepSnow(new Vector3(20f, 1.2f, 0f)));
+            map.deepSnowDepth = 1.5f;
+            Assert.False(map.InDeepSnow(new Vector3(20f, 1.2f, 0f)));
+        }
+
+        [Fact]
+        public void ABossFootstepFiresOnceEachTimeTheFootDropsBelowItsHeight()
+        {
+            var foot = Make<HeightBasedBossFootstep>("BossFoot");
+            foot.heightThreshold = new Vector2(-0.5f, 0.5f);
+            foot.FootstepsActive = true;
+            int steps = 0;
+            foot.onFootstep += f => steps++;
+
+            float[] heights = { -0.2f, -0.6f, -0.8f, 0.2f, 0.6f, -0.7f, -0.9f };
+            foreach (float y in heights)
+            {
+                foot.transform.position = new Vector3(0f, y, 0f);
+                EngineLoop.Step();
+            }
+            Assert.Equal(2, steps);
+
+            foot.FootstepsActive = false;
+            foot.transform.position = new Vector3(0f, 1f, 0f);
+            EngineLoop.Step();
+            foot.transform.position = new Vector3(0f, -1f, 0f);
+            EngineLoop.Step();
+            Assert.Equal(2, steps);
+        }
+
+        [Fact]
+        public void PlaylistTasksSwitchThePlaylistAndWaitForTheirFade()
+        {
+            var music = MakeMusicManager();
+            var controller = music.PlaylistControllerMusic;
+            var start = new NodeCanvas.Tasks.MasterAudioIntegration.StartPlaylistByName
+            {
+                playlistController = new NodeCanvas.Framework.BBParameter<PlaylistController>(controller),
+                playlistName = new NodeCanvas.Framework.BBParameter<string>("NornsLoop"),
+            };
+            Assert.Equal(NodeCanvas.Framework.Status.Success, start.Execute(controller, null));
+            Assert.Equal("NornsLoop", controller.PlaylistName);
+            Assert.True(controller.IsPlaying);
+
+            var fade = new NodeCanvas.Tasks.MasterAudioIntegration.FadePlaylist
+            {
+                allPlaylists = true,
+                volume = new NodeCanvas.Framework.BBParameter<float>(0.2f),
+                fadeTime = new NodeCanvas.Framework.BBParameter<float>(1f),
+            };
+            Assert.Equal(NodeCanvas.Framework.Status.Running, fade.Execute(controller, null));
+            for (int i = 0; i < 30; i++)
+            {
+                EngineLoop.Step();
+                Assert.Equal(NodeCanvas.Framework.Status.Running, fade.Execute(controller, null));
+            }
+            Assert.InRange(controller.Volume, 0.5f, 0.7f);
+            for (int i = 0; i < 40 && fade.status == NodeCanvas.Framework.Status.Running; i++)
+            {
+                EngineLoop.Step();
+                fade.Execute(controller, null);
+            }
+            Assert.Equal(NodeCanvas.Framework.Status.Success, fade.status);
+            Assert.Equal(0.2f, controller.Volume, 3);
+        }
+
+        [Fact]
+        public void AMasterAudioSoundPlaysItsGroupAndStopsIt()
+        {
+            MasterAudio.AddSoundGroup("CrowIdle", 2f);
+            var holder = new GameObject("Crow");
+            var sound = new PoolNames.MasterAudioSound { group = PoolNames.MasterAudioGroupNames.CrowIdle, playSound = true };
+            Assert.True(sound != PoolNames.MasterAudioSound.none);
+            Assert.True(new PoolNames.MasterAudioSound() == PoolNames.MasterAudioSound.placeHolder);
+            Assert.Equal("CrowIdle", (string)sound);
+
+            var result = sound.Play(holder.transform);
+            Assert.True(MasterAudio.GroupIsPlaying("CrowIdle"));
+            Assert.Equal(holder.transform.position, result.ActingVariation.transform.position);
+            sound.Stop();
+            Assert.False(MasterAudio.GroupIsPlaying("CrowIdle"));
+            Assert.Null(PoolNames.MasterAudioSound.None.Play());
+        }
+    }
+}

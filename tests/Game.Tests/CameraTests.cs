@@ -1,0 +1,121 @@
+using TPCamera;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The third-person camera orbiting the player from LateUpdate, its collision offset, look input and camera effects.
+    public class CameraTests : EngineTest
+    {
+        static ThirdPersonCameraController MakeCamera(Transform inTarget)
+        {
+            var cam = Make<ThirdPersonCameraController>("Camera");
+            cam.target = inTarget;
+            cam.boomLength = 5f;
+            cam.offsetXZ = 0f;
+            cam.orbitHeightPercent = 0f;
+            return cam;
+        }
+
+        [Fact]
+        public void CameraKeepsItsDistanceBehindAMovingPlayer()
+        {
+            var player = new GameObject("Player");
+            var cam = MakeCamera(player.transform);
+
+            for (int i = 0; i < 30; i++)
+            {
+                player.transform.position += new Vector3(0.05f, 0f, 0.2f);
+                EngineLoop.Step();
+                Vector3 offset = cam.transform.position - player.transform.position;
+                Assert.Equal(5f, offset.magnitude, 3);
+                Assert.Equal(-5f, offset.z, 3);
+                Assert.True(Vector3.Dot(cam.transform.forward, Vector3.forward) > 0.99f);
+            }
+        }
+
+        [Fact]
+        public void AWallBetweenPlayerAndCameraPullsTheCameraIn()
+        {
+            var player = new GameObject("Player");
+            var cam = MakeCamera(player.transform);
+            var wall = new GameObject("Wall");
+            wall.transform.position = new Vector3(0f, 0f, -3f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 0.2f);
+
+            EngineLoop.Step();
+            float z = cam.transform.position.z;
+            Assert.True(z > -3f && z < -2f, "camera at z " + z);
+
+            cam._cameraCollisonMode = ThirdPersonCameraController.CollisionMode.DontMove;
+            EngineLoop.Step();
+            Assert.Equal(-5f, cam.transform.position.z, 3);
+        }
+
+        [Fact]
+        public void LookInputOrbitsTheCameraUnlessLocked()
+        {
+            var player = new GameObject("Player");
+            var cam = MakeCamera(player.transform);
+            Input.SetAxis("Mouse X", 1f);
+            EngineLoop.Step();
+            Assert.True(cam.offsetXZ > 0f);
+            Assert.True(cam.transform.position.x < 0f);
+
+            cam.lookMode = ThirdPersonCameraController.LookMode.Locked;
+            float yaw = cam.offsetXZ;
+            EngineLoop.Step();
+            Assert.Equal(yaw, cam.offsetXZ);
+        }
+
+        [Fact]
+        public void ALockedOnUnitIsWatchedUntilItIsTooFarAway()
+        {
+            var player = new GameObject("Player");
+            var cam = MakeCamera(player.transform);
+            var boss = Make<UnitLockOn>("Boss");
+            boss.transform.position = new Vector3(10f, 0f, 0f);
+            cam.unitLockOn = boss;
+            cam.lockOnExitByDistance = 20f;
+
+            EngineLoop.Step();
+            Assert.True(Vector3.Dot(cam.transform.forward, Vector3.forward) > 0.99f);
+
+            boss.init = true;
+            EngineLoop.Step();
+            Vector3 toBoss = (boss.transform.position - cam.transform.position).normalized;
+            Assert.True(Vector3.Dot(cam.transform.forward, toBoss) > 0.99f);
+
+            boss.transform.position = new Vector3(30f, 0f, 0f);
+            EngineLoop.Step();
+            Assert.False(boss.init);
+            Assert.True(Vector3.Dot(cam.transform.forward, Vector3.forward) > 0.99f);
+        }
+
+        [Fact]
+        public void CameraEffectsApplyTheLastFieldOfViewAndToggleProfileEffects()
+        {
+            var effects = Make<CameraEffectsManager>();
+            effects.cam = effects.gameObject.AddComponent<Camera>();
+            int first = effects.AddCameraController(new CameraEffectsManager.CameraValues { fov = 50f });
+            int second = effects.AddCameraController(new CameraEffectsManager.CameraValues { fov = 30f });
+            effects.UpdateCamera();
+            Assert.Equal(30f, effects.cam.fieldOfView);
+            effects.ChangeCameraController(second, new CameraEffectsManager.CameraValues { fov = 70f });
+            effects.UpdateCamera();
+            Assert.Equal(70f, effects.cam.fieldOfView);
+            Assert.True(effects.ContainsIndex(first));
+            Assert.False(effects.ContainsIndex(3));
+
+            var volume = effects.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
+            volume.profile = ScriptableObject.CreateInstance<UnityEngine.Rendering.PostProcessing.PostProcessProfile>();
+            volume.profile.AddSettings<UnityEngine.Rendering.PostProcessing.DepthOfField>();
+            effects.postProcessVolume = volume;
+            effects.ToggleDOF(true);
+            Assert.True(effects.IsDOFOn());
+            effects.ToggleDOF(false);
+            Assert.False(effects.IsDOFOn());
+            Assert.False(effects.IsCAOn());
+        }
+    }
+}

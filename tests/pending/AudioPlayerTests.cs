@@ -1,0 +1,198 @@
+using DarkTonic.MasterAudio;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Music triggers, distance-triggered sounds and footsteps reached through the player.
+    // Pending: move into tests/Game.Tests once Player (and MusicTrigger, PlayerFootstep, DistanceTriggerBasedSound) compile.
+    public class AudioPlayerTests : EngineTest
+    {
+        static MusicManager MakeMusicManager() => AudioTests.MakeMusicManager();
+
+        static Player MakePlayer(Vector3 inPosition)
+        {
+            var go = new GameObject("Player");
+            go.tag = "Player";
+            go.transform.position = inPosition;
+            go.AddComponent<CapsuleCollider>();
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            var player = go.AddComponent<Player>();
+            player.stats.current.health.max = 100f;
+            player.stats.current.health.value = 100f;
+            return player;
+        }
+
+        static MusicTrigger MakeMusicTrigger(Vector3 inPosition)
+        {
+            var go = new GameObject("MusicTrigger");
+            go.transform.position = inPosition;
+            var box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(4f, 4f, 4f);
+            return go.AddComponent<MusicTrigger>();
+        }
+
+        [Fact]
+        public void EnteringAMusicTriggerSwitchesTheMusicClip()
+        {
+            var music = MakeMusicManager();
+            var player = MakePlayer(new Vector3(0f, 0f, -10f));
+            var trigger = MakeMusicTrigger(Vector3.zero);
+            trigger.playOnEnter = true;
+            trigger.playClipEnter = MusicManager.MusicClip.YetiIntroLoop;
+            trigger.playOnExit = true;
+            trigger.playClipExit = MusicManager.MusicClip.NornsLoop;
+            music.PlayClip(MusicManager.MusicClip.NornsLoop);
+            EngineLoop.Run(2);
+            Assert.Equal("NornsLoop", music.PlaylistControllerMusic.PlaylistName);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.Run(3);
+            Assert.Equal(MusicManager.MusicClip.YetiIntroLoop, music.CurrentClip);
+            Assert.Equal("YetiIntroLoop", music.PlaylistControllerMusic.PlaylistName);
+            Assert.True(music.ClipIsPlaying(MusicManager.MusicClip.YetiIntroLoop));
+
+            player.transform.position = new Vector3(0f, 0f, -10f);
+            EngineLoop.Run(3);
+            Assert.Equal(MusicManager.MusicClip.NornsLoop, music.CurrentClip);
+            Assert.Equal("NornsLoop", music.PlaylistControllerMusic.PlaylistName);
+        }
+
+        [Fact]
+        public void ATriggerOnlyPlaysWhenItsCheckClipIsPlaying()
+        {
+            var music = MakeMusicManager();
+            var player = MakePlayer(new Vector3(0f, 0f, -10f));
+            var trigger = MakeMusicTrigger(Vector3.zero);
+            trigger.playOnEnter = true;
+            trigger.playClipEnter = MusicManager.MusicClip.YetiIntroLoop;
+            trigger.checkClipEnter = MusicManager.MusicClip.NornsLoop;
+            EngineLoop.Step();
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.Run(3);
+            Assert.Equal(MusicManager.MusicClip.None, music.CurrentClip);
+        }
+
+        [Fact]
+        public void ADistanceTriggeredSoundPlaysOnlyWithinItsDistanceOfThePlayer()
+        {
+            MasterAudio.AddSoundGroup("Wind", 3f);
+            var player = MakePlayer(new Vector3(0f, 0f, 20f));
+            var source = new GameObject("WindSource");
+            var child = new GameObject("Voice");
+            child.transform.SetParent(source.transform, false);
+            child.AddComponent<AudioSource>();
+            var sound = source.AddComponent<DistanceTriggerBasedSound>();
+            sound.sound = new PoolNames.MasterAudioSound { group = PoolNames.MasterAudioGroupNames.Wind, playSound = true };
+            sound.volume = 1f;
+            sound.pitch = 1f;
+            sound.overrideDistance = 10f;
+            EngineLoop.Step();
+
+            sound.PlaySound();
+            Assert.False(MasterAudio.GroupIsPlaying("Wind"));
+            Assert.Null(sound._soundPlaying);
+
+            sound._acted = false;
+            player.transform.position = new Vector3(0f, 0f, 5f);
+            sound.PlaySound();
+            Assert.True(MasterAudio.GroupIsPlaying("Wind"));
+            Assert.Equal(new Vector3(0f, 0f, 5f), sound._soundPlaying.ActingVariation.transform.position);
+        }
+
+        static PlayerFootstep.PlayerFootstepContainer Step(GroundSurfaceType inType, string inGroup)
+        {
+            return new PlayerFootstep.PlayerFootstepContainer
+            {
+                type = inType,
+                surfaceSensitive = true,
+                sounds = new[] { new PoolNames.MasterAudioSound(inGroup, null) },
+                snowDepth = new Vector2(0f, 10f),
+                speed = new Vector2(0f, 1f),
+                health = new Vector2(0f, 1f),
+            };
+        }
+
+        static PlayerFootstep MakeFoot(Player inPlayer, out GameObject outFoot)
+        {
+            outFoot = new GameObject("Foot");
+            outFoot.transform.SetParent(inPlayer.transform, false);
+            outFoot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            var footCollider = outFoot.AddComponent<SphereCollider>();
+            footCollider.isTrigger = true;
+            footCollider.radius = 0.1f;
+            outFoot.AddComponent<Rigidbody>().isKinematic = true;
+            return outFoot.AddComponent<PlayerFootstep>();
+        }
+
+        static GameObject MakeGround(GroundSurfaceType inType, Vector3 inPosition)
+        {
+            var ground = new GameObject("Ground" + inType);
+            ground.transform.position = inPosition;
+            ground.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+            ground.AddComponent<GroundSurfaceDesignator>().info.surfaceType = inType;
+            return ground;
+        }
+
+        [Fact]
+        public void AFootstepOnASurfacePlaysThatSurfacesSoundGroup()
+        {
+            MasterAudio.AddSoundGroup("FootstepStoneWalk", 0.5f);
+            MasterAudio.AddSoundGroup("FootstepSnowWalk", 0.5f);
+            Make<MapManager>();
+            MakeGround(GroundSurfaceType.Rock, new Vector3(0f, -0.5f, 0f));
+            MakeGround(GroundSurfaceType.Snow, new Vector3(20f, -0.5f, 0f));
+            var player = MakePlayer(new Vector3(0f, 1f, 0f));
+
+            var footstep = MakeFoot(player, out var foot);
+            footstep.reTriggerTime = 0.2f;
+            footstep.footsteps = new[] { Step(GroundSurfaceType.None, "None"), Step(GroundSurfaceType.Rock, "FootstepStoneWalk"), Step(GroundSurfaceType.Snow, "FootstepSnowWalk") };
+            EngineLoop.Step();
+            Assert.False(MasterAudio.GroupIsPlaying("FootstepStoneWalk"));
+
+            foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
+            EngineLoop.Step();
+            Assert.True(MasterAudio.GroupIsPlaying("FootstepStoneWalk"));
+            Assert.False(MasterAudio.GroupIsPlaying("FootstepSnowWalk"));
+
+            EngineLoop.RunSeconds(1f);
+            player.transform.position = new Vector3(20f, 1f, 0f);
+            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            EngineLoop.Step();
+            foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
+            EngineLoop.Step();
+            Assert.True(MasterAudio.GroupIsPlaying("FootstepSnowWalk"));
+            Assert.False(MasterAudio.GroupIsPlaying("FootstepStoneWalk"));
+        }
+
+        [Fact]
+        public void AFootstepDoesNotRetriggerWithinItsRetriggerTime()
+        {
+            var group = MasterAudio.AddSoundGroup("FootstepStoneWalk", 2f, 3);
+            Make<MapManager>();
+            MakeGround(GroundSurfaceType.Rock, new Vector3(0f, -0.5f, 0f));
+            var player = MakePlayer(new Vector3(0f, 1f, 0f));
+            var footstep = MakeFoot(player, out var foot);
+            footstep.reTriggerTime = 0.5f;
+            footstep.footsteps = new[] { Step(GroundSurfaceType.None, "None"), Step(GroundSurfaceType.Rock, "FootstepStoneWalk") };
+            EngineLoop.Step();
+
+            for (int i = 0; i < 2; i++)
+            {
+                foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
+                EngineLoop.Step();
+                foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+                EngineLoop.Step();
+            }
+            Assert.Equal(1, group.ActiveVoices);
+
+            EngineLoop.RunSeconds(0.5f);
+            foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
+            EngineLoop.Step();
+            Assert.Equal(2, group.ActiveVoices);
+        }
+
+    }
+}

@@ -1,0 +1,157 @@
+// Pending until Player (with Character and Actor), PlayerData and Item compile: then this file moves to tests/Game.Tests as it is.
+using System.Collections.Generic;
+using TalneRex.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Items in the world taken, used and worn by the player through the interact input and the inventory of its data.
+    public class ItemsPendingTests : EngineTest
+    {
+        static Player MakePlayer()
+        {
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.tag = "Player";
+            var cc = go.AddComponent<CharacterController>();
+            cc.height = 2f; cc.radius = 0.5f; cc.center = Vector3.up;
+            var player = go.AddComponent<Player>();
+            var data = new PlayerData();
+            data.ResetValue();
+            data._actor = player;
+            player._data = data;
+            go.SetActive(true);
+            return player;
+        }
+
+        // A world item as a scene holds it: its data bound, active, within the player's reach.
+        static T Place<T>(Vector3 position, ItemData data) where T : InteractableItem
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.position = position;
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            var item = go.AddComponent<T>();
+            item.ResetData(data);
+            go.SetActive(true);
+            return item;
+        }
+
+        static void PressInteract()
+        {
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.Step();
+        }
+
+        [Fact]
+        public void AnItemInReachIsPickedUpIntoASlotWithTheInteractInput()
+        {
+            var player = MakePlayer();
+            var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            EngineLoop.Step();
+
+            PressInteract();
+
+            List<InventorySlot> tab = player.PlayerData.GetItemDataList(InventoryTabType.Consumable);
+            Assert.Single(tab);
+            Assert.Same(berry.Data, tab[0].ObjectData);
+            Assert.Equal(ObjectData.Location.Inventory, berry.Data.CurrentLocation);
+            Assert.False(berry.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AConsumableUsedChangesThePlayersStatsAndLeavesItsSlot()
+        {
+            var player = MakePlayer();
+            player.stats.current.health.value = 50f;
+            var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            berry.Effect.healthAmount = 20f;
+            berry.Effect.hungerAmount = -10f;
+            player.stats.current.hunger.value = 30f;
+            EngineLoop.Step();
+            PressInteract();
+            InventorySlot slot = player.PlayerData.GetItemDataList(InventoryTabType.Consumable)[0];
+
+            berry.Data.Consume();
+            berry.Data.UseComplete(slot);
+
+            Assert.Equal(70f, player.stats.current.health.value);
+            Assert.Equal(20f, player.stats.current.hunger.value);
+            Assert.Null(slot.ObjectData);
+            Assert.Empty(player.PlayerData.GetItemDataList(InventoryTabType.Consumable));
+        }
+
+        [Fact]
+        public void AChestOpensOnceAndGivesItsTotems()
+        {
+            var player = MakePlayer();
+            var chest = Place<Chest>(new Vector3(1f, 0f, 0f), new ChestData());
+            chest.totemCount = 2;
+            chest.objectActivation = new Chest.ActiveStatus[0];
+            chest.startInteractState = new Chest.StateDetail();
+            chest.interactState = new Chest.StateDetail();
+            int totems = player.PlayerData.TotemAmount;
+            EngineLoop.Step();
+
+            PressInteract();
+
+            Assert.True(chest.IsInteracted);
+            Assert.Equal(1, chest.Data.openCount);
+            Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
+            Assert.False(chest.InteractCallback(player));
+            Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
+        }
+
+        [Fact]
+        public void AChestThatNeedsAnItemStaysShutWithoutIt()
+        {
+            var player = MakePlayer();
+            var chest = Place<Chest>(new Vector3(1f, 0f, 0f), new ChestData());
+            chest.itemNeed = new[] { "key" };
+            chest.objectActivation = new Chest.ActiveStatus[0];
+            chest.startInteractState = new Chest.StateDetail();
+            chest.interactState = new Chest.StateDetail();
+
+            Assert.False(chest.InteractCallback(player));
+            Assert.False(chest.IsInteracted);
+        }
+
+        static Skin MakeSkin(string name)
+        {
+            var skin = Make<Skin>(name);
+            var part = Make<SkinnedMeshCopyRootAndBones>(name + "Part", skin.gameObject);
+            var root = new GameObject("Root").transform;
+            root.SetParent(part.transform, false);
+            var mesh = Make<SkinnedMeshCopyData>(name + "Mesh", part.gameObject);
+            var smr = mesh.gameObject.AddComponent<SkinnedMeshRenderer>();
+            smr.rootBone = root;
+            part.Get();
+            skin.GetCopyRootAndBones();
+            return skin;
+        }
+
+        [Fact]
+        public void AnOutfitEquippedIsWornAndSwappingPutsTheOtherOneOn()
+        {
+            var player = MakePlayer();
+            var parka = Place<Outfit>(new Vector3(5f, 0f, 0f), new OutfitData());
+            parka.skin = MakeSkin("Parka");
+            var cloak = Place<Outfit>(new Vector3(6f, 0f, 0f), new OutfitData());
+            cloak.skin = MakeSkin("Cloak");
+
+            parka.OnEnterEquipped();
+            EngineLoop.Step();
+            var parkaCopy = parka.skin.copyRootAndBones[0].skinnedMeshCopy;
+            Assert.Same(player.transform, parkaCopy.transform.parent);
+
+            parka.OnExitEquipped();
+            cloak.OnEnterEquipped();
+            EngineLoop.Step();
+
+            Assert.True(parkaCopy == null);
+            Assert.Same(player.transform, cloak.skin.copyRootAndBones[0].skinnedMeshCopy.transform.parent);
+        }
+    }
+}

@@ -1,0 +1,603 @@
+using System.Linq;
+using InControl;
+using TalneRex.Data;
+using TalneRex.UI;
+using TalneRex.Util;
+using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Menus, HUD, input and photo mode (G04, G05, input): windows open and close through UIManager, the controls reach
+    // them, and their handlers reach GameMain. All start on the first scene that the start builds (play/FirstScene.cs).
+    public class UITests : EngineTest
+    {
+        public UITests()
+        {
+            GameMain.alreadyCreate = false;
+            GameMain._changingScene = false;
+            GameMain._shuttingDown = false;
+            GameMain._paused = false;
+            Controls._inst = null;
+            GameSettings._instance = null;
+        }
+
+        static GameMain BootToMenu()
+        {
+            GameMain gameMain = FirstScene.Build();
+            Controls.CreateWithDefaultBindings();
+            EngineLoop.RunSeconds(8f);
+            return gameMain;
+        }
+
+        static GameMain BootToWorld()
+        {
+            GameMain gameMain = BootToMenu();
+            gameMain.NewGame(Difficulty.Veteran);
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+            return gameMain;
+        }
+
+        // A window under the UIManager, its fields set before it wakes as a scene's are.
+        static T Window<T>(string name, System.Action<T> setup = null) where T : UIWindow
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.SetParent(UIManager.Instance.transform, false);
+            T window = go.AddComponent<T>();
+            window.isWindowInteractable = true;
+            setup?.Invoke(window);
+            go.SetActive(true);
+            return window;
+        }
+
+        static T Child<T>(Component parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+
+        static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.Step();
+            Input.SetKey(key, false);
+            EngineLoop.Step();
+        }
+
+        static PauseMenu AddPauseMenu()
+        {
+            new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
+            UIManager ui = UIManager.Instance;
+            ui.taxmanGameplayWindow = Window<HelpMenu>("Taxman", t => t.isWindowInteractable = false);
+            ui._questionDialog = AddQuestionDialog();
+            return ui._pauseMenu = Window<PauseMenu>("PauseMenu", p =>
+            {
+                p.manualSave = Child<MultiImageButton>(p, "ManualSave");
+                p.photoMode = Child<MultiImageButton>(p, "PhotoMode");
+            });
+        }
+
+        static QuestionDlg AddQuestionDialog()
+        {
+            return Window<QuestionDlg>("QuestionDialog", q =>
+            {
+                q.leftButton = Child<Button>(q, "Left");
+                q.rightButton = Child<Button>(q, "Right");
+                q.leftLabel = Child<Text>(q.leftButton, "Label");
+                q.rightLable = Child<Text>(q.rightButton, "Label");
+                q.description = Child<Text>(q, "Description");
+                q.leftButton.onClick.AddListener(q.ClickLeft);
+                q.rightButton.onClick.AddListener(q.ClickRight);
+            });
+        }
+
+        [Fact]
+        public void AVolumeSliderInTheOptionsSetsTheMixerAndTheSavedLevel()
+        {
+            GameMain gameMain = BootToMenu();
+            OptionsLogic options = UIManager.Instance._optionsMenu = Window<OptionsLogic>("Options", o =>
+            {
+                o.soundVolumeSlider = Child<Slider>(o, "Sound");
+                o.musicVolumeSlider = Child<Slider>(o, "Music");
+                o.fonts = new[] { new OptionsLogic.FontSetup() };
+                o.debugGO = Child<Transform>(o, "Debug").gameObject;
+            });
+            options.soundVolumeSlider.onValueChanged.AddListener(_ => options.SoundVolume());
+            options.musicVolumeSlider.onValueChanged.AddListener(_ => options.MusicVolume());
+
+            options.Open();
+            EngineLoop.Step();
+            options.soundVolumeSlider.value = 0.25f;
+            options.musicVolumeSlider.value = 0.5f;
+
+            gameMain.gameMixer.GetFloat(AudioUtils.UIVol, out float ui);
+            gameMain.gameMixer.GetFloat(AudioUtils.MusicVol, out float music);
+            Assert.Equal(gameMain.GetDBFromVolume(AudioType.UI, 0.25f), ui);
+            Assert.Equal(gameMain.GetDBFromVolume(AudioType.Music, 0.5f), music);
+            Assert.Equal(0.25f, gameMain.SFXVolumeLevel);
+            Assert.Equal(0.25f, PlayerPrefs.GetFloat("SFXVolume"));
+            Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
+        }
+
+        [Fact]
+        public void ThePauseButtonPausesAndTheResumeButtonResumes()
+        {
+            GameMain gameMain = BootToWorld();
+            PauseMenu pause = AddPauseMenu();
+
+            Press(KeyCode.Escape);
+            float pausedScale = Time.timeScale;
+            gameMain.gameMixer.GetFloat(AudioUtils.MusicVol, out float pausedMusic);
+            bool pauseShown = pause.IsOpen && pause.gameObject.activeSelf;
+            pause.Resume();
+            EngineLoop.Step();
+
+            Assert.Equal(0f, pausedScale);
+            Assert.Equal(gameMain.GetDBFromVolume(AudioType.Music, gameMain.pauseFadeOutVolume), pausedMusic);
+            Assert.True(pauseShown);
+            Assert.False(GameMain.Paused);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(pause.IsOpen);
+            Assert.False(UIManager.Instance.MenuIsOpened);
+        }
+
+        [Fact]
+        public void CancelInThePauseMenuResumesWhenTheGameCannotBeSaved()
+        {
+            BootToWorld();
+            PauseMenu pause = AddPauseMenu();
+            UIManager.Instance.taxmanGameplayWindow.Open();
+
+            Press(KeyCode.Escape);
+            bool saveHidden = !pause.manualSave.gameObject.activeSelf;
+            Press(KeyCode.Escape);
+
+            Assert.True(saveHidden);
+            Assert.False(GameMain.Paused);
+            Assert.False(pause.IsOpen);
+        }
+
+        [Fact]
+        public void PausingOutsideTheWorldDoesNothing()
+        {
+            BootToMenu();
+            PauseMenu pause = AddPauseMenu();
+
+            GameManager.Inst.TogglePause();
+
+            Assert.False(GameMain.Paused);
+            Assert.False(pause.IsOpen);
+        }
+
+        [Fact]
+        public void QuitToMainMenuUnpausesAndLoadsTheMenu()
+        {
+            GameMain gameMain = BootToWorld();
+            PauseMenu pause = AddPauseMenu();
+            GameManager.Inst.TogglePause();
+
+            pause.QuitToMainMenu();
+            for (int frame = 0; frame < 120 && gameMain.CurrentScene != GameScene.Menu; frame++)
+                EngineLoop.Step();
+
+            Assert.False(GameMain.Paused);
+            Assert.Equal(GameScene.Menu, gameMain.CurrentScene);
+            Assert.IsType<MenuMode>(gameMain.CurrentMode);
+        }
+
+        [Fact]
+        public void TheMainMenuStartsANewGameWithTheNameAndDifficultyChosen()
+        {
+            GameMain gameMain = BootToMenu();
+            MainMenuLogic menu = gameMain._uiManager.MainMenu;
+
+            menu.NewGame();
+            bool nameShown = menu.nameGroup.activeSelf && !menu.menuGroup.activeSelf;
+            menu.nameInput.text = "Ada";
+            menu.EnterName();
+            bool difficultyShown = menu.difficultyGroup.activeSelf;
+            menu.legendaryToggle.isOn = true;
+            menu.SelectDifficulty();
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+
+            Assert.True(nameShown && difficultyShown);
+            Assert.Equal("Ada", PlayerPrefs.GetString("Player_Name"));
+            Assert.Equal(Difficulty.Expert, gameMain._reloadDifficulty);
+            Assert.Equal(GameScene.World, gameMain.CurrentScene);
+        }
+
+        [Fact]
+        public void CancelStepsBackThroughTheNewGameChoices()
+        {
+            GameMain gameMain = BootToMenu();
+            MainMenuLogic menu = gameMain._uiManager.MainMenu;
+            menu.NewGame();
+            menu.nameInput.text = "";
+            menu.EnterName();
+            bool emptyNameKept = menu.nameGroup.activeSelf;
+            menu.nameInput.text = "Bo";
+            menu.EnterName();
+
+            Press(KeyCode.Escape);
+            bool backToName = menu.nameGroup.activeSelf;
+            Press(KeyCode.Escape);
+
+            Assert.True(emptyNameKept);
+            Assert.True(backToName);
+            Assert.True(menu.menuGroup.activeSelf);
+            Assert.False(menu.difficultyGroup.activeSelf);
+            Assert.Equal(GameScene.Menu, gameMain.CurrentScene);
+        }
+
+        [Fact]
+        public void AQuestionAnsweredNoCallsTheNoActionAndCloses()
+        {
+            BootToMenu();
+            QuestionDlg dialog = UIManager.Instance._questionDialog = AddQuestionDialog();
+            bool yes = false, no = false;
+
+            dialog.ShowQuestion("Quit?", "Yes", () => yes = true, "No", () => no = true);
+            dialog.Open();
+            bool shown = dialog.gameObject.activeSelf && dialog.description.text == "Quit?" && dialog.rightLable.text == "No";
+            dialog.rightButton.onClick.Invoke();
+
+            Assert.True(shown);
+            Assert.True(no);
+            Assert.False(yes);
+            Assert.False(dialog.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void CancellingAQuestionAnswersWithItsCancelButton()
+        {
+            BootToMenu();
+            QuestionDlg dialog = UIManager.Instance._questionDialog = AddQuestionDialog();
+            bool no = false;
+            dialog.ShowQuestion("Overwrite?", "Yes", null, "No", () => no = true, QuestionDlg.CancelAutoClick.RightClick);
+            dialog.Open();
+            EngineLoop.Step();
+
+            Press(KeyCode.Escape);
+
+            Assert.True(no);
+            Assert.False(dialog.IsOpen);
+        }
+
+        [Fact]
+        public void TheIntroAcceptsTheEulaOnceScrolledAndOpensTheMainMenu()
+        {
+            GameMain gameMain = BootToMenu();
+            gameMain._uiManager.MainMenu.Close(true, true);
+            IntroLogic intro = Window<IntroLogic>("Intro", i => i.acceptButton = Child<Button>(i, "Accept"));
+            intro.Open();
+
+            bool lockedAtFirst = !intro.acceptButton.interactable;
+            intro.EULAScrollChange(new Vector2(0f, 0.5f));
+            bool lockedHalfway = !intro.acceptButton.interactable;
+            intro.EULAScrollChange(Vector2.zero);
+            intro.Continue();
+
+            Assert.True(lockedAtFirst && lockedHalfway);
+            Assert.Equal(1, PlayerPrefs.GetInt(IntroLogic.prefsEULAAccepted));
+            Assert.False(intro.IsOpen);
+            Assert.True(gameMain._uiManager.MainMenu.IsOpen);
+        }
+
+        [Fact]
+        public void CreditsScrollByThemselvesAfterAWait()
+        {
+            BootToMenu();
+            CreditsMenu credits = UIManager.Instance._creditsMenu = Window<CreditsMenu>("Credits", c =>
+            {
+                c.scrollRect = Child<ScrollRect>(c, "Scroll");
+                c.scrollRect.verticalScrollbar = Child<Scrollbar>(c, "Scrollbar");
+                c.backButtonGameObjects = new GameObject[0];
+                c.scrollSpeed = 0.1f;
+                c.waitToAutoScroll = 1f;
+            });
+
+            UIManager.Instance.MainMenu.Credits();
+            EngineLoop.RunSeconds(1.5f);
+            float early = credits.scrollRect.verticalScrollbar.value;
+            EngineLoop.RunSeconds(2f);
+
+            Assert.True(credits.IsOpen);
+            Assert.InRange(early, 0.9f, 1f);
+            Assert.InRange(credits.scrollRect.verticalScrollbar.value, 0.6f, early - 0.1f);
+        }
+
+        static KeyboardControlsMenu AddKeyboardControlsMenu()
+        {
+            return UIManager.Instance._keyboardControlsMenu = Window<KeyboardControlsMenu>("KeyboardControls", k =>
+            {
+                k.excludeActions = new string[0];
+                k.allowDuplicatePairs = new KeyboardControlsMenu.AllowDuplicates[0];
+                k.unsetDuplicateBindingOnSet = true;
+                k.settingsSaved = Child<CanvasGroup>(k, "SettingsSaved");
+                k.blockInput = Child<Transform>(k, "BlockInput").gameObject;
+                k.rebindableActionParent = Child<RectTransform>(k, "Rows");
+                k.rebindableActionsHeaderSource = Child<RebindableActionsHeader>(k, "Header");
+                k.rebindableActionsHeaderSource.header = Child<Text>(k.rebindableActionsHeaderSource, "Text");
+                RebindableAction row = k.rebindableActionSource = Child<RebindableAction>(k, "Row");
+                row.actionNameText = Child<Text>(row, "Name");
+                row.newBindingMessage = Child<Transform>(row, "PressAKey").gameObject;
+                row.rebindableActionButtonParent = Child<RectTransform>(row, "Buttons");
+                row.rebindableActionButtonSource = Child<RebindableActionButton>(row, "Button");
+                row.rebindableActionButtonSource.actionKeyText = Child<Text>(row.rebindableActionButtonSource, "Key");
+            });
+        }
+
+        [Fact]
+        public void AKeyRebindingIsKeptAfterSaveAndLoad()
+        {
+            BootToMenu();
+            UIManager.Instance._questionDialog = AddQuestionDialog();
+            KeyboardControlsMenu keyboard = AddKeyboardControlsMenu();
+            keyboard.Open();
+            EngineLoop.Step();
+
+            RebindableAction jump = keyboard.RebindableActions.First(r => r.PlayerAction.Name == "Jump");
+            jump.AddBinding();
+            EngineLoop.RunSeconds(0.5f);
+            bool listening = jump.PlayerAction.IsListeningForBinding;
+            Press(KeyCode.K);
+            EngineLoop.Step();
+            bool needsSave = keyboard.NeedsSave;
+            keyboard.SaveAndBack();
+
+            // The next session: new controls with their defaults, the settings read from the saved prefs.
+            Object.Destroy(Controls.Inst.gameObject);
+            Controls._inst = null;
+            GameSettings._instance = null;
+            EngineLoop.Step();
+            Controls controls = Controls.CreateWithDefaultBindings();
+            bool defaultOnly = !controls.GeneralAction.Jump.HasBinding(new KeyBindingSource(Key.K));
+            keyboard.Open();
+
+            Assert.True(listening);
+            Assert.True(needsSave);
+            Assert.False(keyboard.IsOpen && keyboard.NeedsSave);
+            Assert.True(defaultOnly);
+            Assert.True(controls.GeneralAction.Jump.HasBinding(new KeyBindingSource(Key.K)));
+            Assert.True(controls.GeneralAction.Jump.HasBinding(new KeyBindingSource(Key.Space)));
+        }
+
+        [Fact]
+        public void ABindingTakenByAnotherActionLeavesIt()
+        {
+            BootToMenu();
+            UIManager.Instance._questionDialog = AddQuestionDialog();
+            KeyboardControlsMenu keyboard = AddKeyboardControlsMenu();
+            keyboard.Open();
+            EngineLoop.Step();
+            GeneralActions general = Controls.Inst.GeneralAction;
+
+            keyboard.RebindableActions.First(r => r.PlayerAction == general.Jump).AddBinding();
+            EngineLoop.RunSeconds(0.5f);
+            Press(KeyCode.E);
+            EngineLoop.Step();
+
+            Assert.True(general.Jump.HasBinding(new KeyBindingSource(Key.E)));
+            Assert.False(general.Interact.HasBinding(new KeyBindingSource(Key.E)));
+        }
+
+        [Fact]
+        public void ChoosingALanguageSavesIt()
+        {
+            BootToMenu();
+            LanguageMenu language = UIManager.Instance._languageMenu = Window<LanguageMenu>("Language", l =>
+            {
+                var group = Child<ToggleGroup>(l, "Group");
+                l.languageToggles = new Toggle[12];
+                for (int i = 0; i < l.languageToggles.Length; i++)
+                {
+                    Toggle toggle = l.languageToggles[i] = Child<Toggle>(l, ((Language)i).ToString());
+                    toggle.group = group;
+                    toggle.onValueChanged.AddListener(l.SelectLanguage);
+                }
+            });
+
+            language.Open();
+            language.languageToggles[(int)Language.German].isOn = true;
+            language.Close(false, true);
+
+            Assert.Equal(Language.German, GameSettings.Instance.Language);
+            Assert.Equal((int)Language.German, PlayerPrefs.GetInt(GameSettings.prefsLanguage));
+        }
+
+        [Fact]
+        public void TheStaminaRingFollowsThePlayersStamina()
+        {
+            BootToWorld();
+            var player = new GameObject("Player").AddComponent<Player>();
+            Player._instance = player;
+            WheelMesh Ring(string name)
+            {
+                var go = new GameObject(name);
+                go.SetActive(false);
+                go.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right }, uv = new Vector2[2] };
+                go.AddComponent<MeshRenderer>();
+                WheelMesh wheel = go.AddComponent<WheelMesh>();
+                go.SetActive(true);
+                return wheel;
+            }
+            var loss = new GameObject("StaminaLoss").AddComponent<UIStaminaLoss>();
+            loss.mainRingWheelMesh = Ring("Main");
+            loss.outsideRingWheelMesh = Ring("Outside");
+            loss.oneTimeRingWheelMesh = Ring("OneTime");
+            loss.mainRingRenderer = loss.mainRingWheelMesh.GetComponent<MeshRenderer>();
+            loss.outsideRingRenderer = loss.outsideRingWheelMesh.GetComponent<MeshRenderer>();
+            loss.oneTimeRingRenderer = loss.oneTimeRingWheelMesh.GetComponent<MeshRenderer>();
+            loss.fadeOutSpeed = 1f;
+
+            player.CurrentStamina = 60f;
+            EngineLoop.Step();
+            float full = loss.mainRingWheelMesh.amount.max;
+            player.CurrentStamina = 40f;
+            loss.LoseStamina(20f);
+            EngineLoop.Step();
+            float lossShown = loss.mainRingWheelMesh.amount.max - loss.mainRingWheelMesh.amount.min;
+            EngineLoop.RunSeconds(15f);
+
+            Assert.Equal(0.6f, full, 3);
+            Assert.InRange(lossShown, 0.1f, 0.2f);
+            Assert.Equal(0.4f, loss.mainRingWheelMesh.amount.max, 3);
+            Assert.Equal(0f, loss._lossAmount);
+        }
+
+        [Fact]
+        public void TheDockedHudHidesByItselfOnceItsTimerRunsOutUnlessAlwaysShown()
+        {
+            BootToWorld();
+            UIManager ui = UIManager.Instance;
+            InGameHUD hud = ui._inGameHUD = Window<InGameHUD>("HUD", h =>
+            {
+                h.isWindowInteractable = false;
+                h.fadeInSpeed = 4f;
+                h.fadeOutSpeed = 2f;
+            });
+            hud.Open();
+            ui.DockedHUD = UIManager.HUDShowOption.AutoHide;
+
+            hud.visibilityTimer = 1f;
+            EngineLoop.RunSeconds(0.5f);
+            float whileTimed = hud.CanvasGroup.alpha;
+            EngineLoop.RunSeconds(1.5f);
+            float afterTimer = hud.CanvasGroup.alpha;
+            ui.DockedHUD = UIManager.HUDShowOption.AlwaysShow;
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.Equal(1f, whileTimed);
+            Assert.Equal(0f, afterTimer);
+            Assert.Equal(1f, hud.CanvasGroup.alpha);
+        }
+
+        [Fact]
+        public void GenericMessagesShowForAWhile()
+        {
+            BootToMenu();
+            GenericOnScreenMessage message = UIManager.Instance._genericOnScreenMessage = Window<GenericOnScreenMessage>("Message", m =>
+            {
+                m.messageText = Child<Text>(m, "Text");
+                m.isWindowInteractable = false;
+            });
+
+            GenericOnScreenMessage.DisplayMessage("Saved");
+            EngineLoop.RunSeconds(1f);
+            bool shown = message.IsOpen && message.messageText.text == "Saved";
+            EngineLoop.RunSeconds(3f);
+
+            Assert.True(shown);
+            Assert.False(message.IsOpen);
+        }
+
+        [Fact]
+        public void SavingIsRefusedWhileThePlayerIsParalysed()
+        {
+            BootToWorld();
+            UIManager ui = UIManager.Instance;
+            ui._genericOnScreenMessage = Window<GenericOnScreenMessage>("Message", m => m.messageText = Child<Text>(m, "Text"));
+            ui._contextPromptMenu = Window<ContextPromptMenu>("ContextPrompt");
+            var player = new GameObject("Player").AddComponent<Player>();
+            Player._instance = player;
+            player.paralysis.Affliction = Paralysis.ParalysedType.Local;
+
+            bool refused = !UIManager.ClickSave();
+
+            Assert.True(refused);
+            Assert.True(ui._genericOnScreenMessage.IsOpen);
+            Assert.False(ui._contextPromptMenu.IsOpen);
+        }
+
+        static PhotoModeMenu AddPhotoMode(GameMain gameMain)
+        {
+            var player = new GameObject("Player").AddComponent<Player>();
+            Player._instance = player;
+            player._bowHandler._aimIK = player.gameObject.AddComponent<RootMotion.FinalIK.AimIK>();
+            player._grapplingHookHandler._aimIK = player._bowHandler._aimIK;
+            player._bowHandler._aimIK.solver.target = new GameObject("AimTarget").transform;
+            var main = new GameObject("Main").AddComponent<Main>();
+            main._mainCanvas._frost = Child<Image>(main, "Frost");
+            main._mainCanvas._screenOverlay = Child<Image>(main, "Overlay");
+            main._mainCanvas._screenOverlay2 = Child<Image>(main, "Overlay2");
+            main._mainCanvas._radialBlur = Child<Image>(main, "RadialBlur");
+            var camera = new GameObject("PlayerCamera").AddComponent<PlayerCamera>();
+            camera._thirdPersonCamera = Child<TPCamera.ThirdPersonCamera>(camera, "ThirdPersonCamera");
+            new GameObject("Quality").AddComponent<TerrianSceneQualityHandler>();
+            new GameObject("Effects").AddComponent<CameraEffectsManager>();
+            GameManager.Inst._postProcessVolume = new GameObject("GameVolume").AddComponent<PostProcessVolume>();
+
+            return UIManager.Instance._photoModeMenu = Window<PhotoModeMenu>("PhotoMode", p =>
+            {
+                p.freeCamera = Child<TPCamera.ThirdPersonCameraController>(p, "FreeCamera");
+                p.freeCameraCharacterController = Child<CharacterController>(p, "FreeBody");
+                p.freeCameraCharacterController.gameObject.AddComponent<PlayerCollider>();
+                p.freeCameraCharacterController.gameObject.AddComponent<EntityAI_PlayerController>();
+                p.freeCameraCharacterController.gameObject.AddComponent<GravityPointObject>();
+                p.leash = Child<Transform>(p.freeCameraCharacterController, "Leash");
+                p.postProcessVolume = Child<PostProcessVolume>(p, "Volume");
+                p.postProcessVolume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+                p.postProcessVolume.profile.AddSettings<AmbientOcclusion>();
+                p.postProcessVolume.profile.AddSettings<Bloom>();
+                p.postProcessVolume.profile.AddSettings<ChromaticAberration>();
+                p.postProcessVolume.profile.AddSettings<Vignette>();
+                p.postProcessVolume.profile.AddSettings<Grain>();
+                p.postProcessVolume.profile.AddSettings<ColorGrading>();
+                p.postProcessVolume.profile.AddSettings<DepthOfField>();
+                p.mouseRotate = Child<KeyboardControl>(p, "MouseRotate").gameObject;
+                p.cameraControlToggle = Child<Toggle>(p, "CameraTab");
+                p.postEffectsToggle = Child<Toggle>(p, "EffectsTab");
+                p.colorGradingToggle = Child<Toggle>(p, "GradingTab");
+                p.depthOfFieldToggle = Child<Toggle>(p, "DofTab");
+                p.playerControlToggle = Child<Toggle>(p, "PlayerTab");
+                foreach (var field in typeof(PhotoModeMenu).GetFields())
+                {
+                    if (field.FieldType == typeof(Slider) && field.GetValue(p) == null)
+                    {
+                        Slider slider = Child<Slider>(p, field.Name);
+                        slider.maxValue = 100f;
+                        field.SetValue(p, slider);
+                    }
+                    else if (field.FieldType == typeof(Text) && field.GetValue(p) == null)
+                        field.SetValue(p, Child<Text>(p, field.Name));
+                    else if (field.FieldType == typeof(Dropdown) && field.GetValue(p) == null)
+                        field.SetValue(p, Child<Dropdown>(p, field.Name));
+                    else if (field.FieldType == typeof(GameObject) && field.Name.EndsWith("ScrollView"))
+                        field.SetValue(p, Child<Transform>(p, field.Name).gameObject);
+                }
+                p.distanceCurveScale = AnimationCurve.Linear(0f, 0f, 1f, 10f);
+            });
+        }
+
+        [Fact]
+        public void PhotoModeIsEnteredFromThePauseMenuAndLeftWithItsExitButton()
+        {
+            GameMain gameMain = BootToWorld();
+            PauseMenu pause = AddPauseMenu();
+            PhotoModeMenu photo = AddPhotoMode(gameMain);
+            GameManager.Inst.TogglePause();
+
+            pause.StartPhotoMode();
+            EngineLoop.RunSeconds(0.2f);
+            bool active = photo.Active && photo.IsOpen;
+            float volumeWeight = photo.postProcessVolume.weight;
+            bool freeBodyOn = photo.freeCameraCharacterController.enabled;
+            Press(KeyCode.Escape);
+
+            Assert.True(active);
+            Assert.Equal(1f, volumeWeight);
+            Assert.True(freeBodyOn);
+            Assert.False(photo.Active);
+            Assert.False(photo.IsOpen);
+            Assert.Equal(0f, photo.postProcessVolume.weight);
+            Assert.False(photo.freeCameraCharacterController.enabled);
+            Assert.True(PlayerPrefs.HasKey(PhotoModeMenu.prefsFOV));
+        }
+    }
+}
