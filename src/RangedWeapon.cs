@@ -11,5 +11,6 @@ public abstract class RangedWeapon : InteractableItem
 {
 	[Header("Ranged Weapon Settings")]
 	public float coldShakeAmount;
+	public float _maximumHealth;
 	public VibrationManager.TriggerEffectParams hapticTrigger;
 }

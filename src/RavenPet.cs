@@ -145,7 +145,7 @@ public class RavenPet : MonoBehaviour
     public void Update()
     {
         Player player = Player.Instance;
-        UberlightAnimator uberlightAnimator = (UberlightAnimator)player.Animator;
+        Animator uberlightAnimator = player.Animator;
         Vector3 position = player.transform.position;
         position.y = this.transform.position.y;
         switch (this._state)
@@ -192,7 +192,7 @@ public class RavenPet : MonoBehaviour
             {
                 float inAngleSin = (this._animal.Speed.x * Time.deltaTime * 360.0f) / (2 * Mathf.PI * this.circleRadius);
                 Vector3 previousPositionFromOffset = (Quaternion.Euler(0, inAngleSin, 0) * this._initForward).normalized;
-                Vector3 currentDirFromOffset = uberlightAnimator.GetLeftShoulderDelta().Mul(this._initForward).normalized;
+                Vector3 currentDirFromOffset = (uberlightAnimator.deltaRotation * this._initForward).normalized;
                 Vector3 dirThatRavenNeedToMove = (previousPositionFromOffset - currentDirFromOffset).normalized;
                 this._followOffset = this.dropHeight * Vector3.up + dirThatRavenNeedToMove * this.circleRadius;
                 
@@ -206,7 +206,7 @@ public class RavenPet : MonoBehaviour
                 string debugMessage = 
                     $@"
                      currentDeltaPosition : {currentDeltaPosition}; 
-                     actual angle rotate : {uberlightAnimator.GetLeftShoulderDelta().Mul(this._initForward)}
+                     actual angle rotate : {(uberlightAnimator.deltaRotation * this._initForward)}
                      totalDeltaAngleRotate : {this._totalRotateAngle}
                     ";
                 Debug.Log(debugMessage);
@@ -233,7 +233,7 @@ public class RavenPet : MonoBehaviour
                 if ((this.transform.position - this._followTarget).sqrMagnitude < this.stopDistance * this.stopDistance)
                 {
                     // Spawn will know transform position and local position
-                    (this.dropSpawner as SRSpawner).Spawn(false, null, null, true, this.transform.position);
+                    this.dropSpawner.Spawn(this.transform.position, this.transform.rotation);
                     this.SpawnTimer = 0;
                     this._state = State.FlyAway;
                     this.dropSound.Play(this.transform);
@@ -253,7 +253,7 @@ public class RavenPet : MonoBehaviour
                 if ((this.transform.position - position).sqrMagnitude >= this.flyAwayDistance * this.flyAwayDistance)
                 {
                     this._state = State.None;
-                    GameController.instance.ravenDrops.RemoveRaven(this);
+                    this.gameObject.SetActive(false);
                 }
                 break;
             }
@@ -317,7 +317,7 @@ public class RavenPet : MonoBehaviour
         }
         else if (climb == false)
         {
-            bool inside = MathUtility.IsInsideDeadZone(inDistanceToTarget, this.stuckDeadZone);
+            bool inside = Mathf.Abs(inDistanceToTarget) < this.stuckDeadZone;
             if (inside == true)
             {
                 this._stuckTimer += Time.deltaTime;

@@ -20,7 +20,7 @@ public class TutorialBoss : Boss
 	public PoolNames.MasterAudioSound movementShort;
 	public MusicTrigger musicTrigger;
     public MusicManager.MusicClip playWhenStaticOnStart = MusicManager.MusicClip.None;
-    public MusicManager.MusicClip playWhenNotStaticOnStart = MusicManager.MusicClip.music_tut_boss_active;
+    public MusicManager.MusicClip playWhenNotStaticOnStart = MusicManager.MusicClip.TutorialGroundCombatLoop;
     public float waitTimeForMusic;
 
     public BehaviourTreeOwner _behaviorTree;
@@ -31,7 +31,7 @@ public class TutorialBoss : Boss
     public override void Awake()
     {
         base.Awake();
-        _animator._animator.SetBool("ResetOnExit", false);
+        _animator.SetBool("ResetOnExit", false);
     }
 
     public void PlayTargetLostSound()
@@ -93,7 +93,7 @@ public class TutorialBoss : Boss
         _curWaitTimeForMusic += Time.deltaTime;
 
 		//Watch staticIsActive
-		if (!_staticAnimatorParameter && _animator._animator.GetBool("StaticIsActive"))
+		if (!_staticAnimatorParameter && _animator.GetBool("StaticIsActive"))
         {
             if (_curWaitTimeForMusic <= waitTimeForMusic)
             {
@@ -106,7 +106,7 @@ public class TutorialBoss : Boss
 
             _staticAnimatorParameter = true;
         }
-		else if (_staticAnimatorParameter && !_animator._animator.GetBool("StaticIsActive"))
+		else if (_staticAnimatorParameter && !_animator.GetBool("StaticIsActive"))
 		{
 			Variable curMusicCheck;
 			_behaviorTree.blackboard.GetVariable("CurMusic", out curMusicCheck);
@@ -120,7 +120,7 @@ public class TutorialBoss : Boss
 			Debug.Log(buildUpCheck);
 			_staticAnimatorParameter = false;
 
-            if (this.GetInitialComponentOfType<AIBlackboard>().GetVariableValue<bool>("TargetIsDead"))
+            if (_behaviorTree.blackboard.GetVariableValue<bool>("TargetIsDead"))
             {
                 _curWaitTimeForMusic = 0;
             }
@@ -142,7 +142,7 @@ public class TutorialBoss : Boss
 
     public void PlayKneelAnimEventSound()
     {
-        if (_behaviorTree.blackboard.GetVariableValue<int>("TerrainId") == Utilities.TerrainUtility.TERRAIN_SNOW_ID)
+        if (_behaviorTree.blackboard.GetVariableValue<int>("TerrainId") == (int)GroundSurfaceType.Snow)
             kneelSnowSound.Play(this.transform);
         else
             kneelRockSound.Play(this.transform);
@@ -150,7 +150,7 @@ public class TutorialBoss : Boss
 
     public override void OnDisable()
     {
-        if (GameController.playerDead == true && musicTrigger)
+        if (TalneRex.Manager.SceneHelper.Instance.PlayerDead == true && musicTrigger)
         {
             musicTrigger.enabled = true;
             this.enabled = false;
@@ -159,8 +159,7 @@ public class TutorialBoss : Boss
 
     public override void OnEnable()
     {
-		if (GameController.ifClassValueEquals<GameController>(
-				(GameController instance) => instance.player == null))
+		if (Player.Instance == null)
 		{
 			this.gameObject.SetActive(false);
 		}
@@ -171,8 +170,8 @@ public class TutorialBoss : Boss
 
     public void Dead()
     {
-        StartCoroutine(DeadCR());
-        _animator.FreezeMotions();
-        _animator.ApplyAnimatorMotion();
+        StartCoroutine(FxEvent("Dead", null));
+        _animator.speed = 0f;
+        _animator.Update(0f);
     }
 }

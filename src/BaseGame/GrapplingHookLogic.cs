@@ -7,7 +7,6 @@ using TalneRex;
 using TalneRex.Objects;
 using TPCamera;
 using UnityEngine;
-using UnityEngine.U2D;
 using Random = UnityEngine.Random;
 
 public partial class GrapplingHookLogic : MonoBehaviour
@@ -146,7 +145,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
                 foreach (AttachPoint ap in Player.Instance.AttachPoints)
                 {
                     Item itm = ap.CurrentItem;
-                    if (itm != null && itm.Type == Item.ItemType.Mobility)
+                    if (itm != null && itm is GrapplingHook)
                     {
                         _following = ap;
                         break;
@@ -235,7 +234,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
     public void Reset()
     {
         if (_aimLookAt != null)
-            _aimLookAt.authoredForward = gameObject.transform;
+            _aimLookAt.target = gameObject.transform;
 
         if (_rope != null)
             _rope.enabled = false;
@@ -338,13 +337,13 @@ public partial class GrapplingHookLogic : MonoBehaviour
     public void CheckShot()
     {
         RaycastHit hit;
-        Vector3 inFire = GameMaster.Mcam.DepCam.transform.forward;
+        Vector3 inFire = Camera.main.transform.forward;
 
-        if (Physics.Raycast(GameMaster.Mcam.DepCam.transform.position, inFire, out hit, Mathf.Infinity, hitLayers))
+        if (Physics.Raycast(Camera.main.transform.position, inFire, out hit, Mathf.Infinity, hitLayers))
         {
             _obstructionEndT = hit.distance;
 
-            _start = _player.GrapplingHookCenterPos ? _player.GrapplingHookCenterPos.position : GrapplingHookMod._grabReference.position;
+            _start = _player.GrapplingHookCenterPos ? _player.GrapplingHookCenterPos.position : _grapplingHook.ropeStart.position;
 
             _end = hit.point;
 
@@ -386,7 +385,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         }
         else
         {
-            _start = _player.GrapplingHookCenterPos ? _player.GrapplingHookCenterPos.position : GrapplingHookMod._grabReference.position;
+            _start = _player.GrapplingHookCenterPos ? _player.GrapplingHookCenterPos.position : _grapplingHook.ropeStart.position;
             _end = _start + (inFire * 100f);
         }
 
@@ -416,7 +415,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         var checkBotForward = startHandlePos + forwardDown + inBodyUp * -heightOffsetForClimb;
 
         //Draw a wall in front of us
-        if (GameMaster.LevelMaster.Debugging)
+        if (Debug.isDebugBuild)
         {
             Debug.DrawLine(startHandlePos, hit, Color.blue);
             Debug.DrawLine(checkTop, checkBot, Color.blue);
@@ -442,7 +441,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
         }
 
-        _shootingWalkerTime = _shootingWalkerTime >= 1f ? 1f : _shootingWalkerTime + (Time.deltaTime / Mathf.Max(.05f, _grapplingHook._charge.maxPowerTime));
+        _shootingWalkerTime = _shootingWalkerTime >= 1f ? 1f : _shootingWalkerTime + (Time.deltaTime / Mathf.Max(.05f, _grapplingHook.maxDistance / _grapplingHook.shootSpeed));
 
 
 #if UNITY_EDITOR
@@ -552,13 +551,13 @@ public partial class GrapplingHookLogic : MonoBehaviour
                 _start = posx + forwardForSphereCast * _hitDistance;
                 _hitGrapplingHookSpot = hit.collider.transform;
 
-                if (GameMaster.LevelMaster.Debugging)
+                if (Debug.isDebugBuild)
                 {
                     Debug.Log("Trying To Connect To: " + _hitGrapplingHookSpot.name);
                 }
 
                 var posMag = (posx - transform.position).magnitude;
-                if (GameMaster.LevelMaster.Debugging)
+                if (Debug.isDebugBuild)
                 {
                     Debug.Log("Pos Magnitude: " + posMag);
                 }
@@ -586,7 +585,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
                         var modelForward = _player.itemModel.transform.forward;
                         var transformForward = _player.transform.forward;
 
-                        var angle = VectorExtensions.GetAngle(modelForward, transformForward);
+                        var angle = Vector3.Angle(modelForward, transformForward);
 
                         if (angle > 90f)
                             angle = -180f + angle;
@@ -621,7 +620,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
             // move forward and cast another sphere forward towards the end position.
             _shootingCurDistance = Mathf.Min(_shootingCurDistance + 0.05f, 2f);
             _playerDistance = Mathf.Min(_playerDistance + 0.5f, 10f);
-            _start = Vector3.Lerp(GrapplingHookMod._grabReference.position, _endHandle, _shootingCurDistance);
+            _start = Vector3.Lerp(_grapplingHook.ropeStart.position, _endHandle, _shootingCurDistance);
         }
         _start = _startHandle;
         return false;
@@ -649,7 +648,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         // move self
         if (_hitCharacter != null)
         {
-            var item = _player.QueryAttachPoints(AttachPoint.LeftHand);
+            var item = _player.ItemAttachPointFollowingID != null ? _player.ItemAttachPointFollowingID.CurrentItem : null;
             var useItem = item == null;
             var health = _player;
             var actAdj = useItem ? 0.1f : 0.6f;
@@ -666,7 +665,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         else
         {
             _grounder = true;
-            var itemRig = _player._controls.item.GetComponent<Rigidbody>();
+            var itemRig = _player.itemModel.GetComponent<Rigidbody>();
             var pRig = _player.RefAllRigs.HipPartial;
 
             var itemPos = itemRig ? itemRig.position : _player.itemModel.transform.position;
@@ -676,9 +675,9 @@ public partial class GrapplingHookLogic : MonoBehaviour
             var item2playerAdj = Mathf.Max(.01f, Time.deltaTime * 0.5f) * PGameStatics.SafeNormalized(hookPos - transform.position);
             var charUpAdj = Mathf.Max(.01f, Time.deltaTime * 0.5f) * characterUpMult * Vector3.up;
             var pCString = _player.CharacterString.transform.position;
-            var pPosZ = pCString.Zeroed(1);
+            var pPosZ = new Vector3(pCString.x, 0f, pCString.z);
 
-            var extForce = Vector3.Min(0.5f * (Vector3.one * GameMaster.LevelMaster.gravityMagnitude), Vector3.Distance(GrapplingHookMod._grabReference.position, pPosZ) * toItemNorm);
+            var extForce = Vector3.Min(0.5f * (Vector3.one * Physics.gravity.magnitude), Vector3.Distance(_grapplingHook.ropeStart.position, pPosZ) * toItemNorm);
 
             if (pRig)
             {
@@ -847,7 +846,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
     public void AutoAim()
     {
-        var cams = ModController.CameraMain;
+        var cams = Camera.main;
 
         var vector3Up = Vector3.up;
         var hPh = Player.Instance.HangingPowerHang;
@@ -855,7 +854,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         var voloidTest = new Voloid(inCnt, Vector3.zero);
         var numOfActors = hPh.Actors.Count;
         var actS = hPh.Position;
-        var hook = _grapplingHook._physicsCenter.transform;
+        var hook = _grapplingHook.ropeStart;
         var dist = autoAimRadius;
 
         _autoAim = false;
@@ -870,19 +869,19 @@ public partial class GrapplingHookLogic : MonoBehaviour
             if (actor.name == "CharacterReceiverWorldCollider")
             {
 
-                var healthinf = actor.GetHealthIntersection(voloidTest);
+                var healthinf = actor.Health > 0f ? actor : null;
 
-                if (healthinf != null && healthinf.health.isActiveAndEnabled)
+                if (healthinf != null && healthinf.isActiveAndEnabled)
                 {
-                    var character = healthinf.health;
+                    var character = healthinf;
                     _autoAim = true;
 
                     _endHandle = actS[i];
 
                     var magnorm = PGameStatics.SafeNormalized(mag);
-                    magnorm = magnorm.Zeroed(1, vector3Up);
+                    magnorm = Vector3.ProjectOnPlane(magnorm, vector3Up);
 
-                    cams.transform.RotateTowards(magnorm, 0.025f, 0.025f);
+                    cams.transform.forward = Vector3.RotateTowards(cams.transform.forward, magnorm, 0.025f, 0.025f);
 
                     _end = character.transform.position;
 
@@ -897,7 +896,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
             if (mag.magnitude <= autoAimMinDistance && ang <= 25f && !did)
             {
-                var cstrId = actor as CharacterString;
+                var cstrId = actor as Character;
 
                 var endhandle = actS[i];
 
@@ -905,11 +904,11 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
                 var realDist = cstrId ? dstNoCam + (mag.magnitude * 2f) : mag.magnitude * 2f;
 
-                if (cstrId && cstrId.character != null)
+                if (cstrId)
                 {
-                    var chS = cstrId.character.state;
+                    var chS = cstrId.IsDead;
 
-                    if (chS == Character.CharacterState.Dormant || GrapplingHookModders.ReturnTrue(true))
+                    if (chS || GrapplingHookModders.ReturnTrue(true))
                         realDist *= 4f;
                 }
 
@@ -920,9 +919,9 @@ public partial class GrapplingHookLogic : MonoBehaviour
                     _end = _endHandle + (mag * 5);
 
                     var magnorm = PGameStatics.SafeNormalized(mag);
-                    magnorm = magnorm.Zeroed(1, vector3Up);
+                    magnorm = Vector3.ProjectOnPlane(magnorm, vector3Up);
 
-                    cams.transform.RotateTowards(magnorm, 0.00015f * ang, 0.00015f * ang);
+                    cams.transform.forward = Vector3.RotateTowards(cams.transform.forward, magnorm, 0.00015f * ang, 0.00015f * ang);
 
                     _autoAim = true;
                     did = true;
@@ -962,7 +961,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
             if (Aim == false || !GlobalInputManager.CursorLocked)
             {
-                _aimLookAt.lookDir = Vector3.zero;
+                _aimLookAt.target = null;
             }
         }
 
@@ -1039,9 +1038,9 @@ public partial class GrapplingHookLogic : MonoBehaviour
             var camHit = Vector3.zero;
             var showShot = false;
 
-            if (Physics.Raycast(GameMaster.Mcam.DepCam.transform.position, GameMaster.Mcam.DepCam.transform.forward, 30, hitLayers))
+            if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, 30, hitLayers))
             {
-                var gD = GrapplingHookMod._grabReference;
+                var gD = _grapplingHook.ropeStart;
                 var gDPos = gD.position;
                 var inFire = gD.forward;
 
@@ -1058,7 +1057,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
             {
                 _shotStage = ShotStage.AnimateShot;
 
-                var cams = ModController.CameraMain.transform;
+                var cams = Camera.main.transform;
                 var rotTo = Quaternion.LookRotation(camHit - cams.position);
                 cams.rotation = rotTo;
             }
@@ -1073,11 +1072,11 @@ public partial class GrapplingHookLogic : MonoBehaviour
         if (_shotStage == ShotStage.AnimateShot)
         {
             _grounder = false;
-            _player.InstantRotate(Quaternion.Euler(0f, ModController.CameraMain.transform.rotation.eulerAngles.y, 0f));
+            _player.InstantRotate(Quaternion.Euler(0f, Camera.main.transform.rotation.eulerAngles.y, 0f));
             var item = _player.itemModel;
-            if (item.RopeRenderer.enabled == false)
+            if (item.GetComponentInChildren<GrapplingHookRope>().render.enabled == false)
             {
-                item.RopeRenderer.enabled = true; //if we didnt enable it before, do it here. 
+                item.GetComponentInChildren<GrapplingHookRope>().render.enabled = true; //if we didnt enable it before, do it here. 
             }
 
             _shotStage = ShotStage.PullPlayer;
@@ -1129,38 +1128,35 @@ public partial class GrapplingHookLogic : MonoBehaviour
             var item = Player.Instance.itemModel;
             if (item != null)
             {
-                var ren = item.RopeRenderer;
+                var ren = item.GetComponentInChildren<GrapplingHookRope>().render;
                 if (ren)
                 {
                     ren.enabled = false;
                 }
             }
 
-            _grapplingHook._reelIn = false;
+            _grapplingHook.CancelMove();
             DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(sObj, null);
             if (item != null)
-                item.RopeRenderer.enabled = false;
+                item.GetComponentInChildren<GrapplingHookRope>().render.enabled = false;
 
             var modder = transform.root.GetComponent<GrapplingHookModders>();
-            modder._grabParentRemote.SetEquip(item, false);
+            _player.UnloadObject(TalneRex.Data.EquipLocationType.GrapplingHook, false);
             Destroy(modder);
         }
         if (UnityEngine.Input.GetKeyDown(KeyCode.K))
         {
-            var obj = PoolNames.PoolManagerObj.FloatingText.GetMonoPoolObj(transform.position + Vector3.up);
+            var baseBonus = _grapplingHook.KillGrapplingHookThrowBonus;
 
-            var cns = obj.GetComponent<AttributeManager.FloatingTextPopup>();
-            var baseBonus = GrapplingHookMod._grapplingHook.KillGrapplingHookThrowBonus;
-
-            cns.ShowText("Coin Bonus: " + baseBonus);
+            Debug.Log("Coin Bonus: " + baseBonus);
         }
     }
 
     public bool DebugPickupStartTesting()
     {
-        var inPos = GrapplingHookMod._grabReference.position;
+        var inPos = _grapplingHook.ropeStart.position;
 
-        var sphrI = Physics.OverlapSphere(inPos, GrapplingHookMod._grapplingHook._charge.maxIdleSpread / 4, obstructionHitLayers);
+        var sphrI = Physics.OverlapSphere(inPos, _grapplingHook.maxDistance / 4, obstructionHitLayers);
 
         if (sphrI == null || sphrI.Length == 0)
         {
@@ -1181,7 +1177,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
             var woot = new Voloid(Vector3.Lerp(pRBod, itAttCol.position, 0.8f), (pRBod - itAttCol.position).normalized);
 
             var hasCloser = closer != null;
-            var goE = PGameStatics.ProximityAndRaycast(transform, ModController.CameraMain.transform, itAttCol, woot, GrapplingHookMod._grabReference.forward);
+            var goE = PGameStatics.ProximityAndRaycast(transform, Camera.main.transform, itAttCol, woot, _grapplingHook.ropeStart.forward);
 
             if (findGam && GrapplingHookMod.Valid(findGam, hasCloser, closer, goE, out int m))
             {

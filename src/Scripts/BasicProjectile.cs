@@ -61,15 +61,16 @@ public class BasicProjectile : MonoBehaviour
 	{
         if (spawnOnHit)
         {
-            if (WorldGlobal.spawnManager)
+            if (spawnObj.transform)
             {
-                PoolBoss inst = WorldGlobal.spawnManager.GetPool(spawnObj.assetType, spawnObj.key, spawnObj.initSpawnCount);
+                Transform inst = spawnObj.Spawn();
                 if (inst != null)
                 {
-                    GameObject ins = inst.Spawn(hitpoint, faceMovementDirection ? Quaternion.LookRotation(rb.velocity, Vector3.up) : Quaternion.identity);
+                    inst.SetPositionAndRotation(hitpoint, faceMovementDirection ? Quaternion.LookRotation(rb.velocity, Vector3.up) : Quaternion.identity);
+                    GameObject ins = inst.gameObject;
                     if (ins != null)
                     {
-                        var despawn = ins.GetComponent<ParticleAutoDespawn>();
+                        var despawn = ins.GetComponent<ParticleSystem>();
                         if (despawn)
                         {
                             despawn.Play();
@@ -86,7 +87,7 @@ public class BasicProjectile : MonoBehaviour
 
         MasterAudio.PlaySound3DAtTransformAndForget(onHitSound.SoundType, transform);
 
-		WorldGlobal.spawnManager.DeSpawn(gameObject);
+		Level.Despawn(transform);
 	}
 	#endregion
 
@@ -117,10 +118,10 @@ public class BasicProjectile : MonoBehaviour
 			{
 				RaycastHit[] hitInfos = new RaycastHit[22];
 			
-				if(TouchReactIntegration.debug)
+				if(Debug.isDebugBuild)
 					Debug.DrawLine(_lastPosition, transform.position, rb.velocity.sqrMagnitude > 0.1f ? Color.red : Color.green);
 	
-				int hitCount = Physics.RaycastNonAlloc(_lastPosition, castDir, hitInfos, Vector3.Distance(_lastPosition, transform.position), 1 << MagicHabit.Inst.layerTerrain, triggerInteraction);
+				int hitCount = Physics.RaycastNonAlloc(_lastPosition, castDir, hitInfos, Vector3.Distance(_lastPosition, transform.position), 1 << LayerMask.NameToLayer("Terrain"), triggerInteraction);
 				for(int i = 0; i < hitCount; i++)
 				{
 					RaycastHit hitInfo = hitInfos[i];
@@ -131,15 +132,16 @@ public class BasicProjectile : MonoBehaviour
 							{
 								if (spawnOnHit)
 								{
-									if (WorldGlobal.spawnManager)
+									if (spawnObj.transform)
 									{
-										PoolBoss inst = WorldGlobal.spawnManager.GetPool(spawnObj.assetType, spawnObj.key, spawnObj.initSpawnCount);
+										Transform inst = spawnObj.Spawn();
 										if (inst != null)
 										{
-											GameObject ins = inst.Spawn(hitInfo.point + hitInfo.normal * 0.3f, Quaternion.identity);
+											inst.SetPositionAndRotation(hitInfo.point + hitInfo.normal * 0.3f, Quaternion.identity);
+											GameObject ins = inst.gameObject;
 											if (ins != null)
 											{
-												var despawn = ins.GetComponent<ParticleAutoDespawn>();
+												var despawn = ins.GetComponent<ParticleSystem>();
 												if (despawn)
 												{
 													despawn.Play();

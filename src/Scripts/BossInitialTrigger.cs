@@ -2,6 +2,7 @@ using System.Collections;
 using System.Runtime.CompilerServices;
 using Animancer;
 using InControl;
+using NodeCanvas.Framework;
 using TPCamera;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -76,7 +77,7 @@ public class BossInitialTrigger : MonoBehaviour
         yield return new WaitForSeconds(slowDownTimeDelay);
 
         _slowTimetriggered = true;
-        LeanTween.value(1f, 0.05f, 0.8f).setOnUpdate(delegate(float f) { ChaoticSpaceTime.Inst.SetRatioTarget(f); }).setEase(LeanTweenType.easeOutQuad);
+        LeanTween.value(1f, 0.05f, 0.8f).setOnUpdate(delegate(float f) { Time.timeScale = f; }).setEase(LeanTweenType.easeOutQuad);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -84,7 +85,7 @@ public class BossInitialTrigger : MonoBehaviour
     {
         yield return new WaitForSeconds(lockOnDelay);
 
-        Player.Instance.unit.fsmOwner.SetValue(timedLockOnCamera.lockOnTargetBlackboardValue, timedLockOnCamera.lockOnTargetInit);
+        Player.Instance.Blackboard.SetVariableValue(timedLockOnCamera.lockOnTargetBlackboardValue, timedLockOnCamera.lockOnTargetInit);
         ThirdPersonCamera.ApplyController(timedLockOnCamera);
         WorldGlobal.FindGlobalStatic<LockOnController>().LockOn(null);
 
@@ -182,7 +183,7 @@ public class BossInitialTrigger : MonoBehaviour
 
 				if (_slowTimeTimer >= slowTimeTotalTime)
 				{
-					LeanTween.value(0.05f, 1f, 0.8f).setOnUpdate(delegate(float f) { ChaoticSpaceTime.Inst.SetRatioTarget(f); }).setEase(LeanTweenType.easeOutQuad);
+					LeanTween.value(0.05f, 1f, 0.8f).setOnUpdate(delegate(float f) { Time.timeScale = f; }).setEase(LeanTweenType.easeOutQuad);
 					slowTime = false;
 				}
 			}

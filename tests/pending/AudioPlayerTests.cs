@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Music triggers, distance-triggered sounds and footsteps reached through the player.
-    // Pending: move into tests/Game.Tests once Player (and MusicTrigger, PlayerFootstep, DistanceTriggerBasedSound) compile.
+    // Pending: move into tests/Game.Tests once Player (and MusicTrigger, PlayerFootstep, DistanceTriggerBasedSound, CameraRootFollower) compile.
     public class AudioPlayerTests : EngineTest
     {
         static MusicManager MakeMusicManager() => AudioTests.MakeMusicManager();
@@ -194,5 +194,29 @@ namespace Game.Tests
             Assert.Equal(2, group.ActiveVoices);
         }
 
+        [Fact]
+        public void TheCameraRootFollowsItsTargetSmoothlyOnTheAxesItFollows()
+        {
+            Make<TPCamera.ThirdPersonCamera>("MainCamera");
+            var target = new GameObject("Target");
+            target.AddComponent<Rigidbody>().isKinematic = true;
+            var root = Make<TalneRex.Camera.CameraRootFollower>("CameraRoot");
+            root.actorLink = root.gameObject.AddComponent<ActorLink>();
+            root.followPositionX = root.followPositionZ = true;
+            root.highAttachVelocityThreshold = 1000f;
+            root.simulationBasedFollows = new TalneRex.Camera.CameraRootFollower.SimulationBasedFollow[0];
+            root.AssignTarget(target.transform);
+
+            target.transform.position = new Vector3(4f, 3f, 0f);
+            EngineLoop.Step();
+            Assert.InRange(root.transform.position.x, 0.01f, 3.9f);
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(4f, root.transform.position.x, 1);
+            Assert.Equal(0f, root.transform.position.y, 3);
+
+            root.actorLink.cinematicFollower = true;
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(3f, root.transform.position.y, 1);
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Game.Tests
             var data = new PlayerData();
             data.ResetValue();
             data._actor = player;
-            player._data = data;
+            player.ResetData(data);
             go.SetActive(true);
             return player;
         }
@@ -32,6 +32,7 @@ namespace Game.Tests
             go.transform.position = position;
             go.AddComponent<BoxCollider>().isTrigger = true;
             var item = go.AddComponent<T>();
+            item.damageStates = new Item.DamageState[0];
             item.ResetData(data);
             go.SetActive(true);
             return item;
@@ -152,6 +153,90 @@ namespace Game.Tests
 
             Assert.True(parkaCopy == null);
             Assert.Same(player.transform, cloak.skin.copyRootAndBones[0].skinnedMeshCopy.transform.parent);
+        }
+    
+        static ConsumableData Berry(int stack = 3) => Data(new SRConsumable { id = "berry", stackCount = stack });
+
+        static ConsumableData Data(SRItem record)
+        {
+            var data = new ConsumableData();
+            data.ResetRecord(record);
+            return data;
+        }
+
+        [Fact]
+        public void ASlotStacksItemsOfOneRecordUpToItsStackCount()
+        {
+            var slot = new InventorySlot(Berry());
+            var second = Berry();
+            var third = Berry();
+
+            Assert.True(slot.AddItemData(second));
+            Assert.True(slot.TransferItems(third));
+            Assert.False(slot.AddItemData(Berry()));
+            Assert.False(slot.AddItemData(Data(new SRConsumable { id = "fish", stackCount = 3 })));
+            Assert.Equal(3, slot.Count);
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { slot._items[0]._stackIndex, second._stackIndex, third._stackIndex });
+        }
+
+        [Fact]
+        public void RemovingFromAStackMovesTheRestDownAndTheNextStandsForTheSlot()
+        {
+            var first = Berry();
+            var slot = new InventorySlot(first);
+            var second = Berry();
+            var third = Berry();
+            slot.AddItemData(second);
+            slot.AddItemData(third);
+
+            Assert.True(slot.RemoveItemData(first));
+
+            Assert.Same(second, slot.ObjectData);
+            Assert.Equal(0, second._stackIndex);
+            Assert.Equal(1, third._stackIndex);
+            Assert.False(slot.RemoveItemData(first));
+        }
+
+        [Fact]
+        public void ATabIsSavedOneEntryPerSlotAndLoadedBack()
+        {
+            var slot = new InventorySlot(Berry());
+            slot.AddItemData(Berry());
+            var tab = new List<InventorySlot> { slot, null };
+
+            ItemSave[] saves = { slot.SaveData(), null };
+            var loaded = new List<InventorySlot>();
+            loaded.Load(saves);
+
+            Assert.Equal(2, saves[0]._quantity);
+            Assert.Equal("berry", saves[0][SaveKeys.DataID]);
+            Assert.Equal(2, loaded.Count);
+            Assert.Equal(2, loaded[0].Count);
+            Assert.Equal("berry", loaded[0].ObjectData.Id);
+            Assert.Null(loaded[1]);
+            Assert.Equal(2, tab.FindQuantity(x => x.ObjectData.Id == "berry"));
+        }
+
+        [Fact]
+        public void AnItemOnTheGroundShowsAPickupNotificationUntilItIsTaken()
+        {
+            var ism = Make<ItemSystemManager>();
+            var particle = new GameObject("PickupSparkle").transform;
+            ism.pickUpNotificationParticle = new PoolNames.PoolManagerObj { transform = particle };
+            var routine = ism.Init();
+            while (routine.MoveNext()) { }
+            var player = MakePlayer();
+            var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+
+            berry.OnEnterInRange();
+            ism.ShowPickupNotifications();
+            Transform shown = ism._onGroundPickUpNotifications[berry.Data];
+            Assert.True(shown.gameObject.activeSelf);
+            Assert.Same(berry.transform, shown.parent);
+
+            Assert.True(berry.InteractCallback(player));
+            Assert.False(ism._onGroundPickUpNotifications.ContainsKey(berry.Data));
+            Assert.False(shown.gameObject.activeSelf);
         }
     }
 }

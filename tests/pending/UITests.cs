@@ -217,6 +217,7 @@ namespace Game.Tests
         {
             GameMain gameMain = BootToMenu();
             MainMenuLogic menu = gameMain._uiManager.MainMenu;
+            menu.isWindowInteractable = true;
             menu.NewGame();
             menu.nameInput.text = "";
             menu.EnterName();
@@ -519,6 +520,7 @@ namespace Game.Tests
         {
             var player = new GameObject("Player").AddComponent<Player>();
             Player._instance = player;
+            player.gameObject.AddComponent<PlayerCollider>();
             player._bowHandler._aimIK = player.gameObject.AddComponent<RootMotion.FinalIK.AimIK>();
             player._grapplingHookHandler._aimIK = player._bowHandler._aimIK;
             player._bowHandler._aimIK.solver.target = new GameObject("AimTarget").transform;

@@ -82,7 +82,7 @@ public class Outfit : InteractableItem
     // INTERACT
     public override void OnEnterInRange()
     {
-        
+        base.OnEnterInRange();
     }
     
     public void EnableCloth(bool inEnable)

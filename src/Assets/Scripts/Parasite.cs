@@ -34,6 +34,7 @@ public class Parasite : Boss
     // Variables
     public BehaviourTreeOwner _behaviorTree;
     public bool               _playerOn;
+    public bool               persistent; // kept active while the player is on it, whatever the range triggers say
 
     public override void Awake()
     {
@@ -73,14 +74,14 @@ public class Parasite : Boss
     public void Dead()
     {
         // Do dead logic
-        if (linkDataAlive != null && !linkDataAlive.currentValue)
+        if (linkDataAlive != null && !linkDataAlive.Value)
         {
             _playerOn = false;
             SetPlayerOn(null);
             // We only need to play a sound and deal damage while we are on the player. Deal damage is on collide.SetActive(false). Play sound is here.
-            SleepModulePoolManager.Get("ParasiteChomp_Mute").Play( "ParasiteChomp_Mute", false, false, true ).transform.position = transform.position;
+            MasterAudio.PlaySound3DAtVector3( "ParasiteChomp_Mute", transform.position );
 
-            gInput.RemoveHapticSource(transform);
+            if (VibrationManager.Inst) VibrationManager.Inst.RemoveHapticSource(transform);
             transform.parent.localScale = Vector3.one * 0.85f;
 
             // If this is a boss, then do this check.
@@ -100,7 +101,7 @@ public class Parasite : Boss
             else
             {
                 // Things Specific Logic for destructible Parasite Objects
-                gameObject.GetComponentInParent<DestructibleParasite>().DestructibleDestruction();
+                gameObject.GetComponentInParent<DestructibleObject>().ActivateDestructibleObjectExplosion(transform.position, Vector3.up);
                 // we make it permanently false so the parasite isn't constantly loading the mesh
                 // because the parasite isn't garbage collected it stays active but not in bounds. So it constantly renders the mesh
                 // because its not inactive. We need to prevent that.

@@ -13,6 +13,13 @@ public class PlaySoundGroupContinuous : MonoBehaviour
     public bool _groupVolumeSet;
     public bool _isPlaying;
 
+    // Whether the group keeps playing: set on, it starts unless already playing; set off, it stops.
+    public bool PlayContinuously
+    {
+        get { return _isPlaying; }
+        set { if (value == _isPlaying) return; if (value) StartSoundGroup(group); else StopGroup(); }
+    }
+
     public event Action OnGroupChange
     {
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -635,6 +635,7 @@ namespace PoolNames
 		public MasterAudioSound(string inSoundType, string inVariationName) { soundType = inSoundType; variationName = inVariationName; }
 
 		public string SoundType => !string.IsNullOrEmpty(soundType) ? soundType : playSound ? group.ToString() : null;
+		public string name => SoundType;
 		public string VariationName => string.IsNullOrEmpty(variationName) ? null : variationName;
 		public bool IsZero => string.IsNullOrEmpty(SoundType);
 		public bool IsValid => !IsZero;
@@ -670,6 +671,8 @@ namespace PoolNames
 		public MasterAudioGroupNames group;
 
 		public bool playSound;
+
+		public MasterAudioSound spawn => new MasterAudioSound { group = group, playSound = playSound };
 	}
 
 	[Serializable]
@@ -707,6 +710,12 @@ namespace PoolNames
 			if (spawned != null)
 				_lastPosition = spawned.position;
 			return spawned;
+		}
+
+		public void Despawn(Transform instance)
+		{
+			if (instance != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out var spawnPool) && spawnPool.IsSpawned(instance))
+				spawnPool.Despawn(instance);
 		}
 	}
 

@@ -2,6 +2,11 @@ using System;
 
 namespace TalneRex.Data
 {
+    public enum OptionType
+    {
+        NONE,
+    }
+
     /// <summary>
     /// The option settings kept in a save file.
     /// </summary>
@@ -31,5 +36,10 @@ namespace TalneRex.Data
         public int ppPreset;
         public int logitechLightLevels;
         public int bossShakeIntensity;
+
+        // An option of a saved world object: its static and dynamic names and kind.
+        public string staticOptionName;
+        public string dynamicOptionName;
+        public OptionType type;
     }
 }

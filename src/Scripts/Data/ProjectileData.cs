@@ -28,7 +28,7 @@ namespace TalneRex.Data
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return _sdRecord._projectileType;
+                return _sdRecord.projectileType;
             }
         }
         public SRProjectile SDRecord
@@ -69,14 +69,14 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Destroy(bool inIncludeGameObject=true)
         {
-            if (IsDestroyed)
+            if (IsDestroy)
             {
                 return;
             }
             base.Destroy();
             if (_tag != GameDefines.InvalidConvertTag)
             {
-                GameManager.Get().ConvertObject(_tag, this, GameData.CR.InfoWarning.text_world_object_convert_not_found);
+                GameManager.Instance.ConvertObject(_tag, this, GameData.CR.InfoWarning.text_world_object_convert_not_found);
                 _tag = GameDefines.InvalidConvertTag;
             }
             if (inIncludeGameObject)

@@ -8,6 +8,9 @@ namespace TalneRex.Data
         public const EquipLocationType EquipLocation = EquipLocationType.Range;
         public SRRange _sdRecord;
         public RangedWeapon _item;
+        // The place in the resource tab of the projectiles the weapon shoots.
+        public int _projectileSlotIndex;
+        public int ProjectileSlotIndex { get { return _projectileSlotIndex; } set { _projectileSlotIndex = value; } }
 
         public override InventoryTabType InventoryTab
         {
@@ -59,10 +62,10 @@ namespace TalneRex.Data
         {
             int tmp;
             NotificationQueue.Message message;
-            tmp = PlayerData.Get().compatibleProjectileCounts[_sdRecord.ProjectileTypeIndex];
+            tmp = DataHandler.Instance.PlayerData.compatibleProjectileCounts[_sdRecord._projectileTypeIndex];
             if (tmp > 0)
             {
-                PlayerData.Get().compatibleProjectileCounts[_sdRecord._projectileTypeIndex] = tmp - 1;
+                DataHandler.Instance.PlayerData.compatibleProjectileCounts[_sdRecord._projectileTypeIndex] = tmp - 1;
             }
             else
             {
@@ -71,12 +74,12 @@ namespace TalneRex.Data
                 message.textureName = NotificationQueueUI.CurrencyTextureName;
                 message.title = GameData.CR.InfoWarning.location_description_no_ammo + ":\n" + _sdRecord.displayName;
                 message.connectionTitle = GameData.CR.Menu.notification_inventory;
-                message.connectionCallback = AccessMenu().MenuOn_Inventory;
+                message.connectionCallback = NotificationQueue.Get().menu.MenuOn_Inventory;
                 NotificationQueue.Get().Add(message);
                 return;
             }
             _item._maximumHealth = _sdRecord._maximumHealth;
-            if (PlayerData.Get().HasOneTimeCondition(OneTimeConditionType.RangedHealth))
+            if (DataHandler.Instance.PlayerData.HasOneTimeCondition(OneTimeConditionType.RangedHealth))
             {
                 _item._maximumHealth *= 2f;
             }
@@ -85,14 +88,14 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void Destroy(bool inIncludeGameObject=true)
         {
-            if (IsDestroyed)
+            if (IsDestroy)
             {
                 return;
             }
             base.Destroy();
             if (_tag != GameDefines.InvalidConvertTag)
             {
-                GameManager.Get().ConvertObject(_tag, this, GameData.CR.InfoWarning.text_world_object_convert_not_found);
+                GameManager.Instance.ConvertObject(_tag, this, GameData.CR.InfoWarning.text_world_object_convert_not_found);
                 _tag = GameDefines.InvalidConvertTag;
             }
             if (inIncludeGameObject)

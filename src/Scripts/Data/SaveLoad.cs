@@ -416,6 +416,7 @@ namespace TalneRex.Data
         public int equippedOutfitFeetIndex;
         public int equippedSailClothIndex;
         public int equippedBagIndex;
+        public string[] nameGenerator;
         public int _convertVersion;
         public int ConvertVersion
         {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using TalneRex.Manager;
 namespace TalneRex.Data
 {
     public class SectorData
@@ -232,7 +233,7 @@ namespace TalneRex.Data
             for (int i = 0; i < inParseList.Count; ++i)
             {
                 objectData = inParseList[i];
-                if (objectData.IsDestroyed)
+                if (objectData.IsDestroy)
                 {
                     continue;
                 }
@@ -270,7 +271,7 @@ namespace TalneRex.Data
                         if (objectData.DataType == ObjectDataType.Item)
                         {
                             itemData = objectData as ItemData;
-                            ioSave.objects[index].quantity = itemData.Quantity;
+                            ioSave.objects[index].quantity = itemData.Count;
                             if (objectData.DataType == ObjectDataType.Item)
                             {
                                 if (objectData.DataType == ObjectDataType.Item)
@@ -361,7 +362,7 @@ namespace TalneRex.Data
                 {
                     switchOn.TurnOffAllStateGameObject();
                 }
-                GameManager.Get().DestroyWorldObject(data);
+                GameManager.Instance.DestroyWorldObject(data);
             }
             SwitchOnAll.makeAllNotInScene = true;
             count = inSave.objects.Length;
@@ -374,7 +375,7 @@ namespace TalneRex.Data
                 {
                     continue;
                 }
-                if (StaticDataManager.Get().GetDataType(objectSave.id,out addData))
+                if (StaticDataManager.Instance.GetDataType(objectSave.id,out addData))
                 {
                     addData.Load(objectSave);
                     addData.SetSectorIndex(_sectorIndex, _sectorName);
@@ -386,7 +387,7 @@ namespace TalneRex.Data
             for (i = 0; i < count; ++i)
             {
                 objectSave = inSave.spawners[i];
-                spawner = StaticDataManager.Get().MakeObjectSpawner(objectSave.id);
+                spawner = StaticDataManager.Instance.MakeObjectSpawner(objectSave.id);
                 if (!Utility.AreEqual(null, spawner))
                 {
                     spawner.Load(objectSave);

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using TalneRex.Manager;
 namespace TalneRex.Data
 {
     public partial class WorldData
@@ -29,17 +30,17 @@ namespace TalneRex.Data
         public SectorData _enterCaveSector;
         public bool _needRangeCheck;
 
-        public Dictionary<int, SectorData> _allSectorData;
-        public Dictionary<string, SectorData> _caveSectorData;
+        public Dictionary<int, SectorData> _allSectorData = new Dictionary<int, SectorData>();
+        public Dictionary<string, SectorData> _caveSectorData = new Dictionary<string, SectorData>();
 
-        public List<ObjectData> _inRanges;
+        public List<ObjectData> _inRanges = new List<ObjectData>();
 
-        public Dictionary<int,SECTR_Chunk> _sectrChunks;
+        public Dictionary<int,SECTR_Chunk> _sectrChunks = new Dictionary<int,SECTR_Chunk>();
 
-        public List<SECTR_Sector> _tempSectrs;
-        public List<int> _tempRemoveIntBase;
-        public List<string> _tempRemoveStringBase;
-        public List<ObjectData> _temp;
+        public List<SECTR_Sector> _tempSectrs = new List<SECTR_Sector>();
+        public List<int> _tempRemoveIntBase = new List<int>();
+        public List<string> _tempRemoveStringBase = new List<string>();
+        public List<ObjectData> _temp = new List<ObjectData>();
 
         public uint SpawnEventID
         {
@@ -94,7 +95,7 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Clear(bool inIncludeSectrChunks=true,bool inIncludeSceneSpawnedObjectsAndSPControllers=true)
         {
-            _loadedTimeOfDay = TheSun.Get().TimeOfDay;
+            _loadedTimeOfDay = TimeOfDayNow;
             _respawnTimer = 0f;
 
             _enterCaveSector = null;
@@ -137,7 +138,7 @@ namespace TalneRex.Data
         {
             if(inSpecificSector.IsScave)
             {
-                inSpecificSector = _allSectorData[inData.WorldData.SectorIndex];
+                inSpecificSector = _allSectorData[inData.SectorIndex];
             }
             inSpecificSector.OutOfRanges.Add(inData);
         }
@@ -145,7 +146,7 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RangeCheck(InGameMode inInGameMode,Vector3 inRangeCenter)
         {
-            if((inInGameMode & InGameMode.OpenWorld) != InGameMode.None)
+            if(Utility.AreEqual(null, _enterCaveSector))
             {
                 SectorData sectorData;
                 SectorData delaySpecificSectorData;
@@ -167,7 +168,7 @@ namespace TalneRex.Data
                     for (int ii = checkList.Count - 1; 0 <= ii; --ii)
                     {
                         checkData = checkList[ii];
-                        if (checkData.IsDestroyed)
+                        if (checkData.IsDestroy)
                         {
                             continue;
                         }
@@ -183,7 +184,7 @@ namespace TalneRex.Data
                 for (int ii = checkList.Count - 1; 0 <= ii; --ii)
                 {
                     checkData = checkList[ii];
-                    if (checkData.IsDestroyed)
+                    if (checkData.IsDestroy)
                     {
                         continue;
                     }
@@ -217,7 +218,7 @@ namespace TalneRex.Data
                 for (int ii = checkList.Count - 1; 0 <= ii; --ii)
                 {
                     checkData = checkList[ii];
-                    if (checkData.IsDestroyed)
+                    if (checkData.IsDestroy)
                     {
                         continue;
                     }
@@ -232,7 +233,7 @@ namespace TalneRex.Data
                 for (int ii = checkList.Count - 1; 0 <= ii; --ii)
                 {
                     checkData = checkList[ii];
-                    if (checkData.IsDestroyed)
+                    if (checkData.IsDestroy)
                     {
                         continue;
                     }
@@ -345,7 +346,7 @@ namespace TalneRex.Data
                 {
                     if (_temp[i].IsItem || _temp[i].IsChest || _temp[i].IsActor)
                     {
-                        GameManager.Get().ConvertObject(_temp[i].Overlapper.ObjectData);
+                        GameManager.Instance.ConvertObject(_temp[i]);
                     }
                     else
                     {
@@ -399,19 +400,19 @@ namespace TalneRex.Data
             SectorSpawner.Get().SpawnTimeStampReset();
             _enterCaveSector.SpawnSceneSpawnedObject(this);
             GameAdapter.Get().PlayerApplyTimeStamp(TimeStampType.SpawnWorld);
-            ApplicationManager.Get().LoadDataForCaveScene = false;
-            ApplicationManager.Get().LoadDataForInGameDynamic = true;
-            ApplicationManager.Get().LoadDataForInGameStatic = false;
-            ApplicationManager.Get().LoadSceneIn(_enterCaveSector.SectorName);
+            ApplicationManager.Instance.LoadDataForCaveScene = false;
+            ApplicationManager.Instance.LoadDataForInGameDynamic = true;
+            ApplicationManager.Instance.LoadDataForInGameStatic = false;
+            ApplicationManager.Instance.LoadSceneIn(_enterCaveSector.SectorName);
             _eventCaller.InvokeAll(event_id.WorldMajorEvent_OnEnterCave);
-            _loadedTimeOfDay = TheSun.Get().TimeOfDay;
+            _loadedTimeOfDay = TimeOfDayNow;
             _respawnTimer = 0f;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ExitCave()
         {
-            ApplicationManager.Get().LoadSceneOut(EntranceExitEnough.Get().GetNearestEntrance(_enterCaveSector.SectorName));
+            ApplicationManager.Instance.LoadSceneOut(EntranceExitEnough.Get().GetNearestEntrance(_enterCaveSector.SectorName));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -440,7 +441,7 @@ namespace TalneRex.Data
                 {
                     for (j = 0; j < _inRanges.Count; ++j)
                     {
-                        if (_inRanges[j].WorldData.SectorIndex == i)
+                        if (_inRanges[j].SectorIndex == i)
                         {
                             _temp.Add(_inRanges[j]);
                         }
@@ -529,25 +530,25 @@ namespace TalneRex.Data
                 sectorData._sectorName = sectorSave.name;
                 for (int ii = 0; ii < sectorSave.objects.Length; ++ii)
                 {
-                    data = GameManager.Get().MakeWorldObject(sectorSave.objects[ii].ruleText, sectorSave.objects[ii].conditionStateText, sectorSave.objects[ii].id);
+                    data = GameManager.Instance.MakeWorldObject(sectorSave.objects[ii].ruleText, sectorSave.objects[ii].conditionStateText, sectorSave.objects[ii].id);
                     if (Utility.AreEqual(data, null))
                     {
                         continue;
                     }
                     if (data.DataType == ObjectDataType.Chest)
                     {
-                        data._positionDynamic = data.transform.position;
-                        data._rotationDynamic = data.transform.rotation;
+                        data._positionDynamic = data.Position;
+                        data._rotationDynamic = data.Rotation;
                     }
                     data.Load(sectorSave.objects[ii]);
                     if (sectorData._sceneSpawnedObjects.ContainsKey(data._positionDynamic))
                     {
                         tmp = string.Format("{0}\n{1}", data.StaticID, data._positionDynamic);
                         Debug.LogWarning(tmp);
-                        GameManager.Get().DestroyWorldObject(data);
+                        GameManager.Instance.DestroyWorldObject(data);
                         continue;
                     }
-                    if (data.WorldData.SectorIndex == sectorData.SectorIndex)
+                    if (data.SectorIndex == sectorData.SectorIndex)
                     {
                         sectorData._outOfRanges.Add(data);
                         data.IsDirty = data.IsDirty;
@@ -555,13 +556,13 @@ namespace TalneRex.Data
                 }
                 for (int ii = 0; ii < sectorSave.spawners.Length; ++ii)
                 {
-                    data = StaticDataManager.Get().MakeObjectSpawner(sectorSave.spawners[ii].id);
+                    data = StaticDataManager.Instance.MakeObjectSpawner(sectorSave.spawners[ii].id);
                     if (Utility.AreEqual(data, null))
                     {
                         continue;
                     }
                     data.Load(sectorSave.spawners[ii]);
-                    if (sectorSave.index == data.WorldData.SectorIndex)
+                    if (sectorSave.index == data.SectorIndex)
                     {
                         sectorData._outOfRanges.Add(data);
                         data.IsDirty = data.IsDirty;
@@ -579,16 +580,16 @@ namespace TalneRex.Data
                 {
                     data = _allSectorData[i]._outOfRanges[ii];
                     data.BindCurrentData();
-                    if(data.WorldData.SectorIndex == _allSectorData[i].SectorIndex)
+                    if(data.SectorIndex == _allSectorData[i].SectorIndex)
                     {
                         continue;
                     }
-                    if(_allSectorData[data.WorldData.SectorIndex]._outOfRanges.Contains(data))
+                    if(_allSectorData[data.SectorIndex]._outOfRanges.Contains(data))
                     {
                         continue;
                     }
                     _allSectorData[i]._outOfRanges.RemoveAt(ii);
-                    _allSectorData[data.WorldData.SectorIndex]._outOfRanges.Add(data);
+                    _allSectorData[data.SectorIndex]._outOfRanges.Add(data);
                 }
             }
             _respawnTimer += (latestTimeOfDay - _loadedTimeOfDay) / GameDefines.gameDayLength_0600_max_1800_min * (WorldDefine.KillRateYearLifeTime * Time.fixedDeltaTime) * WorldDefine.KillRateSpawnTimeOpenness;

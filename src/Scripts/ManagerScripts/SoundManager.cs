@@ -17,7 +17,7 @@ public static class SoundKeys
 namespace TalneRex.Manager
 {
     // The menus' sounds, played through MasterAudio by group name.
-    public class SoundManager
+    public partial class SoundManager
     {
         public static readonly SoundManager Instance = new SoundManager();
         public static SoundManager Inst => Instance;

@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.XR;
 using TalneRex.Data;
+using TalneRex.Manager;
 
 /// <summary>
 /// Demo script for root motion. Add given items to player.
@@ -25,5 +26,25 @@ public class DemoGivePlayerItems : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Start()
     {
+        Player player = Player.Instance;
+        if (player == null || player.PlayerData == null)
+            return;
+
+        player.stats.current.stamina.max = maxStamina;
+        player.stats.current.stamina.value = maxStamina;
+
+        if (items == null)
+            return;
+
+        foreach (DemoItem item in items)
+        {
+            SRItem record = StaticDataManager.GetItemData<SRItem>(item.id);
+            ItemData data = ObjectDataSetup.Create(record);
+            data.ResetRecord(record);
+            data._resourcesPath = item.id;
+
+            if (player.PlayerData.AddToInventory(data) && item.equip)
+                player.PlayerData.Equip(data, item.equipLocation, false);
+        }
     }
 }

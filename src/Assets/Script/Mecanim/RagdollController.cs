@@ -171,7 +171,7 @@ public partial class RagdollController : MonoBehaviour {
 		switch(itemData.type) {
 		case TalneRex.Data.ItemType.Weapon_OneHand: {
 			var dontCare = UnEquipWeaponByType(itemData, TalneRex.Data.EquipLocationType.WEAPON_SECONDARY, out var secondaryPosition, out var secondaryRotation);
-			var projectile = SpawnPoolMaster.self.projectile.pool.Spawn(dontCare.mediumItemPathToLoad);
+			var projectile = PoolManager.Pools[Item.poolName].Spawn(dontCare.ResourcesPath, originalPosition, originalRotation).GetComponent<Rigidbody>();
 			projectile.transform.position = originalPosition;
 			projectile.transform.rotation = originalRotation;
 			projectile.velocity = _player.currentVelocity;
@@ -180,7 +180,7 @@ public partial class RagdollController : MonoBehaviour {
 		}
 		case TalneRex.Data.ItemType.Weapon_BothHand: {
 			var dontCare = UnEquipWeaponByType(itemData, TalneRex.Data.EquipLocationType.WEAPON_SECONDARY, out var secondaryPosition, out var secondaryRotation);
-			var projectile = SpawnPoolMaster.self.projectile.pool.Spawn(dontCare.mediumItemPathToLoad);
+			var projectile = PoolManager.Pools[Item.poolName].Spawn(dontCare.ResourcesPath, originalPosition, originalRotation).GetComponent<Rigidbody>();
 			projectile.transform.position = originalPosition;
 			projectile.transform.rotation = originalRotation;
 			projectile.velocity = _player.currentVelocity;
@@ -279,7 +279,7 @@ public partial class RagdollController : MonoBehaviour {
 		}
 		var col = inRagdollBone.GetComponent<Penetrate>();
 		if (col != null) {
-			col.dimension = _player.dimension.ToPenetrateDimension();
+			col.dimension = _player.gameObject.layer;
 		}
 		for (int i = 0; i < inRagdollBone.childCount; ++i) {
 			InitRigidbody (inRagdollBone.GetChild (i));
@@ -300,19 +300,15 @@ public partial class RagdollController : MonoBehaviour {
 			UnequipSkin ();
 			_owner = inOwner;
 			_rootBone = inRootBone;
-			var asyncSpawnablePool = PoolManager.Pools ["View"].GetAsyncSpawnablePool ();
-			asyncSpawnablePool.PushCrowdToBuffer (_resourcePath = inResourcePath, 1, SpawnPoolMaster.self.isDebug, position: inUI ? View.self.center.position : _owner.position);
-			
-			asyncSpawnablePool.SpawnAllAutoOwnAsFastAsPossible (AsyncSpawnablePoolDone);
+			_ui = inUI;
+			var spawnPool = PoolManager.Pools [Item.poolName];
+			AsyncSpawnablePoolDone (spawnPool, spawnPool.Spawn (_resourcePath = inResourcePath, _owner.position, _owner.rotation));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AsyncSpawnablePoolDone (PathologicalGames.SpawnPool inSpawnPool, Transform inPrefab) {
-			GameMaster.self.GetSkeletonMap(_rootBone, out var headTarget, out var leftClafTarget,
-			out var rightClafTarget, out var leftThighTarget, out var rightThighTarget);
 			_outfit = inPrefab.GetComponent<Outfit>();
-			_outfit.Load (_owner, _rootBone, headTarget.transform, leftClafTarget.transform,
-				rightClafTarget.transform, leftThighTarget.transform, rightThighTarget.transform);
+			_outfit.EquipSkin (_owner, _rootBone, _rootBone, _ui);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -320,7 +316,8 @@ public partial class RagdollController : MonoBehaviour {
 			if (_outfit == null) {
 				return;
 			}
-			SpawnPoolMaster.self.DespawnAndDestroy (_outfit.poolName, _outfit.transform);
+			_outfit.UnequipSkin (_ui);
+			PoolManager.Pools [Item.poolName].Despawn (_outfit.transform);
 			_outfit = null;
 		}
 	}

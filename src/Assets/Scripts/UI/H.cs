@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 namespace TalneRex.SaveSystem { }
 namespace TalneRex.Users { }
-namespace TalneRex.Controllers { }
 
 namespace TalneRex
 {

@@ -11,6 +11,12 @@ namespace TalneRex.Objects
     public class FireSystemReceiver : MonoBehaviour
     {
         public static readonly string poolName;
+        public const string FireEffectsPool = "FireEffects";
+        public Transform _fireVfx;
+
+        // The receive bounds in the world: the center follows the object, the extents are already world sized.
+        public Vector3 _minBounds { get { return transform.TransformPoint(receiveBounds.center) - receiveBounds.extents; } }
+        public Vector3 _maxBounds { get { return transform.TransformPoint(receiveBounds.center) + receiveBounds.extents; } }
         [Header("Fire")]
         [Tooltip("Can we light this object on fire?")]
         public bool canLightOnFire = false;
@@ -151,21 +157,26 @@ namespace TalneRex.Objects
             _effectController = GetComponent<EffectController>();
             _player = GetComponent<Player>();
             _actor = GetComponent<Actor>();
+            _fsm = FireSystemManager.Inst;
         }
 
         public void OnEnable()
         {
             Awake();
-            _cacheForm = GameManager.RootCache();
+            _cacheForm = GameController.Instance != null ? GameController.Instance.GetLevelParent() : null;
             if (fireEffectAttach != null)
             {
                 _fireAttach = fireEffectAttach.GetComponentInChildren<AttachPoint>();
             }
             StartCoroutine(ResetFireResistance());
+            if (_fsm != null && !_fsm._activeFireSystemForJobs.Contains(this))
+                _fsm._activeFireSystemForJobs.Add(this);
         }
 
         public void OnDisable()
         {
+            if (_fsm != null)
+                _fsm._activeFireSystemForJobs.Remove(this);
             if (_onFire)
             {
                 PutOutFire();
@@ -201,7 +212,7 @@ namespace TalneRex.Objects
 
         public void FireAttachDisable()
         {
-            _fireAttach.AssignAttach();
+            _fireAttach.AttachDynamic(false);
         }
 
         /// <summary>
@@ -216,17 +227,24 @@ namespace TalneRex.Objects
 
                 StartCoroutine(DelaySetOnFire());
                 _onFire = true;
+                if (_fsm != null)
+                {
+                    _fsm.AddFireLoopJob(this);
+                    if (!_fsm.ActiveFireSystem.Contains(this))
+                        _fsm.ActiveFireSystem.Add(this);
+                }
 
                 Transform parent = _cacheForm;
                 if (_actor != null)
                 {
                     parent = transform;
                 }
-                Transform fireVfx = PoolBoss.Spawn(PoolNames.PoolManagerPools.FireEffects, "FireVfx", parent, true);
+                Transform fireVfx = _fireVfx = PathologicalGames.PoolManager.Pools[FireEffectsPool].Spawn("FireVfx", transform.position, transform.rotation);
+                fireVfx.SetParent(parent, true);
 
                 if (overrideFireEffect != null)
                 {
-                    _overrideFireEffect = PoolBoss.SpawnTransform(overrideFireEffect, fireVfx);
+                    _overrideFireEffect = PathologicalGames.PoolManager.Pools[overrideFireEffect.pool.ToString()].Spawn(overrideFireEffect.transform, fireVfx);
                     _overrideFireEffect.localPosition = Vector3.zero;
                 }
                 else
@@ -371,9 +389,9 @@ namespace TalneRex.Objects
 
             if (_item != null)
             {
-                if (_item._iss.realisticFireStartSpread)
+                if (FireSystemManager.Inst != null)
                 {
-                    _item._iss.objectsOnFire.Remove(this);
+                    FireSystemManager.Inst.ActiveFireSystem.Remove(this);
                 }
                 if(_effectController != null)
 				{
@@ -382,30 +400,29 @@ namespace TalneRex.Objects
             }
             if (_actor != null)
             {
-                if (_actor._iss.realisticFireStartSpread)
+                if (FireSystemManager.Inst != null)
                 {
-                    _actor._iss.actorsOnFire.Remove(this);
+                    FireSystemManager.Inst.ActiveFireSystem.Remove(this);
                 }
             }
 
             //stop sounds playing
             if (_ameFire != null)
             {
-                MasterAudioHolderFireEffect[] mahfes = _ameFire.GetComponentsInChildren<MasterAudioHolderFireEffect>(true);
-                MasterAudioHolderFireEffect mahfe;
+                AudioSource[] mahfes = _ameFire.GetComponentsInChildren<AudioSource>(true);
                 for (int i = 0; i < mahfes.Length; i++)
                 {
-                    mahfe = mahfes[i];
-                    mahfe.audioSource.Stop();
-                    mahfe.audioSource.Stop();
+                    mahfes[i].Stop();
                 }
             }
 
-            PoolBoss.Despawn(transform.Find(PoolManagerPools.FireEffects + "/FireVfx"));
+            if (_fireVfx != null && PathologicalGames.PoolManager.Pools[FireEffectsPool].IsSpawned(_fireVfx))
+                PathologicalGames.PoolManager.Pools[FireEffectsPool].Despawn(_fireVfx);
+            _fireVfx = null;
 
             if (_overrideFireEffect != null)
             {
-                PoolBoss.Despawn(_overrideFireEffect);
+                PathologicalGames.PoolManager.Pools[overrideFireEffect.pool.ToString()].Despawn(_overrideFireEffect);
                 _overrideFireEffect = null;
             }
 

@@ -31,8 +31,19 @@ namespace TalneRex.Manager
         public static FireSystemManager Inst { get { return _inst; } }
         public List<FireSystemReceiver> ActiveFireSystem { get { return _activeFireSystem; } }
 
+        // Each frame the last check's results go to the receivers, then the fires are checked again.
+        public void Update()
+        {
+            if (pauseAllFire || (_onFireLoopForJobs.Count == 0 && _jobStatus != JobStatus.Ongoing))
+                return;
+            FinishOnFireJob();
+            _onFireLoopForJobs.RemoveAll(r => r == null || !r._onFire);
+            CheckOnFire();
+        }
+
         public override IEnumerator Init()
         {
+            _inst = this;
             _activeFireSystemForJobs = new List<FireSystemReceiver>();
             _onFireLoopForJobs = new List<FireSystemReceiver>();
             _fireLoopJob = new FireLoopJob();
@@ -43,7 +54,7 @@ namespace TalneRex.Manager
         public override void Destroy()
         {
             _jobHandle.Complete();
-            _fireLoopJob = null;
+            _fireLoopJob = default;
             _activeFireSystemForJobs.Clear();
             _onFireLoopForJobs.Clear();
         }
@@ -188,7 +199,7 @@ namespace TalneRex.Manager
                 }
             }
 
-            _fireLoopJob.Start(_mono, _onFireLoopForJobs, onIn, (hasOn == 0) ? _emptyBounds : activeBounds);
+            _fireLoopJob.Start(this, _onFireLoopForJobs, onIn, (hasOn == 0) ? _emptyBounds : activeBounds);
             _fireLoopJob.Process(cmd =>
             {
 

@@ -32,27 +32,27 @@ public class CastleBoss : Boss
 
     public void PlayTargetLostSound()
     {
-        MAH.PlaySfx(targetLost);
+        targetLost.Play(transform);
     }
 
     public void PlayMovementLongSound()
     {
-        MAH.PlaySfx(movementLong);
+        movementLong.Play(transform);
     }
 
     public void PlayMovementShortSound()
     {
-        MAH.PlaySfx(movementShort);
+        movementShort.Play(transform);
     }
 
     public void PlayAttackSound()
     {
-        MAH.PlaySfx(attack);
+        attack.Play(transform);
     }
 
     public void PlayAttackLongSound()
     {
-        MAH.PlaySfx(attackLong);
+        attackLong.Play(transform);
     }
 
     public void StartBehaviorTree()
@@ -70,7 +70,7 @@ public class CastleBoss : Boss
 
         if (_isDead == false)
         {
-            if (PlayerController.instance.IsDazed || player == null)
+            if (player == null || player.IsKnockedDown)
             {
                 _playerOn = false;
             }
@@ -84,10 +84,10 @@ public class CastleBoss : Boss
 
     public void PlayKneelAnimEventSound()
     {
-        if (SM.GetBool(WorldProgressionTags.Quenef_SnowPostActive))
-            MAH.PlaySfx(kneelSnowSound);
+        if (CheckSurfaceTypeUnderCharacter() == GroundSurfaceType.Snow)
+            kneelSnowSound.Play(transform);
         else
-            MAH.PlaySfx(kneelRockSound);
+            kneelRockSound.Play(transform);
     }
 
     public void Dead()

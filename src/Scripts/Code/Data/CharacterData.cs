@@ -133,6 +133,9 @@ namespace TalneRex.Data
 		public Vector3 _chaseCenter;
 		public Character.FactionEnum _factionId;
 		public bool _resetFaction;
+		// Whether the outfit's second and fourth abilities were unlocked since the last simple load.
+		public bool HasBeenGivenSoul2nd;
+		public bool HasBeenGivenSoul4th;
 		public int _subType = InvalidSubType;
 		#endregion
 	}

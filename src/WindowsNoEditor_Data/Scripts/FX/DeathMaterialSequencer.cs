@@ -79,6 +79,7 @@ namespace TalneRex.FX
         public UnityEngine.UI.Image[] _childImages;
 
         public string[] ignoreRendererByName;
+        public List<Material[]> _originalMaterials = new List<Material[]>();
 
         public void Awake()
         {
@@ -89,6 +90,7 @@ namespace TalneRex.FX
                     continue;
                 _renderers.Add(tempRenderer);
                 _materials.Add(new List<Material>());
+                _originalMaterials.Add(tempRenderer.sharedMaterials);
             }
 
             _neoFurs = GetComponentsInChildren<NeoFurUnityPlugin.NeoFurAsset>(true);
@@ -124,8 +126,8 @@ namespace TalneRex.FX
         public void ResetMaterials()
         {
             for (int i = 0; i < _renderers.Count; ++i)
-                if (_renderers[i] && _materials[i].Count > 0)
-                    _renderers[i].sharedMaterials = _materials[i].ToArray();
+                if (_renderers[i])
+                    _renderers[i].sharedMaterials = _originalMaterials[i];
             _applied = false;
         }
         

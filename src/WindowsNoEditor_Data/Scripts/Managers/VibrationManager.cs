@@ -505,6 +505,20 @@ namespace TalneRex.Manager
             }
         }
 
+        // Stops every vibration that comes from this source.
+        public void RemoveHapticSource(Transform inSource)
+        {
+            for (int i = _active.Count - 1; i >= 0; --i)
+            {
+                if (_active[i]._source == inSource)
+                {
+                    _active[i].Reset(this);
+                    _recycleActiveVibration.Enqueue(_active[i]);
+                    _active.RemoveAt(i);
+                }
+            }
+        }
+
         public void PauseVibration(string inTag, Transform inSource)
         {
             for (int i = _active.Count - 1; i >= 0; --i)

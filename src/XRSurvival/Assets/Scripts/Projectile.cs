@@ -65,6 +65,53 @@ public class Projectile : InteractableItem
     public ProjectileData _data;
     public Vector3 _fireLocation;
 
+    public string _sceneRefID;
+    public bool isStuck;
+    public bool isThrown;
+    public bool _isInWater;
+    public bool _isEnteredRegion;
+    [Tooltip("The arrow's root, the object that flies; this object when not set")]
+    public Transform _cacheTransform;
+    [Tooltip("The arrow's physics object under the root; this object when not set")]
+    public Transform _physicsTransform;
+    public PhysicsAgent _cacheAgent;
+    [Tooltip("The body parts the flying arrow checks for hits")]
+    public List<Transform> _bodyPart;
+
+    // The arrow's flying body: the puppet that is active while it flies, its collider and its rigidbody.
+    public class PhysicsAgent
+    {
+        public Transform transform;
+        public PuppetMaster puppet;
+        public Collider collider;
+        public Rigidbody body;
+        public PuppetMaster.Mode _mode;
+
+        public PhysicsAgent(Transform inRoot)
+        {
+            transform = inRoot;
+            puppet = inRoot.GetComponent<PuppetMaster>();
+            collider = inRoot.GetComponent<Collider>();
+            body = inRoot.GetComponent<Rigidbody>();
+        }
+
+        public PuppetMaster.Mode mode
+        {
+            get { return puppet != null ? puppet.mode : _mode; }
+            set { _mode = value; if (puppet != null) puppet.mode = value; }
+        }
+
+        public bool isTrigger
+        {
+            get { return collider != null && collider.isTrigger; }
+            set { if (collider != null) collider.isTrigger = value; }
+        }
+
+        public Vector3 physicalVelocity => body != null ? body.velocity : Vector3.zero;
+
+        public T GetComponent<T>() => transform.GetComponent<T>();
+    }
+
     public bool Shoot
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -86,7 +133,7 @@ public class Projectile : InteractableItem
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ProcessStaticID()
     {
-        _sceneRefID = Tools.GetUniqueID(GetType(), this);
+        _sceneRefID = GetType().Name + "_" + GetInstanceID();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -122,7 +169,11 @@ public class Projectile : InteractableItem
         base.Awake();
 
         _cacheBoxCollider = GetComponent<BoxCollider>();
-        _cacheAgent = _cacheTransform.GetComponent<PuppetMaster>();
+        if (_cacheTransform == null)
+            _cacheTransform = transform;
+        if (_physicsTransform == null)
+            _physicsTransform = transform;
+        _cacheAgent = new PhysicsAgent(_cacheTransform);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -131,13 +182,13 @@ public class Projectile : InteractableItem
         MessageKit.addObserver(Messages.DayNightCycle_DayChanged, DayNightCycle_DayChanged);
         MessageKit.addObserver(Messages.OnInventoryChange, OnInventoryChange);
         MessageKit.addObserver(Messages.GameplayUIToggle, GameplayUIToggle);
-        DayNightCycle_DayChanged(DayNightCycle._currentDays);
+        DayNightCycle_DayChanged();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        ResetProjectile(_data.isStuck);
+        ResetProjectile(isStuck);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -337,7 +388,7 @@ public class Projectile : InteractableItem
 
         _deformCol = parentTrans.GetComponentInChildren<DeformCollision>();
 
-        if (_deformCol != null && parentTrans.RootMotion())
+        if (_deformCol != null && parentTrans.GetComponentInParent<Animator>() != null)
         {
             _deformCol.DeformCollisionReset += DeformReset;
             _isFollowingDeform = true;
@@ -390,20 +441,20 @@ public class Projectile : InteractableItem
         //If we arrow break chance is greater than 0, then don't play hit sounds/visual, it will only play when the arrow breaks.
         if (breakChanceCalc > 0 && Random.Range(0f, 1f) < breakChanceCalc)
         {
-            if (tag != Strings.Tag_Indicator)
+            if (tag != "Indicator")
             {
                 PoolNames.PoolManagerObj fx =
                     Level.SpawnObj(onBreakEffect, _cacheTransform.position, _cacheTransform.rotation);
 
                 //Don't show the broken arrow if we hit an enemy (because the arrow will be stuck)
-                if (inTransform.GetComponent<IMortal>() == null)
+                if (inTransform.GetComponentInParent<Actor>() == null)
                 {
                     GameObject broken = Level.SpawnObj("ArrowProj_Broken");
                     broken.transform.position = inPoint;
                     broken.transform.rotation = (_cacheTransform.rotation);
                 }
 
-                Level.PlayAudioAtPoint(onBreakSound, CameraScripts.Trans.position);
+                Level.PlayAudioAtPoint(onBreakSound, (Camera.main != null ? Camera.main.transform.position : inPoint));
                 Level.PlayAudioAtPoint(onHitSound, inPoint);
             }
 
@@ -412,26 +463,82 @@ public class Projectile : InteractableItem
         }
         else
         {
-            if (tag != Strings.Tag_Indicator)
+            if (tag != "Indicator")
             {
                 Vector3 position = _cacheTransform.position;
                 PoolNames.PoolManagerObj fx = Level.SpawnObj(onHitEffect, position, _cacheTransform.rotation);
 
-                IMortal mortal = inTransform.GetComponent<IMortal>();
-                if (mortal != null && mortal.MortalType != MortalType.None)
+                Actor mortal = inTransform.GetComponentInParent<Actor>();
+                if (mortal != null && mortal.Data != null)
                 {
-                    PoolNames.PlayFx(PoolNames.FX.Blood, position, inNormal:inTransform.position - position);
+                    Level.PlayFx(Level.FX.Blood, position, inNormal:inTransform.position - position);
                 }
                 else
                 {
-                    PoolNames.PlayFx(PoolNames.FX.BloodSpill, position, inNormal: Vector3.up);
+                    Level.PlayFx(Level.FX.BloodSpill, position, inNormal: Vector3.up);
                 }
                 
 
-                Level.PlayAudioAtPoint(onHitSound, CameraScripts.Trans.position);
+                Level.PlayAudioAtPoint(onHitSound, (Camera.main != null ? Camera.main.transform.position : inPoint));
             }
             return false;
         }
+    }
+
+    // Fly along the shot's force, falling with gravity, until the arrow sticks or is put away.
+    public System.Collections.IEnumerator Co_MoveInPowerDirection(Vector3 inForce)
+    {
+        Vector3 velocity = inForce;
+        while (isThrown && !isStuck && velocity != Vector3.zero)
+        {
+            velocity += Physics.gravity * Time.deltaTime;
+            _cacheTransform.position += velocity * Time.deltaTime;
+            _cacheTransform.rotation = Quaternion.LookRotation(velocity);
+            yield return null;
+        }
+    }
+
+    // A stuck arrow stays for despawnAfterHitTime seconds.
+    public System.Collections.IEnumerator Co_DisableAfterSeconds()
+    {
+        yield return new WaitForSeconds(despawnAfterHitTime);
+        if (this != null && isStuck)
+            Level.Despawn(_cacheTransform);
+    }
+
+    public System.Collections.IEnumerator Co_DelayDisableAfterSeconds()
+    {
+        yield return null;
+        yield return Co_DisableAfterSeconds();
+    }
+
+    // A new day clears the arrows left stuck in the world.
+    public void DayNightCycle_DayChanged()
+    {
+        if (isStuck)
+            _despawnTimer = Mathf.Max(despawnAfterHitTime, Time.deltaTime);
+    }
+
+    // The parts hidden in the quiver show only out of the inventory.
+    public void OnInventoryChange()
+    {
+        bool inInventory = _data != null && _data.CurrentLocation == ObjectData.Location.Inventory;
+        foreach (var go in hideInQuiver)
+            go.SetActive(!inInventory);
+    }
+
+    // The flight trail follows the gameplay UI being shown.
+    public void GameplayUIToggle()
+    {
+        if (_trail != null)
+            _trail.gameObject.SetActive(!_trail.gameObject.activeSelf);
+    }
+
+    // The deforming mesh the arrow followed was reset: the arrow stops following it.
+    public void DeformReset()
+    {
+        _isFollowingDeform = false;
+        _deformCol = null;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -468,7 +575,7 @@ public class Projectile : InteractableItem
     {
         if (inParent != null)
         {
-            inParent.DispatchTriggerEnter(inTrigger);
+            inParent.TriggerEnter(_cacheBoxCollider, inTrigger);
         }
     }
 
@@ -489,7 +596,7 @@ public class Projectile : InteractableItem
             if (_despawnTimer <= 0)
             {
                 NockArrow();
-                LevelSerializer.DestroySaveable(_cacheTransform.gameObject);
+                Destroy(_cacheTransform.gameObject);
             }
         }
 

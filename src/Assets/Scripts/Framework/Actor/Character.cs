@@ -571,6 +571,8 @@ public partial class Character : Actor
     public override void ResetData(ObjectData inData)
     {
         CharacterData data = (CharacterData)inData;
+        _data = data;
+        this.data = data;
         if (bvBoolDespawn != null && bvBoolDespawn.Length > 0)
         {
             if(ShouldDespawn)

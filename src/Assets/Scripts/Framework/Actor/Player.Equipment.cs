@@ -13,6 +13,7 @@ public partial class Player
         public Transform placement;
         [Tooltip("Resources path of the model of the item held")]
         public string equipResource;
+        public ItemType type;
     }
 
     [Serializable]
@@ -32,6 +33,13 @@ public partial class Player
         public bool hasWhittledTool;
         [Tooltip("The selected item of each inventory tab")]
         public int[] activeItemList = new int[Enum.GetValues(typeof(InventoryTabType)).Length];
+
+        // Takes the item of the request's location off the player.
+        public void HandleWeaponRequest(WeaponRequest inRequest)
+        {
+            if (_owner != null && inRequest != null)
+                _owner.UnloadObject(inRequest.location, false);
+        }
 
         public List<InventorySlot> GetItemsInACategory(InventoryTabType inTab)
         {
@@ -218,7 +226,7 @@ public partial class Player
             Destroy(gameObject);
     }
 
-    public void LoadObject(OutfitData inOutfit, EquipLocationType inLocation, bool inPlayAnimation)
+    public void LoadObject(ItemData inOutfit, EquipLocationType inLocation, bool inPlayAnimation)
     {
         if (inPlayAnimation && m_animator != null)
             m_animator.SetTrigger("Equip" + inLocation);

@@ -12,8 +12,10 @@ public partial class Player
                 _owner.CurrentStamina -= inStamina.value * Time.deltaTime;
         }
 
-        public void DoJump(Vector3 inVelocity, object inSource, float inScale, bool inFree, StatChangeData inStamina)
+        // Jumps with the given upward velocity.
+        public void DoJump(float inHeightVelocity, object inSource, float inScale, bool inFree, StatChangeData inStamina)
         {
+            Vector3 inVelocity = Vector3.up * inHeightVelocity;
             _owner.velocity = inVelocity * inScale;
             _owner.targetVelocity = new Vector3(_owner.targetVelocity.x, 0f, _owner.targetVelocity.z);
             AddImpact(inVelocity, inScale);

@@ -19,6 +19,8 @@ public class GrapplingHook : RangedWeapon
     public bool          debugPickup;
     [Tooltip("Give the hook its own fire effect under the rope start")]
     public bool          standNet;
+    [Tooltip("Coins given for a kill with the thrown hook")]
+    public int           KillGrapplingHookThrowBonus;
 
 
     [Header("Sounds")]
@@ -40,6 +42,8 @@ public class GrapplingHook : RangedWeapon
     public State _grapplingHookState;
 
     public State GrapplingHookState => _grapplingHookState;
+
+    public bool IsOn => _grapplingHookState != State.Idle;
 
     // Stop shooting the hook towards its target.
     public void CancelTowards()

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace TalneRex.Data
 {
-	public class GrapplingHookData : ItemData
+	public partial class GrapplingHookData : ItemData
 	{
 		public const EquipLocationType EquipLocation = EquipLocationType.GrapplingHook;
 		

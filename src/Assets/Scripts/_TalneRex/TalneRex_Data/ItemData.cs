@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace TalneRex.Data
 {
-	public class ItemData : ObjectData
+	public partial class ItemData : ObjectData
 	{
 		public event Action<float, float> onDurabilityChange
 		{

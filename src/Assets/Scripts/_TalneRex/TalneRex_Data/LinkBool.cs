@@ -10,8 +10,14 @@ namespace TalneRex.Data
 		public override bool Value
 		{
 			get => invertGetValue ? !base.Value : base.Value;
-			set => base.Value = value;
+			set { bool old = Value; base.Value = value; if (Value != old) _onChange?.Invoke(); }
 		}
+
+		// Listeners hear each change of the linked value, made here or on the saved pair.
+		[NonSerialized] Action _onChange;
+		public void AddListener(Action inListener) { _onChange += inListener; }
+		public void RemoveListener(Action inListener) { _onChange -= inListener; }
+		void OnPairChange(bool inValue) { _onChange?.Invoke(); }
 		
 		[Tooltip("We want to invert the value we got")]
 		public bool invertGetValue;
@@ -24,6 +30,7 @@ namespace TalneRex.Data
 			
 			if (fieldInfo != null && fieldInfo.FieldType == typeof(PairBool))
 				_pairValue = (PairBool)fieldInfo.GetValue(_object);
+			if (_pairValue != null) { _pairValue.onValueChange -= OnPairChange; _pairValue.onValueChange += OnPairChange; }
 
 			return result;
 		}

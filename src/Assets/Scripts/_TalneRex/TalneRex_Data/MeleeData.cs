@@ -17,6 +17,15 @@ namespace TalneRex.Data
 
 		public Melee Item => _item;
 
+		public float damage => _sdRecord != null ? _sdRecord.damage : 0f;
+
+		// The swing in progress: the sweep's settings before it, the last point hit, how many hits and the sum of their normals.
+		public MeleeWeaponPointArraySweepHit.DamageArraySetting damageArraySetting;
+		public UnityEngine.Vector3 lastHitPoint;
+		public int lostHitPosition;
+		public int hittingCount;
+		public UnityEngine.Vector3 total;
+
 		public override void ResetRecord(SRItem inRecord)
 		{
 			base.ResetRecord(inRecord);

@@ -80,6 +80,108 @@ namespace TalneRex.Data
 
 		public virtual StaticDataType StaticDataType => StaticDataType.Invalid;
 
+		// The world's view of the object: which sector keeps it, how it was placed, what saves it.
+		public virtual ObjectDataType DataType => this is ItemData ? ObjectDataType.Item : StaticDataType == StaticDataType.Chest ? ObjectDataType.Chest : ObjectDataType.NONE;
+		public string StaticID => _resourcesPath;
+		public int SectorIndex => _sectorIndex;
+		public SectorData SectorData => _sectorIndex == SectorData.InvalidSectorIndex ? WorldData.Get().GetSectorData(_sectorName) : WorldData.Get().GetSectorData(_sectorIndex);
+		public bool IsSceneSpawned => _isSceneSpawned;
+		public bool IsScene => _isScene;
+		public bool IsObjectSpawner => this is ObjectSpawner;
+		public bool IsItem => this is ItemData && StaticDataType != StaticDataType.Chest;
+		public bool IsActor => this is ActorData;
+		public bool IsNone => DataType == ObjectDataType.NONE;
+		public string RuleText => _ruleText;
+		public string ConditionStateText => _conditionStateText;
+
+		public bool IsDirty
+		{
+			get => _isDirty;
+			set => _isDirty = value;
+		}
+
+		public int _sectorIndex;
+		public string _sectorName;
+		public bool _isSceneSpawned;
+		public bool _isScene;
+		public bool _isDirty;
+		public string _ruleText;
+		public string _conditionStateText;
+		public Vector3 _positionDynamic;
+		public Quaternion _rotationDynamic = Quaternion.identity;
+
+		public void SetSectorIndex(int inSectorIndex, string inSectorName)
+		{
+			_sectorIndex = inSectorIndex;
+			_sectorName = inSectorName;
+		}
+
+		// Files the object under the zone that it stands in now (caves keep their own sector).
+		public void BindCurrentData()
+		{
+			if (_sectorIndex != SectorData.InvalidSectorIndex)
+				_sectorIndex = SectorSpawner.Get().SectorIndexAt(Position);
+		}
+
+		// Within its in-range radius of the range center.
+		public bool In(Transform inSector, Vector3 inRangeCenter, float inMargin)
+		{
+			return Vector3.Distance(Position, inRangeCenter) <= InRangeRadius + inMargin;
+		}
+
+		// Past its in-range radius (with some slack), or past the farthest any object stays in range.
+		public bool Out(Vector3 inRangeCenter, Vector3 inSectorPosition, float inMaxRadius)
+		{
+			float distance = Vector3.Distance(Position, inRangeCenter);
+			return distance > InRangeRadius * WorldData.OutOfRangeScale || distance > inMaxRadius;
+		}
+
+		// Moves the object across the range border: an object in range leaves it, one out of range enters it.
+		public void SwitchInRange(System.Collections.Generic.List<ObjectData> inFrom = null)
+		{
+			inFrom?.Remove(this);
+			WorldData world = WorldData.Get();
+			if (CurrentLocation == Location.WorldInRange)
+			{
+				world._inRanges.Remove(this);
+				CurrentLocation = Location.WorldOutOfRange;
+				OnExitInRange();
+			}
+			else
+			{
+				if (!world._inRanges.Contains(this))
+					world._inRanges.Add(this);
+				CurrentLocation = Location.WorldInRange;
+				OnEnterInRange();
+			}
+		}
+
+		public void RemoveFromInRange()
+		{
+			WorldData.Get()._inRanges.Remove(this);
+			if (CurrentLocation == Location.WorldInRange)
+				OnExitInRange();
+			CurrentLocation = Location.None;
+		}
+
+		public virtual void Save(ObjectSave ioSave)
+		{
+			ioSave.staticDataType = StaticDataType;
+			ioSave.id = StaticID;
+			ioSave.timeOfDay = WorldData.TimeOfDayNow;
+			ioSave.ruleText = _ruleText;
+			ioSave.conditionStateText = _conditionStateText;
+		}
+
+		public virtual void Load(ObjectSave inSave)
+		{
+			_resourcesPath = inSave.id;
+			_ruleText = inSave.ruleText;
+			_conditionStateText = inSave.conditionStateText;
+			_positionDynamic = Position;
+			_rotationDynamic = Rotation;
+		}
+
 		public bool IsChest => StaticDataType == StaticDataType.Chest;
 		
 		public string _resourcesPath;

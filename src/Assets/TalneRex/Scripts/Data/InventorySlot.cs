@@ -190,7 +190,13 @@ namespace TalneRex.Data
                     ItemData data = new ItemData();
                     data.ResetRecord(record);
                     data._resourcesPath = save[SaveKeys.DataID];
-                    slot.TransferItems(data);
+                    if (i == 0)
+                    {
+                        slot.TransferItems(data);
+                        continue;
+                    }
+                    data._stackIndex = slot._items.Count;
+                    slot._items.Add(data);
                 }
                 ioTab.Add(slot);
             }

@@ -38,5 +38,21 @@ namespace TalneRex.Data
         public PlayerAudio _playerAudio => _playerAudioData ?? (_playerAudioData = new PlayerAudio { _owner = this });
 
         public Inventory Inventory => Inventory.Instance;
+
+        // Projectiles the player has for each kind of ranged weapon, by SRProjectile.ProjectileType.
+        public int[] compatibleProjectileCounts = new int[Enum.GetValues(typeof(SRProjectile.ProjectileType)).Length];
+
+        // Conditions met once in the game that change what items do.
+        public System.Collections.Generic.List<OneTimeConditionType> _oneTimeConditions = new System.Collections.Generic.List<OneTimeConditionType>();
+
+        public bool HasOneTimeCondition(OneTimeConditionType inCondition)
+        {
+            return _oneTimeConditions.Contains(inCondition);
+        }
+    }
+
+    public enum OneTimeConditionType
+    {
+        RangedHealth
     }
 }

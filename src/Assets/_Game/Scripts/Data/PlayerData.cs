@@ -76,7 +76,7 @@ namespace TalneRex.Data
         public float TotemStaminaGainAmount { get { return _totemStaminaGainAmount; } set { _totemStaminaGainAmount = value; } }
         public float TotemHealthGainAmount { get { return _totemHealthGainAmount; } set { _totemHealthGainAmount = value; } }
         public int TotemAmountForUpgrade { get { return _totemAmountForUpgrade; } set { _totemAmountForUpgrade = value; } }
-        public float MaxExhaustion { get { return _actor.FindStateAttribute(ActionAttributeType.Exhaustion).MaxValue; } }
+        public float MaxExhaustion { get { return _sdRecord.exhaustionMax; } }
         public float Exhaustion
         {
             get { return _exhaustion; }
@@ -87,7 +87,7 @@ namespace TalneRex.Data
                 if (_exhaustion > max) _exhaustion = max;
             }
         }
-        public float MaxHunger { get { return _actor.FindStateAttribute(ActionAttributeType.Hunger).MaxValue; } }
+        public float MaxHunger { get { return _sdRecord.hungerMax; } }
         public float Hunger
         {
             get { return _hunger; }
@@ -98,7 +98,7 @@ namespace TalneRex.Data
                 if (_hunger > max) _hunger = max;
             }
         }
-        public float MaxCold { get { return _actor.FindStateAttribute(ActionAttributeType.Cold).MaxValue; } }
+        public float MaxCold { get { return _sdRecord.coldMax; } }
         public float Cold
         {
             get { return _cold; }
@@ -155,21 +155,21 @@ namespace TalneRex.Data
         {
             get
             {
-                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.InRange(350, 364) || x.ObjectData.InRange(1914, 1955));
+                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.StaticDataType == StaticDataType.Projectile);
             }
         }
         public int WoodCount
         {
             get
             {
-                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.InRange(365, 396));
+                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.Id == TalneRexConstants.WoodDataID);
             }
         }
         public int FoodCount
         {
             get
             {
-                return _inventory[(int)InventoryTabType.Consumable].FindQuantity(x => x.ObjectData.InRange(50, 99));
+                return _inventory[(int)InventoryTabType.Consumable].FindQuantity(x => x.ObjectData is ConsumableData);
             }
         }
         public Dictionary<string, int> CraftMaterialTab { get { return _craftMaterialTab; } }
@@ -289,7 +289,7 @@ namespace TalneRex.Data
         public PlayerSave Save(SaveOption inOption)
         {
             PlayerSave saveData = new PlayerSave();
-            saveData.sdActor = Serialize(typeof(SRPlayer));
+            saveData.sdActor = JsonUtility.ToJson(_sdRecord);
             saveData.locationType = (int)(inOption == SaveOption.Feedback ? LocationType.Feedback : (inOption == SaveOption.UseCurrentLocation ? _currentLocationType : _saveLocationType));
             saveData.locationName = inOption == SaveOption.Feedback ? TalneRexConstants.FeedbackSceneName : (inOption == SaveOption.UseCurrentLocation ? _currentLocationName : _saveLocationName);
             bool posValid = true;
@@ -328,11 +328,11 @@ namespace TalneRex.Data
             saveData.wood = WoodCount;
             saveData.food = FoodCount;
 
-            if (_equippedSailCloth != null) saveData.sailCloth = _equippedSailCloth.Save();
-            if (_equippedBag != null) saveData.bag = _equippedBag.Save();
-            if (_equippedMelee != null) saveData.equippedMelee = _equippedMelee.Save();
-            if (_equippedRange != null) saveData.equippedRange = _equippedRange.Save();
-            if (_equippedGrapplingHook != null) saveData.equippedGrapplingHook = _equippedGrapplingHook.Save();
+            if (_equippedSailCloth != null) saveData.sailCloth = new ItemSave(_equippedSailCloth);
+            if (_equippedBag != null) saveData.bag = new ItemSave(_equippedBag);
+            if (_equippedMelee != null) saveData.equippedMelee = new ItemSave(_equippedMelee);
+            if (_equippedRange != null) saveData.equippedRange = new ItemSave(_equippedRange);
+            if (_equippedGrapplingHook != null) saveData.equippedGrapplingHook = new ItemSave(_equippedGrapplingHook);
             saveData.linkedProjectileSlot = _linkedProjectileSlot != null ? _inventory[(int)InventoryTabType.Resource].IndexOf(_linkedProjectileSlot) : InvalidIndex;
             saveData.hasRavenPet = _hasRavenPet;
             saveData.hasOverlord = _hasOverlord;
@@ -387,7 +387,7 @@ namespace TalneRex.Data
         /// <returns><see cref="bool"/></returns>
         public bool Load(PlayerSave inSave)
         {
-            _sdRecord = (SRPlayer)Deserialize(inSave.sdActor, typeof(SRPlayer));
+            _sdRecord = JsonUtility.FromJson<SRPlayer>(inSave.sdActor);
             _actor = new Player(this);
             _saveLocationType = (LocationType)inSave.locationType;
             _saveLocationName = inSave.locationName;
@@ -406,48 +406,48 @@ namespace TalneRex.Data
 
             if (_equippedSailCloth != null)
             {
-                _equippedSailCloth.Pause();
-                _equippedSailCloth.PrepareDestroy();
+                _equippedSailCloth.OnExitEquipped();
+                _equippedSailCloth.Destroy();
             }
 
             if (inSave.sailCloth == null) _equippedSailCloth = null;
-            else _equippedSailCloth = (OutfitData)GameData.CreateItem(inSave.sailCloth[SaveKeys.DataID]).Load(inSave.sailCloth);
+            else _equippedSailCloth = (OutfitData)GameData.CreateItem(inSave.sailCloth[SaveKeys.DataID]);
 
             if (_equippedBag != null)
             {
-                _equippedBag.Pause();
-                _equippedBag.PrepareDestroy();
+                _equippedBag.OnExitEquipped();
+                _equippedBag.Destroy();
             }
 
             if (inSave.bag == null) _equippedBag = null;
-            else _equippedBag = (OutfitData)GameData.CreateItem(inSave.bag[SaveKeys.DataID]).Load(inSave.bag);
+            else _equippedBag = (OutfitData)GameData.CreateItem(inSave.bag[SaveKeys.DataID]);
 
             if (_equippedMelee != null)
             {
-                _equippedMelee.Pause();
-                _equippedMelee.PrepareDestroy();
+                _equippedMelee.OnExitEquipped();
+                _equippedMelee.Destroy();
             }
 
             if (inSave.equippedMelee == null) _equippedMelee = null;
-            else _equippedMelee = (MeleeData)GameData.CreateItem(inSave.equippedMelee[SaveKeys.DataID]).Load(inSave.equippedMelee);
+            else _equippedMelee = (MeleeData)GameData.CreateItem(inSave.equippedMelee[SaveKeys.DataID]);
 
             if (_equippedRange != null)
             {
-                _equippedRange.Pause();
-                _equippedRange.PrepareDestroy();
+                _equippedRange.OnExitEquipped();
+                _equippedRange.Destroy();
             }
 
             if (inSave.equippedRange == null) _equippedRange = null;
-            else _equippedRange = (RangeData)GameData.CreateItem(inSave.equippedRange[SaveKeys.DataID]).Load(inSave.equippedRange);
+            else _equippedRange = (RangeData)GameData.CreateItem(inSave.equippedRange[SaveKeys.DataID]);
 
             if (_equippedGrapplingHook != null)
             {
-                _equippedGrapplingHook.Pause();
-                _equippedGrapplingHook.PrepareDestroy();
+                _equippedGrapplingHook.OnExitEquipped();
+                _equippedGrapplingHook.Destroy();
             }
 
             if (inSave.equippedGrapplingHook == null) _equippedGrapplingHook = null;
-            else _equippedGrapplingHook = (GrapplingHookData)GameData.CreateItem(inSave.equippedGrapplingHook[SaveKeys.DataID]).Load(inSave.equippedGrapplingHook);
+            else _equippedGrapplingHook = (GrapplingHookData)GameData.CreateItem(inSave.equippedGrapplingHook[SaveKeys.DataID]);
 
             _linkedProjectileSlot = inSave.linkedProjectileSlot == InvalidIndex || 
                 _inventory[(int)InventoryTabType.Resource].Count <= inSave.linkedProjectileSlot
@@ -563,16 +563,20 @@ namespace TalneRex.Data
 
                 if (_extraLoad[i] != null && _extraLoad[i].Count <= 0)
                 {
-                    _extraLoad[i].PrepareDestroy();
+                    _extraLoad[i].Destroy();
                     _extraLoad[i] = null;
                     continue;
                 }
 
-                _inventory[(int)_extraLoad[i].Data.InventoryTab].TransferItems(_extraLoad[i]);
+                if (AddToInventory(_extraLoad[i], _extraLoad[i].InventoryTab))
+                {
+                    _extraLoad[i] = null;
+                    continue;
+                }
 
                 if (_extraLoad[i].Count <= 0)
                 {
-                    _extraLoad[i].PrepareDestroy();
+                    _extraLoad[i].Destroy();
                     _extraLoad[i] = null;
                 }
             }
@@ -635,57 +639,57 @@ namespace TalneRex.Data
 
             if (_equippedMelee != null)
             {
-                _equippedMelee.Pause();
-                _equippedMelee.PrepareDestroy();
+                _equippedMelee.OnExitEquipped();
+                _equippedMelee.Destroy();
                 _equippedMelee = null;
             }
 
             if (_equippedRange != null)
             {
-                _equippedRange.Pause();
-                _equippedRange.PrepareDestroy();
+                _equippedRange.OnExitEquipped();
+                _equippedRange.Destroy();
                 _equippedRange = null;
             }
 
             if (_equippedGrapplingHook != null)
             {
-                _equippedGrapplingHook.Pause();
-                _equippedGrapplingHook.PrepareDestroy();
+                _equippedGrapplingHook.OnExitEquipped();
+                _equippedGrapplingHook.Destroy();
                 _equippedGrapplingHook = null;
             }
 
             if (_equippedOutfitBody != null)
             {
-                _equippedOutfitBody.Pause();
-                _equippedOutfitBody.PrepareDestroy();
+                _equippedOutfitBody.OnExitEquipped();
+                _equippedOutfitBody.Destroy();
                 _equippedOutfitBody = null;
             }
 
             if (_equippedOutfitHands != null)
             {
-                _equippedOutfitHands.Pause();
-                _equippedOutfitHands.PrepareDestroy();
+                _equippedOutfitHands.OnExitEquipped();
+                _equippedOutfitHands.Destroy();
                 _equippedOutfitHands = null;
             }
 
             if (_equippedOutfitFeet != null)
             {
-                _equippedOutfitFeet.Pause();
-                _equippedOutfitFeet.PrepareDestroy();
+                _equippedOutfitFeet.OnExitEquipped();
+                _equippedOutfitFeet.Destroy();
                 _equippedOutfitFeet = null;
             }
 
             if (_equippedSailCloth != null)
             {
-                _equippedSailCloth.Pause();
-                _equippedSailCloth.PrepareDestroy();
+                _equippedSailCloth.OnExitEquipped();
+                _equippedSailCloth.Destroy();
                 _equippedSailCloth = null;
             }
 
             if (_equippedBag != null)
             {
-                _equippedBag.Pause();
-                _equippedBag.PrepareDestroy();
+                _equippedBag.OnExitEquipped();
+                _equippedBag.Destroy();
                 _equippedBag = null;
             }
 
@@ -785,7 +789,7 @@ namespace TalneRex.Data
 
             for (int i = 0; i < _projectileTab.Count; i++)
             {
-                _projectileTab[i].ObjectData.CreateEffect();
+                _projectileTab[i].ObjectData.OnEnterEquipped();
             }
 
             ItemPromptContent.Instance.onIncrementCraftItem = _actor.OnIncrementCraftItem;
@@ -814,42 +818,41 @@ namespace TalneRex.Data
         {
             int amount = inData.Count;
 
-            if ((inTab == InventoryTabType.Invalid ? inData.Data.SDData is SRConsumable : inTab == InventoryTabType.Consumable) &&
+            if ((inTab == InventoryTabType.Invalid ? inData.SDRecord is SRConsumable : inTab == InventoryTabType.Consumable) &&
                 IsSlotAvaliable(InventoryTabType.Resource))
             {
                 foreach (InventorySlot slot in _inventory[(int)InventoryTabType.Resource])
                 {
                     ItemData resourceData = slot.ObjectData;
 
-                    if (resourceData.Data.SDDataID == inData.Data.SDDataID &&
-                        resourceData.Data.ManufactureStarID == inData.Data.ManufactureStarID &&
-                        resourceData.Count < resourceData.Data.MaxItemsPerSlot)
+                    if (resourceData.Id == inData.Id &&
+                        resourceData.Count < resourceData._stackAble)
                     {
                         int transferCount = slot.StackToPartialSlot(inData);
 
                         if (transferCount > 0)
                             inData.Count -= transferCount;
 
-                        if (!TalneRex.LockForQuestQuantity && inData.Data.SDDataID == (int)ItemsID.Arrows && inData is ResourceData resrc && !resrc.IsForge)
+                        if (!QuestManager.LockForQuestQuantity && inData.Id == TalneRexConstants.ArrowDataID)
                         {
                             QuestManager.Instance.SendMessage("SUCCEED", "PICKED UP", "ARROW", 0, amount, true);
-                            QuestManager.Instance.SendMessage("STATUS OF", "ARROW PICKED UP", "IS PROVIDED", 0, (int)inData.Status, true);
+                            QuestManager.Instance.SendMessage("STATUS OF", "ARROW PICKED UP", "IS PROVIDED", 0, (int)inData.Durability, true);
                             QuestManager.Instance.SendMessage("IS INVENTORY", "CHECK", "ARROW", 0, amount, true);
                         }
 
-                        inData.UpdateInventoryIcon();
+                        CallOnInventoryChange(InventoryTabType.Resource);
                     }
 
                     if (inData.Count > amount ) inData.Count = amount;
 
                     if (inData.Count <= 0)
                     {
-                        if (!inData.IsLinked)
-                            inData.PrepareDestroy();
+                        if (!IsLinked(inData))
+                            inData.Destroy();
                         else
                         {
                             inData.Count = 1;
-                            inData.Display.SetActive(false);
+                            inData.Item.gameObject.SetActive(false);
                         }
 
                         inTab = InventoryTabType.Resource;
@@ -865,12 +868,12 @@ namespace TalneRex.Data
             }
 
             if (inTab == InventoryTabType.Invalid)
-                inTab = inData.Data.InventoryTab;
+                inTab = inData.InventoryTab;
 
             if (!IsSlotAvaliable(inTab, inData))
                 return false;
 
-            _inventory[(int)inTab].Add(GameData.InstantiateInventorySlot(inData));
+            _inventory[(int)inTab].Add(new InventorySlot(inData));
             CallOnInventoryChange(inTab);
 
             if (inAddToPickupAnimationQueue)
@@ -880,7 +883,7 @@ namespace TalneRex.Data
             {
                 case InventoryTabType.Resource:
                     {
-                        switch (inData.Data.ID)
+                        switch (inData.Id)
                         {
                             case TalneRexConstants.ArrowDataID:
                                 {
@@ -906,12 +909,12 @@ namespace TalneRex.Data
                         }
 
                         if (_linkedProjectileSlot != null && _linkedProjectileSlot.ObjectData != null &&
-                            _linkedProjectileSlot.ObjectData.Data.SDData is SRResource resource)
+                            _linkedProjectileSlot.ObjectData is ProjectileData resource)
                         {
-                            (GameData.EnumerateResource(resource.subType) == ResourceType.Arrow ? (
-                                TalneRex.LockForQuestQuantity || inData.Data.SDDataID == (int)ItemsID.Arrows && inData is ResourceData resrc && resrc.IsForge ? (Action)null
+                            (resource.Id == TalneRexConstants.ArrowDataID ? (
+                                QuestManager.LockForQuestQuantity ? (Action)null
                                 : () => QuestManager.Instance.SendMessage("IS INVENTORY", "CHECK", "ARROW", 0, _linkedProjectileSlot.ObjectData.Count))
-                            : (GameData.EnumerateResource(resource.subType) == ResourceType.Projectile ? () => QuestManager.Instance.SendMessage("IS PROJECTILE", "CHECK", GameData.GetSRItemManufactureStarName(_linkedProjectileSlot.ObjectData.Data.SDDataID, _linkedProjectileSlot.ObjectData.Data.ManufactureStarID), _linkedProjectileSlot.ObjectData.Data.StatRange.y, _linkedProjectileSlot.ObjectData.Count) : (Action)null))?.Invoke();
+                            : (true ? () => QuestManager.Instance.SendMessage("IS PROJECTILE", "CHECK", _linkedProjectileSlot.ObjectData.Id, 0, _linkedProjectileSlot.ObjectData.Count) : (Action)null))?.Invoke();
                         }
 
                         break;
@@ -931,7 +934,7 @@ namespace TalneRex.Data
         {
             if (inTab == InventoryTabType.Invalid && inData != null)
             {
-                inTab = inData.Data.InventoryTab;
+                inTab = inData.InventoryTab;
             }
 
             EquipLocationType changedLocation = EquipLocationType.Invalid;
@@ -940,12 +943,12 @@ namespace TalneRex.Data
             {
                 case InventoryTabType.Resource:
                     {
-                        if (inData != null && inData.Data.ID == TalneRexConstants.ArrowDataID && _linkedProjectileSlot != null && _linkedProjectileSlot.ObjectData == inData)
+                        if (inData != null && inData.Id == TalneRexConstants.ArrowDataID && _linkedProjectileSlot != null && _linkedProjectileSlot.ObjectData == inData)
                         {
                             _linkedProjectileSlot = null;
                             RangeData equippedRange = EquippedRange;
 
-                            if (equippedRange != null && equippedRange.ProjectileSlotIndex == _inventory[(int)inTab].FindIndex(x => x.ObjectData == inData))
+                            if (equippedRange != null && equippedRange.ProjectileSlotIndex == FindIndex(_inventory[(int)inTab], inData))
                             {
                                 changedLocation = EquipLocationType.Range;
                             }
@@ -960,7 +963,7 @@ namespace TalneRex.Data
                             _linkedMelee = null;
                             MeleeData equippedMelee = EquippedMelee;
 
-                            if (equippedMelee != null && equippedMelee.Index == _inventory[(int)inTab].FindIndex(x => x.ObjectData == inData))
+                            if (equippedMelee != null && equippedMelee == inData)
                             {
                                 changedLocation = EquipLocationType.Melee;
                             }
@@ -975,7 +978,7 @@ namespace TalneRex.Data
                             _linkedRange = null;
                             RangeData equippedRange = EquippedRange;
 
-                            if (equippedRange != null && equippedRange.Index == _inventory[(int)inTab].FindIndex(x => x.ObjectData == inData))
+                            if (equippedRange != null && equippedRange == inData)
                             {
                                 changedLocation = EquipLocationType.Range;
                             }
@@ -990,7 +993,7 @@ namespace TalneRex.Data
                             _linkedGrapplingHook = null;
                             GrapplingHookData equippedGrapplingHook = EquippedGrapplingHook;
 
-                            if (equippedGrapplingHook != null && equippedGrapplingHook.Index == _inventory[(int)inTab].FindIndex(x => x.ObjectData == inData))
+                            if (equippedGrapplingHook != null && equippedGrapplingHook == inData)
                             {
                                 changedLocation = EquipLocationType.GrapplingHook;
                             }
@@ -1016,7 +1019,7 @@ namespace TalneRex.Data
 
             for (int i = 0; i < inTab.Count; i++)
             {
-                inTab[i].ObjectData.PrepareDestroy();
+                inTab[i].ObjectData.Destroy();
             }
 
             inTab.Clear();
@@ -1031,14 +1034,14 @@ namespace TalneRex.Data
             {
                 for (int i = (int)ItemsID.MotherCookpotFragment; i <= (int)ItemsID.MotherCookpotStoveFragment; i++)
                 {
-                    if (_inventory[(int)inTab].Exists(x => x.ObjectData.Data.SDDataID == i
-                    && !x.ObjectData.IsLinked)) return true;
+                    if (_inventory[(int)inTab].Exists(x => (int)GameData.EnumerateItem(x.ObjectData.Id) == i
+                    && !IsLinked(x.ObjectData))) return true;
                 }
             }
             else
-                return _inventory[(int)inTab].Exists(x => x.ObjectData.Data.SDDataID == dataID
-            && (inItem.Length > 1 ? Array.IndexOf(inItem, Convert.ToString((int)x.ObjectData.Data.ManufactureStarID)) != TalneRexConstants.InvalidIndex : true)
-            && !x.ObjectData.IsLinked);
+                return _inventory[(int)inTab].Exists(x => (int)GameData.EnumerateItem(x.ObjectData.Id) == dataID
+            && (inItem.Length > 1 ? Array.IndexOf(inItem, x.ObjectData.Id) != TalneRexConstants.InvalidIndex : true)
+            && !IsLinked(x.ObjectData));
 
             return false;
         }
@@ -1047,7 +1050,7 @@ namespace TalneRex.Data
         public bool HasItem(string inItem, InventoryTabType inTab, bool inAnyTier)
         {
             int dataID = (int)GameData.EnumerateItem(inItem);
-            return inAnyTier ? _inventory[(int)inTab].Exists(x => x.ObjectData.Data.InRange((ItemsID)(dataID * 10), (ItemsID)(dataID * 10 + 9))) : _inventory[(int)inTab].Exists(x => x.ObjectData.Data.SDDataID == dataID);
+            return inAnyTier ? _inventory[(int)inTab].Exists(x => (int)GameData.EnumerateItem(x.ObjectData.Id) / 10 == dataID) : _inventory[(int)inTab].Exists(x => (int)GameData.EnumerateItem(x.ObjectData.Id) == dataID);
         }
 
         public void CallOnInventoryChange(InventoryTabType inTab)
@@ -1067,7 +1070,7 @@ namespace TalneRex.Data
 
             _craftMaterialTab[inID] += inCount;
 
-            if (inCount < 0 && !TalneRex.LockForQuestQuantity)
+            if (inCount < 0 && !QuestManager.LockForQuestQuantity)
             {
                 switch (inID)
                 {
@@ -1098,14 +1101,14 @@ namespace TalneRex.Data
 
             if (_actor != null)
             {
-                if (GameData.Instance.PauseMenu.IsPaused && ItemPromptContent.Instance.CanDisplayCraftMaterial(Actor))
+                if (GameMain.Paused && ItemPromptContent.Instance.CanDisplayCraftMaterial(Actor))
                 {
                     ItemPromptContent.Instance.ShowItemPromptForDuration(_actor.CraftMaterialBackpackInfo);
                     ItemPromptContent.Instance.ShowItemPromptForDuration(_actor.CraftMaterialManagerInfo);
                 }
                 else
                 {
-                    _actor.OnIncrementCraftItem(ItemPrompt.PromptEvent.CraftMaterial, TalneRexExtension.TryParseCraftItemOwnership(inID), inCount);
+                    _actor.OnIncrementCraftItem(ItemPrompt.PromptEvent.CraftMaterial, inID, inCount);
                 }
             }
 
@@ -1114,7 +1117,7 @@ namespace TalneRex.Data
 
         public void Equip(ObjectData inData, EquipLocationType inLocation, bool inPlayAnimation = true)
         {
-            CombatData combat;
+            ItemData combat;
             RangeData range;
             GrapplingHookData grapplingHook;
             OutfitData outfitData;
@@ -1123,13 +1126,13 @@ namespace TalneRex.Data
             {
                 case EquipLocationType.Melee:
                     {
-                        combat = (CombatData)inData;
+                        combat = (ItemData)inData;
                         MeleeData equippedMelee = EquippedMelee;
 
-                        if (equippedMelee != null && equippedMelee.Index == combat.Index)
+                        if (equippedMelee != null && equippedMelee == combat)
                             return;
 
-                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing || SDData.HasAttackLimiter ? new HashSet<ActionToken>() : null;
+                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing || _sdRecord.hasAttackLimiter ? new HashSet<ActionToken>() : null;
                         
                         if (token != null)
                             token.Add(new ActionToken(this, ActionType.Melee, 1.25f, inTrackable: false, inUnique: true, inInterruptible: false));
@@ -1146,14 +1149,14 @@ namespace TalneRex.Data
                     }
                 case EquipLocationType.Range:
                     {
-                        combat = (CombatData)inData;
+                        combat = (ItemData)inData;
                         range = (RangeData)inData;
                         RangeData equippedRange = EquippedRange;
 
-                        if (equippedRange != null && equippedRange.Index == combat.Index)
+                        if (equippedRange != null && equippedRange == combat)
                             return;
 
-                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing || SDData.HasAttackLimiter ? new HashSet<ActionToken>() : null;
+                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing || _sdRecord.hasAttackLimiter ? new HashSet<ActionToken>() : null;
                         
                         if (token != null)
                             token.Add(new ActionToken(this, ActionType.Range, 1.25f, inTrackable: false, inUnique: true, inInterruptible: false));
@@ -1167,14 +1170,14 @@ namespace TalneRex.Data
                         {
                             if (range.ProjectileSlotIndex >= _inventory[(int)InventoryTabType.Resource].Count ||
                                 _inventory[(int)InventoryTabType.Resource][range.ProjectileSlotIndex].ObjectData == null ||
-                                _inventory[(int)InventoryTabType.Resource][range.ProjectileSlotIndex].ObjectData.Data.ID != TalneRexConstants.ArrowDataID)
+                                _inventory[(int)InventoryTabType.Resource][range.ProjectileSlotIndex].ObjectData.Id != TalneRexConstants.ArrowDataID)
                             {
                                 _linkedProjectileSlot = null;
                             }
                             else
                             {
                                 if (_linkedProjectileSlot == null || (_linkedProjectileSlot.ObjectData == null ||
-                                    _linkedProjectileSlot.ObjectData.Data.ID != TalneRexConstants.ArrowDataID))
+                                    _linkedProjectileSlot.ObjectData.Id != TalneRexConstants.ArrowDataID))
                                 {
                                     _linkedProjectileSlot = _inventory[(int)InventoryTabType.Resource][range.ProjectileSlotIndex];
                                 }
@@ -1187,14 +1190,14 @@ namespace TalneRex.Data
                     }
                 case EquipLocationType.GrapplingHook:
                     {
-                        combat = (CombatData)inData;
+                        combat = (ItemData)inData;
                         grapplingHook = (GrapplingHookData)inData;
                         GrapplingHookData equippedGrapplingHook = EquippedGrapplingHook;
 
-                        if (equippedGrapplingHook != null && equippedGrapplingHook.Index == combat.Index)
+                        if (equippedGrapplingHook != null && equippedGrapplingHook == combat)
                             return;
 
-                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing || SDData.HasAttackLimiter ? new HashSet<ActionToken>() : null;
+                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing || _sdRecord.hasAttackLimiter ? new HashSet<ActionToken>() : null;
                         
                         if (token != null)
                             token.Add(new ActionToken(this, ActionType.GrapplingHook, 1.25f, inTrackable: false, inUnique: true, inInterruptible: false));
@@ -1237,7 +1240,7 @@ namespace TalneRex.Data
                         outfitData = (OutfitData)inData;
                         OutfitData equippedSailCloth = EquippedSailCloth;
 
-                        if (equippedSailCloth != null && equippedSailCloth.Index != TalneRexConstants.InvalidIndex && equippedSailCloth.Index == outfitData.Index)
+                        if (equippedSailCloth != null && equippedSailCloth == outfitData)
                             return;
 
                         HashSet<ActionToken> token = new HashSet<ActionToken>();
@@ -1268,7 +1271,7 @@ namespace TalneRex.Data
                         if (equippedMelee == null)
                             return;
 
-                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing  || SDData.HasAttackLimiter ? new HashSet<ActionToken>() : null;
+                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing  || _sdRecord.hasAttackLimiter ? new HashSet<ActionToken>() : null;
                         
                         if (token != null)
                             token.Add(new ActionToken(this, ActionType.Melee, 1.25f, inTrackable: false, inUnique: true, inInterruptible: false));
@@ -1293,7 +1296,7 @@ namespace TalneRex.Data
                         if (equippedRange == null)
                             return;
 
-                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing  || SDData.HasAttackLimiter ? new HashSet<ActionToken>() : null;
+                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing  || _sdRecord.hasAttackLimiter ? new HashSet<ActionToken>() : null;
                         
                         if (token != null)
                             token.Add(new ActionToken(this, ActionType.Range, 1.25f, inTrackable: false, inUnique: true, inInterruptible: false));
@@ -1318,7 +1321,7 @@ namespace TalneRex.Data
                         if (equippedGrapplingHook == null)
                             return;
 
-                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing  || SDData.HasAttackLimiter ? new HashSet<ActionToken>() : null;
+                        HashSet<ActionToken> token = LevelSerializer.IsDeserializing  || _sdRecord.hasAttackLimiter ? new HashSet<ActionToken>() : null;
                         
                         if (token != null)
                             token.Add(new ActionToken(this, ActionType.GrapplingHook, 1.25f, inTrackable: false, inUnique: true, inInterruptible: false));
@@ -1367,7 +1370,7 @@ namespace TalneRex.Data
                                 _actor.FindStateAttribute(ActionAttributeType.Mana).ZeroMana();
                             else
                             {
-                                var hasResonateGreave = outfit.Data.SDDataID == (int)ItemsID.PowerGreavesThree;
+                                var hasResonateGreave = (int)GameData.EnumerateItem(outfit.Id) == (int)ItemsID.PowerGreavesThree;
                                 if (!hasResonateGreave)
                                     _actor.FindStateAttribute(ActionAttributeType.Mana).ZeroMana();
                             }
@@ -1428,14 +1431,14 @@ namespace TalneRex.Data
                 {
                     for (int i = 0; i < _inventory[(int)InventoryTabType.Resource].Count; i++)
                     {
-                        if (_inventory[(int)InventoryTabType.Resource][i].ObjectData.Data.SDDataID == 61) // Bolt Whittle Number
+                        if (_inventory[(int)InventoryTabType.Resource][i].ObjectData.Id == TalneRexConstants.ArrowDataID) // Bolt Whittle Number
                         {
                             if (_linkedRange != null)
                                 UnequipLinkedRange(); // Crashes from the ranged weapon trying to pull from an index that doesn't exist, ends up with infinite arrows. Unequipping stops this.
 
                             int projectileSpace = _projectileSlots * TalneRexConstants.DefaultSlotCount + _inventory[(int)InventoryTabType.Resource].Capacity;
                             int arrowDiv = _inventory[(int)InventoryTabType.Resource][i].ObjectData.Count - projectileSpace;
-                            int maxArrows = TalneRexExtension.CurrentMaxStack(1, _inventory[(int)InventoryTabType.Resource][i].ObjectData.Data.ID);
+                            int maxArrows = TalneRexExtension.CurrentMaxStack(1, _inventory[(int)InventoryTabType.Resource][i].ObjectData.Id);
 
                             if (arrowDiv < maxArrows && arrowDiv > 0)
                                 _inventory[(int)InventoryTabType.Resource][i].ObjectData.Count -= arrowDiv;
@@ -1535,9 +1538,8 @@ namespace TalneRex.Data
                     continue;
                 }
 
-                ItemData itemObject = (ItemData)GameData.CreateItem(inSaveTab[i][SaveKeys.DataID]).Load(inSaveTab[i]);
-                itemObject.LinkIcon();
-                _inventory[(int)inTab].Add(GameData.CreateInventorySlot(itemObject.Data.ID).Load(itemObject));
+                ItemData itemObject = GameData.CreateItem(inSaveTab[i][SaveKeys.DataID]);
+                                _inventory[(int)inTab].Add(new InventorySlot().Load(itemObject));
             }
         }
 
@@ -1563,10 +1565,8 @@ namespace TalneRex.Data
             {
                 InventorySlot slot = inTab[i];
 
-                if (slot == inIgnore || slot.ObjectData.Count >= inItemRecord.maxItemsPerSlot ||
-                    slot.ObjectData.Data.SDData == null || slot.ObjectData.Data.SDData.dataID != inItemRecord.dataID ||
-                    slot.ObjectData.Data.StatRange != inItemRecord.statRange ||
-                    slot.ObjectData.Data.ManufactureStarID != inItemRecord.manufactureStarID)
+                if (slot == inIgnore || slot.ObjectData.Count >= inItemRecord.StackCount ||
+                    slot.ObjectData.SDRecord == null || slot.ObjectData.SDRecord.id != inItemRecord.id)
                     continue;
 
                 if (count > slot.ObjectData.Count)
@@ -1581,6 +1581,29 @@ namespace TalneRex.Data
         #endregion
 
         #region PRIVATE METHODS
+        // The linked weapons and the linked projectile stay in the inventory even when used up.
+        bool IsLinked(ItemData inData)
+        {
+            return inData != null && (inData == _linkedMelee || inData == _linkedRange || inData == _linkedGrapplingHook ||
+                (_linkedProjectileSlot != null && _linkedProjectileSlot.ObjectData == inData));
+        }
+
+        void UnequipLinkedRange()
+        {
+            Unequip(EquipLocationType.Range, true);
+        }
+
+        // The most slots an outfit of that kind in the outfit tab gives.
+        int FindOutfitMaxSlotWithList(int inDataID)
+        {
+            int max = 0;
+            foreach (InventorySlot slot in _inventory[(int)InventoryTabType.Outfit])
+            {
+                if (slot != null && slot.ObjectData is OutfitData outfit && outfit.Item != null && (int)GameData.EnumerateItem(outfit.Id) == inDataID)
+                    max = Mathf.Max(max, outfit.Item.InventorySlotCount);
+            }
+            return max;
+        }
         #endregion
 
         /// <summary>

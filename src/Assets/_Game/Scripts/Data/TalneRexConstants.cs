@@ -16,6 +16,7 @@ namespace TalneRex
         public const int DefaultOutfitIncrement = 1;
         public const float DefaultPlayerStamina = PlayerData.MaxUpgradedStamina - PlayerData.MaxStaminaOneTimeAdd;
         public const string ArrowDataID = "ID_Arrow01";
+        public const string WoodDataID = "ID_Wood01";
         public const string NornHomeSceneName = "NornHome";
         public const string FeedbackSceneName = "Feedback";
         public const ItemSave NullSave = null;

@@ -43,6 +43,7 @@ public class CutsceneController : EffectController {
 	public FullscreenFade blackFade;
 	public FullscreenFade whiteFade;
 	public FullscreenFade logoFade;
+	public CutsceneTimelineController timelineController { get { return GetComponentInChildren<CutsceneTimelineController>(true); } }
 
 	public bool _moveControlsDisabled = false;
 	#endregion

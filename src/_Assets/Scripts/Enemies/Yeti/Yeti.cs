@@ -35,23 +35,23 @@ public class Yeti : Boss {
 	}
 
 	public void PlayTargetLostSound() {
-		playSoundGroupContinuous.PlaySound(targetLost.ToString());
+		targetLost.Play(transform);
     }
 
 	public void PlayMovementLongSound() {
-		playSoundGroupContinuous.PlaySound(movementLong.ToString());
+		movementLong.Play(transform);
     }
 
 	public void PlayMovementShortSound() {
-		playSoundGroupContinuous.PlaySound(movementShort.ToString());
+		movementShort.Play(transform);
     }
 
 	public void PlayAttackSound() {
-		playSoundGroupContinuous.PlaySound(attack.ToString());
+		attack.Play(transform);
     }
 
 	public void PlayAttackLongSound() {
-		playSoundGroupContinuous.PlaySound(attackLong.ToString());
+		attackLong.Play(transform);
     }
 
 	public void StartBehaviorTree() {
@@ -59,8 +59,8 @@ public class Yeti : Boss {
     }
 
 	public void PlayKneelAnimEventSound() {
-		playSoundGroupContinuous.PlaySound(kneelRockSound.ToString());
-		playSoundGroupContinuous.PlaySound(kneelSnowSound.ToString());
+		kneelRockSound.Play(transform);
+		kneelSnowSound.Play(transform);
     }
 
 	public void Release(string inHand) {
@@ -72,18 +72,18 @@ public class Yeti : Boss {
     }
 
 	public IEnumerator CoroutineReleaseAtMouth(string inHand) {
-        Character playerChar = RestoreCharacterProperties(_player.transform, PlayerCharacter);
+        Character playerChar = _player;
         yield return new WaitForSeconds(0.4f);
-        Transform hand = _heldPlayer.transform;
+        Transform hand = _player.transform;
         hand.SetParent(null);
         _player.state.ChangeState(PlayerStateType.Idle);
         KillPlayer();
 	}
 
 	public void KillPlayer() {
-		playSoundGroupContinuous.PlaySound(PoolNames.MasterAudioSound.EmoteYetiBiteHappy.ToString());
+		PoolNames.MasterAudioSound.EmoteYetiBiteHappy.Play(transform);
 
-		PlayerDeath.Instance.Die(true);
+		_player.Kill(false);
 
 		MoreMountains.Tools.StopWatch.PauseAll();
 	}
@@ -91,31 +91,31 @@ public class Yeti : Boss {
 	public IEnumerator CoroutineRelease(string inHand) {
 		yield return new WaitForSeconds(0.0f);
 		if (inHand == "Right") {
-			_heldPlayer.ChangeToRootMotion();
+			_player._animator.applyRootMotion = true;
 			Vector3 offset = _player.transform.position - transform.position;
 			MoreMountains.Tools.StopWatch.ResumeAll();
 			NavMesh.SamplePosition(offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable"));
 			_player.transform.position = hit.position;
-			Character playerChar = RestoreCharacterProperties(_player.transform, PlayerCharacter);
+			Character playerChar = _player;
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
 		} else {
-			_heldPlayer.ChangeToRootMotion();
+			_player._animator.applyRootMotion = true;
 			Vector3 offset = _player.transform.position - transform.position;
 			MoreMountains.Tools.StopWatch.ResumeAll();
 			NavMesh.SamplePosition(offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable"));
 			_player.transform.position = hit.position;
-			Character playerChar = RestoreCharacterProperties(_player.transform, PlayerCharacter);
+			Character playerChar = _player;
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
         }
-        CutsceneController cutscene = Instantiate(endCutscene, _player.body.mouth, false);
+        CutsceneController cutscene = Instantiate(endCutscene, _player.transform, false);
         CutsceneTimelineController timelineController = cutscene.timelineController;
         timelineController.bossBattle = this;
         cutscene.gameObject.SetActive(true);
         AIActionEat aIActionEat = GetComponentInChildren<AIActionEat>();
         aIActionEat.SetActive(false);
-        _anim.Play("Idle");
+        _animator.Play("Idle");
 	}
 
 	public void Dead() {

@@ -93,6 +93,7 @@ public partial class DeformCollision : MeshCollision
 	public override void OnDisable()
 	{
 		base.OnDisable();
+		DeformCollisionReset?.Invoke();
 
 		UnityEngine.LowLevel.PlayerLoopSystem loop = UnityEngine.LowLevel.PlayerLoop.GetCurrentPlayerLoop();
 

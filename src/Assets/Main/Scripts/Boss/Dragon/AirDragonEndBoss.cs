@@ -90,10 +90,10 @@ public class AirDragonEndBoss : Boss
         _altitudeSound = null;
         ThresholdBasedSounds(Player.Instance.transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
         _materialsSound = null;
-        ThresholdBasedSounds(_weatherManager.curSpeed / _weatherManager.maxSpeed, speedSounds, ref _speedIndex, ref _speedSound, onlyWhenInAir: true);
-        ThresholdBasedSounds(_weatherManager.transform.position.y + _weatherManager.curAltitude, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
+        ThresholdBasedSounds(_splineFollower.speed / _splineFollower.maxSpeed, speedSounds, ref _speedIndex, ref _speedSound, onlyWhenInAir: true);
+        ThresholdBasedSounds(transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
         _speedSound = null;
-        ThresholdBasedSounds(_weatherManager.windZone.windMain, windSounds, ref _windIndex, ref _windSound,sound2D: true, onlyWhenPlayerOn: true);
+        ThresholdBasedSounds(_weatherManager.wind.windMain, windSounds, ref _windIndex, ref _windSound,sound2D: true, onlyWhenPlayerOn: true);
         if (_player)
             ThresholdBasedSounds(_player.materialIndex, materialSounds, ref _materialIndex, ref _materialsSound, onlyWhenInAir: true);
     }

@@ -4,6 +4,8 @@ using System.Runtime.CompilerServices;
 
 public class TouchReactTrail : MonoBehaviour
 {
+    [Tooltip("Lay the trail along the weapon's Z axis (slashes) rather than across it")]
+    public bool enable_Z_Axis;
     [InspectorButton("Refresh", "Refresh", 200f, false)]
     [Tooltip("The size of the trail")]
     public float sphereRadius;

@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.Serialization;
 
 [RequireComponent(typeof(FireSystemReceiver))]
-public class Item : MonoBehaviour, ISpawnable
+public partial class Item : MonoBehaviour, ISpawnable
 {
     public enum AttachEffect
     {

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using TalneRex.Data;
-using TalneRex.Data.shared;
 using UnityEngine;
 
 public class Melee : InteractableItem
@@ -27,6 +26,12 @@ public class Melee : InteractableItem
     public SRMelee _sdRecord;
     public MeleeData _data;
 
+    // The crosshair the HUD shows while this weapon is held.
+    public string dynamicCrosshairID;
+    public Color crosshairColor = Color.white;
+    public float dynamicCrosshairSpeed;
+    public float dynamicCrosshairLength;
+
     public MeleeData Data
     {
         get { return _data; }
@@ -44,10 +49,17 @@ public class Melee : InteractableItem
         // If the weapon collided with something else on strike onCollision is called we don't want to apply durability.
         willDamageFromCollision = false;
 
-        if (_playerGO._playerControllerWrapper.ProceduralAttackingActive == true)
+        if (Player.Instance.ProceduralAttackingActive == true)
         {
-            _playerGO._playerControllerWrapper._armController.ConstraintCounter();
+            Player.Instance.ConstraintCounter();
         }
+    }
+
+    // A hit on a fragile effect or a material wears the weapon.
+    public void OnHit(RaycastHit inHit)
+    {
+        if (Data != null)
+            Data.Durability -= 1f;
     }
 
     public void SetDamage(float inMultiplier = 1f)
@@ -59,17 +71,17 @@ public class Melee : InteractableItem
 
     public override void OnEnterEquipped()
     {
-        if (_playerGO._playerControllerWrapper._animator_StateController._anim != null)
+        if (Player.Instance.m_animator != null)
         {
-            _playerGO._playerControllerWrapper._animator_StateController._anim.SetBool("UseTwoHands", false);
-            _playerGO._playerControllerWrapper._animator_StateController._anim.SetInteger("Handle_IK", 10);
+            Player.Instance.m_animator.SetBool("UseTwoHands", false);
+            Player.Instance.m_animator.SetInteger("Handle_IK", 10);
         }
 
         SetDamage(
-            ((_playerGO._playerControllerWrapper._playerController4_Script.totalStats + 3) *
-             _playerGO._gear.TotalStatEffectGear()));
+            ((Player.Instance.totalStats + 3) *
+             Player.Instance.TotalStatEffectGear()));
         trail.Emit = false;
-        _playerGO._playerControllerWrapper._animator_StateController._cachedSpeedMultiplier = attackAnimationSpeed;
+        Player.Instance.m_animator.speed = attackAnimationSpeed;
     }
 
     public override void OnExitEquipped()
@@ -86,7 +98,7 @@ public class Melee : InteractableItem
         }
         else
         {
-            _sdRecord = (SRMelee) StaticData.GetRecord(staticDataID);
+            _sdRecord = TalneRex.Manager.StaticDataManager.GetItemData<SRMelee>(staticDataID);
         }
     }
 
@@ -137,9 +149,9 @@ public class Melee : InteractableItem
     {
         trail.Emit = false;
         trail.Activated = false;
-        _playerGO._playerControllerWrapper.WeaponTrail = null;
-        _playerGO._playerControllerWrapper.RemoveTrailRenderer = false;
-        _playerGO._playerControllerWrapper._animator_StateController._cachedSpeedMultiplier = 1;
+        Player.Instance.WeaponTrail = null;
+        Player.Instance.RemoveTrailRenderer = false;
+        Player.Instance.m_animator.speed = 1;
 
         var useHitPoint = false;
         var damagePoint = Vector3.zero;
@@ -157,7 +169,7 @@ public class Melee : InteractableItem
             {
                 var con = damageArray.ContCollisions[count];
                 var dif1 = Vector3.Distance(con.hit.point,
-                    _playerGO._playerControllerWrapper.DetectionOrigin.position);
+                    Player.Instance.transform.position);
                 if (closest == -1 || dif1 < dif)
                 {
                     closest = Time.time;
@@ -191,7 +203,7 @@ public class Melee : InteractableItem
             }
         }
 
-        _playerGO._setting.BleedingEffect(useHitPoint, damagePoint, damageNormal);
+        Player.Instance.BleedingEffect(useHitPoint, damagePoint, damageNormal);
 
         damageArray._weaponCollider = null;
         damageArray.AllHits = new RaycastHit[0];
@@ -200,32 +212,32 @@ public class Melee : InteractableItem
         Data.hittingCount = 0;
         Data.lastHitPoint = Vector3.zero;
         Data.total = Vector3.zero;
-        if (_playerGO._playerControllerWrapper != null)
+        if (Player.Instance != null)
         {
-            _playerGO._playerControllerWrapper.PlayerSpeedMultipliers = 1;
+            Player.Instance.PlayerSpeedMultipliers = 1;
         }
 
-        _playerGO._setting.SteamAchievements();
+        Player.Instance.MyCharacterAttributes.UpdateStats(TalneRex.Manager.DLCManager.Instance);
     }
 
     public override void DestroyFromDurability(bool fire)
     {
-        var currentHasSkill = _playerGO._gear.HasSkill;
-        var currentStatUsingIndex = _playerGO._gear.CurrentStatUsingIndex;
+        var currentHasSkill = Player.Instance.HasSkill;
+        var currentStatUsingIndex = Player.Instance.CurrentStatUsingIndex;
 
-        var tt = _playerGO._playerControllerWrapper;
-        tt._toolBeltManager.RemoveNamedItemFromBelt(SDRecord == null ? "" : SDRecord.strID);
+        var tt = Player.Instance;
+        tt.RemoveNamedItemFromBelt(SDRecord == null ? "" : SDRecord.id);
 
         base.DestroyFromDurability(fire);
 
-        _playerGO._gear.HasSkill = currentHasSkill;
-        _playerGO._gear.CurrentStatUsingIndex = currentStatUsingIndex;
+        Player.Instance.HasSkill = currentHasSkill;
+        Player.Instance.CurrentStatUsingIndex = currentStatUsingIndex;
         
-        if (_playerGO._hud._playerHUD != null)
+        if (Player.Instance != null)
         {
-            _playerGO._hud._playerHUD._playerMenuHUD._inventoryManagementHUD.toolBeltDataDirty = true;
-            _playerGO._hud._playerHUD._playerMenuHUD._inventoryManagementHUD.toolBeltSlotsDataDirty = true;
-            _playerGO._hud._playerHUD._playerMenuHUD._inventoryManagementHUD.lastToolBeltIndex = -1;
+            Player.Instance.toolBeltDataDirty = true;
+            Player.Instance.toolBeltSlotsDataDirty = true;
+            Player.Instance.lastToolBeltIndex = -1;
         }
         
     }

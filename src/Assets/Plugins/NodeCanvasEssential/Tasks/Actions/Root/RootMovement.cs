@@ -80,11 +80,14 @@ namespace NodeCanvas.Tasks.Actions {
             agent.SetFloat(_hashTurn, 0f);
         }
 
-        public void ReachGoal() { }
+        public void ReachGoal() {
+            _reachTarget = true;
+            if ( _reachDestinationFacing || destinationFacing.useBlackboard == false ) { EndAction( true ); }
+        }
 
         public override void OnUpdate() {
             if ( _reachTarget ) {
-                agent.SetFloat( _hashMove, 0f, moveDampTime.value, CourseTime.deltaTime );
+                agent.SetFloat( _hashMove, 0f, moveDampTime.value, Time.deltaTime );
 
                 if ( targetTransform.value != null ) {
                     ComputeAndSetTurnValue( targetTransform.value.position );
@@ -101,7 +104,7 @@ namespace NodeCanvas.Tasks.Actions {
                 else if ( Vector3.Angle(_cc.transform.forward, destinationFacing.value) > deadZoneDegree.value) {
                     agent.SetFloat( _hashTurn,
                                     _cc.GetAnimatorTurnByProjection( destinationFacing.value, maxTrunDegree.value ),
-                                    turnDampTime.value, CourseTime.deltaTime * limitMaxTurn.value );
+                                    turnDampTime.value, Time.deltaTime * limitMaxTurn.value );
                 }
                 else { _reachDestinationFacing = true; }
             }
@@ -127,13 +130,13 @@ namespace NodeCanvas.Tasks.Actions {
                     _hashMove,
                     _cc.GetAnimatorMovementLerp( _cc.posInput, speed.value, scaleSpeedOnTurn.value, 0 ),
                     moveDampTime.value,
-                    CourseTime.deltaTime );
+                    Time.deltaTime );
 
                 ComputeAndSetTurnValue( _cc.posInput );
             }
 
             void ComputeAndSetTurnValue( Vector3 v_pos ) {
-                agent.SetFloat(_hashTurn, _cc.GetAnimatorTurnByProjection(v_pos, maxTrunDegree.value), turnDampTime.value, CourseTime.deltaTime * limitMaxTurn.value);
+                agent.SetFloat(_hashTurn, _cc.GetAnimatorTurnByProjection(v_pos, maxTrunDegree.value), turnDampTime.value, Time.deltaTime * limitMaxTurn.value);
             }
         }
     }

@@ -23,5 +23,7 @@ namespace TalneRex.Data
         public float totemHealthGainAmount;
         [Tooltip("Raven pet prefab path")]
         public string ravenPetPrefabPath;
+        [Tooltip("Weapons and outfits are changed one at a time")]
+        public bool hasAttackLimiter;
     }
 }

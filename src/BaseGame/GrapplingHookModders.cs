@@ -1,0 +1,10 @@
+using UnityEngine;
+
+// The hook's modifiers, put on the player's root while the hook is held; the debug key takes them off.
+public class GrapplingHookModders : MonoBehaviour
+{
+    public static bool ReturnTrue(bool inValue)
+    {
+        return inValue;
+    }
+}

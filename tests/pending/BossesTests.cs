@@ -1,0 +1,189 @@
+using DarkTonic.MasterAudio;
+using FIMSpace;
+using NodeCanvas.Framework;
+using NodeCanvas.Tasks.Actions;
+using PoolNames;
+using TalneRex.Data;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BossesPendingTests : EngineTest
+    {
+        // An inactive object gets its components set up, then wakes like a scene object.
+        static T Spawn<T>(string name, Vector3 position, System.Action<T> setup = null, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent, false);
+            go.transform.position = position;
+            var c = go.AddComponent<T>();
+            setup?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        static MasterAudioSound Sound(MasterAudioGroupNames group)
+        {
+            MasterAudio.AddSoundGroup(group.ToString(), 5f);
+            return new MasterAudioSound { group = group, playSound = true };
+        }
+
+        [Fact]
+        public void RootMovementTurnsAndWalksTheAnimatorToItsTargetThenSucceeds()
+        {
+            var walker = Make<Animator>("Walker");
+            walker.gameObject.AddComponent<FAnimatorMotionProceduralController>().reachDistance = 0.5f;
+            var target = new GameObject("Target").transform;
+            target.position = new Vector3(3f, 0f, 3f);
+            var move = new RootMovement
+            {
+                animatorStringMove = "Move", animatorStringTurn = "Turn", deadZoneDegree = 5f, deadZoneDistance = 0.5f,
+                forceGoalInDeadZone = false, speed = 2f, scaleSpeedOnTurn = 0.5f, rootForwardOffset = 0f, maxTrunDegree = 45f,
+                limitMaxTurn = 1f, moveDampTime = 0f, turnDampTime = 0f, targetPosition = Vector3.zero,
+                target = new BBParameter<Player>(), targetTransform = target, destinationFacing = new BBParameter<Vector3>(),
+            };
+
+            Assert.Equal(Status.Running, move.Execute(walker, null));
+            Assert.Equal(1f, walker.GetFloat("Turn"), 3);
+            float turningMove = walker.GetFloat("Move");
+            Assert.True(turningMove > 1f && turningMove < 2f);
+
+            walker.transform.rotation = Quaternion.LookRotation(new Vector3(1f, 0f, 1f));
+            EngineLoop.Step();
+            Assert.Equal(Status.Running, move.Execute(walker, null));
+            Assert.Equal(0f, walker.GetFloat("Turn"), 2);
+            Assert.Equal(2f, walker.GetFloat("Move"), 2);
+
+            walker.transform.position = new Vector3(2.8f, 0f, 2.8f);
+            EngineLoop.Step();
+            Assert.Equal(Status.Success, move.Execute(walker, null));
+        }
+
+        [Fact]
+        public void AnAirDragonsSpeedSoundsStepUpAndDownThroughTheirThresholds()
+        {
+            var low = new MasterAudioSoundWithThreshold { threshold = 0.3f, group = MasterAudioGroupNames.BirdSpeedLow, playSound = true };
+            var high = new MasterAudioSoundWithThreshold { threshold = 0.7f, group = MasterAudioGroupNames.BirdSpeedHigh, playSound = true };
+            foreach (var name in new[] { "BirdSpeedLow", "BirdSpeedHigh" })
+            {
+                MasterAudio.AddSoundGroup(name, 5f);
+                MasterAudio.AddSoundGroup(name.ToLower(), 5f);
+            }
+            var dragon = Spawn<AirDragon>("AirDragon", Vector3.zero);
+            var sounds = new[] { low, high };
+            int index = 0;
+            PlaySoundResult playing = null;
+
+            dragon.ThresholdBasedSounds(0.5f, sounds, ref index, ref playing);
+            Assert.Equal(1, index);
+            Assert.True(MasterAudio.GroupIsPlaying("BirdSpeedLow"));
+
+            dragon.ThresholdBasedSounds(0.9f, sounds, ref index, ref playing);
+            Assert.Equal(2, index);
+            Assert.True(MasterAudio.GroupIsPlaying("BirdSpeedHigh"));
+            Assert.False(MasterAudio.GroupIsPlaying("BirdSpeedLow"));
+
+            dragon.ThresholdBasedSounds(0.6f, sounds, ref index, ref playing);
+            Assert.Equal(1, index);
+        }
+
+        [Fact]
+        public void TheCastleBossKneelsWithTheSoundOfTheGroundUnderIt()
+        {
+            var boss = Spawn<CastleBoss>("CastleBoss", Vector3.zero, b =>
+            {
+                b.kneelSnowSound = Sound(MasterAudioGroupNames.BossKneelFallSnow);
+                b.kneelRockSound = Sound(MasterAudioGroupNames.BossKneelFallRock);
+                b.debugSurfaceOverride = true;
+                b.debugSurfaceType = GroundSurfaceType.Snow;
+            });
+
+            boss.PlayKneelAnimEventSound();
+            Assert.True(MasterAudio.GroupIsPlaying("BossKneelFallSnow"));
+            Assert.False(MasterAudio.GroupIsPlaying("BossKneelFallRock"));
+
+            boss.debugSurfaceType = GroundSurfaceType.Rock;
+            boss.PlayKneelAnimEventSound();
+            Assert.True(MasterAudio.GroupIsPlaying("BossKneelFallRock"));
+        }
+
+        class ParasiteRecord
+        {
+            PairBool alive = new PairBool { value = true };
+            public PairBool Alive => alive;
+        }
+
+        [Fact]
+        public void AParasiteDiesWhenItsSavedAliveFlagTurnsOffAndBreaksItsDestructibleHost()
+        {
+            var record = new ParasiteRecord();
+            var host = Spawn<DestructibleObject>("Host", Vector3.zero);
+            var parasite = Spawn<Parasite>("Parasite", Vector3.zero, p =>
+            {
+                p.gameObject.AddComponent<Animator>();
+                p.linkDataAlive = new LinkBool { _fieldName = "alive", _object = record };
+                p.linkDataAlive.Init(false);
+            }, host.transform);
+            parasite.SetPlayerOn(null);
+            Assert.True(parasite.persistent);
+
+            record.Alive.Value = false;
+
+            Assert.False(parasite.persistent);
+            Assert.True(host._exploded);
+            Assert.Equal(0.85f, host.transform.localScale.x, 3);
+        }
+
+        [Fact]
+        public void TheTutorialBossKeepsItsMovementGroupPlayingOnlyThroughLongMoves()
+        {
+            var boss = Spawn<TutorialBoss>("TutorialBoss", Vector3.zero, b =>
+            {
+                b.movementLong = Sound(MasterAudioGroupNames.TutorialBossMovement);
+                b.movementShort = Sound(MasterAudioGroupNames.TutorialBossWalk);
+                b.playSoundGroupContinuous = b.gameObject.AddComponent<PlaySoundGroupContinuous>();
+                b.playSoundGroupContinuous.group = "TutorialBossMovement";
+            });
+
+            boss.PlayMovementLongSound();
+            Assert.True(boss.playSoundGroupContinuous.PlayContinuously);
+            boss.PlayMovementShortSound();
+            Assert.False(boss.playSoundGroupContinuous.PlayContinuously);
+            Assert.True(MasterAudio.GroupIsPlaying("TutorialBossWalk"));
+        }
+
+        [Fact]
+        public void MasterAIPlaysTheSkirmishLoopLouderForStrongerMonstersAndEndsItWhenTheLastLeaves()
+        {
+            TalneRex.Manager.DataManager.Init();
+            Spawn<Player>("Player", Vector3.zero, p => p.gameObject.AddComponent<Rigidbody>().isKinematic = true);
+            var ai = Make<MasterAI>();
+            ai.fullSkirmishVolumeTotalMaxHealth = 2000f;
+            var wolf = Spawn<Character>("Wolf", new Vector3(5f, 0f, 0f));
+            wolf.Data.MaxHealth = 500f;
+            wolf.Data.Health = 500f;
+            var yeti = Spawn<Character>("Yeti", new Vector3(8f, 0f, 0f));
+            yeti.Data.MaxHealth = 500f;
+            yeti.Data.Health = 500f;
+            EngineLoop.Step();
+
+            ai.RegisterCombatMonster(wolf);
+            var loop = PoolBoss.AttachBehaviourToComponent<AudioSource>(MasterAudioSound.WAMP_SkirmishLoop);
+            Assert.NotNull(loop);
+            Assert.Equal(0.3f + 0.7f * 0.25f, loop.volume, 3);
+            ai.RegisterCombatMonster(yeti);
+            ai.AdjustSkirmishVolume();
+            Assert.Equal(0.3f + 0.7f * 0.5f, loop.volume, 3);
+
+            ai.UnregisterCombatMonster(wolf);
+            EngineLoop.Step();
+            Assert.NotNull(PoolBoss.AttachBehaviourToComponent<AudioSource>(MasterAudioSound.WAMP_SkirmishLoop));
+            ai.UnregisterCombatMonster(yeti);
+            EngineLoop.Step();
+            Assert.Null(PoolBoss.AttachBehaviourToComponent<AudioSource>(MasterAudioSound.WAMP_SkirmishLoop));
+            Assert.NotNull(PoolBoss.AttachBehaviourToComponent<AudioSource>(MasterAudioSound.WAMP_Skirmish_Outro));
+        }
+    }
+}
