@@ -1,6 +1,7 @@
 using System.IO;
 using TalneRex;
 using TalneRex.Data;
+using TalneRex.Manager;
 using TalneRex.Util;
 using TalneRex.World;
 using UnityEngine;
@@ -93,6 +94,9 @@ namespace Game.Tests
         public void ASaveIsLoadedBack()
         {
             GameMain gameMain = BootToMenu();
+            gameMain.NewGame(Difficulty.Veteran);
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
             var counter = SingletonManager.Get<WorldHookCounter>();
             counter.hooksRemaining = 3;
             QuickTeleportSpot.SetActive("bridge", true);
@@ -101,12 +105,13 @@ namespace Game.Tests
 
             gameMain.Save(false, false, "StartTests");
             EngineLoop.RunSeconds(2f);
-            var file = JsonUtility.FromJson<WorldLoader.SaveFile>(File.ReadAllText(WorldLoader.SavePath(false, "StartTests")));
+            Assert.True(DataManager.Instance.LoadFileToMemory(WorldLoader.SavePath(false, "StartTests"), Application.persistentDataPath,
+                out PlayerSave player, out BossSave boss, out PrefsSave prefs, out WorldSave world));
             counter.hooksRemaining = 0;
             QuickTeleportSpot.SetActive("bridge", false);
             gameMain.MusicVolumeLevel = 0.1f;
-            file.world.version = "0.9.0";
-            gameMain.Load(file.player, null, file.prefs, file.world);
+            world.version = "0.9.0";
+            gameMain.Load(player, null, prefs, world);
 
             Assert.True(saved);
             Assert.Equal(3, counter.hooksRemaining);

@@ -122,11 +122,11 @@ public class Phoenix : Boss
     {
         if( _loopingSoundsStopped == false )
         {
-            SafePoolBoss.Despawn( _altitudeSound.transform );
-            SafePoolBoss.Despawn( _materialsSound.transform );
-            SafePoolBoss.Despawn( _speedSound.transform );
+            PoolBoss.Despawn( _altitudeSound.transform );
+            PoolBoss.Despawn( _materialsSound.transform );
+            PoolBoss.Despawn( _speedSound.transform );
             
-            SafePoolBoss.Despawn( _windSound.transform );
+            PoolBoss.Despawn( _windSound.transform );
             _loopingSoundsStopped = true;
         }
     }
@@ -359,7 +359,7 @@ public class Phoenix : Boss
         {
             index = GetThresholdIndex( checkThreshold, soundArray, index );
 
-            if( playSoundResult != null ) SafePoolBoss.Despawn( playSoundResult.transform );
+            if( playSoundResult != null ) PoolBoss.Despawn( playSoundResult.transform );
 
             if( soundArray[ index ].audioLocation == MasterAudio.AudioLocation.Clip )
             {
@@ -382,7 +382,7 @@ public class Phoenix : Boss
             {
                 if( _player == null )
                 {
-                    if( playSoundResult != null ) SafePoolBoss.Despawn( playSoundResult.transform );
+                    if( playSoundResult != null ) PoolBoss.Despawn( playSoundResult.transform );
 
                     index = threshold;
 
@@ -402,7 +402,7 @@ public class Phoenix : Boss
             {
                 if( _player != null )
                 {
-                    if( playSoundResult != null ) SafePoolBoss.Despawn( playSoundResult.transform );
+                    if( playSoundResult != null ) PoolBoss.Despawn( playSoundResult.transform );
 
                     index = threshold;
 
@@ -422,7 +422,7 @@ public class Phoenix : Boss
             {
                 if( InAir )
                 {
-                    if( playSoundResult != null ) SafePoolBoss.Despawn( playSoundResult.transform );
+                    if( playSoundResult != null ) PoolBoss.Despawn( playSoundResult.transform );
 
                     index = threshold;
 
@@ -440,7 +440,7 @@ public class Phoenix : Boss
             }
             else
             {
-                if( playSoundResult != null ) SafePoolBoss.Despawn( playSoundResult.transform );
+                if( playSoundResult != null ) PoolBoss.Despawn( playSoundResult.transform );
 
                 index = threshold;
 
@@ -460,7 +460,7 @@ public class Phoenix : Boss
         {
             if( playSoundResult != null && ( onlyWhenPlayerOff && _player != null || ( onlyWhenPlayerOn && _player == null ) || ( onlyWhenInAir && !InAir ) ) )
             {
-                SafePoolBoss.Despawn( playSoundResult.transform );
+                PoolBoss.Despawn( playSoundResult.transform );
             }
         }
     }

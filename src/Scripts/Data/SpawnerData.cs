@@ -13,6 +13,15 @@ namespace TalneRex.Data
         public SRSpawner _sdRecord;
 
         public SRSpawner.SpawnOption _spawnOption;
+
+        public SpawnerData() : base(null, 0.0f, Vector3.zero, Quaternion.identity, false) { }
+
+        // Spawns the record's spawn table where the spawner stands.
+        public void Spawn()
+        {
+            if (_sdRecord != null)
+                _sdRecord.Spawn(_position, _rotation);
+        }
         public SRSpawner.SpawnOption SpawnOption
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

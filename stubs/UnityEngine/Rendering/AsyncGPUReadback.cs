@@ -1,9 +1,5 @@
 // Stand-in for UnityEngine.Rendering: AsyncGPUReadbackRequest (the game only names it as a callback's parameter).
 namespace UnityEngine.Rendering
 {
-    public struct AsyncGPUReadbackRequest
-    {
-        public bool done;
-        public bool hasError;
-    }
+    public struct AsyncGPUReadbackRequest { }
 }

@@ -342,10 +342,14 @@ namespace TalneRex.Manager
         public void InternalSave(PlayerData.SaveOption inPlayerSaveOption, Stream inStream, BinaryWriter inBW)
         {
             // The header first (versions and places of the parts), then the player, world, boss and prefs parts as JSON.
-            string player = JsonUtility.ToJson(_playerData.Save(inPlayerSaveOption));
-            string world = JsonUtility.ToJson(_worldData.Save());
+            PlayerSave playerSave = _playerData.Save(inPlayerSaveOption);
+            WorldSave worldSave = _worldData.Save();
+            PrefsSave prefsSave = _prefsData.Save(true);
+            WorldLoader.AddGameState(playerSave, worldSave, prefsSave);
+            string player = JsonUtility.ToJson(playerSave);
+            string world = JsonUtility.ToJson(worldSave);
             string boss = JsonUtility.ToJson(_bossData.Save());
-            string prefs = JsonUtility.ToJson(_prefsData.Save(true));
+            string prefs = JsonUtility.ToJson(prefsSave);
 
             _fileHeader.gameVersion = Application.version;
             _fileHeader.playTime = PlayTime;

@@ -4,7 +4,7 @@ using System;
 public struct AnimatorAction
 {
     public const int GrapplingHook = 1, Dash = 2, PullSwitch = 3, SwitchItemAsCurrentItem = 4,
-        ClimbStart = 5, ClimbMid = 6, ClimbEnd = 7, StabMid = 8, StabEnd = 9, StabStop = 10;
+        ClimbStart = 5, ClimbMid = 6, ClimbEnd = 7, StabMid = 8, StabEnd = 9, StabStop = 10, ConsumeFood = 11;
 
     public int index;
 

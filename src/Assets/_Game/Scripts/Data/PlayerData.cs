@@ -238,9 +238,9 @@ namespace TalneRex.Data
         public bool _firstSailClothEvent;
         public bool _firstAxeEvent;
         public bool _firstTotemEvent;
-        public List<string> _breadcrumbs;
-        public List<string> _upgradeReady;
-        public List<string> _quests;
+        public List<string> _breadcrumbs = new List<string>();
+        public List<string> _upgradeReady = new List<string>();
+        public List<string> _quests = new List<string>();
         public const int InvalidIndex = -1;
         public const int OutfitInitSlots = 48;
         public const int ConsumableSlotsWithoutBag = 8;
@@ -276,6 +276,12 @@ namespace TalneRex.Data
         #endregion
 
         #region PUBLIC METHODS
+        // A new player data starts empty: no location, default slots, empty inventory tabs.
+        public PlayerData()
+        {
+            ResetValue();
+        }
+
         public override void ResetRecord(SRActor inRecord)
         {
             _sdRecord = (SRPlayer)inRecord;

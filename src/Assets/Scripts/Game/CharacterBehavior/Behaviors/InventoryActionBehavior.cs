@@ -13,12 +13,12 @@ public class InventoryActionBehavior : FSMBehavior
 
     public override void FSMStyleEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        action.SetOverrdie(true);
+        _player.CurrentAction = action;
     }
 
     public override void FSMStyleExit()
     {
-        if (action.enumAction == AnimatorHelper.Action.ACTION_CONSUME_FOOD)
+        if (action.index == AnimatorAction.ConsumeFood)
         {
             //---Consume a recovery item at this point---//
             _player.consumedFood = true;

@@ -48,6 +48,12 @@ namespace TalneRex.Data
             NearPositionNoWall = 3,
             NearPosition = 19,
             FireOnce = 20,
+            // When a spawner in the world spawns (flags): once, once its spawns are dead, once a boss or the core boss is defeated; Won once done.
+            Once = 1 << 5,
+            OnceWhenDead = 1 << 6,
+            OnceWhenCoreBossDefeated = 1 << 7,
+            OnceWhenBossDefeated = 1 << 8,
+            Won = 1 << 9,
         }
 
         public const string FolderPath = "Prefabs/Spawners/";

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests
 {
     // Items in the world taken, used and worn by the player through the interact input and the inventory of its data.
-    public class ItemsPendingTests : EngineTest
+    public class ItemJobsTests : EngineTest
     {
         static Player MakePlayer()
         {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class BossesPendingTests : EngineTest
+    public class BossesFightTests : EngineTest
     {
         // An inactive object gets its components set up, then wakes like a scene object.
         static T Spawn<T>(string name, Vector3 position, System.Action<T> setup = null, Transform parent = null) where T : Component

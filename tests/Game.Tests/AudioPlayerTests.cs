@@ -5,7 +5,6 @@ using Xunit;
 namespace Game.Tests
 {
     // Music triggers, distance-triggered sounds and footsteps reached through the player.
-    // Pending: move into tests/Game.Tests once Player (and MusicTrigger, PlayerFootstep, DistanceTriggerBasedSound, CameraRootFollower) compile.
     public class AudioPlayerTests : EngineTest
     {
         static MusicManager MakeMusicManager() => AudioTests.MakeMusicManager();
@@ -93,7 +92,7 @@ namespace Game.Tests
 
             sound.PlaySound();
             Assert.False(MasterAudio.GroupIsPlaying("Wind"));
-            Assert.Null(sound._soundPlaying);
+            Assert.Null(sound._soundPlaying?.ActingVariation);
 
             sound._acted = false;
             player.transform.position = new Vector3(0f, 0f, 5f);
@@ -217,6 +216,63 @@ namespace Game.Tests
             root.actorLink.cinematicFollower = true;
             EngineLoop.RunSeconds(2f);
             Assert.Equal(3f, root.transform.position.y, 1);
+        }
+
+        [Fact]
+        public void AnAnimationStatePlaysItsSoundGroupAtItsTimeAndStopsItOnExit()
+        {
+            MasterAudio.AddSoundGroup("ClimbKickRock", 5f);
+            var behaviour = ScriptableObject.CreateInstance<PlaySoundGroupBehavior>();
+            behaviour.sounds = new[]
+            {
+                new PlaySoundGroupBehavior.Sounds { sound = new PoolNames.MasterAudioSound("ClimbKickRock", null), normalizedTime = 0.5f, stopSoundOnStateExit = true },
+            };
+            var controller = new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Idle", 1f, true).AddState(0, "Kick", 1f, false, null, behaviour);
+            var climber = new GameObject("Climber");
+            climber.transform.position = new Vector3(3f, 0f, 0f);
+            var animator = climber.AddComponent<Animator>();
+            animator.runtimeAnimatorController = controller;
+            EngineLoop.Step();
+
+            animator.Play("Kick");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(MasterAudio.GroupIsPlaying("ClimbKickRock"));
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(MasterAudio.GroupIsPlaying("ClimbKickRock"));
+            var played = animator.GetBehaviours<PlaySoundGroupBehavior>()[0].sounds[0]._result;
+            Assert.Equal(climber.transform.position, played.ActingVariation.transform.position);
+
+            animator.Play("Idle");
+            EngineLoop.Step();
+            Assert.False(MasterAudio.GroupIsPlaying("ClimbKickRock"));
+        }
+
+        [Fact]
+        public void AnAnimationStatePlaysMusicOnlyAfterTheClipItRequires()
+        {
+            var music = MakeMusicManager();
+            var behaviour = ScriptableObject.CreateInstance<PlayMusicBehavior>();
+            behaviour.playTime = 0.5f;
+            behaviour.requireMusicClip = MusicManager.MusicClip.NornsLoop;
+            behaviour.musicClip = MusicManager.MusicClip.YetiIntroLoop;
+            var controller = new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Idle", 1f, true).AddState(0, "Roar", 1f, false, null, behaviour);
+            var animator = new GameObject("Yeti").AddComponent<Animator>();
+            animator.runtimeAnimatorController = controller;
+            EngineLoop.Step();
+
+            animator.Play("Roar");
+            EngineLoop.RunSeconds(0.7f);
+            Assert.Equal(MusicManager.MusicClip.None, music.CurrentClip);
+
+            music.PlayClip(MusicManager.MusicClip.NornsLoop);
+            animator.Play("Idle");
+            EngineLoop.Step();
+            animator.Play("Roar");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(MusicManager.MusicClip.NornsLoop, music.CurrentClip);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(MusicManager.MusicClip.YetiIntroLoop, music.CurrentClip);
+            Assert.Equal("YetiIntroLoop", music.PlaylistControllerMusic.PlaylistName);
         }
     }
 }

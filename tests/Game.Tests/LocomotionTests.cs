@@ -1,0 +1,259 @@
+using RootMotion.FinalIK;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LocomotionTests : EngineTest
+    {
+        // A player whose animator has the given controller, set before the player wakes so that its states get Init(Character).
+        static Player MakePlayer(RuntimeAnimatorController inController)
+        {
+            var go = new GameObject("Player");
+            if (inController != null)
+                go.AddComponent<Animator>().runtimeAnimatorController = inController;
+            return go.AddComponent<Player>();
+        }
+
+        static string State(Animator inAnimator)
+        {
+            var info = inAnimator.GetCurrentAnimatorStateInfo(0);
+            return info.IsName("Climb") ? "Climb" : info.IsName("Pendulum") ? "Pendulum" : info.IsName("Idle") ? "Idle" : "?";
+        }
+
+        static RuntimeAnimatorController ClimbController() => new RuntimeAnimatorController().AddLayer("Base Layer")
+            .AddState(0, "Idle", 1f, true)
+            .AddState(0, "Climb", 1f, true, null, ScriptableObject.CreateInstance<Locomotion>())
+            .AddState(0, "Pendulum", 1f, true)
+            .AddParameter("Climb", AnimatorControllerParameterType.Trigger)
+            .AddParameter("PendulumType", AnimatorControllerParameterType.Int)
+            .AddTransition(0, "Idle", "Climb", "Climb")
+            .AddTransition(0, "Climb", "Pendulum", "PendulumType", AnimatorConditionMode.NotEqual, 0f);
+
+        [Fact]
+        public void PlayerClimbsOnTheWallAndSwingsOffWhenStaminaRunsLow()
+        {
+            var player = MakePlayer(ClimbController());
+            var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+            wall.transform.position = new Vector3(0f, 0f, 0.4f);
+            wall.size = new Vector3(4f, 4f, 0.2f);
+            player.EnterClimb(new Player.ClimbableSurface { transform = wall.transform }, -Vector3.forward, true);
+            player.m_climbableBelow[0] = new Player.ClimbableSurface { transform = wall.transform };
+            player.m_climbableBelow[1] = new Player.ClimbableSurface { transform = wall.transform };
+            EngineLoop.Step();
+
+            player.TryToClimb(1f);
+            EngineLoop.Run(3);
+            Assert.Equal("Climb", State(player.Animator));
+            Assert.Equal(ClimbDirection.Free, player.m_climbDirection);
+            Assert.True(player.Animator.applyRootMotion);
+
+            player.CurrentStamina = 10f;
+            EngineLoop.Run(3);
+            Assert.Equal((int)PendulumTransitionType.LocomotionLowStamina, player.Animator.GetInteger("PendulumType"));
+            Assert.Equal("Pendulum", State(player.Animator));
+        }
+
+        [Fact]
+        public void ClimbingWithNoWallAheadSwingsIntoAPendulumAtOnce()
+        {
+            var player = MakePlayer(ClimbController());
+            EngineLoop.Step();
+            player.TryToClimb(1f);
+            EngineLoop.Run(4);
+            Assert.Equal((int)PendulumTransitionType.Bump, player.Animator.GetInteger("PendulumType"));
+            Assert.Equal("Pendulum", State(player.Animator));
+        }
+
+        [Fact]
+        public void EatingStateSetsTheActionAndConsumesTheFoodWhenItEnds()
+        {
+            var eat = ScriptableObject.CreateInstance<InventoryActionBehavior>();
+            eat.action = AnimatorAction.ConsumeFood;
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Eat", 0.5f, false, null, eat).AddState(0, "Idle", 1f, true).AddTransition(0, "Eat", "Idle"));
+            EngineLoop.Step();
+            Assert.Equal(AnimatorAction.ConsumeFood, player.CurrentAction.index);
+            Assert.False(player.consumedFood);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.True(player.consumedFood);
+        }
+
+        [Fact]
+        public void StateBehavioursGetTheCharacterThatOwnsTheAnimator()
+        {
+            var player = MakePlayer(ClimbController());
+            Assert.Same(player, player.Animator.GetBehaviour<Locomotion>()._player);
+        }
+
+        static Exhaustion MakeExhaustion(Player inPlayer)
+        {
+            Make<CameraEffectsManager>();
+            var exhaustion = inPlayer.gameObject.AddComponent<Exhaustion>();
+            exhaustion.exIncreaseByStamina = 0.5f;
+            exhaustion.exhaustionMultiplier = 1f;
+            exhaustion.exhaustionRecoverDelay = 1f;
+            exhaustion.exhaustionRecoverRateCurve = AnimationCurve.Constant(0f, 1f, 10f);
+            exhaustion.highExThreshold = 90f;
+            exhaustion.exEffectsPlayTime = AnimationCurve.Constant(0f, 1f, 0.5f);
+            exhaustion.heavyBreathingVolume = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            exhaustion.lowHealthHeartRateMultiplier = AnimationCurve.Constant(0f, 100f, 1f);
+            return exhaustion;
+        }
+
+        [Fact]
+        public void ExhaustionRisesWithEffortAndFallsAtRest()
+        {
+            var player = MakePlayer(null);
+            var exhaustion = MakeExhaustion(player);
+            EngineLoop.Step();
+
+            for (int i = 0; i < 30; i++)
+            {
+                player.rigidbodyExpanded.DoMove(Vector3.zero, new StatChangeData { value = 60f });
+                EngineLoop.Step();
+            }
+            Assert.InRange(exhaustion.CurrentExhaustion, 14f, 16f);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.InRange(exhaustion.CurrentExhaustion, 14f, 16f);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.InRange(exhaustion.CurrentExhaustion, 9f, 13f);
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(0f, exhaustion.CurrentExhaustion);
+        }
+
+        [Fact]
+        public void StaminaComingBackAddsNoExhaustion()
+        {
+            var player = MakePlayer(null);
+            var exhaustion = MakeExhaustion(player);
+            EngineLoop.Step();
+            player.CurrentStamina = 50f;
+            float tired = exhaustion.CurrentExhaustion;
+            player.CurrentStamina = 100f;
+            Assert.Equal(tired, exhaustion.CurrentExhaustion);
+            Assert.Equal(25f, tired);
+        }
+
+        [Fact]
+        public void ExhaustionOverTimeKeepsRisingAndHoldsOffRecovery()
+        {
+            var player = MakePlayer(null);
+            var exhaustion = MakeExhaustion(player);
+            exhaustion.exIncreaseBySecond = 4f;
+            exhaustion.IncreaseOverTime = true;
+            EngineLoop.RunSeconds(2f);
+            Assert.InRange(exhaustion.CurrentExhaustion, 7.5f, 8.5f);
+        }
+
+        [Fact]
+        public void PastTheHighThresholdTheExhaustionEffectQueuesAndPlays()
+        {
+            var player = MakePlayer(null);
+            var exhaustion = MakeExhaustion(player);
+            EngineLoop.Step();
+            player.CurrentStamina = 0f;
+            player.CurrentStamina = 100f;
+            player.CurrentStamina = 0f;
+            Assert.Equal(100f, exhaustion.CurrentExhaustion);
+            EngineLoop.Step();
+            Assert.Contains(Exhaustion.ExEffects.Exhaustion, exhaustion._effectQueue);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.True(exhaustion._exEffectsTimer < 0.5f);
+        }
+
+        [Fact]
+        public void ControllerCapsuleFollowsTheBodyCapsuleAndInputTogglesBoneSway()
+        {
+            var root = new GameObject("PlayerRoot");
+            var body = new GameObject("Body");
+            body.transform.SetParent(root.transform, false);
+            var characterController = body.AddComponent<CharacterController>();
+            var capsule = body.AddComponent<CapsuleCollider>();
+            body.AddComponent<GrounderFBBIK>();
+            capsule.center = new Vector3(0f, 0.9f, 0f);
+            var controller = root.AddComponent<PlayerController>();
+            controller.regularCapsuleHeight = 1.8f;
+            controller._cacheControllerTargetHeight = 1.8f;
+
+            EngineLoop.Step();
+            Assert.Equal(capsule.center, characterController.center);
+            Assert.Equal(1.8f, characterController.height);
+
+            bool sway = controller._dynamicBoneVelocityAdjustment;
+            Input.SetKey(KeyCode.KeypadMultiply, true);
+            EngineLoop.Step();
+            Assert.NotEqual(sway, controller._dynamicBoneVelocityAdjustment);
+        }
+
+        [Fact]
+        public void AnimatorCurveIsReadFromTheCharactersEffectorCurvesAtTheStateTime()
+        {
+            var controller = new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Leap", 1f, false);
+            var go = new GameObject("Leaper");
+            var animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = controller;
+            go.AddComponent<EffectorCurves>().m_AllCurves = new[] { new EffectorCurve { m_StringID = "Hand", m_ShiftTarget = AnimationCurve.Linear(0f, 0f, 1f, 2f) } };
+            var collect = go.AddComponent<Kit.AnimCurveCollect>();
+            collect.Setup(animator, "Hand");
+
+            EngineLoop.Run(31);
+            Assert.InRange(collect.tagValue, 0.95f, 1.05f);
+
+            collect.Setup(animator, "Missing");
+            animator.SetFloat("Missing", 0.25f);
+            Assert.Equal(0.25f, collect.tagValue);
+        }
+
+        [Fact]
+        public void NormalizedTimeLoopsForLoopingStatesAndStopsAtTheEndOtherwise()
+        {
+            var controller = new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Loop", 1f, true).AddState(0, "Once", 1f, false);
+            var animator = Make<Animator>();
+            animator.runtimeAnimatorController = controller;
+            EngineLoop.RunSeconds(1.5f);
+            Assert.InRange(BaseBehavior.GetNormalizedTime(animator, animator.GetCurrentAnimatorStateInfo(0), 0), 0.45f, 0.55f);
+            animator.Play("Once");
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(1f, BaseBehavior.GetNormalizedTime(animator, animator.GetCurrentAnimatorStateInfo(0), 0));
+        }
+
+        [Fact]
+        public void PaintedAreasAreReadPerTriangle()
+        {
+            var area = ScriptableObject.CreateInstance<CollisionArea>();
+            area.areas = new[] { (ulong)CollisionArea.ReserveArea.Climb | 1UL << (CollisionArea.ReserveAreaCount + 2), (ulong)CollisionArea.ReserveArea.Damage };
+            Assert.True(area.IsClimbArea(0));
+            Assert.False(area.IsClimbArea(1));
+            Assert.True(area.IsDamageArea(1));
+            Assert.True(area.IsTriggerArea(0, 2));
+            Assert.False(area.IsTriggerArea(1, 2));
+            Assert.True(area.IsNullDetails(1, CollisionArea.ReserveArea.Trigger));
+            Assert.False(area.IsClimbArea(5));
+        }
+
+        [Fact]
+        public void ShakeTapsGiveLessGripEachTimeAndNotTooSoon()
+        {
+            var player = MakePlayer(null);
+            var pendulum = ScriptableObject.CreateInstance<PendulumBehavior>();
+            pendulum._player = player;
+            player.m_grabHoldStaminaRecoverer.currentStamina = 0.2f;
+            EngineLoop.Step();
+
+            var first = pendulum.ShakeTap();
+            pendulum.ProcessShakeTapResult(first);
+            Assert.Equal(PendulumBehavior.ShakeTapResult.Shaken, first);
+            float afterFirst = player.m_grabHoldStaminaRecoverer.currentStamina;
+            Assert.InRange(afterFirst, 0.34f, 0.36f);
+
+            Assert.Equal(PendulumBehavior.ShakeTapResult.TooSoon, pendulum.ShakeTap());
+            EngineLoop.RunSeconds(0.2f);
+            pendulum.ProcessShakeTapResult(pendulum.ShakeTap());
+            Assert.True(player.m_grabHoldStaminaRecoverer.currentStamina - afterFirst < 0.15f);
+            Assert.Equal(2, player.m_bumpPromptStickStick);
+        }
+    }
+}
