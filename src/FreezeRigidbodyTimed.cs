@@ -21,7 +21,7 @@ public class FreezeRigidbodyTimed : MonoBehaviour
         }
         
         if (freezeOnSceneLoad)
-            TalneRex.Game.GameController.AddSceneChanged(Freeze);
+            GameMain.Inst.onSceneAboutToLoad += Freeze;
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -11,6 +11,6 @@ public class LinkDynamicVegetationRefs : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Awake()
     {
-        vegetationSystem.GlobalWindZone = windZoneSceneRef.GetReference<WindZone>();
+        vegetationSystem.GlobalWindZone = GameObject.Find(windZoneSceneRef)?.GetComponent<WindZone>();
     }
 }

@@ -18,19 +18,9 @@ public partial class ApplicationManager : MonoBehaviour
         }
     }
 
-    static ApplicationManager _instance;
-
     public PoolSpawner poolManager = new PoolSpawner();
 
-    public static ApplicationManager Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = FindObjectOfType<ApplicationManager>() ?? new GameObject("ApplicationManager").AddComponent<ApplicationManager>();
-            return _instance;
-        }
-    }
+    public static ApplicationManager Instance { get { return SingletonManager.Get<ApplicationManager>(); } }
 
     // A lerp factor tuned at 60 frames a second, scaled to this frame's length.
     public static float frameLerpValue { get { return Mathf.Clamp01(Time.deltaTime * 60f); } }

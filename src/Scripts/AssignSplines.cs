@@ -36,11 +36,11 @@ public class AssignSplines : MonoBehaviour
 						continue;
 					}
 
-					t.SetParent(SceneRef.Get<Transform>(spAssignment.sceneReference), false);
+					t.SetParent(GameObjectSceneReferences.GetGameObjectRef(spAssignment.sceneReference)?.transform, false);
 
 					if (spAssignment.splineFollower != null)
 					{
-						spAssignment.splineFollower.Spline = t.GetComponent<CurvySpline>();
+						spAssignment.splineFollower.spline = t.GetComponent<CurvySpline>();
 					}
 				}
 				else
@@ -52,11 +52,11 @@ public class AssignSplines : MonoBehaviour
 						continue;
 					}
 					if(sp.transform.parent == null)
-						sp.transform.SetParent(SceneRef.Get<Transform>(spAssignment.sceneReference));
+						sp.transform.SetParent(GameObjectSceneReferences.GetGameObjectRef(spAssignment.sceneReference)?.transform);
 						
 					if(spAssignment.splineFollower != null)
 					{
-						spAssignment.splineFollower.Spline = sp;
+						spAssignment.splineFollower.spline = sp;
 					}
 				}
 			}
@@ -75,7 +75,7 @@ public class AssignSplines : MonoBehaviour
 				for (int j = 0; j < spAssignment.splines.Length; j++)
 				{
 					var spline = spAssignment.splines[j];
-					var parent = SceneRef.Get<Transform>(spline.sceneReference);
+					var parent = GameObjectSceneReferences.GetGameObjectRef(spline.sceneReference)?.transform;
 					if (parent == null)
 					{
 						Debug.LogFormat("Spline Assignment List {0} was not assigned no parent found.", spline.sceneReference);

@@ -10,19 +10,9 @@ public partial class GameMaster : MonoBehaviour
         public float UpFactor = 1f;
     }
 
-    static GameMaster _self;
-
     public Parameters parameters = new Parameters();
 
-    public static GameMaster self
-    {
-        get
-        {
-            if (_self == null)
-                _self = FindObjectOfType<GameMaster>() ?? new GameObject("GameMaster").AddComponent<GameMaster>();
-            return _self;
-        }
-    }
+    public static GameMaster self { get { return SingletonManager.Get<GameMaster>(); } }
 
     public void DrawRay(Vector3 inStart, Vector3 inDirection, Color inColor, float inDuration)
     {

@@ -7,15 +7,5 @@ public partial class Globals : MonoBehaviour
     [Tooltip("The mixer every game sound goes through")]
     public AudioMixer audioMixer;
 
-    static Globals _instance;
-
-    public static Globals Instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = FindObjectOfType<Globals>() ?? new GameObject("Globals").AddComponent<Globals>();
-            return _instance;
-        }
-    }
+    public static Globals Instance { get { return SingletonManager.Get<Globals>(); } }
 }

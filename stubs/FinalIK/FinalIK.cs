@@ -30,6 +30,7 @@ namespace RootMotion.FinalIK
     {
         public IKEffector leftShoulderEffector = new IKEffector(), rightShoulderEffector = new IKEffector(), leftHandEffector = new IKEffector(),
             rightHandEffector = new IKEffector(), leftFootEffector = new IKEffector(), rightFootEffector = new IKEffector();
+        public Quaternion IKRotation = Quaternion.identity;
         public Transform leftFootIK => leftFootEffector.bone;
         public Transform rightFootIK => rightFootEffector.bone;
     }

@@ -8,5 +8,8 @@ namespace XftWeapon
         public bool Emit, Activated;
         public bool Activate { get => Activated; set { Activated = value; Emit = value; } }
         public void Deactive() { Activated = false; Emit = false; }
+        public float FadeTime;
+        public void FadeIn(float time) { FadeTime = time; Activate = true; }
+        public void FadeOut(float time) { FadeTime = time; Emit = false; }
     }
 }

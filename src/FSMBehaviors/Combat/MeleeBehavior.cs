@@ -46,7 +46,7 @@ public class MeleeBehavior : FSMBehavior
         if ( turnPlayerToBetterFaceForwardEnemy )
         {
             _player.m_skeletonHandler.AdjustForwardToFaceBestOf(
-                _masterAI.m_transform.position, _masterAI.m_transform.position, 90.0f );
+                _masterAI.transform.position, _masterAI.transform.position, 90.0f );
         }
     }
 
@@ -56,7 +56,7 @@ public class MeleeBehavior : FSMBehavior
         {
             _pullTimer = Mathf.MoveTowards( _pullTimer, 0.0f, Time.deltaTime );
             _player.m_transform.position = Vector3.Lerp(
-                _player.m_transform.position + _pullPlayerAmount, _masterAI.m_transform.position, 1.0f - ( _pullTimer / pullTime ) );
+                _player.m_transform.position + _pullPlayerAmount, _masterAI.transform.position, 1.0f - ( _pullTimer / pullTime ) );
         }
     }
 
@@ -64,15 +64,15 @@ public class MeleeBehavior : FSMBehavior
     {
         if ( _pullTimer <= 0.0f )
         {
-            animator.rootPosition = _masterAI.m_transform.position;
+            animator.rootPosition = _masterAI.transform.position;
             animator.rootRotation =
-				Quaternion.RotateTowards( _player.m_transform.rotation, _masterAI.m_transform.rotation, 360.0f * Time.deltaTime );
+				Quaternion.RotateTowards( _player.m_transform.rotation, _masterAI.transform.rotation, 360.0f * Time.deltaTime );
 		}
         else
         {
             animator.rootPosition = _player.m_transform.position;
             animator.rootRotation =
-                Quaternion.RotateTowards( _player.m_transform.rotation, _masterAI.m_transform.rotation, turnSpeed * Time.deltaTime );
+                Quaternion.RotateTowards( _player.m_transform.rotation, _masterAI.transform.rotation, turnSpeed * Time.deltaTime );
         }
 	}
 }

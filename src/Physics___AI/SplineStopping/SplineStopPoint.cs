@@ -22,7 +22,7 @@ public class SplineStopPoint
     {
         if (spline == null)
         {
-            spline = SceneReferenceMap.Instance.Get(splineSceneReference).GetComponent<CurvySpline>();
+            spline = GameObjectSceneReferences.GetGameObjectRef(splineSceneReference).GetComponent<CurvySpline>();
         }
 
         if (spline.Length > 0)

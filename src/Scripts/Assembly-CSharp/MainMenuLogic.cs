@@ -88,12 +88,12 @@ public class MainMenuLogic : UIWindow
 
     public void StartNormalDemoGame()
     {
-        StartCoroutine(WaitForNewGame(Difficulty.Veteran));
+        GameMain.Inst.StartCoroutine(WaitForNewGame(Difficulty.Veteran));
     }
 
     public void StartAdvancedDemoGame()
     {
-        StartCoroutine(WaitForNewGame(Difficulty.Expert));
+        GameMain.Inst.StartCoroutine(WaitForNewGame(Difficulty.Expert));
     }
 
     public void NewGame()
@@ -178,7 +178,7 @@ public class MainMenuLogic : UIWindow
 
     public void SelectDifficulty()
     {
-        StartCoroutine(WaitForNewGame(ChosenDifficulty()));
+        GameMain.Inst.StartCoroutine(WaitForNewGame(ChosenDifficulty()));
     }
 
     public IEnumerator WaitForNewGame(Difficulty inDifficulty)

@@ -3,8 +3,6 @@ using UnityEngine;
 // The master of the spawned objects: where objects made at run time are kept.
 public partial class SpawnPoolMaster : MonoBehaviour
 {
-    static SpawnPoolMaster _self;
-
     [Tooltip("Parent of the objects made at run time that are thrown away with the level")]
     public Transform disposableParent;
 
@@ -12,11 +10,10 @@ public partial class SpawnPoolMaster : MonoBehaviour
     {
         get
         {
-            if (_self == null)
-                _self = FindObjectOfType<SpawnPoolMaster>() ?? new GameObject("SpawnPoolMaster").AddComponent<SpawnPoolMaster>();
-            if (_self.disposableParent == null)
-                _self.disposableParent = new GameObject("Disposable").transform;
-            return _self;
+            SpawnPoolMaster master = SingletonManager.Get<SpawnPoolMaster>();
+            if (master.disposableParent == null)
+                master.disposableParent = new GameObject("Disposable").transform;
+            return master;
         }
     }
 }

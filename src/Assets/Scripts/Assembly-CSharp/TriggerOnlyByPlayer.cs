@@ -82,6 +82,10 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
         }
     }
 
+    public void Start()
+    {
+    }
+
     public virtual void OnDisable()
     {
         if (Application.isPlaying)

@@ -12,14 +12,14 @@ public class DetachRegionLoaderTrigger : TriggerOnlyByPlayer
 
 		_regionLoader = GetComponent<SECTR_RegionLoader>();
 
-		externalExitTrigger.OnEnter = InteralExitTriggerAction;
+		externalExitTrigger.onEnterTriggerAction += InteralExitTriggerAction;
 	}
 
 	public override void OnDestroy()
 	{
 		base.OnDestroy();
 		
-		externalExitTrigger.OnEnter = null;
+		externalExitTrigger.onEnterTriggerAction -= InteralExitTriggerAction;
 	}
 
 	public override void EnterTriggerAction()

@@ -11,9 +11,9 @@ public class RadialBlurBasedOnCurve : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        if (CameraEffectsManager.MGR != null)
+        if (CameraEffectsManager.Inst != null)
         {
-            _cameraEffectsMgr = CameraEffectsManager.MGR;
+            _cameraEffectsMgr = CameraEffectsManager.Inst;
             _cameraEffectsMgr.minBlur.weight = 0;
             _radialBlurTotalTime = 0;
             if (onReleaseRadialBlur.length > 0)
@@ -37,7 +37,7 @@ public class RadialBlurBasedOnCurve : MonoBehaviour
             }
             else
             {
-                _cameraEffectsMgr.minBlur.weight = (onReleaseRadialBlur.Evaluate(_radialBlurTime) - onReleaseRadialBlur.Evaluate(newTime)) * CameraEffectsManager.MGR._maxBlurWeight;
+                _cameraEffectsMgr.minBlur.weight = (onReleaseRadialBlur.Evaluate(_radialBlurTime) - onReleaseRadialBlur.Evaluate(newTime)) * CameraEffectsManager.Inst._maxBlurWeight;
             }
         }
         else

@@ -17,12 +17,15 @@ namespace TalneRex.Utility
 
         public static void DrawRay(Vector3 inStart, Vector3 inDirection, Color inColor) { Debug.DrawRay(inStart, inDirection, inColor); }
 
-        public static void DrawPoint(Vector3 inPoint, float inSize, Color inColor)
+        public static void DrawPoint(Vector3 inPoint, float inSize, Color inColor) { DrawPoint(inPoint, Vector3.one * inSize, inColor); }
+
+        // A cross of the given size along the world axes.
+        public static void DrawPoint(Vector3 inPoint, Vector3 inSize, Color inColor, float inDuration = 0f)
         {
-            float h = inSize * 0.5f;
-            Debug.DrawLine(inPoint - Vector3.right * h, inPoint + Vector3.right * h, inColor);
-            Debug.DrawLine(inPoint - Vector3.up * h, inPoint + Vector3.up * h, inColor);
-            Debug.DrawLine(inPoint - Vector3.forward * h, inPoint + Vector3.forward * h, inColor);
+            Vector3 h = inSize * 0.5f;
+            Debug.DrawLine(inPoint - Vector3.right * h.x, inPoint + Vector3.right * h.x, inColor, inDuration);
+            Debug.DrawLine(inPoint - Vector3.up * h.y, inPoint + Vector3.up * h.y, inColor, inDuration);
+            Debug.DrawLine(inPoint - Vector3.forward * h.z, inPoint + Vector3.forward * h.z, inColor, inDuration);
         }
 
         public static void DrawCylinder(Vector3 inBase, Vector3 inUp, float inRadius, float inHeight, Color inColor)

@@ -30,7 +30,7 @@ public class RegisterNeoFur : MonoBehaviour
         var n = GetComponent<NeoFurUnityPlugin.NeoFur>();
         NeoFurUnityPlugin.NeoFur.Manager.RegisterAwake(n);
         if (assignCamera && n != null)
-            n.camera = PersistentUIManager.Instance.GetCurrentPlayer.GetCam.GetComponent<Camera>();
+            n.camera = Camera.main;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -20,14 +20,14 @@ namespace NodeCanvas.Tasks.Actions{
         override public void OnExecute(){
 
             if (!PlayerPrefs.HasKey(saveKey.value)){
-                Debug.LogError(string.Format("Blackboard Variables save key '<b>{0}</b>' was not found. Load failed!", saveKey.value), blackboard);
+                Debug.LogError(string.Format("Blackboard Variables save key '<b>{0}</b>' was not found. Load failed!", saveKey.value), blackboard as Object);
                 EndAction(false);
                 return;
             }
             var json = PlayerPrefs.GetString(saveKey.value);
             var firstBrace = json.IndexOf("{");
             if (firstBrace == -1){
-                Debug.LogError(string.Format("Blackboard Variables save file '<b>{0}</b>' is broken or corrupted. Load failed!", saveKey.value), blackboard);
+                Debug.LogError(string.Format("Blackboard Variables save file '<b>{0}</b>' is broken or corrupted. Load failed!", saveKey.value), blackboard as Object);
                 EndAction(false);
                 return;
             }

@@ -49,7 +49,7 @@ public class TriggerUrnExtingish : TriggerOnlyByPlayer
 
         if (extingishEffect != PoolNames.PoolManagerObj.none)
         {
-            SimplePool.Spawn(extingishEffect.ToString(), transform.position, Quaternion.identity);
+            Level.SpawnObj(extingishEffect, transform.position, Quaternion.identity);
         }
     }
 

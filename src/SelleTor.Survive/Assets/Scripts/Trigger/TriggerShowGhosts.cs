@@ -112,7 +112,7 @@ public class TriggerShowGhosts : TriggerOnlyByPlayer
                 if (SqrMagnitude > 4)
                 {
                     isDistanceEnabled = true;
-                    float moveSpeed = Player.Local.Character.CharacterController.velocity.sqrMagnitude;
+                    float moveSpeed = Player.Local.GetComponent<CharacterController>().velocity.sqrMagnitude;
                     rootGOToggle.SetActive(true);
                     for (int i = 0; i < ghostRenderers.Length; ++i)
                     {

@@ -19,7 +19,7 @@ public class ModifyWeaponFireResistanceBehavior : BaseBehavior
         _item = _player.currentWeaponItem;
         if (_item == null)
         {
-            _item = _player.CharacterEquipment.itemsEquipped[(int)EquipmentModel.EquipmentType.PrimaryWeapon1];
+            _item = _player.CharacterEquipment.itemsEquipped[(int)TalneRex.Data.EquipLocationType.Melee];
         }
     }
 

@@ -27,7 +27,7 @@ public class ModifyWeaponMassBehavior : BaseBehavior
 
         if (_mwpash == null)
         {
-            Item primaryWeapon = _player.CharacterEquipment.itemsEquipped[(int) EquipmentModel.EquipmentType.PrimaryWeapon1];
+            Item primaryWeapon = _player.CharacterEquipment.itemsEquipped[(int) TalneRex.Data.EquipLocationType.Melee];
             if (primaryWeapon != null)
             {
                 _mwpash = primaryWeapon.weaponFunctionality as MeleeWeaponPointArraySweepHit;

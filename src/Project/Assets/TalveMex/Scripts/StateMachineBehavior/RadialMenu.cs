@@ -3,17 +3,7 @@ using UnityEngine;
 // The radial action menu; valueSet while the player holds a choice on it.
 public class RadialMenu : MonoBehaviour
 {
-    static RadialMenu _instance;
-
     public bool valueSet;
 
-    public static RadialMenu instance
-    {
-        get
-        {
-            if (_instance == null)
-                _instance = FindObjectOfType<RadialMenu>() ?? new GameObject("RadialMenu").AddComponent<RadialMenu>();
-            return _instance;
-        }
-    }
+    public static RadialMenu instance { get { return SingletonManager.Get<RadialMenu>(); } }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
+using NodeCanvas.Framework;
 using TalneRex;
 
 namespace TalneRex
@@ -38,11 +39,11 @@ namespace TalneRex
             {
                 if(parameters[i].type == Parameter.Type.Bool)
                 {
-                    inActivator.gameObject.blackboard.SetBool(parameters[i].bvName, parameters[i].bvBoolValue);
+                    (inActivator.owner as Character).Blackboard.SetVariableValue(parameters[i].bvName, parameters[i].bvBoolValue);
                 }
                 else if(parameters[i].type == Parameter.Type.Float)
                 {
-                    inActivator.gameObject.blackboard.SetFloat(parameters[i].bvName, parameters[i].bvFloatValue);
+                    (inActivator.owner as Character).Blackboard.SetVariableValue(parameters[i].bvName, parameters[i].bvFloatValue);
                 }
             }
         }

@@ -1,0 +1,8 @@
+namespace NodeCanvas.Tasks.Actions {
+
+    public enum RoundMethod {
+        Up,
+        Down
+    }
+
+}

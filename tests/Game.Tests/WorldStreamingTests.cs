@@ -1,0 +1,55 @@
+using TalneRex.Data;
+using TalneRex.Manager;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The world keeps objects out of range in their sector and brings them in when the range center comes near.
+    public class WorldStreamingTests : EngineTest
+    {
+        static WorldData NewWorld()
+        {
+            DataManager._instance = null;
+            return DataManager.Init().WorldData;
+        }
+
+        [Fact]
+        public void AnObjectComesInRangeAndGoesBackToItsSector()
+        {
+            WorldData world = NewWorld();
+            SECTR_Sector zone = Make<SECTR_Sector>("Zone0");
+            zone.SectorIndex = 0;
+            SectorSpawner.Get().ZoneList.Add(zone);
+            SectorData sector = new SectorData { _sectorIndex = 0, _sectorName = "Zone0" };
+            world._allSectorData[0] = sector;
+            ObjectData rock = new ObjectData("Rock", 10f, new Vector3(5f, 0f, 0f), Quaternion.identity, false);
+            rock.SetSectorIndex(0, "Zone0");
+            sector.OutOfRanges.Add(rock);
+
+            world.RangeCheck(null, Vector3.zero);
+            Assert.Contains(rock, world._inRanges);
+            Assert.DoesNotContain(rock, sector.OutOfRanges);
+            Assert.Equal(ObjectData.Location.WorldInRange, rock.CurrentLocation);
+
+            world.RangeCheck(null, new Vector3(100f, 0f, 0f));
+            Assert.DoesNotContain(rock, world._inRanges);
+            Assert.Contains(rock, sector.OutOfRanges);
+            Assert.Equal(ObjectData.Location.WorldOutOfRange, rock.CurrentLocation);
+        }
+
+        [Fact]
+        public void PlayTimeBringsARespawnEvent()
+        {
+            WorldData world = NewWorld();
+            uint before = world.SpawnEventID;
+
+            world.Update(WorldDefine.RespawnTimerMax / 2f);
+            Assert.Equal(before, world.SpawnEventID);
+
+            world.Update(WorldDefine.RespawnTimerMax / 2f);
+            Assert.Equal(before + 1, world.SpawnEventID);
+            Assert.Equal(0f, world.RespawnTimer);
+        }
+    }
+}
