@@ -52,7 +52,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
             if (normalizedTime >= toSpawn.normalizedTime)
             {
                 if (_player == null)
-                    _player = GetCharacter(animator).TargetPlayerPublicReadOnly();
+                    _player = Player.Instance;
 
                 if (_player == null)
                 {
@@ -78,7 +78,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
                     player.isGrounded == false)
                 {
                     foreach (var hit in Physics.RaycastAll(player.GetCenter(), Vector3.down, 100,
-                        GameData.gameData.GetCombatLayerMask()))
+                        GameData.Instance.GetCombatLayerMask()))
                     {
                         if (!hit.collider.isTrigger && hit.collider.GetComponentInParent<Character>() == null)
                         {
@@ -90,7 +90,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
                 
 
                 var randomPosition = groundedPos;
-                var layerMask = GameData.gameData.GetCombatLayerMask();
+                var layerMask = GameData.Instance.GetCombatLayerMask();
             
                 int attempt = 100;
                 Vector3 foundPosition = randomPosition;
@@ -124,7 +124,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
                         continue;
                 }
 
-                TalneRexManager.PoolManager.GameObjectGeneralSpawn(toSpawn.spawnObject,
+                Level.SpawnObj(toSpawn.spawnObject,
                     topPos, Quaternion.identity);
 
             }

@@ -4,6 +4,17 @@ public class GrapplingHookRope : MonoBehaviour
 {
     public Transform[] bones;
     public Renderer render;
+    [Tooltip("How many of the points the rope is drawn through; 0 draws them all")]
+    public int Range;
+
+    // Draws the rope through its points, looking down it to the last one drawn.
+    public void RopeDraw(Vector3[] points)
+    {
+        int count = Range > 0 ? Mathf.Min(Range, points.Length) : points.Length;
+        if (count < points.Length)
+            System.Array.Resize(ref points, count);
+        SetPositions(points, points[count - 1]);
+    }
 
     public void SetPositions(Vector3[] points, Vector3 endPointLookAt)
     {

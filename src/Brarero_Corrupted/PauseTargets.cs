@@ -21,7 +21,7 @@ public class LimboMotionDetector : MonoBehaviour
 
 public static class TypeheadFeedbackLink
 {
-    public static string helpURL = "https://talnerex.com/help";
+    public static string helpURL;
 
     public static void OpenHelpScriptPreferred()
     {

@@ -119,6 +119,7 @@ namespace NodeCanvas.Framework
         static readonly Dictionary<Type, string[]> receivers = new Dictionary<Type, string[]>();
         float startTime, pausedAt;
         Component routedOn;
+        bool latch;   // ended from outside a tick (a callback): the next tick reports it instead of starting over
 
         public Status status { get; private set; } = Status.Resting;
         public bool isRunning => status == Status.Running;
@@ -133,6 +134,7 @@ namespace NodeCanvas.Framework
         // Starts the action on its first call and updates it on later calls, until it ends.
         public Status Execute(Component agent, IBlackboard bb)
         {
+            if (latch) { latch = false; return status; }
             if (isPaused) { isPaused = false; startTime += Time.time - pausedAt; }
             if (!isRunning)
             {
@@ -141,9 +143,9 @@ namespace NodeCanvas.Framework
                 startTime = Time.time;
                 Route(true);
                 OnExecute();
-                if (!isRunning) return status;
             }
-            OnUpdate();
+            if (isRunning) OnUpdate();
+            latch = false;
             return status;
         }
 
@@ -153,12 +155,14 @@ namespace NodeCanvas.Framework
         {
             if (!isRunning) return;
             status = success == true ? Status.Success : Status.Failure;
+            latch = true;
             Finish();
         }
 
         // Interrupts a running action from outside; it rests until executed again.
         public void Stop()
         {
+            latch = false;
             if (!isRunning) return;
             status = Status.Resting;
             Finish();

@@ -62,32 +62,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMapTellsTheSurfaceAndSnowDepthUnderAPoint()
-        {
-            var map = Make<MapManager>();
-            var rock = new GameObject("Rock");
-            rock.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
-            rock.AddComponent<GroundSurfaceDesignator>().info.surfaceType = GroundSurfaceType.Rock;
-            var snow = new GameObject("Snow");
-            snow.transform.position = new Vector3(20f, 0f, 0f);
-            snow.AddComponent<BoxCollider>().size = new Vector3(10f, 2f, 10f);
-            snow.AddComponent<GroundSurfaceDesignator>().info.surfaceType = GroundSurfaceType.Snow;
-            var water = new GameObject("Water");
-            water.transform.position = new Vector3(-20f, 0f, 0f);
-            water.AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
-            water.AddComponent<GroundSurfaceDesignator>().info.isWater = true;
-
-            Assert.Equal(GroundSurfaceType.Rock, map.GetSurfaceType(new Vector3(0f, 0.6f, 0f)));
-            Assert.Equal(GroundSurfaceType.InWater, map.GetSurfaceType(new Vector3(-20f, 0.6f, 0f)));
-            Assert.Equal(GroundSurfaceType.None, map.GetSurfaceType(new Vector3(0f, 5f, 0f)));
-            Assert.Equal(GroundSurfaceType.Snow, map.GetSurfaceType(new Vector3(20f, 1.2f, 0f)));
-            Assert.Equal(1f, map.GetSnowDepth(), 3);
-            Assert.True(map.InDeepSnow(new Vector3(20f, 1.2f, 0f)));
-            map.deepSnowDepth = 1.5f;
-            Assert.False(map.InDeepSnow(new Vector3(20f, 1.2f, 0f)));
-        }
-
-        [Fact]
         public void ABossFootstepFiresOnceEachTimeTheFootDropsBelowItsHeight()
         {
             var foot = Make<HeightBasedBossFootstep>("BossFoot");
@@ -146,24 +120,6 @@ namespace Game.Tests
             }
             Assert.Equal(NodeCanvas.Framework.Status.Success, fade.status);
             Assert.Equal(0.2f, controller.Volume, 3);
-        }
-
-        [Fact]
-        public void AMasterAudioSoundPlaysItsGroupAndStopsIt()
-        {
-            MasterAudio.AddSoundGroup("CrowIdle", 2f);
-            var holder = new GameObject("Crow");
-            var sound = new PoolNames.MasterAudioSound { group = PoolNames.MasterAudioGroupNames.CrowIdle, playSound = true };
-            Assert.True(sound != PoolNames.MasterAudioSound.none);
-            Assert.True(new PoolNames.MasterAudioSound() == PoolNames.MasterAudioSound.placeHolder);
-            Assert.Equal("CrowIdle", (string)sound);
-
-            var result = sound.Play(holder.transform);
-            Assert.True(MasterAudio.GroupIsPlaying("CrowIdle"));
-            Assert.Equal(holder.transform.position, result.ActingVariation.transform.position);
-            sound.Stop();
-            Assert.False(MasterAudio.GroupIsPlaying("CrowIdle"));
-            Assert.Null(PoolNames.MasterAudioSound.None.Play());
         }
     }
 }

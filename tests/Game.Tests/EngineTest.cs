@@ -21,5 +21,43 @@ namespace Game.Tests
             if (parent != null) go.transform.SetParent(parent.transform, false);
             return go.AddComponent<T>();
         }
+
+        protected static readonly Vector3 Box = new Vector3(4f, 4f, 4f);
+
+        // Like a scene object: fields set before Awake, in a trigger box when a size is given.
+        protected static T Place<T>(Vector3 position, Action<T> setup = null, Vector3? boxSize = null) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            go.transform.position = position;
+            if (boxSize.HasValue)
+            {
+                var box = go.AddComponent<BoxCollider>();
+                box.size = boxSize.Value;
+                box.isTrigger = true;
+            }
+            var c = go.AddComponent<T>();
+            if (c is TriggerParent parent) parent.m_TriggerLinks = new TriggerLink[0];
+            setup?.Invoke(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        // The player as a scene holds it: tagged, on a character controller, in full health.
+        protected static Player MakePlayer(Vector3 position, Action<GameObject> setup = null)
+        {
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.tag = "Player";
+            go.transform.position = position;
+            var cc = go.AddComponent<CharacterController>();
+            cc.height = 2f; cc.radius = 0.5f; cc.center = Vector3.up;
+            setup?.Invoke(go);
+            var player = go.AddComponent<Player>();
+            player.stats.current.health.max = 100f;
+            player.stats.current.health.value = 100f;
+            go.SetActive(true);
+            return player;
+        }
     }
 }

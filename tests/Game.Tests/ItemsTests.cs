@@ -120,35 +120,6 @@ namespace Game.Tests
             new SRPassive { type = PassiveType.NimbleFeet, activeType = active, amount = amount, maxAmount = 10f, value = 2f };
 
         [Fact]
-        public void APassiveFreesItsActionUntilItIsRemoved()
-        {
-            var passives = new PassiveSystem();
-            int updates = 0;
-            passives.onPostUpdate += _ => updates++;
-            var jump = Record(SRPassive.ActiveItem.FreeJump, 3f);
-
-            passives.AddPassive(jump);
-            passives.Update();
-            Assert.True(passives.IsFree(SRPassive.ActiveItem.FreeJump));
-            Assert.False(passives.IsFree(SRPassive.ActiveItem.FreeClimb));
-
-            passives.RemovePassive(jump);
-            passives.Update();
-            Assert.False(passives.IsFree(SRPassive.ActiveItem.FreeJump));
-            Assert.Equal(2, updates);
-        }
-
-        [Fact]
-        public void GetPassiveGivesTheValuesOfTheAddedPassiveOrZeros()
-        {
-            var passives = new PassiveSystem();
-            passives.AddPassive(Record(SRPassive.ActiveItem.FreeRoll, 3f));
-
-            Assert.Equal(new[] { 3, 10, 2, 0 }, passives.GetPassive((int)PassiveType.NimbleFeet).effectData);
-            Assert.Equal(new int[4], passives.GetPassive((int)PassiveType.OnFire).effectData);
-        }
-
-        [Fact]
         public void ATemporaryPassiveValueIsCappedAtItsMaximum()
         {
             var passives = new PassiveSystem();

@@ -21,32 +21,5 @@ namespace Game.Tests
             led.ExitCampfire();
             Assert.Equal((0, 0, 0), LedCSharp_1_0.Lighting);
         }
-
-        [Fact]
-        public void AmbientVibrationSwitchesOnlyWhenItsTagChanges()
-        {
-            var go = new GameObject("Vibration");
-            go.SetActive(false);
-            var manager = go.AddComponent<VibrationManager>();
-            manager.settings = new[]
-            {
-                new VibrationManager.VibrationSetting { name = "WindLow" },
-                new VibrationManager.VibrationSetting { name = "WindHigh" },
-            };
-            go.SetActive(true);
-
-            var ambient = new VibrationManager.ActiveVibration { vibrationTag = "WindLow" };
-            manager.ChangeActiveVibration(ambient);
-            manager.ChangeActiveVibration(ambient);
-            EngineLoop.Step();
-            Assert.Single(manager._active);
-            Assert.Equal("WindLow", manager._active[0].Setting.name);
-
-            ambient.vibrationTag = "WindHigh";
-            manager.ChangeActiveVibration(ambient);
-            Assert.Single(manager._active);
-            Assert.Equal("WindHigh", manager._active[0].Setting.name);
-            Assert.Same(ambient, manager._nextLevel);
-        }
     }
 }

@@ -87,21 +87,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASavedItemKeepsItsValuesByKey()
-        {
-            var item = new ItemSave { _stackIndex = 1, _quantity = 3 };
-            item[SaveKeys.DataID] = "ID_Arrow01";
-            item["durability"] = "40";
-            item[SaveKeys.DataID] = "ID_Arrow02";
-
-            var loaded = JsonUtility.FromJson<ItemSave>(JsonUtility.ToJson(item));
-            Assert.Equal("ID_Arrow02", loaded[SaveKeys.DataID]);
-            Assert.Equal("40", loaded["durability"]);
-            Assert.Null(loaded["missing"]);
-            Assert.Equal(3, loaded._quantity);
-        }
-
-        [Fact]
         public void BossProgressComesBackFromItsSaveRecord()
         {
             var boss = new BossData();

@@ -11,40 +11,7 @@ namespace Game.Tests
     // World triggers, interactables and puzzles, driven by the player's collider through the fixed step.
     public class TriggersTests : EngineTest
     {
-        // Like a scene object: its fields are set before Awake runs.
-        static T Place<T>(Vector3 position, Action<T> setup = null, Vector3? boxSize = null) where T : Component
-        {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            go.transform.position = position;
-            if (boxSize.HasValue)
-            {
-                var box = go.AddComponent<BoxCollider>();
-                box.size = boxSize.Value;
-                box.isTrigger = true;
-            }
-            var c = go.AddComponent<T>();
-            if (c is TriggerParent parent) parent.m_TriggerLinks = new TriggerLink[0];
-            setup?.Invoke(c);
-            go.SetActive(true);
-            return c;
-        }
-
-        static Player MakePlayer(Vector3 position)
-        {
-            var go = new GameObject("Player");
-            go.SetActive(false);
-            go.tag = "Player";
-            go.transform.position = position;
-            var cc = go.AddComponent<CharacterController>();
-            cc.height = 2f; cc.radius = 0.5f; cc.center = Vector3.up;
-            var player = go.AddComponent<Player>();
-            go.SetActive(true);
-            return player;
-        }
-
         static readonly Vector3 Outside = new Vector3(20f, 0f, 0f);
-        static readonly Vector3 Box = new Vector3(4f, 4f, 4f);
 
         [Fact]
         public void PlayerGetsColdInsideAColdTriggerAndStopsWhenItLeaves()

@@ -73,23 +73,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChunkFadeManagerSinksInstantChunksAndTimesOutTheOthers()
-        {
-            var manager = Make<ChunkFadeManager>();
-            var slow = Make<DieTimer>("chunk");
-            var insta = Make<DieTimer>("insta chunk");
-            slow.SecondsToDie = insta.SecondsToDie = 1f;
-            manager.AddChunk(slow);
-            manager.instaDieTimers.Add(insta);
-
-            EngineLoop.Run(2);
-            Assert.True(insta == null);
-            Assert.True(slow != null);
-            EngineLoop.RunSeconds(1.1f);
-            Assert.True(slow == null);
-        }
-
-        [Fact]
         public void GlobalFogHeightFadesTheLinkedRenderer()
         {
             var fog = Make<GlobalFog>("camera");

@@ -114,16 +114,16 @@ public class InteractTriggerDynamicTimeline : MonoBehaviour, IInteractable
 
                 if(!dynamicTimeline.hasPlayedOnce)
                 {
-                    dynamicTimeline.OnStart();
+                    dynamicTimeline.PlayDyanmicTimeline();
                 }
                 else if(ignoreSaveDataWhenPlayingDynamicTimeline && dynamicTimeline.hasPlayedOnce)
                 {
-                    dynamicTimeline.Play();
+                    dynamicTimeline.ForcePlayIgnoreSaveData();
                 }
             }
             else
             {
-                StartCoroutine(dynamicTimeline.ILoadTimeline(dynamicTimeline.timelineName));
+                StartCoroutine(dynamicTimeline.ILoadTimeline(dynamicTimeline.cutsceneName));
             }
         }
 

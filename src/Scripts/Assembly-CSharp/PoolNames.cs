@@ -717,6 +717,29 @@ namespace PoolNames
 			if (instance != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out var spawnPool) && spawnPool.IsSpawned(instance))
 				spawnPool.Despawn(instance);
 		}
+
+		public Transform Spawn(Vector3 inPosition)
+		{
+			Transform spawned = Spawn((Transform)null);
+			if (spawned != null)
+				_lastPosition = spawned.position = inPosition;
+			return spawned;
+		}
+
+		PathologicalGames.PrefabPool PrefabPool =>
+			transform != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out var spawnPool) ? spawnPool.GetPrefabPool(transform) : null;
+
+		// How many copies of the object are out of its pool.
+		public int SpawnCount => PrefabPool != null ? PrefabPool.spawnedItems.Count : 0;
+
+		// Puts every copy of the object back in its pool.
+		public void KillAll()
+		{
+			PathologicalGames.PrefabPool prefabPool = PrefabPool;
+			if (prefabPool != null)
+				foreach (Transform spawned in prefabPool.spawnedItems.ToArray())
+					Despawn(spawned);
+		}
 	}
 
 	public enum PoolManagerPoolNames

@@ -19,20 +19,20 @@ namespace TalneRex.FX
 			{
 				if (logUsingFallback)
 				{
-					DebugConsole.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
+					Debug.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
 				}
 
 				_fallbackUsed = true;
-				Destructible destructible = gameObject.GetComponentInParent<Destructible>();
+				DestructibleObject destructible = gameObject.GetComponentInParent<DestructibleObject>();
 
 				if (destructible == null)
 				{
-					DebugConsole.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
+					Debug.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
 				}
 
 				if (logUsingFallback)
 				{
-					DebugConsole.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
+					Debug.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
 				}
 			}
 		}
@@ -40,7 +40,7 @@ namespace TalneRex.FX
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnEnable()
 		{
-			if(App.IsQuitting)
+			if(GameMain.IsQuitting)
 			{
 				return;
 			}
@@ -51,19 +51,19 @@ namespace TalneRex.FX
 				{
 					if (logUsingFallback)
 					{
-						DebugConsole.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
+						Debug.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
 					}
 					_fallbackUsed = true;
-					Destructible destructible = gameObject.GetComponentInParent<Destructible>();
+					DestructibleObject destructible = gameObject.GetComponentInParent<DestructibleObject>();
 
 					if (destructible == null)
 					{
-						DebugConsole.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
+						Debug.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
 					}
 
 					if (logUsingFallback)
 					{
-						DebugConsole.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
+						Debug.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
 					}
 				}
 			}

@@ -1252,9 +1252,11 @@ public class GameMain : MonoBehaviour
         yield break;
     }
 
+    public static bool IsQuitting;
+
     public void OnApplicationQuit()
     {
-        
+        IsQuitting = true;
     }
     #endregion
 

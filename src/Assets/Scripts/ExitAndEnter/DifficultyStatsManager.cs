@@ -14,6 +14,18 @@ public class DifficultyStatsManager
 	public int _characterDeathsRan;
 	public int _nornStones;
 
+	public DifficultyStatsManager()
+	{
+		Actor.onDeathEvent += OnCharacterDeath;
+	}
+
+	// The player's deaths count for the run.
+	public void OnCharacterDeath(Character inCharacter)
+	{
+		if (_instance == this && inCharacter is Player)
+			++_characterDeathsRan;
+	}
+
 	// Keep the new Norn stone count and save the game with it.
 	public void NornStoneChanges(int inValue)
 	{

@@ -21,8 +21,8 @@ public class FeatherTrigger : TriggerOnlyByPlayer
         if (_featherCollider != null)
             _featherCollider.Feather = featherMesh;
 
-        if (PuzzleManager.MGR != null)
-            PuzzleManager.MGR.OnCheckpointReached();
+        if (TalneRex.Manager.PuzzleSystemManager.Inst != null)
+            TalneRex.Manager.PuzzleSystemManager.Inst.OnCheckpointReached();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -35,6 +35,13 @@ namespace TalneRex.Manager
                 Debug.LogError("List already contains this PDOM");
         }
 
+        // A puzzle checkpoint: the player comes back to where it stands now.
+        public void OnCheckpointReached()
+        {
+            if (Player.Instance != null)
+                CheckpointSystem.SetMainCheckpointData("PuzzleCheckpoint", Player.Instance.transform.position, Player.Instance.transform.rotation);
+        }
+
         public void UnregisterMagnet(PuzzleDamageableObjectMagnet inPdom)
         {
             if(_pdomList.Contains(inPdom))

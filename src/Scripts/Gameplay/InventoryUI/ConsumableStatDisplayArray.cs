@@ -30,11 +30,11 @@ namespace TalneRex.UI
 
         public void DisplayIcon(StaticDataType inType, string inID)
         {
-            StaticData data = DataLibrary.GetStaticData(inType, inID);
-			if(data.itemIcon != null)
+            SRItem data = StaticDataManager.GetItemData<SRItem>(inID);
+			if(data.icon != null)
 			{
-				_currentIcon = data.itemIcon;
-				data.itemIcon.RegisterLoadCallback(SpriteLoaded);
+				_currentIcon = data.icon;
+				data.icon.RegisterLoadCallback(SpriteLoaded);
             }
         }
 

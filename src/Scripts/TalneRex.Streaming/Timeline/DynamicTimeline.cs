@@ -251,6 +251,31 @@ namespace TalneRex.Streaming
 
         public ThirdPersonCamera _tpc;
 
+        // Called as the cutscene starts playing, as it stops, and once it has finished (after the stop).
+        public Action onPlayCallback;
+        public Action stopCallback;
+        public Action<DynamicTimeline> onFinishCallback;
+
+        // The cutscene's saved flag says it has been played in this save.
+        public bool hasPlayedOnce => linkDataBool != null && linkDataBool.IsValid && linkDataBool.Value;
+
+        // Loads the cutscene of that name from the resources, then plays the copy with this one's finish callback.
+        public IEnumerator ILoadTimeline(string inName)
+        {
+            ResourceRequest request = Resources.LoadAsync<GameObject>(inName);
+            yield return request;
+            GameObject prefab = request.asset as GameObject;
+            if (prefab == null)
+            {
+                Debug.LogError("DynamicTimeline: no cutscene named " + inName);
+                yield break;
+            }
+            DynamicTimeline loaded = Instantiate(prefab).GetComponentInChildren<DynamicTimeline>(true);
+            loaded.gameObject.SetActive(true);
+            loaded.onFinishCallback = onFinishCallback;
+            loaded.PlayDyanmicTimeline();
+        }
+
         public override void Awake()
         {
             if (Application.isPlaying && preWarmTimelineOnLoad && playableDirector)
@@ -518,6 +543,7 @@ namespace TalneRex.Streaming
                   
 
                     _isPlaying = true;
+                    onPlayCallback?.Invoke();
                     if (vibrationTag != string.Empty)
                         _activeVibration = VibrationManager.Available ? VibrationManager.Inst.SetVibration(vibrationTag, transform, null, null) : null;
                     playableDirector.Play();
@@ -596,6 +622,8 @@ namespace TalneRex.Streaming
 
                 GiveBackPlayerControl();
                 _isPlaying = false;
+                stopCallback?.Invoke();
+                onFinishCallback?.Invoke(this);
             }
         }
 

@@ -50,7 +50,7 @@ public partial class GenericGrapplingHookEffect : MonoBehaviour
 
     public void ShootAtPlayer()
     {
-        CameraController cr = GetComponentInParent<CameraController>();
+        TPCamera.ThirdPersonCameraController cr = GetComponentInParent<TPCamera.ThirdPersonCameraController>();
         Transform atPlayerTo = cr != null ? cr.transform : null;
         if (Player.Instance.boss != null)
             atPlayerTo = Player.Instance.boss.chest;
@@ -302,7 +302,7 @@ public partial class GenericGrapplingHookEffect : MonoBehaviour
 
     public void LateUpdate()
     {
-        if (warningEffect && warningEffect.SpawnCount == 0)
+        if (warningEffect.transform && warningEffect.SpawnCount == 0)
         {
             warningEffect.Spawn(_end);
         }
@@ -322,7 +322,7 @@ public partial class GenericGrapplingHookEffect : MonoBehaviour
                 break;
 
             case ShotStage.None:
-                if (warningEffect && warningEffect.SpawnCount > 0)
+                if (warningEffect.transform && warningEffect.SpawnCount > 0)
                 {
                     warningEffect.KillAll();
                 }

@@ -117,7 +117,6 @@ public partial class Player
     public AttackState playerAttackV2 = new AttackState();
     public SwitchPoint grabSwitchPoint = new SwitchPoint();
     public ItemData hasWeapon;
-    public Item currentWeaponItem;
     public GameObject itemModel;
     public Transform carryBone;
     public Transform weaponBone;

@@ -19,6 +19,7 @@ public class FadeWeaponTrailBehavior : BaseBehavior
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Init(Character inCharacter)
 	{
+		base.Init(inCharacter);
 		if (inCharacter.currentWeaponItem != null)
 		{
 			inCharacter.currentWeaponItem.weaponTrail.FadeIn(0);

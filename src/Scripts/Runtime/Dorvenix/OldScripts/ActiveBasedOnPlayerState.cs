@@ -1,4 +1,3 @@
-using TalneRex.GizmoHelper;
 using TalneRex.Utility;
 using UnityEngine;
 
@@ -55,7 +54,7 @@ public class ActiveBasedOnPlayerState : MonoBehaviour
                     }
                     break;
                 case AnimatorAction.SwitchItemAsCurrentItem:
-                    if(ItemManager.Instance != null && ItemManager.Instance.selectedItem != null)
+                    if(Player.Instance.currentWeaponItem != null)
                     {
                         target.SetActive(true);
                         return;

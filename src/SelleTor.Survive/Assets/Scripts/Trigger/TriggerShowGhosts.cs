@@ -53,7 +53,7 @@ public class TriggerShowGhosts : TriggerOnlyByPlayer
 
     public void Fade(bool inOn)
     {
-        if (_fadedOut == inOn) return;
+        if (_fadedOut != inOn) return;
         _fadedOut = !inOn;
         for (int i = 0; i < ghostRenderers.Length; ++i)
         {

@@ -11,6 +11,7 @@ public class FadeWeaponTrailSMBehavior : BaseBehavior
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Init(Character inCharacter)
 	{
+		base.Init(inCharacter);
 		if (inCharacter.currentWeaponItem != null)
 		{
 			inCharacter.currentWeaponItem.weaponTrail.FadeIn(0);

@@ -11,6 +11,7 @@ public class ModifyWeaponFireResistanceBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init(Character inCharacter)
     {
+        base.Init(inCharacter);
         if (character is Player)
         {
             _player = character as Player;

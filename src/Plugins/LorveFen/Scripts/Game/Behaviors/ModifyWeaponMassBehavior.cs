@@ -15,6 +15,7 @@ public class ModifyWeaponMassBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init(Character inCharacter)
     {
+        base.Init(inCharacter);
         if(character is Player)
         {
             _player = character as Player;

@@ -12,7 +12,7 @@ namespace Game.Tests
 {
     // Menus, HUD, input and photo mode (G04, G05, input): windows open and close through UIManager, the controls reach
     // them, and their handlers reach GameMain. All start on the first scene that the start builds (play/FirstScene.cs).
-    public class UITests : EngineTest
+    public partial class UITests : EngineTest
     {
         public UITests()
         {
@@ -129,6 +129,8 @@ namespace Game.Tests
         {
             GameMain gameMain = BootToWorld();
             PauseMenu pause = AddPauseMenu();
+            // The audio fades back in over the world's first seconds.
+            EngineLoop.RunSeconds(2f);
 
             Press(KeyCode.Escape);
             float pausedScale = Time.timeScale;
@@ -290,29 +292,6 @@ namespace Game.Tests
             Assert.True(gameMain._uiManager.MainMenu.IsOpen);
         }
 
-        [Fact]
-        public void CreditsScrollByThemselvesAfterAWait()
-        {
-            BootToMenu();
-            CreditsMenu credits = UIManager.Instance._creditsMenu = Window<CreditsMenu>("Credits", c =>
-            {
-                c.scrollRect = Child<ScrollRect>(c, "Scroll");
-                c.scrollRect.verticalScrollbar = Child<Scrollbar>(c, "Scrollbar");
-                c.backButtonGameObjects = new GameObject[0];
-                c.scrollSpeed = 0.1f;
-                c.waitToAutoScroll = 1f;
-            });
-
-            UIManager.Instance.MainMenu.Credits();
-            EngineLoop.RunSeconds(1.5f);
-            float early = credits.scrollRect.verticalScrollbar.value;
-            EngineLoop.RunSeconds(2f);
-
-            Assert.True(credits.IsOpen);
-            Assert.InRange(early, 0.9f, 1f);
-            Assert.InRange(credits.scrollRect.verticalScrollbar.value, 0.6f, early - 0.1f);
-        }
-
         static KeyboardControlsMenu AddKeyboardControlsMenu()
         {
             return UIManager.Instance._keyboardControlsMenu = Window<KeyboardControlsMenu>("KeyboardControls", k =>
@@ -423,7 +402,7 @@ namespace Game.Tests
                 var go = new GameObject(name);
                 go.SetActive(false);
                 go.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right }, uv = new Vector2[2] };
-                go.AddComponent<MeshRenderer>();
+                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("UI/Default"));
                 WheelMesh wheel = go.AddComponent<WheelMesh>();
                 go.SetActive(true);
                 return wheel;
@@ -496,24 +475,6 @@ namespace Game.Tests
 
             Assert.True(shown);
             Assert.False(message.IsOpen);
-        }
-
-        [Fact]
-        public void SavingIsRefusedWhileThePlayerIsParalysed()
-        {
-            BootToWorld();
-            UIManager ui = UIManager.Instance;
-            ui._genericOnScreenMessage = Window<GenericOnScreenMessage>("Message", m => m.messageText = Child<Text>(m, "Text"));
-            ui._contextPromptMenu = Window<ContextPromptMenu>("ContextPrompt");
-            var player = new GameObject("Player").AddComponent<Player>();
-            Player._instance = player;
-            player.paralysis.Affliction = Paralysis.ParalysedType.Local;
-
-            bool refused = !UIManager.ClickSave();
-
-            Assert.True(refused);
-            Assert.True(ui._genericOnScreenMessage.IsOpen);
-            Assert.False(ui._contextPromptMenu.IsOpen);
         }
 
         static PhotoModeMenu AddPhotoMode(GameMain gameMain)

@@ -1,0 +1,43 @@
+using NodeCanvas.BehaviourTrees;
+using NodeCanvas.Framework;
+using NodeCanvas.Tasks.Actions;
+using TalneRex.Streaming;
+using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Cutscenes take the player's control while they play and give it back when they end.
+    public class CutsceneTests : EngineTest
+    {
+        [Fact]
+        public void ACutsceneTaskHoldsThePlayerUntilItsTimelineEndsThenGivesControlBack()
+        {
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var go = new GameObject("Cutscene");
+            go.SetActive(false);
+            var director = go.AddComponent<PlayableDirector>();
+            director.playOnAwake = false;
+            var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+            timeline.durationMode = TimelineAsset.DurationMode.FixedLength;
+            timeline.fixedDuration = 2d;
+            director.playableAsset = timeline;
+            var cutscene = go.AddComponent<DynamicTimeline>();
+            cutscene.m_TriggerLinks = new TriggerLink[0];
+            cutscene.playableDirector = director;
+            go.AddComponent<BehaviourTreeOwner>().behaviour =
+                new BehaviourTree(new ActionNode(new PlayCutscene { waitUntilFinish = true, waitUntilPercent = 0.9f })) { repeat = false };
+            go.SetActive(true);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(PlayState.Playing, director.state);
+            Assert.False(player._inputEnabled);
+
+            EngineLoop.RunSeconds(2f);
+            Assert.True(player._inputEnabled);
+            Assert.False(go.GetComponent<BehaviourTreeOwner>().isRunning);
+        }
+    }
+}

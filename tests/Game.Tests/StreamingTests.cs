@@ -1,0 +1,87 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Streaming: regions and navmesh tiles that come and go as the player moves.
+    public class StreamingTests : EngineTest
+    {
+        [Fact]
+        public void RegionLoadsWhenThePlayerEntersItsTriggerAndDetachesAtTheExitTrigger()
+        {
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var exit = Place<ExternalTrigger>(new Vector3(0f, 0f, 10f), null, Box);
+            var loader = Place<DetachRegionLoaderTrigger>(Vector3.zero, t =>
+            {
+                t.gameObject.AddComponent<SECTR_RegionLoader>();
+                t.externalExitTrigger = exit;
+            }, Box);
+            EngineLoop.Run(3);
+            Assert.False(loader._regionLoader.IsRegionLoaded);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.Run(3);
+            Assert.True(loader._regionLoader.IsRegionLoaded);
+
+            player.transform.position = new Vector3(0f, 0f, 10f);
+            EngineLoop.Run(3);
+            Assert.False(loader._regionLoader.IsRegionLoaded);
+        }
+
+        [Fact]
+        public void NavMeshTilesAreCountedWhileTheirObjectsAreEnabled()
+        {
+            var tile = new GameObject("Tile");
+            tile.SetActive(false);
+            var navRef = tile.AddComponent<NavMeshRef>();
+            navRef.tileX = 3; navRef.tileZ = 2;
+            tile.SetActive(true);
+
+            NavMeshStream stream = NavMeshStream.Inst;
+            Assert.Contains(2 << 16 | 3, stream._loadedTiles);
+            Assert.Equal(2 << 16 | 3, stream.NavMeshTileIndex(3 * 256f + 10f, 2 * 256f + 5f));
+
+            tile.SetActive(false);
+            Assert.DoesNotContain(2 << 16 | 3, stream._loadedTiles);
+        }
+
+        [Fact]
+        public void ATileIsLoadedOnlyWhereItsSceneStreamedANavMeshAndItIsNotExcluded()
+        {
+            var go = new GameObject("NavMeshStream");
+            go.SetActive(false);
+            var stream = go.AddComponent<NavMeshStream>();
+            stream.excludeTiles = new[] { new Vector2Int(1, 0) };
+            go.SetActive(true);
+            SceneRefStorage.Inst.nameToRef["Valley"] = new SceneRef { tileWidth = 2, tileHeight = 1, navMeshStreamed = new[] { true, true } };
+            try
+            {
+                Assert.True(stream.IsNavMeshTileLoaded(0, 0, "Valley"));
+                Assert.False(stream.IsNavMeshTileLoaded(1, 0, "Valley"));
+                Assert.False(stream.IsNavMeshTileLoaded(2, 0, "Valley"));
+                Assert.Equal(NavMeshStream.InvalidTileIndex, stream.IsNavMeshTileLoaded(new Vector3(10f, 0f, 10f), "Cave"));
+            }
+            finally { SceneRefStorage.Inst.nameToRef.Remove("Valley"); }
+        }
+
+        [Fact]
+        public void ARigidbodyHeldFrozenAtStartIsLetGoWhenItsTimerRunsOut()
+        {
+            var go = new GameObject("Crate");
+            go.SetActive(false);
+            var rb = go.AddComponent<Rigidbody>();
+            var freeze = go.AddComponent<FreezeRigidbodyTimed>();
+            freeze.freezeOnStart = true;
+            freeze.freezeTimer = 1f;
+            go.SetActive(true);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(rb.isKinematic);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(rb.isKinematic);
+            Assert.Null(freeze._rb);
+        }
+    }
+}
