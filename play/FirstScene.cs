@@ -1,6 +1,6 @@
 // What the game's first (splash) scene holds, built in code with the settings the editor would have given it: the GameMain
-// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen and main menu
-// windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
+// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen, main menu and
+// EULA windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using TalneRex.Manager;
@@ -106,6 +106,9 @@ public static class FirstScene
         menu.storyToggle = Difficulty("Story");
         menu.normalToggle.isOn = true;
         ui._mainMenu = menu;
+
+        var intro = Child<IntroLogic>(main, "Intro");
+        intro.acceptButton = Child<Button>(intro.gameObject, "Accept");
 
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();

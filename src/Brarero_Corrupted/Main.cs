@@ -56,7 +56,6 @@ public partial class Main : MonoBehaviour
 // An object that falls towards a gravity point.
 public class GravityPointObject : MonoBehaviour
 {
-	public Transform gravityPoint;
 }
 
 // The colour grading and effects that one post process preset turns on.

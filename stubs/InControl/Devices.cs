@@ -50,7 +50,7 @@ namespace InControl
         public InputDeviceStyle DeviceStyle = InputDeviceStyle.Unknown;
         readonly Dictionary<InputControlType, InputControl> controls = new Dictionary<InputControlType, InputControl>();
 
-        public InputDevice(string name = "Test Controller") { Name = name; }
+        public InputDevice(string name = "Controller") { Name = name; }
 
         public InputControl GetControl(InputControlType type)
         {

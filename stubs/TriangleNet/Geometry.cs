@@ -1,4 +1,4 @@
-// Stand-in for Triangle.NET's geometry types (TriangleNet.Geometry) that the game's own TriangleNet interfaces name; the game calls none of their members.
+// Stand-in for Triangle.NET: the geometry types (TriangleNet.Geometry) that the game's own TriangleNet interfaces name; the game calls none of their members.
 namespace TriangleNet.Geometry
 {
     public class Point { }

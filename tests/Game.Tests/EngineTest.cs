@@ -22,6 +22,14 @@ namespace Game.Tests
             return go.AddComponent<T>();
         }
 
+        // The player accepts the EULA that the menu shows first, as the game's intro window takes it.
+        protected static void AcceptEula(GameMain gameMain)
+        {
+            var intro = gameMain._uiManager.GetComponentInChildren<IntroLogic>(true);
+            intro.EULAScrollChange(Vector2.zero);
+            intro.Continue();
+        }
+
         protected static readonly Vector3 Box = new Vector3(4f, 4f, 4f);
 
         // Like a scene object: fields set before Awake, in a trigger box when a size is given.

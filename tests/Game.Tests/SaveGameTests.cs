@@ -32,6 +32,7 @@ namespace Game.Tests
             tables.StartCoroutine(tables.Init());
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
             gameMain.NewGame(Difficulty.Expert);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
@@ -156,6 +157,7 @@ namespace Game.Tests
         {
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
 
             gameMain.Save(false, false);
             EngineLoop.Run(5);

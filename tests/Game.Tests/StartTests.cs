@@ -26,6 +26,7 @@ namespace Game.Tests
         {
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
             return gameMain;
         }
 
@@ -35,6 +36,7 @@ namespace Game.Tests
             GameMain gameMain = FirstScene.Build();
             var second = new GameObject("GameMain").AddComponent<GameMain>();
             EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
 
             Assert.Same(gameMain, GameMain.inst);
             Assert.True(second == null);

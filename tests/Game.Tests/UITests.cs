@@ -29,6 +29,7 @@ namespace Game.Tests
             GameMain gameMain = FirstScene.Build();
             Controls.CreateWithDefaultBindings();
             EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
             return gameMain;
         }
 
@@ -275,10 +276,10 @@ namespace Game.Tests
         [Fact]
         public void TheIntroAcceptsTheEulaOnceScrolledAndOpensTheMainMenu()
         {
-            GameMain gameMain = BootToMenu();
-            gameMain._uiManager.MainMenu.Close(true, true);
-            IntroLogic intro = Window<IntroLogic>("Intro", i => i.acceptButton = Child<Button>(i, "Accept"));
-            intro.Open();
+            GameMain gameMain = FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            IntroLogic intro = gameMain._uiManager.GetComponentInChildren<IntroLogic>(true);
+            bool shownFirst = intro.IsOpen && !gameMain._uiManager.MainMenu.IsOpen;
 
             bool lockedAtFirst = !intro.acceptButton.interactable;
             intro.EULAScrollChange(new Vector2(0f, 0.5f));
@@ -286,7 +287,7 @@ namespace Game.Tests
             intro.EULAScrollChange(Vector2.zero);
             intro.Continue();
 
-            Assert.True(lockedAtFirst && lockedHalfway);
+            Assert.True(shownFirst && lockedAtFirst && lockedHalfway);
             Assert.Equal(1, PlayerPrefs.GetInt(IntroLogic.prefsEULAAccepted));
             Assert.False(intro.IsOpen);
             Assert.True(gameMain._uiManager.MainMenu.IsOpen);

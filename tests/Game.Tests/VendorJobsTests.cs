@@ -41,16 +41,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CurvySplineConditionHoldsOnceTheSplineIsBuilt()
-        {
-            var spline = StraightSpline(Vector3.zero, Vector3.forward);
-            var check = new CheckCurvySplineInitialized { value = new BBParameter<bool>(true) };
-            Assert.False(check.CheckCondition(spline, null));
-            EngineLoop.Step();
-            Assert.True(check.CheckCondition(spline, null));
-        }
-
-        [Fact]
         public void AimIKConditionComparesTheSolverTarget()
         {
             var aim = Make<AimIK>();

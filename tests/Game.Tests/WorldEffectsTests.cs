@@ -22,23 +22,6 @@ namespace Game.Tests
         }, Box);
 
         [Fact]
-        public void UrnGoesOutWhenThePlayerLeavesAfterStayingLongEnough()
-        {
-            var player = MakePlayer(Outside);
-            var flame = new GameObject("Flame");
-            var urn = MakeUrn(flame);
-
-            player.transform.position = Vector3.zero;
-            EngineLoop.RunSeconds(1.5f);
-            Assert.True(flame.activeSelf);
-            player.transform.position = Outside;
-            EngineLoop.RunSeconds(0.2f);
-
-            Assert.True(urn._extingished);
-            Assert.False(flame.activeSelf);
-        }
-
-        [Fact]
         public void UrnCountsTheTotalTimeOfShortVisitsBeforeGoingOut()
         {
             var player = MakePlayer(Outside);

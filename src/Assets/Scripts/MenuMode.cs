@@ -64,7 +64,12 @@ public class MenuMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void StartMenu() {
-        _uiManager.MainMenu.Open();
+        // The EULA comes first until it has been accepted; accepting it opens the main menu.
+        IntroLogic intro = _uiManager.GetComponentInChildren<IntroLogic>(true);
+        if (intro != null && PlayerPrefs.GetInt(IntroLogic.prefsEULAAccepted, 0) != 1)
+            intro.Open();
+        else
+            _uiManager.MainMenu.Open();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

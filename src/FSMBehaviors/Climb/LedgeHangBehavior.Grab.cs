@@ -15,8 +15,6 @@ public partial class LedgeHangBehavior
     public HandKey KeyIKEmptyRightHandDefault_Float = new HandKey();
     public int _grabLedgeFrame = -1;
 
-    public bool GrabLedgeAllowed { get { return _grabLedgeFrame == Time.frameCount; } }
-
     public void AbleToGrabLedge()
     {
         _grabLedgeFrame = Time.frameCount;

@@ -10,8 +10,6 @@ namespace TalneRex
 
         public string id;
 
-        public bool IsHooked => id != null && _hooked.TryGetValue(id, out bool hooked) && hooked;
-
         public static void SetHooked(string inId, bool inHooked)
         {
             _hooked[inId] = inHooked;

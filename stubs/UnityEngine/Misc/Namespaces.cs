@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.XR (XRSettings) and UnityEngine.SocialPlatforms, which the game only imports.
+// Stand-in for UnityEngine.XR and UnityEngine.SocialPlatforms: XRSettings, and the namespaces that the game only imports.
 namespace UnityEngine.XR
 {
     public static class XRSettings

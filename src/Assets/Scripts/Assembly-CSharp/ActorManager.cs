@@ -10,8 +10,6 @@ public class ActorManager
     public List<Actor> skirmishMusicGroup = new List<Actor>();
 
     public bool InCombat { get { return combatGroup.Count > 0; } }
-    public bool PlaySkirmishMusic { get { return skirmishMusicGroup.Count > 0; } }
-
     public void TargetGroupEnter(Actor inActor, bool inCombat, bool inSkirmishMusic)
     {
         if (inActor == null)

@@ -96,7 +96,6 @@ public partial class Player
         public bool heightLocked;
         public int heightLockFrames;
         public int slopeLimitFrames;
-        public float _cachedSlopeLimit;
 
         RaycastHit? GroundHit()
         {

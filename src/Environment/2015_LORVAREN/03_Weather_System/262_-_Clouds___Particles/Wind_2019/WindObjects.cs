@@ -10,5 +10,4 @@ public class AnimatorWindObject : MonoBehaviour
 // A dynamic bone that the weather's wind moves.
 public class DynamicBoneWindObject : MonoBehaviour
 {
-    public DynamicBone dynamicBone;
 }
