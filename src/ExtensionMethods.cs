@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-public static class ExtensionMethods
+public static partial class ExtensionMethods
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static Transform FindDeepChild(this Transform inParent, string inName)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TalneRex.FX;
 using UltimateFracturing;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,33 @@ namespace Game.Tests
             Assert.True(sinking == null);
             EngineLoop.RunSeconds(0.6f);
             Assert.True(slow == null);
+        }
+
+        [Fact]
+        public void SimpleDestructibleBreaksIntoItsDebrisAndHurtsWhoStandsInItsFire()
+        {
+            PathologicalGames.PoolManager.Pools.Create("Particles");
+            var fire = new GameObject("Fire");
+            var shape = fire.AddComponent<ParticleSystem>().shape;
+            shape.radius = 2f;
+            fire.AddComponent<ParticleEffectConstant>();
+            AudioConstants.ConstantPrefabs[0] = fire.transform;
+            var victim = new GameObject("Victim").AddComponent<Character>();
+            victim.transform.position = new Vector3(1f, 0f, 0f);
+            victim.Data.MaxHealth = victim.Data.Health = 100f;
+
+            var crate = Make<SimpleDestructible>("Crate");
+            crate.gameObject.AddComponent<BoxCollider>();
+            var mesh = crate.gameObject.AddComponent<MeshRenderer>();
+            var point = new GameObject("Point").transform;
+            point.position = new Vector3(0f, 0f, 0f);
+            crate.destructPoints = new[] { new SimpleDestructible.DestructPoint { spawnObject = new PoolNames.PoolManagerObj { transform = fire.transform }, spawnPoint = point } };
+
+            crate.Explode();
+            Assert.True(crate._exploded);
+            Assert.False(mesh.enabled || crate.GetComponent<BoxCollider>().enabled);
+            Assert.Equal(1, PathologicalGames.PoolManager.Pools["Particles"].Count);
+            Assert.Equal(90f, victim.Health);
         }
     }
 }

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.PlayerLoop;
 using Time = UnityEngine.Time;
 using TalneRex.Utility;
+using PathologicalGames;
 
 namespace TalneRex.FX
 {
@@ -39,7 +40,7 @@ namespace TalneRex.FX
 			{
 				for (int i = 0; i < destructPoints.Length; i++)
 				{
-					PoolManager.Pools[destructPoints[i].spawnObject.PoolName].Despawn(destructPoints[i].spawnObject.gameObject);
+					PoolManager.Pools[destructPoints[i].spawnObject.pool.ToString()].Despawn(destructPoints[i].spawnObject.transform);
 				}
 
 				if (connectedDestructibles.Length > 0)
@@ -57,13 +58,13 @@ namespace TalneRex.FX
 		{
 			for(int i = 0; i < destructPoints.Length; i++)
 			{
-				SpawnPool	spawnPool = PoolManager.Pools[destructPoints[i].spawnObject.PoolName];
+				SpawnPool	spawnPool = PoolManager.Pools[destructPoints[i].spawnObject.pool.ToString()];
 
 				Transform spawned = spawnPool.Spawn(destructPoints[i].spawnObject.transform, destructPoints[i].spawnPoint.position, destructPoints[i].spawnPoint.rotation);
 
-				for (int j = 0; j < spawnPool.SystemConstants.Count; j++)
+				for (int j = 0; j < spawnPool.prefabPools.Count; j++)
 				{
-					if (AudioConstants.ConstantPrefabs[0] == spawnPool.SystemConstants[j].SystemPrefab)
+					if (AudioConstants.ConstantPrefabs[0] == spawnPool.prefabPools[j].prefab)
 					{
 						ParticleEffectConstant particleEffectConstant = spawned.GetComponent<ParticleEffectConstant>();
 
@@ -74,7 +75,7 @@ namespace TalneRex.FX
 
 							if (character != null)
 							{
-								character.DoDamage(10);
+								character.AffectHealth(-10, spawned.position, spawned.eulerAngles);
 							}
 						}
 					}

@@ -7,7 +7,7 @@ using UnityEngine.Playables;
 
 namespace TalneRex.FX
 {
-    public class DeathMaterialSequencer : MonoBehaviour
+    public partial class DeathMaterialSequencer : MonoBehaviour
     {
         [Serializable]
         public class AttachedEffect

@@ -60,8 +60,8 @@ public class GodVision : MonoBehaviour
                         for (int i = 0; i < _sceneReferenceGOs.Count; i++)
                             if (_sceneReferenceGOs[i] != null)
                             {
-                                _tendrills.Add(tendrillEffect.Spawn(null));
-                                _particles.Add(tendrillEffect.Spawn(null, StartPosition()));
+                                _tendrills.Add(tendrillEffect.Spawn(null).gameObject);
+                                _particles.Add(tendrillEffect.Spawn(StartPosition()).gameObject);
                                 _tendrillTimes.Add(0);
                             }
                     }
@@ -71,7 +71,7 @@ public class GodVision : MonoBehaviour
                     _tendrills.Clear();
                     _particles.Clear();
                     _tendrillTimes.Clear();
-                    tendrillEffect.DeSpawnAll();
+                    tendrillEffect.KillAll();
                 }
 
                 _enableGodVision = value;

@@ -1,0 +1,5 @@
+public partial class Character
+{
+    [UnityEngine.Tooltip("Keeps the pose the character died in")]
+    public PoseOnDeathSerializer poseOnDeathSerializer;
+}
