@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -82,6 +83,43 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.False(rb.isKinematic);
             Assert.Null(freeze._rb);
+        }
+
+        // The way in loads the scene beside the world; the way out records where the player comes back out. No code of the
+        // game unloads the scene on the way out (AdditiveScene.ExitAdditiveScene only sets the checkpoint and may save).
+        [Fact]
+        public void AnAdditiveSceneLoadsWhenThePlayerEntersItsTriggerAndItsExitRecordsTheWayOut()
+        {
+            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
+            FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var back = new GameObject("CaveReturn").transform;
+            Place<SceneAdditiveLoadTrigger>(Vector3.zero, t => { t.sceneName = "Cave"; t.returnSpawnPoint = back; }, Box);
+            EngineLoop.Run(3);
+            Assert.False(SceneManager.GetSceneByName("Cave").isLoaded);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.Run(3);
+            Scene cave = SceneManager.GetSceneByName("Cave");
+            Assert.True(cave.isLoaded);
+            Assert.Equal("CaveReturn", AdditiveSceneEnter.enterSpawnPoint);
+
+            // The cave's contents, as its scene would hold them.
+            var entry = new GameObject("CaveEntry").transform;
+            entry.position = new Vector3(0f, 0f, 18f);
+            var scene = new GameObject("Cave").AddComponent<AdditiveScene>();
+            scene.spawnPoints = new[] { entry };
+            var exit = Place<ExitAdditiveScene>(new Vector3(0f, 0f, 20f), t => t.additiveScene = scene, Box);
+            foreach (var go in new[] { scene.gameObject, entry.gameObject, exit.gameObject })
+                SceneManager.MoveGameObjectToScene(go, cave);
+
+            player.transform.position = new Vector3(0f, 0f, 20f);
+            EngineLoop.Run(3);
+            var data = CheckpointSystem.GetMainCheckpointData(SceneManager.GetActiveScene());
+            Assert.True(data.hasTransform);
+            Assert.Equal("CaveEntry", data.locationName);
+            Assert.Equal(new Vector3(0f, 0f, 18f), data.position);
         }
     }
 }

@@ -242,7 +242,7 @@ namespace TalneRex.Objects
                 Transform fireVfx = _fireVfx = PathologicalGames.PoolManager.Pools[FireEffectsPool].Spawn("FireVfx", transform.position, transform.rotation);
                 fireVfx.SetParent(parent, true);
 
-                if (overrideFireEffect != null)
+                if (overrideFireEffect.transform != null)
                 {
                     _overrideFireEffect = PathologicalGames.PoolManager.Pools[overrideFireEffect.pool.ToString()].Spawn(overrideFireEffect.transform, fireVfx);
                     _overrideFireEffect.localPosition = Vector3.zero;
@@ -416,8 +416,8 @@ namespace TalneRex.Objects
                 }
             }
 
-            if (_fireVfx != null && PathologicalGames.PoolManager.Pools[FireEffectsPool].IsSpawned(_fireVfx))
-                PathologicalGames.PoolManager.Pools[FireEffectsPool].Despawn(_fireVfx);
+            if (_fireVfx != null && PathologicalGames.PoolManager.Pools.TryGetValue(FireEffectsPool, out PathologicalGames.SpawnPool fireEffects) && fireEffects.IsSpawned(_fireVfx))
+                fireEffects.Despawn(_fireVfx);
             _fireVfx = null;
 
             if (_overrideFireEffect != null)

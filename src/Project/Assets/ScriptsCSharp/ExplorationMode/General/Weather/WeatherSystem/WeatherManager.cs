@@ -748,7 +748,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
             float totalTime = inLevelTransistion * 60f;
 
-            float value = (goal - (((float)_lerpTo) / (WeatherManager.inst.weatherSettings.Length - 1))) / (100f * totalTime);
+            float value = (goal - (((float)_index) / (WeatherManager.inst.weatherSettings.Length - 1))) / (100f * totalTime);
 
             float old = (((float)_lerpTo) / (WeatherManager.inst.weatherSettings.Length - 1));
 

@@ -1,0 +1,114 @@
+using System;
+using DarkTonic.MasterAudio;
+using TalneRex.Data;
+using TalneRex.Manager;
+using TalneRex.Objects;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J26: the weather manager moves the time of day and the weather on the loop, its playlist and the weather-based sounds
+    // follow; fire spreads from a burning receiver to the receivers in its flames.
+    public class WeatherTests : EngineTest, IDisposable
+    {
+        public WeatherTests() => DataManager._instance = new DataManager { _worldData = new WorldData() };
+        public new void Dispose() { DataManager._instance = null; base.Dispose(); }
+
+        static WeatherManager MakeWeather(PlaylistController inSounds)
+        {
+            var go = new GameObject("Weather");
+            go.SetActive(false);
+            var weather = go.AddComponent<WeatherManager>();
+            weather.weatherSettings = new[] { new WeatherManager.WeatherSetting(), new WeatherManager.WeatherSetting { levelFrequency = 0f },
+                new WeatherManager.WeatherSetting { levelFrequency = 0f }, new WeatherManager.WeatherSetting { levelFrequency = 0f } };
+            weather.globalSpeed = 60f;
+            weather.blizzardMinTimer = weather.blizzardMaxTimer = 60f;
+            weather.weatherLevelTransition = 0.02f;
+            weather.weatherSounds = inSounds;
+            weather.weatherSoundClipNames = new[] { "Calm", "Windy", "Storm" };
+            weather.weatherSoundVibrationTags = new[] { "", "", "", "", "" };
+            weather.farFogRing = new GameObject("FogRing").AddComponent<ParticleSystem>();
+            go.SetActive(true);
+            return weather;
+        }
+
+        [Fact]
+        public void WeatherTurnsToTheBlizzardOverTimeAndItsSoundsFollow()
+        {
+            MakePlayer(Vector3.zero);
+            Make<VibrationManager>();
+            RenderSettings.skybox = new Material(Shader.Find("Skybox"));
+            MasterAudio.AddSoundGroup("MicroSoundBank", 1f);
+            MasterAudio.AddSoundGroup("CalmWind", 5f);
+            MasterAudio.AddSoundGroup("StormWind", 5f);
+            MasterAudio.AddPlaylist("Weather", "Calm", "Windy", "Storm");
+            var playlist = Make<PlaylistController>();
+            playlist.StartPlaylist("Weather");
+            var weather = MakeWeather(playlist);
+            weather.WeatherActiveToggle(true);
+
+            var wind = new GameObject("Wind");
+            wind.SetActive(false);
+            new GameObject("Source", typeof(AudioSource)).transform.SetParent(wind.transform, false);
+            var sounds = wind.AddComponent<WeatherBasedSounds>();
+            sounds.sounds = new[] { new PoolNames.MasterAudioSound("CalmWind", null), new PoolNames.MasterAudioSound("CalmWind", null), new PoolNames.MasterAudioSound("StormWind", null) };
+            sounds.sound = sounds.sounds[0];
+            var link = wind.AddComponent<WeatherObject>();
+            link.registerWeatherBasedSound = true;
+            link.weatherBasedSound = sounds;
+            wind.SetActive(true);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal("Calm", playlist.CurrentPlaylistClip.songName);
+            Assert.Equal(0f, weather.WeatherIntensity);
+
+            EngineLoop.RunSeconds(4f);
+            Assert.Equal(12f + 4.5f * 60f / 3600f, weather.TimeOfDay, 3);
+            Assert.Equal(3, weather._snowLevel.Index);
+            Assert.Equal(1f, weather.WeatherIntensity);
+            Assert.Equal("Storm", playlist.CurrentPlaylistClip.songName);
+            Assert.Same(sounds.sounds[2], sounds.sound);
+
+            wind.SetActive(false);
+            wind.SetActive(true);
+            Assert.True(MasterAudio.GroupIsPlaying("StormWind"));
+            Assert.False(MasterAudio.GroupIsPlaying("CalmWind"));
+        }
+
+        static FireSystemReceiver MakeReceiver(Vector3 inPosition) => Place<FireSystemReceiver>(inPosition, r =>
+        {
+            r.canLightOnFire = true;
+            r.fireResistanceTime = 1f;
+            r.fireEffectAttach = r.gameObject.AddComponent<AssignableMesh>();
+            r.gameObject.AddComponent<AttachPoint>();
+        });
+
+        [Fact]
+        public void AFireLightsAReceiverInItsFlamesAfterItsResistanceTimeAndSparesOneFarAway()
+        {
+            var fires = Make<FireSystemManager>();
+            fires.StartCoroutine(fires.Init());
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var vfx = new GameObject("FireVfx", typeof(AssignableMeshEffect));
+            vfx.transform.SetParent(holder.transform, false);
+            new GameObject("SmokeVfx", typeof(AssignableMeshEffect)).transform.SetParent(vfx.transform, false);
+            PathologicalGames.PoolManager.Pools.Create(FireSystemReceiver.FireEffectsPool).CreatePrefabPool(new PathologicalGames.PrefabPool(vfx.transform));
+
+            var burning = MakeReceiver(Vector3.zero);
+            var near = MakeReceiver(new Vector3(2f, 0f, 0f));
+            var far = MakeReceiver(new Vector3(30f, 0f, 0f));
+            EngineLoop.Run(2);
+            burning.SetOnFire();
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(near.OnFire);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.True(near.OnFire);
+            Assert.NotNull(near._fireVfx);
+            Assert.False(far.OnFire);
+        }
+    }
+}
