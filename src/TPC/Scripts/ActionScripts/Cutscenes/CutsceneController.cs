@@ -21,6 +21,8 @@ public class CutsceneController : EffectController {
 
 	public bool godMode;
 
+	public bool moveControlsDisabled;
+
 	[Tooltip("If true the HUD will turn off upon start and back on after. If false the HUD will turn off but you have to turn it back on.")]
 	public bool autoToggleHUD = true;
 
@@ -176,6 +178,19 @@ public class CutsceneController : EffectController {
 				WeatherManager.inst.globalSpeed = 	_cTimeOfDaySmooth;
 				
 				break;
+		}
+	}
+
+	public void ApplySceneValues() {
+		GetDefaultVariables();
+	}
+
+	public void EnableCutsceneCameraMode(bool inEnable) {
+		if (inEnable) {
+			tpcc._externalControl = true;
+		}
+		else {
+			tpcc.DisableK_ExternalControl();
 		}
 	}
 
@@ -417,6 +432,12 @@ public class CutsceneController : EffectController {
 	#endregion
 
 	#region Cinematic Cutscene Controller
+
+	public bool cinematicCutscene;
+	public MonoBehaviour cinematicCutsceneObject;
+	public bool forceLeft;
+	public bool forceRight;
+	public bool forceCenter;
 
 	public void PostIKUpdate() {
 

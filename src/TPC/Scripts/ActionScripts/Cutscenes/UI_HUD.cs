@@ -1,0 +1,12 @@
+using UnityEngine;
+
+// The in-game HUD's root object.
+public class UI_HUD : MonoBehaviour
+{
+	public static UI_HUD inst;
+
+	public void Awake()
+	{
+		inst = this;
+	}
+}
