@@ -39,5 +39,44 @@ namespace Game.Tests
             Assert.True(player._inputEnabled);
             Assert.False(go.GetComponent<BehaviourTreeOwner>().isRunning);
         }
+
+        [Fact]
+        public void ACutsceneControllerTakesThePlayerWhenHeEntersAndGivesHimBackWhenItsTimeIsUp()
+        {
+            var player = MakePlayer(new Vector3(0f, 0f, 30f), go =>
+            {
+                go.AddComponent<Animator>();
+                go.AddComponent<InteractionHandler>();
+                go.AddComponent<TPCamera.ThirdPersonCameraController>();
+                go.AddComponent<CinematicSideOffset>();
+            });
+            Make<InventoryManager>();
+            Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
+            Make<WeatherManager>();
+            Make<TagManager>();
+            var effects = Make<CameraEffectsManager>();
+            effects.globalFog = effects.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+            var cutscene = Place<CutsceneController>(Vector3.zero, c =>
+            {
+                c.playOnPlayerEnterTrigger = true;
+                c.time = 1f;
+                c.lookAt = c.transform;
+                c.player = player;
+                c.blackFade = c.gameObject.AddComponent<FullscreenFade>();
+                c._cameraEffectsManager = effects;
+            }, Box);
+            EngineLoop.Step();
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(player.Animator.GetBool("InCutscene"));
+            Assert.True(player._ignorePhysics);
+            Assert.True(cutscene.tpcc._externalControl);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(player.Animator.GetBool("InCutscene"));
+            Assert.False(player._ignorePhysics);
+            Assert.False(cutscene.tpcc._externalControl);
+        }
     }
 }
