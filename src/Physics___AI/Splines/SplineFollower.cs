@@ -315,6 +315,12 @@ public class SplineFollower : MonoBehaviour
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void SetSpeed(float inSpeed)
+	{
+		speed = inSpeed;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
     public void InitPosAndRot()
 	{
 		_tf = initialF;
