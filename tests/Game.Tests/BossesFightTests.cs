@@ -185,5 +185,46 @@ namespace Game.Tests
             Assert.Null(PoolBoss.AttachBehaviourToComponent<AudioSource>(MasterAudioSound.WAMP_SkirmishLoop));
             Assert.NotNull(PoolBoss.AttachBehaviourToComponent<AudioSource>(MasterAudioSound.WAMP_Skirmish_Outro));
         }
+
+        [Fact]
+        public void TheEndBossWolfWalksItsSplineWhileThePlayerIsNearHangsAsAPendulumAndSitsWhenFullyIn()
+        {
+            var player = MakePlayer(new Vector3(0f, 0f, 30f));
+            var wolf = new GameObject("Wolf");
+            var animator = wolf.AddComponent<Animator>();
+            var follower = wolf.AddComponent<SplineFollower>();
+            var body = Make<DeformCollision>("WolfBody", wolf);
+            var trigger = Place<TriggerWolfSplineEndBoss>(Vector3.zero, t =>
+            {
+                t.splineFollower = follower;
+                t.splineFollowerSpeed = 3f;
+                t.wolfAnimator = animator;
+                t.wolfDeformCollision = body;
+                t.pendulumUpDirection = t.transform;
+                t.downwardDotPendulum = 0.9f;
+                t.walkAnimatorBool = "Walk";
+                t.pendulumAnimatorBool = "Pendulum";
+                t.idleAnimatorBool = "Idle";
+                t.sitIdleAnimatorBool = "SitIdle";
+                t.attackAnimatorBool = "Attack";
+            }, Box);
+            body.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(3f, follower.speed);
+            Assert.True(animator.GetBool("Walk"));
+
+            body.transform.rotation = Quaternion.identity;
+            EngineLoop.Step();
+            Assert.Equal(0f, follower.speed);
+            Assert.True(animator.GetBool("Pendulum"));
+
+            body.curPercentCollision = 1.5f;
+            EngineLoop.Step();
+            Assert.True(animator.GetBool("SitIdle"));
+            Assert.False(follower.enabled);
+            Assert.False(trigger.enabled);
+        }
     }
 }
