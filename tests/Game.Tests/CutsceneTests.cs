@@ -53,7 +53,6 @@ namespace Game.Tests
             Make<InventoryManager>();
             Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
             Make<WeatherManager>();
-            Make<TagManager>();
             var effects = Make<CameraEffectsManager>();
             effects.globalFog = effects.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
             var cutscene = Place<CutsceneController>(Vector3.zero, c =>
