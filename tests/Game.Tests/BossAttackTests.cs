@@ -57,5 +57,24 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.6f);
             Assert.Equal(2, Count("Icicle"));
         }
+
+        [Fact]
+        public void TheYetiBitesThePlayerItHoldsAtItsMouthAFewTenthsOfASecondAfterReleasingHim()
+        {
+            var player = MakePlayer(new Vector3(0f, 2f, 0f));
+            var yeti = Make<Yeti>();
+            yeti._player = player;
+            player.transform.SetParent(yeti.transform);
+            EngineLoop.Step();
+
+            yeti.ReleaseAtMouth("Right");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(player != null);
+            Assert.False(MoreMountains.Tools.StopWatch.AllPaused);
+
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(player == null);
+            Assert.True(MoreMountains.Tools.StopWatch.AllPaused);
+        }
     }
 }
