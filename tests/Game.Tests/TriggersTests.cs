@@ -261,6 +261,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWeakHitTurnsAPuzzlePieceOffAndAHardOneSendsItsMoverToTheMagnet()
+        {
+            Make<Camera>().tag = "MainCamera";
+            Make<LevelManager>();
+            var magnet = Place<PuzzleDamageableObjectMagnet>(new Vector3(0f, 5f, 0f));
+            var mover = Place<PuzzleMover>(Vector3.zero, m => { m.tag = "PuzzleGameObject"; m.targetMagnet = magnet; m.positionDuration = 0.5f; });
+            var off = new GameObject("off");
+            off.SetActive(false);
+            var piece = Place<PuzzleDamageableObject>(Vector3.zero, p => { p.requireDamageAmount = 10f; p.offStateGO = off; p.waitToSetUnsuccessfulTime = 0.2f; });
+            var hitter = Make<HitRandomPuzzleDamageableObjects>();
+            hitter.pdos = new[] { piece };
+
+            hitter.hitDamage = 5f;
+            hitter.HitRandomPDO();
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(off.activeSelf);
+            Assert.Equal(Vector3.zero, mover.transform.position);
+
+            hitter.hitDamage = 20f;
+            hitter.HitRandomPDO();
+            EngineLoop.RunSeconds(0.7f);
+            Assert.Equal(magnet.transform.position, mover.transform.position);
+        }
+
+        [Fact]
         public void APuzzleMoverRunsToItsFinishPoint()
         {
             var start = new GameObject("start").transform;

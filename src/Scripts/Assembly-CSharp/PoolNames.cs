@@ -726,6 +726,20 @@ namespace PoolNames
 			return spawned;
 		}
 
+		// At a place, facing a direction, under a parent when one is given.
+		public Transform Spawn(Vector3 inPosition, Vector3 inForward, Transform inParent = null)
+		{
+			Transform spawned = Spawn(inPosition);
+			if (spawned != null)
+			{
+				if (inForward != Vector3.zero)
+					spawned.rotation = Quaternion.LookRotation(inForward);
+				if (inParent != null)
+					spawned.SetParent(inParent, true);
+			}
+			return spawned;
+		}
+
 		PathologicalGames.PrefabPool PrefabPool =>
 			transform != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out var spawnPool) ? spawnPool.GetPrefabPool(transform) : null;
 

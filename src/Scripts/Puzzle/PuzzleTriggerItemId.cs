@@ -37,7 +37,7 @@ namespace TalneRex.Puzzle
 
             if (destroyItemOnPuzzleFinish)
             {
-                PoolManager.TryGetPoolManager().SpawnObject<Transform>(destroyItemEffect, _item.transform.position, Quaternion.identity);
+                PoolManager.TryGetPoolManager().SpawnObject<Transform>(destroyItemEffect.transform, _item.transform.position, Quaternion.identity);
 
                 PoolManager.TryGetPoolManager().DespawnObject(_item.transform);
             }
@@ -64,7 +64,7 @@ namespace TalneRex.Puzzle
 
             Item item = other.GetComponentInParent<Item>();
 
-            if (item == null || item.id != itemId)
+            if (item == null || item.staticDataID != itemId)
                 return;
 
             _success = true;
@@ -83,7 +83,7 @@ namespace TalneRex.Puzzle
             if (_item == null)
                 return;
 
-            if (_item.id != itemId)
+            if (_item.staticDataID != itemId)
                 return;
 
             _success = false;
@@ -131,7 +131,7 @@ namespace TalneRex.Puzzle
 
             yield return new WaitForEndOfFrame();
 
-            _item = PoolManager.TryGetPoolManager().SpawnObject<Transform>(destroyItemEffect.poolName, _itemPosition, _itemRotation).GetComponentInChildren<Item>();
+            _item = PoolManager.TryGetPoolManager().SpawnObject<Transform>(destroyItemEffect.transform, _itemPosition, _itemRotation).GetComponentInChildren<Item>();
 
             yield return new WaitForEndOfFrame();
 

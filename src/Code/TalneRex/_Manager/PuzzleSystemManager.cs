@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace TalneRex.Manager
 {
-    public class PuzzleSystemManager : AbstractGameManager
+    public partial class PuzzleSystemManager : AbstractGameManager
     {
         public List<PuzzleDamageableObjectMagnet> _pdomList = new List<PuzzleDamageableObjectMagnet>();
         public List<PuzzleDamageableObjectMagnet> PdomList => _pdomList;

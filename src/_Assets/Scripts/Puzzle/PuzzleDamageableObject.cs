@@ -122,8 +122,8 @@ public class PuzzleDamageableObject : MonoBehaviour {
 
         missileMagnet = null;
         lastIndex = (int)(_pdom.range / 2);
-        overlapData = PuzzleController.instance.magnetTrigger.overlapData;
-        mark = PuzzleController.instance.magnetTrigger.mark;
+        overlapData = TalneRex.Manager.PuzzleSystemManager.Inst.magnetTrigger.overlapData;
+        mark = TalneRex.Manager.PuzzleSystemManager.Inst.magnetTrigger.mark;
         PuzzleDamageableObjectMagnet magnet;
 
         for (int i = 0; i < lastIndex; ++i) {

@@ -40,7 +40,7 @@ public class PuzzleDamageableObjectWithUpdate : PuzzleDamageableObject {
 		base.OnEnable();
 
         if (!startFinished) {
-            PuzzleController.instance.puzzleSuccessHandler.AddPuzzleDampeableToList(this);
+            TalneRex.Manager.PuzzleSystemManager.Inst.puzzleSuccessHandler.AddPuzzleDampeableToList(this);
         }
     }
 
@@ -49,7 +49,7 @@ public class PuzzleDamageableObjectWithUpdate : PuzzleDamageableObject {
 			inMagnet.attachedItem.AttachedOut = false;
 		}
 
-        PuzzleController.instance.puzzleSuccessHandler.RemovePuzzleDampeableFromList(this);
+        TalneRex.Manager.PuzzleSystemManager.Inst.puzzleSuccessHandler.RemovePuzzleDampeableFromList(this);
 	}
 
 	public void InternalFixedUpdate() {
@@ -94,7 +94,7 @@ public class PuzzleDamageableObjectWithUpdate : PuzzleDamageableObject {
                             inMagnet.forceExplodeController.Play();
 
                             effectControllerToPlayOnForceExplode.Play();
-                            _pdom.attachedItem.Damage(dynamicForceExplodeItemDamage);
+                            _pdom.attachedItem.ApplyDamage(dynamicForceExplodeItemDamage, _pdom.attachedItem.transform.position, Vector3.zero);
                         }
                     }
                 }

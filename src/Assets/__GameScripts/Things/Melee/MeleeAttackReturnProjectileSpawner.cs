@@ -23,6 +23,6 @@ public class MeleeAttackReturnProjectileSpawner : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void HitSpawnedProjectile(float inDamage, Vector3 inDirection)
     {
-        SpawnedProjectile.Hit(inDamage, inDirection);
+        SpawnedProjectile.HitPuzzleObject(inDamage, inDirection);
     }
 }
