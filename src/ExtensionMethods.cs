@@ -279,4 +279,12 @@ public static class ExtensionMethods
         result[inArray.Length] = inItem;
         return result;
     }
+
+    // Plays the state when the character of this animator holds a weapon.
+    public static void PlayStateAnimationIfWeaponExists(this Animator inAnimator, int inStateHash)
+    {
+        Player player = inAnimator.GetComponentInParent<Player>();
+        if (player != null && player.hasWeapon != null)
+            inAnimator.Play(inStateHash);
+    }
 }

@@ -135,9 +135,21 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 			InputControlManager.instance.SetInputAllowed(InputControlManager.PlayerInputAllowed.Combat, true);
 			SingletonManager.Get<CameraManager>().activeCamera.unlockFollowTarget = false;
 			MelleBooster.aimLocked = false;
-			SingletonManager.Get<VibrationManager>().Stop(true);
+			SingletonManager.Get<VibrationManager>().ResetAll();
 			SingletonManager.Get<CameraManager>().lookVector = new Vector2();
 		}
+	}
+
+	// The player's combat while pulling: held off until the pull ends, as OnDisable lets it back.
+	public void EnableCat(bool inEnable)
+	{
+		InputControlManager.instance.SetInputAllowed(InputControlManager.PlayerInputAllowed.Combat, inEnable);
+	}
+
+	// The player's trigger reached the object: any pull on it ends there.
+	public void OnTriggerHit(Player inPlayer)
+	{
+		EndPushPull(false);
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -160,7 +172,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 		_inPushPullWithThis = true;
 		_holdTimer = 0;
 		MelleBooster.aimLocked = true;
-		PlayerController player = LevelSerializer.PlayerController();
+		PlayerController player = PlayerController.Instance;
 		player.cMotor.rotateWithTrigger = transform;
 		SingletonManager.Get<CameraManager>().activeCamera.unlockFollowTarget = true;
 		player.cMotor.movementControl = CharacterMotor.MovementControl.Target;
@@ -175,7 +187,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 		playerAnimator.SetLayerWeight(playerAnimator.GetLayerIndex(player.DefaultLayerName), 0);
 		playerAnimator.SetLayerWeight(playerAnimator.GetLayerIndex(player.AxeLayerName), 1);
 		MeleeAttackReturnProjectileSpawner projectile = meleeAttackReturnProjectileSpawner;
-		projectile.Spawn();
+		projectile.OnEnable();
 
 		EnableCat(false);
 
@@ -194,7 +206,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 
 		EnableCat(true);
 
-		PlayerController player = LevelSerializer.PlayerController();
+		PlayerController player = PlayerController.Instance;
 
 		player.cMotor.rotateWithTrigger = null;
 		player.cMotor.movementControl = CharacterMotor.MovementControl.Manual;
@@ -203,7 +215,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 
 		SingletonManager.Get<CameraManager>().activeCamera.unlockFollowTarget = false;
 		MelleBooster.aimLocked = false;
-		SingletonManager.Get<VibrationManager>().Stop(true);
+		SingletonManager.Get<VibrationManager>().ResetAll();
 
 		Animator playerAnimator = player.GetComponentInChildren<Animator>();
 		if (inWasReleased)
@@ -234,7 +246,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Update()
 	{
-		PlayerController player = LevelSerializer.PlayerController();
+		PlayerController player = PlayerController.Instance;
 		if (aimWithView)
 		{
 			Vector3 target = player.lockOnTarget.transform.position;
@@ -266,7 +278,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 					capsuleCollider.radius = triggerDefaultRadius;
 			}
 			SingletonManager.Get<VibrationManager>().HandleOneShot(hapticTrigger, Time.unscaledDeltaTime);
-			TalneRex.ControllerMatter.VibrationManager.QueueStaticEffect(1f, VibrationManager.CreateTrigger(VibrationManager.GetCustomTrigger("Wrecking Ball"), InputDeviceManager.Instance.isPS4 ? .01f : .001f));
+			VibrationManager.QueueStaticEffect(1f, VibrationManager.CreateTrigger(VibrationManager.GetCustomTrigger("Wrecking Ball"), InputDeviceManager.Instance.isPS4 ? .01f : .001f));
 		}
 		else
 		{

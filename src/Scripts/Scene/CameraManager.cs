@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Holds the game's main camera (GameMain.MainCamera).
-public class CameraManager : MonoBehaviour
+public partial class CameraManager : MonoBehaviour
 {
     public static CameraManager inst;
 

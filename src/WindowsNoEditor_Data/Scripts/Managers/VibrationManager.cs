@@ -6,7 +6,7 @@ using Vector3 = UnityEngine.Vector3;
 
 namespace TalneRex.Manager
 {
-    public class VibrationManager : MonoBehaviour
+    public partial class VibrationManager : MonoBehaviour
     {
         [Serializable]
         public struct CuveVibrationSetting

@@ -176,6 +176,11 @@ public class PuzzleDamageableObject : MonoBehaviour {
         WaitThenSetUnsuccessful();
     }
 
+    // The player's trigger reached the piece: a hit hard enough to count, away from the player.
+    public void OnTriggerHit(Player inPlayer) {
+        HitPuzzleObject(requireDamageAmount, (transform.position - inPlayer.transform.position).normalized);
+    }
+
     public void SetInstantSuccess() {
         _success = true;
         if (onStateGO != null) {
@@ -225,6 +230,13 @@ public class PuzzleDamageableObject : MonoBehaviour {
         onStateGO.SetActive(inToggle);
         offStateGO.SetActive(false);
         grabState.SetActive(!inToggle);
+    }
+
+    // Back to a solid piece after a hit made it a trigger.
+    public void ResetColliders() {
+        if (setIsTriggerOnHit) {
+            col.isTrigger = false;
+        }
     }
 
     public virtual void OnDisable() {
