@@ -238,6 +238,25 @@ namespace Game.Tests
             Assert.True(plate.Success);
         }
 
+        [Fact]
+        public void TheNornPuzzleShowsWhatItsPressedPlatesCountUpTo()
+        {
+            var plate = Place<PuzzleTriggerMassDetect>(Vector3.zero, MassPlate, Box);
+            var door = new GameObject("door");
+            door.SetActive(false);
+            Place<PuzzleNornPuzzle>(Outside, n =>
+            {
+                n.pressurePlates = new[] { plate };
+                n.setActiveBasedOnSuccessAmount = new[] { new PuzzleNornPuzzle.GameObjectWithCount { go = door, count = 1 } };
+            });
+
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(door.activeSelf);
+            Crate(new Vector3(1f, 0f, 0f), 30f);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(door.activeSelf);
+        }
+
         static void MassPlate(PuzzleTriggerMassDetect p)
         {
             p.massThreshold = 20f;
@@ -283,6 +302,67 @@ namespace Game.Tests
             hitter.HitRandomPDO();
             EngineLoop.RunSeconds(0.7f);
             Assert.Equal(magnet.transform.position, mover.transform.position);
+        }
+
+        [Fact]
+        public void AnItemIdPuzzleTriggerSucceedsOnlyWithItsOwnItemInside()
+        {
+            var trigger = Place<PuzzleTriggerItemId>(Vector3.zero, t => t.itemId = "Idol", Box);
+            Item rock = CrateItem("Rock"), idol = CrateItem("Idol");
+
+            rock.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(trigger.Success);
+
+            idol.transform.position = new Vector3(1f, 0f, 0f);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(trigger.Success);
+        }
+
+        static Item CrateItem(string id)
+        {
+            var item = Crate(Outside, 1f).gameObject.AddComponent<Item>();
+            item.staticDataID = id;
+            item.gameObject.SetActive(true);
+            return item;
+        }
+
+        [Fact]
+        public void PullingATetheredObjectSteersThePlayerUntilTheSlowMotionShotFires()
+        {
+            MakePlayer(Outside, go =>
+            {
+                var body = new GameObject("Body");
+                body.transform.SetParent(go.transform, false);
+                body.AddComponent<RootMotion.FinalIK.GrounderFBBIK>();
+                body.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer").AddLayer("Axe Layer");
+                go.AddComponent<PlayerController>();
+            });
+            var spawner = new GameObject("spawner");
+            spawner.SetActive(false);
+            var tether = Place<TriggerPullableTetheredObject>(Vector3.zero, t =>
+            {
+                t.pullHeightTarget = new GameObject("height").transform;
+                t.targetCCDIK = t.gameObject.AddComponent<RootMotion.FinalIK.CCDIK>();
+                t.capsuleCollider = t.gameObject.AddComponent<CapsuleCollider>();
+                t.meleeAttackReturnProjectileSpawner = spawner.AddComponent<MeleeAttackReturnProjectileSpawner>();
+                t.meleeAttackReturnProjectileSpawner.spawnPoint = spawner.transform;
+                t.meleeAttackReturnProjectileSpawner.projectile = new PoolNames.PoolManagerObj { transform = new GameObject("ball").transform };
+                t.useTimeDilation = true;
+                t.minTimeRequiredToShoot = 1f;
+                t.despawnOnFired = true;
+            }, Box);
+            var motor = PlayerController.Instance.cMotor;
+
+            Player.Instance.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(CharacterMotor.MovementControl.Target, motor.movementControl);
+            Assert.Equal(tether.transform, motor.movementTarget);
+            Assert.Equal(tether.triggerPullRadius, tether.capsuleCollider.radius);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(CharacterMotor.MovementControl.Manual, motor.movementControl);
+            Assert.False(tether.gameObject.activeSelf);
         }
 
         [Fact]
