@@ -174,6 +174,11 @@ namespace DarkTonic.MasterAudio
         {
             foreach (var v in new List<SoundGroupVariation>(AllPlaying())) if (v.ParentGroup.busName == busName) v.Stop();
         }
+        // Bus fades of this game's MasterAudio build, each named by the caller: StopBusFadeIn fades the bus out
+        // to silence over fadeTime (0: at once), FadeBusToVolume fades it to a volume.
+        public static void StopBusFadeIn(string busName, float fadeTime, string fadeName) => FadeBusToVolume(busName, 0, fadeTime, fadeName);
+        public static void FadeBusToVolume(string busName, float newVolume, float fadeTime, string fadeName)
+            => StartFade(string.Intern("bus:" + busName), () => BusVolume(busName), x => busVolumes[busName] = x, newVolume, fadeTime);
         public static void FadeOutAllOfSound(string sType, float fadeTime)
         {
             foreach (var v in new List<SoundGroupVariation>(Playing(Find(sType)))) v.FadeOutNow(fadeTime);

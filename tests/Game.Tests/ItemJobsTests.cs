@@ -85,6 +85,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheUseInputCompletesTheInventoryActionWithItsStatsAndSlot()
+        {
+            UIManager.inst = Make<UIManager>();
+            UIManager.inst._inGameHUD = Make<InGameHUD>();
+            UIManager.inst._actionPromptHUD = Make<ActionPromptHUD>();
+            var player = MakePlayer();
+            player.stats.current.health.value = 50f;
+            var actions = Make<InventoryActions>();
+            var slot = new InventorySlot();
+            InventorySlot completed = null;
+            actions.currentActionCompleteStats = new InventoryActions.ActionCompleteStats { health = 20f, inventorySlot = slot, useCompleteCallback = s => completed = s };
+
+            Input.SetButton(MyPlayerActions.Use.name, true);
+            EngineLoop.Step();
+
+            Assert.Equal(70f, player.stats.current.health.value);
+            Assert.Same(slot, completed);
+            Assert.Null(actions.currentActionCompleteStats);
+        }
+
+        [Fact]
+        public void TheDebugSpawnPutsItemsIntoTheWorldBeforeThePlayer()
+        {
+            var player = MakePlayer();
+            ItemSystemManager._inst = Make<ItemSystemManager>();
+            var debug = Make<DebugManager>();
+            debug._player = player;
+            debug.spawnID = "berry";
+            debug.spawnAmount = 3;
+            debug.spawnRadius = 1f;
+
+            debug.Spawn();
+
+            List<ObjectData> world = DataHandler.Instance.SaveData.WorldOutOfRangeData;
+            Assert.Equal(3, world.Count);
+            Assert.All(world, d => Assert.True(Vector3.Distance(d.Position, player.transform.forward * 3f) <= 1f));
+        }
+
+        [Fact]
         public void AChestOpensOnceAndGivesItsTotems()
         {
             var player = MakePlayer();

@@ -66,6 +66,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UpperBodyUseStateTakesTheItemFromTheInventoryOncePlayedFarEnough()
+        {
+            var record = new TalneRex.Data.SRItem { id = "berry" };
+            var use = ScriptableObject.CreateInstance<UpperBodyInventoryActionBehavior>();
+            use.performAction = true;
+            use.applyNormalizedTime = 0.5f;
+            use.upperBodyAction = new AnimatorActionUpperBody(1) { useItem = "berry" };
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Use", 1f, false, null, use));
+            var data = new TalneRex.Data.PlayerData();
+            data.ResetValue();
+            player.ResetData(data);
+            var item = new TalneRex.Data.ConsumableData();
+            item.ResetRecord(record);
+            var slot = new TalneRex.Data.InventorySlot(item);
+            data.GetItemDataList(TalneRex.Data.InventoryTabType.Consumable).Add(slot);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(1, player.Animator.GetInteger(BaseTransistion.keyUpperBodyActionInt));
+            Assert.Equal(1, slot.Count);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.Equal(0, slot.Count);
+        }
+
+        [Fact]
         public void EatingStateSetsTheActionAndConsumesTheFoodWhenItEnds()
         {
             var eat = ScriptableObject.CreateInstance<InventoryActionBehavior>();

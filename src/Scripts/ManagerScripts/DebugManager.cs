@@ -9,6 +9,7 @@ using UnityEngine;
 public class DebugManager : AbstractGameManager
 {
     public static DebugManager m_instance;
+    public bool _available;
 
     public static DebugManager Inst => m_instance;
 
@@ -66,7 +67,7 @@ public class DebugManager : AbstractGameManager
 
             Vector3 pos = _player.transform.position + _player.transform.forward * 3f + new Vector3(t.x, spawnHeight, t.y);
 
-            ItemData ret = ItemManager.Inst.GenerateItem(spawnType, spawnID, pos);
+            ItemData ret = ItemSystemManager.Inst.GenerateItem(spawnType, spawnID, pos);
         }
     }
 

@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class ItemSystemManager : AbstractGameManager
+public partial class ItemSystemManager : AbstractGameManager
 {
     public const float DurabilityAlertThreshold = 2f;
     public enum MaterialType

@@ -1162,6 +1162,7 @@ public class GameMain : MonoBehaviour
 
         GameMain._changingScene = false;
         this.onSceneLoaded?.Invoke(this._currentScene);
+        GameEvent<GameScene>.Raise(this._currentScene);
     }
 
     public void SceneUnloaded(Scene inScene)

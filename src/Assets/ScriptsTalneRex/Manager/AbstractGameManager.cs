@@ -26,5 +26,18 @@ namespace TalneRex.Manager
         {
 
         }
+
+        /// <summary>
+        /// Listens to the game event of the handler's argument type (a loaded scene: GameScene).
+        /// </summary>
+        public void SubscribeEvent<T>(System.Action<T> inHandler)
+        {
+            GameEvent<T>.Raised += inHandler;
+        }
+
+        public void UnsubscribeEvent<T>(System.Action<T> inHandler)
+        {
+            GameEvent<T>.Raised -= inHandler;
+        }
     }
 }

@@ -120,7 +120,7 @@ public class InventoryActions : MonoBehaviour
         MasterAudio.FadeBusToVolume(SoundGroupVariationNames.AudioBusNames.Background, 1f, 0.5f,
             "SleepSequenceBackgroundLayeringSoundIn");
         StopCampfireCameras();
-        HUD._hud._playerHUD.Fade(fadeOutTime);
+        UIManager.Inst._inGameHUD.Fade(fadeOutTime);
         yield return new WaitForSeconds(fadeOutTime + fadeWait);
 
         // Move character in there bed
@@ -136,7 +136,7 @@ public class InventoryActions : MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
 
-        HUD._hud._playerHUD.UnFade(fadeInTime);
+        UIManager.Inst._inGameHUD.UnFade(fadeInTime);
 
         _player._playerControllerWrapper._char_CharacterMotor.Motor.SetPositionAndRotation(playerPosition,
             playerRotation);
@@ -173,13 +173,13 @@ public class InventoryActions : MonoBehaviour
 
     public void HideActionPromptHUD()
     {
-        HUD._hud._actionPromptHUD.DisableElements(this);
+        UIManager.Inst._actionPromptHUD.DisableElements(this);
         _player._playerInputScript.DisableElements(this);
     }
 
     public void ShowActionPromptHUD()
     {
-        HUD._hud._actionPromptHUD.EnableElements(this);
+        UIManager.Inst._actionPromptHUD.EnableElements(this);
         _player._playerInputScript.EnableElements(this);
         _player._playerControllerWrapper._playerController4_Script.SetPlayerMovementVariables();
     }
@@ -412,7 +412,7 @@ public class InventoryActions : MonoBehaviour
             var useCompleteCallback = currentActionCompleteStats.useCompleteCallback;
 
 
-            _player._playerHUD._craftProgressBarHUD.CraftSuccessful(_player.gameObject, null, itemType, hunger, health,
+            UIManager.Inst._inGameHUD._craftProgressBarHUD.CraftSuccessful(_player.gameObject, null, itemType, hunger, health,
                 exhaustion,
                 cold, tryEquip, "", additiveBlueprint, blueprint, equipLocationType, equipData, craftDurabilityBonus,
                 inventorySlot, destroyItemData, useCompleteCallback);
@@ -422,7 +422,7 @@ public class InventoryActions : MonoBehaviour
 
         DespawnAttachedGameObjects();
 
-        HUD._hud._actionPromptHUD.ClearAllPromptHUD();
+        UIManager.Inst._actionPromptHUD.ClearAllPromptHUD();
         _player._masterInputManager._inputHandler.ClearCachedButtons();
     }
 }

@@ -4,7 +4,7 @@ using TalneRex.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ActionPromptHUD : UIWindow
+public partial class ActionPromptHUD : UIWindow
 {
     #region Constants
 

@@ -48,6 +48,20 @@ public partial class Player
                 return new List<InventorySlot>();
             return data._inventory[(int)inTab];
         }
+
+        // Takes one item of that id out of the inventory, from the first slot holding it; false when none is held.
+        public bool UseInventoryItem(string inItemID)
+        {
+            foreach (InventoryTabType tab in Enum.GetValues(typeof(InventoryTabType)))
+            {
+                foreach (InventorySlot slot in GetItemsInACategory(tab))
+                {
+                    if (slot.item != null && slot.item.Id == inItemID)
+                        return slot.RemoveItemData(slot.Count - 1);
+                }
+            }
+            return false;
+        }
     }
 
     [Serializable]
