@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using TalneRex.Utility;
 using TalneRex;
+using NodeCanvas.Framework;
 
 public class SpawnGameObjectBehavior : BaseBehavior {
 
@@ -89,7 +90,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 					}
 				}
 				
-				_spawnedObj = TalneRexManager.PoolManager.ComponentSpawn(TalneRexManager.PoolManager.GetPoolManager(spawnObj.poolParameter), spawnObj.name, inAnimator.transform.position, inAnimator.transform.rotation, new Vector3(1,1,1), attachmentPointComponent, setAsChild);
+				_spawnedObj = TalneRexManager.PoolManager.ComponentSpawn(TalneRexManager.PoolManager.GetPoolManager(spawnObj.pool), spawnObj.transform, inAnimator.transform.position, inAnimator.transform.rotation, new Vector3(1,1,1), attachmentPointComponent, setAsChild);
 
 				if (attachmentPointComponent == null)
 				{
@@ -131,7 +132,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 
 				if (string.IsNullOrWhiteSpace(bvTransformTarget) == false)
 				{
-					inAnimator.GetComponentInParent<Character>().blackBoard.SetValue(bvTransformTarget, _spawnedObj);
+					inAnimator.GetComponentInParent<Character>().Blackboard.SetValue(bvTransformTarget, _spawnedObj);
 				}
 			}
 
@@ -164,7 +165,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 					}
 				}
 				
-				_spawnedObj = TalneRexManager.PoolManager.ComponentSpawn(TalneRexManager.PoolManager.GetPoolManager(spawnObj.poolParameter), spawnObj.name, inAnimator.transform.position, inAnimator.transform.rotation, new Vector3(1,1,1), attachmentPointComponent, setAsChild);
+				_spawnedObj = TalneRexManager.PoolManager.ComponentSpawn(TalneRexManager.PoolManager.GetPoolManager(spawnObj.pool), spawnObj.transform, inAnimator.transform.position, inAnimator.transform.rotation, new Vector3(1,1,1), attachmentPointComponent, setAsChild);
 
 				if (attachmentPointComponent == null)
 				{
@@ -206,7 +207,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 
 				if (string.IsNullOrWhiteSpace(bvTransformTarget) == false)
 				{
-					inAnimator.GetComponentInParent<Character>().blackBoard.SetValue(bvTransformTarget, _spawnedObj);
+					inAnimator.GetComponentInParent<Character>().Blackboard.SetValue(bvTransformTarget, _spawnedObj);
 				}
 			}
 

@@ -90,6 +90,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SpawnStateSpawnsItsObjectPartWayAndPutsItBackOnExit()
+        {
+            var rock = new GameObject("Rock").transform;
+            var spawn = ScriptableObject.CreateInstance<SpawnGameObjectBehavior>();
+            spawn.gameObjects = new[] { new SpawnGameObjectBehavior.SpawnGameObject
+            {
+                spawnObj = new PoolNames.PoolManagerObj { transform = rock, pool = PoolNames.PoolManagerPoolNames.Spawnables },
+                normalizedTime = 0.5f, despawnOnExit = true
+            } };
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Throw", 1f, false, null, spawn).AddState(0, "Idle", 1f, true).AddTransition(0, "Throw", "Idle"));
+            player.transform.position = new Vector3(2f, 0f, 0f);
+            var pool = PathologicalGames.PoolManager.Pools.Create("Spawnables");
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(0, pool.Count);
+            EngineLoop.RunSeconds(0.4f);
+            Transform spawned = player.Animator.GetBehaviours<SpawnGameObjectBehavior>()[0].gameObjects[0]._spawnedObj;
+            Assert.True(pool.IsSpawned(spawned));
+            Assert.Equal(new Vector3(2f, 0f, 0f), spawned.position);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(pool.IsSpawned(spawned));
+        }
+
+        [Fact]
         public void EatingStateSetsTheActionAndConsumesTheFoodWhenItEnds()
         {
             var eat = ScriptableObject.CreateInstance<InventoryActionBehavior>();

@@ -681,6 +681,8 @@ namespace PoolNames
 		public UnityEngine.Transform transform;
 
 		public PoolManagerPoolNames pool;
+		[Tooltip("What the spawned object's IUseSpawnData components are given when it spawns")]
+		public ScriptableObject data;
 
 		public static readonly PoolManagerObj placeHolder = new PoolManagerObj(), none = placeHolder, None = placeHolder, NONE = placeHolder;
 

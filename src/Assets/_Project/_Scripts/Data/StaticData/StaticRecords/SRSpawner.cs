@@ -38,7 +38,7 @@ namespace TalneRex.Data
     }
 
     [CreateAssetMenu(fileName = "Spawner", menuName = "Spawner Static Record", order = 300)]
-    public class SRSpawner : ScriptableObject
+    public partial class SRSpawner : ScriptableObject
     {
         public enum SpawnOption
         {
