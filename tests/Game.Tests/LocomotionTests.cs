@@ -115,6 +115,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PushFlyStateHandsAnAIOverToItsFlyingRagdollAtTheStartTime()
+        {
+            var fly = ScriptableObject.CreateInstance<PushFlyBehavior>();
+            fly.puppetStartTime = 0.5f;
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "PushFly", 1f, false, null, fly).AddState(0, "Idle", 1f, true).AddTransition(0, "PushFly", "Idle")
+                .AddParameter("ActionInteger", AnimatorControllerParameterType.Int));
+            player.isAI = true;
+            var ragdollObject = new GameObject("Ragdoll");
+            ragdollObject.SetActive(false);
+            player.ragdollController = Make<RagdollController>();
+            player.ragdollController.toggleRagdollObjects = new[] { ragdollObject };
+            player.puppetMaster = Make<RootMotion.Dynamics.PuppetMaster>();
+            var hips = new AnimatorAction.BoneMapping { animator = new GameObject("Hips").transform, ragdollJoint = ragdollObject.transform };
+            AnimatorGenericAction.HashToAction[40] = new AnimatorAction(40) { boneMappings = new[] { hips }, ragdollFourcible = new RagdollForcible() };
+            player.Animator.SetInteger(AnimatorGenericAction.KeyActionInteger, 40);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(Player.AnimatorInfo.Addictive, player.currentAnimatorInfo);
+            Assert.False(ragdollObject.activeSelf);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(ragdollObject.activeSelf);
+            Assert.Equal(0f, player.puppetMaster.pinWeight);
+            Assert.True(player.ragdollController.hipAnimator._mappingWeights[ragdollObject.transform] < 0.2f);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.False(player.extendedTimeScaleCharacter);
+            Assert.Equal(Player.AnimatorInfo.Locmotion, player.currentAnimatorInfo);
+        }
+
+        [Fact]
         public void EatingStateSetsTheActionAndConsumesTheFoodWhenItEnds()
         {
             var eat = ScriptableObject.CreateInstance<InventoryActionBehavior>();
