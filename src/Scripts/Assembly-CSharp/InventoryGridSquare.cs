@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TalneRex.UI;
 
-public class InventoryGridSquare : MonoBehaviour
+public partial class InventoryGridSquare : MonoBehaviour
 {
     public string id;
     public Image icon;

@@ -126,7 +126,7 @@ namespace TalneRex.UI
                     }
                     else
                     {
-                        squareSlot.MainToggle = inBetterToggleGroup;
+                        squareSlot.MainToggle.group = inBetterToggleGroup;
                         squareSlot.MainToggle.OnHighlighted.AddListener(inOnHighlighted);
 
                         squareSlot._uiNavigation.mode = Navigation.Mode.None;
@@ -151,7 +151,7 @@ namespace TalneRex.UI
                     else
                     {
                         squareSlot.ItemAssignSprite(null);
-                        squareSlot.MainToggle = inBetterToggleGroup;
+                        squareSlot.MainToggle.group = inBetterToggleGroup;
                         squareSlot.MainToggle.OnHighlighted.AddListener(inOnHighlighted);
 
                         squareSlot._itemTooltip._disableElementName = true;
@@ -212,7 +212,7 @@ namespace TalneRex.UI
         public static StatDisplay AddStatDisplay(StatDisplay inPrefab, Manager.AddressableCount<Sprite> inSprite, PassiveType inPassiveType,float inAmount, RectTransform inStatsContent, List<StatDisplay> ioCurrentStatsDisplay)
         {
             StatDisplay statDisplay = UIManager.Instance.MemoryPool.InstantiateObject(inPrefab, inStatsContent);
-            statDisplay._statIcon.sprite = inSprite.sprite;
+            statDisplay.image.sprite = inSprite.sprite;
             statDisplay._tooltipElement.sprite = inSprite.sprite;
             statDisplay._tooltipElement.name = inPassiveType.ToString();
             statDisplay.StatAmount = inAmount;

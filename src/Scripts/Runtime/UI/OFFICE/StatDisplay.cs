@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class StatDisplay : MonoBehaviour
+public partial class StatDisplay : MonoBehaviour
 {
     public Image image;
     public Text currentStat;

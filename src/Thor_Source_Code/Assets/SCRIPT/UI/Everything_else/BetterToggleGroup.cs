@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -17,6 +18,9 @@ namespace TalneRex.UI
                 Init();
         }
         public bool initOnStart;
+
+        // The group's toggles that are multi image toggles.
+        public List<MultiImageToggle> _toggle => m_Toggles.OfType<MultiImageToggle>().ToList();
 
         public void Init()
         {
