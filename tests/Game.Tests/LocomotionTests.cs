@@ -66,6 +66,85 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UpperBodyUseStateTakesTheItemFromTheInventoryOncePlayedFarEnough()
+        {
+            var record = new TalneRex.Data.SRItem { id = "berry" };
+            var use = ScriptableObject.CreateInstance<UpperBodyInventoryActionBehavior>();
+            use.performAction = true;
+            use.applyNormalizedTime = 0.5f;
+            use.upperBodyAction = new AnimatorActionUpperBody(1) { useItem = "berry" };
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Use", 1f, false, null, use));
+            var data = new TalneRex.Data.PlayerData();
+            data.ResetValue();
+            player.ResetData(data);
+            var item = new TalneRex.Data.ConsumableData();
+            item.ResetRecord(record);
+            var slot = new TalneRex.Data.InventorySlot(item);
+            data.GetItemDataList(TalneRex.Data.InventoryTabType.Consumable).Add(slot);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(1, player.Animator.GetInteger(BaseTransistion.keyUpperBodyActionInt));
+            Assert.Equal(1, slot.Count);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.Equal(0, slot.Count);
+        }
+
+        [Fact]
+        public void SpawnStateSpawnsItsObjectPartWayAndPutsItBackOnExit()
+        {
+            var rock = new GameObject("Rock").transform;
+            var spawn = ScriptableObject.CreateInstance<SpawnGameObjectBehavior>();
+            spawn.gameObjects = new[] { new SpawnGameObjectBehavior.SpawnGameObject
+            {
+                spawnObj = new PoolNames.PoolManagerObj { transform = rock, pool = PoolNames.PoolManagerPoolNames.Spawnables },
+                normalizedTime = 0.5f, despawnOnExit = true
+            } };
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Throw", 1f, false, null, spawn).AddState(0, "Idle", 1f, true).AddTransition(0, "Throw", "Idle"));
+            player.transform.position = new Vector3(2f, 0f, 0f);
+            var pool = PathologicalGames.PoolManager.Pools.Create("Spawnables");
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(0, pool.Count);
+            EngineLoop.RunSeconds(0.4f);
+            Transform spawned = player.Animator.GetBehaviours<SpawnGameObjectBehavior>()[0].gameObjects[0]._spawnedObj;
+            Assert.True(pool.IsSpawned(spawned));
+            Assert.Equal(new Vector3(2f, 0f, 0f), spawned.position);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(pool.IsSpawned(spawned));
+        }
+
+        [Fact]
+        public void PushFlyStateHandsAnAIOverToItsFlyingRagdollAtTheStartTime()
+        {
+            var fly = ScriptableObject.CreateInstance<PushFlyBehavior>();
+            fly.puppetStartTime = 0.5f;
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "PushFly", 1f, false, null, fly).AddState(0, "Idle", 1f, true).AddTransition(0, "PushFly", "Idle")
+                .AddParameter("ActionInteger", AnimatorControllerParameterType.Int));
+            player.isAI = true;
+            var ragdollObject = new GameObject("Ragdoll");
+            ragdollObject.SetActive(false);
+            player.ragdollController = Make<RagdollController>();
+            player.ragdollController.toggleRagdollObjects = new[] { ragdollObject };
+            player.puppetMaster = Make<RootMotion.Dynamics.PuppetMaster>();
+            var hips = new AnimatorAction.BoneMapping { animator = new GameObject("Hips").transform, ragdollJoint = ragdollObject.transform };
+            AnimatorGenericAction.HashToAction[40] = new AnimatorAction(40) { boneMappings = new[] { hips }, ragdollFourcible = new RagdollForcible() };
+            player.Animator.SetInteger(AnimatorGenericAction.KeyActionInteger, 40);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(Player.AnimatorInfo.Addictive, player.currentAnimatorInfo);
+            Assert.False(ragdollObject.activeSelf);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(ragdollObject.activeSelf);
+            Assert.Equal(0f, player.puppetMaster.pinWeight);
+            Assert.True(player.ragdollController.hipAnimator._mappingWeights[ragdollObject.transform] < 0.2f);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.False(player.extendedTimeScaleCharacter);
+            Assert.Equal(Player.AnimatorInfo.Locmotion, player.currentAnimatorInfo);
+        }
+
+        [Fact]
         public void EatingStateSetsTheActionAndConsumesTheFoodWhenItEnds()
         {
             var eat = ScriptableObject.CreateInstance<InventoryActionBehavior>();
