@@ -171,7 +171,7 @@ public partial class RangeLogic : MonoBehaviour
         Quaternion targetRot = Quaternion.LookRotation(GetPointFromCameraRay(1000.0f));
         bool hitObject = Physics.SphereCast(GetShootRay(), 0.5f, 500, ~0, QueryTriggerInteraction.Ignore);
 
-        Projectile newProjectile = PoolManager.Spawn2(_bow.projectilePrefab.gameObject, _bow.ProjectileSpawn.position, _bow.ProjectileSpawn.rotation).GetComponent<Projectile>();
+        Projectile newProjectile = PathologicalGames.PoolManager.Pools[PoolNames.PoolManagerPoolNames.Projectiles.ToString()].Spawn(_bow.projectilePrefab.gameObject, _bow.ProjectileSpawn.position, _bow.ProjectileSpawn.rotation).GetComponent<Projectile>();
         newProjectile.ownerIdentity = _bow.ownerIdentity;
         newProjectile.ExcludeCollisions(_bow.ownerComponent.colliders);
 
@@ -248,7 +248,7 @@ public partial class RangeLogic : MonoBehaviour
             }
             // it's better to handle the nock state here and use the nockarrow bool heavily since we no longer use the SetNockedReference
             // in weapon manager and we don't want to violate OCP and break the player's input method by creating a new one
-            RangeLogic rlRef = _bow as RangeLogic;
+            RangeLogic rlRef = _bow.GetComponent<RangeLogic>();
             if (rlRef != null)
             {
                 UnuseNockedArrowReference();
@@ -286,7 +286,7 @@ public partial class RangeLogic : MonoBehaviour
         _loadSound = MasterAudio.PlaySound(quiverDrawArrow.ToString());
         _holdOverdrawSound = MasterAudio.PlaySound("player_bow_pullback_loop");
 
-        RangeLogic rl = _bow as RangeLogic;
+        RangeLogic rl = _bow.GetComponent<RangeLogic>();
         _player.playerAnimEvents.ArrowEventLoad();
         rl.SetupAimLookAt();
         rl.StartCoroutine(rl.SetGrounder(0.5f));

@@ -464,5 +464,54 @@ namespace Game.Tests
             for (int i = 0; i < 10; i++) { player.transform.position += new Vector3(0f, 0f, 0.1f); EngineLoop.Step(); }
             Assert.False(tactics.IsPlayerRunningAtMe);
         }
+            // The bow held aimed nocks an arrow; fired, a new arrow leaves along the camera's aim, falls as it flies and sticks in the enemy.
+        [Fact]
+        public void AnArrowFiredFromTheBowFliesAlongTheAimAndSticksInTheEnemyItHits()
+        {
+            var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
+            Make<UIHUD>().weaponWheelUIGO = Make<MissileCounterSlot>().gameObject;
+            var camera = Spawn<TPCamera.ThirdPersonCameraController>("Camera", new Vector3(0f, 1.5f, -2f));
+            camera.MainCamera = camera.gameObject.AddComponent<Camera>();
+            var player = MakePlayer(Vector3.zero);
+            player.CameraController = camera;
+            player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
+            var enemy = Enemy<Character>("Enemy", new Vector3(0f, 1f, 15f), 100f);
+            System.Func<string, Projectile> arrow = name => Spawn<Projectile>(name, new Vector3(0f, -50f, 0f), p =>
+            {
+                p.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.8f);
+                p.hitLayers = ~0;
+                p.overrideArrowDamage = 25f;
+                p.hideInQuiver = new GameObject[0];
+                p._bodyPart = new System.Collections.Generic.List<Transform> { p.transform };
+            });
+            // Items hide themselves on waking; the pool's preload wakes its copy before the first shot.
+            var prefab = arrow("ArrowPrefab");
+            pool.Despawn(pool.Spawn(prefab.transform));
+            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b =>
+            {
+                var range = b.gameObject.AddComponent<Range>();
+                range.arrowNockPoint = b.transform;
+                range.projectilePrefab = prefab;
+                range.storedAmmo.AddItem(arrow("NockedArrow"));
+                b.m_OTSCamera = camera;
+                b.m_ArrowAttach = new GameObject("Hand").transform;
+                b._pullBackSound = b._holdOverdrawSound = b._undrawSound = new DarkTonic.MasterAudio.PlaySoundResult();
+            });
+
+            bow.gameObject.SetActive(true); // equipped: shown again
+            bow._providedInput.aim = true;
+            EngineLoop.Step();
+            Assert.True(bow.NockArrow);
+            bow.FireArrow();
+            EngineLoop.Run(5);
+            var shot = System.Array.Find(Object.FindObjectsOfType<Projectile>(), p => p.Shoot);
+            Assert.InRange(shot.transform.position.z, 1f, 10f);
+            Assert.Equal(100f, enemy.Health);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(75f, enemy.Health);
+            Assert.True(shot.IsStuck);
+            Assert.Equal(enemy.transform, shot.transform.parent);
+        }
     }
 }

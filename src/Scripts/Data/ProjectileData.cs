@@ -5,6 +5,8 @@ namespace TalneRex.Data
     {
         public SRProjectile _sdRecord;
         public Projectile _item;
+        // The equipment slot of the weapon that shoots the projectile.
+        public EquipLocationType parentEquipmentSlot;
 
         public override InventoryTabType InventoryTab
         {

@@ -14,8 +14,13 @@ public class Level : MonoBehaviour
 
     static Level()
     {
-        EngineLoop.AddReset(() => { _instance = null; waterHeight = float.MinValue; });
+        EngineLoop.AddReset(() => { _instance = null; waterHeight = float.MinValue; arrowShown = false; });
     }
+
+    // Whether the nocked arrow shows on the bow.
+    public static bool arrowShown;
+    public static void ShowArrow() { arrowShown = true; }
+    public static void ToggleShowArrow() { arrowShown = !arrowShown; }
 
     public static Level Instance
     {

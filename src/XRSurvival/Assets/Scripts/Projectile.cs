@@ -7,7 +7,7 @@ using PathologicalGames;
 using RootMotion.Dynamics;
 using UnityEngine;
 
-public class Projectile : InteractableItem
+public partial class Projectile : InteractableItem
 {
     public const float depth = -0.75f; // depth to how far the projectile penetrates into the hit object
 
@@ -584,6 +584,18 @@ public class Projectile : InteractableItem
     {
         despawnProjectile = false;
 
+        foreach (Collider excluded in _excludedColliders)
+        {
+            if (excluded != null && excluded.transform == inTransform)
+                return false;
+        }
+
+        Actor actor = inTransform.GetComponentInParent<Actor>();
+        if (actor == null || actor == ownerIdentity || (actor is Player && !_playerAsTarget && !_targetAll))
+            return false;
+
+        actor.AffectHealth(-_arrowDamage, inPoint, inVelocity != Vector3.zero ? Quaternion.LookRotation(inVelocity).eulerAngles : Vector3.zero, inTransform, Actor.OnHitType.Arrow);
+        _tempResult = true;
         return _tempResult;
     }
 

@@ -8,7 +8,7 @@ using PathologicalGames;
 using TPCamera;
 using UnityEngine;
 
-public class Range : RangedWeapon
+public partial class Range : RangedWeapon
 {
     public const float farDistancePoint = 80;
     public const float minAimRadius = 0.01f;

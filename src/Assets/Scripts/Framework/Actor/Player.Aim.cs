@@ -72,6 +72,8 @@ public partial class Player
         public void SetAnimationState(UberlightAnimationEvent inState) { currentState = inState; }
         public void SetAnimationState(AnimHand inHand, UberlightAnimationEvent inState) { if (inHand != null) inHand.state = inState; }
         public void ArrowEventLoad() { arrowLoaded = true; }
+        public Weapon.Bow.Hand bowHand;
+        public void UpdateHand(Weapon.Bow.Hand inHand) { bowHand = inHand; }
 
         public void ToggleBowAimLookAt(Transform inLookAt)
         {

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace OSA
+{
+    // Plays the sounds of a weapon's animation; found under the object a weapon wakes with.
+    public class AnimationAudioBehaviour : MonoBehaviour
+    {
+    }
+}
