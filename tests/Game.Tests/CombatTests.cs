@@ -513,5 +513,42 @@ namespace Game.Tests
             Assert.True(shot.IsStuck);
             Assert.Equal(enemy.transform, shot.transform.parent);
         }
+            // The trail spawned on a flying projectile stays where the projectile went out, and stops emitting.
+        [Fact]
+        public void AProjectileTrailIsLeftBehindAndStoppedWhenTheProjectileGoesOut()
+        {
+            var particle = Make<ParticleSystem>("TrailParticle");
+            particle.gameObject.SetActive(false);
+            var detach = Spawn<ProjectileTrailDetach>("Projectile", new Vector3(2f, 0f, 0f), d =>
+                d.particle = new PoolNames.PoolManagerObj { transform = particle.transform, pool = PoolNames.PoolManagerPoolNames.Particles });
+            detach.Spawn();
+            var trail = detach._spawnedParticle;
+            trail.GetComponent<ParticleSystem>().Play();
+            Assert.Equal(detach.transform, trail.parent);
+
+            detach.transform.position = new Vector3(8f, 0f, 0f);
+            detach.gameObject.SetActive(false);
+            Assert.Equal(PooledObjectManager.MGR.TempPoolContainer, trail.parent);
+            Assert.Equal(new Vector3(8f, 0f, 0f), trail.position);
+            Assert.False(trail.GetComponent<ParticleSystem>().isPlaying);
+        }
+
+        // Enabled, the attractor pulls the bodies within its radius toward it, and not those outside.
+        [Fact]
+        public void AnAttractingProjectilePullsTheBodiesWithinItsRadiusTowardIt()
+        {
+            System.Func<Vector3, Rigidbody> body = at => Spawn<Rigidbody>("Body", at, b => b.gameObject.AddComponent<SphereCollider>().radius = 0.5f);
+            var near = body(new Vector3(3f, 0f, 0f));
+            var far = body(new Vector3(12f, 0f, 0f));
+            Spawn<ForceAttractProjectile>("Attractor", Vector3.zero, a =>
+            {
+                a.forceRadius = 5f;
+                a.forceMultiplier = 100f;
+                a.hitLayers = ~0;
+            });
+
+            Assert.True(near.velocity.x < 0f);
+            Assert.Equal(Vector3.zero, far.velocity);
+        }
     }
 }

@@ -712,6 +712,20 @@ namespace PoolNames
 			return spawned;
 		}
 
+		// Spawn at the target: attached to it and turned with it as asked, else left in the container.
+		public Transform Spawn(Transform inTarget, bool inAttach, bool inAttachRotation, Transform inContainer)
+		{
+			bool attach = attachToTransform, rotation = attachRotation;
+			attachToTransform = inAttach;
+			attachRotation = inAttachRotation;
+			Transform spawned = Spawn(inTarget);
+			attachToTransform = attach;
+			attachRotation = rotation;
+			if (spawned != null && !inAttach && inContainer != null)
+				spawned.SetParent(inContainer, true);
+			return spawned;
+		}
+
 		public void Despawn(Transform instance)
 		{
 			if (instance != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out var spawnPool) && spawnPool.IsSpawned(instance))
