@@ -550,5 +550,38 @@ namespace Game.Tests
             Assert.True(near.velocity.x < 0f);
             Assert.Equal(Vector3.zero, far.velocity);
         }
+            // A projectile falling from the sky breaks on the ground it lands on while the player stands: its effect plays and it goes out.
+        [Fact]
+        public void AFallingProjectileBreaksOnTheGroundWithItsEffect()
+        {
+            Make<PersistentUIManager>();
+            Spawn<BoxCollider>("Ground", Vector3.zero, g => g.size = new Vector3(40f, 1f, 40f));
+            MakePlayer(new Vector3(10f, 0.5f, 0f));
+            System.Func<string, PoolNames.PoolManagerObj> effect = name =>
+            {
+                var fx = new GameObject(name);
+                fx.SetActive(false);
+                return new PoolNames.PoolManagerObj { transform = fx.transform, pool = PoolNames.PoolManagerPoolNames.Particles };
+            };
+            var onDestroy = effect("Shatter");
+            var rock = Spawn<FallingProjectileEffect>("Rock", new Vector3(0f, 6f, 0f), f =>
+            {
+                f.mainRigidbody = f.gameObject.AddComponent<Rigidbody>();
+                f.objCollider = f.gameObject.AddComponent<SphereCollider>();
+                f.addForce = new Vector3(0f, -500f, 0f);
+                f.hitLayers = ~0;
+                f.hitTags = new string[0];
+                f.warningParticleEffect = effect("Warning");
+                f.onDestroyEffect = onDestroy;
+            });
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(rock.gameObject.activeSelf);
+            Assert.Equal(0, onDestroy.SpawnCount);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(rock.gameObject.activeSelf);
+            Assert.Equal(1, onDestroy.SpawnCount);
+        }
     }
 }

@@ -712,6 +712,57 @@ namespace PoolNames
 			return spawned;
 		}
 
+		[Tooltip("Where the spawned object sits under its parent")]
+		public Vector3 spawnLocalPosition;
+		[Tooltip("The layers that placing the spawned object on a surface casts against")]
+		public LayerMask spawnLayers = ~0;
+
+		// Spawn at the position under the parent, facing the direction when one is given.
+		public Transform Spawn(Vector3 inPosition, Vector3? inForward, Transform inParent = null)
+		{
+			Transform spawned = Spawn(inPosition);
+			if (spawned == null)
+				return null;
+			if (inParent != null)
+				spawned.SetParent(inParent, true);
+			if (spawnLocalPosition != Vector3.zero)
+				spawned.localPosition = spawnLocalPosition;
+			if (inForward.HasValue && inForward.Value != Vector3.zero)
+				spawned.rotation = Quaternion.LookRotation(inForward.Value);
+			return spawned;
+		}
+
+		// Spawn at the target's place moved by the offset, turned as given, under the parent; whatever the object's own settings.
+		public Transform SpawnOnOverride(Transform inTarget, Vector3 inOffset, Quaternion inRotation, Transform inParent)
+		{
+			Transform spawned = SpawnOnOverride(inTarget.position, inOffset, inRotation);
+			if (spawned != null && inParent != null)
+				spawned.SetParent(inParent, true);
+			return spawned;
+		}
+
+		public Transform SpawnOnOverride(Vector3 inPosition, Vector3 inOffset, Quaternion inRotation)
+		{
+			Transform spawned = Spawn(inPosition + inOffset);
+			if (spawned != null)
+				spawned.rotation = inRotation;
+			return spawned;
+		}
+
+		// The point on the spawn layers that a sphere of the radius meets along the ray, from the offset on; the ray's end when nothing is met.
+		// The hit is kept in LineCollisionSphere.hitInfo.
+		public Vector3 GetRaycastHitPoint(Vector3 inOrigin, Vector3 inDirection, float inDistance, float inOffset, int inAttempts, float inRadius)
+		{
+			Vector3 start = inOrigin + inDirection.normalized * inOffset;
+			for (int i = 0; i < Mathf.Max(1, inAttempts); i++)
+			{
+				if (Physics.SphereCast(start, inRadius * (i + 1), inDirection, out LineCollisionSphere.hitInfo, inDistance, spawnLayers))
+					return LineCollisionSphere.hitInfo.point;
+			}
+			LineCollisionSphere.hitInfo = default(RaycastHit);
+			return start + inDirection.normalized * inDistance;
+		}
+
 		// Spawn at the target: attached to it and turned with it as asked, else left in the container.
 		public Transform Spawn(Transform inTarget, bool inAttach, bool inAttachRotation, Transform inContainer)
 		{

@@ -1,0 +1,7 @@
+public partial class Player
+{
+    public bool PlayerOnGround()
+    {
+        return isGrounded;
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+// The UI manager kept across scenes; it knows the player the UI follows.
+public class PersistentUIManager : MonoBehaviour
+{
+    public static PersistentUIManager Instance;
+
+    public Player GetCurrentPlayer => Player.Instance;
+
+    public void Awake()
+    {
+        Instance = this;
+    }
+}
