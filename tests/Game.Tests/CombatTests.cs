@@ -583,5 +583,24 @@ namespace Game.Tests
             Assert.False(rock.gameObject.activeSelf);
             Assert.Equal(1, onDestroy.SpawnCount);
         }
+            // A sticky bomb stuck to a surface bursts where it is once its lifetime has run, and goes out.
+        [Fact]
+        public void AStickyBombBurstsWhereItIsAfterItsLifetime()
+        {
+            var burst = new GameObject("Burst");
+            burst.SetActive(false);
+            var explosion = new PoolNames.PoolManagerObj { transform = burst.transform, pool = PoolNames.PoolManagerPoolNames.Particles };
+            Make<GameMode_RaceToDeath>().molotovCocktailExplosion = explosion;
+            var bomb = Spawn<StickyBomb>("StickyBomb", new Vector3(3f, 1f, 2f), b => b.lifetime = 2f);
+
+            EngineLoop.RunSeconds(1.5f);
+            Assert.True(bomb.gameObject.activeSelf);
+            Assert.Equal(0, explosion.SpawnCount);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(bomb.gameObject.activeSelf);
+            Assert.Equal(1, explosion.SpawnCount);
+            Assert.Equal(new Vector3(3f, 1f, 2f), GameObject.Find("Burst001").transform.position);
+        }
     }
 }

@@ -31,16 +31,29 @@ public class StickyBomb : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Awake()
     {
+        if (glowLight != null)
+            _lightStartIntensity = glowLight.intensity;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
+        if (glowParticleSystem != null)
+            glowParticleSystem.Stop();
+        if (glowLight != null)
+            glowLight.intensity = _lightStartIntensity;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
+        _currentLifeTime = 0f;
+        _warningSoundPlayed = false;
+        onEnableSound?.Play(transform);
+        if (onEnableParticleSystem != null)
+            onEnableParticleSystem.Play();
+        if (glowParticleSystem != null)
+            glowParticleSystem.Play();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -52,5 +65,21 @@ public class StickyBomb : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Update()
     {
+        _currentLifeTime += Time.deltaTime;
+
+        if (!_warningSoundPlayed && _currentLifeTime >= lifetime - warningSoundTime)
+        {
+            _warningSoundPlayed = true;
+            warningSound?.Play(transform);
+        }
+
+        if (glowLight != null && lightPulseBeforeBurst != null)
+            glowLight.intensity = _lightStartIntensity * lightPulseBeforeBurst.Evaluate(_currentLifeTime / lifetime);
+
+        if (_currentLifeTime >= lifetime)
+        {
+            Explode();
+            gameObject.SetActive(false);
+        }
     }
 }
