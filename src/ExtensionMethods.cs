@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-public static class ExtensionMethods
+public static partial class ExtensionMethods
 {
     [MethodImpl(MethodImplOptions.NoInlining)]
     public static Transform FindDeepChild(this Transform inParent, string inName)
@@ -278,5 +278,13 @@ public static class ExtensionMethods
         inArray.CopyTo(result, 0);
         result[inArray.Length] = inItem;
         return result;
+    }
+
+    // Plays the state when the character of this animator holds a weapon.
+    public static void PlayStateAnimationIfWeaponExists(this Animator inAnimator, int inStateHash)
+    {
+        Player player = inAnimator.GetComponentInParent<Player>();
+        if (player != null && player.hasWeapon != null)
+            inAnimator.Play(inStateHash);
     }
 }

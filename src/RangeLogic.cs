@@ -255,11 +255,11 @@ public partial class RangeLogic : MonoBehaviour
                 rlRef.NockArrow = true;
                 UseNockedArrowReference(rlRef._currentNockedArrow.transform);
             }
-            UIHUD.instance.ShowWheel(UIHUD.instance.bowWheel);
+            UI_HUD.inst.ShowWheel(UI_HUD.inst.bowWheel);
         }
         else
         {
-            UIHUD.instance.weaponWheelUIGO.GetComponentInChildren<MissileCounterSlot>().SetMissileCounterText();
+            UI_HUD.inst.weaponWheelUIGO.GetComponentInChildren<MissileCounterSlot>().SetMissileCounterText();
         }
 
         Cursor.lockState = CursorLockMode.Locked;

@@ -469,7 +469,7 @@ namespace Game.Tests
         public void AnArrowFiredFromTheBowFliesAlongTheAimAndSticksInTheEnemyItHits()
         {
             var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
-            Make<UIHUD>().weaponWheelUIGO = Make<MissileCounterSlot>().gameObject;
+            Make<UI_HUD>().weaponWheelUIGO = Make<MissileCounterSlot>().gameObject;
             var camera = Spawn<TPCamera.ThirdPersonCameraController>("Camera", new Vector3(0f, 1.5f, -2f));
             camera.MainCamera = camera.gameObject.AddComponent<Camera>();
             var player = MakePlayer(Vector3.zero);

@@ -717,21 +717,6 @@ namespace PoolNames
 		[Tooltip("The layers that placing the spawned object on a surface casts against")]
 		public LayerMask spawnLayers = ~0;
 
-		// Spawn at the position under the parent, facing the direction when one is given.
-		public Transform Spawn(Vector3 inPosition, Vector3? inForward, Transform inParent = null)
-		{
-			Transform spawned = Spawn(inPosition);
-			if (spawned == null)
-				return null;
-			if (inParent != null)
-				spawned.SetParent(inParent, true);
-			if (spawnLocalPosition != Vector3.zero)
-				spawned.localPosition = spawnLocalPosition;
-			if (inForward.HasValue && inForward.Value != Vector3.zero)
-				spawned.rotation = Quaternion.LookRotation(inForward.Value);
-			return spawned;
-		}
-
 		// Spawn at the target's place moved by the offset, turned as given, under the parent; whatever the object's own settings.
 		public Transform SpawnOnOverride(Transform inTarget, Vector3 inOffset, Quaternion inRotation, Transform inParent)
 		{
@@ -788,6 +773,22 @@ namespace PoolNames
 			Transform spawned = Spawn((Transform)null);
 			if (spawned != null)
 				_lastPosition = spawned.position = inPosition;
+			return spawned;
+		}
+
+		// At a place, facing a direction when one is given, under a parent when one is given, at the spawn local position when one is set.
+		public Transform Spawn(Vector3 inPosition, Vector3? inForward, Transform inParent = null)
+		{
+			Transform spawned = Spawn(inPosition);
+			if (spawned != null)
+			{
+				if (inForward.HasValue && inForward.Value != Vector3.zero)
+					spawned.rotation = Quaternion.LookRotation(inForward.Value);
+				if (inParent != null)
+					spawned.SetParent(inParent, true);
+				if (spawnLocalPosition != Vector3.zero)
+					spawned.localPosition = spawnLocalPosition;
+			}
 			return spawned;
 		}
 
