@@ -464,5 +464,143 @@ namespace Game.Tests
             for (int i = 0; i < 10; i++) { player.transform.position += new Vector3(0f, 0f, 0.1f); EngineLoop.Step(); }
             Assert.False(tactics.IsPlayerRunningAtMe);
         }
+            // The bow held aimed nocks an arrow; fired, a new arrow leaves along the camera's aim, falls as it flies and sticks in the enemy.
+        [Fact]
+        public void AnArrowFiredFromTheBowFliesAlongTheAimAndSticksInTheEnemyItHits()
+        {
+            var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
+            Make<UI_HUD>().weaponWheelUIGO = Make<MissileCounterSlot>().gameObject;
+            var camera = Spawn<TPCamera.ThirdPersonCameraController>("Camera", new Vector3(0f, 1.5f, -2f));
+            camera.MainCamera = camera.gameObject.AddComponent<Camera>();
+            var player = MakePlayer(Vector3.zero);
+            player.CameraController = camera;
+            player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
+            var enemy = Enemy<Character>("Enemy", new Vector3(0f, 1f, 15f), 100f);
+            System.Func<string, Projectile> arrow = name => Spawn<Projectile>(name, new Vector3(0f, -50f, 0f), p =>
+            {
+                p.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.8f);
+                p.hitLayers = ~0;
+                p.overrideArrowDamage = 25f;
+                p.hideInQuiver = new GameObject[0];
+                p._bodyPart = new System.Collections.Generic.List<Transform> { p.transform };
+            });
+            // Items hide themselves on waking; the pool's preload wakes its copy before the first shot.
+            var prefab = arrow("ArrowPrefab");
+            pool.Despawn(pool.Spawn(prefab.transform));
+            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b =>
+            {
+                var range = b.gameObject.AddComponent<Range>();
+                range.arrowNockPoint = b.transform;
+                range.projectilePrefab = prefab;
+                range.storedAmmo.AddItem(arrow("NockedArrow"));
+                b.m_OTSCamera = camera;
+                b.m_ArrowAttach = new GameObject("Hand").transform;
+                b._pullBackSound = b._holdOverdrawSound = b._undrawSound = new DarkTonic.MasterAudio.PlaySoundResult();
+            });
+
+            bow.gameObject.SetActive(true); // equipped: shown again
+            bow._providedInput.aim = true;
+            EngineLoop.Step();
+            Assert.True(bow.NockArrow);
+            bow.FireArrow();
+            EngineLoop.Run(5);
+            var shot = System.Array.Find(Object.FindObjectsOfType<Projectile>(), p => p.Shoot);
+            Assert.InRange(shot.transform.position.z, 1f, 10f);
+            Assert.Equal(100f, enemy.Health);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(75f, enemy.Health);
+            Assert.True(shot.IsStuck);
+            Assert.Equal(enemy.transform, shot.transform.parent);
+        }
+            // The trail spawned on a flying projectile stays where the projectile went out, and stops emitting.
+        [Fact]
+        public void AProjectileTrailIsLeftBehindAndStoppedWhenTheProjectileGoesOut()
+        {
+            var particle = Make<ParticleSystem>("TrailParticle");
+            particle.gameObject.SetActive(false);
+            var detach = Spawn<ProjectileTrailDetach>("Projectile", new Vector3(2f, 0f, 0f), d =>
+                d.particle = new PoolNames.PoolManagerObj { transform = particle.transform, pool = PoolNames.PoolManagerPoolNames.Particles });
+            detach.Spawn();
+            var trail = detach._spawnedParticle;
+            trail.GetComponent<ParticleSystem>().Play();
+            Assert.Equal(detach.transform, trail.parent);
+
+            detach.transform.position = new Vector3(8f, 0f, 0f);
+            detach.gameObject.SetActive(false);
+            Assert.Equal(PooledObjectManager.MGR.TempPoolContainer, trail.parent);
+            Assert.Equal(new Vector3(8f, 0f, 0f), trail.position);
+            Assert.False(trail.GetComponent<ParticleSystem>().isPlaying);
+        }
+
+        // Enabled, the attractor pulls the bodies within its radius toward it, and not those outside.
+        [Fact]
+        public void AnAttractingProjectilePullsTheBodiesWithinItsRadiusTowardIt()
+        {
+            System.Func<Vector3, Rigidbody> body = at => Spawn<Rigidbody>("Body", at, b => b.gameObject.AddComponent<SphereCollider>().radius = 0.5f);
+            var near = body(new Vector3(3f, 0f, 0f));
+            var far = body(new Vector3(12f, 0f, 0f));
+            Spawn<ForceAttractProjectile>("Attractor", Vector3.zero, a =>
+            {
+                a.forceRadius = 5f;
+                a.forceMultiplier = 100f;
+                a.hitLayers = ~0;
+            });
+
+            Assert.True(near.velocity.x < 0f);
+            Assert.Equal(Vector3.zero, far.velocity);
+        }
+            // A projectile falling from the sky breaks on the ground it lands on while the player stands: its effect plays and it goes out.
+        [Fact]
+        public void AFallingProjectileBreaksOnTheGroundWithItsEffect()
+        {
+            Make<PersistentUIManager>();
+            Spawn<BoxCollider>("Ground", Vector3.zero, g => g.size = new Vector3(40f, 1f, 40f));
+            MakePlayer(new Vector3(10f, 0.5f, 0f));
+            System.Func<string, PoolNames.PoolManagerObj> effect = name =>
+            {
+                var fx = new GameObject(name);
+                fx.SetActive(false);
+                return new PoolNames.PoolManagerObj { transform = fx.transform, pool = PoolNames.PoolManagerPoolNames.Particles };
+            };
+            var onDestroy = effect("Shatter");
+            var rock = Spawn<FallingProjectileEffect>("Rock", new Vector3(0f, 6f, 0f), f =>
+            {
+                f.mainRigidbody = f.gameObject.AddComponent<Rigidbody>();
+                f.objCollider = f.gameObject.AddComponent<SphereCollider>();
+                f.addForce = new Vector3(0f, -500f, 0f);
+                f.hitLayers = ~0;
+                f.hitTags = new string[0];
+                f.warningParticleEffect = effect("Warning");
+                f.onDestroyEffect = onDestroy;
+            });
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(rock.gameObject.activeSelf);
+            Assert.Equal(0, onDestroy.SpawnCount);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(rock.gameObject.activeSelf);
+            Assert.Equal(1, onDestroy.SpawnCount);
+        }
+            // A sticky bomb stuck to a surface bursts where it is once its lifetime has run, and goes out.
+        [Fact]
+        public void AStickyBombBurstsWhereItIsAfterItsLifetime()
+        {
+            var burst = new GameObject("Burst");
+            burst.SetActive(false);
+            var explosion = new PoolNames.PoolManagerObj { transform = burst.transform, pool = PoolNames.PoolManagerPoolNames.Particles };
+            Make<GameMode_RaceToDeath>().molotovCocktailExplosion = explosion;
+            var bomb = Spawn<StickyBomb>("StickyBomb", new Vector3(3f, 1f, 2f), b => b.lifetime = 2f);
+
+            EngineLoop.RunSeconds(1.5f);
+            Assert.True(bomb.gameObject.activeSelf);
+            Assert.Equal(0, explosion.SpawnCount);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.False(bomb.gameObject.activeSelf);
+            Assert.Equal(1, explosion.SpawnCount);
+            Assert.Equal(new Vector3(3f, 1f, 2f), GameObject.Find("Burst001").transform.position);
+        }
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The in-game HUD's root object.
-public class UI_HUD : MonoBehaviour
+public partial class UI_HUD : MonoBehaviour
 {
 	public static UI_HUD inst;
 
