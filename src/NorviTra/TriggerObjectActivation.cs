@@ -3,11 +3,9 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using TalneRex.Animancer;
 using TalneRex.Audio;
 using TalneRex.Data;
 using TalneRex.Generics;
-using TalneRex.Interaction;
 using TalneRex.Manager;
 using System.Runtime.CompilerServices;
 

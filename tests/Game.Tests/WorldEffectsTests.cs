@@ -306,5 +306,44 @@ namespace Game.Tests
             Assert.Equal(rig.keyLightByTimeOfDay.Evaluate(3f), rig.keyLight.intensity, 3);
             Assert.True(rig.keyLight.intensity < 0.9f);
         }
+
+        [Fact]
+        public void WaterTriggerPutsThePlayerInTheWaterWithTheSwimPromptAndBuoysUpAFloaterUnderTheSurface()
+        {
+            var player = MakePlayer(Outside);
+            var hud = new GameObject("ActionPromptHUD");
+            hud.transform.SetParent(Make<UIManager>().transform, false);
+            var prompts = hud.AddComponent<ActionPromptHUD>();
+            prompts.Swim = new ActionPromptHUD.ActionPrompt();
+            Make<WaterManager>().surfaceHeight = 0.5f;
+            var crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(0f, -1f, 0f);
+            crate.AddComponent<BoxCollider>();
+            crate.AddComponent<Rigidbody>().useGravity = false;
+            var floater = crate.AddComponent<Floater>();
+            floater.density = 1000f;
+            floater.waterDrag = 0.2f;
+            Place<WaterTrigger>(Vector3.zero, w =>
+            {
+                w.playerInWaterSlopeLimit = 45f;
+                w.waterRipple = PoolNames.PoolManagerObj.none;
+                w._characters = new System.Collections.Generic.List<Character>();
+                w._floaters = new System.Collections.Generic.List<Floater> { floater };
+            }, Box);
+
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(floater.rb.velocity.y > 0f);
+            Assert.False(player.InWater);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(player.InWater);
+            Assert.True(prompts.Swim.Active);
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(player.InWater);
+            Assert.False(prompts.Swim.Active);
+        }
     }
 }

@@ -36,6 +36,7 @@ public class TriggerStomp : TriggerOnlyByPlayer
 
     public override void Awake()
     {
+        base.Awake();
         m_cacheForm = transform;
     }
 
@@ -52,7 +53,7 @@ public class TriggerStomp : TriggerOnlyByPlayer
         _noBackTarget = bvPlayerBackTarget == null || bvPlayerBackTarget.Length == 0 || bvPlayerBackTarget == "none";
 
         // use angle to check
-        Vector3 toCharacter = _owner.TargetForm.position - m_cacheForm.position;
+        Vector3 toCharacter = _player.CacheForm.position - m_cacheForm.position;
 
         Vector3 stompForward;
 
@@ -60,12 +61,12 @@ public class TriggerStomp : TriggerOnlyByPlayer
         // so forward is always using owner's right dir, if closer to center of this collider, we can stomp
         if (middleLineOffset > 0)
         {
-            stompForward = _owner.TargetForm.right;
+            stompForward = _player.CacheForm.right;
         }
         else
         {
             // if no back target stomp, then just use collider forward
-            stompForward = _noBackTarget ? _owner.TargetForm.up : -_owner.TargetForm.up;
+            stompForward = _noBackTarget ? _player.CacheForm.up : -_player.CacheForm.up;
         }
 
 
@@ -74,7 +75,7 @@ public class TriggerStomp : TriggerOnlyByPlayer
             // the right transform is around the center line of this trigger
             // use a plane to check
 
-            var plane = new Plane(_owner.TargetForm.right, m_cacheForm.position);
+            var plane = new Plane(_player.CacheForm.right, m_cacheForm.position);
 
             var distance = plane.GetDistanceToPoint(other.transform.position);
 
@@ -98,12 +99,13 @@ public class TriggerStomp : TriggerOnlyByPlayer
         // check player climbing stuff
         if (m_RequireClimb)
         {
-            var climbMgr = Owner.GetMotionController<ClimbManager>();
+            var climbMgr = Player;
 
-            if (!climbMgr.IsActive())
+            if (!climbMgr.InClimb)
                 return false;
 
-            if (climbMgr.m_ExtraClimbState != ClimbManager.ExtraClimbState.HandClimb)
+            // hand climbing: holding on to hand holds
+            if (climbMgr.m_targetClimbableHand.Count == 0)
                 return false;
         }
 

@@ -68,20 +68,20 @@ public class WaterTrigger : MonoBehaviour
 
     public void OnDestroy()
     {
-        if (_triggeredPlayer && _triggeredPlayer.Character && _characters != null)
+        if (_triggeredPlayer && _characters != null)
         {
             foreach (Character i in _characters)
             {
-                _triggeredPlayer.Character.ForcesAccumulate.Remove(i.ForceAccumulateWater);
-                _triggeredPlayer.Character.CharacterForcesSpeedMultipliers.Remove(i.ForceSpeedWater);
+                _triggeredPlayer.ForcesAccumulate.Remove(i.ForceAccumulateWater);
+                _triggeredPlayer.CharacterForcesSpeedMultipliers.Remove(i.ForceSpeedWater);
             }
 
-            Player.Local.character.characterContainer.slopeLimit = playerInWaterSlopeLimit;
-            Player.Local.character.characterContainer.stepOffset = playerInWaterStepOffset;
+            Player.Local.characterController.slopeLimit = playerInWaterSlopeLimit;
+            Player.Local.characterController.stepOffset = playerInWaterStepOffset;
         }
 
         ActionPromptHUD actionPromptHud;
-        if (MenuManager.Instance.TryGetWindow("ActionPromptHUD", out actionPromptHud))
+        if (UIManager.Instance.TryGetWindow("ActionPromptHUD", out actionPromptHud))
         {
             actionPromptHud.Swim.Active = false;
         }
@@ -91,28 +91,28 @@ public class WaterTrigger : MonoBehaviour
     {
         if (_triggeredPlayer == null)
             return;
-        if (_triggeredPlayer.Character == null)
+        if (_triggeredPlayer == null)
             return;
 
-        if (_drown && _triggeredPlayer.Character.Controller.isGrounded && _triggeredPlayer.Character.stateMachine.CurrentStateType != CharacterState.StateType.SlantFall)
-            _triggeredPlayer.Character.Stats.Health = 0;
+        if (_drown && _triggeredPlayer.isGrounded && _triggeredPlayer.state.current != PlayerStateType.SlantFall)
+            _triggeredPlayer.stats.Health = 0;
         else if (WaterManager.Instance != null)
         {
             if (currentDirection != null)
             {
                 const float speedLimiter = 50f;
-                float speedMultiplier = (WaterManager.Instance.groundHeightFromPos(_triggeredPlayer.Character._transform.position) *
+                float speedMultiplier = (WaterManager.Instance.groundHeightFromPos(_triggeredPlayer.transform.position) *
                                          speedLimiter) * Time.deltaTime;
 
-                float extraSpeedDamping = _triggeredPlayer.Character.Controller.isGrounded
+                float extraSpeedDamping = _triggeredPlayer.isGrounded
                     ? 0.75f
                     : 1.0f;
                 Vector3 speedPush = new Vector3(
                     currentDirection.x * speedMultiplier,
-                    WaterManager.Instance.surfaceHeightAtPosition(_triggeredPlayer.Character.Transform.position),
+                    WaterManager.Instance.surfaceHeightAtPosition(_triggeredPlayer.transform.position),
                     currentDirection.y * speedMultiplier) * extraSpeedDamping;
 
-                _triggeredPlayer.Character.ForceExternal(speedPush);
+                _triggeredPlayer.IncrementVelocity(speedPush);
             }
         }
     }
@@ -122,7 +122,7 @@ public class WaterTrigger : MonoBehaviour
         if (col.transform == transform)
             return;
         
-        if (Player.Instance.transform == col.transform || Player.Local.character.characterController.transform == col.transform)
+        if (Player.Instance.transform == col.transform || Player.Local.characterController.transform == col.transform)
         {
             _lastPosition = Player.Local.transform.position;
 
@@ -135,29 +135,29 @@ public class WaterTrigger : MonoBehaviour
                 _waterSurfaceHeight = WaterManager.Instance.surfaceHeightAtPosition(_triggeredPlayer.transform.position);
             }
 
-            if (_triggeredPlayer.Character != null)
+            if (_triggeredPlayer != null)
             {
-                foreach (Character c in _triggeredPlayer.Character.Followers)
+                foreach (Character c in _triggeredPlayer.Followers)
                 {
-                    if (_triggeredPlayer.Character.ForcesAccumulate.Contains(c.ForceAccumulateWater))
+                    if (_triggeredPlayer.ForcesAccumulate.Contains(c.ForceAccumulateWater))
                         continue;
                         
-                    _triggeredPlayer.Character.ForcesAccumulate.Add(c.ForceAccumulateWater);
-                    _triggeredPlayer.Character.CharacterForcesSpeedMultipliers.Add(c.ForceSpeedWater);
+                    _triggeredPlayer.ForcesAccumulate.Add(c.ForceAccumulateWater);
+                    _triggeredPlayer.CharacterForcesSpeedMultipliers.Add(c.ForceSpeedWater);
                     
                     _characters.Add(c);
                 }
             }
 
-            _triggeredPlayer.character.Stats.InWater = true;
+            _triggeredPlayer.InWater = true;
             
             ActionPromptHUD actionPromptHud;
-            if (MenuManager.Instance.TryGetWindow("ActionPromptHUD", out actionPromptHud))
+            if (UIManager.Instance.TryGetWindow("ActionPromptHUD", out actionPromptHud))
             {
                 actionPromptHud.Swim.Active = true;
             }
 
-            if (GameMaster.Instance != null)
+            if (GameMaster.self != null)
                 EventManager.Instance.PostEvent("Player/Enter_water", EventAction.PlaySound,null,Player.Local.gameObject);
         }
         else
@@ -183,8 +183,8 @@ public class WaterTrigger : MonoBehaviour
 
                 if (_characters.Contains(character) == false)
                 {
-                    _triggeredPlayer.Character.ForcesAccumulate.Add(character.ForceAccumulateWater);
-                    _triggeredPlayer.Character.CharacterForcesSpeedMultipliers.Add(character.ForceSpeedWater);
+                    _triggeredPlayer.ForcesAccumulate.Add(character.ForceAccumulateWater);
+                    _triggeredPlayer.CharacterForcesSpeedMultipliers.Add(character.ForceSpeedWater);
                     _characters.Add(character);
                 }
             }
@@ -198,42 +198,42 @@ public class WaterTrigger : MonoBehaviour
         if (mass >= MinMassForLargeSplash || downwardVelocity >= MinMagnitudeForLargeSplash)
         {
             if (waterImpactSplashBigFX != PoolNames.PoolManagerObj.none)
-                SimplePool.Spawn(waterImpactSplashBigFX.ToString(), position, Quaternion.identity);
+                waterImpactSplashBigFX.Spawn(position);
 
-            if (_triggeredPlayer.character.stateMachine.currentStateType != CharacterState.StateType.Death)
+            if (_triggeredPlayer.state.current != PlayerStateType.Dead)
             {
                 if (landWaterHard != PoolNames.MasterAudioSound.none)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterHard.ToString(), Player.Local.character.key);
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterHard, Player.Local.transform);
                 else if (landWaterMed != PoolNames.MasterAudioSound.none)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterMed.ToString(), Player.Local.character.key);
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterMed, Player.Local.transform);
                 else if (landWaterLight != PoolNames.MasterAudioSound.none)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterLight.ToString(), Player.Local.character.key);
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterLight, Player.Local.transform);
                 
             }
         }
         else if (mass >= MinMassForMediumSplash || downwardVelocity >= MinMagnitudeForMediumSplash)
         {
             if (waterImpactSplashMedFX != PoolNames.PoolManagerObj.none)
-                SimplePool.Spawn(waterImpactSplashMedFX.ToString(), position, Quaternion.identity);
+                waterImpactSplashMedFX.Spawn(position);
                 
-            if (Player.Local.character.stateMachine.currentStateType != CharacterState.StateType.Death)
+            if (Player.Local.state.current != PlayerStateType.Dead)
             {
                 if (landWaterMed != PoolNames.MasterAudioSound.none)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterMed.ToString(), Player.Local.character.key);
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterMed, Player.Local.transform);
                 else if (landWaterLight != PoolNames.MasterAudioSound.none)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterLight.ToString(), Player.Local.character.key);
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterLight, Player.Local.transform);
             }
         }
         else
         {
             if (waterImpactSplashSmallFX != PoolNames.PoolManagerObj.none)
-                SimplePool.Spawn(waterImpactSplashSmallFX.ToString(), position, Quaternion.identity);
+                waterImpactSplashSmallFX.Spawn(position);
             
-            if (Player.Local.character.stateMachine.currentStateType != CharacterState.StateType.Death)
+            if (Player.Local.state.current != PlayerStateType.Dead)
             {
                 if (landWaterLight != PoolNames.MasterAudioSound.none)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterLight.ToString(),
-                        Player.Local.character.key);
+                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterLight,
+                        Player.Local.transform);
             }
         }
     }
@@ -300,44 +300,44 @@ public class WaterTrigger : MonoBehaviour
     {
         position = new Vector3(position.x, effectOffset, position.z);
         if (waterRipple != PoolNames.PoolManagerObj.none)
-            SimplePool.Spawn(waterRipple.ToString(), position, Quaternion.identity);
+            waterRipple.Spawn(position);
     }
 
     public void OnTriggerExit(Collider col)
     {
-        if (Player.Instance.transform == col.transform || Player.Local.character.characterController.transform == col.transform)
+        if (Player.Instance.transform == col.transform || Player.Local.characterController.transform == col.transform)
         {
             Player triggeredPlayer = Player.Local;
             if (triggeredPlayer == null)
                 return;
             
-            foreach (Character c in _triggeredPlayer.Character.Followers)
+            foreach (Character c in _triggeredPlayer.Followers)
             {
-                if (triggeredPlayer._character.Forces.Contains(c.ForceAccumulateWater) == false)
+                if (triggeredPlayer.ForcesAccumulate.Contains(c.ForceAccumulateWater) == false)
                     continue;
                         
-                triggeredPlayer.character.Forces.Remove(c.ForceAccumulateWater);
-                triggeredPlayer.character.CharacterForcesSpeedMultipliers.Remove(c.ForceSpeedWater);
+                triggeredPlayer.ForcesAccumulate.Remove(c.ForceAccumulateWater);
+                triggeredPlayer.CharacterForcesSpeedMultipliers.Remove(c.ForceSpeedWater);
                     
                 _characters.Remove(c);
             }
                 
             
 
-            triggeredPlayer.character.Stats.InWater = false;
-            NoControlSlide nsc = triggeredPlayer.character.movement.GetComponent<NoControlSlide>();
+            triggeredPlayer.InWater = false;
+            NoControlSlide nsc = triggeredPlayer.GetComponent<NoControlSlide>();
             if (nsc != null)
             {
                 (WaterManager.Instance as WaterManager)?.noControlWaterExit.Invoke(Time.time + playerDelayNoControlSlideOnExit,nsc,this);
             }
 
             ActionPromptHUD actionPromptHud;
-            if (MenuManager.Instance.TryGetWindow("ActionPromptHUD", out actionPromptHud))
+            if (UIManager.Instance.TryGetWindow("ActionPromptHUD", out actionPromptHud))
             {
                 actionPromptHud.Swim.Active = false;
             }
 
-            if (GameMaster.Instance != null)
+            if (GameMaster.self != null)
                 EventManager.Instance.PostEvent("Player/Exit_water", EventAction.PlaySound, null, Player.Instance.gameObject);
         }
         else
@@ -357,9 +357,9 @@ public class WaterTrigger : MonoBehaviour
             if (_characters.Contains(character))
             {
 
-                _triggeredPlayer.character.Forces.Remove(character.ForceAccumulateWater);
+                _triggeredPlayer.ForcesAccumulate.Remove(character.ForceAccumulateWater);
                             
-                _triggeredPlayer.character.CharacterForcesSpeedMultipliers.Remove(character.ForceSpeedWater);
+                _triggeredPlayer.CharacterForcesSpeedMultipliers.Remove(character.ForceSpeedWater);
                 _characters.Remove(character);
             }
         }
@@ -372,9 +372,9 @@ public class WaterTrigger : MonoBehaviour
             return 0;
 
         return (
-            Mathf.Sin(GameMaster.GameTime * waveFrequency ) +
-            Mathf.Cos(GameMaster.GameTime * waveFrequency + 2) +
-            Mathf.Sin(GameMaster.GameTime * waveFrequency + 3)
+            Mathf.Sin(Time.time * waveFrequency ) +
+            Mathf.Cos(Time.time * waveFrequency + 2) +
+            Mathf.Sin(Time.time * waveFrequency + 3)
         ) * waveSize;
     }
     

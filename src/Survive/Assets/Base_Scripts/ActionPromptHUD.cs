@@ -136,6 +136,7 @@ public class ActionPromptHUD : UIWindow
     public ActionPrompt ClimbJump;
     public ActionPrompt Climb;
     public ActionPrompt UnEquip;
+    public ActionPrompt Swim;
     public bool _needUpdatePrompt;
 
     public List<ActionPromptIcon> _actionPrompts = new List<ActionPromptIcon>(8);

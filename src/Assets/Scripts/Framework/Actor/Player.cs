@@ -294,5 +294,6 @@ public enum PlayerStateType
     Dash,
     Melee,
     Range,
-    Dead
+    Dead,
+    SlantFall
 }

@@ -2,7 +2,6 @@ using System.Collections;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
 using TalneRex;
-using TalneRex.Core.NewController;
 using TalneRex.Data;
 using TalneRex.Manager;
 using TalneRex.Objects;

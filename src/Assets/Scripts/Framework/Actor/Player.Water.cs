@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public partial class Player
+{
+    public override Vector3 Velocity { get { return velocity; } }
+}
