@@ -112,7 +112,7 @@ public class WaterTrigger : MonoBehaviour
                     WaterManager.Instance.surfaceHeightAtPosition(_triggeredPlayer.transform.position),
                     currentDirection.y * speedMultiplier) * extraSpeedDamping;
 
-                _triggeredPlayer.IncrementVelocity(speedPush);
+                _triggeredPlayer.rigidbodyExpanded.DoMove(speedPush, null);
             }
         }
     }

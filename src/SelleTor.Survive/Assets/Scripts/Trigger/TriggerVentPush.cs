@@ -58,7 +58,7 @@ public class TriggerVentPush : TriggerOnlyByPlayer
         
         if (windLoop != PoolNames.MasterAudioSound.none )
             if(_windLoopResult == null )
-                _windLoopResult = MasterAudioManager.PlaySound(windLoop, transform);
+                _windLoopResult = windLoop.Play(transform);
 
         if (_windLoopResult != null)
             _windLoopResult.ActingVariation.Play();
@@ -139,9 +139,7 @@ public class TriggerVentPush : TriggerOnlyByPlayer
     {
         if (spawnOnVentLifeDone != null)
         {
-            RuntimeData rData = new RuntimeData();
-
-            spawnOnVentLifeDone.Spawn(rData);
+            spawnOnVentLifeDone.Spawn(transform.position, transform.rotation);
         }
     }
     public override void Update()
@@ -264,21 +262,21 @@ public class TriggerVentPush : TriggerOnlyByPlayer
                     castDistance *= Mathf.Lerp(1,1.35f, holdPlayerInVentDistance);
                 }
                 
-                if (Physics.Raycast(Player.Local.Character.transform.position, forceDir, out RaycastHit endpoint, castDistance))
+                if (Physics.Raycast(Player.Local.transform.position, forceDir, out RaycastHit endpoint, castDistance))
                 {
-                    Debug.DrawLine(Player.Local.Character.transform.position, endpoint.point, Color.magenta,Time.deltaTime * 10);
+                    Debug.DrawLine(Player.Local.transform.position, endpoint.point, Color.magenta,Time.deltaTime * 10);
                     if (_cacheInAirMoveSpeed.Equals(0))
-                        _cacheInAirMoveSpeed = Player.Local.character.characterContainer.inAirMoveSpeed;
-                    Player.Local.character.characterContainer.inAirMoveSpeed = _cacheInAirMoveSpeed * inAirMoveSpeedWhileHeldMultiplier;
-                    Player.Local.Character.ForceExternal(forceDir * (forceInVent * capsuleFallOffValue));
+                        _cacheInAirMoveSpeed = Player.Local.movementHandler.maximumMagnitude;
+                    Player.Local.movementHandler.maximumMagnitude = _cacheInAirMoveSpeed * inAirMoveSpeedWhileHeldMultiplier;
+                    Player.Local.rigidbodyExpanded.DoMove(forceDir * (forceInVent * capsuleFallOffValue), null);
 
                     if (removeGravityWhileHeld)
-                        Player.Local.Character.ForcesExternal.Add(new CharacterForceExternal(Physics.gravity * -1, Time.deltaTime * 1.5f, Time.deltaTime));
+                        Player.Local.rigidbodyExpanded.AddMasterFilteredForce(Physics.gravity * -1, Time.deltaTime * 1.5f);
                 }
                 else
                 {
                     if (_cacheInAirMoveSpeed > 0)
-                        Player.Local.Character.characterContainer.inAirMoveSpeed = _cacheInAirMoveSpeed;
+                        Player.Local.movementHandler.maximumMagnitude = _cacheInAirMoveSpeed;
                     _cacheInAirMoveSpeed = 0;
                 }
                 
@@ -287,7 +285,7 @@ public class TriggerVentPush : TriggerOnlyByPlayer
         else
         {
             if (_cacheInAirMoveSpeed > 0)
-                Player.Local.Character.characterContainer.inAirMoveSpeed = _cacheInAirMoveSpeed;
+                Player.Local.movementHandler.maximumMagnitude = _cacheInAirMoveSpeed;
 
             _cacheInAirMoveSpeed = 0;
         }
