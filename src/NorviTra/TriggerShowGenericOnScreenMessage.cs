@@ -26,7 +26,7 @@ public class TriggerShowGenericOnScreenMessage : TriggerOnlyByPlayer
 		if ((int)GlobalData.instance.totem.value >= (int)GlobalData.Totem.Water)
 			WeatherManager.Thunderous();
 
-		PlayerStatistics ps = Character.localCharacter.GetComponent<PlayerStatistics>();
+		GenericOnScreenMessage ps = UIManager.Instance._genericOnScreenMessage;
 		if (ps == null)
 			return;
 
@@ -34,20 +34,20 @@ public class TriggerShowGenericOnScreenMessage : TriggerOnlyByPlayer
 		{
 			if (SingletonManager.Get<AudioManager>().GetVolume(showMessageSound) < 0.1f)
 				SingletonManager.Get<AudioManager>().SetVolume(showMessageSound, 1f);
-			TalneRex.Audio.TriggerableAudio triggerableAudio = Character.localCharacter.audioScenePlayer.AddComponent<TalneRex.Audio.TriggerableAudio>();
+			TalneRex.Audio.TriggerableAudio triggerableAudio = Player.Local.gameObject.AddComponent<TalneRex.Audio.TriggerableAudio>();
 			triggerableAudio.playSoundName = showMessageSound;
 			triggerableAudio.Play();
 		}
 
-		ps.ShowMessage(text);
+		ps.Show(text);
 
 		if (teleportOut == false)
 			return;
 
 		_teleportCountdown = teleportTime;
-		_enterPosition = LevelSerializer.PlayerController().transform.position;
-		_enterRotation = LevelSerializer.PlayerController().transform.rotation;
-		CharacterController characterController = LevelSerializer.PlayerController().characterController;
+		_enterPosition = Player.Local.transform.position;
+		_enterRotation = Player.Local.transform.rotation;
+		CharacterController characterController = Player.Local.characterController;
 		_enterVelocity = characterController.velocity;
 	}
 
@@ -71,12 +71,12 @@ public class TriggerShowGenericOnScreenMessage : TriggerOnlyByPlayer
 			{
 				if (teleportSound != PoolNames.MasterAudioSound.None)
 				{
-					TalneRex.Audio.TriggerableAudio triggerableAudio = Character.localCharacter.audioScenePlayer.AddComponent<TalneRex.Audio.TriggerableAudio>();
+					TalneRex.Audio.TriggerableAudio triggerableAudio = Player.Local.gameObject.AddComponent<TalneRex.Audio.TriggerableAudio>();
 					triggerableAudio.playSoundName = teleportSound;
 					triggerableAudio.Play();
 				}
 
-				Transform playerTransform = LevelSerializer.PlayerController().transform;
+				Transform playerTransform = Player.Local.transform;
 				playerTransform.position = _enterPosition;
 				playerTransform.rotation = _enterRotation;
 			}
