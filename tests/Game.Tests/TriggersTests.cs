@@ -337,5 +337,65 @@ namespace Game.Tests
             Assert.True(puzzle._totalSuccess);
             Assert.True(chest.activeSelf);
         }
+
+        [Fact]
+        public void AVentPushesThePlayerUpWhileItHoldsThemWithLessAirControl()
+        {
+            var player = MakePlayer(Outside);
+            Make<WaterManager>();
+            new GameObject("Ceiling").AddComponent<BoxCollider>().transform.position = new Vector3(0f, 30f, 0f);
+            var go = new GameObject("Vent");
+            go.SetActive(false);
+            var capsule = go.AddComponent<CapsuleCollider>();
+            capsule.isTrigger = true;
+            capsule.center = new Vector3(0f, 4f, 0f);
+            capsule.radius = 2f;
+            capsule.height = 6f;
+            var vent = go.AddComponent<TriggerVentPush>();
+            vent.m_TriggerLinks = new TriggerLink[0];
+            vent.ventParticle = go.AddComponent<ParticleSystem>();
+            vent.ventEnabledTime = new Vector2(5f, 5f);
+            vent.ventTotalLifeTime = new Vector2(100f, 100f);
+            vent.windLoop = PoolNames.MasterAudioSound.none;
+            vent.holdPlayerInVentDistance = 1f;
+            vent.inAirMoveSpeedWhileHeldMultiplier = 0.5f;
+            go.SetActive(true);
+            float maxMove = player.movementHandler.maximumMagnitude;
+
+            player.transform.position = new Vector3(0f, 2f, 0f);
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.True(player.transform.position.y > 2.5f);
+            Assert.Equal(maxMove * 0.5f, player.movementHandler.maximumMagnitude, 3);
+        }
+
+        [Fact]
+        public void AMessageTriggerShowsItsTextAndPutsThePlayerBackWhereTheyCameIn()
+        {
+            var player = MakePlayer(Outside);
+            var ui = Make<UIManager>();
+            var window = new GameObject("Message");
+            window.SetActive(false);
+            window.transform.SetParent(ui.transform, false);
+            var message = ui._genericOnScreenMessage = window.AddComponent<GenericOnScreenMessage>();
+            message.messageText = window.AddComponent<UnityEngine.UI.Text>();
+            window.SetActive(true);
+            Place<TriggerShowGenericOnScreenMessage>(Vector3.zero, t =>
+            {
+                t.text = "Turn back";
+                t.teleportOut = true;
+                t.teleportTime = 1f;
+                t.showMessageSound = PoolNames.MasterAudioSound.none;
+            }, new Vector3(10f, 4f, 4f));
+
+            player.transform.position = new Vector3(4f, 0f, 0f);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(message.IsOpen);
+            Assert.Equal("Turn back", message.messageText.text);
+
+            player.transform.position = new Vector3(-3f, 0f, 0f);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(new Vector3(4f, 0f, 0f), player.transform.position);
+        }
     }
 }
