@@ -15,8 +15,10 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 	public bool initOnStart;
 	public bool triggerOnce;
 	[Tooltip("We wan to use another trigger for exiting this")]
-	public ExternalTrigger externalExitTrigger;
+	public global::ExternalTrigger externalExitTrigger;
 	public bool enableOnExit = false;
+	[Tooltip("Once triggered, activating again does nothing")]
+	public bool activateOnlyOnceTriggered;
 	[Tooltip("If this link data is valid and true, then we will auto save when we hit this trigger.")]
 	public LinkBool linkDataOnAutoSave;
 
@@ -45,7 +47,7 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 		base.OnDestroy();
 
 		if (_reloadGameOnExit)
-			GameManager.ReLaunch();
+			GameMain.inst.Reload();
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -175,6 +177,18 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 		}
 	}
 
+	// Objects whose link data now allow them join the triggered ones; the activation counts as the trigger.
+	public void ActivateTriggerObjectsByLinkBool()
+	{
+		_triggered = true;
+		for (int i = 0; i < objects.Length; i++)
+		{
+			TriggeredObject to = objects[i];
+			if (to.spawnedGameObject != null && to.CheckCondition() && !_allTriggeredObjects.Contains(to.spawnedGameObject))
+				_allTriggeredObjects.Add(to.spawnedGameObject);
+		}
+	}
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void Update()
 	{
@@ -185,7 +199,7 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 			if (!_delayAutoSave)
 			{
 				_autoSaved = false;
-				LevelSerializer.PlayerIdentity().SaveGame();
+				GameMain.inst.Save(true, true);
 			}
 			else
 			{
@@ -197,7 +211,7 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 					triggerableAudio.Play();
 
 					_autoSaved = false;
-					LevelSerializer.PlayerIdentity().SaveGame();
+					GameMain.inst.Save(true, true);
 				}
 			}
 		}
@@ -216,7 +230,7 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 			return;
 		}
 
-		if (linkDataOnAutoSave != null && linkDataOnAutoSave.value)
+		if (linkDataOnAutoSave != null && linkDataOnAutoSave.Value)
 		{
 			_autoSaved = true;
 			_delayAutoSave = true;
@@ -303,6 +317,14 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 		}
 	}
 
+	// When a dynamic resource is loaded or unloaded: never, when the trigger sets its objects up, when the player enters.
+	public enum ExternalTrigger
+	{
+		None,
+		Init,
+		Enter
+	}
+
 	[Serializable]
 	public class TriggeredObject
 	{
@@ -336,7 +358,7 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 			bool value = false;
 			for (int i = 0; i < onlyInstIfLinkBools.Length; i++)
 			{
-				bool condition = onlyInstIfLinkBools[i] == null ? true : onlyInstIfLinkBools[i].value;
+				bool condition = onlyInstIfLinkBools[i] == null ? true : onlyInstIfLinkBools[i].Value;
 
 				value = inFlipDeadAlive ? !condition : condition;
 				if (value == true)

@@ -397,5 +397,26 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.Equal(new Vector3(4f, 0f, 0f), player.transform.position);
         }
+
+        [Fact]
+        public void AnObjectActivationTriggerShowsItsObjectsWhileThePlayerIsInside()
+        {
+            var player = MakePlayer(Outside);
+            var bridge = new GameObject("Bridge");
+            bridge.SetActive(false);
+            Place<TriggerObjectActivation>(Vector3.zero, t =>
+            {
+                t.enableOnExit = true;
+                t.objects = new[] { new TriggerObjectActivation.TriggeredObject { spawnedGameObject = bridge, onlyInstIfLinkBools = new TalneRex.Data.LinkBool[0] } };
+            }, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(bridge.activeSelf);
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(bridge.activeSelf);
+        }
     }
 }

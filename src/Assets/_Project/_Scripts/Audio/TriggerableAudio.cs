@@ -7,6 +7,12 @@ namespace TalneRex.Audio
     {
         public PoolNames.MasterAudioSound playSoundName;
 
+        // The player character is there to hear what is played for it.
+        public static bool IAvailableAudioControllerForPlayerCharacterIsAvailableStatusBecameTrue()
+        {
+            return Player.Local != null;
+        }
+
         public void Play()
         {
             playSoundName.Play(transform);

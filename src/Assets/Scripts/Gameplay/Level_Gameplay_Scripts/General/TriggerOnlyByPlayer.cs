@@ -13,6 +13,12 @@ public class ExternalTrigger : TriggerOnlyByPlayer
 
     public event Action onExitTriggerAction;
 
+    [Tooltip("When the player leaves through this, the objects it made are destroyed and the game reloads")]
+    public bool destroyGameObjectsOnExit;
+
+    [Tooltip("When the player leaves through this, the objects are made again for the opposite link data")]
+    public bool flipDeadAlive;
+
     public void ForceEnterTriggerAction()
     {
         if (onEnterTriggerAction != null)
