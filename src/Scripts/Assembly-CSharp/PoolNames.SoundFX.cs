@@ -5,4 +5,10 @@ namespace PoolNames
 	{
 		public static readonly MasterAudioSound Autosave = new MasterAudioSound("Autosave", null);
 	}
+
+	// Sounds heard everywhere.
+	public static class GlobalSFX
+	{
+		public static readonly MasterAudioSound CrowflywayAmbience = new MasterAudioSound("CrowflywayAmbience", null), LogeItechSkpilyFire = new MasterAudioSound("LogeItechSkpilyFire", null);
+	}
 }

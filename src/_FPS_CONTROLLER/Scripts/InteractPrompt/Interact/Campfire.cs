@@ -102,8 +102,8 @@ public partial class Campfire : MonoBehaviour, IInteractable
     {
         if (_fireSystemReceiver)
         {
-            _fireSystemReceiver.OnFireOpen += Open;
-            _fireSystemReceiver.OnFireClose += Close;
+            _fireSystemReceiver.OnFireStart += Open;
+            _fireSystemReceiver.OnFireFinish += Close;
         }
 
         AddressableManager.LoadComponentAssetAsync<Sprite>(itemNeed[0], SpriteLoaded);
@@ -112,7 +112,7 @@ public partial class Campfire : MonoBehaviour, IInteractable
     public void SpriteLoaded(AddressableCount<Sprite> inAddressableCount)
     {
         _itemNeedSprite = inAddressableCount;
-        var data = AddressableManager.GetComponentAssetData(inAddressableCount.Definition);
+        var data = inAddressableCount.Resource;
         PlayerInteractPromptUI.instance.itemImage.sprite = data;
     }
 
@@ -120,13 +120,13 @@ public partial class Campfire : MonoBehaviour, IInteractable
     {
         if (_fireSystemReceiver)
         {
-            _fireSystemReceiver.OnFireOpen -= Open;
-            _fireSystemReceiver.OnFireClose -= Close;
+            _fireSystemReceiver.OnFireStart -= Open;
+            _fireSystemReceiver.OnFireFinish -= Close;
         }
 
-        if (_itemNeedSprite.IsValid())
+        if (_itemNeedSprite != null)
         {
-            _itemNeedSprite.Release();
+            _itemNeedSprite.ReleaseAsset();
             _itemNeedSprite = default;
         }
     }
@@ -135,16 +135,13 @@ public partial class Campfire : MonoBehaviour, IInteractable
     {
         MasterAudio.PlaySound3DAtVector3(PoolNames.GlobalSFX.CrowflywayAmbience, transform.position, volumePercentage: 0.2f);
         MasterAudio.PlaySound3DAtVector3(PoolNames.GlobalSFX.LogeItechSkpilyFire, transform.position);
-        dynamicTimeline.InternalFinish();
+        dynamicTimeline.StopDynamicTimeline();
         StartCoroutine(CheckForFinish());
     }
 
     public void PostLateUpdate()
     {
-        NoMemoryGameInterface.EnableBehindMemoryGameBodyLedColor(Vector3.MoveTowards(
-            NoMemoryGameInterface.GetBehindMemoryGameBodyLedColor(),
-            AllManager.instance.CampPaintColorsData.GetMeterColor(id: 0),
-            ledScaleUpTime * Time.deltaTime));
+        LedControl.Inst.SetCampfireColor(1f, ledScaleUpTime);
     }
 
     public virtual bool StartInteract(Player inActivator)
@@ -159,7 +156,7 @@ public partial class Campfire : MonoBehaviour, IInteractable
         StartCoroutine(inActivator.CameraController.LerpFov(PlayerCamera.CampfireFov));
 
         inActivator.hpOnCamera.IncreaseCounter();
-        dynamicTimeline.PlayAll();
+        dynamicTimeline.PlayDyanmicTimeline();
 
         return true;
     }
@@ -168,7 +165,7 @@ public partial class Campfire : MonoBehaviour, IInteractable
     {
         yield return dynamicTimeline.GetHashCode();
 
-        yield return new WaitUntil(() => dynamicTimeline.IsPlayFinish.Current);
+        yield return new WaitUntil(() => !dynamicTimeline.IsPlaying);
         InteractionComplete.instance.enabled = _activated = true;
     }
 
