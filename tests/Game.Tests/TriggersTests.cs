@@ -418,5 +418,44 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.2f);
             Assert.False(bridge.activeSelf);
         }
+
+        [Fact]
+        public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
+        {
+            var player = MakePlayer(Vector3.zero);
+            var main = new GameObject("GameMain");
+            main.SetActive(false);
+            GameMain.inst = main.AddComponent<GameMain>();
+            var camera = player.CameraController = Make<TPCamera.ThirdPersonCameraController>();
+            camera.FOV = 40f;
+            var go = new GameObject("Timeline");
+            go.SetActive(false);
+            var director = go.AddComponent<UnityEngine.Playables.PlayableDirector>();
+            director.playOnAwake = false;
+            var timeline = ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+            timeline.durationMode = UnityEngine.Timeline.TimelineAsset.DurationMode.FixedLength;
+            timeline.fixedDuration = 5d;
+            director.playableAsset = timeline;
+            var dynamicTimeline = go.AddComponent<TalneRex.Streaming.DynamicTimeline>();
+            dynamicTimeline.m_TriggerLinks = new TriggerLink[0];
+            dynamicTimeline.playableDirector = director;
+            go.SetActive(true);
+            Place<Campfire>(new Vector3(1f, 0f, 0f), c =>
+            {
+                c.gameObject.AddComponent<BoxCollider>();
+                c.playerSeatRock = new GameObject("Rock").transform;
+                c.itemNeed = new[] { "Firewood" };
+                c.dynamicTimeline = dynamicTimeline;
+            });
+
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Equal(UnityEngine.Playables.PlayState.Playing, director.state);
+            Assert.Equal(PlayerCamera.CampfireFov, camera.FOV);
+            Assert.Equal(1, player.hpOnCamera.counter);
+        }
     }
 }
