@@ -357,6 +357,7 @@ namespace Game.Tests
             vent.ventEnabledTime = new Vector2(5f, 5f);
             vent.ventTotalLifeTime = new Vector2(100f, 100f);
             vent.windLoop = PoolNames.MasterAudioSound.none;
+            vent._windLoopResult = null;
             vent.holdPlayerInVentDistance = 1f;
             vent.inAirMoveSpeedWhileHeldMultiplier = 0.5f;
             go.SetActive(true);
@@ -456,6 +457,20 @@ namespace Game.Tests
             Assert.Equal(UnityEngine.Playables.PlayState.Playing, director.state);
             Assert.Equal(PlayerCamera.CampfireFov, camera.FOV);
             Assert.Equal(1, player.hpOnCamera.counter);
+        }
+
+        [Fact]
+        public void AStompTriggerOnlyTakesThePlayerWhenItHasATargetForTheirSide()
+        {
+            var player = MakePlayer(Outside);
+            var untargeted = Place<TriggerStomp>(Vector3.zero, null, Box);
+            var targeted = Place<TriggerStomp>(Vector3.zero, t => t.bvPlayerFrontTarget = "StompTarget", Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.3f);
+
+            Assert.True(targeted.Acted);
+            Assert.False(untargeted.Acted);
         }
     }
 }

@@ -53,7 +53,7 @@ public class TriggerStomp : TriggerOnlyByPlayer
         _noBackTarget = bvPlayerBackTarget == null || bvPlayerBackTarget.Length == 0 || bvPlayerBackTarget == "none";
 
         // use angle to check
-        Vector3 toCharacter = _player.CacheForm.position - m_cacheForm.position;
+        Vector3 toCharacter = _player.transform.position - m_cacheForm.position;
 
         Vector3 stompForward;
 
@@ -61,12 +61,12 @@ public class TriggerStomp : TriggerOnlyByPlayer
         // so forward is always using owner's right dir, if closer to center of this collider, we can stomp
         if (middleLineOffset > 0)
         {
-            stompForward = _player.CacheForm.right;
+            stompForward = _player.transform.right;
         }
         else
         {
             // if no back target stomp, then just use collider forward
-            stompForward = _noBackTarget ? _player.CacheForm.up : -_player.CacheForm.up;
+            stompForward = _noBackTarget ? _player.transform.up : -_player.transform.up;
         }
 
 
@@ -75,7 +75,7 @@ public class TriggerStomp : TriggerOnlyByPlayer
             // the right transform is around the center line of this trigger
             // use a plane to check
 
-            var plane = new Plane(_player.CacheForm.right, m_cacheForm.position);
+            var plane = new Plane(_player.transform.right, m_cacheForm.position);
 
             var distance = plane.GetDistanceToPoint(other.transform.position);
 
