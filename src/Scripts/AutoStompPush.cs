@@ -21,6 +21,9 @@ public class AutoStompPush : TriggerParent
     
     #region Variables
     public Transform m_CacheForm;
+    [Tooltip("Name of the object whose transform the hits are counted against")]
+    public string _seekTransform;
+    public GameObject _toTransform;
     
     public List<HitInfo> _hitInfos;
     public int _triggerCount;
@@ -41,7 +44,7 @@ public class AutoStompPush : TriggerParent
     {
         for (int i = 0; i < _hitInfos.Count; i++)
         {
-            if (_hitInfos[i].col == inCollider)
+            if (_hitInfos[i].collider == inCollider)
                 return _hitInfos[i];
         }
 
@@ -52,7 +55,7 @@ public class AutoStompPush : TriggerParent
     
     public void Start()
     {
-        _toTransform = WorldGlobal.FindGlobal(_seekTransform, true);
+        _toTransform = GameObject.Find(_seekTransform);
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -77,7 +80,7 @@ public class AutoStompPush : TriggerParent
         HitInfo hitInfo = FindHitInfo(other);
         if (hitInfo == null)
         {
-            hitInfo = new HitInfo(other);
+            hitInfo = new HitInfo(other, trigger);
             _hitInfos.Add(hitInfo);
         }
 
@@ -86,7 +89,7 @@ public class AutoStompPush : TriggerParent
 
         if (_triggerCount == 1)
         {
-            if (hitInfo != null && hitInfo.actor.Equals(null) == false)
+            if (hitInfo != null && hitInfo.owner.Equals(null) == false)
             {
                 EnterTriggerAction(other, trigger);
             }
@@ -131,7 +134,7 @@ public class AutoStompPush : TriggerParent
         
         Player.Instance.dragonFoot.spawnedParticles.Clear();
 
-        TriggerPush.Apply(this, _hitInfos, forceScale * m_TriggerPush.m_ForceScale);
+        m_TriggerPush.Active(forceScale * m_TriggerPush.m_forceScale);
     }
     #endregion
     
@@ -153,7 +156,7 @@ public class AutoStompPush : TriggerParent
     
     public void Update()
     {
-        m_TriggerPush.m_ForceScale = 1;
+        m_TriggerPush.m_forceScale = 1;
 
         if (!Player.Instance.isGrounded)
         {

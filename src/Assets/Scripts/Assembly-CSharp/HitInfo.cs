@@ -11,6 +11,8 @@ namespace TalneRex
         public RaycastHit hitPoint;
         public Vector3 hitDirection;
         public Transform inflictor;
+        // How many of a trigger's colliders the collider is in.
+        public int triggerCount;
 
         public HitInfo() { }
 
