@@ -442,5 +442,140 @@ namespace Game.Tests
             Assert.True(puzzle._totalSuccess);
             Assert.True(chest.activeSelf);
         }
+
+        [Fact]
+        public void AVentPushesThePlayerUpWhileItHoldsThemWithLessAirControl()
+        {
+            var player = MakePlayer(Outside);
+            Make<WaterManager>();
+            new GameObject("Ceiling").AddComponent<BoxCollider>().transform.position = new Vector3(0f, 30f, 0f);
+            var go = new GameObject("Vent");
+            go.SetActive(false);
+            var capsule = go.AddComponent<CapsuleCollider>();
+            capsule.isTrigger = true;
+            capsule.center = new Vector3(0f, 4f, 0f);
+            capsule.radius = 2f;
+            capsule.height = 6f;
+            var vent = go.AddComponent<TriggerVentPush>();
+            vent.m_TriggerLinks = new TriggerLink[0];
+            vent.ventParticle = go.AddComponent<ParticleSystem>();
+            vent.ventEnabledTime = new Vector2(5f, 5f);
+            vent.ventTotalLifeTime = new Vector2(100f, 100f);
+            vent.windLoop = PoolNames.MasterAudioSound.none;
+            vent._windLoopResult = null;
+            vent.holdPlayerInVentDistance = 1f;
+            vent.inAirMoveSpeedWhileHeldMultiplier = 0.5f;
+            go.SetActive(true);
+            float maxMove = player.movementHandler.maximumMagnitude;
+
+            player.transform.position = new Vector3(0f, 2f, 0f);
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.True(player.transform.position.y > 2.5f);
+            Assert.Equal(maxMove * 0.5f, player.movementHandler.maximumMagnitude, 3);
+        }
+
+        [Fact]
+        public void AMessageTriggerShowsItsTextAndPutsThePlayerBackWhereTheyCameIn()
+        {
+            var player = MakePlayer(Outside);
+            var ui = Make<UIManager>();
+            var window = new GameObject("Message");
+            window.SetActive(false);
+            window.transform.SetParent(ui.transform, false);
+            var message = ui._genericOnScreenMessage = window.AddComponent<GenericOnScreenMessage>();
+            message.messageText = window.AddComponent<UnityEngine.UI.Text>();
+            window.SetActive(true);
+            Place<TriggerShowGenericOnScreenMessage>(Vector3.zero, t =>
+            {
+                t.text = "Turn back";
+                t.teleportOut = true;
+                t.teleportTime = 1f;
+                t.showMessageSound = PoolNames.MasterAudioSound.none;
+            }, new Vector3(10f, 4f, 4f));
+
+            player.transform.position = new Vector3(4f, 0f, 0f);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(message.IsOpen);
+            Assert.Equal("Turn back", message.messageText.text);
+
+            player.transform.position = new Vector3(-3f, 0f, 0f);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(new Vector3(4f, 0f, 0f), player.transform.position);
+        }
+
+        [Fact]
+        public void AnObjectActivationTriggerShowsItsObjectsWhileThePlayerIsInside()
+        {
+            var player = MakePlayer(Outside);
+            var bridge = new GameObject("Bridge");
+            bridge.SetActive(false);
+            Place<TriggerObjectActivation>(Vector3.zero, t =>
+            {
+                t.enableOnExit = true;
+                t.objects = new[] { new TriggerObjectActivation.TriggeredObject { spawnedGameObject = bridge, onlyInstIfLinkBools = new TalneRex.Data.LinkBool[0] } };
+            }, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(bridge.activeSelf);
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(bridge.activeSelf);
+        }
+
+        [Fact]
+        public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
+        {
+            var player = MakePlayer(Vector3.zero);
+            var main = new GameObject("GameMain");
+            main.SetActive(false);
+            GameMain.inst = main.AddComponent<GameMain>();
+            var camera = player.CameraController = Make<TPCamera.ThirdPersonCameraController>();
+            camera.FOV = 40f;
+            var go = new GameObject("Timeline");
+            go.SetActive(false);
+            var director = go.AddComponent<UnityEngine.Playables.PlayableDirector>();
+            director.playOnAwake = false;
+            var timeline = ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+            timeline.durationMode = UnityEngine.Timeline.TimelineAsset.DurationMode.FixedLength;
+            timeline.fixedDuration = 5d;
+            director.playableAsset = timeline;
+            var dynamicTimeline = go.AddComponent<TalneRex.Streaming.DynamicTimeline>();
+            dynamicTimeline.m_TriggerLinks = new TriggerLink[0];
+            dynamicTimeline.playableDirector = director;
+            go.SetActive(true);
+            Place<Campfire>(new Vector3(1f, 0f, 0f), c =>
+            {
+                c.gameObject.AddComponent<BoxCollider>();
+                c.playerSeatRock = new GameObject("Rock").transform;
+                c.itemNeed = new[] { "Firewood" };
+                c.dynamicTimeline = dynamicTimeline;
+            });
+
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Equal(UnityEngine.Playables.PlayState.Playing, director.state);
+            Assert.Equal(PlayerCamera.CampfireFov, camera.FOV);
+            Assert.Equal(1, player.hpOnCamera.counter);
+        }
+
+        [Fact]
+        public void AStompTriggerOnlyTakesThePlayerWhenItHasATargetForTheirSide()
+        {
+            var player = MakePlayer(Outside);
+            var untargeted = Place<TriggerStomp>(Vector3.zero, null, Box);
+            var targeted = Place<TriggerStomp>(Vector3.zero, t => t.bvPlayerFrontTarget = "StompTarget", Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.3f);
+
+            Assert.True(targeted.Acted);
+            Assert.False(untargeted.Acted);
+        }
     }
 }
