@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 // The scene's main object as the menus reach it: the player's avatar, the post process presets, the screen effects of the main canvas.
@@ -39,6 +40,13 @@ public partial class Main : MonoBehaviour
 
 	public static bool IsJokerGame() => jokerGame;
 
+	// Back to the game after a menu: unpauses it.
+	public void resumeAction()
+	{
+		if (GameMain.Paused)
+			GameMain.inst.Pause(false);
+	}
+
 	// Debug spawning: the request is kept for the spawners at the targets to pick up.
 	public static void SpawnEnemyAtTargets(string inID, bool inAtTargets, int inType)
 	{
@@ -70,11 +78,48 @@ public class PostProcessPreset
 	public bool grain;
 }
 
-// The save settings the menus read: the post process presets the player can choose.
+// The save settings the menus read: the post process presets the player can choose, and the save slots: one folder per
+// slot under the save path, holding the slot's save file, with the slot names listed in a file beside them.
 [Serializable]
 public class SaveLoadManager
 {
+	public const string SaveFolderName = "SaveFiles";
+
 	public PostProcessPreset[] PostProcessPresets = new PostProcessPreset[0];
+	public string _fileName = "Save" + TalneRex.Manager.DataManager.SaveFileExtension;
+	public int SlotID;
+	public bool JustSaveNewFile;
+	[Tooltip("Minutes played, as the save menu shows them")]
+	public float _gameDuration;
+	public bool _fromTitleScreen;
+	public string LoadFileName;
+
+	public static SaveLoadManager Instance => Main.Instance.saveLoadManager;
+
+	public string _savePath => Application.persistentDataPath + "/" + SaveFolderName;
+	public string _fileFolderPath => _savePath;
+	public string _fileNamesPath => _savePath + "/FileNames.txt";
+
+	// Saves the game into the slot's folder.
+	public void SaveGame(int inSlotID)
+	{
+		SlotID = inSlotID;
+		Directory.CreateDirectory(_fileFolderPath + "/File_" + inSlotID);
+		if (!File.Exists(_fileNamesPath))
+			File.WriteAllText(_fileNamesPath, "");
+		_gameDuration = TalneRex.Manager.DataManager.Instance.PlayTime / 60f;
+		GameMain.inst.Save(true, false, SaveFolderName + "/File_" + inSlotID + "/" + Path.GetFileNameWithoutExtension(_fileName));
+	}
+
+	// The preview kept in the slot's save file.
+	public Texture GetScreenshot(int inSlotID)
+	{
+		using (FileStream fs = new FileStream(_fileFolderPath + "/File_" + inSlotID + "/" + _fileName, FileMode.Open))
+		{
+			TalneRex.Manager.DataManager.Instance.InternalPeekHeader(fs, new BinaryReader(fs), out float playTime, out TalneRex.Data.Difficulty difficulty, out Texture2D texture);
+			return texture;
+		}
+	}
 }
 
 // The rider the menus know: teleports, states and its bike.

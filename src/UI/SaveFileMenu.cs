@@ -65,11 +65,12 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		button.onClick.AddListener (Back);
 		if (inIsLoadGame)
 		{
-			Debug.Log ("_savefilepath " + Application.persistentDataPath);
-			FileInfo[] saveFiles = DataManager.Instance.GetSaveFiles (true, true);
-			for (int i = 0; i < saveFiles.Length; i++)
+			Debug.Log ("_savefilepath " + Main.Instance.saveLoadManager._savePath);
+			DirectoryInfo info = new DirectoryInfo (Main.Instance.saveLoadManager._savePath);
+			DirectoryInfo[] fileDirectories = info.GetDirectories ();
+			for (int i = 0; i < fileDirectories.Length; i++)
 			{
-				FileButton button2 = AddFileButton (Path.GetFileNameWithoutExtension (saveFiles[i].Name), saveFiles[i].LastWriteTime.ToString (), inIsLoadGame);
+				FileButton button2 = AddFileButton (fileDirectories[i].Name, "", inIsLoadGame);
 				if (i == 0 && _lastSelectFileButton == null)
 				{
 					button2.ButtonClickEvent.Invoke (button2.MainButton);
@@ -97,28 +98,20 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		FileButton button = Instantiate (fileButtonPrefab);
 		button.transform.SetParent (filesScrollContent, false);
 		button.ButtonName = inFileName;
-		button.FileContainTexts [0] = inIsLoadGame ? SaveFilePath (inFileName) : "";
+		button.FileContainTexts [0] = inIsLoadGame ? File.ReadAllText (Main.Instance.saveLoadManager._fileFolderPath + "/" + inFileName + "/" + Main.Instance.saveLoadManager._fileName) : "";
 		button.FileContainTexts [1] = inDateTime;
 		if (inIsLoadGame)
-			DataManager.Instance.PeekHeader (button.FileContainTexts [0], button);
+			DataManager.Instance.PeekHeader (Main.Instance.saveLoadManager._fileFolderPath + "/" + inFileName + "/" + Main.Instance.saveLoadManager._fileName, button);
 
 		_tempFiles.Add (button.MainButton);
 		return button;
-	}
-
-	/// <summary>
-	/// Where the save file of that name is.
-	/// </summary>
-	public static string SaveFilePath (string inFileName)
-	{
-		return Path.Combine (Application.persistentDataPath, inFileName + DataManager.SaveFileExtension);
 	}
 
 	public void AddJustSaveNewFile (bool inResult)
 	{
 		if (inResult)
 		{
-			FileButton newButton = AddFileButton (DataManager.Instance.SaveFileName, " ", true);
+			FileButton newButton = AddFileButton ("File_" + Main.Instance.saveLoadManager.SlotID, " ", true);
 			newButton.transform.SetAsFirstSibling ();
 			newButton.ButtonClickEvent.AddListener (FileButtonOnClick);
 			newButton.ButtonImageInfoEvent.Invoke (newButton.ButtonName, newButton.FileContainTexts [0]);
@@ -128,7 +121,7 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 
 	public void OnGameSaved ()
 	{
-		if (DataManager.Instance.SaveResult)
+		if (Main.Instance.saveLoadManager.JustSaveNewFile)
 		{
 			RectTransform[] rectTransforms = new RectTransform[filesScrollContent.childCount];
 			for (int i = 0; i < filesScrollContent.childCount; i++)
@@ -139,33 +132,56 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 					button.SetSiblingIndex (1);
 			}
 
-			FileButton newButton = AddFileButton (DataManager.Instance.SaveFileName, DateTime.Now.ToString (), true);
+			FileButton newButton = AddFileButton ("File_" + Main.Instance.saveLoadManager.SlotID, " ", true);
 			newButton.MainButton.onClick.AddListener (() =>
 			{
-				screenshot.texture = newButton.image != null ? newButton.image.texture : null;
+				screenshot.texture = SaveLoadManager.Instance.GetScreenshot (Main.Instance.saveLoadManager.SlotID);
 				
 				newButton.transform.SetAsFirstSibling ();
 				
-				selectedFileName.text = newButton.ButtonName;
+				selectedFileName.text = "File_" + Main.Instance.saveLoadManager.SlotID;
 				selectedFileLastTime.text = DateTime.Now.ToString ();
 				Difficulty difficultySetting = DataManager.Instance.PlayerData.Difficulty;
 				switch (difficultySetting)
 				{
+				case Difficulty.Undefined:
+					selectedFileDifficulty.text = "Easy";
+					break;
 				case Difficulty.Veteran:
-					selectedFileDifficulty.text = "Veteran";
+					selectedFileDifficulty.text = "Medium";
 					break;
 				case Difficulty.Expert:
-					selectedFileDifficulty.text = "Expert";
-					break;
-				default:
-					selectedFileDifficulty.text = "Normal";
+					selectedFileDifficulty.text = "Hard";
 					break;
 				}
-				float playTime = DataManager.Instance.PlayTime > 6000000 ? 6000000 : DataManager.Instance.PlayTime;
-				int hours = Mathf.FloorToInt (playTime / 3600);
-        		int minutes = Mathf.FloorToInt(playTime / 60 % 60);
-				selectedFilePlayTime.text = hours.ToString () + "hr " + minutes.ToString () + "m";
+				float playTime = Main.Instance.saveLoadManager._gameDuration > 6000000 ? 6000000 : Main.Instance.saveLoadManager._gameDuration;
+				int hours = Mathf.FloorToInt (playTime / 60);
+        		int seconds = Mathf.FloorToInt(playTime % 60);
+				selectedFilePlayTime.text = hours.ToString () + "hr " + seconds.ToString () + "m";
 			});
+
+			if (EventSystem.current.currentSelectedGameObject.GetComponent<FileButton> ().IsNewFileButton)
+			{
+				//	If Save screen & New File button selected
+				string newFilePath = Application.persistentDataPath + "/SaveFiles/" + "File_" + Main.Instance.saveLoadManager.SlotID;
+				if (!Directory.Exists(newFilePath))
+				{
+					Directory.CreateDirectory (newFilePath);
+				}
+				if (!File.Exists (newFilePath + "/" + Main.Instance.saveLoadManager._fileName))
+				{
+					using (StreamWriter streamWriter = File.CreateText (newFilePath + "/" + Main.Instance.saveLoadManager._fileName));
+				}
+
+				if (File.ReadLines (Main.Instance.saveLoadManager._fileNamesPath).Count() <= 25)
+				{
+					StreamWriter writer = new StreamWriter (Main.Instance.saveLoadManager._fileNamesPath, true);
+					writer.WriteLine ("File_" + Main.Instance.saveLoadManager.SlotID);
+					writer.Close ();
+				}
+
+				PhotoModeManager.Instance.TurnOffAndClearRenderTexture ();
+			}
 		}
 	}
 
@@ -192,44 +208,34 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 	public void FileButtonOnClick (Button inButton)
 	{
 		bool exitScreen = true;
-		FileButton fileButton = inButton.GetComponent<FileButton> ();
 
-		if (loadGameTitle.activeSelf)
+		if (Main.Instance.saveLoadManager._fromTitleScreen)
 		{
-			// Load: the file's data goes back into the game, then the game loads it.
-			if (fileButton != null && !fileButton.IsNewFileButton)
-				LoadFile (fileButton.FileContainTexts [0]);
+			Main.Instance.saveLoadManager.LoadFileName = selectedFileName.text;
 		}
-		else if (fileButton != null && fileButton.IsNewFileButton)
+		else if (PhotoModeManager.Instance.UsingPhotoMode)
 		{
-			GameMain.inst.Save (true, false);
+			if (inButton.GetComponent<FileButton> ().IsNewFileButton)
+			{
+				Main.Instance.saveLoadManager.JustSaveNewFile = true;
+				Main.Instance.saveLoadManager.SaveGame (Main.Instance.saveLoadManager.SlotID);
+			}
+			else
+			{
+				Close ();
+				PhotoModeManager.Instance.ActuallyDoScreenshotInRenderTexture ();
+			}
 		}
 		else
 		{
-			// Save over the chosen file.
 			exitScreen = false;
-			if (fileButton != null && DataManager.Instance.CheckValidFileName (fileButton.ButtonName, true))
-				GameMain.inst.Save (true, false, fileButton.ButtonName);
+			Menu.Instance.SaveGameQuestion (() => {Main.Instance.saveLoadManager.SaveGame (Main.Instance.saveLoadManager.SlotID); Main.Instance.resumeAction ();});
 		}
 
 		if (exitScreen)
 		{
 			_lastSelectFileButton = inButton;
 		}
-	}
-
-	/// <summary>
-	/// Read the save file into the game's data and hand it to GameMain.
-	/// </summary>
-	public bool LoadFile (string inPath)
-	{
-		DataManager dataManager = DataManager.Instance;
-		if (!dataManager.LoadFileToMemory (inPath, Application.persistentDataPath, out PlayerSave playerSave, out BossSave bossSave, out PrefsSave prefsSave, out WorldSave worldSave) ||
-			!dataManager.LoadMemoryToData (playerSave, bossSave, prefsSave, worldSave))
-			return false;
-
-		GameMain.inst.Load (playerSave, bossSave, prefsSave, worldSave);
-		return true;
 	}
 
 	public void DestroyFileContent ()

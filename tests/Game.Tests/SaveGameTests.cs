@@ -8,8 +8,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J03: GameMain saves the game into a file under persistentDataPath with the data manager's names; the save-file menu lists
-    // it and loads it back into the player's data; an autosave trigger saves when the player walks into it.
+    // J03: GameMain saves the game into a file under persistentDataPath with the data manager's names, or into a save slot's
+    // folder; the save-file menu lists the slots with the play time and preview read from the file header, and a saved file loads
+    // back into the player's data; an autosave trigger saves when the player walks into it.
     public class SaveGameTests : EngineTest
     {
         static string SaveDir => Application.persistentDataPath;
@@ -23,6 +24,8 @@ namespace Game.Tests
             GameMain._paused = false;
             if (Directory.Exists(SaveDir))
                 foreach (string f in Directory.GetFiles(SaveDir, "*" + DataManager.SaveFileExtension)) File.Delete(f);
+            if (Directory.Exists(SaveDir + "/" + SaveLoadManager.SaveFolderName))
+                Directory.Delete(SaveDir + "/" + SaveLoadManager.SaveFolderName, true);
         }
 
         // Boots the first scene to the menu, starts a new game at expert and waits for the world: the data starts the new game.
@@ -37,6 +40,9 @@ namespace Game.Tests
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
             DataManager.Instance.NewGame(Difficulty.Expert);
+            // The world's canvas holds the save menu, which takes the saved file's preview; the scene's main object holds the slots.
+            gameMain._uiManager._saveFileMenu = MakeSaveFileMenu();
+            new GameObject("Main").AddComponent<Main>();
             return gameMain;
         }
 
@@ -68,31 +74,65 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGameSavedByGameMainIsListedByTheSaveMenuAndLoadsBackTheSamePlayerData()
+        public void AGameSavedIntoASlotIsListedWithThePlayTimeAndPreviewOfItsHeaderAndLoadsBack()
         {
-            GameMain gameMain = StartInTheWorld();
+            StartInTheWorld();
+            MakePlayer(new Vector3(3f, 0f, 0f));
             DataManager.Instance.PlayerData.GodVision = 42f;
+            var screen = new RenderTexture(256, 144, 24);
+            var red = new Texture2D(1, 1);
+            red.SetPixel(0, 0, Color.red);
+            Graphics.Blit(red, screen);
+            RenderTexture.active = screen;
 
-            gameMain.Save(false, false);
+            Main.Instance.saveLoadManager.SaveGame(3);
             EngineLoop.Run(5);
+            RenderTexture.active = null;
 
-            string path = Path.Combine(SaveDir, DataManager.ManualSaveFileName + DataManager.SaveFileExtension);
+            string path = Path.Combine(SaveDir, "SaveFiles", "File_3", "Save" + DataManager.SaveFileExtension);
             Assert.True(DataManager.Instance.SaveResult);
             Assert.True(File.Exists(path));
 
-            DataManager.Instance.PlayerData.GodVision = 0f;
-            SaveFileMenu menu = MakeSaveFileMenu();
+            SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
             menu.OpenMenu(true);
+            FileButton listed = menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.ButtonName == "File_3");
+            Assert.Equal(TalneRex.Utility.Constant.FormatTimeInScreen(DataManager.Instance.PlayTime), listed.time.text);
+            Assert.Equal(Color.red, ((Texture2D)listed.image.texture).GetPixel(10, 10));
 
-            FileButton[] listed = menu.filesScrollContent.GetComponentsInChildren<FileButton>(true);
-            FileButton saved = listed.Single(b => b.ButtonName == DataManager.ManualSaveFileName);
-            Assert.Equal(path, saved.FileContainTexts[0]);
-            Assert.Equal(0f, DataManager.Instance.PlayerData.GodVision);
-
-            saved.MainButton.onClick.Invoke();
+            DataManager.Instance.PlayerData.GodVision = 0f;
+            Assert.True(DataManager.Instance.LoadFileToMemory(path, SaveDir, out PlayerSave player, out BossSave boss, out PrefsSave prefs, out WorldSave world));
+            Assert.True(DataManager.Instance.LoadMemoryToData(player, boss, prefs, world));
             Assert.Equal(42f, DataManager.Instance.PlayerData.GodVision);
             Assert.Equal(Difficulty.Expert, DataManager.Instance.PlayerData.Difficulty);
-            Assert.Same(gameMain, GameMain.inst);
+        }
+
+        [Fact]
+        public void SavingANewFileAddsItsSlotToTheMenuAndTheNameList()
+        {
+            StartInTheWorld();
+            MakePlayer(Vector3.zero);
+            SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
+            menu.selectedFileName = new GameObject("Name").AddComponent<Text>();
+            menu.selectedFileLastTime = new GameObject("LastTime").AddComponent<Text>();
+            menu.selectedFileDifficulty = new GameObject("Difficulty").AddComponent<Text>();
+            menu.selectedFilePlayTime = new GameObject("PlayTime").AddComponent<Text>();
+            menu.screenshot = new GameObject("Screenshot").AddComponent<RawImage>();
+            var events = new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            menu.OpenMenu(false);
+            FileButton newFile = menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.IsNewFileButton);
+            events.SetSelectedGameObject(newFile.gameObject);
+
+            Main.Instance.saveLoadManager.JustSaveNewFile = true;
+            Main.Instance.saveLoadManager.SaveGame(4);
+            EngineLoop.Run(5);
+
+            Assert.Equal(new[] { "File_4" }, File.ReadAllLines(Main.Instance.saveLoadManager._fileNamesPath));
+            FileButton added = menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.ButtonName == "File_4");
+            Main.Instance.saveLoadManager._gameDuration = 150f;
+            added.MainButton.onClick.Invoke();
+            Assert.Equal("File_4", menu.selectedFileName.text);
+            Assert.Equal("Hard", menu.selectedFileDifficulty.text);
+            Assert.Equal("2hr 30m", menu.selectedFilePlayTime.text);
         }
 
         [Fact]

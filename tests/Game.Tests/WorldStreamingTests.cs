@@ -27,12 +27,16 @@ namespace Game.Tests
             rock.SetSectorIndex(0, "Zone0");
             sector.OutOfRanges.Add(rock);
 
-            world.RangeCheck(null, Vector3.zero);
+            var modeObject = new GameObject("InGameMode");
+            modeObject.SetActive(false);
+            InGameMode openWorld = modeObject.AddComponent<InGameMode>();
+
+            world.RangeCheck(openWorld, Vector3.zero);
             Assert.Contains(rock, world._inRanges);
             Assert.DoesNotContain(rock, sector.OutOfRanges);
             Assert.Equal(ObjectData.Location.WorldInRange, rock.CurrentLocation);
 
-            world.RangeCheck(null, new Vector3(100f, 0f, 0f));
+            world.RangeCheck(openWorld, new Vector3(100f, 0f, 0f));
             Assert.DoesNotContain(rock, world._inRanges);
             Assert.Contains(rock, sector.OutOfRanges);
             Assert.Equal(ObjectData.Location.WorldOutOfRange, rock.CurrentLocation);

@@ -105,6 +105,7 @@ public class InGameMode : GameMode
     }
     
     public AdditiveScene _additiveScene;
+    public bool OpenWorld { get { return _additiveScene == null; } } // In the open world while no additive scene (a cave) is in.
 
     public AdditiveScene AdditiveScene {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

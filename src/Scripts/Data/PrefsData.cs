@@ -10,6 +10,22 @@ namespace TalneRex.Data
         public Dictionary<string, PairBool> _boolPrefs = new Dictionary<string, PairBool>();
 
         public OptionSave _optionSetting;
+        public TalneRex.Utility.LocationSystem _locationSystem = new TalneRex.Utility.LocationSystem();
+        public AudioAndVisual audioAndVisual;
+        // The save file that a replay goes back to: the last one saved with its preview.
+        public string _replayFileName;
+
+        public TalneRex.Utility.LocationSystem LocationSystem { get { return _locationSystem; } }
+
+        public PrefsData()
+        {
+            audioAndVisual = new AudioAndVisual(this);
+        }
+
+        public void UpdateReferenceForReplay(string inFileName)
+        {
+            _replayFileName = inFileName;
+        }
         public OptionSave OptionSettingSave
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

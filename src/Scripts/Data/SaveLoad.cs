@@ -10,6 +10,8 @@ namespace TalneRex.Data
     {
         public const int LatestVersion = 1;
         public int instanceID;
+        // Not 0 when the record holds the bosses' progress (BossData.Save marks it); loading leaves the boss data as it is otherwise.
+        public int BossFlag;
         public bool yetiAlive;
         public bool yetiEchoFinished;
         public bool yetiWalkupEvent01Finished;

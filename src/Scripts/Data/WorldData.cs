@@ -146,7 +146,7 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RangeCheck(InGameMode inInGameMode,Vector3 inRangeCenter)
         {
-            if(Utility.AreEqual(null, _enterCaveSector))
+            if(inInGameMode.OpenWorld)
             {
                 SectorData sectorData;
                 SectorData delaySpecificSectorData;

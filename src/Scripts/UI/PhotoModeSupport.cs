@@ -94,4 +94,12 @@ public class Menu : MonoBehaviour
 		if (ui != null && ui.PhotoModeMenu != null && ui.PhotoModeMenu.IsOpen)
 			ui.PhotoModeMenu.Close(false, true);
 	}
+
+	// Asks whether to save the game; yes runs the given save.
+	public void SaveGameQuestion(Action inSave)
+	{
+		QuestionDlg question = UIManager.Instance.QuestionDialog;
+		question.Open();
+		question.ShowQuestion("msg_save_game", "yes", inSave, "no", null, QuestionDlg.CancelAutoClick.RightClick);
+	}
 }

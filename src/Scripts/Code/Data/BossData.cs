@@ -108,6 +108,7 @@ namespace TalneRex.Data
 		public BossSave Save()
 		{
 			BossSave save = new BossSave();
+			save.BossFlag = 1;
 
 			save.yetiAlive = yetiAlive;
 			save.yetiEchoFinished = yetiEchoFinished;

@@ -141,6 +141,9 @@ namespace TalneRex.Manager
                 _instance._prefsData = new PrefsData();
                 _instance._autoSaveCountdown = DataManager.AutoSaveCountdown;
 
+                _instance._playerData.LocationSystem.LinkPlayerData(_instance._playerData);
+                _instance._prefsData.LocationSystem.LinkPlayerData(_instance._playerData);
+
                 _instance._needRespawnEvent = false;
                 _instance._justLoaded = false;
                 _instance._justLoadedTime = 0;
@@ -236,25 +239,49 @@ namespace TalneRex.Manager
                 yield break;
             }
             
+            if (inUseCurrentPosition)
+            {
+                try
+                {
+                    if (Player.Instance != null &&
+                        TalneRex.Manager.SceneHelper.Instance != null &&
+                        Player.Instance.state != null &&
+                        Player.Instance.state.current == PlayerStateType.Dead &&
+                        TalneRex.Manager.SceneHelper.Instance.PlayerInvisible &&
+                        TalneRex.Manager.SceneHelper.Instance.PlayerDead)
+                    {
+                        tempSaveOption = PlayerData.SaveOption.SaveWithoutPlayerAction;
+                    }
+                }
+                catch
+                {
+                }
+            }
+
             // A manual save goes to the chosen file (or the quick save name); each autosave to a new autosave file.
             string saveFileName = _saveFileName;
             try
             {
                 if (!inAutosave)
                 {
-                    if (!string.IsNullOrEmpty(inOverrideFileName))
+                    if (string.IsNullOrEmpty(inOverrideFileName))
                     {
-                        saveFileName = inOverrideFileName;
+                        _prefsData.LocationSystem.OnManualSave();
+                        if (string.IsNullOrEmpty(saveFileName))
+                            saveFileName = _saveFileName = ManualSaveFileName;
                     }
-                    else if (string.IsNullOrEmpty(saveFileName))
+                    else
                     {
-                        saveFileName = _saveFileName = ManualSaveFileName;
+                        _prefsData.LocationSystem.OnManualSaveQuickSave();
+                        saveFileName = inOverrideFileName;
                     }
                 }
                 else
                 {
                     _autoSaveCountdown = DataManager.AutoSaveCountdown;
                     saveFileName = AutoSaveFileName + " " + DateTime.Now.ToString("yyyyMMdd-HHmmss-fffffff") + AutoSaveAppend;
+                    
+                    _prefsData.LocationSystem.OnAutoSave();
                 }
             }
             catch (Exception e)
@@ -267,7 +294,25 @@ namespace TalneRex.Manager
             
             _playerData.SetPlayTime(_playerData.CountUpPlayTime + Time.unscaledTime - _playTimeMark);
             _playTimeMark = Time.unscaledTime;
+            _playerData.LocationSystem.SetPlayerTransform(_playerData, tempSaveOption);
+            _playerData.LocationSystem.LinkPlayerData(_playerData);
 
+            try
+            {
+                _prefsData.audioAndVisual.Before();
+            }
+            catch (Exception e)
+            {
+                _saveResult = false;
+                Debug.LogError(e);
+                
+                yield break;
+            }
+            
+            if (!inUseCurrentPosition)
+                TalneRex.Utility.LocationSystem.SetToLastUnlockPosition(_playerData);
+
+            bool haveTexture = false;
             bool haveData = false;
             
             // save to file
@@ -292,6 +337,28 @@ namespace TalneRex.Manager
                 Debug.LogError(e);
                 
                 yield break;
+            }
+
+            // create preview
+            try
+            {
+                if (haveData)
+                {
+                    UIManager.Inst.SaveFileMenu.OnGameSaved();
+                    haveTexture = true;
+                }
+            }
+            catch (Exception e)
+            {
+                _saveResult = false;
+                Debug.LogError(e);
+                
+                yield break;
+            }
+
+            if (haveTexture)
+            {
+                _prefsData.UpdateReferenceForReplay(saveFileName);
             }
 
             _saveResult = true;
@@ -341,7 +408,8 @@ namespace TalneRex.Manager
 
         public void InternalSave(PlayerData.SaveOption inPlayerSaveOption, Stream inStream, BinaryWriter inBW)
         {
-            // The header first (versions and places of the parts), then the player, world, boss and prefs parts as JSON.
+            // The header first (versions and places of the parts, counted from its end), then what the header peek reads
+            // (difficulty, play time, the preview texture), then the player, world, boss and prefs parts as JSON.
             PlayerSave playerSave = _playerData.Save(inPlayerSaveOption);
             WorldSave worldSave = _worldData.Save();
             PrefsSave prefsSave = _prefsData.Save(true);
@@ -353,11 +421,20 @@ namespace TalneRex.Manager
 
             _fileHeader.gameVersion = Application.version;
             _fileHeader.playTime = PlayTime;
-            _fileHeader.player = _fileHeader.NextPart(null, PlayerSave.LatestVersion, player);
+            _fileHeader.screenShot = new FilePosition();
+            _fileHeader.screenShot.Set(FileHeader.ScreenshotVersion, 4 + 4 + 8, 256 * 144 * 4);
+            _fileHeader.player = _fileHeader.NextPart(_fileHeader.screenShot, PlayerSave.LatestVersion, player);
             _fileHeader.world = _fileHeader.NextPart(_fileHeader.player, WorldSave.LatestVersion, world);
             _fileHeader.boss = _fileHeader.NextPart(_fileHeader.world, BossSave.LatestVersion, boss);
             _fileHeader.prefas = _fileHeader.NextPart(_fileHeader.boss, PrefsSave.LatestVersion, prefs);
             _fileHeader.WriteTo(inBW);
+
+            inBW.Write((int)_playerData.Difficulty);
+            inBW.Write(1);
+            inBW.Write((double)PlayTime);
+            Texture2D preview = new Texture2D(256, 144, TextureFormat.ARGB32, false);
+            preview.ReadPixels(new Rect(0, 0, 256, 144), 0, 0);
+            inBW.Write(preview.GetRawTextureData());
 
             inBW.Write(player);
             inBW.Write(world);
@@ -397,6 +474,9 @@ namespace TalneRex.Manager
             _isNewGame = true;
             _needRespawnEvent = true;
             _justLoaded = false;
+            
+            _playerData.LocationSystem.LinkPlayerData(_playerData);
+            _prefsData.LocationSystem.OnNewGame();
         }
         
         public bool LoadFileToMemory(string inFileName, string inFolder, out PlayerSave outPlayerSave, out BossSave outBossSave, out PrefsSave outPrefSave, out WorldSave outWorldSave)
@@ -437,6 +517,7 @@ namespace TalneRex.Manager
         {
             FileHeader header = new FileHeader();
             header.FromInputStream(inBR);
+            inStream.Seek(header.player.index, SeekOrigin.Current);
             
             outPlayerSave = PlayerSave.Load(header.player.version, inBR.ReadString());
             outWorldSave = WorldSave.Load(header.world.version, inBR.ReadString());
@@ -465,10 +546,13 @@ namespace TalneRex.Manager
 
                 if (inBossSave != null)
                 {
-                    _extraBossData = _bossData;
-
-                    _bossData = new BossData();
-                    _bossData.Load(inBossSave);
+                    if (inBossSave.BossFlag != 0)
+                    {
+                        _extraBossData = _bossData;
+                        
+                        _bossData = new BossData();
+                        _bossData.Load(inBossSave);
+                    }
                 }
 
                 _isNewGame = false;
@@ -530,12 +614,46 @@ namespace TalneRex.Manager
         {
             FileHeader header = new FileHeader();
             header.FromInputStream(inBR);
+            long headerEnd = inStream.Position;
             
-            // The play time is in the header, the difficulty in the player part; nothing is rendered, so the preview is blank.
-            outPlayTime = header.playTime;
-            outDifficulty = (Difficulty)PlayerSave.Load(header.player.version, inBR.ReadString()).difficulty;
+            outDifficulty = (Difficulty) inBR.ReadInt32();
+
+            int num = inBR.ReadInt32();
+            switch (num)
+            {
+                case 0:
+                    outPlayTime = (float)inBR.ReadSingle();
+            
+                    {
+                        long temp = headerEnd;
+                        temp += header.screenShot.index;
+                        inStream.Seek(temp, SeekOrigin.Begin);
+                    }
+                    break;
+                
+                case 1:
+                    outPlayTime = (float)inBR.ReadDouble();
+            
+                    {
+                        long temp = headerEnd;
+                        temp += header.screenShot.index;
+                        inStream.Seek(temp, SeekOrigin.Begin);
+                    }
+                    break;
+                
+                case 2:
+                    outPlayTime = 0;
+                    break;
+                
+                default:
+                    UnityEngine.Debug.Log("peek header play time casting issue. we reach some parts we should have never reach");
+                    outPlayTime = 0;
+                    break;
+            }
 
             outTexture = new Texture2D(256, 144, TextureFormat.ARGB32, false);
+            outTexture.LoadRawTextureData(inBR.ReadBytes(256 * 144 * 4));
+
             outTexture.Apply();
         }
 
@@ -549,7 +667,7 @@ namespace TalneRex.Manager
                 
             if (DataManager.Instance.ExtraBossData != null)
             {
-                DataManager.Instance.ExtraBossData = null;
+                DataManager.Instance.ExtraBossData.ResetValue();
             }
         }
         

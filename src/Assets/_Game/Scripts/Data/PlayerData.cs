@@ -1619,6 +1619,7 @@ namespace TalneRex.Data
         {
             Feedback,           // Will simulate the game by saving the player to the feedback scene on the next load.
             UseCurrentLocation, // Uses the player's current location data to save their location.
+            SaveWithoutPlayerAction, // Saves while the player is in an action that ends the player: where the player stands is not kept.
             UseCurrentPosition  // Uses the player's actor position and rotation instead of the stored location save position.
         }
     }
