@@ -114,11 +114,12 @@ namespace Game.Tests
             };
         }
 
+        // The step trigger, above the player's collider until moved into it.
         static PlayerFootstep MakeFoot(Player inPlayer, out GameObject outFoot)
         {
             outFoot = new GameObject("Foot");
             outFoot.transform.SetParent(inPlayer.transform, false);
-            outFoot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            outFoot.transform.localPosition = new Vector3(0f, 5f, 0f);
             var footCollider = outFoot.AddComponent<SphereCollider>();
             footCollider.isTrigger = true;
             footCollider.radius = 0.1f;
@@ -136,43 +137,44 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFootstepOnASurfacePlaysThatSurfacesSoundGroup()
+        public void ThePlayerEnteringAFootstepPlaysTheSoundGroupOfTheSurfaceUnderIt()
         {
             MasterAudio.AddSoundGroup("FootstepStoneWalk", 0.5f);
             MasterAudio.AddSoundGroup("FootstepSnowWalk", 0.5f);
             Make<MapManager>();
             MakeGround(GroundSurfaceType.Rock, new Vector3(0f, -0.5f, 0f));
             MakeGround(GroundSurfaceType.Snow, new Vector3(20f, -0.5f, 0f));
-            var player = MakePlayer(new Vector3(0f, 1f, 0f));
+            var player = MakePlayer(Vector3.zero);
 
             var footstep = MakeFoot(player, out var foot);
             footstep.reTriggerTime = 0.2f;
             footstep.footsteps = new[] { Step(GroundSurfaceType.None, "None"), Step(GroundSurfaceType.Rock, "FootstepStoneWalk"), Step(GroundSurfaceType.Snow, "FootstepSnowWalk") };
+            foot.transform.localPosition = new Vector3(0f, -0.6f, 0f);
             EngineLoop.Step();
             Assert.False(MasterAudio.GroupIsPlaying("FootstepStoneWalk"));
 
-            foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
+            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
             EngineLoop.Step();
             Assert.True(MasterAudio.GroupIsPlaying("FootstepStoneWalk"));
             Assert.False(MasterAudio.GroupIsPlaying("FootstepSnowWalk"));
 
             EngineLoop.RunSeconds(1f);
-            player.transform.position = new Vector3(20f, 1f, 0f);
-            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            foot.transform.localPosition = new Vector3(0f, 5f, 0f);
+            player.transform.position = new Vector3(20f, 0f, 0f);
             EngineLoop.Step();
-            foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
+            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
             EngineLoop.Step();
             Assert.True(MasterAudio.GroupIsPlaying("FootstepSnowWalk"));
             Assert.False(MasterAudio.GroupIsPlaying("FootstepStoneWalk"));
         }
 
         [Fact]
-        public void AFootstepDoesNotRetriggerWithinItsRetriggerTime()
+        public void AFootstepDoesNotRetriggerWithinItsRetriggerTimeNorBeforeItsNextStepTime()
         {
             var group = MasterAudio.AddSoundGroup("FootstepStoneWalk", 2f, 3);
             Make<MapManager>();
             MakeGround(GroundSurfaceType.Rock, new Vector3(0f, -0.5f, 0f));
-            var player = MakePlayer(new Vector3(0f, 1f, 0f));
+            var player = MakePlayer(Vector3.zero);
             var footstep = MakeFoot(player, out var foot);
             footstep.reTriggerTime = 0.5f;
             footstep.footsteps = new[] { Step(GroundSurfaceType.None, "None"), Step(GroundSurfaceType.Rock, "FootstepStoneWalk") };
@@ -180,17 +182,41 @@ namespace Game.Tests
 
             for (int i = 0; i < 2; i++)
             {
-                foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
-                EngineLoop.Step();
                 foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+                EngineLoop.Step();
+                foot.transform.localPosition = new Vector3(0f, 5f, 0f);
                 EngineLoop.Step();
             }
             Assert.Equal(1, group.ActiveVoices);
 
             EngineLoop.RunSeconds(0.5f);
-            foot.transform.localPosition = new Vector3(0f, -1.2f, 0f);
-            EngineLoop.Step();
+            footstep._nextStepTime = Time.time + 10f;
+            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            EngineLoop.Run(2);
+            Assert.Equal(1, group.ActiveVoices);
+
+            footstep._nextStepTime = 0f;
+            foot.transform.localPosition = new Vector3(0f, 5f, 0f);
+            EngineLoop.Run(2);
+            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            EngineLoop.Run(2);
             Assert.Equal(2, group.ActiveVoices);
+        }
+
+        [Fact]
+        public void InTheEscapeSituationAFootstepPlaysTheSituationsSounds()
+        {
+            var escape = MasterAudio.AddSoundGroup("FootstepEscape", 0.5f);
+            var player = MakePlayer(Vector3.zero);
+            var footstep = MakeFoot(player, out var foot);
+            footstep._dynamicSituation.currentSituation = PoolNames.DynamicSituation.Escape;
+            footstep._dynamicSituation.sounds = new[] { new PoolNames.MasterAudioSound("FootstepEscape", null) };
+            EngineLoop.Step();
+
+            foot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            EngineLoop.Step();
+
+            Assert.True(MasterAudio.GroupIsPlaying("FootstepEscape"));
         }
 
         [Fact]

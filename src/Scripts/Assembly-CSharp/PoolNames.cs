@@ -742,6 +742,13 @@ namespace PoolNames
 		}
 	}
 
+	// The situation the player is in, for the sounds that change with it.
+	public enum DynamicSituation
+	{
+		None = 0,
+		Escape = 1
+	}
+
 	public enum PoolManagerPoolNames
 	{
 		NoPool = -1,
@@ -749,6 +756,7 @@ namespace PoolNames
 		Projectiles = 1,
 		Spawnables = 2,
 		VisualOnlyItems = 3,
-		BossAdd = 4
+		BossAdd = 4,
+		Objects = 5
 	}
 }

@@ -21,6 +21,9 @@ public abstract class TriggeredFootstep : Footstep
     public float reTriggerTime;
 
     public bool _waitForReTrigger;
+    [Tooltip("No step plays before this time")]
+    public float _nextStepTime;
+    public FootstepSituation _dynamicSituation = new FootstepSituation();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
@@ -40,10 +43,44 @@ public abstract class TriggeredFootstep : Footstep
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerEnter(Collider col)
     {
-        if (col != null && !_waitForReTrigger && col.transform.root != transform.root)
+        if (col != null && !_waitForReTrigger)
         {
-            StartCoroutine(WaitToAllowReTrigger());
-            SetupFootstepAction(col);
+            if (Player.Instance != null && Player.Instance.transform == col.transform)
+            {
+                if (Time.time >= _nextStepTime)
+                {
+                    StartCoroutine(WaitToAllowReTrigger());
+                    if (_dynamicSituation.currentSituation == PoolNames.DynamicSituation.Escape)
+                    {
+                        PlayFootstepAudio(_dynamicSituation);
+                    }
+                    else
+                    {
+                        PlayFootstepAudio(null);
+                    }
+                }
+            }
         }
+    }
+
+    // Plays the step on the player's collider; a situation given plays its own sounds instead.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void PlayFootstepAudio(FootstepSituation inSituation)
+    {
+        if (inSituation != null && inSituation.sounds != null && inSituation.sounds.Length > 0)
+        {
+            inSituation.sounds[UnityEngine.Random.Range(0, inSituation.sounds.Length)].Play(transform);
+            return;
+        }
+
+        SetupFootstepAction(Player.Instance.GetComponent<Collider>());
+    }
+
+    [Serializable]
+    public class FootstepSituation
+    {
+        public PoolNames.DynamicSituation currentSituation;
+        [Tooltip("The footstep sounds of this situation")]
+        public PoolNames.MasterAudioSound[] sounds;
     }
 }
