@@ -26,9 +26,6 @@ public class PassiveSystem
     // The character the passives toggle on
     public Character                    _character;
 
-    // Free actions (no stamina) granted by the passives, see SRPassive.ActiveItem
-    public HashSet<SRPassive.ActiveItem> freeActions = new HashSet<SRPassive.ActiveItem>();
-
     // VIEW states
     // HEALTH ----------------------------
     public float                        healthDull;
@@ -103,7 +100,6 @@ public class PassiveSystem
     public void Reset()
     {
         Destroy();
-        freeActions.Clear();
     }
 
     public void AddPassives(SRItemWithPassive inPassives, PassiveActive inActive ) 
@@ -149,11 +145,6 @@ public class PassiveSystem
     {
         _passives.Add( new Passive( inPassive.type, PassiveFunction.Remove, inPassive ) );
     }
-    public bool IsFree( SRPassive.ActiveItem inItem )
-    {
-        return freeActions.Contains( inItem );
-    }
-
     /// <summary>
     /// The latest added passive of the given type, or an empty one.
     /// </summary>
@@ -203,13 +194,100 @@ public class PassiveSystem
             foreach (SRPassive.ActiveItem enumerable in passive.passiveType.LinkedSkill)
             {
 
-                if (passive.function == PassiveFunction.Add)
+                switch (enumerable)
                 {
-                    freeActions.Add(enumerable);
-                }
-                else
-                {
-                    freeActions.Remove(enumerable);
+                    case SRPassive.ActiveItem.FreeClimb:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            Player.Instance.wallRunner.IsFree = true;                            
+                        }
+                        else
+                        {
+                            Player.Instance.wallRunner.IsFree=false;
+                            gGUIEvent.OnReserveStamina?.Invoke("Climb", false);
+                        }
+                        break;
+                    
+                    case SRPassive.ActiveItem.FreeRoll:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            Player.Instance.fpMotor.RollIsFree = true;
+                        }
+                        else
+                        {
+                            Player.Instance.fpMotor.RollIsFree = false;
+                            gGUIEvent.OnReserveStamina?.Invoke("Roll",false);
+                        }
+                        break;
+                    case SRPassive.ActiveItem.FreeLedgeHang:
+
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            Player.Instance.wallLedger._correctHangFoot = false;
+
+                            Player.Instance.wallLedger._hasFallenOff = false;
+                        }
+                        else
+                        {
+                            Player.Instance.wallLedger._hasFallenOff = true;
+                        }
+                        break;
+
+                    case SRPassive.ActiveItem.FreeDodge:
+                        break;
+
+                    case SRPassive.ActiveItem.FreeJump:
+                        
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            Player.Instance.motor.movement.isJumpFree = true;
+                        }
+                        else
+                        {                            
+                            Player.Instance.fpMotor.isJumpFree = false;
+                            gGUIEvent.OnReserveStamina?.Invoke("Jump", false);
+                        }
+                        break;
+
+                    case SRPassive.ActiveItem.FreePunchParry:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            Player.Instance.inventory.equipped.OnPostGetHit(Player.Instance);
+                        }
+                        else
+                        {
+                             Player.Instance.inventory.equipped.OnPostGetHit(Player.Instance);
+                        }
+                        break;
+
+                    case SRPassive.ActiveItem.FreeStone:
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                            if (Player.Instance.inventory.equipped.GetItemData().StaticID == "900003" || Player.Instance.inventory.equipped.GetItemData().StaticID == "900004")
+                            {
+                                Player.Instance.inventory.equipped.resourceGrowthState = 0;
+                            }
+                        }
+                        else
+                        {
+                            if (Player.Instance.inventory.equipped.GetItemData().StaticID == "900003" || Player.Instance.inventory.equipped.GetItemData().StaticID == "900004")
+                            {
+                                Player.Instance.inventory.equipped.resourceGrowthState = 2;
+                            }
+                        }
+                            break;
+
+                    case SRPassive.ActiveItem.FreeHooked:
+
+                        if (passive.function == PassiveFunction.Add)
+                        {
+                             Player.Instance.inventory.CalculateMaxSlots();
+                        }
+                        else
+                        {
+                             Player.Instance.inventory.CalculateMaxSlots();
+                        }
+                        break;
                 }
             }
         }

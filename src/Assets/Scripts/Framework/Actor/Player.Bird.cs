@@ -58,6 +58,7 @@ public partial class Player
     {
         [Tooltip("The collision of the feet")]
         public Collider feet;
+        public MotorMovement movement = new MotorMovement();
     }
 
     public struct InputAction

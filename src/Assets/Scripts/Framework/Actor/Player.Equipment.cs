@@ -21,6 +21,22 @@ public partial class Player
     {
         [Tooltip("The collision of the gear worn")]
         public GameObject collide;
+        [Tooltip("The data of the item held")]
+        public ItemData itemData;
+        [Tooltip("How grown the resource held is, 0 when fully grown")]
+        public int resourceGrowthState;
+        public event Action<Player> onPostGetHit;
+
+        public ItemData GetItemData()
+        {
+            return itemData;
+        }
+
+        // After the player is hit (or a parry passive changes), for the gear's listeners.
+        public void OnPostGetHit(Player inPlayer)
+        {
+            onPostGetHit?.Invoke(inPlayer);
+        }
     }
 
     [Serializable]
@@ -39,6 +55,17 @@ public partial class Player
         {
             if (_owner != null && inRequest != null)
                 _owner.UnloadObject(inRequest.location, false);
+        }
+
+        // The consumable slots: those without a bag, the worn bag's, and the passives' bag slots.
+        public void CalculateMaxSlots()
+        {
+            PlayerData data = _owner != null ? _owner.PlayerData : null;
+            if (data == null)
+                return;
+            Outfit bag = data.EquippedBag != null ? data.EquippedBag.Item : null;
+            int passiveSlots = data.PassiveSystem != null ? (int)data.PassiveSystem.bagSlots : 0;
+            data.ConsumableSlots = PlayerData.ConsumableSlotsWithoutBag + (bag != null ? bag.InventorySlotCount : 0) + passiveSlots;
         }
 
         public List<InventorySlot> GetItemsInACategory(InventoryTabType inTab)
