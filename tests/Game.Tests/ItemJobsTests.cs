@@ -85,10 +85,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AChestOpensOnceAndGivesItsTotems()
+        public void AChestOpensOnceWithTheItemItNeedsAndGivesItsTotems()
         {
             var player = MakePlayer();
+            var key = new ConsumableData { _resourcesPath = "key" };
+            Assert.True(player.PlayerData.AddToInventory(key));
             var chest = Place<Chest>(new Vector3(1f, 0f, 0f), new ChestData());
+            chest.itemNeed = new[] { "key" };
             chest.totemCount = 2;
             chest.objectActivation = new Chest.ActiveStatus[0];
             chest.startInteractState = new Chest.StateDetail();
@@ -100,6 +103,7 @@ namespace Game.Tests
 
             Assert.True(chest.IsInteracted);
             Assert.Equal(1, chest.Data.openCount);
+            Assert.Null(chest.FindItemNeed(player.PlayerData));
             Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
             Assert.False(chest.InteractCallback(player));
             Assert.Equal(totems + 2, player.PlayerData.TotemAmount);

@@ -13,6 +13,7 @@ public class DifficultyStatsManager
 
 	public int _characterDeathsRan;
 	public int _nornStones;
+	public int _difficultyLevel;
 
 	public DifficultyStatsManager()
 	{
@@ -24,6 +25,12 @@ public class DifficultyStatsManager
 	{
 		if (_instance == this && inCharacter is Player)
 			++_characterDeathsRan;
+	}
+
+	// Each regular (respawning) chest looted makes the run harder.
+	public void IncreaseDifficulty()
+	{
+		++_difficultyLevel;
 	}
 
 	// Keep the new Norn stone count and save the game with it.

@@ -40,7 +40,11 @@ public class Chest : InteractableItem
     [Tooltip("Where we want to spawn FX at, null means we will just use the chest transform")]
     public          Transform       fxSpawnLocation;
     
+    [Tooltip("What glows while the chest is not yet opened")]
+    public GameObject glow;
+
     public Animator _animator;
+    public string uniqueID;
 
     public SRChest _sdRecord;
     public AddressableCount<Sprite> _itemNeedSprite;
@@ -59,6 +63,9 @@ public class Chest : InteractableItem
     // The record of the first needed item, the minimum requirement.
     public SRItem ItemNeedReference => itemNeed != null && itemNeed.Length > 0 ? StaticDataManager.GetItemData<SRItem>(itemNeed[0]) : null;
     
+    // A unique chest, once opened (its linked data set), can't be used again.
+    public bool CanUse => linkDataOpen.IsValid == false || linkDataOpen.Value == false;
+
     public override bool IsInteracted
     {
         get => Data.interacted;
@@ -71,7 +78,23 @@ public class Chest : InteractableItem
     {
         base.Awake();
 
+        UpdateID();
+        UpdateGlow();
+
         _animator = GetComponentInChildren<Animator>();
+    }
+
+    // Each placed chest is told apart by its static data ID and its place.
+    public void UpdateID()
+    {
+        uniqueID = staticDataID + transform.position;
+    }
+
+    // The glow shows while the chest is not yet opened.
+    public void UpdateGlow()
+    {
+        if (glow != null)
+            glow.SetActive(IsInteracted == false);
     }
 
     public void SpriteLoaded(AddressableCount<Sprite> inAddressableCount) => _itemNeedSprite = inAddressableCount;
@@ -117,32 +140,32 @@ public class Chest : InteractableItem
         for (int i = 0; i < objectActivation.Length; i++)
             objectActivation[i].gameObject.SetActive(objectActivation[i].startInteractActive);
         
+        Achievement_QuestHandler.Loot();
         return true;
     }
 
     public override bool InteractCallback(Player inActivator)
     {
-        if (inActivator == null || inActivator.PlayerData == null || IsInteracted )
+        if (CanUse == false || IsInteracted )
             return false;
         
-        ItemData item = FindItemNeed(inActivator.PlayerData);
+        ItemData item = FindItemNeed(Player.Instance.PlayerData);
 
-        if (item == null && itemNeed != null && itemNeed.Length > 0)
+        if (item == null)
         {
-            Debug.Log("Chest needs " + itemNeed[0]);
+            ItemPromptContent.Instance.ShowItemPromptForDuration($"No {ItemNeedReference?.id}");
             return false;
         }
         
-        if (item != null)
-            inActivator.PlayerData.RemoveFromInventory(item);
+        inActivator.PlayerData.RemoveFromInventory(item);
         
         if (totemCount > 0)
             inActivator.PlayerData.TotemAmount += totemCount;
 
         if (spawner != null)
         {
-            Transform at = spawnLocation != null ? spawnLocation : transform;
-            spawner.Spawn(at.position, at.rotation);
+            Vector3 spawnPosition = spawnLocation != null ? spawnLocation.position : transform.position;
+            spawner.Spawn(spawnPosition, Quaternion.identity);
         }
         
         interactState.Active(_animator, fxSpawnLocation != null ? fxSpawnLocation : transform);
@@ -150,11 +173,14 @@ public class Chest : InteractableItem
         for (int i = 0; i < objectActivation.Length; i++)
             objectActivation[i].gameObject.SetActive(objectActivation[i].interactActive);
         
-        if (linkDataOpen != null && linkDataOpen.IsValid)
+        if(linkDataOpen.IsValid)
             linkDataOpen.Value = true;
+        
+        if (linkDataOpen.IsValid == false)
+            DifficultyStatsManager.Instance.IncreaseDifficulty();
 
         IsInteracted = true;
-        Data.openCount++;
+        _data.openCount++;
         
         MasterAudio.PlaySound("ActInteractChestLoot");
         return true;
