@@ -7,7 +7,7 @@ using TalneRex.Objects;
 
 namespace TalneRex.Manager
 {
-    public class FireSystemManager : AbstractGameManager
+    public partial class FireSystemManager : AbstractGameManager
     {
         [Header("Fire System")]
         public AssignableMeshEffect destroyFromFireEffect;

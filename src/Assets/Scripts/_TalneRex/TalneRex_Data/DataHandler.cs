@@ -119,6 +119,15 @@ namespace TalneRex.Data
 				SaveData.WorldOutOfRangeData.Add(inData);
 		}
 
+		// The world's data of an object where the item was: the item itself (by default) in the given state, or the object of the given ID.
+		public ObjectData CreateItemData(Item inItem, Vector3 inPosition, Quaternion inRotation, ObjectState inState, float inInRangeRadius = 0f, bool inIsKinematic = false, string inID = null)
+		{
+			ObjectData data = new ObjectData(inID ?? inItem.staticDataID, inInRangeRadius, inPosition, inRotation, inIsKinematic);
+			data._state = inState;
+			CreateObjectData(data);
+			return data;
+		}
+
 		public void TransferObjectData(ObjectData inData, EquipLocationType inLocation, bool inPlayAnimation)
 		{
 			if (PlayerData == null)

@@ -48,6 +48,8 @@ namespace TalneRex.Data
 		public bool _spawnDamagedID;
 		public int _stackIndex;
 		public int _count = 1;
+		[Tooltip("The spawner that spawned this item, which spawns again when the item is destroyed")]
+		public SRSpawner owningSpawner;
 
 		public ItemData() : base(null, 0.0f, Vector3.zero, Quaternion.identity, false) { }
 

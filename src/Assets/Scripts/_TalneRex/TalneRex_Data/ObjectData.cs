@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 
 namespace TalneRex.Data
 {
-	public class ObjectData : Data
+	public partial class ObjectData : Data
 	{
 		public enum Location
 		{

@@ -21,7 +21,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         Ice,
     }
 
-    public static readonly string poolName = "Objects";
+    public static readonly string poolName = PoolNames.PoolManagerPoolNames.Objects.ToString();
     public const float DamageToDurabilityModifer = 0.2f;
 
     [HideInInspector]
@@ -283,6 +283,8 @@ public partial class Item : MonoBehaviour, ISpawnable
         _masterAi = FindObjectOfType<MasterAI>();
         _ism = ItemSystemManager.Inst;
         _fsm = FireSystemManager.Inst;
+        if (_fsm != null)
+            _fsm.RegisterObject(this);
 
         _cacheForm = transform;
         _collider = GetComponent<Collider>();
@@ -363,6 +365,8 @@ public partial class Item : MonoBehaviour, ISpawnable
         {
             _fsm = FireSystemManager.Inst;
         }
+        if (_fsm != null)
+            _fsm.AllAlterationsChanged(this);
 
         if (ItemSystemManager.Inst != null)
         {
@@ -413,6 +417,8 @@ public partial class Item : MonoBehaviour, ISpawnable
         }
 
         ResetData(Data);
+        if (_fsm != null)
+            _fsm.CheckZoneTimeAndAltezaOnObjectInRange(this);
     }
 
     public virtual void ProcessStaticID()
@@ -422,16 +428,16 @@ public partial class Item : MonoBehaviour, ISpawnable
 
     public virtual void OnDestroy()
     {
-        if (ItemSystemManager.Available && _data != null)
+        if (_fsm != null)
         {
-            ItemSystemManager.Inst.UnRegisterOnGroundInteractableItem(_data);
+            _fsm.UnregisterObject(this);
         }
     }
 
     public void AffectDurability(float amount, bool fromFire)
     {
         // Make sure everything is reset properly if the item falls out of the world and zero durability
-        var isWithinOctTree = !float.IsNaN(_cacheForm.position.sqrMagnitude) && !float.IsInfinity(_cacheForm.position.sqrMagnitude);
+        var isWithinOctTree = _fsm == null || _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
         if (!isWithinOctTree || double.IsNaN(amount))
         {
             amount = 0;
@@ -452,7 +458,7 @@ public partial class Item : MonoBehaviour, ISpawnable
 
         if (fromFire)
         {
-            if (SDRecord != null && SDRecord.onFireWarmIntensity > 0)
+            if (SDRecord.fireContinuesAfterDestroy)
             {
                 if (_data.Durability > 0)
                 {
@@ -482,17 +488,36 @@ public partial class Item : MonoBehaviour, ISpawnable
     public void OnFireStart()
     {
         var currentItemData = Data;
-
-        // Change to a different object that is also on fire (i.e. a log changing into a campfire)
-        if (changeToObjectOnFireStartType != StaticDataType.Undefined && string.IsNullOrEmpty(changeToObjectOnFireStartID) == false)
+        ObjectData inData;
+        if (changeToObjectOnFireStartType != StaticDataType.Undefined)
         {
-            DataHandler.Instance.CreateObjectData(new ObjectData(changeToObjectOnFireStartID, 10,
-                currentItemData.Position + new Vector3(0f, -0.03f, 0f), currentItemData.Rotation, false));
+            inData = DataHandler.Instance.CreateItemData(this,
+                new Vector3(currentItemData.Position.x, currentItemData.Position.y + -0.03f,
+                    currentItemData.Position.z),
+                currentItemData.Rotation, ObjectState.Default, 10,
+                false, changeToObjectOnFireStartID);
+
+            if (overrideDestroyFromFireEffect != PoolNames.PoolManagerObj.none)
+            {
+                inData.effectData.overrideDestroyEffect = true;
+                inData.effectData.overrideDestroyEffectColor = Color.white;
+                inData.effectData.overrideDestroyEffectName = overrideDestroyFromFireEffect;
+            }
         }
 
-        if (!(materialType == ItemSystemManager.MaterialType.Stone) && spawnFromSpawnerOnDestroy != null)
+        inData = DataHandler.Instance.CreateItemData(this,
+            currentItemData.Position, currentItemData.Rotation, ObjectState.Destroyed);
+
+        if (useDestroyFromFireEffect)
         {
-            spawnFromSpawnerOnDestroy.Spawn(transform.position, transform.rotation);
+            inData.effectData.overrideDestroyEffect = true;
+            inData.effectData.overrideDestroyEffectColor = Color.white;
+            inData.effectData.overrideDestroyEffectName = overrideDestroyFromFireEffect;
+        }
+
+        if (!(materialType == ItemSystemManager.MaterialType.Stone))
+        {
+            SpawnLoot(currentItemData);
         }
 
         this.gameObject.SetActive(false);
@@ -502,30 +527,107 @@ public partial class Item : MonoBehaviour, ISpawnable
 
     public virtual void DestroyFromDurability(bool fire)
     {
-        StaticDataType spawnType = fire ? spawnOnDestroyFromFireType : spawnOnDestroyFromDamageType;
-        string spawnID = fire ? spawnOnDestroyFromFireID : spawnOnDestroyFromDamageID;
-        Transform inParentTransform = onDestroySpawnLocation == null ? transform : onDestroySpawnLocation;
-
-        // The spawner decides what a damaged item drops, else the object set for fire or damage is spawned
-        if (fire == false && spawnFromSpawnerOnDestroy != null)
+        var currentItemData = Data;
+        ObjectData inData;
+        var shouldSpawnOnDestroy = false;
+        if (currentItemData.owningSpawner != null)
         {
-            spawnFromSpawnerOnDestroy.Spawn(inParentTransform.position, inParentTransform.rotation);
+            shouldSpawnOnDestroy = true;
         }
-        else if (spawnType != StaticDataType.Undefined && string.IsNullOrEmpty(spawnID) == false)
+        else
         {
-            DataHandler.Instance.CreateObjectData(new ObjectData(spawnID, 0, inParentTransform.position, inParentTransform.rotation, false));
-        }
-
-        if (fire)
-        {
-            if (_fsm != null)
+            if ((fire == true && spawnOnDestroyFromFireType != StaticDataType.Undefined) ||
+                (fire == false && spawnOnDestroyFromDamageType != StaticDataType.Undefined))
             {
-                _fsm.DestroyFromFire(transform, effectAttach);
+                shouldSpawnOnDestroy = true;
+            }
+
+            if (SDRecord != null)
+            {
+                if ((fire == true && spawnOnDestroyFromFireType != currentItemData.StaticDataType) ||
+                    (fire == false && spawnOnDestroyFromDamageType != currentItemData.StaticDataType) ||
+                    (fire == false && spawnFromSpawnerOnDestroy != null))
+                {
+                    shouldSpawnOnDestroy = true;
+                }
             }
         }
-        else if (_ism != null)
+
+        if (shouldSpawnOnDestroy)
         {
-            _ism.DestroyFromDamage(materialType, transform, effectAttach, _useEquippableDestroy);
+            SRSpawner spawner = currentItemData.owningSpawner;
+            if (spawner != null)
+            {
+                Transform inParentTransform;
+                if (onDestroySpawnLocation == null)
+                {
+                    inParentTransform = transform;
+                }
+                else
+                {
+                    inParentTransform = onDestroySpawnLocation;
+                }
+
+                spawner.Spawn(inParentTransform.position, inParentTransform.rotation);
+            }
+            else
+            {
+                inData = DataHandler.Instance.CreateItemData(
+                    this,
+                    new Vector3(currentItemData.Position.x, currentItemData.Position.y,
+                        currentItemData.Position.z), currentItemData.Rotation, ObjectState.Default,
+                    0, true, currentItemData.StaticID);
+
+                if (fire == true)
+                {
+                    if (overrideDestroyFromFireEffect != PoolNames.PoolManagerObj.none)
+                    {
+                        inData.effectData.overrideDestroyEffect = true;
+                        inData.effectData.overrideDestroyEffectColor = Color.white;
+                        inData.effectData.overrideDestroyEffectName =
+                            overrideDestroyFromFireEffect;
+                    }
+                }
+                else
+                {
+                    if (overrideDestroyFromDamageEffect != PoolNames.PoolManagerObj.none)
+                    {
+                        inData.effectData.overrideDestroyEffect = true;
+                        inData.effectData.overrideDestroyEffectColor = Color.white;
+                        inData.effectData.overrideDestroyEffectName =
+                            overrideDestroyFromDamageEffect;
+                    }
+                }
+            }
+        }
+
+        inData = DataHandler.Instance.CreateItemData(this,
+                                                     currentItemData.Position, currentItemData.Rotation, ObjectState.Destroyed);
+
+        if (fire == true)
+        {
+            if (useDestroyFromFireEffect)
+            {
+                inData.effectData.overrideDestroyEffect = true;
+                inData.effectData.overrideDestroyEffectColor = Color.white;
+                inData.effectData.overrideDestroyEffectName = overrideDestroyFromFireEffect;
+            }
+        }
+        else
+        {
+            if (useDestroyFromDamageEffect)
+            {
+                inData.effectData.overrideDestroyEffect = true;
+                inData.effectData.overrideDestroyEffectColor = Color.white;
+                inData.effectData.overrideDestroyEffectName = overrideDestroyFromDamageEffect;
+            }
+        }
+
+        PlayDestroyEffect(inData, fire);
+
+        if (!(materialType == ItemSystemManager.MaterialType.Stone))
+        {
+            SpawnLoot(currentItemData);
         }
 
         this.gameObject.SetActive(false);
@@ -729,7 +831,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                             _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
 
                             // Make sure everything is reset properly if the item falls out of the world and zero durability
-                            var isWithinOctTree = !float.IsNaN(_cacheForm.position.sqrMagnitude) && !float.IsInfinity(_cacheForm.position.sqrMagnitude);
+                            var isWithinOctTree = _fsm == null || _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
                             if (!isWithinOctTree || double.IsNaN(divider))
                             {
                                 _data.Durability = 0;
@@ -878,6 +980,8 @@ public partial class Item : MonoBehaviour, ISpawnable
                 if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
                 {
                     _hasContinuous = true;
+                    if (_fsm != null)
+                        _fsm.RegisterFrequentObject(this);
                 }
             }
         }
@@ -886,6 +990,8 @@ public partial class Item : MonoBehaviour, ISpawnable
             if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
             {
                 _hasContinuous = true;
+                if (_fsm != null)
+                    _fsm.RegisterFrequentObject(this);
             }
         }
     }
@@ -895,6 +1001,8 @@ public partial class Item : MonoBehaviour, ISpawnable
         if (_hasContinuous == true)
         {
             _hasContinuous = false;
+            if (_fsm != null)
+                _fsm.UnregisterFrequentObject(this);
         }
     }
 }

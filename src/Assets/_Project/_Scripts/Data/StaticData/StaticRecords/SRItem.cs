@@ -16,6 +16,8 @@ namespace TalneRex.Data
         public string prefabPath;
         public AddressableCount<Sprite> icon;
         public float onFireWarmIntensity;
+        [Tooltip("The fire goes on after the item is burnt down")]
+        public bool fireContinuesAfterDestroy;
         public float notificationHeight;
 
         public virtual bool AbleToEquip     { [MethodImpl(MethodImplOptions.NoInlining)] get => false; }
