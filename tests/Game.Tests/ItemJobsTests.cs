@@ -123,6 +123,31 @@ namespace Game.Tests
             Assert.False(chest.IsInteracted);
         }
 
+        [Fact]
+        public void AnItemThatStartsOnFireIsLitAsItComesInRangeAndPutOutWhenItsDataIsReset()
+        {
+            var fsm = Make<TalneRex.Manager.FireSystemManager>();
+            var init = fsm.Init();
+            while (init.MoveNext()) { }
+            var fire = Make<AssignableMeshEffect>("FireVfx");
+            Make<AssignableMeshEffect>("SmokeVfx", fire.gameObject);
+            PathologicalGames.PoolManager.Pools.Create("FireEffects").CreatePrefabPool(new PathologicalGames.PrefabPool(fire.transform));
+            var log = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            log.FireSystemReceiver.startOnFire = true;
+            log.FireSystemReceiver.overrideFireEffect = null;
+            log.FireSystemReceiver.fireEffectAttach = log.gameObject.AddComponent<AssignableMesh>();
+            Make<AttachPoint>("Attach", log.gameObject);
+            log.gameObject.SetActive(false);
+            log.gameObject.SetActive(true);
+            Assert.Contains(log, fsm.FireOctreeSystem._objects);
+
+            log.OnEnterInRange();
+            Assert.True(log.FireSystemReceiver.OnFire);
+
+            log.ResetData(log.Data);
+            Assert.False(log.FireSystemReceiver.OnFire);
+        }
+
         static Skin MakeSkin(string name)
         {
             var skin = Make<Skin>(name);
