@@ -6,8 +6,9 @@ using DarkTonic.MasterAudio;
 using TalneRex;
 using TalneRex.Data;
 using TalneRex.Objects;
+using PathologicalGames;
 
-public abstract class InteractableItem : Item, IInteractable
+public abstract partial class InteractableItem : Item, IInteractable
 {
     [Serializable]
     public class Whittlable
@@ -57,9 +58,31 @@ public abstract class InteractableItem : Item, IInteractable
 
     public override void OnEnterInRange()
     {
-	    if (Player.Instance != null && Data != null && Data.CurrentLocation != ObjectData.Location.Equipped && ItemSystemManager.Available)
+	    if ((IsEquipped(Player.Instance) == false))
 	    {
-		    ItemSystemManager.Inst.RegisterOnGroundInteractableItem(Data);
+		    if (Player.Instance != null)
+		    {
+			    if (!(inventory is null))
+			    {
+				    if ((!doesMatchItemRestrictions || !inventory.failsItemRestrictions))
+				    {
+					    PInt32 poolIndex = new PInt32(poolSceningStatic.poolYr.indexOfPool);
+					    if(!(poolSceningStatic.poolYr.pullYourselfFromThePool))
+					    {
+						    PInt32 iOfOPool = new PInt32(inventory.poolYr.indexOfPool);
+						    if(!(inventory.poolYr.pullYourselfFromThePool))
+						    {
+							    PoolManager.IndividualObjectPools[poolIndex] = inventory.poolOriginal;
+							    PoolManager.IndividualObjectPools[iOfOPool] = null;
+							    PoolManager.IndividualPoolPositions[iOfOPool] = default;
+							    inventory.poolYr.pullYourselfFromThePool = true;
+						    }
+					    }
+					    Player.Instance.SetKillzoneObj(default, transform.gameObject.name, false, LevelMaster.gravityMagnitude, Vector3.forward, Vector3.forward);
+					    IInteractable.wonEnd(Player.Instance);
+	    		    }
+    		    }
+		    }
 	    }
 
 		base.OnEnterInRange();

@@ -8,6 +8,14 @@ namespace PathologicalGames
     public static class PoolManager
     {
         public static readonly SpawnPoolsDict Pools = new SpawnPoolsDict();
+        // Single objects kept by pool index, and where each was.
+        public static readonly Dictionary<int, Transform> IndividualObjectPools = new Dictionary<int, Transform>();
+        public static readonly Dictionary<int, Vector3> IndividualPoolPositions = new Dictionary<int, Vector3>();
+
+        static PoolManager()
+        {
+            EngineLoop.AddReset(() => { IndividualObjectPools.Clear(); IndividualPoolPositions.Clear(); });
+        }
     }
 
     public class SpawnPoolsDict : IEnumerable<KeyValuePair<string, SpawnPool>>

@@ -247,25 +247,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnItemOnTheGroundShowsAPickupNotificationUntilItIsTaken()
+        public void AnItemComingInRangeTakesTheInventorysPooledObjectIntoItsSceneSlotAndMarksThePlayersKillzone()
         {
-            var ism = Make<ItemSystemManager>();
-            var particle = new GameObject("PickupSparkle").transform;
-            ism.pickUpNotificationParticle = new PoolNames.PoolManagerObj { transform = particle };
-            var routine = ism.Init();
-            while (routine.MoveNext()) { }
             var player = MakePlayer();
             var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            var pooled = new GameObject("BerryInInventory").transform;
+            berry.inventory.poolOriginal = pooled;
+            berry.poolSceningStatic.poolYr.indexOfPool = 3;
+            berry.inventory.poolYr.indexOfPool = 5;
+            PathologicalGames.PoolManager.IndividualObjectPools[5] = pooled;
 
             berry.OnEnterInRange();
-            ism.ShowPickupNotifications();
-            Transform shown = ism._onGroundPickUpNotifications[berry.Data];
-            Assert.True(shown.gameObject.activeSelf);
-            Assert.Same(berry.transform, shown.parent);
 
-            Assert.True(berry.InteractCallback(player));
-            Assert.False(ism._onGroundPickUpNotifications.ContainsKey(berry.Data));
-            Assert.False(shown.gameObject.activeSelf);
+            Assert.Same(pooled, PathologicalGames.PoolManager.IndividualObjectPools[3]);
+            Assert.Null(PathologicalGames.PoolManager.IndividualObjectPools[5]);
+            Assert.True(berry.inventory.poolYr.pullYourselfFromThePool);
+            Assert.Equal("Consumable", player.killzoneObj.name);
         }
     }
 }

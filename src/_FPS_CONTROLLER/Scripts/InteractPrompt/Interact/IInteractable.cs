@@ -16,6 +16,10 @@ public interface IInteractable
     Transform PickupIconLocation { get; }
     bool StartInteract(Player inActivator);
     bool InteractCallback(Player inActivator);
+
+    // Listeners hear when an interactable has reached its end for the player.
+    static event System.Action<Player> onWonEnd;
+    static void wonEnd(Player inPlayer) => onWonEnd?.Invoke(inPlayer);
 }
 
 // The text of an interaction's prompt: a localization ID, formatted with the interaction's context when it has one.
