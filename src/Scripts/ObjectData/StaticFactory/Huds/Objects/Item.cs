@@ -568,7 +568,18 @@ public partial class Item : MonoBehaviour, ISpawnable
                     inParentTransform = onDestroySpawnLocation;
                 }
 
+                inData = DataHandler.Instance.CreateItemData(
+                    this, currentItemData.Position, currentItemData.Rotation, ObjectState.Default,
+                    0, true, spawner.name);
                 spawner.Spawn(inParentTransform.position, inParentTransform.rotation);
+
+                if (overrideDestroyFromDamageEffect != PoolNames.PoolManagerObj.none)
+                {
+                    inData.effectData.overrideDestroyEffect = true;
+                    inData.effectData.overrideDestroyEffectColor = Color.white;
+                    inData.effectData.overrideDestroyEffectName =
+                        overrideDestroyFromDamageEffect;
+                }
             }
             else
             {
