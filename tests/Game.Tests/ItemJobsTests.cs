@@ -104,6 +104,8 @@ namespace Game.Tests
             Assert.True(chest.IsInteracted);
             Assert.Equal(1, chest.Data.openCount);
             Assert.Null(chest.FindItemNeed(player.PlayerData));
+            Assert.Equal(1, DifficultyStatsManager.Instance._difficultyLevel);
+            Assert.Equal(1, Achievement_QuestHandler._lootCount);
             Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
             Assert.False(chest.InteractCallback(player));
             Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
