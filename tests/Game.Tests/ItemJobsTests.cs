@@ -124,10 +124,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AChestOpensOnceAndGivesItsTotems()
+        public void AChestOpensOnceWithTheItemItNeedsAndGivesItsTotems()
         {
             var player = MakePlayer();
+            var key = new ConsumableData { _resourcesPath = "key" };
+            Assert.True(player.PlayerData.AddToInventory(key));
             var chest = Place<Chest>(new Vector3(1f, 0f, 0f), new ChestData());
+            chest.itemNeed = new[] { "key" };
             chest.totemCount = 2;
             chest.objectActivation = new Chest.ActiveStatus[0];
             chest.startInteractState = new Chest.StateDetail();
@@ -139,6 +142,9 @@ namespace Game.Tests
 
             Assert.True(chest.IsInteracted);
             Assert.Equal(1, chest.Data.openCount);
+            Assert.Null(chest.FindItemNeed(player.PlayerData));
+            Assert.Equal(1, DifficultyStatsManager.Instance._difficultyLevel);
+            Assert.Equal(1, Achievement_QuestHandler._lootCount);
             Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
             Assert.False(chest.InteractCallback(player));
             Assert.Equal(totems + 2, player.PlayerData.TotemAmount);
@@ -156,6 +162,30 @@ namespace Game.Tests
 
             Assert.False(chest.InteractCallback(player));
             Assert.False(chest.IsInteracted);
+        }
+
+        [Fact]
+        public void AnItemThatStartsOnFireIsLitAsItComesInRangeAndPutOutWhenItsDataIsReset()
+        {
+            var fsm = Make<TalneRex.Manager.FireSystemManager>();
+            var init = fsm.Init();
+            while (init.MoveNext()) { }
+            var fire = Make<AssignableMeshEffect>("FireVfx");
+            Make<AssignableMeshEffect>("SmokeVfx", fire.gameObject);
+            PathologicalGames.PoolManager.Pools.Create("FireEffects").CreatePrefabPool(new PathologicalGames.PrefabPool(fire.transform));
+            var log = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            log.FireSystemReceiver.startOnFire = true;
+            log.FireSystemReceiver.fireEffectAttach = log.gameObject.AddComponent<AssignableMesh>();
+            Make<AttachPoint>("Attach", log.gameObject);
+            log.gameObject.SetActive(false);
+            log.gameObject.SetActive(true);
+            Assert.Contains(log, fsm.FireOctreeSystem._objects);
+
+            log.OnEnterInRange();
+            Assert.True(log.FireSystemReceiver.OnFire);
+
+            log.ResetData(log.Data);
+            Assert.False(log.FireSystemReceiver.OnFire);
         }
 
         static Skin MakeSkin(string name)
@@ -257,25 +287,22 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnItemOnTheGroundShowsAPickupNotificationUntilItIsTaken()
+        public void AnItemComingInRangeTakesTheInventorysPooledObjectIntoItsSceneSlotAndMarksThePlayersKillzone()
         {
-            var ism = Make<ItemSystemManager>();
-            var particle = new GameObject("PickupSparkle").transform;
-            ism.pickUpNotificationParticle = new PoolNames.PoolManagerObj { transform = particle };
-            var routine = ism.Init();
-            while (routine.MoveNext()) { }
             var player = MakePlayer();
             var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            var pooled = new GameObject("BerryInInventory").transform;
+            berry.inventory.poolOriginal = pooled;
+            berry.poolSceningStatic.poolYr.indexOfPool = 3;
+            berry.inventory.poolYr.indexOfPool = 5;
+            PathologicalGames.PoolManager.IndividualObjectPools[5] = pooled;
 
             berry.OnEnterInRange();
-            ism.ShowPickupNotifications();
-            Transform shown = ism._onGroundPickUpNotifications[berry.Data];
-            Assert.True(shown.gameObject.activeSelf);
-            Assert.Same(berry.transform, shown.parent);
 
-            Assert.True(berry.InteractCallback(player));
-            Assert.False(ism._onGroundPickUpNotifications.ContainsKey(berry.Data));
-            Assert.False(shown.gameObject.activeSelf);
+            Assert.Same(pooled, PathologicalGames.PoolManager.IndividualObjectPools[3]);
+            Assert.Null(PathologicalGames.PoolManager.IndividualObjectPools[5]);
+            Assert.True(berry.inventory.poolYr.pullYourselfFromThePool);
+            Assert.Equal("Consumable", player.killzoneObj.name);
         }
     }
 }
