@@ -58,4 +58,15 @@ public partial class GrapplingHookLogic
             _points[i] = Vector3.Lerp(from, to, i / (float)(count - 1));
         _rope.SetPositions(_points, to);
     }
+
+    // The held item model is taken up or put away.
+    public void SetEquip(GameObject inItem, bool inEquip)
+    {
+        _grabParent = inItem;
+        _equip = inEquip;
+        if (inEquip)
+            DoEquip();
+        else
+            DoUnequip();
+    }
 }

@@ -145,7 +145,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
                 foreach (AttachPoint ap in Player.Instance.AttachPoints)
                 {
                     Item itm = ap.CurrentItem;
-                    if (itm != null && itm is GrapplingHook)
+                    if (itm != null && itm.Type == Item.ItemType.Mobility)
                     {
                         _following = ap;
                         break;
@@ -221,6 +221,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         _cameraEffectsMgr.radialBlur.Strength.Override(0f);
 
         _player.stats.current.health.OnValueChange += OnHealthChange;
+        GameMain.inst.lastUpdate.onLastLateUpdate += PostLateUpdate;
 
         _playerDistance = .25f;
     }
@@ -229,6 +230,8 @@ public partial class GrapplingHookLogic : MonoBehaviour
     {
         if (_player != null && _player.stats.current.health != null)
             _player.stats.current.health.OnValueChange -= OnHealthChange;
+        if (GameMain.inst != null)
+            GameMain.inst.lastUpdate.onLastLateUpdate -= PostLateUpdate;
     }
 
     public void Reset()
@@ -441,7 +444,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
         }
 
-        _shootingWalkerTime = _shootingWalkerTime >= 1f ? 1f : _shootingWalkerTime + (Time.deltaTime / Mathf.Max(.05f, _grapplingHook.maxDistance / _grapplingHook.shootSpeed));
+        _shootingWalkerTime = _shootingWalkerTime >= 1f ? 1f : _shootingWalkerTime + (Time.deltaTime / Mathf.Max(.05f, _grapplingHook._charge.maxPowerTime));
 
 
 #if UNITY_EDITOR
@@ -648,7 +651,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         // move self
         if (_hitCharacter != null)
         {
-            var item = _player.ItemAttachPointFollowingID != null ? _player.ItemAttachPointFollowingID.CurrentItem : null;
+            var item = _player.QueryAttachPoints(AttachPoint.LeftHand);
             var useItem = item == null;
             var health = _player;
             var actAdj = useItem ? 0.1f : 0.6f;
@@ -794,6 +797,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         _controls.FreeNinja = false;
         _controls.ForceRelease = false;
         _controls.FreeClimbing = false;
+        _shotStage = ShotStage.CheckShot;
     }
            #endregion 
     public void CalculateCrosshair()
@@ -869,11 +873,11 @@ public partial class GrapplingHookLogic : MonoBehaviour
             if (actor.name == "CharacterReceiverWorldCollider")
             {
 
-                var healthinf = actor.Health > 0f ? actor : null;
+                var healthinf = actor.GetHealthIntersection(voloidTest);
 
-                if (healthinf != null && healthinf.isActiveAndEnabled)
+                if (healthinf != null && healthinf.health.isActiveAndEnabled)
                 {
-                    var character = healthinf;
+                    var character = healthinf.health;
                     _autoAim = true;
 
                     _endHandle = actS[i];
@@ -896,7 +900,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
             if (mag.magnitude <= autoAimMinDistance && ang <= 25f && !did)
             {
-                var cstrId = actor as Character;
+                var cstrId = actor as CharacterString;
 
                 var endhandle = actS[i];
 
@@ -904,11 +908,11 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
                 var realDist = cstrId ? dstNoCam + (mag.magnitude * 2f) : mag.magnitude * 2f;
 
-                if (cstrId)
+                if (cstrId && cstrId.character != null)
                 {
-                    var chS = cstrId.IsDead;
+                    var chS = cstrId.character.state;
 
-                    if (chS || GrapplingHookModders.ReturnTrue(true))
+                    if (chS == Character.CharacterState.Dormant || GrapplingHookModders.ReturnTrue(true))
                         realDist *= 4f;
                 }
 
@@ -1135,20 +1139,23 @@ public partial class GrapplingHookLogic : MonoBehaviour
                 }
             }
 
-            _grapplingHook.CancelMove();
+            _grapplingHook._reelIn = false;
             DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(sObj, null);
             if (item != null)
                 item.GetComponentInChildren<GrapplingHookRope>().render.enabled = false;
 
             var modder = transform.root.GetComponent<GrapplingHookModders>();
-            _player.UnloadObject(TalneRex.Data.EquipLocationType.GrapplingHook, false);
+            modder._grabParentRemote.SetEquip(item, false);
             Destroy(modder);
         }
         if (UnityEngine.Input.GetKeyDown(KeyCode.K))
         {
+            var obj = PoolNames.PoolManagerObj.FloatingText.Spawn(transform.position + Vector3.up);
+
+            var cns = obj.GetComponent<AttributeManager.FloatingTextPopup>();
             var baseBonus = _grapplingHook.KillGrapplingHookThrowBonus;
 
-            Debug.Log("Coin Bonus: " + baseBonus);
+            cns.ShowText("Coin Bonus: " + baseBonus);
         }
     }
 
@@ -1156,7 +1163,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
     {
         var inPos = _grapplingHook.ropeStart.position;
 
-        var sphrI = Physics.OverlapSphere(inPos, _grapplingHook.maxDistance / 4, obstructionHitLayers);
+        var sphrI = Physics.OverlapSphere(inPos, _grapplingHook._charge.maxIdleSpread / 4, obstructionHitLayers);
 
         if (sphrI == null || sphrI.Length == 0)
         {

@@ -683,6 +683,8 @@ namespace PoolNames
 		public PoolManagerPoolNames pool;
 
 		public static readonly PoolManagerObj placeHolder = new PoolManagerObj(), none = placeHolder, None = placeHolder, NONE = placeHolder;
+		// The popup of text floating over the world.
+		public static PoolManagerObj FloatingText = new PoolManagerObj();
 
 		// How the next spawn sits: attached to and turned with its parent, or relocated to the ground under its last place.
 		public bool attachToTransform, attachRotation, reloactePosition;

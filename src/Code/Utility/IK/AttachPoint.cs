@@ -3,6 +3,8 @@ using UnityEngine;
 public class AttachPoint : MonoBehaviour
 {
     public static LayerMask attachLimit = ~0;
+    // The name of the attach point in the left hand.
+    public const string LeftHand = "LeftHand";
 
     public Transform _target;
     public Transform building;

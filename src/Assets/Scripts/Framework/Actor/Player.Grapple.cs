@@ -27,6 +27,15 @@ public partial class Player
 
     public void SetJustShotGrapplingHook(bool inShot) { _justShotGrapplingHook = inShot; }
 
+    // The item held at the attach point of that name; none when no such point holds one.
+    public Item QueryAttachPoints(string inName)
+    {
+        foreach (AttachPoint point in AttachPoints)
+            if (point != null && point.name == inName)
+                return point.CurrentItem;
+        return null;
+    }
+
     // Turns the player at once, dropping any turn in progress.
     public void InstantRotate(Quaternion inRotation)
     {

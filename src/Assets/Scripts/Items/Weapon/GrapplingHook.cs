@@ -21,6 +21,17 @@ public class GrapplingHook : RangedWeapon
     public bool          standNet;
     [Tooltip("Coins given for a kill with the thrown hook")]
     public int           KillGrapplingHookThrowBonus;
+    public Charge        _charge                   = new Charge();
+    public bool          _reelIn;
+
+    [System.Serializable]
+    public class Charge
+    {
+        [Tooltip("Seconds the shot takes to fly out at full power")]
+        public float maxPowerTime;
+        [Tooltip("How far the idle hook reaches around it")]
+        public float maxIdleSpread;
+    }
 
 
     [Header("Sounds")]
@@ -44,6 +55,8 @@ public class GrapplingHook : RangedWeapon
     public State GrapplingHookState => _grapplingHookState;
 
     public bool IsOn => _grapplingHookState != State.Idle;
+
+    public override ItemType Type => ItemType.Mobility;
 
     // Stop shooting the hook towards its target.
     public void CancelTowards()

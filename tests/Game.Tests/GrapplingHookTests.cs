@@ -1,0 +1,61 @@
+using TPCamera;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GrapplingHookTests : EngineTest
+    {
+        // GameMain's last update drives the hook's logic; fired at a hook spot ahead, it latches on and reels the player in.
+        [Fact]
+        public void TheHookFiredAtAHookSpotAttachesAndReelsThePlayerToIt()
+        {
+            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
+            FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            GrapplingHookMod._hookSetting = false;
+            var spot = Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
+
+            var player = MakePlayer(Vector3.zero, go => go.layer = 8);
+            var controls = Controls.CreateWithDefaultBindings();
+            var cam = Make<Camera>("Main Camera", player.gameObject);
+            cam.tag = "MainCamera";
+            cam.transform.localPosition = new Vector3(0f, 3f, -3f);
+            player._controls = controls;
+            player.CharacterString = player.transform;
+            player.itemModel = new GameObject("Hook Model");
+            var rope = Make<GrapplingHookRope>("Rope", player.itemModel);
+            rope.render = rope.gameObject.AddComponent<MeshRenderer>();
+            var hook = Make<GrapplingHook>("Hook", player.itemModel);
+            hook.ropeStart = new GameObject("Rope Start").transform;
+            hook.ropeStart.position = new Vector3(0f, 1.5f, 0.5f);
+
+            var ots = Make<ThirdPersonCameraController>("OTS Camera");
+            ots.gameObject.AddComponent<LookAt>();
+            ots.gameObject.AddComponent<CameraEffectsManager>().radialBlur = ots.gameObject.AddComponent<Colorful.RadialBlur>();
+            var logicObject = new GameObject("Grappling Hook Logic");
+            logicObject.SetActive(false);
+            logicObject.transform.SetParent(player.transform, false);
+            var logic = logicObject.AddComponent<GrapplingHookLogic>();
+            logic.OTSCamera = ots;
+            logic.pullCamera = Make<ThirdPersonCameraController>("Pull Camera");
+            logic._controls = controls;
+            logic._grapplingHook = hook;
+            logic.hitLayers = logic.obstructionHitLayers = ~(1 << 8);
+            logic.obstructionTimeTags = new[] { LayersAndTags.GrapplingHookSpotTag };
+            logicObject.SetActive(true);
+            EngineLoop.Step();
+
+            logic.FireGrapplingHook();
+            EngineLoop.Run(3);
+            Assert.Equal(GrapplingHookLogic.ShotStage.PullPlayer, logic._shotStage);
+            Assert.Equal(spot.transform, logic._hitGrapplingHookSpot);
+            Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) > 9f);
+
+            EngineLoop.Run(2);
+            Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
+            Assert.Equal(GrapplingHookLogic.ShotStage.None, logic._shotStage);
+            Assert.Equal(GrapplingHook.State.Idle, hook.GrapplingHookState);
+        }
+    }
+}
