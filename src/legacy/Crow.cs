@@ -20,7 +20,7 @@ public class Crow : Actor
         
         fsm.EventFSM.AddListener((int)ActorState.OnDeath, null, (afsm) =>
         {
-            deathParticlePool?.Spawn(transform.position);
+            deathParticlePool.Spawn(transform.position);
 
             if (playDeathSound)
             {

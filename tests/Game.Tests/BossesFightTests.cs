@@ -226,5 +226,35 @@ namespace Game.Tests
             Assert.False(follower.enabled);
             Assert.False(trigger.enabled);
         }
+
+        [Fact]
+        public void TheBossInitialTriggerStartsTheFightWithItsBossOnceThePlayerIsInAndTheDelayHasPassed()
+        {
+            var boss = Spawn<Boss>("Boss", new Vector3(0f, 0f, 30f), b => b.gameObject.AddComponent<Animator>());
+            boss.gameObject.AddComponent<TalneRex.AI.BossFightSingleton>();
+            Make<BlockMain>();
+            var trigger = Place<BossInitialTrigger>(Vector3.zero, t =>
+            {
+                t.gameObject.AddComponent<Animator>();
+                t.initAnimTrigger = "BossIntro";
+                t.bossInitDelay = 1f;
+            }, Box);
+            var player = MakePlayer(new Vector3(0f, 0f, 10f), go => go.layer = 11);
+            EngineLoop.RunSeconds(1.5f);
+            Assert.False(boss.Animator.GetBool("BossInit"));
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.5f);
+            var lockOn = WorldGlobal.FindGlobalStatic<LockOnController>();
+            Assert.True(lockOn._inputLocked);
+            Assert.False(WorldEnableTrigger.Inst.unlockLevelTrigger);
+            Assert.False(boss.Animator.GetBool("BossInit"));
+
+            EngineLoop.RunSeconds(0.6f);
+            Assert.True(boss.Animator.GetBool("BossInit"));
+            Assert.False(trigger.enabled);
+            EngineLoop.RunSeconds(1.1f);
+            Assert.False(lockOn._inputLocked);
+        }
     }
 }

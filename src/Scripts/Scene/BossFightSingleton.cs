@@ -9,6 +9,9 @@ namespace TalneRex.AI
         public int instanceID;
         public bool _defeated;
 
+        // The boss this fight is with: the object tagged "Boss" that holds it.
+        public Boss unit => GetComponentInParent<Boss>();
+
         public void Defeated()
         {
             _defeated = true;
