@@ -188,6 +188,7 @@ namespace DarkTonic.MasterAudio
 
         // ---- group volume, pitch, mute ----
         public static MasterAudioGroup GetGroupByName(string sType) => Find(sType);
+        public static bool SoundGroupExists(string soundGroupName) => Find(soundGroupName) != null;
         public static void ChangeGroupVolumeToAbsolute(string sType, float volume) { var g = Find(sType); if (g != null) g.groupMasterVolume = volume; }
         public static void ResetGroupVolume(string sType) { var g = Find(sType); if (g != null) g.groupMasterVolume = g.originalVolume; }
         public static void SetMuteGroup(string sType, bool mute) { var g = Find(sType); if (g != null) g.isMuted = mute; }

@@ -1,4 +1,10 @@
+using System.Collections.Generic;
+using DarkTonic.MasterAudio;
 using PathologicalGames;
+using PoolNames;
+using Quests.Objects;
+using TalneRex.Data;
+using TalneRex.Manager;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +38,44 @@ namespace Game.Tests
             spawner._crowFlock = null;
             spawnerObject.SetActive(true);
             Assert.Same(crows, spawner._crowFlock.transform);
+        }
+
+        [Fact]
+        public void AQuestMapIsPickedUpOnceItsQuestIsTakenCompletesItAndFinishesTheLinksOfTheQuestsItLeadsTo()
+        {
+            var mapQuest = new SRQuest { id = "ID_QuestMapCave" };
+            var raven = new SRQuest { id = "ID_QuestRavenCave", active = true, objectives = { ["ID_QuestMapCave"] = "1" } };
+            var tables = Make<StaticDataManager>();
+            StaticDataManager._instance = tables;
+            tables._sdQuest = ScriptableObject.CreateInstance<SDQuest>();
+            tables._sdQuest._allRecords[mapQuest.id] = mapQuest;
+            tables._sdQuest._allRecords[raven.id] = raven;
+            var caveOpen = new PairBool { key = "CaveOpen" };
+            var ravenDef = new QuestDef { stages = { new QuestDefStage(), new QuestDefStage { links = { caveOpen } } } };
+            GameData.Instance.questsDefs[raven.id] = ravenDef;
+            MasterAudio.AddSoundGroup("MapLocationLoop", 5f);
+            var map = Place<QuestMap>(Vector3.zero, m =>
+            {
+                new GameObject("Form").transform.SetParent(m.transform, false);
+                m.gameObject.AddComponent<QuestPathfindingLocation>();
+                m.questID = mapQuest.id;
+                m._unfinishLinks = new List<PairBool>();
+                m.locationLoopSound = new MasterAudioSound { group = MasterAudioGroupNames.MapLocationLoop, playSound = true };
+            });
+            var player = MakePlayer(new Vector3(1f, 0f, 0f));
+            Assert.True(map.GetComponent<QuestPathfindingLocation>().locationActive);
+            Assert.Null(map.CanInteract);
+
+            player.questHandler.AddQuest(mapQuest, null);
+            Assert.Equal(PoolData.PROMPT_PICKUP, map.CanInteract);
+            Assert.True(map.StartInteract(player));
+            Assert.Equal(QuestComplete.Completed, mapQuest.state);
+            Assert.True(MasterAudio.GroupIsPlaying("MapLocationLoop"));
+            Assert.False(map.InteractCallback(player));
+
+            map.FinishLink(true);
+            Assert.True(caveOpen.Value);
+            GameData.Instance.questsDefs.Remove(raven.id);
         }
     }
 }

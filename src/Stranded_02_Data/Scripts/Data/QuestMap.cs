@@ -30,7 +30,7 @@ public partial class QuestMap : MonoBehaviour, IInteractable
             if (_srQuest == null)
             {
                 //there is a chance a spawner spawned a quest that's taken but the record not erased, need to enable it
-                _srQuest = GameManager.gameData.quests.TryGetQuest(questID);
+                _srQuest = GameData.Instance.quests.TryGetQuest(questID);
             }
             if (_srQuest != null)
             {
@@ -129,7 +129,7 @@ public partial class QuestMap : MonoBehaviour, IInteractable
         if (_srQuest == null)
         {
             //there is a chance a spawner spawned a quest that's taken but the record not erased, need to enable it
-            _srQuest = GameManager.gameData.quests.TryGetQuest(questID);
+            _srQuest = GameData.Instance.quests.TryGetQuest(questID);
         }
 
         if (_srQuest == null)
@@ -185,17 +185,17 @@ public partial class QuestMap : MonoBehaviour, IInteractable
             }
             else
             {
-                Quest quest = GameManager.gameData.quests.GetQuestParentComponent(_srQuest);
+                Quest quest = GameData.Instance.quests.GetQuestParentComponent(_srQuest);
                 quest.ChangeState(_srQuest.state);
                 
                 if (quest.state == QuestComplete.Completed)
                 {
-                    if (MasterAudio.HasTrigger(PoolData.DISCOVER_LOCATION_STING_VARIATION))
+                    if (MasterAudio.SoundGroupExists(PoolData.DISCOVER_LOCATION_STING_VARIATION))
                     {
-                        MasterAudio.PlaySound2DBuilder.Create(PoolData.DISCOVER_LOCATION_STING_VARIATION).Go();
+                        MasterAudio.PlaySoundAndForget(PoolData.DISCOVER_LOCATION_STING_VARIATION);
                     }
 
-                    if (MasterAudio.HasTrigger(PoolData.DISCOVER_LOCATION_MUSIC_STING_VARIATION))
+                    if (MasterAudio.SoundGroupExists(PoolData.DISCOVER_LOCATION_MUSIC_STING_VARIATION))
                     {
                         AudioManager.PlayMusic(PoolData.DISCOVER_LOCATION_MUSIC_STING_VARIATION);//music
                     }
@@ -219,17 +219,17 @@ public partial class QuestMap : MonoBehaviour, IInteractable
         {
             for (int i = _unfinishLinks.Count - 1; i >= 0; i--)
             {
-                _unfinishLinks[i].finished = inValue;
+                _unfinishLinks[i].Value = inValue;
             }
         }
         else
         {
             _ensureFinishLinks = true;
             _unfinishLinks.Clear();
-            for (int i = 0; i < GameManager.gameData.quests.activeObjects.itemCount; i++)
+            for (int i = 0; i < GameData.Instance.quests.activeObjects.itemCount; i++)
             {
-                SRQuest object_quest = GameManager.gameData.quests.activeObjects[i];
-                if (GameManager.gameData.quests.state.GetValue(object_quest) == QuestComplete.NotStarted)
+                SRQuest object_quest = GameData.Instance.quests.activeObjects[i];
+                if (GameData.Instance.quests.state.GetValue(object_quest) == QuestComplete.NotStarted)
                 {
                     forEachQuestObjective(object_quest, get_the_stage);
 
@@ -241,7 +241,7 @@ public partial class QuestMap : MonoBehaviour, IInteractable
 
                             void load_links(int inStageNumber)
                             {
-                                if (GameManager.gameData.questsDefs.TryGetValue(GameManager.gameData.quests.GetQuestParentComponent(object_quest).ID, out QuestDef inQuestDef) == true)
+                                if (GameData.Instance.questsDefs.TryGetValue(GameData.Instance.quests.GetQuestParentComponent(object_quest).ID, out QuestDef inQuestDef) == true)
                                 {
                                     QuestDefStage getStage = inQuestDef.stages.FindExpectedStage(inStageNumber);
                                     for (int l = getStage.links.Count - 1; l >= 0; l--)
