@@ -9,7 +9,7 @@ public class Crow : Actor
 {
     public        FlockChild           flockChild;
     public        GameObject           deathParticle;
-    public        PoolManagerPoolNames deathParticlePool;
+    public        PoolManagerObj       deathParticlePool;
     public        bool                 playDeathSound;
     public        MasterAudioGroupNames      deathSoundGroup;
     public        GameObject           deathMeat;
@@ -20,7 +20,7 @@ public class Crow : Actor
         
         fsm.EventFSM.AddListener((int)ActorState.OnDeath, null, (afsm) =>
         {
-            deathParticlePool.Spawn(transform.position);
+            deathParticlePool?.Spawn(transform.position);
 
             if (playDeathSound)
             {
