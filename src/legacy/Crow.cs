@@ -9,7 +9,7 @@ public class Crow : Actor
 {
     public        FlockChild           flockChild;
     public        GameObject           deathParticle;
-    public        PoolManagerPoolNames deathParticlePool;
+    public        PoolManagerObj       deathParticlePool;
     public        bool                 playDeathSound;
     public        MasterAudioGroupNames      deathSoundGroup;
     public        GameObject           deathMeat;
