@@ -1,6 +1,6 @@
 // What the game's first (splash) scene holds, built in code with the settings the editor would have given it: the GameMain
-// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen, main menu and
-// EULA windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
+// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen, main menu,
+// EULA and save file windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using TalneRex.Manager;
@@ -109,6 +109,20 @@ public static class FirstScene
 
         var intro = Child<IntroLogic>(main, "Intro");
         intro.acceptButton = Child<Button>(intro.gameObject, "Accept");
+
+        // The save file menu, with its file button prefab.
+        var fileButton = Child<FileButton>(prefabs, "FileButton");
+        fileButton.mainButton = fileButton.gameObject.AddComponent<Button>();
+        fileButton.time = Child<TMPro.TextMeshProUGUI>(fileButton.gameObject, "Time");
+        fileButton.image = Child<RawImage>(fileButton.gameObject, "Image");
+        var saveFiles = Child<SaveFileMenu>(main, "SaveFileMenu");
+        saveFiles.fileButtonPrefab = fileButton;
+        saveFiles.filesScrollContent = Child<RectTransform>(saveFiles.gameObject, "Files");
+        saveFiles.newFileButton = Child<Button>(saveFiles.gameObject, "NewFile");
+        saveFiles.backButton = Child<Button>(saveFiles.gameObject, "Back");
+        saveFiles.saveGameTitle = Child<RectTransform>(saveFiles.gameObject, "SaveTitle").gameObject;
+        saveFiles.loadGameTitle = Child<RectTransform>(saveFiles.gameObject, "LoadTitle").gameObject;
+        ui._saveFileMenu = saveFiles;
 
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();

@@ -40,37 +40,9 @@ namespace Game.Tests
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
             DataManager.Instance.NewGame(Difficulty.Expert);
-            // The world's canvas holds the save menu, which takes the saved file's preview; the scene's main object holds the slots.
-            gameMain._uiManager._saveFileMenu = MakeSaveFileMenu();
+            // The scene's main object holds the slots.
             new GameObject("Main").AddComponent<Main>();
             return gameMain;
-        }
-
-        static SaveFileMenu MakeSaveFileMenu()
-        {
-            // The button prefab: a template under an inactive holder, as prefabs stay out of the scene.
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var prefab = new GameObject("FileButton");
-            prefab.transform.SetParent(holder.transform, false);
-            var button = prefab.AddComponent<FileButton>();
-            button.mainButton = prefab.AddComponent<Button>();
-            button.time = new GameObject("Time").AddComponent<TMPro.TextMeshProUGUI>();
-            button.time.transform.SetParent(prefab.transform, false);
-            button.image = new GameObject("Image").AddComponent<RawImage>();
-            button.image.transform.SetParent(prefab.transform, false);
-
-            var go = new GameObject("SaveFileMenu");
-            go.SetActive(false);
-            var menu = go.AddComponent<SaveFileMenu>();
-            menu.fileButtonPrefab = button;
-            menu.filesScrollContent = new GameObject("Files").AddComponent<RectTransform>();
-            menu.newFileButton = new GameObject("NewFile").AddComponent<Button>();
-            menu.backButton = new GameObject("Back").AddComponent<Button>();
-            menu.saveGameTitle = new GameObject("SaveTitle");
-            menu.loadGameTitle = new GameObject("LoadTitle");
-            go.SetActive(true);
-            return menu;
         }
 
         [Fact]
