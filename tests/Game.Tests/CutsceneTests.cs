@@ -12,12 +12,8 @@ namespace Game.Tests
     // Cutscenes take the player's control while they play and give it back when they end.
     public class CutsceneTests : EngineTest
     {
-        [Fact]
-        public void ACutsceneTaskHoldsThePlayerUntilItsTimelineEndsThenGivesControlBack()
+        static DynamicTimeline MakeCutscene(GameObject go)
         {
-            var player = MakePlayer(new Vector3(30f, 0f, 0f));
-            var go = new GameObject("Cutscene");
-            go.SetActive(false);
             var director = go.AddComponent<PlayableDirector>();
             director.playOnAwake = false;
             var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
@@ -27,6 +23,16 @@ namespace Game.Tests
             var cutscene = go.AddComponent<DynamicTimeline>();
             cutscene.m_TriggerLinks = new TriggerLink[0];
             cutscene.playableDirector = director;
+            return cutscene;
+        }
+
+        [Fact]
+        public void ACutsceneTaskHoldsThePlayerUntilItsTimelineEndsThenGivesControlBack()
+        {
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var go = new GameObject("Cutscene");
+            go.SetActive(false);
+            var director = MakeCutscene(go).playableDirector;
             go.AddComponent<BehaviourTreeOwner>().behaviour =
                 new BehaviourTree(new ActionNode(new PlayCutscene { waitUntilFinish = true, waitUntilPercent = 0.9f })) { repeat = false };
             go.SetActive(true);
@@ -38,6 +44,24 @@ namespace Game.Tests
             EngineLoop.RunSeconds(2f);
             Assert.True(player._inputEnabled);
             Assert.False(go.GetComponent<BehaviourTreeOwner>().isRunning);
+        }
+
+        [Fact]
+        public void ACutsceneThatTeleportsThePlayerStaysOffWhileThePlayerRidesTheBird()
+        {
+            var gameMain = new GameObject("GameMain");
+            gameMain.SetActive(false);
+            GameMain.inst = gameMain.AddComponent<GameMain>();
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            player.BirdMode = true;
+            var cutscene = MakeCutscene(new GameObject("Cutscene"));
+            cutscene.onStartPlayerTeleportLocation = new GameObject("start").transform;
+            cutscene.disableGameObjectOnStop = new GameObject("cutscene root");
+
+            cutscene.PlayDyanmicTimeline();
+            Assert.NotEqual(PlayState.Playing, cutscene.playableDirector.state);
+            Assert.False(cutscene.disableGameObjectOnStop.activeSelf);
+            Assert.Equal(new Vector3(30f, 0f, 0f), player.transform.position);
         }
     }
 }

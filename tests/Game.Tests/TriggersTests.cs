@@ -151,6 +151,14 @@ namespace Game.Tests
                 p.pullswitchLight = new GameObject("light").AddComponent<Light>();
                 p.pullSwitchCameraLookAtPositionTrans = p.transform;
                 p.disableOnFinish = new[] { new GameObject("barrier") };
+                Transform parent = p.transform;
+                foreach (var part in "RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow".Split('/'))
+                {
+                    var child = new GameObject(part).transform;
+                    child.SetParent(parent, false);
+                    parent = child;
+                }
+                parent.gameObject.SetActive(false);
             }, Box);
         }
 
@@ -181,7 +189,23 @@ namespace Game.Tests
 
             player.transform.position = Outside;
             EngineLoop.RunSeconds(0.2f);
-            Assert.False(pullSwitch._bellGlow);
+            Assert.False(pullSwitch._syncPlayerHand);
+        }
+
+        [Fact]
+        public void APullSwitchTakesThePlayerOnlyWhileItsBowIsPutAway()
+        {
+            MakePlayer(Vector3.zero);
+            var pullSwitch = MakePullSwitch(new GameObject("ai").AddComponent<Blackboard>());
+            var bow = pullSwitch.transform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject;
+            bow.SetActive(true);
+
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(pullSwitch._syncPlayerHand);
+
+            bow.SetActive(false);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(pullSwitch._syncPlayerHand);
         }
 
         [Fact]

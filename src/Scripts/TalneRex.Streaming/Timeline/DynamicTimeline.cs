@@ -278,8 +278,16 @@ namespace TalneRex.Streaming
 
         public override void Awake()
         {
-            if (Application.isPlaying && preWarmTimelineOnLoad && playableDirector)
-                playableDirector.RebuildGraph();
+            if (Application.isPlaying)
+            {
+                var gameManagerObj = GameObject.FindGameObjectWithTag("GameManager");
+                if (gameManagerObj)
+                {
+                    var gameManagerGrass = gameManagerObj.GetComponentInChildren<GameManagerSkipGrass>(true);
+                    if (gameManagerGrass)
+                        gameManagerGrass.LoadCutscene();
+                }
+            }
             base.Awake();
 
         }
@@ -474,7 +482,9 @@ namespace TalneRex.Streaming
                     gameObject.transform.rotation = _parent.rotation;
                 }
 
-                if (_teleportedDuring && _teleportedDuring2)
+                if ((_teleportedDuring && _teleportedDuring2) ||
+                        (onStartPlayerTeleportLocation != null &&
+                        Player.Instance && Player.Instance.BirdMode))
                 {
                     if (disableGameObjectOnStop != null)
                     {
@@ -554,7 +564,7 @@ namespace TalneRex.Streaming
                         _cutsceneAdded = true;
                     }
 
-                    if (onStartPlayerTeleportLocation && Player.Instance)
+                    if (onStartPlayerTeleportLocation && Player.Instance && !Player.Instance.BirdMode)
                         Player.Instance.transform.SetPositionAndRotation(onStartPlayerTeleportLocation.position, onStartPlayerTeleportLocation.rotation);
                 
                     if (detachOnStart)

@@ -135,6 +135,15 @@ public class SnowDepthCamera : MonoBehaviour {
         }
     }
 
+    // The snow of the terrains that the area at the position reaches (radius across, height up and down) goes back to untouched.
+    public void RemoveSnowAtPosition(Vector3 inPosition, float inRadius, float inHeight) {
+        Bounds area = new Bounds(inPosition, new Vector3(inRadius * 2f, inHeight * 2f, inRadius * 2f));
+        foreach (SnowTerrain terrain in _snowTerrains) {
+            if (terrain.TerrainBounds.Intersects(area))
+                terrain.ResetSnow(m_filterMaterial);
+        }
+    }
+
     public void ResetAllSnow() {
         foreach (SnowTerrain terrain in _snowTerrains) {
             terrain.ResetSnow(m_filterMaterial);

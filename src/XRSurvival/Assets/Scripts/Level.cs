@@ -9,6 +9,8 @@ public class Level : MonoBehaviour
 
     public static Level _instance;
 
+    public static Player Player { get { return global::Player.Instance; } }
+
     // Height of the water surface: at or below it is in water. No water until a scene sets it.
     public static float waterHeight = float.MinValue;
 

@@ -256,6 +256,8 @@ public class PullSwitch : TriggerOnlyByPlayer
         }
     }
 
+    public TriggerStatus _status;
+
     public bool _syncPlayerHand;
     public bool SyncPlayerHand
     {
@@ -303,7 +305,7 @@ public class PullSwitch : TriggerOnlyByPlayer
 
         _bellMat.SetColor("_EmissionColor", powerGlowNormal);
         _powerImageMat.SetColor("_EmissionColor", powerGlowNormal);
-        StartCoroutine(Co_OnEnableSmoke());
+        Level.Instance.StartCoroutine(Co_OnEnableSmoke());
     }
 
     // A switch that comes back finished (loaded power) smokes again once its frame is set up.
@@ -392,7 +394,8 @@ public class PullSwitch : TriggerOnlyByPlayer
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override bool TriggerEnterExtraCheck(Collider other)
     {
-        return (other == null || Player.IsAncestor(other.transform)) && !Player.Instance.IsDead && !_syncPlayerHand;
+        return (other == null || other.transform == Level.Player.transform) && Level.Player.bodyPart != null &&
+               !Level.Player.bodyPart.colliderOnDeath && !_syncPlayerHand && transform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject.activeInHierarchy == false;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -413,7 +416,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     public override void ExitTriggerAction()
     {
         SyncPlayerHand = false;
-        BellGlow = false;
+        Level.Player.IKOffsetReset();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -449,9 +452,14 @@ public class PullSwitch : TriggerOnlyByPlayer
 
         Power = Mathf.Min(Power + pressPower, MaxPower);
 
+        if (Level.Player.bodyPart != null)
+        {
+            Level.Player.bodyPart.CutOff(0.5f, 0.01f, 0.5f, true, true);
+        }
+
         Tools.Rumble(this, RumbleType.BellPush);
 
-        StartCoroutine(co_FillImg(inPercent));
+        Level.Instance.StartCoroutine(co_FillImg(inPercent));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -480,15 +488,33 @@ public class PullSwitch : TriggerOnlyByPlayer
     {
         base.Update();
 
-        if (_syncPlayerHand && (Player.Instance.IsDead || _playerGameObject.activeInHierarchy == false))
+        if (_status != TriggerStatus.FullyExit)
         {
-            SyncPlayerHand = false;
+            if (Level.Player.bodyPart == null)
+            {
+                _status = TriggerStatus.FullyExit;
+                GetComponent<Collider>().isTrigger = false;
+                SyncPlayerHand = false;
+            }
+            else if (Level.Player.bodyPart.colliderOnDeath)
+            {
+                SyncPlayerHand = false;
+            }
+            else if (_playerGameObject.activeInHierarchy == false)
+            {
+                SyncPlayerHand = false;
+            }
         }
 
 
         if (_godrayScript == null && godray != null)
         {
             godray.SetActive(false);
+        }
+
+        if (_syncPlayerHand && Level.Player.bodyPart != null)
+        {
+            Level.Player.bodyPart._arrowDidPush = false;
         }
 
         if (!_bellGlow)
@@ -539,7 +565,7 @@ public class PullSwitch : TriggerOnlyByPlayer
             }
         }
 
-        if (_power > 0 && !ReachMaxPower)
+        if (_power > 0)
         {
             _power -= (Time.deltaTime * PowerReduceSpeed) >= _power ? _power : (Time.deltaTime * PowerReduceSpeed);
 

@@ -929,7 +929,7 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.ResetSnow:
                 if (SnowDepthCamera.Inst != null)
-                    SnowDepthCamera.Inst.ResetAllSnow();
+                    SnowDepthCamera.Inst.RemoveSnowAtPosition(sequence[curIdx].vector3Value, sequence[curIdx].floatValue, sequence[curIdx].extraFloatValue);
                 break;
 
             #endregion Snow
@@ -1243,15 +1243,26 @@ public partial class EffectController : MonoBehaviour
             #region PlayerPostEffect
 
             case EffectEventType.PlayerPostEffects:
-                CameraEffectsManager.Inst.ModifyFrostRendering(sequence[curIdx].boolValue);
-                CameraEffectsManager.Inst.ToggleBloom(sequence[curIdx].boolValue);
+                CameraEffectsManager.Inst._playerPhysicalEffects = sequence[curIdx].boolValue;
+                CameraEffectsManager.Inst._playerDisplacementEffects = sequence[curIdx].boolValue;
+                CameraEffectsManager.Inst._playerStatEffects = sequence[curIdx].boolValue;
+
+                StatBar.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
                 CameraEffectsManager.Inst.ModifyVignetteRendering(CameraEffectsManager.Inst._vignette, sequence[curIdx].boolValue);
-                CameraEffectsManager.Inst._lowHealthVignette = sequence[curIdx].boolValue;
+                CameraEffectsManager.Inst.ToggleBloom(sequence[curIdx].boolValue);
+
+                SafetyVolume.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
+                SafetyVolume.Instance.enabled = sequence[curIdx].boolValue;
+
+                SafetyVolume.Instance.ResetPosition();
                 break;
 
 
             case EffectEventType.ChangePlayerHealthPostEffects:
-                CameraEffectsManager.Inst._lowHealthVignette = sequence[curIdx].boolValue;
+                SafetyVolume.Instance.gameObject.SetActive(sequence[curIdx].boolValue);
+                SafetyVolume.Instance.enabled = sequence[curIdx].boolValue;
+
+                SafetyVolume.Instance.ResetPosition();
                 break;
 
 
@@ -1382,7 +1393,8 @@ public partial class EffectController : MonoBehaviour
                 player.LeanOnWall = false;
                 player.OverrideAim = false;
 
-                player._curTime = player._waitToRelease;
+                player.ForceNock();
+                player.LockForceNockTime(sequence[curIdx].floatValue);
                 break;
 
             case EffectEventType.LookControl:

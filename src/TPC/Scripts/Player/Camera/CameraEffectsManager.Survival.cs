@@ -14,6 +14,9 @@ public partial class CameraEffectsManager
     public float _frostCoverage;
     public float _vignette;
     public bool _lowHealthVignette;
+    public bool _playerPhysicalEffects = true;
+    public bool _playerDisplacementEffects = true;
+    public bool _playerStatEffects = true;
     public float _motionBlur;
     public bool _cgLow;
     public flashEffects? _lastFlash;

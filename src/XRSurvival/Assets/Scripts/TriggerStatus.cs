@@ -1,0 +1,6 @@
+// Where a trigger stands with the player: working, or left for good.
+public enum TriggerStatus
+{
+    Active,
+    FullyExit
+}
