@@ -96,6 +96,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePlayersSaveCountsWoodAndFoodByTheirIDRangesAndBringsTheEquippedGearBack()
+        {
+            StartInTheWorld();
+            var tables = Make<StaticDataManager>();
+            tables.StartCoroutine(tables.Init());
+            EngineLoop.Run(10);
+            PlayerData data = DataManager.Instance.PlayerData;
+            data.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.WoodDataID), InventoryTabType.Resource);
+            data.AddToInventory(GameData.CreateItem("ID_Stone01"), InventoryTabType.Resource);
+            data.AddToInventory(GameData.CreateItem("ID_Berries01"), InventoryTabType.Consumable);
+            var club = (MeleeData)GameData.CreateItem("ID_Club01");
+            club._stackIndex = 3;
+            data._equippedMelee = club;
+
+            PlayerSave save = data.Save(PlayerData.SaveOption.UseCurrentLocation);
+            Assert.Equal(new[] { 1, 1 }, new[] { save.wood, save.food });
+
+            Assert.True(data.Load(save));
+            Assert.NotSame(club, data._equippedMelee);
+            Assert.Equal("ID_Club01", data._equippedMelee.Id);
+            Assert.Equal(3, data._equippedMelee._stackIndex);
+        }
+
+        [Fact]
         public void AnAutoSaveTriggerSavesWhenThePlayerEntersIt()
         {
             StartInTheWorld();

@@ -155,21 +155,21 @@ namespace TalneRex.Data
         {
             get
             {
-                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.StaticDataType == StaticDataType.Projectile);
+                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.InRange(350, 364) || x.ObjectData.InRange(1914, 1955));
             }
         }
         public int WoodCount
         {
             get
             {
-                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.Id == TalneRexConstants.WoodDataID);
+                return _inventory[(int)InventoryTabType.Resource].FindQuantity(x => x.ObjectData.InRange(365, 396));
             }
         }
         public int FoodCount
         {
             get
             {
-                return _inventory[(int)InventoryTabType.Consumable].FindQuantity(x => x.ObjectData is ConsumableData);
+                return _inventory[(int)InventoryTabType.Consumable].FindQuantity(x => x.ObjectData.InRange(50, 99));
             }
         }
         public Dictionary<string, int> CraftMaterialTab { get { return _craftMaterialTab; } }
@@ -334,11 +334,11 @@ namespace TalneRex.Data
             saveData.wood = WoodCount;
             saveData.food = FoodCount;
 
-            if (_equippedSailCloth != null) saveData.sailCloth = new ItemSave(_equippedSailCloth);
-            if (_equippedBag != null) saveData.bag = new ItemSave(_equippedBag);
-            if (_equippedMelee != null) saveData.equippedMelee = new ItemSave(_equippedMelee);
-            if (_equippedRange != null) saveData.equippedRange = new ItemSave(_equippedRange);
-            if (_equippedGrapplingHook != null) saveData.equippedGrapplingHook = new ItemSave(_equippedGrapplingHook);
+            if (_equippedSailCloth != null) saveData.sailCloth = _equippedSailCloth.Save();
+            if (_equippedBag != null) saveData.bag = _equippedBag.Save();
+            if (_equippedMelee != null) saveData.equippedMelee = _equippedMelee.Save();
+            if (_equippedRange != null) saveData.equippedRange = _equippedRange.Save();
+            if (_equippedGrapplingHook != null) saveData.equippedGrapplingHook = _equippedGrapplingHook.Save();
             saveData.linkedProjectileSlot = _linkedProjectileSlot != null ? _inventory[(int)InventoryTabType.Resource].IndexOf(_linkedProjectileSlot) : InvalidIndex;
             saveData.hasRavenPet = _hasRavenPet;
             saveData.hasOverlord = _hasOverlord;
@@ -412,48 +412,48 @@ namespace TalneRex.Data
 
             if (_equippedSailCloth != null)
             {
-                _equippedSailCloth.OnExitEquipped();
-                _equippedSailCloth.Destroy();
+                _equippedSailCloth.Pause();
+                _equippedSailCloth.PrepareDestroy();
             }
 
             if (inSave.sailCloth == null) _equippedSailCloth = null;
-            else _equippedSailCloth = (OutfitData)GameData.CreateItem(inSave.sailCloth[SaveKeys.DataID]);
+            else _equippedSailCloth = (OutfitData)GameData.CreateItem(inSave.sailCloth[SaveKeys.DataID]).Load(inSave.sailCloth);
 
             if (_equippedBag != null)
             {
-                _equippedBag.OnExitEquipped();
-                _equippedBag.Destroy();
+                _equippedBag.Pause();
+                _equippedBag.PrepareDestroy();
             }
 
             if (inSave.bag == null) _equippedBag = null;
-            else _equippedBag = (OutfitData)GameData.CreateItem(inSave.bag[SaveKeys.DataID]);
+            else _equippedBag = (OutfitData)GameData.CreateItem(inSave.bag[SaveKeys.DataID]).Load(inSave.bag);
 
             if (_equippedMelee != null)
             {
-                _equippedMelee.OnExitEquipped();
-                _equippedMelee.Destroy();
+                _equippedMelee.Pause();
+                _equippedMelee.PrepareDestroy();
             }
 
             if (inSave.equippedMelee == null) _equippedMelee = null;
-            else _equippedMelee = (MeleeData)GameData.CreateItem(inSave.equippedMelee[SaveKeys.DataID]);
+            else _equippedMelee = (MeleeData)GameData.CreateItem(inSave.equippedMelee[SaveKeys.DataID]).Load(inSave.equippedMelee);
 
             if (_equippedRange != null)
             {
-                _equippedRange.OnExitEquipped();
-                _equippedRange.Destroy();
+                _equippedRange.Pause();
+                _equippedRange.PrepareDestroy();
             }
 
             if (inSave.equippedRange == null) _equippedRange = null;
-            else _equippedRange = (RangeData)GameData.CreateItem(inSave.equippedRange[SaveKeys.DataID]);
+            else _equippedRange = (RangeData)GameData.CreateItem(inSave.equippedRange[SaveKeys.DataID]).Load(inSave.equippedRange);
 
             if (_equippedGrapplingHook != null)
             {
-                _equippedGrapplingHook.OnExitEquipped();
-                _equippedGrapplingHook.Destroy();
+                _equippedGrapplingHook.Pause();
+                _equippedGrapplingHook.PrepareDestroy();
             }
 
             if (inSave.equippedGrapplingHook == null) _equippedGrapplingHook = null;
-            else _equippedGrapplingHook = (GrapplingHookData)GameData.CreateItem(inSave.equippedGrapplingHook[SaveKeys.DataID]);
+            else _equippedGrapplingHook = (GrapplingHookData)GameData.CreateItem(inSave.equippedGrapplingHook[SaveKeys.DataID]).Load(inSave.equippedGrapplingHook);
 
             _linkedProjectileSlot = inSave.linkedProjectileSlot == InvalidIndex || 
                 _inventory[(int)InventoryTabType.Resource].Count <= inSave.linkedProjectileSlot
@@ -569,7 +569,7 @@ namespace TalneRex.Data
 
                 if (_extraLoad[i] != null && _extraLoad[i].Count <= 0)
                 {
-                    _extraLoad[i].Destroy();
+                    _extraLoad[i].PrepareDestroy();
                     _extraLoad[i] = null;
                     continue;
                 }
@@ -582,7 +582,7 @@ namespace TalneRex.Data
 
                 if (_extraLoad[i].Count <= 0)
                 {
-                    _extraLoad[i].Destroy();
+                    _extraLoad[i].PrepareDestroy();
                     _extraLoad[i] = null;
                 }
             }
@@ -645,57 +645,57 @@ namespace TalneRex.Data
 
             if (_equippedMelee != null)
             {
-                _equippedMelee.OnExitEquipped();
-                _equippedMelee.Destroy();
+                _equippedMelee.Pause();
+                _equippedMelee.PrepareDestroy();
                 _equippedMelee = null;
             }
 
             if (_equippedRange != null)
             {
-                _equippedRange.OnExitEquipped();
-                _equippedRange.Destroy();
+                _equippedRange.Pause();
+                _equippedRange.PrepareDestroy();
                 _equippedRange = null;
             }
 
             if (_equippedGrapplingHook != null)
             {
-                _equippedGrapplingHook.OnExitEquipped();
-                _equippedGrapplingHook.Destroy();
+                _equippedGrapplingHook.Pause();
+                _equippedGrapplingHook.PrepareDestroy();
                 _equippedGrapplingHook = null;
             }
 
             if (_equippedOutfitBody != null)
             {
-                _equippedOutfitBody.OnExitEquipped();
-                _equippedOutfitBody.Destroy();
+                _equippedOutfitBody.Pause();
+                _equippedOutfitBody.PrepareDestroy();
                 _equippedOutfitBody = null;
             }
 
             if (_equippedOutfitHands != null)
             {
-                _equippedOutfitHands.OnExitEquipped();
-                _equippedOutfitHands.Destroy();
+                _equippedOutfitHands.Pause();
+                _equippedOutfitHands.PrepareDestroy();
                 _equippedOutfitHands = null;
             }
 
             if (_equippedOutfitFeet != null)
             {
-                _equippedOutfitFeet.OnExitEquipped();
-                _equippedOutfitFeet.Destroy();
+                _equippedOutfitFeet.Pause();
+                _equippedOutfitFeet.PrepareDestroy();
                 _equippedOutfitFeet = null;
             }
 
             if (_equippedSailCloth != null)
             {
-                _equippedSailCloth.OnExitEquipped();
-                _equippedSailCloth.Destroy();
+                _equippedSailCloth.Pause();
+                _equippedSailCloth.PrepareDestroy();
                 _equippedSailCloth = null;
             }
 
             if (_equippedBag != null)
             {
-                _equippedBag.OnExitEquipped();
-                _equippedBag.Destroy();
+                _equippedBag.Pause();
+                _equippedBag.PrepareDestroy();
                 _equippedBag = null;
             }
 
@@ -842,7 +842,7 @@ namespace TalneRex.Data
                         if (!QuestManager.LockForQuestQuantity && inData.Id == TalneRexConstants.ArrowDataID)
                         {
                             QuestManager.Instance.SendMessage("SUCCEED", "PICKED UP", "ARROW", 0, amount, true);
-                            QuestManager.Instance.SendMessage("STATUS OF", "ARROW PICKED UP", "IS PROVIDED", 0, (int)inData.Durability, true);
+                            QuestManager.Instance.SendMessage("STATUS OF", "ARROW PICKED UP", "IS PROVIDED", 0, (int)inData.Status, true);
                             QuestManager.Instance.SendMessage("IS INVENTORY", "CHECK", "ARROW", 0, amount, true);
                         }
 
@@ -854,7 +854,7 @@ namespace TalneRex.Data
                     if (inData.Count <= 0)
                     {
                         if (!IsLinked(inData))
-                            inData.Destroy();
+                            inData.PrepareDestroy();
                         else
                         {
                             inData.Count = 1;
@@ -1025,7 +1025,7 @@ namespace TalneRex.Data
 
             for (int i = 0; i < inTab.Count; i++)
             {
-                inTab[i].ObjectData.Destroy();
+                inTab[i].ObjectData.PrepareDestroy();
             }
 
             inTab.Clear();
@@ -1544,7 +1544,7 @@ namespace TalneRex.Data
                     continue;
                 }
 
-                ItemData itemObject = GameData.CreateItem(inSaveTab[i][SaveKeys.DataID]);
+                ItemData itemObject = GameData.CreateItem(inSaveTab[i][SaveKeys.DataID]).Load(inSaveTab[i]);
                                 _inventory[(int)inTab].Add(new InventorySlot().Load(itemObject));
             }
         }

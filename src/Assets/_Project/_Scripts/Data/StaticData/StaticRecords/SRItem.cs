@@ -6,6 +6,8 @@ namespace TalneRex.Data
 {
     public class SRItem : StaticRecord
     {
+        [Tooltip("The number that ID ranges of item kinds (arrows, wood, food) are matched against")]
+        public int dataID;
         public float spawnHeightOffset;
         public float durabilityMin;
         public float durabilityMax;
