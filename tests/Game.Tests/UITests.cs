@@ -433,6 +433,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnActionPromptShowsTheIconOfTheKeyOrOfTheControllerButtonAsTheDeviceUsedLast()
+        {
+            Controls controls = Controls.CreateWithDefaultBindings();
+            Sprite keyE = Sprite.Create(null, new Rect(), Vector2.zero), action4 = Sprite.Create(null, new Rect(), Vector2.zero);
+            var icons = Make<InputIconManager>();
+            icons.keyIcons = new[] { new InputIconManager.KeyIcon { key = Key.T }, new InputIconManager.KeyIcon { key = Key.E, sprite = keyE } };
+            icons.mouseIcons = new InputIconManager.MouseIcon[0];
+            icons.controlIcons = new[] { new InputIconManager.ControlIcon { control = InputControlType.Action1 }, new InputIconManager.ControlIcon { control = InputControlType.Action4, sprite = action4 } };
+            icons.StartCoroutine(icons.Init());
+            EngineLoop.Run(2);
+            var prefab = Make<ActionPromptIcon>("Prompt");
+            prefab.image = Child<Image>(prefab, "Image");
+            prefab.stopImage = Child<Image>(prefab, "Stop");
+            prefab.text = Child<Text>(prefab, "Text");
+            var hud = Make<ActionPromptHUD>("ActionPrompts");
+            hud.actionPrompIconPrefab = prefab;
+            hud.actionIconContent = Child<RectTransform>(hud, "Content");
+
+            Assert.Same(keyE, hud.AddActionPromptIcon(TalneRex.ControlAction.General, "Interact", true).image.sprite);
+            controls.UseController(0);
+            Assert.Same(action4, hud.AddActionPromptIcon(TalneRex.ControlAction.General, "Interact", true).image.sprite);
+        }
+
+        [Fact]
         public void TheDockedHudHidesByItselfOnceItsTimerRunsOutUnlessAlwaysShown()
         {
             BootToWorld();

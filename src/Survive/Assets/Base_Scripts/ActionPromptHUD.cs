@@ -324,22 +324,52 @@ public class ActionPromptHUD : UIWindow
     
     public Sprite GetInputIcon(TalneRex.ControlAction inControlAction)
     {
-        InputIconManager manager = InputIconManager.Inst;
-        if (manager == null)
-            return null;
-
-        switch (manager.CurrentControlType)
+        string icon = "";
+        var lastDeviceUsed = InputIconManager.Inst.Controls.GetLastDeviceClass();
+        
+        TalneRex.Dict<string, Sprite> iconDict;
+        TalneRex.Dict<string, Sprite>.pair keyvalue;
+        
+        switch (lastDeviceUsed)
         {
-            case CurrentControlType.KeyboardMouse:
-                InputIconManager.KeyIcon keyIcon;
-                InputIconManager.MouseIcon mouseIcon;
-                if (manager.GetKeyboardMouseIcon(inControlAction, out keyIcon, out mouseIcon))
-                    return keyIcon != null ? keyIcon.sprite : mouseIcon.sprite;
+            case InControl.InputDeviceClass.Keyboard:
+                icon = InputIconManager.Inst.ControlActionToInd(inControlAction).Split('>')[0] + ">";
+                iconDict = InputIconManager.Inst.inputIcons;
+
+                if (iconDict.TryGetFirst(inFirst => inFirst.Contains(icon), out keyvalue))
+                {
+                    return iconDict[keyvalue];
+                }
                 break;
             default:
-                InputIconManager.ControlIcon controlIcon = manager.GetControlIcon(inControlAction);
-                if (controlIcon != null)
-                    return controlIcon.PlatformSprite;
+                var bindings = InputIconManager.Inst.Controls.FindPlayerAction(inControlAction).Bindings;
+                int bindingsCount = bindings.Count;
+                for (int i = bindingsCount - 1; i >= 0 ; i--)
+                {
+                    var pc = bindings[i];
+                    var controlName = pc.BindingSourceType == InControl.BindingSourceType.DeviceBindingSource
+                        ? ((InControl.DeviceBindingSource) pc).Control.ToString() + "_"
+                        : ((InControl.MouseBindingSource) pc).Control.ToString() + "_";
+
+                    var deviceName = lastDeviceUsed.ToString() + "_";
+
+                    if (lastDeviceUsed != InControl.InputDeviceClass.Keyboard)
+                    {
+                        deviceName += InControl.InputManager.ActiveDevice.Name + "_";
+                    }
+                    
+                    StringBuilder iconBuilder = new StringBuilder(deviceName, deviceName.Length + controlName.Length);
+                    iconBuilder.Append(controlName);
+                    iconBuilder.Append('<');
+                        
+                    icon = iconBuilder.ToString();
+                    iconDict = InputIconManager.Inst.inputIcons;
+
+                    if (iconDict.TryGetFirst(inFirst => inFirst.Contains(icon), out keyvalue))
+                    {
+                        return iconDict[keyvalue];
+                    }
+                }
                 break;
         }
         return null;
