@@ -11,6 +11,28 @@ namespace Game.Tests
     public class FxTests : EngineTest
     {
         [Fact]
+        public void AnEffectSequenceTurnsOffThePlayersPostEffectsStatBarAndSafetyVolume()
+        {
+            var cameraEffects = Make<CameraEffectsManager>();
+            var statBar = Make<StatBar>();
+            var safety = Make<SafetyVolume>("Safety", new GameObject("Camera"));
+            safety.transform.localPosition = new Vector3(0f, 3f, 0f);
+            var effect = Make<EffectController>();
+            effect.sequence = new System.Collections.Generic.List<EffectController.EffectValues>
+            {
+                new EffectController.EffectValues { type = EffectController.EffectEventType.PlayerPostEffects, boolValue = false }
+            };
+
+            effect.Play();
+            EngineLoop.Step();
+
+            Assert.False(cameraEffects._playerPhysicalEffects || cameraEffects._playerDisplacementEffects || cameraEffects._playerStatEffects);
+            Assert.False(statBar.gameObject.activeSelf);
+            Assert.False(safety.gameObject.activeSelf || safety.enabled);
+            Assert.Equal(Vector3.zero, safety.transform.localPosition);
+        }
+
+        [Fact]
         public void FullscreenFadeCoversOverFramesAndShowsTheScreenAgain()
         {
             var fade = Make<FullscreenFade>();
