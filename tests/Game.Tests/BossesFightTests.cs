@@ -226,5 +226,38 @@ namespace Game.Tests
             Assert.False(follower.enabled);
             Assert.False(trigger.enabled);
         }
+
+        [Fact]
+        public void TheElkBossBeatenDownLeavesItsDeathEffectWinsTheFightAndTheWitchSpeaksInTurn()
+        {
+            var story = Make<TalneRex.Manager.StoryManager>("Story");
+            story.lineText = new GameObject("Line").AddComponent<UnityEngine.UI.Text>();
+            var onKill = new GameObject("OnKill");
+            onKill.SetActive(false);
+            story.actionObjects = new[] { onKill };
+            var elk = Spawn<ElkBoss>("Elk", Vector3.zero, b =>
+            {
+                b.deadFX = new PoolManagerObj { transform = new GameObject("ElkRemains").transform };
+                b.deadMarker = new GameObject("Marker").transform;
+                b.deadMarker.position = new Vector3(0f, 1f, 4f);
+            });
+            var fight = Make<TalneRex.AI.BossFightSingleton>("Fight", elk.gameObject);
+            elk.Data.MaxHealth = elk.Data.Health = 100f;
+            EngineLoop.Step();
+
+            elk.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+            elk.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+            Assert.True(elk.IsDead);
+            elk.Dead();
+            EngineLoop.Step();
+
+            Assert.True(elk == null);
+            Assert.True(fight._defeated);
+            Assert.True(onKill.activeSelf);
+            Assert.Equal(new Vector3(0f, 1f, 4f), GameObject.Find("ElkRemains001").transform.position);
+            Assert.Equal("Let's see how you handle this.", story.lineText.text);
+            EngineLoop.RunSeconds(1.1f);
+            Assert.StartsWith("I wonder", story.lineText.text);
+        }
     }
 }

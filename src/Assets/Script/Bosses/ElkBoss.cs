@@ -6,13 +6,33 @@ using PoolNames;
 using UnityEngine;
 using TalneRex;
 
+namespace TalneRex.Agent.PropertyAttribute { }
+namespace TalneRex.Systems.Condition { }
+
 public class ElkBoss : Boss
 {
-        
+    [Header("ElkBoss Class Variables")]
+    public PoolManagerObj deadFX;
+    public Transform deadMarker;
+
+    // The boss's own death effects, as the other bosses play them.
+    public void OnDead()
+    {
+        PlayEffectController("Dead");
+    }
+
+    // The fight of this boss is won.
+    public void OnSuccess()
+    {
+        TalneRex.AI.BossFightSingleton fight = GetComponentInChildren<TalneRex.AI.BossFightSingleton>();
+        if (fight != null)
+            fight.Defeated();
+    }
+
     public void Dead()
     {
-        Actor.enabled = false;
-        Health.Kill();
+        enabled = false;
+        Kill(false);
         isDead = true;
         OnDead();
 
@@ -23,7 +43,7 @@ public class ElkBoss : Boss
 		StoryManager.Instance.SayDuration("ArcaneWitch", "Let's see how you handle this.", 1f);
         StoryManager.Instance.Say("ArcaneWitch", "I wonder if you can handle the rest by yourself now.");
 		group.Play();
-		CutSceneController.TopText("You have defeated <color=red>Elk</color>!");
+		CutsceneController.TopText("You have defeated <color=red>Elk</color>!");
         
 		StoryManager.Instance.SayDuration("ArcaneWitch", "Keep going!!!", 2);
 		OnSuccess();

@@ -181,6 +181,11 @@ public class CutsceneController : EffectController {
 		}
 	}
 
+	// A line across the top of the screen, such as a boss's defeat.
+	public static void TopText(string inText) {
+		GenericOnScreenMessage.DisplayMessage(inText);
+	}
+
 	public void ApplySceneValues() {
 		GetDefaultVariables();
 	}
