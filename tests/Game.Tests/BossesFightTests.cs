@@ -259,5 +259,30 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1.1f);
             Assert.StartsWith("I wonder", story.lineText.text);
         }
+
+        [Fact]
+        public void ThePhoenixWithNobodyOnStepsItsFlightSoundByItsSplineSpeedAndLetsTheWeatherChase()
+        {
+            MasterAudio.AddSoundGroup("BirdSpeedSounds", 5f);
+            var weather = Make<WeatherManager>();
+            var phoenix = Spawn<Phoenix>("Phoenix", Vector3.zero, p =>
+            {
+                p.gameObject.AddComponent<SplineFollower>();
+                p.birdAltitudeSounds = new[] { new MasterAudioSoundWithThreshold(), new MasterAudioSoundWithThreshold { threshold = 100f, pitch = 1.2f } };
+                p.birdSpeedSounds = new[] { new MasterAudioSoundWithThreshold() };
+                p.birdWindSounds = new[] { new MasterAudioSoundWithThreshold() };
+            });
+
+            EngineLoop.Step();
+            Assert.Equal(1, phoenix._altitudeIndex);
+            Assert.True(MasterAudio.GroupIsPlaying("BirdSpeedSounds"));
+            Assert.True(weather.WeatherChase);
+            Assert.Equal(1000000f, phoenix.Data.damageGiven);
+
+            phoenix.speedChangeSpeed = 1000f;
+            EngineLoop.Step();
+            Assert.Equal(0f, phoenix._splineFollower.speed);
+            Assert.Equal(0, phoenix._altitudeIndex);
+        }
     }
 }

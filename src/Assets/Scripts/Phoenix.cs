@@ -96,12 +96,33 @@ public class Phoenix : Boss
     
     public bool _inAir;
 
+    [Tooltip("The player's crouch height and strafe lean put back when the bird turns to attack")]
+    public float _storedHeightOnTimeline;
+    public float _storedStrafeTimelineOnAttack;
+    [Tooltip("The storm's bird sounds, stopped when the bird is downed")]
+    public MasterAudioSound nm_foreverstorm_global_birds = MasterAudioSound.placeHolder;
+    [Tooltip("The boss music; while it plays the weather chases the player")]
+    public BossMusicController gBossMusicController = new BossMusicController();
+    [Tooltip("Seconds left before the player stuck on the bird is let go")]
+    public float bufferDetach;
+
+    // The spline speeds eased towards, and where they eased from.
+    public float _targetSpeed;
+    public float _fromSpeed;
+    public float _downwardSpeed;
+    public float _fromDownwardSpeed;
+
+    // How fast the bird's turning speeds up (degrees per second, per second), from its rotation each frame.
+    public float angularAcceleration;
+    public float _angularSpeed;
+    public Quaternion _lastRotation = Quaternion.identity;
+
     public override void Awake()
     {
         base.Awake();
         
         // Using the player on the phoenix is wrestling between being a boss or not, I think !UseAsBoss logically allows for less confusion on naming
-        SetPlayerOn(GD.player);
+        SetPlayerOn(Player.Instance);
 
         _altitudeSound    = SleepModulePoolManager.Get( "BirdAltitudeSounds" ).TrackedPlaySound( PoolName.BirdAltitudeSounds, transform, 1, true, true, true );
         _materialsSound   = SleepModulePoolManager.Get( "BirdMaterialSounds" ).TrackedPlaySound( PoolName.BirdMaterialSounds, transform, 1, true, true, true );
@@ -280,13 +301,13 @@ public class Phoenix : Boss
 
         // CHECK THE PRIORITIES -----
         // When Boss is not spawning and player is on
-        if (_player != null && _player.quest != null && _player.quest.progress.currentQuest != null)
+        if (_player != null && _player.questHandler != null && _player.questHandler.progress.currentQuest != null)
         {
             // Check priority tag from quest
-            if( _player.quest.progress.currentQuest.birdMusicPriority.IsSet() == true)
+            if( _player.questHandler.progress.currentQuest.birdMusicPriority.IsSet() == true)
             {
                 // Change animator pendulum states. Depending on angle thresholds
-                var qeBirdSettings = _player.quest.progress.currentQuest.birdMusicPriority.SRValue._QuestBirdSettings;
+                var qeBirdSettings = _player.questHandler.progress.currentQuest.birdMusicPriority.SRValue._QuestBirdSettings;
                 if( qeBirdSettings._CurrentPendulumTypeEnum == "Angle Based" )
                 {
                     bvBoolLeftSideBodyPendulum   = qeBirdSettings._AngleBasedLeftSideBodyBoolName;
@@ -346,6 +367,34 @@ public class Phoenix : Boss
             }
         }
 
+    }
+
+    public void LateUpdate()
+    {
+        if (Time.deltaTime <= 0f)
+            return;
+        float angularSpeed = Quaternion.Angle(_lastRotation, transform.rotation) / Time.deltaTime;
+        angularAcceleration = (angularSpeed - _angularSpeed) / Time.deltaTime;
+        _angularSpeed = angularSpeed;
+        _lastRotation = transform.rotation;
+    }
+
+    // The player held on the bird's head is let go.
+    public void RemovePlayerStuckOnHead()
+    {
+        if (_player != null)
+            _player.playerInventory.isStuck = false;
+    }
+
+    // The last sound whose threshold the value reaches, stepping from the current one.
+    public int GetThresholdIndex(float inValue, MasterAudioSoundWithThreshold[] inSounds, int inIndex)
+    {
+        int index = Mathf.Clamp(inIndex, 0, inSounds.Length - 1);
+        while (index < inSounds.Length - 1 && inValue >= inSounds[index + 1].threshold)
+            index++;
+        while (index > 0 && inValue < inSounds[index].threshold)
+            index--;
+        return index;
     }
 
     public void ThresholdBasedSounds( float checkThreshold, MasterAudioSoundWithThreshold[] soundArray, ref int index,

@@ -19,6 +19,9 @@ public class SplineFollower : MonoBehaviour
 
 	public Vector3 overrideRotation;
 
+	[Tooltip("Offset kept by what rides the spline; the phoenix eases its downward speed in z")]
+	public Vector3 offset;
+
 	public float postRollDegree;
 
 	[Tooltip("Rotation speed in degree")] public float rotationSpeed;

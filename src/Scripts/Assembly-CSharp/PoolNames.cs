@@ -672,6 +672,13 @@ namespace PoolNames
 
 		public bool playSound;
 
+		[Tooltip("Where the sound comes from: a clip of its own, or the group's variations")]
+		public MasterAudio.AudioLocation audioLocation;
+		[Tooltip("The variation of the group to play, any when empty")]
+		public string sound;
+		public float pitch = 1f;
+		public AudioClip audioClip;
+
 		public MasterAudioSound spawn => new MasterAudioSound { group = group, playSound = playSound };
 	}
 

@@ -145,6 +145,16 @@ namespace TalneRex.Data
         #endregion
 
         #region Actor(Data) Function
+		// A character lets go of the weapon it holds.
+		public void DropWeapons()
+		{
+			Character character = Actor as Character;
+			if (character == null || character.currentWeaponItem == null)
+				return;
+			character.currentWeaponItem.transform.SetParent(null, true);
+			character.currentWeaponItem = null;
+		}
+
         [MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Destroy(bool inIncludeGameObject = true)
 		{
@@ -187,6 +197,8 @@ namespace TalneRex.Data
 		public bool useCamera;
 		public float _maxHealth;
 		public float _health;
+		[Tooltip("The damage the actor deals")]
+		public float damageGiven;
 
 		public Action<float, float, float> onHealthChange;
 		#endregion

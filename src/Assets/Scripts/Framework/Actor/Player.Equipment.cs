@@ -67,7 +67,15 @@ public partial class Player
     [Serializable]
     public class QuestHandler
     {
+        // The quest the player is on: the one taken last.
+        [Serializable]
+        public class QuestProgress
+        {
+            public SRQuest currentQuest;
+        }
+
         public List<SRQuest> quests = new List<SRQuest>();
+        public QuestProgress progress = new QuestProgress();
         public event Action<SRQuest, object> onQuestAdded;
 
         public void AddQuest(SRQuest inQuest, object inSource)
@@ -75,6 +83,7 @@ public partial class Player
             if (inQuest == null || quests.Contains(inQuest))
                 return;
             quests.Add(inQuest);
+            progress.currentQuest = inQuest;
             onQuestAdded?.Invoke(inQuest, inSource);
         }
     }

@@ -8,5 +8,6 @@ namespace TalneRex.Data
         public const int MaxMarkerCount = 1;
 
         public SRMarker[] markers;
+        public QuestBirdPriority birdMusicPriority = new QuestBirdPriority();
     }
 }
