@@ -256,5 +256,63 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1.1f);
             Assert.False(lockOn._inputLocked);
         }
+
+        [Fact]
+        public void TheElkBossBeatenDownLeavesItsDeathEffectWinsTheFightAndTheWitchSpeaksInTurn()
+        {
+            var story = Make<TalneRex.Manager.StoryManager>("Story");
+            story.lineText = new GameObject("Line").AddComponent<UnityEngine.UI.Text>();
+            var onKill = new GameObject("OnKill");
+            onKill.SetActive(false);
+            story.actionObjects = new[] { onKill };
+            var elk = Spawn<ElkBoss>("Elk", Vector3.zero, b =>
+            {
+                b.deadFX = new PoolManagerObj { transform = new GameObject("ElkRemains").transform };
+                b.deadMarker = new GameObject("Marker").transform;
+                b.deadMarker.position = new Vector3(0f, 1f, 4f);
+            });
+            var fight = Make<TalneRex.AI.BossFightSingleton>("Fight", elk.gameObject);
+            elk.Data.MaxHealth = elk.Data.Health = 100f;
+            EngineLoop.Step();
+
+            elk.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+            elk.AffectHealth(-60f, Vector3.zero, Vector3.zero);
+            Assert.True(elk.IsDead);
+            elk.Dead();
+            EngineLoop.Step();
+
+            Assert.True(elk == null);
+            Assert.True(fight._defeated);
+            Assert.True(onKill.activeSelf);
+            Assert.Equal(new Vector3(0f, 1f, 4f), GameObject.Find("ElkRemains001").transform.position);
+            Assert.Equal("Let's see how you handle this.", story.lineText.text);
+            EngineLoop.RunSeconds(1.1f);
+            Assert.StartsWith("I wonder", story.lineText.text);
+        }
+
+        [Fact]
+        public void ThePhoenixWithNobodyOnStepsItsFlightSoundByItsSplineSpeedAndLetsTheWeatherChase()
+        {
+            MasterAudio.AddSoundGroup("BirdSpeedSounds", 5f);
+            var weather = Make<WeatherManager>();
+            var phoenix = Spawn<Phoenix>("Phoenix", Vector3.zero, p =>
+            {
+                p.gameObject.AddComponent<SplineFollower>();
+                p.birdAltitudeSounds = new[] { new MasterAudioSoundWithThreshold(), new MasterAudioSoundWithThreshold { threshold = 100f, pitch = 1.2f } };
+                p.birdSpeedSounds = new[] { new MasterAudioSoundWithThreshold() };
+                p.birdWindSounds = new[] { new MasterAudioSoundWithThreshold() };
+            });
+
+            EngineLoop.Step();
+            Assert.Equal(1, phoenix._altitudeIndex);
+            Assert.True(MasterAudio.GroupIsPlaying("BirdSpeedSounds"));
+            Assert.True(weather.WeatherChase);
+            Assert.Equal(1000000f, phoenix.Data.damageGiven);
+
+            phoenix.speedChangeSpeed = 1000f;
+            EngineLoop.Step();
+            Assert.Equal(0f, phoenix._splineFollower.speed);
+            Assert.Equal(0, phoenix._altitudeIndex);
+        }
     }
 }

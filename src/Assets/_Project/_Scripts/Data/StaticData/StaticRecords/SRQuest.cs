@@ -31,5 +31,7 @@ namespace TalneRex.Data
         {
             state = QuestComplete.Completed;
         }
+
+        public QuestBirdPriority birdMusicPriority = new QuestBirdPriority();
     }
 }
