@@ -1,4 +1,7 @@
 using System;
+using TalneRex.Data;
+using TalneRex.Manager;
+using TalneRex.Streaming;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -120,6 +123,29 @@ namespace Game.Tests
             Assert.True(data.hasTransform);
             Assert.Equal("CaveEntry", data.locationName);
             Assert.Equal(new Vector3(0f, 0f, 18f), data.position);
+        }
+
+        [Fact]
+        public void SceneAddressablesSpawnTheirPrefabsWhereTheSceneSavedThem()
+        {
+            DataManager._instance = new DataManager { _worldData = new WorldData() };
+            try
+            {
+                var prefab = new GameObject("Crate");
+                AssetLinks._guids[prefab] = "crate";
+                UnityEngine.AddressableAssets.Addressables.Register("crate", prefab);
+                var placeholder = new GameObject("Crate placeholder");
+                var scene = Make<SceneAddressables>();
+                scene.addressables = new[] { new SceneAddressables.SceneAddressable { sceneObject = placeholder, prefab = prefab, position = new Vector3(5f, 0f, 2f), rotation = Quaternion.identity } };
+
+                EngineLoop.Run(4);
+                GameObject spawned = scene.addressables[0].sceneObject;
+                Assert.True(spawned != null && spawned != prefab);
+                Assert.Equal(new Vector3(5f, 0f, 2f), spawned.transform.position);
+                Assert.True(placeholder == null);
+                Assert.True(WorldData.Get()._isDirty);
+            }
+            finally { DataManager._instance = null; }
         }
     }
 }

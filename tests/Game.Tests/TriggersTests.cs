@@ -577,5 +577,23 @@ namespace Game.Tests
             Assert.True(targeted.Acted);
             Assert.False(untargeted.Acted);
         }
+
+        [Fact]
+        public void APOITriggerShowsItsPromptWhileThePlayerIsInside()
+        {
+            var player = MakePlayer(Outside);
+            Make<UIManager>();
+            var menus = Make<MenuManager>();
+            Place<TriggerShowPOIPrompt>(Vector3.zero, null, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(InterfaceTRC.KeyType.POI_Enter, ShowHideActionPrompt._key);
+            Assert.Same(menus, ShowHideActionPrompt._shownFor());
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(0, ShowHideActionPrompt._promptID);
+        }
     }
 }

@@ -4,10 +4,11 @@ namespace TalneRex.Data
 {
     // An object that a scene spawns into a sector (an "ordinal" instance): its data, and the object standing for it
     // under the sector spawner's virtual sector.
-    public class Sector : ObjectData
+    public class Sector : ObjectData, Streaming.IEntity
     {
         public StaticDataType _type;
         public GameObject _gameObject;
+        public StaticData _staticData;
 
         public Sector(StaticDataType inType, string inStaticID) : base(inStaticID, WorldData.MaxObjectInRangeRadius, Vector3.zero, Quaternion.identity, false)
         {
@@ -49,6 +50,13 @@ namespace TalneRex.Data
         public void HandleSectorIndexChanged(int inSectorIndex, string inSectorName)
         {
             SetSectorIndex(inSectorIndex, inSectorName);
+        }
+
+        // Takes its static data table and joins the world's objects in range.
+        public void LoadBindSetup(StaticData inData, WorldData inWorldData)
+        {
+            _staticData = inData;
+            inWorldData.AddToInRanges(this);
         }
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace TalneRex.Manager
 {
-    public class StaticDataManager : AbstractGameManager
+    public partial class StaticDataManager : AbstractGameManager
     {
         public static StaticDataManager _instance;
 

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using TalneRex.AI;
 using System;
 using TalneRex.Data;
+using TalneRex.Manager;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
 
 namespace TalneRex.Streaming
 {
-    public class SceneAddressables : MonoBehaviour
+    public partial class SceneAddressables : MonoBehaviour
     {
         [Serializable]
         public class SceneAddressable
@@ -47,7 +48,7 @@ namespace TalneRex.Streaming
         {
             if (addressables != null)
             {
-                SectorData sectorData = CellStreamPersistentSystem.Data.UseSector();
+                SectorData sectorData = WorldData.Get().UseSector();
                 bool shouldAddData = false;
                 for (int i = 0; i < addressables.Length; ++i)
                 {
@@ -142,7 +143,7 @@ namespace TalneRex.Streaming
                                 isKinematic = addressable.isKinematic,
                                 position = transform.position,
                                 rotation = Quaternion.identity,
-                                type = StaticScriptableObject.Instance.LoadImmediately(addressable.type),
+                                type = StaticDataManager.Instance.LoadImmediately(addressable.type),
                                 id = addressable.staticID
                             });
                     }
@@ -154,10 +155,10 @@ namespace TalneRex.Streaming
 
                 if (shouldAddData)
                 {
-                    CellStreamPersistentSystem.Data.SetDirty();
+                    WorldData.Get().SetDirty();
                 }
 
-                CellStreamPersistentSystem.Data.ReleaseSector();
+                WorldData.Get().ReleaseSector();
             }
             else
             {
@@ -170,9 +171,9 @@ namespace TalneRex.Streaming
                     if (addressable.type != StaticDataType.None)
                     {
                         IEntity entity = Addressables.SpawnEntityGameobject(spawnAsync.Result, true);
-                        StaticScriptableObject.Instance.LoadAsync(addressable.type, AsyncLoadType.Primary, (data)=>
+                        StaticDataManager.Instance.LoadAsync(addressable.type, AsyncLoadType.Primary, (data)=>
                         {
-                            entity.LoadBindSetup(data, CellStreamPersistentSystem.Data);
+                            entity.LoadBindSetup(data, WorldData.Get());
                         });
                     }
                     DestroyImmediate(addressable.gameObject);

@@ -16,6 +16,13 @@ public class TriggerShowPOIPrompt : TriggerOnlyByPlayer
         ShowHideActionPrompt.ShowPrompt(0);
     }
 
+    // A menu area opened over the prompt: it is hidden, and shown again once the menus are closed.
+    public void OnMenu()
+    {
+        ShowHideActionPrompt.ShowPrompt(0);
+        ShowPrompt();
+    }
+
     public void ShowPrompt()
     {
         _tryShowPrompt = true;
@@ -28,7 +35,7 @@ public class TriggerShowPOIPrompt : TriggerOnlyByPlayer
 
         if (_tryShowPrompt)
         {
-            if ((bool)MenuManager.Instance && Menus.IsOpen == false)
+            if ((bool)MenuManager.Instance && UIManager.Instance.MenuIsOpened == false)
             {
                 ShowHideActionPrompt.ShowPrompt(-1, Interactable.GetInteractString(-1), () => { return MenuManager.Instance; }
                                                 , InterfaceTRC.KeyType.POI_Enter);
