@@ -83,7 +83,7 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 
 			if (_bowAnimator == null)
 			{
-				var bowAnimatorChild = character.transform.GetChildTransformFromName(transformName);
+				var bowAnimatorChild = character.transform.FindDeepChild(transformName);
 
 				if ( bowAnimatorChild != null )
 					_bowAnimator = bowAnimatorChild.GetComponent<Animator>();
@@ -261,7 +261,7 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
                 dir.y += aimAtPlayerHeightOffset;
                 shootDir = dir.normalized;
             }
-            _projectile.Shoot(shootForce, shootDir, _projectile.transform.position);
+            _projectile.ShootTowards(_projectile.transform.position, shootDir * shootForce);
         }
         else
         {
@@ -279,5 +279,18 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 				TalneRexManager.PoolManager.GameObjectDespawn(_projectile.transform);
 			}
 		}
+	}
+
+	// The velocity that carries the projectile from the animator to the target over an arc whose top is a quarter of the distance above the higher end.
+	public Vector3 CalculateLaunchVectorWithApex(Animator animator, Vector3 target)
+	{
+		Vector3 start = animator.transform.position;
+		float gravity = -Physics.gravity.y;
+		float apex = Mathf.Max(start.y, target.y) + Vector3.Distance(start, target) * 0.25f;
+		float upVelocity = Mathf.Sqrt(2f * gravity * (apex - start.y));
+		float flightTime = upVelocity / gravity + Mathf.Sqrt(2f * (apex - target.y) / gravity);
+		Vector3 across = target - start;
+		across.y = 0f;
+		return across / flightTime + Vector3.up * upVelocity;
 	}
 }

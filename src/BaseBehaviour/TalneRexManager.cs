@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class TalneRexManager
 {
     // Spawns objects from the pools named by PoolNames.PoolManagerPoolNames, and puts them back.
-    public class PoolSpawner
+    public partial class PoolSpawner
     {
         public SpawnPool GetPoolManager(PoolNames.PoolManagerPoolNames inPool)
         {

@@ -104,7 +104,7 @@ public class AttractProjectile : MonoBehaviour
     public PoolNames.PoolManagerObj deathExplosion;
     public PoolNames.PoolManagerObj explosionDiffuse;
 
-    public SRSpawner OnKilledSpawner;
+    public SpawnPlacementController OnKilledSpawner;
     #endregion
 
     #region Var access
@@ -210,9 +210,9 @@ public class AttractProjectile : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void DiffuseProjectile()
     {
-        if(explosionDiffuse.assetType != PoolNames.ListName.None)
+        if(explosionDiffuse.pool != PoolNames.PoolManagerPoolNames.NoPool)
         {
-            var asset = WorldGlobal.spawnManager.GetPool(explosionDiffuse.assetType, explosionDiffuse.key, explosionDiffuse.initSpawnCount);
+            var asset = WorldGlobal.spawnManager.GetPool(explosionDiffuse.pool, explosionDiffuse.transform, explosionDiffuse.initSpawnCount);
             if (asset)
             {
                 var ins = asset.Spawn(_cacheForm.position, Quaternion.identity);
@@ -322,9 +322,9 @@ public class AttractProjectile : MonoBehaviour
 	
 	public void Destroy()
 	{
-        if (deathExplosion.assetType != PoolNames.ListName.None)
+        if (deathExplosion.pool != PoolNames.PoolManagerPoolNames.NoPool)
         {
-	        var spawner = WorldGlobal.spawnManager.GetPool(deathExplosion.assetType, deathExplosion.key, deathExplosion.initSpawnCount);
+	        var spawner = WorldGlobal.spawnManager.GetPool(deathExplosion.pool, deathExplosion.transform, deathExplosion.initSpawnCount);
 	        if (spawner)
 	        {
 		        var ins = spawner.Spawn(_cacheForm.position, Quaternion.identity);

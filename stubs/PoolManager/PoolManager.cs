@@ -168,6 +168,21 @@ namespace PathologicalGames
             instance.gameObject.SetActive(false);
             instance.SetParent(parent != null ? parent : group, false);
         }
+        // Despawned where it is, without the OnDespawned message unless asked.
+        public void Despawn(Transform instance, bool sendEventMessage)
+        {
+            var pp = instance == null ? null : prefabPools.Find(p => p.spawned.Contains(instance));
+            if (pp == null)
+            {
+                Debug.LogError("SpawnPool " + poolName + ": " + (instance == null ? "null" : instance.name) + " wasn't spawned from this pool.");
+                return;
+            }
+            pp.spawned.Remove(instance);
+            pp.despawned.Add(instance);
+            if (sendEventMessage)
+                Notify(instance, "OnDespawned");
+            instance.gameObject.SetActive(false);
+        }
         public void Despawn(Transform instance, float seconds)
         {
             if (seconds <= 0) Despawn(instance);

@@ -681,6 +681,8 @@ namespace PoolNames
 		public UnityEngine.Transform transform;
 
 		public PoolManagerPoolNames pool;
+		[Tooltip("How many copies the world's spawn manager makes ready when it first pools this")]
+		public int initSpawnCount = 1;
 		[Tooltip("What the spawned object's IUseSpawnData components are given when it spawns")]
 		public ScriptableObject data;
 

@@ -1,5 +1,6 @@
 using System;
 using NodeCanvas.Framework;
+using PathologicalGames;
 using TalneRex;
 using TalneRex.Data;
 using UnityEngine;
@@ -38,10 +39,10 @@ public class TriggerProjectile : TriggerParent
         }
         if ((other.CompareTag("Projectile") || other.CompareTag("Weapon")) && !this.IsIgnore(other))
         {
-            Actor componentInParent = other.GetComponentInParent<Actor>();
+            Projectile componentInParent = other.GetComponentInParent<Projectile>();
             if (!(componentInParent == null))
             {
-                SRProjectile srprojectile = componentInParent as SRProjectile;
+                Projectile srprojectile = componentInParent;
                 if (srprojectile != null)
                 {
                     if (this.requireAttachEffectOrArrowType && !this.IsMatchingAttachEffect(other.transform) && !this.IsMatchingArrowType(other.transform))
@@ -50,7 +51,7 @@ public class TriggerProjectile : TriggerParent
                     }
                     if (this.bvVector3FirePosition != "")
                     {
-                        this.blackboardOwner.SetVariableValue(this.bvVector3FirePosition, srprojectile.startPosition);
+                        this.blackboardOwner.SetVariableValue(this.bvVector3FirePosition, srprojectile.FireLocation);
                     }
                     if (this.bvBoolHit != "")
                     {
@@ -98,14 +99,14 @@ public class TriggerProjectile : TriggerParent
         }
         if (target != null)
         {
-            SRProjectile componentInParent = target.GetComponentInParent<SRProjectile>();
+            Projectile componentInParent = target.GetComponentInParent<Projectile>();
             if (componentInParent != null)
             {
                 int i = 0;
                 int num = this.requiredArrowTypes.Length;
                 while (i < num)
                 {
-                    if (this.requiredArrowTypes[i] == componentInParent.projectileType)
+                    if (this.requiredArrowTypes[i] == componentInParent.Data.ProjectileType)
                     {
                         return true;
                     }
@@ -124,8 +125,8 @@ public class TriggerProjectile : TriggerParent
         }
         if (target != null)
         {
-            SRProjectile componentInParent = target.GetComponentInParent<SRProjectile>();
-            if (componentInParent != null && componentInParent.AttachEffect == this.attachEffectRequired)
+            Projectile componentInParent = target.GetComponentInParent<Projectile>();
+            if (componentInParent != null && componentInParent.attachEffect == this.attachEffectRequired)
             {
                 return true;
             }
