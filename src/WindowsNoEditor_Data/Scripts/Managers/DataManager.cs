@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace TalneRex.Manager
 {
-    public class DataManager
+    public partial class DataManager
     {
         public const string NoLinkClass = "None";
         public const string LinkBossData = "BossData";

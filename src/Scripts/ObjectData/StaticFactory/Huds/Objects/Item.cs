@@ -287,6 +287,7 @@ public partial class Item : MonoBehaviour, ISpawnable
             _fsm.RegisterObject(this);
 
         _cacheForm = transform;
+        _startLocalScale = transform.localScale;
         _collider = GetComponent<Collider>();
 
         _rb = GetComponent<Rigidbody>();
