@@ -602,5 +602,113 @@ namespace Game.Tests
             Assert.Equal(1, explosion.SpawnCount);
             Assert.Equal(new Vector3(3f, 1f, 2f), GameObject.Find("Burst001").transform.position);
         }
+
+        // A spore launched on enable bursts on the player it flies into: its death burst plays where it was, and the spore is gone.
+        [Fact]
+        public void ALaunchedSporeBurstsOnThePlayerItHitsWithItsDeathExplosion()
+        {
+            var block = Make<BlockMain>();
+            block.terrain.frictionCasterMono = Make<FrictionCasterMono>();
+            var player = MakePlayer(new Vector3(0f, 1f, 2f));
+            player.gameObject.AddComponent<BoxCollider>();
+            player.playerHazardCheck = player.gameObject.AddComponent<PlayerHazardCheck>();
+            var burst = new GameObject("Burst");
+            burst.SetActive(false);
+            new GameObject("Sparks").AddComponent<ParticleSystem>().transform.SetParent(burst.transform, false);
+            burst.AddComponent<ParticleAutoDespawn>();
+            var spore = Spawn<AttractProjectile>("Spore", new Vector3(0f, 1f, -1f), a =>
+            {
+                var body = a.gameObject.AddComponent<Rigidbody>();
+                body.useGravity = false;
+                body.velocity = new Vector3(0f, 0f, 5f);
+                a.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+                new GameObject("Body").AddComponent<Actor>().transform.SetParent(a.transform, false);
+                a.launchOnEnable = true;
+                a.hitLayers = ~0;
+                a.explosion = a.explosionDiffuse = new PoolNames.PoolManagerObj();
+                a.deathExplosion = new PoolNames.PoolManagerObj { transform = burst.transform, pool = PoolNames.PoolManagerPoolNames.Particles };
+            });
+            Assert.False(spore.CacheRigidbody.isKinematic);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(spore != null);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.True(spore == null);
+            var played = GameObject.Find("Burst001");
+            Assert.True(played.activeSelf);
+            Assert.InRange(played.transform.position.z, 0f, 1.5f);
+            Assert.True(played.GetComponentInChildren<ParticleSystem>().isPlaying);
+        }
+
+        // An archer's shoot state takes its arrow from the pools into its hand, then shoots it along the way the archer faces.
+        [Fact]
+        public void AnArchersShootStateHoldsItsArrowThenShootsItAlongItsFacing()
+        {
+            var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
+            Make<AudioController>();
+            var prefab = Spawn<Arrow>("EnemyArrow", new Vector3(0f, -50f, 0f), p =>
+            {
+                p.gameObject.AddComponent<BoxCollider>();
+                p.gameObject.AddComponent<Rigidbody>();
+                p.gameObject.AddComponent<ArrowData>();
+                p.hideInQuiver = new GameObject[0];
+                p.opt_gravity = 0f;
+            });
+            pool.Despawn(pool.Spawn(prefab.transform));
+            var shoot = ScriptableObject.CreateInstance<SpawnAndShootArrowBehavior>();
+            shoot.arrowID = "EnemyArrow";
+            shoot.spawnTime = 0.2f;
+            shoot.shootTime = 0.6f;
+            shoot.shootForce = 20f;
+            var archer = Spawn<Character>("Archer", Vector3.zero, c =>
+            {
+                c.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+                c.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                    .AddState(0, "Shoot", 1f, false, null, shoot);
+            });
+
+            EngineLoop.RunSeconds(0.4f);
+            var arrow = (Arrow)archer.Animator.GetBehaviours<SpawnAndShootArrowBehavior>()[0]._projectile;
+            Assert.True(pool.IsSpawned(arrow.transform));
+            Assert.Equal(archer.transform, arrow.transform.parent);
+            Assert.True(arrow.isBeingHeld);
+            Assert.False(arrow.Shoot);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(arrow.Shoot);
+            Assert.Null(arrow.transform.parent);
+            Assert.InRange(arrow.transform.position.x, 3f, 10f);
+            Assert.InRange(arrow.transform.position.z, -0.1f, 0.1f);
+        }
+
+        // An arrow shot into a projectile trigger tells its owner's blackboard that it was hit, and from where the arrow was shot.
+        [Fact]
+        public void AnArrowShotIntoAProjectileTriggerSetsTheHitAndFirePositionOnItsBlackboard()
+        {
+            var owner = new GameObject("Target").AddComponent<Blackboard>();
+            Place<TriggerProjectile>(new Vector3(0f, 0f, 5f), t =>
+            {
+                t.transform.SetParent(owner.transform, true);
+                t.bvBoolHit = "Hit";
+                t.bvVector3FirePosition = "FiredFrom";
+                t.ignore = new Collider[0];
+                t.m_SendMessages = new TriggerProjectile.SendStringMessage[0];
+            }, new Vector3(2f, 2f, 1f));
+            var arrow = Spawn<Projectile>("Arrow", Vector3.zero, p =>
+            {
+                p.tag = "Projectile";
+                p.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.8f);
+                p.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+                p.hideInQuiver = new GameObject[0];
+            });
+            arrow.gameObject.SetActive(true); // items hide themselves on waking
+            arrow.ShootTowards(new Vector3(0f, 0.5f, 0f), new Vector3(0f, 0f, 20f));
+
+            EngineLoop.RunSeconds(0.1f);
+            Assert.False(owner.GetVariableValue<bool>("Hit"));
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(owner.GetVariableValue<bool>("Hit"));
+            Assert.Equal(new Vector3(0f, 0.5f, 0f), owner.GetVariableValue<Vector3>("FiredFrom"));
+        }
     }
 }

@@ -304,5 +304,41 @@ namespace Game.Tests
             Assert.True(berry.inventory.poolYr.pullYourselfFromThePool);
             Assert.Equal("Consumable", player.killzoneObj.name);
         }
+
+        // An item that destroys itself waits until the player lets go of it, then spawns the items of its spawn points where it was.
+        [Fact]
+        public void AnAutoDestroyedItemSpawnsItsItemsWhereItWasOnceThePlayerLetsGoOfIt()
+        {
+            var player = MakePlayer();
+            var mushroom = new GameObject("Mushroom");
+            mushroom.AddComponent<BoxCollider>().enabled = false;
+            mushroom.AddComponent<Item>();
+            TalneRex.Manager.AddressableCache.Instance._assets["Mushroom"] = mushroom;
+            var log = new GameObject("Log").AddComponent<Item>();
+            log.transform.SetParent(player.transform, false);
+            log.transform.localPosition = new Vector3(0f, 1f, 1f);
+            var spawner = new GameObject("LogRot");
+            spawner.SetActive(false);
+            var auto = spawner.AddComponent<TalneRex.Utility.AutoDestroyItemAndSpawn>();
+            auto.item = log;
+            auto.destroyOnTriggerEnter = false;
+            auto.spawns = new[] { new TalneRex.Utility.AutoDestroyItemAndSpawn.SpawnPoint
+            {
+                transform = spawner.transform, itemID = "Mushroom", spawnEffect = PoolNames.PoolManagerObj.NONE
+            } };
+            spawner.SetActive(true);
+
+            EngineLoop.Run(5);
+            Assert.False(log.gameObject.activeSelf);
+            Assert.Null(GameObject.Find("Mushroom001"));
+
+            log.transform.SetParent(null, true);
+            EngineLoop.Run(2);
+            var spawned = GameObject.Find("Mushroom001");
+            Assert.True(spawned.activeSelf);
+            Assert.Equal(new Vector3(0f, 1f, 1f), spawned.transform.position);
+            Assert.True(spawned.GetComponent<BoxCollider>().enabled);
+            Assert.False(spawner.activeSelf);
+        }
     }
 }
