@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     // J03: GameMain saves the game into a file under persistentDataPath with the data manager's names, or into a save slot's
     // folder; the save-file menu lists the slots with the play time and preview read from the file header, and a saved file loads
-    // back into the player's data; an autosave trigger saves when the player walks into it.
+    // back into the player's data; an autosave trigger saves when the player walks into it, a save shrine when the player uses it.
     public class SaveGameTests : EngineTest
     {
         static string SaveDir => Application.persistentDataPath;
@@ -28,8 +28,9 @@ namespace Game.Tests
                 Directory.Delete(SaveDir + "/" + SaveLoadManager.SaveFolderName, true);
         }
 
-        // Boots the first scene to the menu, starts a new game at expert and waits for the world: the data starts the new game.
-        static GameMain StartInTheWorld()
+        // Boots the first scene to the menu, starts a new game at expert and waits for the world: the data starts the new game,
+        // once the world's own objects, when given, are in.
+        static GameMain StartInTheWorld(System.Action inWorldObjects = null)
         {
             var tables = Make<StaticDataManager>();
             tables.StartCoroutine(tables.Init());
@@ -39,6 +40,7 @@ namespace Game.Tests
             gameMain.NewGame(Difficulty.Expert);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
+            inWorldObjects?.Invoke();
             DataManager.Instance.NewGame(Difficulty.Expert);
             // The scene's main object holds the slots.
             new GameObject("Main").AddComponent<Main>();
@@ -167,6 +169,36 @@ namespace Game.Tests
             // Not again while the player stays in it.
             EngineLoop.RunSeconds(1f);
             Assert.Single(DataManager.Instance.GetSaveFiles(false, true));
+        }
+
+        [Fact]
+        public void ASaveShrineActivatedByANewGameSavesTheGameWhenThePlayerUsesIt()
+        {
+            SaveShrine shrine = null;
+            StartInTheWorld(() => shrine = Place<SaveShrine>(new Vector3(1f, 0f, 0f), s =>
+            {
+                s.gameObject.AddComponent<BoxCollider>();
+                s.glowMatFade = s.gameObject.AddComponent<FadeMaterialFloat>();
+                s.glowMatFade.target = s.gameObject.AddComponent<MeshRenderer>();
+                s.glowMatFade.target.sharedMaterial = new Material((Shader)null);
+            }));
+            bool mainTitle = false;
+            GameManager.Events.GetEvent(EEvents.MainTitle).AddListener(_ => mainTitle = true);
+            Assert.True(shrine.ShowPrompt);
+            Player player = MakePlayer(Vector3.zero, p => p.AddComponent<Rigidbody>());
+
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.RunSeconds(1f);
+
+            FileInfo save = Assert.Single(DataManager.Instance.GetSaveFiles(false, false));
+            Assert.Equal(DataManager.ManualSaveFileName + DataManager.SaveFileExtension, save.Name);
+            Assert.True(mainTitle);
+            // Once the player's state is done with the shrine, the god mode is as it was.
+            player.state.StateCallback();
+            Assert.False(player.isGod);
+            Assert.Null(player.interactable);
         }
 
         [Fact]

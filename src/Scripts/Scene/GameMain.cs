@@ -1163,6 +1163,8 @@ public class GameMain : MonoBehaviour
         GameMain._changingScene = false;
         this.onSceneLoaded?.Invoke(this._currentScene);
         GameEvent<GameScene>.Raise(this._currentScene);
+        if(this._currentScene == GameScene.World)
+            GameManager.Events.GetEvent(EEvents.LevelLoadFinished).Call();
     }
 
     public void SceneUnloaded(Scene inScene)

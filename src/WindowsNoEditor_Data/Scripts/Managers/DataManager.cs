@@ -477,6 +477,7 @@ namespace TalneRex.Manager
             
             _playerData.LocationSystem.LinkPlayerData(_playerData);
             _prefsData.LocationSystem.OnNewGame();
+            GameManager.Events.GetEvent(EEvents.NewGame).Call();
         }
         
         public bool LoadFileToMemory(string inFileName, string inFolder, out PlayerSave outPlayerSave, out BossSave outBossSave, out PrefsSave outPrefSave, out WorldSave outWorldSave)

@@ -38,14 +38,16 @@ public partial class Player
         return best;
     }
 
-    // The interact input: the nearest interactable starts its interaction, then gets the callback that it is done.
+    // The interact input: the nearest interactable starts its interaction, then gets the callback that it is done,
+    // unless it took the player over (a shrine), as it then calls itself back.
     public bool Interact()
     {
         IInteractable interactable = FindInteractable();
         if (interactable == null)
             return false;
         interactable.StartInteract(this);
-        interactable.InteractCallback(this);
+        if (this.interactable != interactable)
+            interactable.InteractCallback(this);
         return true;
     }
 
