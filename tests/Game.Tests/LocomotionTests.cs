@@ -66,6 +66,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FallingPlayerCatchesTheWallAheadOnceTheFallStartTimeHasPassed()
+        {
+            var fall = ScriptableObject.CreateInstance<FallBehavior>();
+            fall.fallStartTurnTime = 0.5f;
+            fall.fallTimeInSecond = 1f;
+            fall.totalJumpFallTime = 1f;
+            fall.climbLeftHandOriginal = new Vector3(-0.3f, 1.6f, 0.3f);
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Fall", 1f, true, null, fall).AddState(0, "Climb", 1f, true)
+                .AddParameter("Climb", AnimatorControllerParameterType.Trigger).AddTransition(0, "Fall", "Climb", "Climb"));
+            var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+            wall.transform.position = new Vector3(0f, 1f, 0.7f);
+            wall.size = new Vector3(4f, 4f, 0.2f);
+
+            EngineLoop.RunSeconds(0.4f);
+            Assert.True(player.Animator.GetCurrentAnimatorStateInfo(0).IsName("Fall"));
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(player.Animator.GetCurrentAnimatorStateInfo(0).IsName("Climb"));
+            Assert.Equal(EnumCharacterState.Climb, player.currentFSMState);
+        }
+
+        [Fact]
         public void UpperBodyUseStateTakesTheItemFromTheInventoryOncePlayedFarEnough()
         {
             var record = new TalneRex.Data.SRItem { id = "berry" };

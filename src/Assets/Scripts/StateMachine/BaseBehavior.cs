@@ -10,6 +10,7 @@ public class BaseBehavior : StateMachineBehaviour
     public Character inCharacter { get { return _character; } }
     public Transform transform { get { return _character.transform; } }
     public GameObject gameObject { get { return _character.gameObject; } }
+    public Animator animator { get { return _character.Animator; } }
 
     public Character GetCharacter(Animator inAnimator)
     {

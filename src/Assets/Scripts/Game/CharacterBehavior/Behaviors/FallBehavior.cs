@@ -5,6 +5,8 @@ public class FallBehavior : FSMBehavior
 {
 	[Tooltip("After how many seconds of fall time that player start turn to camera direction? Don't make this less than 0.2, because climb to land directly doesn't want to face camera direction at all")]
 	public float fallStartTurnTime;
+	[Tooltip("The length of the fall animation in seconds, to turn the fall start time into the state's normalized time.")]
+	public float fallTimeInSecond;
 	[Tooltip("The animator parameter for the fall turn.")]
 	public AnimatorParameter animParameterFallTurn;
 	public AnimatorParameter animParameterFallMomentum;
@@ -136,7 +138,7 @@ public class FallBehavior : FSMBehavior
 		var temp_leftHand = m_player.GetHandTargetForRetargetingOnHandTransform(AvatarIKGoal.LeftHand, climbLeftHandOriginal, m_player.defaultClimbYOffset, m_player.characterCore.up, m_player.transform.position);
 		var temp_rightHand = m_player.GetHandTargetForRetargetingOnHandTransform(AvatarIKGoal.RightHand, climbRightHandOriginal, m_player.defaultClimbYOffset, m_player.characterCore.up, m_player.transform.position);
 
-		var handCenterDistDotSqr = (m_player.transform.position - temp_leftHand.hand.position).OnlyXZ().sqrMagnitude;
+		var handCenterDistDotSqr = (m_player.transform.position - temp_leftHand.position).OnlyXZ().sqrMagnitude;
 
 		var throwaway1 = new Vector3();
 		var throwaway2 = new Vector3();
@@ -190,7 +192,7 @@ public class FallBehavior : FSMBehavior
 			var tempRightHand = new EffectorAction.TargetDetail();
 			var distanceSqr = Mathf.Infinity;
 
-			if (SideClimb(m_player.characterCore.rotation, (temp_leftHand.hand.position + temp_rightHand.hand.position) / 2f, ref tempLeftHand, ref tempRightHand, ref distanceSqr, inTestOnly))
+			if (SideClimb(m_player.characterCore.rotation, (temp_leftHand.position + temp_rightHand.position) / 2f, ref tempLeftHand, ref tempRightHand, ref distanceSqr, inTestOnly))
 			{
 				if (inTestOnly == true)
 				{
@@ -278,6 +280,7 @@ public class FallBehavior : FSMBehavior
 		var throwStuff2 = new Vector3();
 		var throwStuff3 = new float();
 
+		Vector4 throwaway;
 		if (m_player.TryFindNearestEffector(
 			climbLeftHandOriginal,
 			m_player.defaultClimbYOffset,
@@ -299,7 +302,7 @@ public class FallBehavior : FSMBehavior
 			out throwStuff,
 			out throwStuff3,
 			out throwStuff2,
-			out var throwaway,
+			out throwaway,
 			0.5f,
 			temp2.hand,
 			climbRightHandOriginal,
@@ -425,12 +428,12 @@ public class FallBehavior : FSMBehavior
 			m_player.layoutDetail.climbableLayerMask,
 			out temp1.hand,
 			out temp1.referenceHand,
-			out throwStuff,
+			out temp1.temporaryReferenceHand,
 			out temp1.parent,
 			out temp1.parentHand,
 			out temp1.raycastHit,
 			out temp1.referenceVariance,
-			out temp1.temporaryReferenceHand,
+			out throwStuff,
 			out throwStuff3,
 			out throwStuff2,
 			out throwaway,
@@ -451,9 +454,9 @@ public class FallBehavior : FSMBehavior
 			out temp2.parentHand,
 			out temp2.raycastHit,
 			out temp2.referenceHand,
-			out throwStuff,
-			out temp2.referenceVariance,
 			out temp2.temporaryReferenceHand,
+			out temp2.referenceVariance,
+			out throwStuff,
 			out throwStuff3,
 			out throwStuff2,
 			out throwaway,
@@ -484,11 +487,11 @@ public class FallBehavior : FSMBehavior
 				false,
 				m_player.layoutDetail.climbableLayerMask,
 				out temp2_3.hand,
+				out temp2_3.referenceHand,
+				out temp2_3.temporaryReferenceHand,
 				out temp2_3.parent,
 				out temp2_3.parentHand,
 				out temp2_3.raycastHit,
-				out temp2_3.referenceHand,
-				out temp2_3.temporaryReferenceHand,
 				out temp2_3.referenceVariance,
 				out throwStuff,
 				out throwStuff3,
