@@ -100,9 +100,47 @@ public class FadeMaterialFloat : MonoBehaviour
         _curTime = _time;
         _play = true;
     }
+
+    // Fades the float from where it is now to inValue over inTime, then calls inOnFinish.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void FadeTo(float inValue, float inTime, Action inOnFinish)
+    {
+        _play = false;
+        _currentMaterial = target.material;
+        StartCoroutine(FadeToRoutine(_currentMaterial.GetFloat(propName), inValue, inTime, inOnFinish));
+    }
+
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public IEnumerator FadeToRoutine(float inFrom, float inTo, float inTime, Action inOnFinish)
+    {
+        for (float elapsed = 0f; elapsed < inTime; elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime)
+        {
+            _currentMaterial.SetFloat(propName, Mathf.Lerp(inFrom, inTo, elapsed / inTime));
+            yield return null;
+        }
+        _currentMaterial.SetFloat(propName, inTo);
+        inOnFinish?.Invoke();
+    }
     #endregion
 
     #region Internal
+
+    // A fade that plays moves its time on, forward or back, each frame and sets the float; at the end it stops.
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Update()
+    {
+        if (!_play)
+            return;
+        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+        _curTime = Mathf.Clamp(_curTime + (_reverse ? -delta : delta), 0f, _time);
+        InternalUpdate();
+        if (_reverse ? _curTime > 0f : _curTime < _time)
+            return;
+        _play = false;
+        _finished = true;
+        if (disableOnFinish)
+            enabled = false;
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void InternalUpdate()

@@ -75,26 +75,23 @@ public class SaveShrine :  MonoBehaviour, IInteractable
     {
         if (onSaveCutscene)
         {
-            onSaveCutscene.Play();
+            onSaveCutscene.Play((_) =>
+            {
+                 InteractCallback(inActivator);
+            });
         }
-        InteractCallback(inActivator);
-
-        // The glow fades the other way; once it has, the main title comes up.
-        if (glowMatFade._reverse)
-            glowMatFade.Forward();
         else
-            glowMatFade.Reverse();
-        StartCoroutine(ActivateMainTitleAfterFade());
+        {
+            InteractCallback(inActivator);
+        }
+        glowMatFade.FadeTo(!glowMatFade._reverse ? glowMatFade.startValue : glowMatFade.endValue,
+            glowMatFade.time, () =>
+            {
+                UnityEngine.Debug.LogError("Activate Main Title");
+                GameManager.Events.GetEvent(EEvents.MainTitle).Call();
+            });
 
         return true;
-    }
-
-    public IEnumerator ActivateMainTitleAfterFade()
-    {
-        yield return new WaitForSeconds(glowMatFade._time);
-
-        UnityEngine.Debug.Log("Activate Main Title");
-        GameManager.Events.GetEvent(EEvents.MainTitle).Call();
     }
     
     public virtual bool InteractCallback(Player inActivator)

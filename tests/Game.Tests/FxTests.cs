@@ -153,5 +153,30 @@ namespace Game.Tests
             Assert.Equal(Vector3.one, tendril.localScale);
             Assert.True(holder.transform.position.y > 0f);
         }
+
+        [Fact]
+        public void AGlowPlayedForwardOnEnableFadesItsMaterialFloatOverItsTimeThenSwitchesItselfOff()
+        {
+            var go = new GameObject("Glow");
+            go.SetActive(false);
+            var glow = go.AddComponent<FadeMaterialFloat>();
+            glow.target = go.AddComponent<MeshRenderer>();
+            glow.target.sharedMaterial = new Material((Shader)null);
+            glow.playForwardOnEnable = true;
+            glow.disableOnFinish = true;
+            glow.propName = "_Glow";
+            glow.time = 1f;
+            glow.timeMax = -1f;
+            glow.endValue = 2f;
+            go.SetActive(true);
+
+            EngineLoop.RunSeconds(0.5f);
+            float halfway = glow.target.material.GetFloat("_Glow");
+            Assert.InRange(halfway, 0.5f, 1.9f);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(2f, glow.target.material.GetFloat("_Glow"));
+            Assert.False(glow.enabled);
+        }
     }
 }

@@ -181,22 +181,47 @@ namespace Game.Tests
                 s.glowMatFade = s.gameObject.AddComponent<FadeMaterialFloat>();
                 s.glowMatFade.target = s.gameObject.AddComponent<MeshRenderer>();
                 s.glowMatFade.target.sharedMaterial = new Material((Shader)null);
+                s.glowMatFade.target.sharedMaterial.SetFloat("_Glow", 1f);
+                s.glowMatFade.propName = "_Glow";
+                s.glowMatFade.time = 0.5f;
             }));
             bool mainTitle = false;
             GameManager.Events.GetEvent(EEvents.MainTitle).AddListener(_ => mainTitle = true);
             Assert.True(shrine.ShowPrompt);
-            Player player = MakePlayer(Vector3.zero, p => p.AddComponent<Rigidbody>());
+            Player player = MakePlayer(Vector3.zero, p =>
+            {
+                p.AddComponent<Rigidbody>();
+                p.AddComponent<Animator>();
+                p.AddComponent<InteractionHandler>();
+                p.AddComponent<TPCamera.ThirdPersonCameraController>();
+                p.AddComponent<CinematicSideOffset>();
+            });
+            Make<InventoryManager>();
+            Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
+            Make<WeatherManager>();
+            var effects = Make<CameraEffectsManager>();
+            effects.globalFog = effects.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+            shrine.onSaveCutscene = Make<CutsceneController>();
+            shrine.onSaveCutscene.time = 2f;
+            shrine.onSaveCutscene.lookAt = shrine.transform;
+            shrine.onSaveCutscene.player = player;
+            shrine.onSaveCutscene.blackFade = shrine.onSaveCutscene.gameObject.AddComponent<FullscreenFade>();
+            shrine.onSaveCutscene._cameraEffectsManager = effects;
 
             Input.SetButton(Player.InteractButton, true);
             EngineLoop.Step();
             Input.SetButton(Player.InteractButton, false);
             EngineLoop.RunSeconds(1f);
 
+            // The glow has faded out, the cutscene still plays: nothing is saved yet.
+            Assert.Equal(0f, shrine.glowMatFade.target.material.GetFloat("_Glow"));
+            Assert.True(mainTitle);
+            Assert.Empty(DataManager.Instance.GetSaveFiles(false, false));
+
+            EngineLoop.RunSeconds(1.5f);
             FileInfo save = Assert.Single(DataManager.Instance.GetSaveFiles(false, false));
             Assert.Equal(DataManager.ManualSaveFileName + DataManager.SaveFileExtension, save.Name);
-            Assert.True(mainTitle);
-            // Once the player's state is done with the shrine, the god mode is as it was.
-            player.state.StateCallback();
+            // Once the player's state is done with the shrine, he is let go: the god mode is as it was.
             Assert.False(player.isGod);
             Assert.Null(player.interactable);
         }

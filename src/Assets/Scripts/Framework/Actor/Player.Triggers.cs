@@ -39,14 +39,14 @@ public partial class Player
     }
 
     // The interact input: the nearest interactable starts its interaction, then gets the callback that it is done,
-    // unless it took the player over (a shrine), as it then calls itself back.
+    // unless it took the player over (a shrine, or the cutscene it plays), as it then calls itself back.
     public bool Interact()
     {
         IInteractable interactable = FindInteractable();
         if (interactable == null)
             return false;
         interactable.StartInteract(this);
-        if (this.interactable != interactable)
+        if (this.interactable != interactable && !_ignorePhysics)
             interactable.InteractCallback(this);
         return true;
     }

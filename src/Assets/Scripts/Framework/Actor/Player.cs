@@ -151,6 +151,17 @@ public partial class Player : Character
             interacting = true;
             ChangeState(PlayerStateType.Empty);
         }
+
+        // Once the state runs again, whoever waits on the end of the interaction is called back.
+        public void Update()
+        {
+            if (!enabled || StateCallback == null)
+                return;
+            Action callback = StateCallback;
+            StateCallback = null;
+            interacting = false;
+            callback();
+        }
     }
 
     public static Player _instance;
@@ -274,6 +285,7 @@ public partial class Player : Character
         UpdateSequence();
         UpdateCamp();
         UpdateTriggers();
+        state.Update();
     }
 
     public override void OnDestroy()

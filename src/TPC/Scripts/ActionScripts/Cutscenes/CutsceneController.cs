@@ -275,6 +275,18 @@ public class CutsceneController : EffectController {
 		player._ignorePhysics = true;
 	}
 
+	// Plays the cutscene, as its trigger does, and calls inOnFinish once it has run its time.
+	public void Play(System.Action<CutsceneController> inOnFinish) {
+		StartEffect();
+		Play();
+		StartCoroutine(CallbackOnFinish(inOnFinish));
+	}
+
+	public IEnumerator CallbackOnFinish(System.Action<CutsceneController> inOnFinish) {
+		yield return new WaitWhile(() => _started);
+		inOnFinish(this);
+	}
+
 	#endregion
 
 	#region Default Variable Values
