@@ -469,6 +469,7 @@ namespace Game.Tests
         public void AnArrowFiredFromTheBowFliesAlongTheAimAndSticksInTheEnemyItHits()
         {
             var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
+            MakeFireSystem();
             Make<UI_HUD>().weaponWheelUIGO = Make<MissileCounterSlot>().gameObject;
             var camera = Spawn<TPCamera.ThirdPersonCameraController>("Camera", new Vector3(0f, 1.5f, -2f));
             camera.MainCamera = camera.gameObject.AddComponent<Camera>();
@@ -591,7 +592,14 @@ namespace Game.Tests
             burst.SetActive(false);
             var explosion = new PoolNames.PoolManagerObj { transform = burst.transform, pool = PoolNames.PoolManagerPoolNames.Particles };
             Make<GameMode_RaceToDeath>().molotovCocktailExplosion = explosion;
-            var bomb = Spawn<StickyBomb>("StickyBomb", new Vector3(3f, 1f, 2f), b => b.lifetime = 2f);
+            var bomb = Spawn<StickyBomb>("StickyBomb", new Vector3(3f, 1f, 2f), b =>
+            {
+                b.lifetime = 2f;
+                b.onEnableSound = b.warningSound = new PoolNames.MasterAudioSound();
+                b.onEnableParticleSystem = b.glowParticleSystem = b.gameObject.AddComponent<ParticleSystem>();
+                b.glowLight = b.gameObject.AddComponent<Light>();
+                b.lightPulseBeforeBurst = AnimationCurve.Constant(0f, 1f, 1f);
+            });
 
             EngineLoop.RunSeconds(1.5f);
             Assert.True(bomb.gameObject.activeSelf);

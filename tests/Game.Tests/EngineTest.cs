@@ -30,6 +30,14 @@ namespace Game.Tests
             intro.Continue();
         }
 
+        // The fire system that a game scene holds: every item registers with it as it wakes.
+        protected static TalneRex.Manager.FireSystemManager MakeFireSystem()
+        {
+            var fires = Make<TalneRex.Manager.FireSystemManager>();
+            fires.StartCoroutine(fires.Init());
+            return fires;
+        }
+
         protected static readonly Vector3 Box = new Vector3(4f, 4f, 4f);
 
         // Like a scene object: fields set before Awake, in a trigger box when a size is given.

@@ -9,6 +9,8 @@ namespace Game.Tests
     // Items in the world taken, used and worn by the player through the interact input and the inventory of its data.
     public class ItemJobsTests : EngineTest
     {
+        public ItemJobsTests() => MakeFireSystem();
+
         static Player MakePlayer()
         {
             var go = new GameObject("Player");
@@ -106,6 +108,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SleepingTurnsGodVisionOnAndWakingTurnsItOff()
+        {
+            UIManager.inst = Make<UIManager>();
+            UIManager.inst._inGameHUD = Make<InGameHUD>();
+            UIManager.inst._actionPromptHUD = Make<ActionPromptHUD>();
+            Make<AzureSky_Controller>();
+            new GameObject("Boss");
+            var vision = Make<GodVision>();
+            vision.sceneReferences = new[] { "Boss" };
+            vision.tendrillEffect = new PoolNames.PoolManagerObj { transform = new GameObject("Tendril").transform };
+            var player = MakePlayer();
+            player._cameraController._world_Camera = Make<Camera>();
+            player._cameraController._world_Camera.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>();
+            var actions = Make<InventoryActions>();
+            actions.SleepCameras.Add(Make<TPCamera.ThirdPersonCameraController>());
+            new GameObject("View").transform.SetParent(actions.SleepCameras[0].transform, false);
+
+            actions.Sleep(Vector3.zero, Quaternion.identity);
+            EngineLoop.Step();
+            Assert.True(vision.EnableGodVision);
+            Assert.Single(vision._tendrills);
+
+            EngineLoop.RunSeconds(5f);
+            Assert.False(actions.Sleeping);
+            Assert.False(vision.EnableGodVision);
+        }
+
+        [Fact]
         public void TheDebugSpawnPutsItemsIntoTheWorldBeforeThePlayer()
         {
             var player = MakePlayer();
@@ -136,11 +166,13 @@ namespace Game.Tests
             chest.startInteractState = new Chest.StateDetail();
             chest.interactState = new Chest.StateDetail();
             int totems = player.PlayerData.TotemAmount;
+            PlayerPrefs.SetInt(chest.uniqueID, 1);
             EngineLoop.Step();
 
             PressInteract();
 
             Assert.True(chest.IsInteracted);
+            Assert.False(PlayerPrefs.HasKey(chest.uniqueID));
             Assert.Equal(1, chest.Data.openCount);
             Assert.Null(chest.FindItemNeed(player.PlayerData));
             Assert.Equal(1, DifficultyStatsManager.Instance._difficultyLevel);
@@ -167,9 +199,7 @@ namespace Game.Tests
         [Fact]
         public void AnItemThatStartsOnFireIsLitAsItComesInRangeAndPutOutWhenItsDataIsReset()
         {
-            var fsm = Make<TalneRex.Manager.FireSystemManager>();
-            var init = fsm.Init();
-            while (init.MoveNext()) { }
+            var fsm = TalneRex.Manager.FireSystemManager.Inst;
             var fire = Make<AssignableMeshEffect>("FireVfx");
             Make<AssignableMeshEffect>("SmokeVfx", fire.gameObject);
             PathologicalGames.PoolManager.Pools.Create("FireEffects").CreatePrefabPool(new PathologicalGames.PrefabPool(fire.transform));

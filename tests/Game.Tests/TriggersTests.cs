@@ -331,6 +331,7 @@ namespace Game.Tests
         [Fact]
         public void AnItemIdPuzzleTriggerSucceedsOnlyWithItsOwnItemInside()
         {
+            MakeFireSystem();
             var trigger = Place<PuzzleTriggerItemId>(Vector3.zero, t => t.itemId = "Idol", Box);
             Item rock = CrateItem("Rock"), idol = CrateItem("Idol");
 

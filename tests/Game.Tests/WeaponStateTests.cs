@@ -14,6 +14,7 @@ namespace Game.Tests
             go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
                 .AddState(0, "Idle", 1f, true).AddState(0, "Swing", 1f, false, null, behaviours).AddTransition(0, "Swing", "Idle");
             var player = go.AddComponent<Player>();
+            MakeFireSystem();
             var item = Make<Item>("Sword");
             item.weaponTrail = item.gameObject.AddComponent<XWeaponTrail>();
             var blade = item.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
@@ -79,6 +80,7 @@ namespace Game.Tests
             go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
                 .AddState(0, "Idle", 1f, true).AddState(0, "Swing", 1f, false, null, mass);
             var player = go.AddComponent<Player>();
+            MakeFireSystem();
             var item = Make<Item>("Axe");
             var blade = item.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
             item.weaponFunctionality = blade;

@@ -66,7 +66,7 @@ public class MenuMode : GameMode
     public void StartMenu() {
         // The EULA comes first until it has been accepted; accepting it opens the main menu.
         IntroLogic intro = _uiManager.GetComponentInChildren<IntroLogic>(true);
-        if (intro != null && PlayerPrefs.GetInt(IntroLogic.prefsEULAAccepted, 0) != 1)
+        if (PlayerPrefs.GetInt(IntroLogic.prefsEULAAccepted, 0) != 1)
             intro.Open();
         else
             _uiManager.MainMenu.Open();

@@ -22,11 +22,23 @@ public class EventManager
 
     public static Dictionary<EventNames, Action> _listeners = new Dictionary<EventNames, Action>();
 
+    static EventManager()
+    {
+        EngineLoop.AddReset(() => _listeners.Clear());
+    }
+
     public static void Register(EventNames inEvent, Action inListener)
     {
         Action listeners;
         _listeners.TryGetValue(inEvent, out listeners);
         _listeners[inEvent] = listeners + inListener;
+    }
+
+    public static void Raise(EventNames inEvent)
+    {
+        Action listeners;
+        if (_listeners.TryGetValue(inEvent, out listeners))
+            listeners();
     }
 
     public void PostEvent(string inEventName, EventAction inAction, object inData, GameObject inGameObject)

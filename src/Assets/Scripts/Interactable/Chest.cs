@@ -71,6 +71,9 @@ public class Chest : InteractableItem
         get => Data.interacted;
         set{
                 Data.interacted = value;
+                
+                if(value)
+                    LocalSaveManager.DeleteData(uniqueID);
         }
     }
 

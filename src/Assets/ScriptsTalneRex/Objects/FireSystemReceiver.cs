@@ -416,8 +416,8 @@ namespace TalneRex.Objects
                 }
             }
 
-            if (_fireVfx != null && PathologicalGames.PoolManager.Pools.TryGetValue(FireEffectsPool, out PathologicalGames.SpawnPool fireEffects) && fireEffects.IsSpawned(_fireVfx))
-                fireEffects.Despawn(_fireVfx);
+            if (_fireVfx != null && PathologicalGames.PoolManager.Pools[FireEffectsPool].IsSpawned(_fireVfx))
+                PathologicalGames.PoolManager.Pools[FireEffectsPool].Despawn(_fireVfx);
             _fireVfx = null;
 
             if (_overrideFireEffect != null)

@@ -90,6 +90,7 @@ public class InventoryActions : MonoBehaviour
     public void Sleep(Vector3 playerPosition, Quaternion playerRotation)
     {
         _sleeping = true;
+        EventManager.Raise(EventNames.OnGameSleep);
         StartCoroutine(SleepSequence(playerPosition, playerRotation));
     }
 
@@ -132,6 +133,7 @@ public class InventoryActions : MonoBehaviour
         ShowActionPromptHUD();
         RemoveSleepCameraControl();
         _sleeping = false;
+        EventManager.Raise(EventNames.OnGameWake);
 
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();

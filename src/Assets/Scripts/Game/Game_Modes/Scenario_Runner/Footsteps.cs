@@ -45,7 +45,7 @@ public abstract class TriggeredFootstep : Footstep
     {
         if (col != null && !_waitForReTrigger)
         {
-            if (Player.Instance != null && Player.Instance.transform == col.transform)
+            if (Player.Instance.transform == col.transform)
             {
                 if (Time.time >= _nextStepTime)
                 {

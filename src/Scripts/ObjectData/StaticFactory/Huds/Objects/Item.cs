@@ -283,8 +283,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         _masterAi = FindObjectOfType<MasterAI>();
         _ism = ItemSystemManager.Inst;
         _fsm = FireSystemManager.Inst;
-        if (_fsm != null)
-            _fsm.RegisterObject(this);
+        _fsm.RegisterObject(this);
 
         _cacheForm = transform;
         _collider = GetComponent<Collider>();
@@ -365,8 +364,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         {
             _fsm = FireSystemManager.Inst;
         }
-        if (_fsm != null)
-            _fsm.AllAlterationsChanged(this);
+        _fsm.AllAlterationsChanged(this);
 
         if (ItemSystemManager.Inst != null)
         {
@@ -417,8 +415,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         }
 
         ResetData(Data);
-        if (_fsm != null)
-            _fsm.CheckZoneTimeAndAltezaOnObjectInRange(this);
+        _fsm.CheckZoneTimeAndAltezaOnObjectInRange(this);
     }
 
     public virtual void ProcessStaticID()
@@ -437,7 +434,7 @@ public partial class Item : MonoBehaviour, ISpawnable
     public void AffectDurability(float amount, bool fromFire)
     {
         // Make sure everything is reset properly if the item falls out of the world and zero durability
-        var isWithinOctTree = _fsm == null || _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
+        var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
         if (!isWithinOctTree || double.IsNaN(amount))
         {
             amount = 0;
@@ -570,8 +567,7 @@ public partial class Item : MonoBehaviour, ISpawnable
 
                 inData = DataHandler.Instance.CreateItemData(
                     this, currentItemData.Position, currentItemData.Rotation, ObjectState.Default,
-                    0, true, spawner.name);
-                spawner.Spawn(inParentTransform.position, inParentTransform.rotation);
+                    0, true, spawner.spawnTable[0].spawnObjectID);
 
                 if (overrideDestroyFromDamageEffect != PoolNames.PoolManagerObj.none)
                 {
@@ -633,8 +629,6 @@ public partial class Item : MonoBehaviour, ISpawnable
                 inData.effectData.overrideDestroyEffectName = overrideDestroyFromDamageEffect;
             }
         }
-
-        PlayDestroyEffect(inData, fire);
 
         if (!(materialType == ItemSystemManager.MaterialType.Stone))
         {
@@ -842,7 +836,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                             _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
 
                             // Make sure everything is reset properly if the item falls out of the world and zero durability
-                            var isWithinOctTree = _fsm == null || _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
+                            var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
                             if (!isWithinOctTree || double.IsNaN(divider))
                             {
                                 _data.Durability = 0;
@@ -991,8 +985,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                 if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
                 {
                     _hasContinuous = true;
-                    if (_fsm != null)
-                        _fsm.RegisterFrequentObject(this);
+                    _fsm.RegisterFrequentObject(this);
                 }
             }
         }
@@ -1001,8 +994,7 @@ public partial class Item : MonoBehaviour, ISpawnable
             if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
             {
                 _hasContinuous = true;
-                if (_fsm != null)
-                    _fsm.RegisterFrequentObject(this);
+                _fsm.RegisterFrequentObject(this);
             }
         }
     }
@@ -1012,8 +1004,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         if (_hasContinuous == true)
         {
             _hasContinuous = false;
-            if (_fsm != null)
-                _fsm.UnregisterFrequentObject(this);
+            _fsm.UnregisterFrequentObject(this);
         }
     }
 }

@@ -31,17 +31,14 @@ public class StickyBomb : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Awake()
     {
-        if (glowLight != null)
-            _lightStartIntensity = glowLight.intensity;
+        _lightStartIntensity = glowLight.intensity;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        if (glowParticleSystem != null)
-            glowParticleSystem.Stop();
-        if (glowLight != null)
-            glowLight.intensity = _lightStartIntensity;
+        glowParticleSystem.Stop();
+        glowLight.intensity = _lightStartIntensity;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -49,11 +46,9 @@ public class StickyBomb : MonoBehaviour
     {
         _currentLifeTime = 0f;
         _warningSoundPlayed = false;
-        onEnableSound?.Play(transform);
-        if (onEnableParticleSystem != null)
-            onEnableParticleSystem.Play();
-        if (glowParticleSystem != null)
-            glowParticleSystem.Play();
+        onEnableSound.Play(transform);
+        onEnableParticleSystem.Play();
+        glowParticleSystem.Play();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -70,11 +65,10 @@ public class StickyBomb : MonoBehaviour
         if (!_warningSoundPlayed && _currentLifeTime >= lifetime - warningSoundTime)
         {
             _warningSoundPlayed = true;
-            warningSound?.Play(transform);
+            warningSound.Play(transform);
         }
 
-        if (glowLight != null && lightPulseBeforeBurst != null)
-            glowLight.intensity = _lightStartIntensity * lightPulseBeforeBurst.Evaluate(_currentLifeTime / lifetime);
+        glowLight.intensity = _lightStartIntensity * lightPulseBeforeBurst.Evaluate(_currentLifeTime / lifetime);
 
         if (_currentLifeTime >= lifetime)
         {
