@@ -283,8 +283,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         _masterAi = FindObjectOfType<MasterAI>();
         _ism = ItemSystemManager.Inst;
         _fsm = FireSystemManager.Inst;
-        if (_fsm != null)
-            _fsm.RegisterObject(this);
+        _fsm.RegisterObject(this);
 
         _cacheForm = transform;
         _startLocalScale = transform.localScale;
@@ -366,8 +365,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         {
             _fsm = FireSystemManager.Inst;
         }
-        if (_fsm != null)
-            _fsm.AllAlterationsChanged(this);
+        _fsm.AllAlterationsChanged(this);
 
         if (ItemSystemManager.Inst != null)
         {
@@ -418,8 +416,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         }
 
         ResetData(Data);
-        if (_fsm != null)
-            _fsm.CheckZoneTimeAndAltezaOnObjectInRange(this);
+        _fsm.CheckZoneTimeAndAltezaOnObjectInRange(this);
     }
 
     public virtual void ProcessStaticID()
@@ -438,7 +435,7 @@ public partial class Item : MonoBehaviour, ISpawnable
     public void AffectDurability(float amount, bool fromFire)
     {
         // Make sure everything is reset properly if the item falls out of the world and zero durability
-        var isWithinOctTree = _fsm == null || _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
+        var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
         if (!isWithinOctTree || double.IsNaN(amount))
         {
             amount = 0;
@@ -571,8 +568,7 @@ public partial class Item : MonoBehaviour, ISpawnable
 
                 inData = DataHandler.Instance.CreateItemData(
                     this, currentItemData.Position, currentItemData.Rotation, ObjectState.Default,
-                    0, true, spawner.name);
-                spawner.Spawn(inParentTransform.position, inParentTransform.rotation);
+                    0, true, spawner.spawnTable[0].spawnObjectID);
 
                 if (overrideDestroyFromDamageEffect != PoolNames.PoolManagerObj.none)
                 {
@@ -634,8 +630,6 @@ public partial class Item : MonoBehaviour, ISpawnable
                 inData.effectData.overrideDestroyEffectName = overrideDestroyFromDamageEffect;
             }
         }
-
-        PlayDestroyEffect(inData, fire);
 
         if (!(materialType == ItemSystemManager.MaterialType.Stone))
         {
@@ -843,7 +837,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                             _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
 
                             // Make sure everything is reset properly if the item falls out of the world and zero durability
-                            var isWithinOctTree = _fsm == null || _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
+                            var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
                             if (!isWithinOctTree || double.IsNaN(divider))
                             {
                                 _data.Durability = 0;
@@ -992,8 +986,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                 if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
                 {
                     _hasContinuous = true;
-                    if (_fsm != null)
-                        _fsm.RegisterFrequentObject(this);
+                    _fsm.RegisterFrequentObject(this);
                 }
             }
         }
@@ -1002,8 +995,7 @@ public partial class Item : MonoBehaviour, ISpawnable
             if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
             {
                 _hasContinuous = true;
-                if (_fsm != null)
-                    _fsm.RegisterFrequentObject(this);
+                _fsm.RegisterFrequentObject(this);
             }
         }
     }
@@ -1013,8 +1005,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         if (_hasContinuous == true)
         {
             _hasContinuous = false;
-            if (_fsm != null)
-                _fsm.UnregisterFrequentObject(this);
+            _fsm.UnregisterFrequentObject(this);
         }
     }
 }
