@@ -38,6 +38,14 @@ namespace Game.Tests
             return fires;
         }
 
+        // The item system that a game scene holds: items read their durability and mass per material from it.
+        protected static ItemSystemManager MakeItemSystem()
+        {
+            var items = Make<ItemSystemManager>();
+            items.StartCoroutine(items.Init());
+            return items;
+        }
+
         protected static readonly Vector3 Box = new Vector3(4f, 4f, 4f);
 
         // Like a scene object: fields set before Awake, in a trigger box when a size is given.

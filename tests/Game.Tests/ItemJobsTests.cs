@@ -9,7 +9,11 @@ namespace Game.Tests
     // Items in the world taken, used and worn by the player through the interact input and the inventory of its data.
     public class ItemJobsTests : EngineTest
     {
-        public ItemJobsTests() => MakeFireSystem();
+        public ItemJobsTests()
+        {
+            MakeFireSystem();
+            MakeItemSystem();
+        }
 
         static Player MakePlayer()
         {
@@ -139,7 +143,6 @@ namespace Game.Tests
         public void TheDebugSpawnPutsItemsIntoTheWorldBeforeThePlayer()
         {
             var player = MakePlayer();
-            ItemSystemManager._inst = Make<ItemSystemManager>();
             var debug = Make<DebugManager>();
             debug._player = player;
             debug.spawnID = "berry";
@@ -369,6 +372,24 @@ namespace Game.Tests
             Assert.Equal(new Vector3(0f, 1f, 1f), spawned.transform.position);
             Assert.True(spawned.GetComponent<BoxCollider>().enabled);
             Assert.False(spawner.activeSelf);
+        }
+
+        [Fact]
+        public void AFastItemInTheWorldUsesContinuousCollisionDetectionAndItsCopyStartsWithout()
+        {
+            TalneRex.Manager.DataManager.Init();
+            MakePlayer();
+            Make<MasterAI>();
+            var go = new GameObject("Arrow");
+            var body = go.AddComponent<Rigidbody>();
+            var arrow = go.AddComponent<Item>();
+            arrow.continuousNotSleeping = true;
+            go.SetActive(true);
+            EngineLoop.Step();
+            Assert.Equal(CollisionDetectionMode.ContinuousDynamic, body.collisionDetectionMode);
+
+            var copy = Object.Instantiate(go);
+            Assert.Equal(CollisionDetectionMode.Discrete, copy.GetComponent<Rigidbody>().collisionDetectionMode);
         }
     }
 }

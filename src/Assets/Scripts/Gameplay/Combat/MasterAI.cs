@@ -44,6 +44,8 @@ public class MasterAI : MonoBehaviour
 
     public List<TransformArea> _areasToAvoid;
 
+    public ContinuousDetectionSystemManager _cdsm = new ContinuousDetectionSystemManager();
+
     public static MasterAI inst;
 
     public bool _weatherActive;

@@ -360,6 +360,9 @@ public partial class Item : MonoBehaviour, ISpawnable
 
         OnChangeDamageState();
 
+        FireSystemReceiver._fsm = FireSystemManager.Inst;
+
+
         // This should make sure that we return all altercations back to normal
         if (_fsm == null)
         {
@@ -367,10 +370,7 @@ public partial class Item : MonoBehaviour, ISpawnable
         }
         _fsm.AllAlterationsChanged(this);
 
-        if (ItemSystemManager.Inst != null)
-        {
-            _durabilityMultiplier = ItemSystemManager.Inst.GetDurabilityModifer(materialType);
-        }
+        _durabilityMultiplier = ItemSystemManager.Inst.GetDurabilityModifer(materialType);
 
 
         if (Application.isPlaying && !_hasContinuous)
@@ -394,7 +394,7 @@ public partial class Item : MonoBehaviour, ISpawnable
     {
         if (continuousNotSleeping && isKinematic == false)
         {
-            _hasContinuous = true;
+            _masterAi._cdsm.PrepareForContinuousDetection(this);
         }
     }
 
@@ -699,7 +699,7 @@ public partial class Item : MonoBehaviour, ISpawnable
 
     public void OnCollisionEnter(Collision collision)
     {
-        if (_fireSystemReceiver == null || _fireSystemReceiver.OnFire == false)
+        if (_fireSystemReceiver.OnFire == false)
         {
             var colliderLayer = collision.collider.gameObject.layer;
 
@@ -834,7 +834,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                                 }
                             }
 
-                            _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
+                            _durabilityMultiplier = ItemSystemManager.Inst.GetDurabilityModifer(materialType);
 
                             // Make sure everything is reset properly if the item falls out of the world and zero durability
                             var isWithinOctTree = _fsm.FireOctreeSystem.IsWithinBounds(_cacheForm.position);
@@ -881,12 +881,12 @@ public partial class Item : MonoBehaviour, ISpawnable
         {
             if (_durabilityMultiplier == 0)
             {
-                _durabilityMultiplier = _ism != null ? _ism.GetDurabilityModifer(materialType) : 1f;
+                _durabilityMultiplier = ItemSystemManager.Inst.GetDurabilityModifer(materialType);
             }
 
             if (CacheRigidbody != null && CacheRigidbody.isKinematic == false)
             {
-                CacheRigidbody.velocity += inEulerAngle * (inAmount / (_ism != null ? _ism.GetItemMass(materialType) : CacheRigidbody.mass));
+                CacheRigidbody.velocity += inEulerAngle * (inAmount / ItemSystemManager.Inst.GetItemMass(materialType));
             }
 
             if (inAmount > _durabilityMultiplier)
@@ -928,7 +928,7 @@ public partial class Item : MonoBehaviour, ISpawnable
 
     public void ApplyDelayedForceAtPosition(Vector3 inForce, Vector3 inPosition)
     {
-        if (gameObject.activeInHierarchy == true)
+        if (_masterAi.gameObject.activeSelf == true)
         {
             StartCoroutine(WaitToApplyForceAtPosition(inForce, inPosition));
         }
@@ -985,7 +985,8 @@ public partial class Item : MonoBehaviour, ISpawnable
             {
                 if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
                 {
-                    _hasContinuous = true;
+                    if (_masterAi._cdsm.transformContinuousDetections.Contains(this.transform) == false)
+                        _masterAi._cdsm.transformContinuousDetections.Add(this.transform);
                     _fsm.RegisterFrequentObject(this);
                 }
             }
@@ -994,7 +995,8 @@ public partial class Item : MonoBehaviour, ISpawnable
         {
             if (_hasContinuous == false && continuousNotSleeping && isKinematic == false)
             {
-                _hasContinuous = true;
+                if (_masterAi._cdsm.transformContinuousDetections.Contains(this.transform) == false)
+                    _masterAi._cdsm.transformContinuousDetections.Add(this.transform);
                 _fsm.RegisterFrequentObject(this);
             }
         }
@@ -1004,7 +1006,9 @@ public partial class Item : MonoBehaviour, ISpawnable
     {
         if (_hasContinuous == true)
         {
-            _hasContinuous = false;
+            if (_masterAi._cdsm.transformContinuousDetections.Contains(this.transform))
+                _masterAi._cdsm.transformContinuousDetections.Remove(this.transform);
+            _masterAi._cdsm.StopPreparingForContinuousDetection(transform);
             _fsm.UnregisterFrequentObject(this);
         }
     }
