@@ -138,6 +138,15 @@ namespace DarkTonic.MasterAudio
             return true;
         }
 
+        // Plays a playlist made of the given clips; none given leaves it with nothing to play.
+        public void ChangePlaylistWithCTClipClips(List<AudioClip> clips)
+        {
+            var p = new MasterAudio.Playlist { playlistName = name };
+            if (clips != null) foreach (var c in clips) p.MusicSettings.Add(new MusicSetting { songName = c.name, length = c.length });
+            CurrentPlaylist = p;
+            PlaySong(0);
+        }
+
         public bool IsSongPlaying(string songName) => IsPlaying && CurrentPlaylistClip?.songName == songName;
 
         public void PausePlaylist() { if (IsPlaying) { PlaylistState = PlaylistStates.Paused; ActiveAudioSource.Pause(); } }

@@ -190,6 +190,7 @@ namespace Game.Tests
         static Exhaustion MakeExhaustion(Player inPlayer)
         {
             Make<CameraEffectsManager>();
+            Make<UIManager>();
             var exhaustion = inPlayer.gameObject.AddComponent<Exhaustion>();
             exhaustion.exIncreaseByStamina = 0.5f;
             exhaustion.exhaustionMultiplier = 1f;

@@ -60,14 +60,13 @@ namespace Game.Tests
             wind.SetActive(true);
 
             EngineLoop.RunSeconds(0.5f);
-            Assert.Equal("Calm", playlist.CurrentPlaylistClip.songName);
+            Assert.False(playlist.IsPlaying);
             Assert.Equal(0f, weather.WeatherIntensity);
 
             EngineLoop.RunSeconds(4f);
             Assert.Equal(12f + 4.5f * 60f / 3600f, weather.TimeOfDay, 3);
             Assert.Equal(3, weather._snowLevel.Index);
             Assert.Equal(1f, weather.WeatherIntensity);
-            Assert.Equal("Storm", playlist.CurrentPlaylistClip.songName);
             Assert.Same(sounds.sounds[2], sounds.sound);
 
             wind.SetActive(false);

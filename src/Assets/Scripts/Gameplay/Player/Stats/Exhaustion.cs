@@ -703,7 +703,7 @@ public class Exhaustion : MonoBehaviour
         HeartBeat();
         UpdateExhaustionEffects();
 
-        if (lastHunger != Mathf.RoundToInt(CurrentHunger) && _uiManager != null)
+        if (lastHunger != Mathf.RoundToInt(CurrentHunger))
         {
             _uiManager
                 .UpdateHungerAudioReverb(Mathf.RoundToInt(CurrentHunger));
@@ -711,7 +711,7 @@ public class Exhaustion : MonoBehaviour
             lastHunger = Mathf.RoundToInt(CurrentHunger);
         }
 
-        if (lastExhaustion != Mathf.RoundToInt(CurrentExhaustion) && _uiManager != null)
+        if (lastExhaustion != Mathf.RoundToInt(CurrentExhaustion))
         {
             _uiManager.UpdateExhaustionAudioReverb(Mathf.RoundToInt(CurrentExhaustion));
 

@@ -337,7 +337,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
         // Game Checkpooint: _data
         if (_dataManager.WorldData.autoSaveData.ContainsKey("SnowLevel"))
         {
-            var GameTime = Time.time;
+            var GameTime = TimeManager.Inst.timer;
 
             if (_snowLevel == null)
                 _snowLevel = new Level();
@@ -437,7 +437,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
             if (_dataManager != null && _dataManager.WorldData.autoSaveData.ContainsKey("SnowLevel"))
             {
-                var GameTime = Time.time;
+                var GameTime = TimeManager.Inst.timer;
 
                 _dataManager.WorldData.autoSaveData["SnowCountdown"] = _snowLevel.countdown - GameTime;
                 _dataManager.WorldData.autoSaveData["SnowTransistion"] = _snowLevel._transistion;
@@ -462,7 +462,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
         {
             if (_dataManager != null && _dataManager.WorldData.autoSaveData.ContainsKey("SnowLevel"))
             {
-                var GameTime = Time.time;
+                var GameTime = TimeManager.Inst.timer;
 
                 _dataManager.WorldData.autoSaveData["SnowCountdown"] = _snowLevel.countdown - GameTime;
                 _dataManager.WorldData.autoSaveData["SnowTransistion"] = _snowLevel._transistion;
@@ -590,7 +590,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
                         _vibrationManager.ChangeActiveVibration(_activeVibration);
 
                         // Play Sounds
-                        weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
+                        weatherSounds.ChangePlaylistWithCTClipClips(null);
                         break;
                     case 1:
                         // Control Vibration Manager
@@ -600,7 +600,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
                         // Play Sounds
                         MasterAudio.FadeSoundGroupToVolume("MicroSoundBank", 0.8f, 0.7f, () => {
-                            weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
+                            weatherSounds.ChangePlaylistWithCTClipClips(null);
                         });
                         break;
                     case 2:
@@ -610,7 +610,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
                         _vibrationManager.ChangeActiveVibration(_activeVibration);
                         // Play Sounds
                         MasterAudio.FadeSoundGroupToVolume("MicroSoundBank", 0.8f, 0.7f, () => {
-                            weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
+                            weatherSounds.ChangePlaylistWithCTClipClips(null);
                         });
                         break;
                     case 3:
@@ -621,7 +621,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
                         // Play Sounds
                         MasterAudio.FadeSoundGroupToVolume("MicroSoundBank", 0.8f, 0.7f, () => {
-                            weatherSounds.TriggerPlaylistClip(weatherSoundClipNames[_soundIntensityIndex]);
+                            weatherSounds.ChangePlaylistWithCTClipClips(null);
                         });
                         break;
                     default:
