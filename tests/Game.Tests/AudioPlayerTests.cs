@@ -222,10 +222,11 @@ namespace Game.Tests
         [Fact]
         public void TheCameraRootFollowsItsTargetSmoothlyOnTheAxesItFollows()
         {
-            Make<TPCamera.ThirdPersonCamera>("MainCamera");
+            var camera = Make<TPCamera.ThirdPersonCamera>("MainCamera");
             var target = new GameObject("Target");
             target.AddComponent<Rigidbody>().isKinematic = true;
             var root = Make<TalneRex.Camera.CameraRootFollower>("CameraRoot");
+            root._mainCamera = camera;
             root.actorLink = root.gameObject.AddComponent<ActorLink>();
             root.followPositionX = root.followPositionZ = true;
             root.highAttachVelocityThreshold = 1000f;

@@ -66,7 +66,6 @@ namespace TalneRex.Camera
 		public void Awake()
 		{
 			_player = Player.Instance;
-			_mainCamera = ThirdPersonCamera.instance;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -193,8 +192,6 @@ namespace TalneRex.Camera
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Follow(Transform target)
 		{
-			if (_mainCamera == null)
-				_mainCamera = ThirdPersonCamera.instance;
 			Vector3 desiredPosition = target.position;
 			Vector3 desiredRotation = target.rotation.eulerAngles;
 

@@ -49,7 +49,9 @@ public class SnowDepthCamera : MonoBehaviour {
 
     public RenderTextureFormat SnowDisplacementRTFormat {
         get {
-            bool supportHDRRender = _snowDisplacementRTFormat == RenderTextureFormat.RGHalf;
+            RenderTextureSupportComputeShader rTS = new RenderTextureSupportComputeShader();
+            rTS.CheckHDRSupport();
+            bool supportHDRRender = rTS.supportsHDRTextures;
 
             if (supportHDRRender) _snowDisplacementRTFormat = RenderTextureFormat.RGHalf;
             else _snowDisplacementRTFormat = RenderTextureFormat.DefaultHDR;

@@ -126,6 +126,13 @@ public class SnowTerrain : MonoBehaviour
     {
         if (SnowDepthCamera.Inst != null)
             SnowDepthCamera.Inst.UnregisterSnowTerrain(this);
-        DestroyRenderTextures();
+        if (_originalHeightRT)
+        {
+            Destroy(_originalHeightRT);
+        }
+        if (_displacementPing)
+        {
+            Destroy(_displacementPing);
+        }
     }
 }

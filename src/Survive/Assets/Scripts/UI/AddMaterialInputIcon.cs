@@ -15,13 +15,14 @@ public class AddMaterialInputIcon : MonoBehaviour
 
     public void Start()
     {
-        if (InputIconManager.Inst != null)
-            _inputIcon = InputIconManager.Inst.AddInputIcon(controlAction, targetRenderer, null, enableKeyboardMouse, enableController);
+        _inputIcon = InputIconManager.Inst.AddInputIcon(controlAction, targetRenderer, null, enableKeyboardMouse, enableController);
     }
 
     public void OnDestroy()
     {
-        if (_inputIcon != null && InputIconManager.Inst != null)
-            InputIconManager.Inst.RemoveInputIcon(_inputIcon);
+        if (!enabled)
+            return;
+        
+        InputIconManager.Inst.RemoveInputIcon(_inputIcon);
     }
 }
