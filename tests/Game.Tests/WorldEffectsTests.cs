@@ -328,5 +328,23 @@ namespace Game.Tests
             Assert.False(player.InWater);
             Assert.False(prompts.Swim.Active);
         }
+
+        [Fact]
+        public void CaveWallMapLosesItsSheenOnceItsLinkIsSet()
+        {
+            var map = new GameObject("CaveWallMap");
+            map.SetActive(false);
+            var wall = map.AddComponent<CaveWallMap>();
+            wall.compassDecal = map.AddComponent<MeshRenderer>();
+            wall.compassDecal.material = new Material(Shader.Find("Decal"));
+            wall.linkDataMap = new TalneRex.Data.LinkBool();
+            map.SetActive(true);
+            EngineLoop.Step();
+            Assert.True(wall.enabled);
+
+            wall.linkDataMap.Value = true;
+            Assert.False(wall.enabled);
+            Assert.Equal(new Color(1f, 1f, 1f, 1f), wall.compassDecal.material.GetColor("Color_BDD760C2"));
+        }
     }
 }

@@ -59,8 +59,7 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 
     public void Awake() 
     { 
-        if (linkDataMap != null && linkDataMap.IsValid && linkDataMap.Value)
-            TurnOffMaterialSheenAndLogic();
+        SingletonManager.Get<MemoryGame>().QueueForLinkActivation(linkDataMap, TurnOffMaterialSheenAndLogic);
     }
 
     public void OnDestroy()
@@ -80,7 +79,7 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 
     public void StopLoopingSound()
     {
-        if (_locationLoopSoundResult != null && _locationLoopSoundResult.IsPlaying)
+        if (_locationLoopSoundResult.IsPlaying)
         {
             MasterAudio.StopSoundGroupOfTransform(gameObject.transform, locationLoopSound.group.ToString());
         }
@@ -93,10 +92,6 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 		_locationLoopSoundResult = MasterAudio.PlaySound(locationLoopSound.group.ToString());
 
         MasterAudio.PlaySound(locationRevealSound.group.ToString());
-
-        if (linkDataMap != null && linkDataMap.IsValid)
-            linkDataMap.Value = true;
-        TurnOffMaterialSheenAndLogic();
 
         inActivator.hpOnCamera.IncreaseCounter();
 
