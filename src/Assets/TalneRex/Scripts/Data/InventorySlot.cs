@@ -30,7 +30,7 @@ namespace TalneRex.Data
             set => _item = value;
         }
 
-        public ItemData ObjectData => _item;
+        public ItemData ObjectData => _items.Count > 0 ? _items[0] : null;
 
         // Moves into this slot's item as much of the given item's quantity as the slot still stacks; returns how much moved.
         public int StackToPartialSlot(ItemData inData)
@@ -47,9 +47,8 @@ namespace TalneRex.Data
         {
             if (inData == null)
                 return false;
-            if (_item == null)
+            if (_items.Count == 0)
             {
-                _items.Clear();
                 inData._stackIndex = 0;
                 _item = inData;
                 _items.Add(inData);
@@ -88,21 +87,23 @@ namespace TalneRex.Data
                 _items[i]._stackIndex--;
             }
 
-            bool removed = _items.Remove(inData);
-            inData._stackIndex = 0;
-            if(_item == inData){
-                _item = _items.Count > 0 ? _items[0] : null;
-            }
-            return removed;
+            return _items.Remove(inData);
         }
 
         public bool RemoveItemData(int inStackIndex){
-            return RemoveItemData(_items[inStackIndex]);
+            int itemIndex = inStackIndex;
+
+            for(int i = itemIndex+1; i < _items.Count; i++){
+                _items[i]._stackIndex--;
+            }
+
+            _items.RemoveAt(itemIndex);
+
+            return true;
         }
 
         public void Clear(){
             _items.Clear();
-            _item = null;
         }
 
         public int GetItemStackIndex(ItemData inItemData){
