@@ -253,7 +253,7 @@ public class RavenPet : MonoBehaviour
                 if ((this.transform.position - position).sqrMagnitude >= this.flyAwayDistance * this.flyAwayDistance)
                 {
                     this._state = State.None;
-                    this.gameObject.SetActive(false);
+                    TalneRex.GameController.Instance.ravenDrops.RemoveRaven(this);
                 }
                 break;
             }

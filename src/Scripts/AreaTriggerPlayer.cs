@@ -297,7 +297,7 @@ public class AreaTriggerPlayer : MonoBehaviour
 						}
 						else
 						{
-							float tryDamage = KernelHelper.GetKeyFloatValue(damageDifficulty, damageAmount);
+							float tryDamage = WorldGlobal.GetDamage(_mainCollisionArea.triggerName, damageDifficulty);
 							Player.Instance.TakeDamage(tryDamage, Player.Instance.transform.position, damageType, null, null, triggerOnHit, hitEffectSound, hitEffect);
 						}
 

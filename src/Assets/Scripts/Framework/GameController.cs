@@ -30,6 +30,7 @@ namespace TalneRex
         public Dictionary<int, GroundSurfaceInfo> terrainToMeshInfo = new Dictionary<int, GroundSurfaceInfo>();
         public List<Character> _hands = new List<Character>();
         public TempleManager templeManager = new TempleManager();
+        public RavenDrops ravenDrops = new RavenDrops();
 
         public void Awake()
         {
