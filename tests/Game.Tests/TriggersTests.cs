@@ -620,5 +620,29 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.2f);
             Assert.Equal(0, ShowHideActionPrompt._promptID);
         }
+
+        [Fact]
+        public void AnAreaNamingADifficultyRecordHurtsThePlayerByTheDamageOfTheirDifficulty()
+        {
+            var player = MakePlayer(Vector3.zero);
+            float health = player.stats.current.health.value;
+            var tables = Make<TalneRex.Manager.StaticDataManager>();
+            TalneRex.Manager.StaticDataManager._instance = tables;
+            tables._sdDifficulty = ScriptableObject.CreateInstance<TalneRex.Data.SDDifficulty>();
+            tables._sdDifficulty._allRecords["LavaDamage"] = new[] { 0f, 5f, 30f };
+            TalneRex.Manager.DataManager._instance = new TalneRex.Manager.DataManager { _playerData = new TalneRex.Data.PlayerData { _difficulty = TalneRex.Data.Difficulty.Expert } };
+            try
+            {
+                var area = Make<AreaTriggerPlayer>();
+                area.damageAmount = 1f;
+                area.damageDifficulty = "LavaDamage";
+                area.attackTimeGap = 1f;
+                area._mainCollisionArea = ScriptableObject.CreateInstance<CollisionArea>();
+                area._enterIndex = new System.Collections.Generic.List<int> { 0 };
+                EngineLoop.Step();
+                Assert.Equal(health - 30f, player.stats.current.health.value);
+            }
+            finally { TalneRex.Manager.DataManager._instance = null; }
+        }
     }
 }
