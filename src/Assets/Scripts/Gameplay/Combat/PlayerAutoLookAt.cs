@@ -330,7 +330,7 @@ public class PlayerAutoLookAt : MonoBehaviour
             Vector3 headToBossClamped = new Vector3(Mathf.Lerp(toBoss.x, 0.0f, 0.75f), toBoss.y, 0.0f);
 
             Ray ray = new Ray(lookAtIK.transform.position, lookAtIK.transform.rotation * headToBossClamped);
-            LayerMask bossFocusLayer = LayerMask.GetMask("BossFocus");
+            LayerMask bossFocusLayer = TalneRexLibrary.VectorUtils.GetLayerMaskFromLayerString("BossFocus");
             LayerMask notPlayer = ~LayerMask.GetMask("Player");
             LayerMask both = bossFocusLayer | notPlayer;
             
