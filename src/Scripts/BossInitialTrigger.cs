@@ -77,7 +77,7 @@ public class BossInitialTrigger : MonoBehaviour
         yield return new WaitForSeconds(slowDownTimeDelay);
 
         _slowTimetriggered = true;
-        LeanTween.value(1f, 0.05f, 0.8f).setOnUpdate(delegate(float f) { Time.timeScale = f; }).setEase(LeanTweenType.easeOutQuad);
+        LeanTween.value(1f, 0.05f, 0.8f).setOnUpdate(delegate(float f) { ChaoticSpaceTime.Inst.SetRatioTarget(f); }).setEase(LeanTweenType.easeOutQuad);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -183,7 +183,7 @@ public class BossInitialTrigger : MonoBehaviour
 
 				if (_slowTimeTimer >= slowTimeTotalTime)
 				{
-					LeanTween.value(0.05f, 1f, 0.8f).setOnUpdate(delegate(float f) { Time.timeScale = f; }).setEase(LeanTweenType.easeOutQuad);
+					LeanTween.value(0.05f, 1f, 0.8f).setOnUpdate(delegate(float f) { ChaoticSpaceTime.Inst.SetRatioTarget(f); }).setEase(LeanTweenType.easeOutQuad);
 					slowTime = false;
 				}
 			}
