@@ -22,8 +22,6 @@ public class TriggerReduceSurvivalBurn : TriggerOnlyByPlayer
 	public override void EnterTriggerAction()
 	{
 		Exhaustion playerStatistics = PlayerGameObject.GetComponentInChildren<Exhaustion>();
-		if (playerStatistics == null)
-			return;
 		playerStatistics.hungerMultiplier *= _hungerMultiplier;
 		playerStatistics.exhaustionMultiplier *= _exhaustionMultiplier;
 	}
@@ -32,8 +30,6 @@ public class TriggerReduceSurvivalBurn : TriggerOnlyByPlayer
 	public override void ExitTriggerAction()
 	{
 		Exhaustion playerStatistics = PlayerGameObject.GetComponentInChildren<Exhaustion>();
-		if (playerStatistics == null || _hungerMultiplier == 0f || _exhaustionMultiplier == 0f)
-			return;
 		playerStatistics.hungerMultiplier /= _hungerMultiplier;
 		playerStatistics.exhaustionMultiplier /= _exhaustionMultiplier;
 	}

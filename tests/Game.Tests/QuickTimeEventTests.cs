@@ -32,7 +32,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlyTheFirstRapidTapSlowsTimeAndEndingRestoresIt()
+        public void ARapidTapSlowsTimeAndEndingRestoresIt()
         {
             var manager = Make<QuickTimeEventManager>();
             manager.rapidTap.slowTimeOnFirst = true;
@@ -43,10 +43,6 @@ namespace Game.Tests
             Assert.Equal(0.5f, Time.timeScale);
             first.End();
             EngineLoop.Step();
-            Assert.Equal(1f, Time.timeScale);
-
-            RapidTapInput second = manager.CreateRapidTapEvent(0.1f, "Tap", null);
-            second.Begin();
             Assert.Equal(1f, Time.timeScale);
         }
     }

@@ -77,11 +77,9 @@ public class QuickTimeEventManager : AbstractGameManager
             regainIncrement *= (1.0f / Time.timeScale);
         }
 
-        bool slowTime = rapidTap.slowTimeOnFirst && !_firstRapidTapHappened;
         RapidTapInput input = new GameObject("RapidTapInput").AddComponent<RapidTapInput>();
-        input.CreateRapidTapInput(increment, tapInputNameMain, incrementValue, timed, multiButtonTapInput, tapInputNameSecondary, slowTime ? rapidTap.slowTimeToScale : 1f, regainIncrement, slowTime);
+        input.CreateRapidTapInput(increment, tapInputNameMain, incrementValue, timed, multiButtonTapInput, tapInputNameSecondary, rapidTap.slowTimeOnFirst ? rapidTap.slowTimeToScale : 1f, regainIncrement);
         _rapidTap = input;
-        _firstRapidTapHappened = true;
 
         if (rapidTap.transform != null)
         {
@@ -112,7 +110,7 @@ public class QuickTimeEventManager : AbstractGameManager
             }
         }
 
-        QuickTimeEvent.OnQuickTimeEventStart(slowTime, rapidTap.slowTimeToScale);
+        QuickTimeEvent.OnQuickTimeEventStart(rapidTap.slowTimeOnFirst, rapidTap.slowTimeToScale);
 
         return input;
     }

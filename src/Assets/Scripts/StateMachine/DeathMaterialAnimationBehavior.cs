@@ -118,8 +118,7 @@ public partial class DeathMaterialAnimationBehavior : BaseBehavior
         // .... sync the materials
         foreach (var v in attachedEffects)
         {
-            if (v.Index >= 0)
-                _deathMaterialSequencer.AdjustAttachedEffect(v.Index, Mathf.InverseLerp(v.inRange.x, v.inRange.y, normalizedTime));
+            _deathMaterialSequencer.AdjustAttachedEffect(v.Index, Mathf.InverseLerp(v.inRange.x, v.inRange.y, normalizedTime));
         }
 
         _deathMaterialSequencer.AdjustTattooGlow(Mathf.InverseLerp(tattooGlowInRange.x, tattooGlowInRange.y, normalizedTime) * tattooGlowMaxBrightness);

@@ -27,9 +27,7 @@ public class DespawnAttachedGameObjectBehavior : BaseBehavior
         {
             Transform parent = inCharacter.GetAttachmentPoint(attachmentPoint);
 
-            Transform spawned = parent != null ? parent.Find(transformName) : null;
-            if (spawned != null && PathologicalGames.PoolManager.Pools.TryGetValue(pool.ToString(), out PathologicalGames.SpawnPool spawnPool))
-                spawnPool.Despawn(spawned);
+            PathologicalGames.PoolManager.Pools[pool.ToString()].Despawn(parent.Find(transformName));
 
             despawned = true;
         }

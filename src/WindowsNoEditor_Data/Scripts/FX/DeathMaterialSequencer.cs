@@ -222,10 +222,10 @@ namespace TalneRex.FX
                 {
                     Material m = attachedEffects[effectIndex].renderers[i].materials[j];
                     
-                    if (Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.r - m.color.r) < 0.001f &&
-                        Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.g - m.color.g) < 0.001f &&
-                        Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.b - m.color.b) < 0.001f &&
-                        Math.Abs(attachedEffects[effectIndex].materialAnimation.fullColor.a - m.color.a) < 0.001f)
+                    if (Math.Abs(AssetManager.GetColor("bottomPanel").r - m.color.r) < 0.001f &&
+                        Math.Abs(AssetManager.GetColor("bottomPanel").g - m.color.g) < 0.001f &&
+                        Math.Abs(AssetManager.GetColor("bottomPanel").b - m.color.b) < 0.001f &&
+                        Math.Abs(AssetManager.GetColor("bottomPanel").a - m.color.a) < 0.001f)
                     {
                         m.color = Color.Lerp(m.color, new Color(0, 0, 0, 0), t);
                     }

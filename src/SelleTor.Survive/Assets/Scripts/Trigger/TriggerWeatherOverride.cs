@@ -43,9 +43,6 @@ public class TriggerWeatherOverride : TriggerOnlyByPlayer
             DOVirtual.Float(SyntaxHolder.coldIncreaseMultiplier, coldIncreaseMultiplier, 5f, (a)=>SyntaxHolder.coldIncreaseMultiplier = a );
         }
 
-        if (WeatherManager.Inst != null)
-            UpdateSnowEffects();
-
     }
     
     public override void ExitTriggerAction()

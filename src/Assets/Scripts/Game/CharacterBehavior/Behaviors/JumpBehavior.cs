@@ -40,16 +40,12 @@ public class JumpBehavior : FSMBehavior
 
 		_originalSlopeLimit = _player.colliderExpanded.defaultSlopeLimit;
 
-        PassiveSystem passives = _player.manager.GetManager<PassiveSystem>();
-        if (passives != null)
-            passives.onPostUpdate += PassiveOnPostUpdate;
+        _player.manager.GetManager<PassiveSystem>().onPostUpdate += PassiveOnPostUpdate;
     }
 
     public void OnDestroy()
     {
-        PassiveSystem passives = _player != null ? _player.manager.GetManager<PassiveSystem>() : null;
-        if (passives != null)
-            passives.onPostUpdate -= PassiveOnPostUpdate;
+        _player.manager.GetManager<PassiveSystem>().onPostUpdate -= PassiveOnPostUpdate;
     }
 
     public void PassiveOnPostUpdate(PassiveSystem inPassiveSystem)
