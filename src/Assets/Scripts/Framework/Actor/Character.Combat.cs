@@ -80,7 +80,7 @@ public partial class Character
     }
 
     // Inside the window, a hit smaller than a threshold plays the on hit (or large on hit) trigger.
-    public void TriggerOnHit(float inDamage)
+    public override void TriggerOnHit(float inDamage)
     {
         if (m_animator == null || inDamage <= 0f || !_onHitTriggerCheck || IsDead)
             return;
@@ -118,7 +118,7 @@ public partial class Character
     }
 
     // The multiplier of the area of the body that was hit, for this kind of hit.
-    public float AreaDamageMultiplierFor(Transform inHit, OnHitType inHitType, float inAmount)
+    public override float AreaDamageMultiplierFor(Transform inHit, OnHitType inHitType, float inAmount)
     {
         if (inHit == null || damageMultipliers == null)
             return 1f;

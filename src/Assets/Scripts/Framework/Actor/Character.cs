@@ -405,11 +405,7 @@ public partial class Character : Actor
         }
         else
         {
-            inAmount *= AreaDamageMultiplierFor(hit, inHitType, inAmount);
-            float affected = base.AffectHealth(inAmount, inPosition, inEulerAngle, hit, inHitType, inTriggerOnHit, inDrown, inIgnoreKnockDown);
-            if (inTriggerOnHit)
-                TriggerOnHit(-affected);
-            return affected;
+            return base.AffectHealth(inAmount, inPosition, inEulerAngle, hit, inHitType, inTriggerOnHit, inDrown, inIgnoreKnockDown);
         }
     }
 

@@ -100,15 +100,23 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 	{
 		if (Data == null || IsDead)
 			return 0f;
-		inAmount = ModifyAffectHealth(inAmount);
+		inAmount = ModifyAffectHealth(inAmount * AreaDamageMultiplierFor(hit, inHitType, inAmount));
 		float before = Data.Health;
 		Data.Health = Mathf.Clamp(before + inAmount, 0f, Mathf.Max(MaxHealth, before));
 		if (inAmount < 0f && inTriggerOnHit)
 			SpawnHitEffect(inPosition, inEulerAngle, inHitType);
+		if (inTriggerOnHit)
+			TriggerOnHit(before - Data.Health);
 		if (before > 0f && Data.Health <= 0f)
 			OnZeroHealth();
 		return Data.Health - before;
 	}
+
+    // The multiplier of the area of the body that was hit; a plain actor has no areas.
+	public virtual float AreaDamageMultiplierFor(Transform inHit, OnHitType inHitType, float inAmount) { return 1f; }
+
+    // The reaction to a hit of that much damage; a plain actor has none.
+	public virtual void TriggerOnHit(float inDamage) { }
 
     // Damage from the world (areas, traps): the hit's effect and sound play where it lands.
 	public float TakeDamage(float inAmount, Vector3 inPosition, OnHitType inHitType, Transform inHit, Actor inAttacker, bool inTriggerOnHit, PoolNames.MasterAudioSound inSound, PoolNames.PoolManagerObj inEffect)
@@ -234,7 +242,7 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 		}
 
 		if(!IsDeSpawnable() && !(GetComponent<Player>() is Player))
-			onDeath = (inActor) => { if (inActor != null && inActor.Data != null && DataManager.Instance != null && DataManager.Instance.WorldData != null) DataManager.Instance.WorldData.Remove(inActor.Data); };
+			onDeath = (inActor) => { if (inActor != null) DataManager.Instance.WorldData.Remove(inActor.Data); };
 		if (!GetComponent<Player>())
 			_inGameMode = FindObjectOfType<InGameMode>();
 	}
