@@ -61,16 +61,15 @@ public class BasicProjectile : MonoBehaviour
 	{
         if (spawnOnHit)
         {
-            if (spawnObj.transform)
+            if (WorldGlobal.spawnManager)
             {
-                Transform inst = spawnObj.Spawn();
+                var inst = WorldGlobal.spawnManager.GetPool(spawnObj.pool, spawnObj.transform, spawnObj.initSpawnCount);
                 if (inst != null)
                 {
-                    inst.SetPositionAndRotation(hitpoint, faceMovementDirection ? Quaternion.LookRotation(rb.velocity, Vector3.up) : Quaternion.identity);
-                    GameObject ins = inst.gameObject;
+                    var ins = inst.Spawn(hitpoint, faceMovementDirection ? Quaternion.LookRotation(rb.velocity, Vector3.up) : Quaternion.identity);
                     if (ins != null)
                     {
-                        var despawn = ins.GetComponent<ParticleSystem>();
+                        var despawn = ins.GetComponent<ParticleAutoDespawn>();
                         if (despawn)
                         {
                             despawn.Play();
@@ -87,7 +86,7 @@ public class BasicProjectile : MonoBehaviour
 
         MasterAudio.PlaySound3DAtTransformAndForget(onHitSound.SoundType, transform);
 
-		Level.Despawn(transform);
+		WorldGlobal.spawnManager.DeSpawn(gameObject);
 	}
 	#endregion
 
@@ -118,7 +117,7 @@ public class BasicProjectile : MonoBehaviour
 			{
 				RaycastHit[] hitInfos = new RaycastHit[22];
 			
-				if(Debug.isDebugBuild)
+				if(TouchReactIntegration.debug)
 					Debug.DrawLine(_lastPosition, transform.position, rb.velocity.sqrMagnitude > 0.1f ? Color.red : Color.green);
 	
 				int hitCount = Physics.RaycastNonAlloc(_lastPosition, castDir, hitInfos, Vector3.Distance(_lastPosition, transform.position), 1 << LayerMask.NameToLayer("Terrain"), triggerInteraction);
@@ -132,16 +131,15 @@ public class BasicProjectile : MonoBehaviour
 							{
 								if (spawnOnHit)
 								{
-									if (spawnObj.transform)
+									if (WorldGlobal.spawnManager)
 									{
-										Transform inst = spawnObj.Spawn();
+										var inst = WorldGlobal.spawnManager.GetPool(spawnObj.pool, spawnObj.transform, spawnObj.initSpawnCount);
 										if (inst != null)
 										{
-											inst.SetPositionAndRotation(hitInfo.point + hitInfo.normal * 0.3f, Quaternion.identity);
-											GameObject ins = inst.gameObject;
+											var ins = inst.Spawn(hitInfo.point + hitInfo.normal * 0.3f, Quaternion.identity);
 											if (ins != null)
 											{
-												var despawn = ins.GetComponent<ParticleSystem>();
+												var despawn = ins.GetComponent<ParticleAutoDespawn>();
 												if (despawn)
 												{
 													despawn.Play();

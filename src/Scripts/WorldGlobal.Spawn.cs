@@ -41,6 +41,8 @@ public class WorldSpawnManager
         return new AssetPool { spawnPool = spawnPool, prefab = inPrefab };
     }
 
+    public static implicit operator bool(WorldSpawnManager inManager) => inManager != null;
+
     public void DeSpawn(GameObject inSpawned)
     {
         TalneRexManager.PoolManager.GameObjectDespawn(inSpawned.transform);
