@@ -49,7 +49,11 @@ namespace TalneRex.FX
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnEnable()
 		{
-			Debug.Log("ParticleSystemsLOD: OnEnabled", this);
+			if (DebugConsole.InstanceExists)
+			{
+				DebugConsole.Clear();
+				DebugConsole.Log("ParticleSystemsLOD: OnEnabled", this);
+			}
 
 			GraphicsSettings.sParticles    = this;
 			

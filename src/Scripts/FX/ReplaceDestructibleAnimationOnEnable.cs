@@ -19,7 +19,7 @@ namespace TalneRex.FX
 			{
 				if (logUsingFallback)
 				{
-					Debug.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
+					DebugConsole.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
 				}
 
 				_fallbackUsed = true;
@@ -27,12 +27,12 @@ namespace TalneRex.FX
 
 				if (destructible == null)
 				{
-					Debug.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
+					DebugConsole.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
 				}
 
 				if (logUsingFallback)
 				{
-					Debug.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
+					DebugConsole.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
 				}
 			}
 		}
@@ -51,19 +51,19 @@ namespace TalneRex.FX
 				{
 					if (logUsingFallback)
 					{
-						Debug.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
+						DebugConsole.Log("ReplaceMaterialOnEnable: targetAnimation is null that's odd.");
 					}
 					_fallbackUsed = true;
 					DestructibleObject destructible = gameObject.GetComponentInParent<DestructibleObject>();
 
 					if (destructible == null)
 					{
-						Debug.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
+						DebugConsole.Log("ReplaceMaterialOnEnable: destructible is null that's odd.");
 					}
 
 					if (logUsingFallback)
 					{
-						Debug.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
+						DebugConsole.Log("ReplaceMaterialOnEnable: Would set fallback Animations to: " + fallbackAnimationClip);
 					}
 				}
 			}

@@ -38,7 +38,7 @@ namespace TalneRex.FX
 				return;
 			}
 
-			if(GameMain._changingScene)
+			if(GameMain.ChangingScene)
 			{
 				return;
 			}
