@@ -12,7 +12,22 @@ namespace Game.Tests
         static EngineTest() => Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
             System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Environment.ProcessId));
 
-        protected EngineTest() => EngineLoop.Reset();
+        protected EngineTest()
+        {
+            EngineLoop.Reset();
+            MakeStaticTables();
+        }
+
+        // The static data tables that the game holds from its boot on (each actor looks itself up as it wakes); a test fills the records it needs.
+        protected static TalneRex.Manager.StaticDataManager MakeStaticTables()
+        {
+            var tables = Make<TalneRex.Manager.StaticDataManager>();
+            foreach (var field in typeof(TalneRex.Manager.StaticDataManager).GetFields())
+                if (typeof(TalneRex.Data.StaticData).IsAssignableFrom(field.FieldType))
+                    field.SetValue(tables, ScriptableObject.CreateInstance(field.FieldType));
+            TalneRex.Manager.StaticDataManager._instance = tables;
+            return tables;
+        }
         public void Dispose() => EngineLoop.Reset();
 
         protected static T Make<T>(string name = null, GameObject parent = null) where T : Component

@@ -217,7 +217,7 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 		PreAwake();
 		ProcessStaticID();
 
-		if (SDRecord == null && StaticDataManager.Available && StaticDataManager.Instance.SDActor != null)
+		if (SDRecord == null)
 		{
 			var inSourceRef = StaticDataManager.Instance.SDActor.GetRecord(staticDataID);
 		}
