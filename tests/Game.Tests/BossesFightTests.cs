@@ -119,6 +119,7 @@ namespace Game.Tests
         public void AParasiteDiesWhenItsSavedAliveFlagTurnsOffAndBreaksItsDestructibleHost()
         {
             var record = new ParasiteRecord();
+            Make<TalneRex.Manager.VibrationManager>("Vibration");
             var host = Spawn<DestructibleObject>("Host", Vector3.zero);
             var parasite = Spawn<Parasite>("Parasite", Vector3.zero, p =>
             {

@@ -41,7 +41,7 @@ public class Outfit : InteractableItem
     public override void ProcessStaticID()
     {
         // Prepare Data
-        Data.ResetRecord(StaticDataManager.GetItemData<SROutfit>(staticDataID));
+        Data._resourcesPath = staticDataID;
 
         base.ProcessStaticID();
     }
@@ -57,10 +57,7 @@ public class Outfit : InteractableItem
     {
         base.Start();
         _sdRecord = StaticDataManager.GetItemData<SROutfit>(staticDataID);
-        if( _sdRecord != null )
-        {
-            Data._durability = _sdRecord.durabilityMax;
-        }
+        Data.maxDurability = _sdRecord.durabilityMax;
     }
 
     // EQUIP

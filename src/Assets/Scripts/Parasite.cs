@@ -81,7 +81,7 @@ public class Parasite : Boss
             // We only need to play a sound and deal damage while we are on the player. Deal damage is on collide.SetActive(false). Play sound is here.
             MasterAudio.PlaySound3DAtVector3( "ParasiteChomp_Mute", transform.position );
 
-            if (VibrationManager.Inst) VibrationManager.Inst.RemoveHapticSource(transform);
+            VibrationManager.Inst.RemoveHapticSource(transform);
             transform.parent.localScale = Vector3.one * 0.85f;
 
             // If this is a boss, then do this check.

@@ -31,7 +31,7 @@ namespace TalneRex.Data
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                _optionSetting = _optionSetting ?? new OptionSave();
+                _optionSetting = OptionManager.Get().SaveOption();
                 return _optionSetting;
             }
         }

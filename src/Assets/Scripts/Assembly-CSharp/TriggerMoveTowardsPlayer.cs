@@ -51,7 +51,7 @@ public class TriggerMoveTowardsPlayer : TriggerOnlyByPlayer
 
     public override void EnterTriggerAction()
     {
-        if (GameMain.Inst != null && GameMain.Inst.ActiveCutsceneCount > 0)
+        if (GameMain.Inst.ActiveCutsceneCount > 0)
         {
             return;
         }
@@ -80,7 +80,7 @@ public class TriggerMoveTowardsPlayer : TriggerOnlyByPlayer
 
     public override void ExitTriggerAction()
     {
-        if (GameMain.Inst != null && GameMain.Inst.ActiveCutsceneCount > 0)
+        if (GameMain.Inst.ActiveCutsceneCount > 0)
         {
             return;
         }

@@ -321,8 +321,7 @@ namespace TalneRex.Manager
 
             if (unlockedPouch)
             {
-                if (Player.Instance != null)
-                    DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(StaticSettings.UnboxingElitePouchBark, Player.Instance.transform);
+                DarkTonic.MasterAudio.MasterAudio.PlaySound3DFollowTransform(StaticSettings.UnboxingElitePouchBark, Player.Instance.transform);
             }
             
 
@@ -346,8 +345,7 @@ namespace TalneRex.Manager
         public void Update()
         {
 #if UNITY_STANDALONE || UNITY_META
-            if (_steamClient != null)
-                _steamClient.Update();
+            _steamClient.Update();
 #endif
         }
 

@@ -29,6 +29,11 @@ namespace TalneRex.Data
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
+				if(_sdRecord == null)
+				{
+					_sdRecord = TalneRex.Manager.StaticDataManager.GetItemData<SRActor>(StaticID);
+				}
+
 				return _sdRecord;
 			}
 		}

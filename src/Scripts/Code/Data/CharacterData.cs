@@ -26,6 +26,11 @@ namespace TalneRex.Data
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
+                if (_sdRecord == null)
+                {
+                    _sdRecord = TalneRex.Manager.StaticDataManager.GetItemData<SRCharacter>(StaticID);
+                }
+
                 return _sdRecord;
             }
         }

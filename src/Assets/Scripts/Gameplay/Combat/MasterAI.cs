@@ -162,7 +162,7 @@ public class MasterAI : MonoBehaviour
         _dataManager.onRespawnEvent -= _respawnAction;
         _dataManager.onWarpToLandEvent -= _warpToLandAction;
         Actor.onDeathEvent -= _actorDeathAction;
-        if (Player.Instance != null) Player.Instance.Data.onHealthChange -= OnPlayerHealthChange;
+        Player.Instance.Data.onHealthChange -= OnPlayerHealthChange;
 
         inst = null;
     }
