@@ -63,6 +63,8 @@ namespace Game.Tests
         {
             var player = MakePlayer(new Vector3(0f, 2f, 0f));
             var yeti = Make<Yeti>();
+            yeti.playSoundGroupContinuous = yeti.gameObject.AddComponent<PlaySoundGroupContinuous>();
+            yeti.playSoundGroupContinuous.group = "";
             yeti._player = player;
             player.transform.SetParent(yeti.transform);
             EngineLoop.Step();

@@ -90,21 +90,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCastleBossKneelsWithTheSoundOfTheGroundUnderIt()
+        public void TheCastleBossKneelsWithTheSoundOfSnowOnceTheSnowPostIsActive()
         {
+            var snowPost = TalneRex.Manager.DataManager.Init().PrefsData.GetBool(WorldProgressionTags.Quenef_SnowPostActive);
+            snowPost.Value = true;
             var boss = Spawn<CastleBoss>("CastleBoss", Vector3.zero, b =>
             {
                 b.kneelSnowSound = Sound(MasterAudioGroupNames.BossKneelFallSnow);
                 b.kneelRockSound = Sound(MasterAudioGroupNames.BossKneelFallRock);
-                b.debugSurfaceOverride = true;
-                b.debugSurfaceType = GroundSurfaceType.Snow;
             });
 
             boss.PlayKneelAnimEventSound();
             Assert.True(MasterAudio.GroupIsPlaying("BossKneelFallSnow"));
             Assert.False(MasterAudio.GroupIsPlaying("BossKneelFallRock"));
 
-            boss.debugSurfaceType = GroundSurfaceType.Rock;
+            snowPost.Value = false;
             boss.PlayKneelAnimEventSound();
             Assert.True(MasterAudio.GroupIsPlaying("BossKneelFallRock"));
         }

@@ -69,6 +69,12 @@ public class PlaySoundGroupContinuous : MonoBehaviour
         }
     }
 
+    // A single sound played at this object, beside the group that plays continuously.
+    public void PlaySound(string inSound)
+    {
+        MasterAudio.PlaySound3DAtTransform(inSound, transform);
+    }
+
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void ChangeSoundGroup(string group)
     {

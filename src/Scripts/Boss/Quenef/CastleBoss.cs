@@ -32,27 +32,27 @@ public class CastleBoss : Boss
 
     public void PlayTargetLostSound()
     {
-        targetLost.Play(transform);
+        MAH.PlaySfx(targetLost);
     }
 
     public void PlayMovementLongSound()
     {
-        movementLong.Play(transform);
+        MAH.PlaySfx(movementLong);
     }
 
     public void PlayMovementShortSound()
     {
-        movementShort.Play(transform);
+        MAH.PlaySfx(movementShort);
     }
 
     public void PlayAttackSound()
     {
-        attack.Play(transform);
+        MAH.PlaySfx(attack);
     }
 
     public void PlayAttackLongSound()
     {
-        attackLong.Play(transform);
+        MAH.PlaySfx(attackLong);
     }
 
     public void StartBehaviorTree()
@@ -70,7 +70,7 @@ public class CastleBoss : Boss
 
         if (_isDead == false)
         {
-            if (player == null || player.IsKnockedDown)
+            if (PlayerController.Instance.IsDazed || player == null)
             {
                 _playerOn = false;
             }
@@ -84,10 +84,10 @@ public class CastleBoss : Boss
 
     public void PlayKneelAnimEventSound()
     {
-        if (CheckSurfaceTypeUnderCharacter() == GroundSurfaceType.Snow)
-            kneelSnowSound.Play(transform);
+        if (SM.GetBool(WorldProgressionTags.Quenef_SnowPostActive))
+            MAH.PlaySfx(kneelSnowSound);
         else
-            kneelRockSound.Play(transform);
+            MAH.PlaySfx(kneelRockSound);
     }
 
     public void Dead()

@@ -41,7 +41,7 @@ public class Breakable : MonoBehaviour
 		}
 
         if (sound != PoolNames.MasterAudioSound.None)
-            AudioManager.Instance.PlayOneShot(sound, transform.position, 1f);
+            MAH.PlaySfx(sound);
 		
 		if(fx != PoolNames.PoolManagerObj.None) {
 			Vector3 tempPos = transform.position;

@@ -35,23 +35,23 @@ public class Yeti : Boss {
 	}
 
 	public void PlayTargetLostSound() {
-		targetLost.Play(transform);
+		playSoundGroupContinuous.PlaySound(targetLost);
     }
 
 	public void PlayMovementLongSound() {
-		movementLong.Play(transform);
+		playSoundGroupContinuous.PlaySound(movementLong);
     }
 
 	public void PlayMovementShortSound() {
-		movementShort.Play(transform);
+		playSoundGroupContinuous.PlaySound(movementShort);
     }
 
 	public void PlayAttackSound() {
-		attack.Play(transform);
+		playSoundGroupContinuous.PlaySound(attack);
     }
 
 	public void PlayAttackLongSound() {
-		attackLong.Play(transform);
+		playSoundGroupContinuous.PlaySound(attackLong);
     }
 
 	public void StartBehaviorTree() {
@@ -59,8 +59,8 @@ public class Yeti : Boss {
     }
 
 	public void PlayKneelAnimEventSound() {
-		kneelRockSound.Play(transform);
-		kneelSnowSound.Play(transform);
+		playSoundGroupContinuous.PlaySound(kneelRockSound);
+		playSoundGroupContinuous.PlaySound(kneelSnowSound);
     }
 
 	public void Release(string inHand) {
@@ -81,7 +81,7 @@ public class Yeti : Boss {
 	}
 
 	public void KillPlayer() {
-		PoolNames.MasterAudioSound.EmoteYetiBiteHappy.Play(transform);
+		playSoundGroupContinuous.PlaySound(PoolNames.MasterAudioSound.EmoteYetiBiteHappy);
 
 		_player.Kill(false);
 
