@@ -5,7 +5,6 @@ using DG.Tweening;
 using TalneRex;
 using TalneRex.Manager;
 using TalneRex.Data;
-using UnityEngine.SceneManagement;
 
 public class BossTempleCutsceneController : TriggerOnlyByPlayer
 {
@@ -184,9 +183,9 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 		{
 			if (Player != null)
 			{
-				GameObject gameObjectResult = inAddressableCount.resource;
+				GameObject gameObjectResult = inAddressableCount.asset;
 				
-				Instantiate(gameObjectResult).GetComponentInChildren<TalneRex.Streaming.DynamicTimeline>(true)?.PlayDyanmicTimeline();
+				StoryCutscene.Instance.StartCutscene(gameObjectResult, null, null, null, null);
 			}
 		}
 	}
@@ -207,7 +206,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 					if (bossKillCountInRange)
 					{
 						string nextAdd = bossCutsceneAdds[i];
-						if (!SceneManager.GetSceneByName(nextAdd).isLoaded) SceneManager.LoadSceneAsync(nextAdd, LoadSceneMode.Additive);
+						SceneAdd.EnableSceneAdd(nextAdd, null, this);
 					}
 				}
 			}
@@ -230,7 +229,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 					if (bossKillCountInRange)
 					{
 						string nextToggle = bossCutsceneToggles[i];
-						GameObject.Find(nextToggle)?.SetActive(true);
+						SceneToggle.EnableSceneToggle(nextToggle, null, this);
 					}
 				}
 			}
@@ -350,14 +349,15 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 	public void DisplayEndGameDialog()
 	{
 		// demo ended! no more!
-		FindObjectOfType<QuestionDlg>(true)?.ShowQuestion("msg_bosstemple_end", "ok", null, null, null);
+		Dialog.Show("title_bosstemple_end", "msg_bosstemple_end", false, new Actor[] {}, new DialogButtonInfo(), new DialogButtonInfo());
 	}
 	
 	public void DisplayEndGameAndReturnToMenu()
 	{
 		// demo ended! no more!
-		FindObjectOfType<QuestionDlg>(true)?.ShowQuestion("msg_bosstemple_end", "ok", null, null, null);
-		GameMain.Inst.LoadEmptyThenMenu();
+		Dialog.Show("title_bosstemple_end", "msg_bosstemple_end", false, new Actor[] {}, new DialogButtonInfo(), new DialogButtonInfo());
+		GameState.Instance.SetGoalPayload(0);
+		GameState.Instance.LoadMainMenu();
 	}
 	
 	public void OpenFeedback()
