@@ -52,7 +52,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
             if (normalizedTime >= toSpawn.normalizedTime)
             {
                 if (_player == null)
-                    _player = Player.Instance;
+                    _player = GetCharacter(animator).TargetPlayer();
 
                 if (_player == null)
                 {

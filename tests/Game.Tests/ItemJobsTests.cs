@@ -9,7 +9,11 @@ namespace Game.Tests
     // Items in the world taken, used and worn by the player through the interact input and the inventory of its data.
     public class ItemJobsTests : EngineTest
     {
-        public ItemJobsTests() => MakeFireSystem();
+        public ItemJobsTests()
+        {
+            MakeFireSystem();
+            Make<TalneRex.GameController>();
+        }
 
         static Player MakePlayer()
         {

@@ -89,6 +89,7 @@ namespace Game.Tests
         {
             var fires = Make<FireSystemManager>();
             fires.StartCoroutine(fires.Init());
+            Make<TalneRex.GameController>();
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
             var vfx = new GameObject("FireVfx", typeof(AssignableMeshEffect));

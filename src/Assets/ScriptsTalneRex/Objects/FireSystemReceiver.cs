@@ -163,7 +163,7 @@ namespace TalneRex.Objects
         public void OnEnable()
         {
             Awake();
-            _cacheForm = GameController.Instance != null ? GameController.Instance.GetLevelParent() : null;
+            _cacheForm = GameController.Instance.GetLevelParent();
             if (fireEffectAttach != null)
             {
                 _fireAttach = fireEffectAttach.GetComponentInChildren<AttachPoint>();
