@@ -79,6 +79,7 @@ namespace Game.Tests
         {
             MasterAudio.AddSoundGroup("Wind", 3f);
             var player = MakePlayer(new Vector3(0f, 0f, 20f));
+            player.gameObject.AddComponent<PlayerController>();
             var source = new GameObject("WindSource");
             var child = new GameObject("Voice");
             child.transform.SetParent(source.transform, false);

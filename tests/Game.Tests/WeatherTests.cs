@@ -36,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void WeatherTurnsToTheBlizzardOverTimeAndItsSoundsFollow()
         {
-            MakePlayer(Vector3.zero);
+            MakePlayer(Vector3.zero).gameObject.AddComponent<PlayerController>();
             Make<VibrationManager>();
             RenderSettings.skybox = new Material(Shader.Find("Skybox"));
             MasterAudio.AddSoundGroup("MicroSoundBank", 1f);

@@ -64,9 +64,9 @@ public class DistanceTriggerBasedSound : MonoBehaviour
 
         _acted = true;
 
-        if (Player.Instance != null)
+        if (PlayerController.Instance != null)
         {
-            CheckDistance(Player.Instance.transform.position);
+            CheckDistance(PlayerController.Instance.transform.position);
         }
         else if (CameraManager.inst != null)
         {

@@ -25,7 +25,7 @@ public class CampfireVisuals
 
     public void Init()
     {
-        _campfireLoopSound = MasterAudio.PlaySound(campfireLoopSound.group.ToString());
+        _campfireLoopSound = MasterAudio.PlaySound(campfireLoopSound);
         _lightsIntensity = new float[lights.Length];
         for (int i = 0; i < lights.Length; i++)
         {
@@ -90,8 +90,8 @@ public class CampfireVisuals
     {
         if (!_campfireLoopSound.IsPlaying)
         {
-            _campfireLoopSound = MasterAudio.PlaySound(campfireLoopSound.group.ToString());
-            MasterAudio.PlaySound3DAtVector3(campfireStartSound.group.ToString(), fireParticlesParent.transform.position);
+            _campfireLoopSound = MasterAudio.PlaySound(campfireLoopSound);
+            MasterAudio.PlaySound3DAtVector3(campfireStartSound, fireParticlesParent.transform.position);
         }
     }
 
@@ -130,7 +130,7 @@ public class CampfireVisuals
     {
         if (_campfireLoopSound.IsPlaying)
         {
-            MasterAudio.StopSoundGroupOfTransform(fireParticlesParent.transform, campfireLoopSound.group.ToString());
+            MasterAudio.StopSoundGroupOfTransform(fireParticlesParent.transform, campfireLoopSound.SoundType);
         }
     }
 
