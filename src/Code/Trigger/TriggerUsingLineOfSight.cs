@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 public class TriggerUsingLineOfSight : TriggerParent
@@ -34,12 +35,16 @@ public class TriggerUsingLineOfSight : TriggerParent
     // The player is within the field of view of the sight start and, when the line of sight requires it, nothing in hitLayers stands between.
     public bool PlayerInSightOfAngle()
     {
+        return PlayerInSightOfAngle(lineOfSight);
+    }
+
+    public bool PlayerInSightOfAngle(MUtility.LineOfSight los)
+    {
         Player player = Player.Instance;
         if (player == null)
         {
             return false;
         }
-        MUtility.LineOfSight los = lineOfSight;
         Transform start = los.sightStart ? los.sightStart : transform;
         Collider target = los.targetCollider ? los.targetCollider : player.GetComponent<Collider>();
         Vector3 targetPoint = target ? target.bounds.center : player.transform.position;
@@ -81,11 +86,25 @@ public class TriggerUsingLineOfSight : TriggerParent
         return true;
     }
 
+    [Tooltip("The doctor whose sight checks this trigger names")]
+    public GameObject _doctor;
+
+    // Whether the player was in sight at each named check, as the last check found it.
+    public Dictionary<string, bool> _targetVisible = new Dictionary<string, bool>();
+
+    // Keeps under the name whether the line of sight sees the player (or, inverted, whether it does not).
+    public void LineOfSightTargetVisible(string inName, MUtility.LineOfSight inLineOfSight, bool invert = false)
+    {
+        _targetVisible[inName] = PlayerInSightOfAngle(inLineOfSight) != invert;
+    }
+
     public override void TriggerEnter(Collider other, Transform trigger)
     {
+        LineOfSightTargetVisible($"Doc_{_doctor.name}_1", lineOfSight);
     }
 
     public override void TriggerExit(Collider other, Transform trigger)
     {
+        LineOfSightTargetVisible($"Doc_{_doctor.name}_2", lineOfSight, invert: true);
     }
 }
