@@ -101,5 +101,29 @@ namespace Game.Tests
             Assert.False(cutscene.disableGameObjectOnStop.activeSelf);
             Assert.Equal(new Vector3(30f, 0f, 0f), player.transform.position);
         }
+
+        [Fact]
+        public void TheBossTempleSwitchesOnItsCutsceneToggleWhileBossesAreLeftToKill()
+        {
+            var player = MakePlayer(Vector3.zero);
+            var toggle = new GameObject("TempleCutsceneToggle");
+            toggle.SetActive(false);
+            var temple = Place<BossTempleCutsceneController>(Vector3.zero, t =>
+            {
+                t.bosses = new[]
+                {
+                    new BossTempleCutsceneController.BossGodray { enabled = true, alive = new TalneRex.Data.LinkBool { _defaultValue = false } },
+                    new BossTempleCutsceneController.BossGodray { enabled = true, alive = new TalneRex.Data.LinkBool { _defaultValue = true } },
+                };
+                t.bossCutsceneToggles = new[] { "TempleCutsceneToggle" };
+                t.maxDeadBossCountForAdd = new[] { 1 };
+            });
+
+            temple.EnterTriggerAction();
+
+            Assert.Equal(1, temple.DeadBossCount);
+            Assert.True(toggle.activeSelf);
+            Assert.False(player._inputEnabled);
+        }
     }
 }

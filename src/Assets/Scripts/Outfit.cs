@@ -308,7 +308,7 @@ public class Overlord : Outfit
                         RotateBaseOnGround();
                         
                         // Check free space
-                        var viewVector = player.transform.position - transform.position;
+                        var viewVector = player.GetCenter() - transform.position;
                         var bCastHit   = Physics.Raycast( transform.position, viewVector, out var raycastHit, viewVector.magnitude, _collisionMask );
                         
                         // We are compute the rotation:
