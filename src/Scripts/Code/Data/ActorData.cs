@@ -182,7 +182,7 @@ namespace TalneRex.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool OnEnterInRange()
 		{
-			if(Player.Instance != null && Vector3.Distance(Position, Player.Instance.transform.position) <= InRangeRadius)
+			if(Vector3.Distance(Position, Player.Instance.transform.position) <= InRangeRadius)
 			{
 				enabled = true;
 				return true;
