@@ -90,21 +90,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheCastleBossKneelsWithTheSoundOfTheGroundUnderIt()
+        public void TheCastleBossKneelsWithTheSoundOfSnowOnceTheSnowPostIsActive()
         {
+            var snowPost = TalneRex.Manager.DataManager.Init().PrefsData.GetBool(WorldProgressionTags.Quenef_SnowPostActive);
+            snowPost.Value = true;
             var boss = Spawn<CastleBoss>("CastleBoss", Vector3.zero, b =>
             {
                 b.kneelSnowSound = Sound(MasterAudioGroupNames.BossKneelFallSnow);
                 b.kneelRockSound = Sound(MasterAudioGroupNames.BossKneelFallRock);
-                b.debugSurfaceOverride = true;
-                b.debugSurfaceType = GroundSurfaceType.Snow;
             });
 
             boss.PlayKneelAnimEventSound();
             Assert.True(MasterAudio.GroupIsPlaying("BossKneelFallSnow"));
             Assert.False(MasterAudio.GroupIsPlaying("BossKneelFallRock"));
 
-            boss.debugSurfaceType = GroundSurfaceType.Rock;
+            snowPost.Value = false;
             boss.PlayKneelAnimEventSound();
             Assert.True(MasterAudio.GroupIsPlaying("BossKneelFallRock"));
         }
@@ -119,6 +119,7 @@ namespace Game.Tests
         public void AParasiteDiesWhenItsSavedAliveFlagTurnsOffAndBreaksItsDestructibleHost()
         {
             var record = new ParasiteRecord();
+            Make<TalneRex.Manager.VibrationManager>("Vibration");
             var host = Spawn<DestructibleObject>("Host", Vector3.zero);
             var parasite = Spawn<Parasite>("Parasite", Vector3.zero, p =>
             {

@@ -13,6 +13,7 @@ namespace Game.Tests
         {
             MakeFireSystem();
             MakeItemSystem();
+            Make<TalneRex.GameController>();
         }
 
         static Player MakePlayer()

@@ -36,7 +36,7 @@ namespace Game.Tests
         [Fact]
         public void WeatherTurnsToTheBlizzardOverTimeAndItsSoundsFollow()
         {
-            MakePlayer(Vector3.zero);
+            MakePlayer(Vector3.zero).gameObject.AddComponent<PlayerController>();
             Make<VibrationManager>();
             RenderSettings.skybox = new Material(Shader.Find("Skybox"));
             MasterAudio.AddSoundGroup("MicroSoundBank", 1f);
@@ -88,6 +88,7 @@ namespace Game.Tests
         {
             var fires = Make<FireSystemManager>();
             fires.StartCoroutine(fires.Init());
+            Make<TalneRex.GameController>();
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
             var vfx = new GameObject("FireVfx", typeof(AssignableMeshEffect));

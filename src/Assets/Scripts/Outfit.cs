@@ -41,7 +41,7 @@ public class Outfit : InteractableItem
     public override void ProcessStaticID()
     {
         // Prepare Data
-        Data.ResetRecord(StaticDataManager.GetItemData<SROutfit>(staticDataID));
+        Data._resourcesPath = staticDataID;
 
         base.ProcessStaticID();
     }
@@ -57,10 +57,7 @@ public class Outfit : InteractableItem
     {
         base.Start();
         _sdRecord = StaticDataManager.GetItemData<SROutfit>(staticDataID);
-        if( _sdRecord != null )
-        {
-            Data._durability = _sdRecord.durabilityMax;
-        }
+        Data.maxDurability = _sdRecord.durabilityMax;
     }
 
     // EQUIP
@@ -311,7 +308,7 @@ public class Overlord : Outfit
                         RotateBaseOnGround();
                         
                         // Check free space
-                        var viewVector = player.transform.position - transform.position;
+                        var viewVector = player.GetCenter() - transform.position;
                         var bCastHit   = Physics.Raycast( transform.position, viewVector, out var raycastHit, viewVector.magnitude, _collisionMask );
                         
                         // We are compute the rotation:
