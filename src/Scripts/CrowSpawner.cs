@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using PathologicalGames;
 using UnityEngine;
 
 public class CrowSpawner : MonoBehaviour
@@ -18,10 +17,10 @@ public class CrowSpawner : MonoBehaviour
             if (crowFlockPrefabs != null && crowFlockPrefabs.Length > 0 && UnityEngine.Random.Range(0, 100.0f) <= spawnChance)
             {
                 _crowFlock = crowFlockPrefabs[UnityEngine.Random.Range(0, crowFlockPrefabs.Length)];
-                SpawnPool inst;
-                if (PoolManager.Pools.TryGetValue("General", out inst))
+                WorldSpawnManager.AssetPool inst;
+                if (WorldGlobal.spawnManager && (inst = WorldGlobal.spawnManager.GetPool("General", _crowFlock, 1)) != null)
                 {
-                    _crowFlock = inst.Spawn(_crowFlock.transform, transform.position, Quaternion.identity, transform).gameObject;
+                    (_crowFlock = inst.Spawn(transform.position, Quaternion.identity).gameObject).transform.SetParent(transform, true);
                 }
             }
             else
@@ -38,9 +37,7 @@ public class CrowSpawner : MonoBehaviour
     {
         if (_crowFlock != null)
         {
-            SpawnPool pool;
-            if (PoolManager.Pools.TryGetValue("General", out pool) && pool.IsSpawned(_crowFlock.transform))
-                pool.Despawn(_crowFlock.transform);
+            WorldGlobal.spawnManager.DeSpawn(_crowFlock);
             _spawnTried = false;
         }
     }

@@ -41,6 +41,20 @@ public class WorldSpawnManager
         return new AssetPool { spawnPool = spawnPool, prefab = inPrefab };
     }
 
+    // A pool by its name; none when the scene holds no pool of that name.
+    public AssetPool GetPool(string inPoolName, GameObject inPrefab, int inInitSpawnCount)
+    {
+        SpawnPool spawnPool;
+        if (inPrefab == null || !PoolManager.Pools.TryGetValue(inPoolName, out spawnPool))
+            return null;
+
+        if (spawnPool.GetPrefabPool(inPrefab.transform) == null)
+            spawnPool.CreatePrefabPool(new PrefabPool(inPrefab.transform) { preloadAmount = inInitSpawnCount });
+        return new AssetPool { spawnPool = spawnPool, prefab = inPrefab.transform };
+    }
+
+    public static implicit operator bool(WorldSpawnManager inManager) => inManager != null;
+
     public void DeSpawn(GameObject inSpawned)
     {
         TalneRexManager.PoolManager.GameObjectDespawn(inSpawned.transform);

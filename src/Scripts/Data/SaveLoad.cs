@@ -12,6 +12,8 @@ namespace TalneRex.Data
         public int instanceID;
         // Not 0 when the record holds the bosses' progress (BossData.Save marks it); loading leaves the boss data as it is otherwise.
         public int BossFlag;
+        // The game folder the record was saved under (BossData.Save writes it, Load checks it).
+        public string gameName;
         public bool yetiAlive;
         public bool yetiEchoFinished;
         public bool yetiWalkupEvent01Finished;

@@ -153,13 +153,9 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
             this._triggers.Add(trigger);
             if (this._delayRemove == -1f)
             {
-                this._delayRemove = this.delayRemoveMax != -1f && this.delayRemoveMax > this.delayRemove ? UnityEngine.Random.Range(this.delayRemove, this.delayRemoveMax) : this.delayRemove;
+                this._delayRemove = this.delayRemove;
             }
             this._exitTriggerCountdown = -1f;
-            if (this._acted)
-            {
-                return;
-            }
             this._acted = true;
             this.EnterTriggerAction();
         }

@@ -185,6 +185,10 @@ public class TriggerPlayer : TriggerOnlyByPlayer
     {
     }
 
+    public void RemoveIgnoreCollider(Collider inCollider)
+    {
+    }
+
     public override void Update()
     {
         base.Update();

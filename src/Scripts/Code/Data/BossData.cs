@@ -109,6 +109,7 @@ namespace TalneRex.Data
 		{
 			BossSave save = new BossSave();
 			save.BossFlag = 1;
+			save.gameName = App.GetBlueprint<GameBlueprint>().folderName;
 
 			save.yetiAlive = yetiAlive;
 			save.yetiEchoFinished = yetiEchoFinished;
@@ -159,7 +160,7 @@ namespace TalneRex.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public bool Load(BossSave inSave)
 		{
-			if(inSave == null)
+			if(inSave == null || inSave.gameName != App.GetBlueprint<GameBlueprint>().folderName)
 			{
 				return false;
 			}
@@ -206,6 +207,7 @@ namespace TalneRex.Data
 
 			gameFinised = inSave.gameFinished;
 			lastBossDefeated = inSave.lastBossDefeated;
+			BossesManager.LastBossDefeated = lastBossDefeated;
 
 			return true;
 		}

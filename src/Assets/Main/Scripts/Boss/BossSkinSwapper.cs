@@ -25,6 +25,8 @@ public class BossSkinSwapper : SkinSwapper
         {
             if (CurrentBossSkin.ignoreClimbMeshCollider)
                 triggerPlayers[i].AddToIgnore(CurrentBossSkin.ignoreClimbMeshCollider);
+            else
+                triggerPlayers[i].RemoveIgnoreCollider(CurrentBossSkin.ignoreClimbMeshCollider);
         }
         
         for (int i = 0; i < linkAreaTriggerPlayer.Length; i++)

@@ -54,7 +54,7 @@ public class ActiveBasedOnPlayerState : MonoBehaviour
                     }
                     break;
                 case AnimatorAction.SwitchItemAsCurrentItem:
-                    if(Player.Instance.currentWeaponItem != null)
+                    if(ItemSystemManager.Inst != null && ItemSystemManager.Inst.selectedItem != null)
                     {
                         target.SetActive(true);
                         return;

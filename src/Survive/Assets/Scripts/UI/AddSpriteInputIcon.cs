@@ -16,13 +16,11 @@ public class AddSpriteInputIcon : MonoBehaviour
     
     public void Start()
     {
-        if (InputIconManager.Inst != null)
-            _inputIcon = InputIconManager.Inst.AddInputIcon(controlAction, null, targetImage, enableKeyboardMouse, enableController);
+        _inputIcon = InputIconManager.Inst.AddInputIcon(controlAction, null, targetImage, enableKeyboardMouse, enableController);
     }
 
     public void OnDestroy()
     {
-        if (_inputIcon != null && InputIconManager.Inst != null)
-            InputIconManager.Inst.RemoveInputIcon(_inputIcon);
+        InputIconManager.Inst.RemoveInputIcon(_inputIcon);
     }
 }

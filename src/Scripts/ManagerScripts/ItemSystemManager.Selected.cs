@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public partial class ItemSystemManager
+{
+    // The item the player has switched to as the current one.
+    public Item selectedItem => Player.Instance != null ? Player.Instance.currentWeaponItem : null;
+}
