@@ -473,6 +473,7 @@ namespace Game.Tests
             Make<UI_HUD>().weaponWheelUIGO = Make<MissileCounterSlot>().gameObject;
             var camera = Spawn<TPCamera.ThirdPersonCameraController>("Camera", new Vector3(0f, 1.5f, -2f));
             camera.MainCamera = camera.gameObject.AddComponent<Camera>();
+            camera.tag = "MainCamera";
             var player = MakePlayer(Vector3.zero);
             player.CameraController = camera;
             player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;

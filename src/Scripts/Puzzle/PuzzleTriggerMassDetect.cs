@@ -149,8 +149,8 @@ namespace TalneRex.Puzzle
 
                     if(item != null)
                     {
-                        foreach (PuzzleTriggerMassDetect plate in item.GetComponentsInChildren<PuzzleTriggerMassDetect>())
-                            plate.enabled = false;
+                        if(item.interactable != null)
+                            item.interactable.EnablePressurePlateTriggersFromPickupObject = false;
                     }
 
                 }

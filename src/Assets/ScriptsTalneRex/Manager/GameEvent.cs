@@ -11,5 +11,10 @@ namespace TalneRex.Manager
         {
             Raised?.Invoke(inArgument);
         }
+
+        public static void Clear()
+        {
+            Raised = null;
+        }
     }
 }

@@ -133,7 +133,7 @@ public partial class Projectile : InteractableItem
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void ProcessStaticID()
     {
-        _sceneRefID = GetType().Name + "_" + GetInstanceID();
+        _sceneRefID = Tools.GetUniqueID(GetType(), this);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -447,14 +447,14 @@ public partial class Projectile : InteractableItem
                     Level.SpawnObj(onBreakEffect, _cacheTransform.position, _cacheTransform.rotation);
 
                 //Don't show the broken arrow if we hit an enemy (because the arrow will be stuck)
-                if (inTransform.GetComponentInParent<Actor>() == null)
+                if (inTransform.GetComponent<Actor>() == null)
                 {
                     GameObject broken = Level.SpawnObj("ArrowProj_Broken");
                     broken.transform.position = inPoint;
                     broken.transform.rotation = (_cacheTransform.rotation);
                 }
 
-                Level.PlayAudioAtPoint(onBreakSound, (Camera.main != null ? Camera.main.transform.position : inPoint));
+                Level.PlayAudioAtPoint(onBreakSound, Camera.main.transform.position);
                 Level.PlayAudioAtPoint(onHitSound, inPoint);
             }
 
@@ -468,7 +468,7 @@ public partial class Projectile : InteractableItem
                 Vector3 position = _cacheTransform.position;
                 PoolNames.PoolManagerObj fx = Level.SpawnObj(onHitEffect, position, _cacheTransform.rotation);
 
-                Actor mortal = inTransform.GetComponentInParent<Actor>();
+                Actor mortal = inTransform.GetComponent<Actor>();
                 if (mortal != null && mortal.Data != null)
                 {
                     Level.PlayFx(Level.FX.Blood, position, inNormal:inTransform.position - position);
@@ -479,7 +479,7 @@ public partial class Projectile : InteractableItem
                 }
                 
 
-                Level.PlayAudioAtPoint(onHitSound, (Camera.main != null ? Camera.main.transform.position : inPoint));
+                Level.PlayAudioAtPoint(onHitSound, Camera.main.transform.position);
             }
             return false;
         }

@@ -22,7 +22,7 @@ namespace NodeCanvas.Tasks.Actions {
         }
 
         public override void OnUpdate() {
-            if ( Player.Instance && Player.Instance._inputEnabled ) { Player.Instance.EnableInput(false); }
+            if ( Player.Instance._inputEnabled ) { Player.Instance.EnableInput(false); }
 
             if ( waitUntilFinish && agent.playableDirector.time >= agent.playableDirector.playableAsset.duration * waitUntilPercent ) {
                 DOTween.To(() => agent.playableDirector.time, x => agent.playableDirector.time = x, agent.playableDirector.playableAsset.duration * waitUntilPercent, 0.3f).OnComplete(

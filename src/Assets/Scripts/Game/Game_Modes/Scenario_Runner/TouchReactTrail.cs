@@ -1,6 +1,7 @@
 using UnityEngine;
 using AwesomeTechnologies.TouchReact;
 using System.Runtime.CompilerServices;
+using TalneRex.Manager;
 
 public class TouchReactTrail : MonoBehaviour
 {
@@ -84,18 +85,13 @@ public class TouchReactTrail : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        if (GameMain.Inst != null)
-        {
-            GameMain.Inst.onSceneLoaded -= OnSceneLoaded;
-            GameMain.Inst.onSceneLoaded += OnSceneLoaded;
-        }
+        GameEvent<GameScene>.Raised += OnSceneLoaded;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDisable()
     {
-        if (GameMain.Inst != null)
-            GameMain.Inst.onSceneLoaded -= OnSceneLoaded;
+        GameEvent<GameScene>.Raised -= OnSceneLoaded;
 
         if (_setupFinished)
         {
@@ -106,8 +102,7 @@ public class TouchReactTrail : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDestroy()
     {
-        if (GameMain.Inst != null)
-            GameMain.Inst.onSceneLoaded -= OnSceneLoaded;
+        GameEvent<GameScene>.Clear();
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
