@@ -45,6 +45,7 @@ public static class FirstScene
         gameMain.m_MenuSceneName = MenuScene;
         gameMain.m_InGameSceneName = WorldScene;
         gameMain.emptySceneName = EmptyScene;
+        gameMain._currentMode = main.AddComponent<GameMode>(); // the plain mode the game is in until its first scene is loaded
 
         // Audio: the mixer and, per channel, the curve from decibels (time) to volume (value); GameMain builds the inverse ones.
         gameMain.audioListener = Child<Transform>(main, "AudioListener");

@@ -134,7 +134,7 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
 
             Assert.Equal(FirstScene.EmptyScene, SceneManager.GetActiveScene().name);
-            Assert.Null(gameMain.CurrentMode);
+            Assert.IsType<GameMode>(gameMain.CurrentMode);
             Assert.Equal(MenuState.Root, menuManager.State);
             Assert.Equal(FpsViewManager.FPSMode.SwitchMissileVacuum, fpsView.Mode);
 

@@ -688,11 +688,9 @@ public class GameMain : MonoBehaviour
         }
         set
         {
-            if(this._currentMode != null)
-                this._currentMode.ExitMode();
+            this._currentMode.ExitMode();
             this._currentMode = value;
-            if(this._currentMode != null)
-                this._currentMode.EnterMode();
+            this._currentMode.EnterMode();
         }
     }
 
@@ -1153,7 +1151,7 @@ public class GameMain : MonoBehaviour
         else if(this._currentScene == GameScene.World)
             this.CurrentMode = this.gameObject.AddComponent<InGameMode>();
         else
-            this.CurrentMode = null;
+            this.CurrentMode = this.gameObject.AddComponent<GameMode>();
         if(_previousMode != null)
             Destroy(_previousMode);
 
