@@ -1,6 +1,7 @@
 using UnityEngine;
 using RootMotion.FinalIK;
 using TalneRex.Data;
+using TalneRex.Generics;
 using UnityEngine.Events;
 using TalneRex.Manager;
 using System.Runtime.CompilerServices;

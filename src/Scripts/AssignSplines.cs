@@ -36,7 +36,7 @@ public class AssignSplines : MonoBehaviour
 						continue;
 					}
 
-					t.SetParent(GameObjectSceneReferences.GetGameObjectRef(spAssignment.sceneReference)?.transform, false);
+					t.SetParent(SceneRef.Get<Transform>(spAssignment.sceneReference), false);
 
 					if (spAssignment.splineFollower != null)
 					{
@@ -52,7 +52,7 @@ public class AssignSplines : MonoBehaviour
 						continue;
 					}
 					if(sp.transform.parent == null)
-						sp.transform.SetParent(GameObjectSceneReferences.GetGameObjectRef(spAssignment.sceneReference)?.transform);
+						sp.transform.SetParent(SceneRef.Get<Transform>(spAssignment.sceneReference));
 						
 					if(spAssignment.splineFollower != null)
 					{
@@ -75,7 +75,7 @@ public class AssignSplines : MonoBehaviour
 				for (int j = 0; j < spAssignment.splines.Length; j++)
 				{
 					var spline = spAssignment.splines[j];
-					var parent = GameObjectSceneReferences.GetGameObjectRef(spline.sceneReference)?.transform;
+					var parent = SceneRef.Get<Transform>(spline.sceneReference);
 					if (parent == null)
 					{
 						Debug.LogFormat("Spline Assignment List {0} was not assigned no parent found.", spline.sceneReference);
