@@ -117,6 +117,7 @@ namespace Game.Tests
         // The step trigger, above the player's collider until moved into it.
         static PlayerFootstep MakeFoot(Player inPlayer, out GameObject outFoot)
         {
+            new GameObject("PersistentUI").AddComponent<PersistentUIManager>();
             outFoot = new GameObject("Foot");
             outFoot.transform.SetParent(inPlayer.transform, false);
             outFoot.transform.localPosition = new Vector3(0f, 5f, 0f);

@@ -47,6 +47,7 @@ namespace Game.Tests
         public void FeatherTriggerHandsItsFeatherToThePlayersFurAndMarksAPuzzleCheckpoint()
         {
             var player = MakePlayer(Outside, go => go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Fur")));
+            Make<PersistentUIManager>();
             var fur = player.gameObject.AddComponent<FurFeatherCollider>();
             fur.featherHeight = 2f;
             TalneRex.Manager.PuzzleSystemManager._inst = Make<TalneRex.Manager.PuzzleSystemManager>();
@@ -75,6 +76,7 @@ namespace Game.Tests
         public void FurOverrideShapesThePlayersFurWhileInsideAndGivesItBack()
         {
             var player = MakePlayer(Outside);
+            Make<PersistentUIManager>();
             var fur = player.gameObject.AddComponent<FurFeatherCollider>();
             fur.furCenter = new Vector3(0f, 1f, 0f);
             fur.furHeight = 1.5f;

@@ -6,6 +6,7 @@ public class PersistentUIManager : MonoBehaviour
     public static PersistentUIManager Instance;
 
     public Player GetCurrentPlayer => Player.Instance;
+    public GameObject GetCurrentPlayerGameObject => GetCurrentPlayer != null ? GetCurrentPlayer.gameObject : null;
 
     public void Awake()
     {

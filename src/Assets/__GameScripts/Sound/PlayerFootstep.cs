@@ -19,7 +19,7 @@ public class PlayerFootstep : TriggeredFootstep
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Start()
     {
-        GameObject player = Player.Instance != null ? Player.Instance.gameObject : null;
+        GameObject player = PersistentUIManager.Instance.GetCurrentPlayerGameObject;
         if (player != null)
         {
             _player = player.GetComponentInParent<Player>();

@@ -51,7 +51,7 @@ public class FurFeatherCollider : MonoBehaviour
             _adjustFeatherZ = _player.state.HandAimFactor;
         }
 
-        Renderer playerMat = Player.Instance.transform.GetComponentInParent<Renderer>();
+        Renderer playerMat = ExtensionMethods.GameTransform(PersistentUIManager.Instance.GetCurrentPlayerGameObject).GetComponentInParent<Renderer>();
         if (playerMat != null)
         {
             if (playerMat.GetType() == typeof(SkinnedMeshRenderer))
@@ -75,11 +75,11 @@ public class FurFeatherCollider : MonoBehaviour
             return;
         if (_skinnedMesh && _featherRoot != null)
         {
-            _material.SetVector("_CollideSphere_B", transform.position - (_featherRoot.root.forward * _adjustFeatherZ * 0.3f) + _featherRoot.root.up * featherHeight);
+            _material.SetVector("_CollideSphere_B", ExtensionMethods.GameTransform(gameObject).position - (_featherRoot.root.forward * _adjustFeatherZ * 0.3f) + _featherRoot.root.up * featherHeight);
         }
-        _material.SetVector("_CollideSphere_C", transform.position);
+        _material.SetVector("_CollideSphere_C", ExtensionMethods.GameTransform(gameObject).position);
         _material.SetVector("_CollideSphere_D", ((Vector3)_material.GetVector("_CollideSphere_C")) - ((Vector3)_material.GetVector("_CollideSphere_B") - (Vector3)_material.GetVector("_CollideSphere_C")));
-        _material.SetVector("_FurCollideSphere_Center", Vector3.Lerp((transform.position + _adjustFurCenter), (transform.position + _adjustFurCenter) - transform.up, Mathf.Abs(Vector3.Dot(transform.up, Vector3.up))));
+        _material.SetVector("_FurCollideSphere_Center", Vector3.Lerp((ExtensionMethods.GameTransform(gameObject).position + _adjustFurCenter), (ExtensionMethods.GameTransform(gameObject).position + _adjustFurCenter) - ExtensionMethods.GameTransform(gameObject).up, Mathf.Abs(Vector3.Dot(ExtensionMethods.GameTransform(gameObject).up, Vector3.up))));
         _material.SetFloat("_FurCollideSphere_Height", Mathf.Lerp(furHeight, furClimbHeigh, _adjustFurHeight));
 
     }
