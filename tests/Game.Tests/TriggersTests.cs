@@ -263,6 +263,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnItemPutOnAPressurePlateTurnsOffThePlatesItCarries()
+        {
+            Place<PuzzleTriggerMassDetect>(Vector3.zero, MassPlate, Box);
+            var item = Crate(new Vector3(0f, 0f, 10f), 5f).gameObject.AddComponent<CraftMaterial>();
+            var carried = Place<PuzzleTriggerMassDetect>(new Vector3(0f, 0f, 10f), MassPlate, Box);
+            carried.transform.SetParent(item.transform, true);
+
+            item.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(carried.enabled);
+        }
+
+        [Fact]
         public void TheNornPuzzleShowsWhatItsPressedPlatesCountUpTo()
         {
             var plate = Place<PuzzleTriggerMassDetect>(Vector3.zero, MassPlate, Box);
