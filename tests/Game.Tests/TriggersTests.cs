@@ -265,10 +265,12 @@ namespace Game.Tests
         [Fact]
         public void AnItemPutOnAPressurePlateTurnsOffThePlatesItCarries()
         {
+            MakeFireSystem();
             Place<PuzzleTriggerMassDetect>(Vector3.zero, MassPlate, Box);
             var item = Crate(new Vector3(0f, 0f, 10f), 5f).gameObject.AddComponent<CraftMaterial>();
             var carried = Place<PuzzleTriggerMassDetect>(new Vector3(0f, 0f, 10f), MassPlate, Box);
             carried.transform.SetParent(item.transform, true);
+            item.gameObject.SetActive(true); // items hide themselves on waking; placed in the world they show
 
             item.transform.position = Vector3.zero;
             EngineLoop.RunSeconds(0.2f);
