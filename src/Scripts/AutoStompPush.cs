@@ -55,7 +55,7 @@ public class AutoStompPush : TriggerParent
     
     public void Start()
     {
-        _toTransform = GameObject.Find(_seekTransform);
+        _toTransform = WorldGlobal.FindGlobal(_seekTransform, true);
     }
     
     [MethodImpl(MethodImplOptions.NoInlining)]
