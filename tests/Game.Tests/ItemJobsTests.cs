@@ -1,4 +1,3 @@
-// Pending until Player (with Character and Actor), PlayerData and Item compile: then this file moves to tests/Game.Tests as it is.
 using System.Collections.Generic;
 using TalneRex.Data;
 using UnityEngine;

@@ -1,4 +1,3 @@
-// Pending until Player (with Character and Actor) compiles: then this file moves to tests/Game.Tests as it is.
 using System;
 using System.Collections.Generic;
 using NodeCanvas.Framework;
@@ -316,6 +315,23 @@ namespace Game.Tests
             rb.mass = mass;
             rb.useGravity = false;
             return rb;
+        }
+
+        [Fact]
+        public void AWeightButtonMovesItsObjectsWhileWeighedDown()
+        {
+            var gate = new GameObject("gate").transform;
+            var button = new GameObject("button");
+            button.AddComponent<BoxCollider>().size = new Vector3(2f, 0.2f, 2f);
+            var weight = button.AddComponent<WeightButton>();
+            weight.affectedObjects = new[] { new WeightButton.ReactiveObjects { transform = gate, offPosition = Vector3.zero, onPosition = new Vector3(0f, 3f, 0f), speed = 3f } };
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(Vector3.zero, gate.position);
+
+            var crate = Crate(new Vector3(0f, 0.5f, 0f), 10f);
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(new Vector3(0f, 3f, 0f), gate.position);
         }
 
         [Fact]
