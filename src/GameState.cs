@@ -2,7 +2,6 @@
 public class GameState
 {
 	public static GameState _instance;
-	public int _goalPayload;
 
 	public static GameState Instance
 	{
@@ -16,7 +15,6 @@ public class GameState
 
 	public void SetGoalPayload(int inPayload)
 	{
-		_goalPayload = inPayload;
 	}
 
 	public void LoadMainMenu()

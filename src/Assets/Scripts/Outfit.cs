@@ -57,7 +57,7 @@ public class Outfit : InteractableItem
     {
         base.Start();
         _sdRecord = StaticDataManager.GetItemData<SROutfit>(staticDataID);
-        Data.maxDurability = _sdRecord.durabilityMax;
+        Data._durability = _sdRecord.durabilityMax;
     }
 
     // EQUIP

@@ -1,19 +1,11 @@
-using System;
-using System.Collections.Generic;
-
 namespace TalneRex.Data
 {
 	// The game's blueprints, one of each kind, made the first time one is asked for.
 	public static class App
 	{
-		static readonly Dictionary<Type, object> _blueprints = new Dictionary<Type, object>();
-
-		public static T GetBlueprint<T>() where T : new()
+		public static T GetBlueprint<T>() where T : class, new()
 		{
-			object blueprint;
-			if (!_blueprints.TryGetValue(typeof(T), out blueprint))
-				_blueprints[typeof(T)] = blueprint = new T();
-			return (T)blueprint;
+			return SingletonManager.Get<T>();
 		}
 	}
 

@@ -6,7 +6,6 @@ namespace TalneRex.Data
 	{
 		public SROutfit _sdRecord;
 		public Outfit _item;
-		public float maxDurability;
 
 		public override InventoryTabType InventoryTab => InventoryTabType.Outfit;
 
