@@ -657,6 +657,7 @@ namespace PoolNames
 		public void Stop() { if (_last != null) _last.StopSound(); _last = null; }
 
 		public static implicit operator string(MasterAudioSound inSound) => inSound?.SoundType;
+		public override string ToString() => SoundType;
 		public static bool operator ==(MasterAudioSound a, MasterAudioSound b) => ReferenceEquals(a, b) || (a is object && b is object && a.SoundType == b.SoundType);
 		public static bool operator !=(MasterAudioSound a, MasterAudioSound b) => !(a == b);
 		public override bool Equals(object obj) => obj is MasterAudioSound s && this == s;

@@ -35,23 +35,23 @@ public class Yeti : Boss {
 	}
 
 	public void PlayTargetLostSound() {
-		playSoundGroupContinuous.PlaySound(targetLost);
+		playSoundGroupContinuous.PlaySound(targetLost.ToString());
     }
 
 	public void PlayMovementLongSound() {
-		playSoundGroupContinuous.PlaySound(movementLong);
+		playSoundGroupContinuous.PlaySound(movementLong.ToString());
     }
 
 	public void PlayMovementShortSound() {
-		playSoundGroupContinuous.PlaySound(movementShort);
+		playSoundGroupContinuous.PlaySound(movementShort.ToString());
     }
 
 	public void PlayAttackSound() {
-		playSoundGroupContinuous.PlaySound(attack);
+		playSoundGroupContinuous.PlaySound(attack.ToString());
     }
 
 	public void PlayAttackLongSound() {
-		playSoundGroupContinuous.PlaySound(attackLong);
+		playSoundGroupContinuous.PlaySound(attackLong.ToString());
     }
 
 	public void StartBehaviorTree() {
@@ -59,8 +59,8 @@ public class Yeti : Boss {
     }
 
 	public void PlayKneelAnimEventSound() {
-		playSoundGroupContinuous.PlaySound(kneelRockSound);
-		playSoundGroupContinuous.PlaySound(kneelSnowSound);
+		playSoundGroupContinuous.PlaySound(kneelRockSound.ToString());
+		playSoundGroupContinuous.PlaySound(kneelSnowSound.ToString());
     }
 
 	public void Release(string inHand) {
@@ -81,7 +81,7 @@ public class Yeti : Boss {
 	}
 
 	public void KillPlayer() {
-		playSoundGroupContinuous.PlaySound(PoolNames.MasterAudioSound.EmoteYetiBiteHappy);
+		playSoundGroupContinuous.PlaySound(PoolNames.MasterAudioSound.EmoteYetiBiteHappy.ToString());
 
 		_player.Kill(false);
 

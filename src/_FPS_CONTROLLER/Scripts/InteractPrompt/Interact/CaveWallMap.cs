@@ -81,7 +81,7 @@ public class CaveWallMap : MonoBehaviour, IInteractable
     {
         if (_locationLoopSoundResult.IsPlaying)
         {
-            MasterAudio.StopSoundGroupOfTransform(gameObject.transform, locationLoopSound.group.ToString());
+            MasterAudio.StopSoundGroupOfTransform(gameObject.transform, locationLoopSound.SoundType);
         }
     }
     
@@ -89,9 +89,9 @@ public class CaveWallMap : MonoBehaviour, IInteractable
 
 	public virtual bool InteractCallback(Player inActivator)
 	{ 
-		_locationLoopSoundResult = MasterAudio.PlaySound(locationLoopSound.group.ToString());
+		_locationLoopSoundResult = MasterAudio.PlaySound(locationLoopSound);
 
-        MasterAudio.PlaySound(locationRevealSound.group.ToString());
+        MasterAudio.PlaySound(locationRevealSound);
 
         inActivator.hpOnCamera.IncreaseCounter();
 
