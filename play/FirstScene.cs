@@ -23,6 +23,7 @@ public static class FirstScene
         prefabs.SetActive(false);
         Object.DontDestroyOnLoad(prefabs);
         var musicManager = Child<MusicManager>(prefabs, "MusicManager");
+        var timeManager = Child<TimeManager>(prefabs, "TimeManager");
         var loadingCanvas = Child<Canvas>(prefabs, "LoadingCanvas").gameObject;
 
         // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.
@@ -72,7 +73,7 @@ public static class FirstScene
         gameMain.lastUpdate = Child<LastUpdate>(main, "LastUpdate");
         gameMain.firstUpdate.gameObject.SetActive(false);
         gameMain.lastUpdate.gameObject.SetActive(false);
-        gameMain.gameManagers = new AbstractGameManager[] { musicManager };
+        gameMain.gameManagers = new AbstractGameManager[] { musicManager, timeManager };
         gameMain.persistentObjects = new List<GameMain.PersistentObject>();
         gameMain.postProcessProfiles = new GameMain.PostProcessProfileContainer[0];
 

@@ -44,6 +44,7 @@ namespace Game.Tests
             Assert.True(AudioProperties.Loaded);
             Assert.NotNull(gameMain.GetComponent<RecoilManager>());
             Assert.True(MusicManager.Inst.gameObject.activeInHierarchy);
+            Assert.True(TimeManager.Inst.gameObject.activeInHierarchy && TimeManager.Inst.timer > 7f);
             Assert.True(gameMain.firstUpdate.gameObject.activeSelf && gameMain.lastUpdate.gameObject.activeSelf);
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(FirstScene.MenuScene, SceneManager.GetActiveScene().name);

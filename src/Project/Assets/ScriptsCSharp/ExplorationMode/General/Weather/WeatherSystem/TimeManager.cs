@@ -1,7 +1,8 @@
+using System.Collections;
 using UnityEngine;
 
 // The game's running clock: the weather keeps its countdown in the save relative to it.
-public class TimeManager : MonoBehaviour
+public class TimeManager : TalneRex.Manager.AbstractGameManager
 {
     public static TimeManager Inst;
 
@@ -10,6 +11,11 @@ public class TimeManager : MonoBehaviour
     void Awake()
     {
         Inst = this;
+    }
+
+    public override IEnumerator Init()
+    {
+        yield break;
     }
 
     void Update()
