@@ -3,5 +3,5 @@ using UnityEngine;
 public partial class ItemSystemManager
 {
     // The item the player has switched to as the current one.
-    public Item selectedItem => Player.Instance != null ? Player.Instance.currentWeaponItem : null;
+    public Item selectedItem => Player.Instance.currentWeaponItem;
 }

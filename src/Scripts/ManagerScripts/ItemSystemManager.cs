@@ -37,6 +37,7 @@ public partial class ItemSystemManager : AbstractGameManager
 
     public float minimumMagnitudeForCollisionDamage;
     public float magnitudeToDurabilityMultiplier;
+    public bool realisticFireStartSpread;
 
     [Serializable]
     public class ItemMaterial

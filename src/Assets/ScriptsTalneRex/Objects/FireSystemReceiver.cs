@@ -169,14 +169,13 @@ namespace TalneRex.Objects
                 _fireAttach = fireEffectAttach.GetComponentInChildren<AttachPoint>();
             }
             StartCoroutine(ResetFireResistance());
-            if (_fsm != null && !_fsm._activeFireSystemForJobs.Contains(this))
+            if (!_fsm._activeFireSystemForJobs.Contains(this))
                 _fsm._activeFireSystemForJobs.Add(this);
         }
 
         public void OnDisable()
         {
-            if (_fsm != null)
-                _fsm._activeFireSystemForJobs.Remove(this);
+            _fsm._activeFireSystemForJobs.Remove(this);
             if (_onFire)
             {
                 PutOutFire();
@@ -227,12 +226,9 @@ namespace TalneRex.Objects
 
                 StartCoroutine(DelaySetOnFire());
                 _onFire = true;
-                if (_fsm != null)
-                {
-                    _fsm.AddFireLoopJob(this);
-                    if (!_fsm.ActiveFireSystem.Contains(this))
-                        _fsm.ActiveFireSystem.Add(this);
-                }
+                _fsm.AddFireLoopJob(this);
+                if (!_fsm.ActiveFireSystem.Contains(this))
+                    _fsm.ActiveFireSystem.Add(this);
 
                 Transform parent = _cacheForm;
                 if (_actor != null)
@@ -389,7 +385,7 @@ namespace TalneRex.Objects
 
             if (_item != null)
             {
-                if (FireSystemManager.Inst != null)
+                if (ItemSystemManager.Inst.realisticFireStartSpread)
                 {
                     FireSystemManager.Inst.ActiveFireSystem.Remove(this);
                 }
@@ -400,7 +396,7 @@ namespace TalneRex.Objects
             }
             if (_actor != null)
             {
-                if (FireSystemManager.Inst != null)
+                if (ItemSystemManager.Inst.realisticFireStartSpread)
                 {
                     FireSystemManager.Inst.ActiveFireSystem.Remove(this);
                 }
@@ -416,8 +412,7 @@ namespace TalneRex.Objects
                 }
             }
 
-            if (_fireVfx != null && PathologicalGames.PoolManager.Pools[FireEffectsPool].IsSpawned(_fireVfx))
-                PathologicalGames.PoolManager.Pools[FireEffectsPool].Despawn(_fireVfx);
+            PathologicalGames.PoolManager.Pools[FireEffectsPool].Despawn(_fireVfx);
             _fireVfx = null;
 
             if (_overrideFireEffect != null)
