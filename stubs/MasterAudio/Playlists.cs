@@ -138,11 +138,12 @@ namespace DarkTonic.MasterAudio
             return true;
         }
 
-        // Plays a playlist made of the given clips; none given leaves it with nothing to play.
+        // Plays a playlist made of the given clips; none given keeps the current playlist playing.
         public void ChangePlaylistWithCTClipClips(List<AudioClip> clips)
         {
+            if (clips == null) return;
             var p = new MasterAudio.Playlist { playlistName = name };
-            if (clips != null) foreach (var c in clips) p.MusicSettings.Add(new MusicSetting { songName = c.name, length = c.length });
+            foreach (var c in clips) p.MusicSettings.Add(new MusicSetting { songName = c.name, length = c.length });
             CurrentPlaylist = p;
             PlaySong(0);
         }

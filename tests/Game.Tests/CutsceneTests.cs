@@ -105,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void TheBossTempleSwitchesOnItsCutsceneToggleWhileBossesAreLeftToKill()
         {
-            var player = MakePlayer(Vector3.zero);
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
             var toggle = new GameObject("TempleCutsceneToggle");
             toggle.SetActive(false);
             var temple = Place<BossTempleCutsceneController>(Vector3.zero, t =>
@@ -118,10 +118,26 @@ namespace Game.Tests
                 t.bossCutsceneToggles = new[] { "TempleCutsceneToggle" };
                 t.maxDeadBossCountForAdd = new[] { 1 };
             });
+            // The temple turns itself off once it has counted the dead bosses: the signpost area's trigger calls it, as its comment says.
+            var call = new UnityEngine.Events.UnityEvent();
+            call.AddListener(temple.EnterTriggerAction);
+            Place<EffectController>(Vector3.zero, e =>
+            {
+                e.spawnOnTriggerEnter = true;
+                e.hitLayers = ~0;
+                e.ignoreTransforms = new Transform[0];
+                e.ignoreTags = new string[0];
+                e.sequence = new System.Collections.Generic.List<EffectController.EffectValues>
+                {
+                    new EffectController.EffectValues { type = EffectController.EffectEventType.MethodCall, methodCall = call }
+                };
+            }, Box);
+            EngineLoop.Step();
+            Assert.False(toggle.activeSelf);
 
-            temple.EnterTriggerAction();
+            player.transform.position = Vector3.zero;
+            EngineLoop.Run(3);
 
-            Assert.Equal(1, temple.DeadBossCount);
             Assert.True(toggle.activeSelf);
             Assert.False(player._inputEnabled);
         }

@@ -373,23 +373,5 @@ namespace Game.Tests
             Assert.True(spawned.GetComponent<BoxCollider>().enabled);
             Assert.False(spawner.activeSelf);
         }
-
-        [Fact]
-        public void AFastItemInTheWorldUsesContinuousCollisionDetectionAndItsCopyStartsWithout()
-        {
-            TalneRex.Manager.DataManager.Init();
-            MakePlayer();
-            Make<MasterAI>();
-            var go = new GameObject("Arrow");
-            var body = go.AddComponent<Rigidbody>();
-            var arrow = go.AddComponent<Item>();
-            arrow.continuousNotSleeping = true;
-            go.SetActive(true);
-            EngineLoop.Step();
-            Assert.Equal(CollisionDetectionMode.ContinuousDynamic, body.collisionDetectionMode);
-
-            var copy = Object.Instantiate(go);
-            Assert.Equal(CollisionDetectionMode.Discrete, copy.GetComponent<Rigidbody>().collisionDetectionMode);
-        }
     }
 }

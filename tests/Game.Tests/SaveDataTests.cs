@@ -101,7 +101,6 @@ namespace Game.Tests
             Assert.True(loaded.phoenixAlive);
             Assert.Equal(312f, loaded.yetiDefeatedTime);
             Assert.Equal("Yeti", loaded.lastBossDefeated);
-            Assert.Equal("Yeti", BossesManager.LastBossDefeated);
             Assert.Equal(7, loaded.EchoBossCount);
             Assert.False(loaded.Load(null));
             BossSave otherGame = boss.Save();

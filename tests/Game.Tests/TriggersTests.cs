@@ -657,19 +657,28 @@ namespace Game.Tests
         {
             var player = MakePlayer(Vector3.zero);
             float health = player.stats.current.health.value;
-            var tables = Make<TalneRex.Manager.StaticDataManager>();
-            TalneRex.Manager.StaticDataManager._instance = tables;
-            tables._sdDifficulty = ScriptableObject.CreateInstance<TalneRex.Data.SDDifficulty>();
-            tables._sdDifficulty._allRecords["LavaDamage"] = new[] { 0f, 5f, 30f };
+            TalneRex.Manager.StaticDataManager._instance._sdDifficulty._allRecords["LavaDamage"] = new[] { 0f, 5f, 30f };
             TalneRex.Manager.DataManager._instance = new TalneRex.Manager.DataManager { _playerData = new TalneRex.Data.PlayerData { _difficulty = TalneRex.Data.Difficulty.Expert } };
             try
             {
-                var area = Make<AreaTriggerPlayer>();
-                area.damageAmount = 1f;
-                area.damageDifficulty = "LavaDamage";
-                area.attackTimeGap = 1f;
-                area._mainCollisionArea = ScriptableObject.CreateInstance<CollisionArea>();
-                area._enterIndex = new System.Collections.Generic.List<int> { 0 };
+                var area = Place<AreaTriggerPlayer>(Vector3.zero, a =>
+                {
+                    a.damageAmount = 1f;
+                    a.damageDifficulty = "LavaDamage";
+                    a.attackTimeGap = 1f;
+                    a.triggerAreas = new[] { new AreaTriggerPlayer.TriggerAreaInfo() };
+                    a._enterIndex = new System.Collections.Generic.List<int>();
+                });
+                var lava = Place<MeshCollision>(Vector3.zero, m =>
+                {
+                    m.collisionArea = ScriptableObject.CreateInstance<CollisionArea>();
+                    m.collisionArea.areas = new ulong[1];
+                    m._areaTriggerPlayer = area;
+                }, Box);
+                EngineLoop.Step();
+                Assert.Equal(health, player.stats.current.health.value);
+
+                MeshCollision.PlayerEnterTriangleIndex(null, lava, 0, player, false);
                 EngineLoop.Step();
                 Assert.Equal(health - 30f, player.stats.current.health.value);
             }

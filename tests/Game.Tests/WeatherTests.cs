@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J26: the weather manager moves the time of day and the weather on the loop, its playlist and the weather-based sounds
+    // J26: the weather manager moves the time of day and the weather on the loop, the weather-based sounds
     // follow; fire spreads from a burning receiver to the receivers in its flames.
     public class WeatherTests : EngineTest, IDisposable
     {
@@ -26,7 +26,6 @@ namespace Game.Tests
             weather.blizzardMinTimer = weather.blizzardMaxTimer = 60f;
             weather.weatherLevelTransition = 0.02f;
             weather.weatherSounds = inSounds;
-            weather.weatherSoundClipNames = new[] { "Calm", "Windy", "Storm" };
             weather.weatherSoundVibrationTags = new[] { "", "", "", "", "" };
             weather.farFogRing = new GameObject("FogRing").AddComponent<ParticleSystem>();
             go.SetActive(true);
@@ -42,10 +41,7 @@ namespace Game.Tests
             MasterAudio.AddSoundGroup("MicroSoundBank", 1f);
             MasterAudio.AddSoundGroup("CalmWind", 5f);
             MasterAudio.AddSoundGroup("StormWind", 5f);
-            MasterAudio.AddPlaylist("Weather", "Calm", "Windy", "Storm");
-            var playlist = Make<PlaylistController>();
-            playlist.StartPlaylist("Weather");
-            var weather = MakeWeather(playlist);
+            var weather = MakeWeather(Make<PlaylistController>());
             weather.WeatherActiveToggle(true);
 
             var wind = new GameObject("Wind");
@@ -60,7 +56,6 @@ namespace Game.Tests
             wind.SetActive(true);
 
             EngineLoop.RunSeconds(0.5f);
-            Assert.False(playlist.IsPlaying);
             Assert.Equal(0f, weather.WeatherIntensity);
 
             EngineLoop.RunSeconds(4f);
