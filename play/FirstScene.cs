@@ -24,6 +24,7 @@ public static class FirstScene
         Object.DontDestroyOnLoad(prefabs);
         var musicManager = Child<MusicManager>(prefabs, "MusicManager");
         var timeManager = Child<TimeManager>(prefabs, "TimeManager");
+        var managers = GameManagers(prefabs);
         var loadingCanvas = Child<Canvas>(prefabs, "LoadingCanvas").gameObject;
 
         // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.
@@ -73,7 +74,9 @@ public static class FirstScene
         gameMain.lastUpdate = Child<LastUpdate>(main, "LastUpdate");
         gameMain.firstUpdate.gameObject.SetActive(false);
         gameMain.lastUpdate.gameObject.SetActive(false);
-        gameMain.gameManagers = new AbstractGameManager[] { musicManager, timeManager };
+        var gameManagers = new List<AbstractGameManager> { musicManager, timeManager };
+        gameManagers.AddRange(managers);
+        gameMain.gameManagers = gameManagers.ToArray();
         gameMain.persistentObjects = new List<GameMain.PersistentObject>();
         gameMain.postProcessProfiles = new GameMain.PostProcessProfileContainer[0];
 
@@ -131,6 +134,48 @@ public static class FirstScene
 
         main.SetActive(true);
         return gameMain;
+    }
+
+    // The game managers that the running game reaches through their instances, in the order that they are set up (the static
+    // data first; Controls before the input icons, which take the running Controls), each with the settings its code reads: no
+    // item materials, icons, trees or tutorial objects set, and no sounds. The debug manager is left out; so is the DLC manager,
+    // which is made when first asked for and whose set-up waits on a Steam client (none runs here).
+    static AbstractGameManager[] GameManagers(GameObject prefabs)
+    {
+        var staticData = Child<StaticDataManager>(prefabs, "StaticDataManager");
+        staticData.srPlayer = new TalneRex.Data.SRPlayer();
+
+        var items = Child<ItemSystemManager>(prefabs, "ItemSystemManager");
+        items.itemMaterials = new ItemSystemManager.ItemMaterial[0];
+        items.snowCollisionLargeSound = items.snowCollisionMediumSound = items.snowCollisionSmallSound = PoolNames.MasterAudioSound.MAS_None;
+        items.equippableDestroySound = PoolNames.MasterAudioSound.MAS_None;
+        items.slowTimeOnHitCurve = new AnimationCurve();
+        items.pickUpNotificationParticle = new PoolNames.PoolManagerObj();
+
+        var fires = Child<FireSystemManager>(prefabs, "FireSystemManager");
+        fires.destroyFromFireSound = fires.fireIgniteSound = fires.fireExtinguishSound = PoolNames.MasterAudioSound.MAS_None;
+
+        var quickTimeEvents = Child<QuickTimeEventManager>(prefabs, "QuickTimeEventManager");
+        quickTimeEvents.tutorialObjects = new List<GameObject>();
+
+        var inputIcons = Child<InputIconManager>(prefabs, "InputIconManager");
+        inputIcons.keyIcons = new InputIconManager.KeyIcon[0];
+        inputIcons.mouseIcons = new InputIconManager.MouseIcon[0];
+        inputIcons.controlIcons = new InputIconManager.ControlIcon[0];
+
+        var resources = Child<ResourceManager>(prefabs, "ResourceManager");
+        resources.integrateShaders = new Shader[0];
+
+        var trees = Child<TreeManager>(prefabs, "TreeManager");
+        trees.trees = new TreeManager.Tree[0];
+
+        return new AbstractGameManager[]
+        {
+            staticData, items, fires, Child<PuzzleSystemManager>(prefabs, "PuzzleSystemManager"),
+            Child<DestructibleManager>(prefabs, "DestructibleManager"), quickTimeEvents, Child<AudioEventManager>(prefabs, "AudioEventManager"),
+            Child<Controls>(prefabs, "Controls"), inputIcons, Child<TimeDilation>(prefabs, "TimeDilation"), resources, trees,
+            Child<UtilityPoolManager>(prefabs, "UtilityPoolManager")
+        };
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

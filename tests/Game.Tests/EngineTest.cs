@@ -15,6 +15,8 @@ namespace Game.Tests
         protected EngineTest()
         {
             EngineLoop.Reset();
+            // The asset cache is the game's, kept across scenes: a load left pending by the last test would hold the next boot.
+            TalneRex.Manager.AddressableCache._instance = null;
             MakeStaticTables();
         }
 

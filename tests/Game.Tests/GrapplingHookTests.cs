@@ -13,7 +13,6 @@ namespace Game.Tests
             GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             FirstScene.Build();
             EngineLoop.RunSeconds(8f);
-            MakeFireSystem();
             GrapplingHookMod._hookSetting = false;
             var spot = Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
 

@@ -32,8 +32,6 @@ namespace Game.Tests
         // once the world's own objects, when given, are in.
         static GameMain StartInTheWorld(System.Action inWorldObjects = null)
         {
-            var tables = Make<StaticDataManager>();
-            tables.StartCoroutine(tables.Init());
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);
             AcceptEula(gameMain);
@@ -113,9 +111,6 @@ namespace Game.Tests
         public void ThePlayersSaveCountsWoodAndFoodByTheirIDRangesAndBringsTheEquippedGearBack()
         {
             StartInTheWorld();
-            var tables = Make<StaticDataManager>();
-            tables.StartCoroutine(tables.Init());
-            EngineLoop.Run(10);
             PlayerData data = DataManager.Instance.PlayerData;
             data.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.WoodDataID), InventoryTabType.Resource);
             data.AddToInventory(GameData.CreateItem("ID_Stone01"), InventoryTabType.Resource);

@@ -45,6 +45,7 @@ namespace Game.Tests
             Assert.NotNull(gameMain.GetComponent<RecoilManager>());
             Assert.True(MusicManager.Inst.gameObject.activeInHierarchy);
             Assert.True(TimeManager.Inst.gameObject.activeInHierarchy && TimeManager.Inst.timer > 7f);
+            Assert.Equal(12f, StaticDataManager.GetItemData<SRMelee>("ID_Club01").damage);
             Assert.True(gameMain.firstUpdate.gameObject.activeSelf && gameMain.lastUpdate.gameObject.activeSelf);
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(FirstScene.MenuScene, SceneManager.GetActiveScene().name);

@@ -27,7 +27,6 @@ namespace Game.Tests
         static GameMain BootToMenu()
         {
             GameMain gameMain = FirstScene.Build();
-            Controls.CreateWithDefaultBindings();
             EngineLoop.RunSeconds(8f);
             AcceptEula(gameMain);
             return gameMain;
