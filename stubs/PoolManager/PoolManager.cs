@@ -156,32 +156,26 @@ namespace PathologicalGames
         public void Despawn(Transform instance) => Despawn(instance, group);
         public void Despawn(Transform instance, Transform parent)
         {
-            var pp = instance == null ? null : prefabPools.Find(p => p.spawned.Contains(instance));
-            if (pp == null)
-            {
-                Debug.LogError("SpawnPool " + poolName + ": " + (instance == null ? "null" : instance.name) + " wasn't spawned from this pool.");
-                return;
-            }
-            pp.spawned.Remove(instance);
-            pp.despawned.Add(instance);
-            Notify(instance, "OnDespawned");
-            instance.gameObject.SetActive(false);
-            instance.SetParent(parent != null ? parent : group, false);
+            if (Release(instance, true))
+                instance.SetParent(parent != null ? parent : group, false);
         }
         // Despawned where it is, without the OnDespawned message unless asked.
-        public void Despawn(Transform instance, bool sendEventMessage)
+        public void Despawn(Transform instance, bool sendEventMessage) => Release(instance, sendEventMessage);
+
+        bool Release(Transform instance, bool sendEventMessage)
         {
             var pp = instance == null ? null : prefabPools.Find(p => p.spawned.Contains(instance));
             if (pp == null)
             {
                 Debug.LogError("SpawnPool " + poolName + ": " + (instance == null ? "null" : instance.name) + " wasn't spawned from this pool.");
-                return;
+                return false;
             }
             pp.spawned.Remove(instance);
             pp.despawned.Add(instance);
             if (sendEventMessage)
                 Notify(instance, "OnDespawned");
             instance.gameObject.SetActive(false);
+            return true;
         }
         public void Despawn(Transform instance, float seconds)
         {

@@ -34,12 +34,8 @@ public partial class Player
         outVariance = Vector4.zero;
         if (inDisable)
             return false;
-        Vector3 reach = characterCoreTransformDetail.YawRotation * inOriginal + Vector3.up * (inYOffset - inYMinusOffset);
-        Vector3 start = inCenter - reach.normalized * inBackwardDistance;
         RaycastHit hit;
-        if (!Physics.SphereCast(start, Mathf.Max(0.01f, inCastRadius), reach.normalized, out hit, reach.magnitude + inReach + inBackwardDistance, inLayerMask))
-            return false;
-        if (!inCanClimbOnSelf && hit.transform != null && hit.transform.IsChildOf(transform))
+        if (!CastTowardHandReach(inOriginal, inYOffset - inYMinusOffset, inCenter, inBackwardDistance, inCastRadius, inReach, inCanClimbOnSelf, inLayerMask, out hit))
             return false;
         outHit = new EffectorAction.StickingHit { hit = hit, point = hit.point, normal = hit.normal };
         outParent = hit.transform;

@@ -539,12 +539,8 @@ public partial class Player
     {
         if (inDisable)
             return false;
-        Vector3 reach = characterCoreTransformDetail.YawRotation * inOriginal + Vector3.up * (inYOffset - inYMinusOffset);
-        Vector3 start = inCenter - reach.normalized * inBackwardDistance;
         RaycastHit hit;
-        if (!Physics.SphereCast(start, Mathf.Max(0.01f, inCastRadius), reach.normalized, out hit, reach.magnitude + inReach + inBackwardDistance, inLayerMask))
-            return false;
-        if (!inCanClimbOnSelf && hit.transform != null && hit.transform.IsChildOf(transform))
+        if (!CastTowardHandReach(inOriginal, inYOffset - inYMinusOffset, inCenter, inBackwardDistance, inCastRadius, inReach, inCanClimbOnSelf, inLayerMask, out hit))
             return false;
         if (!inTestOnly)
         {
@@ -554,6 +550,18 @@ public partial class Player
             m_lastHandAttachPosition = hit.point;
         }
         return true;
+    }
+
+    // The sphere cast from the center (stepped back along the reach) toward where the hand reaches; a hit on the player's
+    // own body does not count unless it may be climbed.
+    bool CastTowardHandReach(Vector3 inOriginal, float inYOffset, Vector3 inCenter, float inBackwardDistance, float inCastRadius, float inReach,
+        bool inCanClimbOnSelf, LayerMask inLayerMask, out RaycastHit outHit)
+    {
+        Vector3 reach = characterCoreTransformDetail.YawRotation * inOriginal + Vector3.up * inYOffset;
+        Vector3 start = inCenter - reach.normalized * inBackwardDistance;
+        if (!Physics.SphereCast(start, Mathf.Max(0.01f, inCastRadius), reach.normalized, out outHit, reach.magnitude + inReach + inBackwardDistance, inLayerMask))
+            return false;
+        return inCanClimbOnSelf || outHit.transform == null || !outHit.transform.IsChildOf(transform);
     }
 }
 
