@@ -173,7 +173,7 @@ public static class FirstScene
         {
             staticData, items, fires, Child<PuzzleSystemManager>(prefabs, "PuzzleSystemManager"),
             Child<DestructibleManager>(prefabs, "DestructibleManager"), quickTimeEvents, Child<AudioEventManager>(prefabs, "AudioEventManager"),
-            Child<Controls>(prefabs, "Controls"), inputIcons, Child<TimeDilation>(prefabs, "TimeDilation"), resources, trees,
+            Child<Controls>(prefabs, "GameSetting"), inputIcons, Child<TimeDilation>(prefabs, "TimeDilation"), resources, trees,
             Child<UtilityPoolManager>(prefabs, "UtilityPoolManager")
         };
     }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The Controls objects by name (InGameMode takes the "GameSetting" ones).
+// The Controls objects by name, or made from the prefab of that name (InGameMode takes the "GameSetting" ones).
 public class ControlsCache
 {
     public static ControlsCache _instance;
@@ -9,7 +9,7 @@ public class ControlsCache
     public Controls Find(string inName)
     {
         foreach (Controls controls in Object.FindObjectsOfType<Controls>())
-            if (controls.name == inName)
+            if (controls.name == inName || controls.name == inName + "(Clone)")
                 return controls;
         return null;
     }
