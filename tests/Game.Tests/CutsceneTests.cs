@@ -46,22 +46,16 @@ namespace Game.Tests
             Assert.False(go.GetComponent<BehaviourTreeOwner>().isRunning);
         }
 
-        [Fact]
-        public void ACutsceneControllerTakesThePlayerWhenHeEntersAndGivesHimBackWhenItsTimeIsUp()
+        // A cutscene of a second that plays when the player enters its box, beside the player's camera rig, HUD, weather and camera effects.
+        static CutsceneController PlaceCutsceneController(Player player)
         {
-            var player = MakePlayer(new Vector3(0f, 0f, 30f), go =>
-            {
-                go.AddComponent<Animator>();
-                go.AddComponent<InteractionHandler>();
-                go.AddComponent<TPCamera.ThirdPersonCameraController>();
-                go.AddComponent<CinematicSideOffset>();
-            });
             Make<InventoryManager>();
             Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
             Make<WeatherManager>();
             var effects = Make<CameraEffectsManager>();
             effects.globalFog = effects.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
-            var cutscene = Place<CutsceneController>(Vector3.zero, c =>
+            effects.cam = player.GetComponent<TPCamera.ThirdPersonCameraController>().MainCamera = Make<Camera>("MainCamera");
+            return Place<CutsceneController>(Vector3.zero, c =>
             {
                 c.playOnPlayerEnterTrigger = true;
                 c.time = 1f;
@@ -70,6 +64,24 @@ namespace Game.Tests
                 c.blackFade = c.gameObject.AddComponent<FullscreenFade>();
                 c._cameraEffectsManager = effects;
             }, Box);
+        }
+
+        static Player MakeCutscenePlayer()
+        {
+            return MakePlayer(new Vector3(0f, 0f, 30f), go =>
+            {
+                go.AddComponent<Animator>();
+                go.AddComponent<InteractionHandler>();
+                go.AddComponent<TPCamera.ThirdPersonCameraController>();
+                go.AddComponent<CinematicSideOffset>();
+            });
+        }
+
+        [Fact]
+        public void ACutsceneControllerTakesThePlayerWhenHeEntersAndGivesHimBackWhenItsTimeIsUp()
+        {
+            var player = MakeCutscenePlayer();
+            var cutscene = PlaceCutsceneController(player);
             EngineLoop.Step();
 
             player.transform.position = Vector3.zero;
@@ -82,6 +94,24 @@ namespace Game.Tests
             Assert.False(player.Animator.GetBool("InCutscene"));
             Assert.False(player._ignorePhysics);
             Assert.False(cutscene.tpcc._externalControl);
+        }
+
+        [Fact]
+        public void ACutscenesFieldOfViewReachesTheCameraWhileItPlays()
+        {
+            var player = MakeCutscenePlayer();
+            var camera = player.GetComponent<TPCamera.ThirdPersonCameraController>();
+            camera.FOV = 50f;
+            PlaceCutsceneController(player);
+            EngineLoop.Step();
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.5f);
+            float during = camera.MainCamera.fieldOfView;
+            EngineLoop.RunSeconds(1f);
+
+            Assert.InRange(during, 52f, 58f);
+            Assert.Equal(50f, camera.MainCamera.fieldOfView);
         }
 
         [Fact]

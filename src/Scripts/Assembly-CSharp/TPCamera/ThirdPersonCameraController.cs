@@ -149,6 +149,9 @@ namespace TPCamera
 			}
 			if (MainCamera != null)
 				MainCamera.fieldOfView = FOV;
+			// The camera effects' field of view overrides (a cutscene's) win over the rig's own.
+			if (CameraEffectsManager.Avaliable)
+				CameraEffectsManager.Inst.UpdateCamera();
 
 			Transform follow = FollowTarget;
 			if (follow == null || _externalControl)

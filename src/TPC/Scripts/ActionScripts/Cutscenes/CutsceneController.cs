@@ -343,6 +343,7 @@ public class CutsceneController : EffectController {
 
 			tpcc.frost.frostAmount = 0f;
 			player._ignorePhysics = false;
+			fovValues.fov = null;
 		}
         
 	}
@@ -406,6 +407,7 @@ public class CutsceneController : EffectController {
 				_cAlignToSpline = alignToSpline;
 				blackFade.FadeOut(2f, false);
 
+				_cFov = tpcc.FOV;
 				fovValues = new CameraEffectsManager.CameraValues();
 				fovValues.additive = true;
 				fovValues.priority = 0;
