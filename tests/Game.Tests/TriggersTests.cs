@@ -635,24 +635,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APOITriggerShowsItsPromptWhileThePlayerIsInside()
-        {
-            var player = MakePlayer(Outside);
-            Make<UIManager>();
-            var menus = Make<MenuManager>();
-            Place<TriggerShowPOIPrompt>(Vector3.zero, null, Box);
-
-            player.transform.position = Vector3.zero;
-            EngineLoop.RunSeconds(0.2f);
-            Assert.Equal(InterfaceTRC.KeyType.POI_Enter, ShowHideActionPrompt._key);
-            Assert.Same(menus, ShowHideActionPrompt._shownFor());
-
-            player.transform.position = Outside;
-            EngineLoop.RunSeconds(0.2f);
-            Assert.Equal(0, ShowHideActionPrompt._promptID);
-        }
-
-        [Fact]
         public void AnAreaNamingADifficultyRecordHurtsThePlayerByTheDamageOfTheirDifficulty()
         {
             var player = MakePlayer(Vector3.zero);

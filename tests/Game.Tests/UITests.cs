@@ -455,6 +455,78 @@ namespace Game.Tests
             Assert.Same(action4, hud.AddActionPromptIcon(TalneRex.ControlAction.General, "Interact", true).image.sprite);
         }
 
+        // An action prompt icon with the parts its code reads: its key image, stop image, text and enable tween.
+        static ActionPromptIcon PromptIcon(Transform parent, string name, Sprite sprite = null)
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            go.transform.SetParent(parent, false);
+            go.AddComponent<RectTransform>();
+            go.AddComponent<UIOnEnableTweening>();
+            var icon = go.AddComponent<ActionPromptIcon>();
+            icon.image = Child<Image>(icon, "Image");
+            icon.image.sprite = sprite;
+            icon.stopImage = Child<Image>(icon, "Stop");
+            icon.text = Child<Text>(icon, "Text");
+            go.SetActive(true);
+            return icon;
+        }
+
+        // The world canvas's action prompt HUD: a prompt per action (asking for the interact key), the icon prefab they are
+        // drawn from, and its own interact, hold on and range attack icons, which prompts showing their keys' icons reuse.
+        static ActionPromptHUD AddActionPromptHUD(Sprite interactKey)
+        {
+            return UIManager.Instance._actionPromptHUD = Window<ActionPromptHUD>("ActionPromptHUD", h =>
+            {
+                h.isWindowInteractable = false;
+                h.windowStartsActive = true;
+                h.actionIconContent = Child<RectTransform>(h, "Content");
+                h.actionPrompIconPrefab = PromptIcon(h.transform, "PromptPrefab");
+                foreach (var field in typeof(ActionPromptHUD).GetFields())
+                    if (field.FieldType == typeof(ActionPromptHUD.ActionPrompt))
+                        field.SetValue(h, new ActionPromptHUD.ActionPrompt { name = "LID_" + field.Name, controlAction = TalneRex.ControlAction.General });
+                h.interactPromptIcon = PromptIcon(h.actionIconContent, "Interact", interactKey);
+                h.holdOnPromptIcon = PromptIcon(h.actionIconContent, "HoldOn", Sprite.Create(null, new Rect(), Vector2.zero));
+                h.rangeAttackPromptIcon = PromptIcon(h.actionIconContent, "RangeAttack", Sprite.Create(null, new Rect(), Vector2.zero));
+                h._actionPrompts.AddRange(new[] { h.interactPromptIcon, h.holdOnPromptIcon, h.rangeAttackPromptIcon });
+            });
+        }
+
+        [Fact]
+        public void APromptFlagSetOnTheHudShowsItsIcon()
+        {
+            BootToMenu();
+            ActionPromptHUD hud = AddActionPromptHUD(Sprite.Create(null, new Rect(), Vector2.zero));
+
+            hud.Climb.Active = true;
+            hud._needUpdatePrompt = true;
+            EngineLoop.Run(2);
+
+            Assert.Contains(hud.actionIconContent.GetComponentsInChildren<ActionPromptIcon>(), i => i.text.text == "LID_Climb");
+            Assert.False(hud._needUpdatePrompt);
+        }
+
+        [Fact]
+        public void APointOfInterestTriggerShowsTheInteractPromptWhileThePlayerIsInside()
+        {
+            BootToWorld();
+            Sprite keyE = Sprite.Create(null, new Rect(), Vector2.zero);
+            InputIconManager.Inst.keyIcons = new[] { new InputIconManager.KeyIcon { key = Key.E, sprite = keyE } };
+            ActionPromptHUD hud = AddActionPromptHUD(keyE);
+            new GameObject("Menus").AddComponent<MenuManager>();
+            Player player = MakePlayer(new Vector3(20f, 0f, 0f));
+            Place<TriggerShowPOIPrompt>(Vector3.zero, null, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            bool shown = hud.interactPromptIcon.gameObject.activeSelf && hud.interactPromptIcon.text.text == "LID_Interact";
+            player.transform.position = new Vector3(20f, 0f, 0f);
+            EngineLoop.RunSeconds(0.2f);
+
+            Assert.True(shown);
+            Assert.False(hud.interactPromptIcon.gameObject.activeSelf);
+        }
+
         [Fact]
         public void TheDockedHudHidesByItselfOnceItsTimerRunsOutUnlessAlwaysShown()
         {

@@ -148,20 +148,26 @@ public partial class ActionPromptHUD : UIWindow
         PullSwitchAttack.Active = false;
     }
     
+    // The HUD's frame: the prompts are drawn again when they changed.
+    public void Update()
+    {
+        UpdatePrompt(false);
+    }
+
     public void UpdatePrompt(bool inForceUpdate)
     {
-        foreach (var actionPromptIcon in _actionPrompts)
-        {
-            actionPromptIcon.stopImage.raycastTarget = false;
-            actionPromptIcon.gameObject.SetActive(false);
-        }
-        
         _recycle.Clear();
         if (PullSwitchAttack.UpdateTimer(Time.deltaTime))
             _needUpdatePrompt = true;
         
         if (inForceUpdate || _needUpdatePrompt)
         {
+            foreach (var actionPromptIcon in _actionPrompts)
+            {
+                actionPromptIcon.stopImage.raycastTarget = false;
+                actionPromptIcon.gameObject.SetActive(false);
+            }
+
             if (RangeAttack.Active)
             {
                 var icon = AddActionPromptIcon(RangeAttack.controlAction, RangeAttack.name);

@@ -1,20 +1,16 @@
 using System;
 
-// The action prompt on screen: its ID (0 when none shows), its text, the key it asks for, and what it is shown for.
+// The action prompt on screen, shown as the action prompt HUD's interact prompt with its text.
 public static class ShowHideActionPrompt
 {
-    public static int _promptID;
-    public static string _text;
-    public static Func<UnityEngine.Object> _shownFor;
-    public static InterfaceTRC.KeyType _key;
-
     // ID 0 hides the prompt.
     public static void ShowPrompt(int inPromptID, string inText = null, Func<UnityEngine.Object> inShownFor = null, InterfaceTRC.KeyType inKey = InterfaceTRC.KeyType.None)
     {
-        _promptID = inPromptID;
-        _text = inPromptID == 0 ? null : inText;
-        _shownFor = inPromptID == 0 ? null : inShownFor;
-        _key = inPromptID == 0 ? InterfaceTRC.KeyType.None : inKey;
+        ActionPromptHUD hud = UIManager.Instance.ActionPromptHUD;
+        if (inPromptID != 0)
+            hud.Interact.name = inText;
+        hud.Interact.Active = inPromptID != 0;
+        hud._needUpdatePrompt = true;
     }
 }
 
