@@ -78,7 +78,7 @@ public class ClimbActions : GameActionSet
 
 public class GeneralActions : GameActionSet
 {
-    public readonly PlayerAction Jump, Attack, Crouch, Interact, Throw, Sprint, Pause;
+    public readonly PlayerAction Jump, Attack, Crouch, Interact, Throw, Sprint, Pause, Inventory;
 
     public GeneralActions()
     {
@@ -89,6 +89,8 @@ public class GeneralActions : GameActionSet
         Throw = Create("Throw", Mouse.RightButton);
         Sprint = Create("Sprint", Key.LeftShift);
         Pause = Create("Pause", Key.Escape);
+        Inventory = Create("Inventory", Key.Tab);
+        Inventory.AddDefaultBinding(InputControlType.Back);
     }
 }
 
@@ -209,5 +211,11 @@ namespace TalneRex.Input
     public static class Pause
     {
         public static bool Pressed => global::Controls.Inst != null && global::Controls.Inst.initialized && global::Controls.Inst.GeneralAction.Pause.WasPressed;
+    }
+
+    // The inventory button of the running controls.
+    public static class Inventory
+    {
+        public static bool Pressed => global::Controls.Inst != null && global::Controls.Inst.initialized && global::Controls.Inst.GeneralAction.Inventory.WasPressed;
     }
 }

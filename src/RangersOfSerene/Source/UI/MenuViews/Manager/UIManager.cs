@@ -332,6 +332,9 @@ public partial class UIManager : AbstractGameManager
 			return;
 		if (Input.Pause.Pressed)
 			GameManager.Inst.TogglePause();
+		// In the world the inventory button opens the inventory screen, or closes it.
+		if (Input.Inventory.Pressed && !GameMain.Paused && GameMain.Inst.CurrentScene == GameScene.World)
+			this.ToggleMenu(nameof(InventoryMenu), 0);
 	}
 
     public void FadeInDim()
