@@ -15,11 +15,12 @@ namespace Game.Tests
             Make<TalneRex.GameController>();
         }
 
-        static Player MakePlayer()
+        static Player MakePlayer(System.Action<GameObject> setup = null)
         {
             var go = new GameObject("Player");
             go.SetActive(false);
             go.tag = "Player";
+            setup?.Invoke(go);
             var cc = go.AddComponent<CharacterController>();
             cc.height = 2f; cc.radius = 0.5f; cc.center = Vector3.up;
             var player = go.AddComponent<Player>();
@@ -243,6 +244,9 @@ namespace Game.Tests
             parka.skin = MakeSkin("Parka");
             var cloak = Place<Outfit>(new Vector3(6f, 0f, 0f), new OutfitData());
             cloak.skin = MakeSkin("Cloak");
+            TalneRex.Manager.StaticDataManager._instance._sdOutfit.LoadStaticData();
+            parka.staticDataID = cloak.staticDataID = "ID_OutfitBody01";
+            EngineLoop.Step();
 
             parka.OnEnterEquipped();
             EngineLoop.Step();
@@ -255,6 +259,68 @@ namespace Game.Tests
 
             Assert.True(parkaCopy == null);
             Assert.Same(player.transform, cloak.skin.copyRootAndBones[0].skinnedMeshCopy.transform.parent);
+        }
+
+        // A prefab at its address, as the game loads it: set up, not woken yet.
+        static T Prefab<T>(string address, System.Action<T> setup) where T : Item
+        {
+            var go = new GameObject(System.IO.Path.GetFileName(address));
+            go.SetActive(false);
+            var item = go.AddComponent<T>();
+            item.damageStates = new Item.DamageState[0];
+            setup(item);
+            UnityEngine.AddressableAssets.Addressables.Register(address, go);
+            return item;
+        }
+
+        // Equipped through the player's data, the club is held at the weapon bone and set to strike with the player's stats;
+        // the parka is worn on the player, covering its part of the body, and the ragdoll wears one from the view pool.
+        [Fact]
+        public void AClubAndAnOutfitEquippedThroughThePlayersDataAreHeldSetUpAndWorn()
+        {
+            var tables = TalneRex.Manager.StaticDataManager._instance;
+            tables._sdMelee.LoadStaticData();
+            tables._sdOutfit.LoadStaticData();
+            tables._sdOutfit.GetRecord("ID_OutfitBody01").bodyMask = 4;
+            var viewPool = PathologicalGames.PoolManager.Pools.Create("View");
+            Prefab<Melee>("Items/Club01", club =>
+            {
+                club.attackAnimationSpeed = 1.5f;
+                club.trail = club.gameObject.AddComponent<XftWeapon.XWeaponTrail>();
+                club.touchReactTrail = club.gameObject.AddComponent<TouchReactTrail>();
+                club.damageArray = club.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
+            });
+            Prefab<Outfit>("Items/OutfitBody01", parka =>
+            {
+                parka.staticDataID = "ID_OutfitBody01";
+                parka.skin = MakeSkin("Parka");
+                parka.skin.transform.SetParent(parka.transform, false);
+            });
+            var player = MakePlayer(go => go.AddComponent<Animator>());
+            player.PlayerData._sdRecord = new SRPlayer();
+            player.weaponBone = new GameObject("Hand").transform;
+            player.weaponBone.SetParent(player.transform, false);
+            var ragdoll = Make<RagdollController>("Ragdoll", player.gameObject);
+            ragdoll._player = player;
+            player.ragdollController = ragdoll;
+            player.controller.bones.body = player.transform;
+
+            player.PlayerData.Equip(GameData.CreateItem("ID_Club01"), EquipLocationType.Melee);
+            player.PlayerData.Equip(GameData.CreateItem("ID_OutfitBody01"), EquipLocationType.OutfitBody);
+            EngineLoop.Run(3);
+
+            Melee held = player.PlayerData.EquippedMelee.Item;
+            Assert.Equal("ID_Club01", player.PlayerData.EquippedMelee.Id);
+            Assert.Same(player.weaponBone, held.transform.parent);
+            Assert.True(held.gameObject.activeInHierarchy);
+            Assert.Equal((12f + 3f) + 12f * 3f, held.damageArray.multiplier);
+            Assert.Equal(1.5f, player.m_animator.speed);
+
+            Outfit worn = player.PlayerData.EquippedOutfitBody.Item;
+            Assert.Equal("ID_OutfitBody01", player.PlayerData.EquippedOutfitBody.Id);
+            Assert.Same(player.transform, worn.skin.copyRootAndBones[0].skinnedMeshCopy.transform.parent);
+            Assert.Equal(4, BodyMask.Mask);
+            Assert.True(viewPool.IsSpawned(ragdoll._body._outfit.transform));
         }
     
         static ConsumableData Berry(int stack = 3) => Data(new SRConsumable { id = "berry", stackCount = stack });

@@ -64,6 +64,7 @@ public class Outfit : InteractableItem
     public override void OnEnterEquipped()
     {
         // Tell the player to attach an outfit with this skin onto them
+        BodyMask.TryAdd(_sdRecord.bodyMask);
         var player = Player.Instance;
         if( player != null )
         {

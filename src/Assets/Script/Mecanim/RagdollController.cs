@@ -31,10 +31,10 @@ public partial class RagdollController : MonoBehaviour {
 	public List<Pair> _allPairs;
 	public List<Rigidbody> _allRigidbody;
 	
-	public OutfitResource _body;
-	public OutfitResource _hands;
-	public OutfitResource _feet;
-	public OutfitResource _bag;
+	public OutfitResource _body = new OutfitResource();
+	public OutfitResource _hands = new OutfitResource();
+	public OutfitResource _feet = new OutfitResource();
+	public OutfitResource _bag = new OutfitResource();
 	public bool _isActive;
 
 	public Transform PelvisTarget {
@@ -301,8 +301,10 @@ public partial class RagdollController : MonoBehaviour {
 			_owner = inOwner;
 			_rootBone = inRootBone;
 			_ui = inUI;
-			var spawnPool = PoolManager.Pools [Item.poolName];
-			AsyncSpawnablePoolDone (spawnPool, spawnPool.Spawn (_resourcePath = inResourcePath, _owner.position, _owner.rotation));
+			var asyncSpawnablePool = PoolManager.Pools ["View"].GetAsyncSpawnablePool ();
+			asyncSpawnablePool.PushCrowdToBuffer (_resourcePath = inResourcePath, 1, SpawnPoolMaster.self.isDebug, position: inUI ? View.self.center.position : _owner.position);
+			
+			asyncSpawnablePool.SpawnAllAutoOwnAsFastAsPossible (AsyncSpawnablePoolDone);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -316,8 +318,7 @@ public partial class RagdollController : MonoBehaviour {
 			if (_outfit == null) {
 				return;
 			}
-			_outfit.UnequipSkin (_ui);
-			PoolManager.Pools [Item.poolName].Despawn (_outfit.transform);
+			SpawnPoolMaster.self.DespawnAndDestroy (Item.poolName, _outfit.transform);
 			_outfit = null;
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using TalneRex.Data;
+using TalneRex.Mechanism.Inventory.General;
 using UnityEngine;
 
 // What the player carries and holds: the inventory, the weapon in hand and the gear's models on the bones.
@@ -275,22 +276,107 @@ public partial class Player
             Destroy(gameObject);
     }
 
+    // Puts the item on the player for its location: the player's data records it as equipped, its model is loaded and
+    // shown where the player holds or wears it (the ragdoll wears an outfit too), then the data and the item set themselves up.
     public void LoadObject(ItemData inOutfit, EquipLocationType inLocation, bool inPlayAnimation)
     {
+        if (DataHandler.Instance.GetEquippedData(inLocation) != null)
+            UnloadObject(inLocation, false);
+        SetEquippedData(inLocation, inOutfit);
+        CommonAsync.LoadAsync<Transform>(inOutfit.prefab, this, (pool, prefab) =>
+        {
+            inOutfit.AsyncSpawnableEquipDone(pool, prefab);
+            StartCoroutine(HoldItem(inOutfit, inLocation));
+        });
+        if (ragdollController != null)
+            WearOnRagdoll(inOutfit.prefab, inLocation);
         if (inPlayAnimation && m_animator != null)
             m_animator.SetTrigger("Equip" + inLocation);
     }
 
     public void UnloadObject(EquipLocationType inLocation, bool inPlayAnimation)
     {
-        if (inLocation == EquipLocationType.Melee || inLocation == EquipLocationType.Range)
+        ItemData data = DataHandler.Instance.GetEquippedData(inLocation) as ItemData;
+        SetEquippedData(inLocation, null);
+        if (data != null)
         {
-            if (itemModel != null)
-                Destroy(itemModel);
-            itemModel = null;
+            data.OnExitEquipped();
+            if (data.Item != null)
+            {
+                ((InteractableItem)data.Item).OnExitEquipped();
+                if (itemModel == data.Item.gameObject)
+                    itemModel = null;
+                PathologicalGames.PoolManager.Pools[PoolNames.PoolManagerPoolNames.Spawnables.ToString()].Despawn(data.Item.transform);
+            }
         }
+        if (inLocation == EquipLocationType.Bag)
+            inventory.CalculateMaxSlots();
         if (inPlayAnimation && m_animator != null)
             m_animator.SetTrigger("Unequip" + inLocation);
+    }
+
+    // The item's model where it is held or worn; once it has started, the data and the item set themselves up.
+    IEnumerator HoldItem(ItemData inData, EquipLocationType inLocation)
+    {
+        Item item = inData.Item;
+        Transform bone = EquipBone(inLocation);
+        item.transform.SetParent(bone != null ? bone : transform, false);
+        item.transform.localPosition = Vector3.zero;
+        item.transform.localRotation = Quaternion.identity;
+        item.gameObject.SetActive(true);
+        if (bone == weaponBone)
+        {
+            itemModel = item.gameObject;
+            CharacterEquipment.itemsEquipped[(int)inLocation] = item;
+        }
+        yield return null;
+        inData.OnEnterEquipped();
+        ((InteractableItem)item).OnEnterEquipped();
+        if (inLocation == EquipLocationType.Bag)
+            inventory.CalculateMaxSlots();
+    }
+
+    // Where the player holds or wears the item of that location.
+    Transform EquipBone(EquipLocationType inLocation)
+    {
+        switch (inLocation)
+        {
+            case EquipLocationType.Melee:
+            case EquipLocationType.Range:
+            case EquipLocationType.GrapplingHook:
+                return weaponBone;
+            case EquipLocationType.Bag:
+                return bagAttach;
+            default:
+                return transform;
+        }
+    }
+
+    void SetEquippedData(EquipLocationType inLocation, ItemData inData)
+    {
+        PlayerData data = PlayerData;
+        switch (inLocation)
+        {
+            case EquipLocationType.Melee: data._equippedMelee = (MeleeData)inData; break;
+            case EquipLocationType.Range: data._equippedRange = (RangeData)inData; break;
+            case EquipLocationType.GrapplingHook: data._equippedGrapplingHook = (GrapplingHookData)inData; break;
+            case EquipLocationType.OutfitBody: data._equippedOutfitBody = (OutfitData)inData; break;
+            case EquipLocationType.OutfitHands: data._equippedOutfitHands = (OutfitData)inData; break;
+            case EquipLocationType.OutfitFeet: data._equippedOutfitFeet = (OutfitData)inData; break;
+            case EquipLocationType.SailCloth: data._equippedSailCloth = (OutfitData)inData; break;
+            case EquipLocationType.Bag: data._equippedBag = (OutfitData)inData; break;
+        }
+    }
+
+    void WearOnRagdoll(string inResourcePath, EquipLocationType inLocation)
+    {
+        switch (inLocation)
+        {
+            case EquipLocationType.OutfitBody: ragdollController.EquipBody(inResourcePath, false); break;
+            case EquipLocationType.OutfitHands: ragdollController.EquipHands(inResourcePath, false); break;
+            case EquipLocationType.OutfitFeet: ragdollController.EquipFeet(inResourcePath, false); break;
+            case EquipLocationType.Bag: ragdollController.EquipBag(inResourcePath, false); break;
+        }
     }
 }
 

@@ -39,9 +39,16 @@ namespace TalneRex.Data
 		
 		public void Upgrade(PlayerData inPlayerData)
 		{
-			// A worn bag gives its extra slots to the consumable tab.
-			if (_item != null && _item.InventorySlotCount > 0)
-				inPlayerData.ConsumableSlots = PlayerData.ConsumableSlotsWithoutBag + _item.InventorySlotCount;
+			switch (_item.InventorySlotCount)
+			{
+				default:
+					for (int inventorySlotCount = 0; inventorySlotCount < _item.InventorySlotCount; inventorySlotCount++)
+					{
+						if (!inPlayerData.Inventory.Slots[inventorySlotCount].gameObject.activeSelf)
+							inPlayerData.Inventory.Slots[inventorySlotCount].gameObject.SetActive(true);
+					}
+					break;
+			}
 		}
 	}
 }

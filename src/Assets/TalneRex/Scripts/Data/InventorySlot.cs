@@ -10,6 +10,10 @@ namespace TalneRex.Data
         public ItemData _item;
         public List<ItemData> _items = new List<ItemData>();
         public List<InventorySlot> augments = new List<InventorySlot>();
+        public GameObject _gameObject;
+
+        // The slot's object in the inventory: switched on while the slot can be used (a worn bag switches on its slots).
+        public GameObject gameObject => _gameObject != null ? _gameObject : (_gameObject = new GameObject("InventorySlot"));
 
         public InventorySlot() { }
 

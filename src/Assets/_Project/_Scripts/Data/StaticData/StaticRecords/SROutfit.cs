@@ -10,6 +10,8 @@ namespace TalneRex.Data
         public int tier;
         public SRBlueprint upgradeBlueprint;
         public bool ableToDrop;
+        [Tooltip("The parts of the body the outfit covers, as BodyMask bits")]
+        public int bodyMask;
 
         public override bool AbleToEquip    { [MethodImpl(MethodImplOptions.NoInlining)] get => slot != EquipLocationType.None; }
         public override bool AbleToDrop     { [MethodImpl(MethodImplOptions.NoInlining)] get => ableToDrop; }
