@@ -97,6 +97,44 @@ namespace Game.Tests
             Assert.Equal(80f, enemy.Health);
         }
 
+        // The attack input swings the club equipped through the player's data: its blade, scaled by the player's stats, hurts
+        // the enemy within its reach and not one beyond it.
+        [Fact]
+        public void TheAttackInputSwingsTheEquippedClubAtTheEnemyInItsReach()
+        {
+            MakeFireSystem();
+            MakeItemSystem();
+            StaticDataManager._instance._sdMelee.LoadStaticData();
+            Prefab<Melee>("Items/Club01", club =>
+            {
+                club.trail = club.gameObject.AddComponent<XftWeapon.XWeaponTrail>();
+                club.touchReactTrail = club.gameObject.AddComponent<TouchReactTrail>();
+                var blade = club.damageArray = club.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
+                var tip = new GameObject("Tip").transform;
+                tip.SetParent(club.transform, false);
+                tip.localPosition = new Vector3(0f, 0f, 1.5f);
+                blade.pointArray = new[] { club.transform, tip };
+                blade.hitLayers = ~0;
+                blade.damageAmount = 1f;
+                blade.damageMultipliers = new DamageTypeMultipliers[0];
+            });
+            var reached = Enemy<Character>("Reached", new Vector3(0f, 1f, 1.2f), 200f);
+            var beyond = Enemy<Character>("Beyond", new Vector3(0f, 1f, 4f), 200f);
+            var player = MakeArmedPlayer(Vector3.zero);
+            player.PlayerData.Equip(GameData.CreateItem("ID_Club01"), EquipLocationType.Melee);
+            EngineLoop.Run(3);
+            Assert.Equal(200f, reached.Health);
+
+            Input.SetMouseButton(0, true);
+            EngineLoop.Step();
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Equal(200f - (12f + 3f + 12f * 3f), reached.Health);
+            Assert.Equal(200f, beyond.Health);
+            Assert.False(player.itemModel.GetComponent<Melee>().damageArray._doAttack);
+        }
+
         [Fact]
         public void AHitOnAnAreaIsScaledByItsMultiplier()
         {
@@ -464,9 +502,18 @@ namespace Game.Tests
             for (int i = 0; i < 10; i++) { player.transform.position += new Vector3(0f, 0f, 0.1f); EngineLoop.Step(); }
             Assert.False(tactics.IsPlayerRunningAtMe);
         }
-            // The bow held aimed nocks an arrow; fired, a new arrow leaves along the camera's aim, falls as it flies and sticks in the enemy.
-        [Fact]
-        public void AnArrowFiredFromTheBowFliesAlongTheAimAndSticksInTheEnemyItHits()
+        static Projectile Arrow(string name) => Spawn<Projectile>(name, new Vector3(0f, -50f, 0f), p =>
+        {
+            p.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.8f);
+            p.hitLayers = ~0;
+            p.overrideArrowDamage = 25f;
+            p.hideInQuiver = new GameObject[0];
+            p._bodyPart = new System.Collections.Generic.List<Transform> { p.transform };
+        });
+
+        // Where a bow shoots: the projectile pool with its arrow (items hide themselves on waking; the pool's preload wakes
+        // its copy before the first shot), the HUD's ammo wheel and the aiming camera.
+        static (TPCamera.ThirdPersonCameraController camera, Projectile prefab) Archery()
         {
             var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
             MakeFireSystem();
@@ -474,31 +521,32 @@ namespace Game.Tests
             var camera = Spawn<TPCamera.ThirdPersonCameraController>("Camera", new Vector3(0f, 1.5f, -2f));
             camera.MainCamera = camera.gameObject.AddComponent<Camera>();
             camera.tag = "MainCamera";
+            var prefab = Arrow("ArrowPrefab");
+            pool.Despawn(pool.Spawn(prefab.transform));
+            return (camera, prefab);
+        }
+
+        // A bow holding one arrow to nock, shooting the prefab's arrows along the camera's aim.
+        static void ArmBow(Range range, RangeLogic b, TPCamera.ThirdPersonCameraController camera, Projectile prefab)
+        {
+            range.arrowNockPoint = b.transform;
+            range.projectilePrefab = prefab;
+            range.storedAmmo.AddItem(Arrow("NockedArrow"));
+            b.m_OTSCamera = camera;
+            b.m_ArrowAttach = new GameObject("Hand").transform;
+            b._pullBackSound = b._holdOverdrawSound = b._undrawSound = new DarkTonic.MasterAudio.PlaySoundResult();
+        }
+
+            // The bow held aimed nocks an arrow; fired, a new arrow leaves along the camera's aim, falls as it flies and sticks in the enemy.
+        [Fact]
+        public void AnArrowFiredFromTheBowFliesAlongTheAimAndSticksInTheEnemyItHits()
+        {
+            var (camera, prefab) = Archery();
             var player = MakePlayer(Vector3.zero);
             player.CameraController = camera;
             player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
             var enemy = Enemy<Character>("Enemy", new Vector3(0f, 1f, 15f), 100f);
-            System.Func<string, Projectile> arrow = name => Spawn<Projectile>(name, new Vector3(0f, -50f, 0f), p =>
-            {
-                p.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.05f, 0.05f, 0.8f);
-                p.hitLayers = ~0;
-                p.overrideArrowDamage = 25f;
-                p.hideInQuiver = new GameObject[0];
-                p._bodyPart = new System.Collections.Generic.List<Transform> { p.transform };
-            });
-            // Items hide themselves on waking; the pool's preload wakes its copy before the first shot.
-            var prefab = arrow("ArrowPrefab");
-            pool.Despawn(pool.Spawn(prefab.transform));
-            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b =>
-            {
-                var range = b.gameObject.AddComponent<Range>();
-                range.arrowNockPoint = b.transform;
-                range.projectilePrefab = prefab;
-                range.storedAmmo.AddItem(arrow("NockedArrow"));
-                b.m_OTSCamera = camera;
-                b.m_ArrowAttach = new GameObject("Hand").transform;
-                b._pullBackSound = b._holdOverdrawSound = b._undrawSound = new DarkTonic.MasterAudio.PlaySoundResult();
-            });
+            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b => ArmBow(b.gameObject.AddComponent<Range>(), b, camera, prefab));
 
             bow.gameObject.SetActive(true); // equipped: shown again
             bow._providedInput.aim = true;
@@ -515,6 +563,31 @@ namespace Game.Tests
             Assert.True(shot.IsStuck);
             Assert.Equal(enemy.transform, shot.transform.parent);
         }
+        // With the bow equipped through the player's data, holding the attack input draws an arrow and letting go looses it
+        // at the wolf the camera aims at.
+        [Fact]
+        public void TheAttackInputDrawsAndLoosesTheEquippedBowAtTheWolfItAimsAt()
+        {
+            var (camera, prefab) = Archery();
+            StaticDataManager._instance._sdRange.LoadStaticData();
+            Prefab<Range>("Items/Bow01", range => ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), camera, prefab));
+            var player = MakeArmedPlayer(Vector3.zero);
+            player.gameObject.AddComponent<PlayerController>();
+            player.CameraController = camera;
+            player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
+            var wolf = Enemy<Character>("Wolf", new Vector3(0f, 1f, 15f), 100f);
+            player.PlayerData.Equip(GameData.CreateItem("ID_Bow01"), EquipLocationType.Range);
+            EngineLoop.Run(3);
+
+            Input.SetMouseButton(0, true);
+            EngineLoop.Run(2);
+            Assert.True(player.itemModel.GetComponent<RangeLogic>().NockArrow);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunSeconds(1.5f);
+
+            Assert.Equal(75f, wolf.Health);
+        }
+
             // The trail spawned on a flying projectile stays where the projectile went out, and stops emitting.
         [Fact]
         public void AProjectileTrailIsLeftBehindAndStoppedWhenTheProjectileGoesOut()

@@ -100,5 +100,32 @@ namespace Game.Tests
             go.SetActive(true);
             return player;
         }
+
+        // The player of a world scene: its animator, its data (a new game's), the game's controls and a hand to hold a weapon in.
+        protected static Player MakeArmedPlayer(Vector3 position, Action<GameObject> setup = null)
+        {
+            var player = MakePlayer(position, go => { go.AddComponent<Animator>(); setup?.Invoke(go); });
+            var data = new TalneRex.Data.PlayerData();
+            data._sdRecord = new TalneRex.Data.SRPlayer();
+            data._actor = player;
+            player.ResetData(data);
+            player._controls = Controls.CreateWithDefaultBindings();
+            player.weaponBone = new GameObject("Hand").transform;
+            player.weaponBone.SetParent(player.transform, false);
+            player.weaponBone.localPosition = new Vector3(0f, 1f, 0.5f);
+            return player;
+        }
+
+        // An item's prefab at its address, as the game loads it: set up, not woken yet.
+        protected static T Prefab<T>(string address, Action<T> setup) where T : Item
+        {
+            var go = new GameObject(System.IO.Path.GetFileName(address));
+            go.SetActive(false);
+            var item = go.AddComponent<T>();
+            item.damageStates = new Item.DamageState[0];
+            setup(item);
+            UnityEngine.AddressableAssets.Addressables.Register(address, go);
+            return item;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using TalneRex.Data;
 using TPCamera;
 using UnityEngine;
 using Xunit;
@@ -6,30 +7,23 @@ namespace Game.Tests
 {
     public class GrapplingHookTests : EngineTest
     {
-        // GameMain's last update drives the hook's logic; fired at a hook spot ahead, it latches on and reels the player in.
-        [Fact]
-        public void TheHookFiredAtAHookSpotAttachesAndReelsThePlayerToIt()
+        // The game booted (GameMain's last update drives the hook's logic), with a hook spot ahead.
+        static BoxCollider BootWithHookSpot()
         {
             GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             FirstScene.Build();
             EngineLoop.RunSeconds(8f);
             GrapplingHookMod._hookSetting = false;
-            var spot = Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
+            return Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
+        }
 
-            var player = MakePlayer(Vector3.zero, go => go.layer = 8);
-            var controls = Controls.CreateWithDefaultBindings();
+        // The player's camera and the hook's logic under the player, shooting the given hook at what is not the player.
+        static GrapplingHookLogic HookLogic(Player player, GrapplingHook hook)
+        {
             var cam = Make<Camera>("Main Camera", player.gameObject);
             cam.tag = "MainCamera";
             cam.transform.localPosition = new Vector3(0f, 3f, -3f);
-            player._controls = controls;
             player.CharacterString = player.transform;
-            player.itemModel = new GameObject("Hook Model");
-            var rope = Make<GrapplingHookRope>("Rope", player.itemModel);
-            rope.render = rope.gameObject.AddComponent<MeshRenderer>();
-            var hook = Make<GrapplingHook>("Hook", player.itemModel);
-            hook.ropeStart = new GameObject("Rope Start").transform;
-            hook.ropeStart.position = new Vector3(0f, 1.5f, 0.5f);
-
             var ots = Make<ThirdPersonCameraController>("OTS Camera");
             ots.gameObject.AddComponent<LookAt>();
             ots.gameObject.AddComponent<CameraEffectsManager>().radialBlur = ots.gameObject.AddComponent<Colorful.RadialBlur>();
@@ -39,12 +33,29 @@ namespace Game.Tests
             var logic = logicObject.AddComponent<GrapplingHookLogic>();
             logic.OTSCamera = ots;
             logic.pullCamera = Make<ThirdPersonCameraController>("Pull Camera");
-            logic._controls = controls;
+            logic._controls = player._controls;
             logic._grapplingHook = hook;
             logic.hitLayers = logic.obstructionHitLayers = ~(1 << 8);
             logic.obstructionTimeTags = new[] { LayersAndTags.GrapplingHookSpotTag };
             logicObject.SetActive(true);
             EngineLoop.Step();
+            return logic;
+        }
+
+        // GameMain's last update drives the hook's logic; fired at a hook spot ahead, it latches on and reels the player in.
+        [Fact]
+        public void TheHookFiredAtAHookSpotAttachesAndReelsThePlayerToIt()
+        {
+            var spot = BootWithHookSpot();
+            var player = MakePlayer(Vector3.zero, go => go.layer = 8);
+            player._controls = Controls.CreateWithDefaultBindings();
+            player.itemModel = new GameObject("Hook Model");
+            var rope = Make<GrapplingHookRope>("Rope", player.itemModel);
+            rope.render = rope.gameObject.AddComponent<MeshRenderer>();
+            var hook = Make<GrapplingHook>("Hook", player.itemModel);
+            hook.ropeStart = new GameObject("Rope Start").transform;
+            hook.ropeStart.position = new Vector3(0f, 1.5f, 0.5f);
+            var logic = HookLogic(player, hook);
 
             logic.FireGrapplingHook();
             EngineLoop.Run(3);
@@ -56,6 +67,33 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
             Assert.Equal(GrapplingHookLogic.ShotStage.None, logic._shotStage);
             Assert.Equal(GrapplingHook.State.Idle, hook.GrapplingHookState);
+        }
+
+        // With the hook equipped through the player's data, the attack input held aims it and let go fires it at the spot the
+        // camera aims at, which pulls the player there.
+        [Fact]
+        public void TheAttackInputFiresTheEquippedHookAndItPullsThePlayerToTheSpot()
+        {
+            var spot = BootWithHookSpot();
+            Prefab<GrapplingHook>("Items/GrapplingHook01", hook =>
+            {
+                var rope = Make<GrapplingHookRope>("Rope", hook.gameObject);
+                rope.render = rope.gameObject.AddComponent<MeshRenderer>();
+                hook.ropeStart = new GameObject("Rope Start").transform;
+                hook.ropeStart.SetParent(hook.transform, false);
+            });
+            var player = MakeArmedPlayer(Vector3.zero, go => go.layer = 8);
+            var logic = HookLogic(player, null);
+            player.PlayerData.Equip(GameData.CreateItem("ID_GrapplingHook01"), EquipLocationType.GrapplingHook);
+            EngineLoop.Run(3);
+
+            Input.SetMouseButton(0, true);
+            EngineLoop.Run(2);
+            Assert.True(logic.Aim);
+            Input.SetMouseButton(0, false);
+            EngineLoop.Run(6);
+
+            Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
         }
     }
 }

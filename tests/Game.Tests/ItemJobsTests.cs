@@ -261,18 +261,6 @@ namespace Game.Tests
             Assert.Same(player.transform, cloak.skin.copyRootAndBones[0].skinnedMeshCopy.transform.parent);
         }
 
-        // A prefab at its address, as the game loads it: set up, not woken yet.
-        static T Prefab<T>(string address, System.Action<T> setup) where T : Item
-        {
-            var go = new GameObject(System.IO.Path.GetFileName(address));
-            go.SetActive(false);
-            var item = go.AddComponent<T>();
-            item.damageStates = new Item.DamageState[0];
-            setup(item);
-            UnityEngine.AddressableAssets.Addressables.Register(address, go);
-            return item;
-        }
-
         // Equipped through the player's data, the club is held at the weapon bone and set to strike with the player's stats;
         // the parka is worn on the player, covering its part of the body, and the ragdoll wears one from the view pool.
         [Fact]

@@ -48,12 +48,14 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void ResetRecord(SRItem inRecord)
         {
+            base.ResetRecord(inRecord);
             _sdRecord = inRecord as SRRange;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void ResetItem(Item inItem)
         {
+            base.ResetItem(inItem);
             _item = inItem as RangedWeapon;
         }
 

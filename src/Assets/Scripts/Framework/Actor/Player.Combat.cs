@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 // The player's side in fights, its shield and how hits push it back.
@@ -20,6 +21,8 @@ public partial class Player
     }
 
     public PushBack PushBackCharacter = new PushBack();
+    [Tooltip("Seconds a melee swing lasts at the weapon's attack speed 1")]
+    public float meleeSwingTime = 0.5f;
 
     public Shield Shield { get { return GetComponentInChildren<Shield>(); } }
 
@@ -44,5 +47,46 @@ public partial class Player
         if (before > 0f && IsDead)
             OnZeroHealth();
         return stats.Health - before;
+    }
+
+    // The attack input works the weapon in hand: a melee weapon swings; the bow draws while it is held and looses when let go;
+    // the grappling hook aims while it is held and fires at what the camera aims at when let go.
+    partial void UpdateAttack()
+    {
+        if (_controls == null || itemModel == null || IsDead)
+            return;
+        InControl.PlayerAction attack = _controls.GeneralAction.Attack;
+        Item held = itemModel.GetComponent<Item>();
+        if (held is Melee melee)
+        {
+            if (attack.WasPressed && state.current != PlayerStateType.Melee)
+                StartCoroutine(MeleeSwing(melee));
+        }
+        else if (held is Range bow)
+        {
+            RangeLogic bowLogic = bow.GetComponent<RangeLogic>();
+            bowLogic._providedInput.aim = attack.IsPressed;
+            if (attack.WasReleased && bowLogic.NockArrow)
+                bowLogic.FireArrow();
+        }
+        else if (held is GrapplingHook hook)
+        {
+            GrapplingHookLogic hookLogic = GetComponentInChildren<GrapplingHookLogic>();
+            hookLogic._grapplingHook = hook;
+            hookLogic.Aim = attack.IsPressed;
+            if (attack.WasReleased)
+                hookLogic.FireGrapplingHook();
+        }
+    }
+
+    // One swing: the player is in the melee state and the weapon's damage array sweeps until the swing is over.
+    public IEnumerator MeleeSwing(Melee inMelee)
+    {
+        PlayerStateType before = state.current;
+        state.ChangeState(PlayerStateType.Melee);
+        inMelee.damageArray._doAttack = true;
+        yield return new WaitForSeconds(meleeSwingTime / inMelee.attackAnimationSpeed);
+        inMelee.damageArray._doAttack = false;
+        state.ChangeState(before);
     }
 }

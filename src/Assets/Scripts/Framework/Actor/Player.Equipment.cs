@@ -283,10 +283,12 @@ public partial class Player
         if (DataHandler.Instance.GetEquippedData(inLocation) != null)
             UnloadObject(inLocation, false);
         SetEquippedData(inLocation, inOutfit);
-        CommonAsync.LoadAsync<Transform>(inOutfit.prefab, this, (pool, prefab) =>
+        CommonAsync.LoadAsync<Item>(inOutfit.prefab, this, (pool, prefab) =>
         {
-            inOutfit.AsyncSpawnableEquipDone(pool, prefab);
-            StartCoroutine(HoldItem(inOutfit, inLocation));
+            Item item = pool.Spawn(prefab.transform).GetComponent<Item>();
+            item.ResetData(inOutfit);
+            inOutfit.ResetItem(item);
+            StartCoroutine(HoldItem(inOutfit, item, inLocation));
         });
         if (ragdollController != null)
             WearOnRagdoll(inOutfit.prefab, inLocation);
@@ -316,22 +318,21 @@ public partial class Player
     }
 
     // The item's model where it is held or worn; once it has started, the data and the item set themselves up.
-    IEnumerator HoldItem(ItemData inData, EquipLocationType inLocation)
+    IEnumerator HoldItem(ItemData inData, Item inItem, EquipLocationType inLocation)
     {
-        Item item = inData.Item;
         Transform bone = EquipBone(inLocation);
-        item.transform.SetParent(bone != null ? bone : transform, false);
-        item.transform.localPosition = Vector3.zero;
-        item.transform.localRotation = Quaternion.identity;
-        item.gameObject.SetActive(true);
-        if (bone == weaponBone)
+        inItem.transform.SetParent(bone != null ? bone : transform, false);
+        inItem.transform.localPosition = Vector3.zero;
+        inItem.transform.localRotation = Quaternion.identity;
+        inItem.gameObject.SetActive(true);
+        if (inLocation == EquipLocationType.Melee || inLocation == EquipLocationType.Range || inLocation == EquipLocationType.GrapplingHook)
         {
-            itemModel = item.gameObject;
-            CharacterEquipment.itemsEquipped[(int)inLocation] = item;
+            itemModel = inItem.gameObject;
+            CharacterEquipment.itemsEquipped[(int)inLocation] = inItem;
         }
         yield return null;
         inData.OnEnterEquipped();
-        ((InteractableItem)item).OnEnterEquipped();
+        ((InteractableItem)inItem).OnEnterEquipped();
         if (inLocation == EquipLocationType.Bag)
             inventory.CalculateMaxSlots();
     }

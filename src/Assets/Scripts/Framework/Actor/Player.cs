@@ -252,6 +252,7 @@ public partial class Player : Character
     partial void AwakeCamp();
     partial void UpdateCamp();
     partial void UpdateTriggers();
+    partial void UpdateAttack();
 
     public override void Awake()
     {
@@ -285,6 +286,7 @@ public partial class Player : Character
         UpdateSequence();
         UpdateCamp();
         UpdateTriggers();
+        UpdateAttack();
         state.Update();
     }
 
