@@ -58,19 +58,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewGameAtADifficultyEntersInGameMode()
+        public void ANewGameAtADifficultyEntersInGameModeWithItsDataControlsAndPlayer()
         {
             GameMain gameMain = BootToMenu();
             MainMenuLogic menu = gameMain._uiManager.MainMenu;
+            // The world scene holds the player: it is in as the scene comes in, before GameMain takes the scene.
+            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) MakePlayer(Vector3.zero); };
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
 
             menu.NewGame();
             menu.hardToggle.isOn = true;
             menu.SelectDifficulty();
-            // The world scene has no content here (no player): stop once the world is in, before its frames run.
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
+            EngineLoop.RunSeconds(1f);
 
-            Assert.Equal(Difficulty.Expert, gameMain._reloadDifficulty);
+            Assert.Equal(Difficulty.Expert, DataManager.Instance.PlayerData.Difficulty);
+            Assert.Same(Controls.Inst, gameMain.InGameMode._controls);
+            Assert.NotNull(gameMain.InGameMode.MainPlayer);
+            Assert.Empty(exceptions);
             Assert.Equal(FirstScene.WorldScene, SceneManager.GetActiveScene().name);
             Assert.Equal(GameScene.World, gameMain.CurrentScene);
             Assert.IsType<InGameMode>(gameMain.CurrentMode);

@@ -1159,6 +1159,11 @@ public class GameMain : MonoBehaviour
             this._uiManager.SplashScreen.FinishProgress();
 
         GameMain._changingScene = false;
+        // The world comes in with the save to reload, or as a new game at the chosen difficulty when there is none.
+        if(this._currentScene == GameScene.World && this._reloadPlayerSave != null)
+            this._dataManager.LoadMemoryToData(this._reloadPlayerSave, this._reloadBossSave, this._reloadPrefsSave, this._reloadWorldSave);
+        else if(this._currentScene == GameScene.World)
+            this._dataManager.NewGame(this._reloadDifficulty);
         this.onSceneLoaded?.Invoke(this._currentScene);
         GameEvent<GameScene>.Raise(this._currentScene);
         if(this._currentScene == GameScene.World)
