@@ -127,7 +127,14 @@ public static class FirstScene
         saveFiles.backButton = Child<Button>(saveFiles.gameObject, "Back");
         saveFiles.saveGameTitle = Child<RectTransform>(saveFiles.gameObject, "SaveTitle").gameObject;
         saveFiles.loadGameTitle = Child<RectTransform>(saveFiles.gameObject, "LoadTitle").gameObject;
+        saveFiles.selectedFileName = Child<Text>(saveFiles.gameObject, "SelectedName");
+        saveFiles.selectedFileLastTime = Child<Text>(saveFiles.gameObject, "SelectedLastTime");
+        saveFiles.selectedFileDifficulty = Child<Text>(saveFiles.gameObject, "SelectedDifficulty");
+        saveFiles.selectedFilePlayTime = Child<Text>(saveFiles.gameObject, "SelectedPlayTime");
+        saveFiles.screenshot = Child<RawImage>(saveFiles.gameObject, "Screenshot");
         ui._saveFileMenu = saveFiles;
+        // The main object that the save menus and options reach (save slots, post process presets), kept with GameMain.
+        Child<Main>(main, "Main");
 
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();

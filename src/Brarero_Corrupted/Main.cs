@@ -111,6 +111,17 @@ public class SaveLoadManager
 		GameMain.inst.Save(true, false, SaveFolderName + "/File_" + inSlotID + "/" + Path.GetFileNameWithoutExtension(_fileName));
 	}
 
+	// Reads the chosen slot's save file, then brings the world in with that save.
+	public void LoadGame()
+	{
+		if (TalneRex.Manager.DataManager.Instance.LoadFileToMemory(_fileFolderPath + "/" + LoadFileName + "/" + _fileName, _savePath,
+			out TalneRex.Data.PlayerSave player, out TalneRex.Data.BossSave boss, out TalneRex.Data.PrefsSave prefs, out TalneRex.Data.WorldSave world))
+		{
+			GameMain.inst.Load(player, boss, prefs, world);
+			GameMain.inst.LoadScene(GameMain.inst.m_InGameSceneName, GameMain.inst.startInMenuMode);
+		}
+	}
+
 	// The preview kept in the slot's save file.
 	public Texture GetScreenshot(int inSlotID)
 	{

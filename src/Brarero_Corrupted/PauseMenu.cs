@@ -59,7 +59,7 @@ public class PauseMenu : UIWindow {
 
     public void ManualSave() {
         GameManager.Instance.ManualSave();
-        UIManager.instance.SwitchWindow(UIManager.instance.PauseMenu);
+        UIManager.instance.SwitchWindow(UIManager.instance.titleWindow);
     }
 
     public void LoadGame() {

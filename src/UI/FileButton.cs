@@ -49,6 +49,6 @@ public class FileButton : MonoBehaviour
 	public void Awake()
 	{
 		if (mainButton != null)
-			mainButton.onClick.AddListener(() => _buttonClickEvent.Invoke(mainButton));
+			mainButton.onClick.AddListener(() => { _buttonImageInfoEvent.Invoke(_buttonName, _fileContainTexts[0]); _buttonClickEvent.Invoke(mainButton); });
 	}
 }

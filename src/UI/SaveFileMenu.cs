@@ -45,6 +45,7 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 	{
 		base.Open ();
 
+		Main.Instance.saveLoadManager._fromTitleScreen = GameMain.inst.CurrentScene == GameScene.Menu;
 		saveGameTitle.SetActive (!inIsLoadGame);
 		loadGameTitle.SetActive (inIsLoadGame);
 		this.newFileButton.gameObject.SetActive (!inIsLoadGame);
@@ -98,6 +99,7 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		FileButton button = Instantiate (fileButtonPrefab);
 		button.transform.SetParent (filesScrollContent, false);
 		button.ButtonName = inFileName;
+		button.ButtonImageInfoEvent.AddListener (ShowFileInfo);
 		button.FileContainTexts [0] = inIsLoadGame ? File.ReadAllText (Main.Instance.saveLoadManager._fileFolderPath + "/" + inFileName + "/" + Main.Instance.saveLoadManager._fileName) : "";
 		button.FileContainTexts [1] = inDateTime;
 		if (inIsLoadGame)
@@ -105,6 +107,12 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 
 		_tempFiles.Add (button.MainButton);
 		return button;
+	}
+
+	// The chosen file's name shows as the selected file.
+	public void ShowFileInfo (string inFileName, string inFileText)
+	{
+		selectedFileName.text = inFileName;
 	}
 
 	public void AddJustSaveNewFile (bool inResult)
@@ -212,6 +220,8 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		if (Main.Instance.saveLoadManager._fromTitleScreen)
 		{
 			Main.Instance.saveLoadManager.LoadFileName = selectedFileName.text;
+			Close ();
+			Main.Instance.saveLoadManager.LoadGame ();
 		}
 		else if (PhotoModeManager.Instance.UsingPhotoMode)
 		{

@@ -3,7 +3,6 @@ using System.Linq;
 using TalneRex.Data;
 using TalneRex.Manager;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -40,9 +39,31 @@ namespace Game.Tests
                 EngineLoop.Step();
             inWorldObjects?.Invoke();
             DataManager.Instance.NewGame(Difficulty.Expert);
-            // The scene's main object holds the slots.
-            new GameObject("Main").AddComponent<Main>();
             return gameMain;
+        }
+
+        [Fact]
+        public void AFileChosenInTheLoadMenuComesBackInTheWorld()
+        {
+            GameMain gameMain = StartInTheWorld();
+            MakePlayer(Vector3.zero);
+            DataManager.Instance.PlayerData.GodVision = 42f;
+            Main.Instance.saveLoadManager.SaveGame(3);
+            EngineLoop.Run(5);
+            DataManager.Instance.PlayerData.GodVision = 7f;
+            GameManager.Inst.ReturnToMainMenu();
+            EngineLoop.RunSeconds(3f);
+
+            gameMain._uiManager.MainMenu.LoadGame();
+            SaveFileMenu menu = gameMain._uiManager.SaveFileMenu;
+            menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.ButtonName == "File_3").MainButton.onClick.Invoke();
+            for (int frame = 0; frame < 120 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+
+            Assert.Equal(GameScene.World, gameMain.CurrentScene);
+            Assert.False(menu.IsOpen);
+            Assert.Equal(42f, DataManager.Instance.PlayerData.GodVision);
+            Assert.Equal(Difficulty.Expert, DataManager.Instance.PlayerData.Difficulty);
         }
 
         [Fact]
@@ -84,11 +105,6 @@ namespace Game.Tests
             StartInTheWorld();
             MakePlayer(Vector3.zero);
             SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
-            menu.selectedFileName = new GameObject("Name").AddComponent<Text>();
-            menu.selectedFileLastTime = new GameObject("LastTime").AddComponent<Text>();
-            menu.selectedFileDifficulty = new GameObject("Difficulty").AddComponent<Text>();
-            menu.selectedFilePlayTime = new GameObject("PlayTime").AddComponent<Text>();
-            menu.screenshot = new GameObject("Screenshot").AddComponent<RawImage>();
             var events = new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             menu.OpenMenu(false);
             FileButton newFile = menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.IsNewFileButton);
@@ -158,8 +174,7 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
 
             FileInfo autosave = Assert.Single(DataManager.Instance.GetSaveFiles(false, true));
-            Assert.StartsWith(DataManager.AutoSaveFileName, autosave.Name);
-            Assert.EndsWith(DataManager.AutoSaveAppend + DataManager.SaveFileExtension, autosave.Name);
+            Assert.Equal(DataManager.Instance.SaveFileName + DataManager.SaveFileExtension, autosave.Name);
             Assert.True(trigger._autoSaved);
             // Not again while the player stays in it.
             EngineLoop.RunSeconds(1f);
@@ -222,22 +237,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OnlyTheNewestAutoSavesAreKeptBesideTheManualSaves()
+        public void TheInGameUpdateAutoSavesTheGamesFileOnceItsCountdownRunsOut()
         {
             StartInTheWorld();
-            GameMain.inst.Save(false, false, "Kept");
-            EngineLoop.Run(3);
+            Assert.True(DataManager.Instance.CheckValidFileName("Journey", true));
+            DataManager.Instance._autoSaveCountdown = 0.5f;
 
-            for (int i = 0; i < DataManager.AutoSaveFileCount + 2; i++)
-            {
-                GameMain.inst.Save(false, true);
-                EngineLoop.Run(3);
-            }
+            EngineLoop.RunSeconds(0.25f);
+            Assert.Empty(DataManager.Instance.GetSaveFiles(false, true));
+            EngineLoop.RunSeconds(0.5f);
 
-            FileInfo[] files = DataManager.Instance.GetSaveFiles(true, true);
-            Assert.Equal(DataManager.AutoSaveFileCount, files.Count(f => f.Name.Contains(DataManager.AutoSaveAppend)));
-            Assert.Contains(files, f => f.Name == "Kept" + DataManager.SaveFileExtension);
-            Assert.Equal(new[] { "Kept" + DataManager.SaveFileExtension }, DataManager.Instance.GetSaveFiles(true, false).Select(f => f.Name));
+            FileInfo save = Assert.Single(DataManager.Instance.GetSaveFiles(false, true));
+            Assert.Equal("Journey" + DataManager.SaveFileExtension, save.Name);
+            Assert.InRange(DataManager.Instance._autoSaveCountdown, DataManager.AutoSaveCountdown - 1f, DataManager.AutoSaveCountdown);
         }
 
         [Fact]

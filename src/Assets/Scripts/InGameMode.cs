@@ -468,6 +468,7 @@ public class InGameMode : GameMode
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Update() {
+        DataManager.Instance.CountAutoSaveTime();
         bool lockOnHoldPressed = MainPlayer.VisibleParameters.attackLockOnButtonPressed;
         
         // Trigger our lock on state with the lock on hold button.

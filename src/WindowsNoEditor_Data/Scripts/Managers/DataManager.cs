@@ -258,7 +258,7 @@ namespace TalneRex.Manager
                 }
             }
 
-            // A manual save goes to the chosen file (or the quick save name); each autosave to a new autosave file.
+            // A manual save goes to the chosen file (or the quick save name), an autosave to the game's save file.
             string saveFileName = _saveFileName;
             try
             {
@@ -279,7 +279,6 @@ namespace TalneRex.Manager
                 else
                 {
                     _autoSaveCountdown = DataManager.AutoSaveCountdown;
-                    saveFileName = AutoSaveFileName + " " + DateTime.Now.ToString("yyyyMMdd-HHmmss-fffffff") + AutoSaveAppend;
                     
                     _prefsData.LocationSystem.OnAutoSave();
                 }

@@ -9,6 +9,8 @@ public partial class UIManager
 	public static UIManager instance { get { return UIManager.Instance; } }
 
 	public UIWindow taxmanGameplayWindow;
+	[Tooltip("The window shown after a manual save from the pause menu")]
+	public UIWindow titleWindow;
 	public float _fadeTimingSpeedUp = 1f;
 	public float _minimumTimeUnscaled;
 	public bool _checkControllerType;
