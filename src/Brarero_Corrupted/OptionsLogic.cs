@@ -199,6 +199,7 @@ public class OptionsLogic : UIWindow {
     }
 
     public void Start () {
+        LoadOptionValues ();
         if (Application.isEditor)
             Debug.Log ("THIS IS EDITOR");
         if (GameGUI.Instance != null && GameGUI.Instance.sDebugVisible)
@@ -214,6 +215,7 @@ public class OptionsLogic : UIWindow {
 
         version = PlayerPrefs.GetInt ("IsFirstRun");
         if (version == 0) {
+            PlayerPrefs.SetInt ("OptionVersion", 8);
             LoadDefaultOptionValues (true);
         } else {
             int loadVersion = PlayerPrefs.GetInt ("OptionVersion");

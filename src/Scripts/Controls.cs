@@ -94,6 +94,7 @@ public partial class Controls : AbstractGameManager
         
 
         _inst = this;
+        TalneRex.InputSystem.InputMaster.Inst.LoadFromJsonString(GameSettings.Instance.Controls, false);
         
         yield break;
     }

@@ -124,6 +124,85 @@ namespace Game.Tests
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
         }
 
+        // The options window with its controls (each dropdown with six choices), and the camera its settings go to, as the menu scene holds them.
+        static OptionsLogic AddOptions()
+        {
+            new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
+            return UIManager.Instance._optionsMenu = Window<OptionsLogic>("Options", o =>
+            {
+                foreach (var field in typeof(OptionsLogic).GetFields())
+                {
+                    if (field.FieldType == typeof(Slider) || field.FieldType == typeof(Toggle))
+                        field.SetValue(o, Child<Selectable>(o, field.Name).gameObject.AddComponent(field.FieldType));
+                    else if (field.FieldType == typeof(Dropdown))
+                    {
+                        Dropdown dropdown = Child<Dropdown>(o, field.Name);
+                        dropdown.AddOptions(new System.Collections.Generic.List<string> { "0", "1", "2", "3", "4", "5" });
+                        field.SetValue(o, dropdown);
+                    }
+                }
+                o.fonts = new[] { new OptionsLogic.FontSetup() };
+                o.debugGO = Child<Transform>(o, "Debug").gameObject;
+            });
+        }
+
+        [Fact]
+        public void AppliedOptionsComeBackOnTheNextStart()
+        {
+            PlayerPrefs.DeleteAll();
+            BootToMenu();
+            OptionsLogic options = AddOptions();
+            options.Open();
+            EngineLoop.Step();
+            options.soundVolumeSlider.value = 0.25f;
+            options.musicVolumeSlider.value = 0.5f;
+            options.postProcessPresetDropdown.value = 2;
+            options.ApplyOptionValues();
+
+            // The next start: a new engine and game, the prefs read back from their file.
+            EngineLoop.Reset();
+            PlayerPrefs.Reload();
+            GameMain.alreadyCreate = false;
+            TalneRex.Manager.AddressableCache._instance = null;
+            BootToMenu();
+            options = AddOptions();
+            options.Open();
+            EngineLoop.Step();
+
+            Assert.Equal(0.25f, options.soundVolumeSlider.value);
+            Assert.Equal(0.5f, options.musicVolumeSlider.value);
+            Assert.Equal(2, options.postProcessPresetDropdown.value);
+        }
+
+        [Fact]
+        public void TheGraphicsPresetChosenInTheOptionsSetsTheGameCamerasEffects()
+        {
+            BootToMenu();
+            OptionsLogic options = AddOptions();
+            options.postProcessPresetDropdown.onValueChanged.AddListener(options.PostProcessPresetChanged);
+            Main.Instance.saveLoadManager.PostProcessPresets = new PostProcessPreset[6];
+            for (int i = 0; i < 6; i++)
+                Main.Instance.saveLoadManager.PostProcessPresets[i] = new PostProcessPreset { colorGrading = true, ao = i > 3, bloom = i > 2, chromaticAberration = i > 4, grain = i > 4 };
+            var effects = new GameObject("CameraEffects").AddComponent<CameraEffectsManager>();
+            effects.postProcessVolume = effects.gameObject.AddComponent<PostProcessVolume>();
+            effects.postProcessVolume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+            PostProcessProfile profile = effects.postProcessVolume.profile;
+            profile.AddSettings<ColorGrading>();
+            profile.AddSettings<AmbientOcclusion>();
+            profile.AddSettings<Bloom>();
+            profile.AddSettings<ChromaticAberration>();
+            profile.AddSettings<Grain>();
+            TPCamera.ThirdPersonCamera.instance.cameraEffectsManager = effects;
+            options.Open();
+            EngineLoop.Step();
+
+            options.postProcessPresetDropdown.value = 3;
+
+            Assert.Equal(3, TPCamera.ThirdPersonCamera.instance.postProcessPreset);
+            Assert.True(profile.GetSetting<ColorGrading>().enabled.value && profile.GetSetting<Bloom>().enabled.value);
+            Assert.False(profile.GetSetting<AmbientOcclusion>().enabled.value || profile.GetSetting<ChromaticAberration>().enabled.value || profile.GetSetting<Grain>().enabled.value);
+        }
+
         [Fact]
         public void ThePauseButtonPausesAndTheResumeButtonResumes()
         {
@@ -331,19 +410,16 @@ namespace Game.Tests
             bool needsSave = keyboard.NeedsSave;
             keyboard.SaveAndBack();
 
-            // The next session: new controls with their defaults, the settings read from the saved prefs.
+            // The next session: the controls are set up again, with the settings read from the saved prefs.
             Object.Destroy(Controls.Inst.gameObject);
             Controls._inst = null;
             GameSettings._instance = null;
             EngineLoop.Step();
             Controls controls = Controls.CreateWithDefaultBindings();
-            bool defaultOnly = !controls.GeneralAction.Jump.HasBinding(new KeyBindingSource(Key.K));
-            keyboard.Open();
 
             Assert.True(listening);
             Assert.True(needsSave);
             Assert.False(keyboard.IsOpen && keyboard.NeedsSave);
-            Assert.True(defaultOnly);
             Assert.True(controls.GeneralAction.Jump.HasBinding(new KeyBindingSource(Key.K)));
             Assert.True(controls.GeneralAction.Jump.HasBinding(new KeyBindingSource(Key.Space)));
         }

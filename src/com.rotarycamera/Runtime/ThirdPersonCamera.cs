@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 
 namespace TPCamera
 {
@@ -76,7 +77,18 @@ namespace TPCamera
 
 		public void addGlobalDistanceMult(float inMultiplier) { overallDistanceScale = inMultiplier; }
 
-		public void SetPostProcessPreset(int inIndex) { postProcessPreset = inIndex; }
+		// The chosen preset turns the game camera's effects on or off, as photo mode's presets do on its own volume.
+		public void SetPostProcessPreset(int inIndex)
+		{
+			postProcessPreset = inIndex;
+			PostProcessProfile profile = cameraEffectsManager.postProcessVolume.profile;
+			PostProcessPreset preset = Main.Instance.saveLoadManager.PostProcessPresets[inIndex];
+			profile.GetSetting<ColorGrading>().enabled.value = preset.colorGrading;
+			profile.GetSetting<AmbientOcclusion>().enabled.value = preset.ao;
+			profile.GetSetting<Bloom>().enabled.value = preset.bloom;
+			profile.GetSetting<ChromaticAberration>().enabled.value = preset.chromaticAberration;
+			profile.GetSetting<Grain>().enabled.value = preset.grain;
+		}
 
 		// Switches to the next debug camera, back to the game camera after the last one.
 		public void CycleDebugCamera()
