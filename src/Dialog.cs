@@ -14,6 +14,7 @@ public static class Dialog
 	public static void Show(string inTitle, string inMessage, bool inCancelable, Actor[] inSpeakers, DialogButtonInfo inLeft, DialogButtonInfo inRight)
 	{
 		QuestionDlg question = UnityEngine.Object.FindObjectOfType<QuestionDlg>(true);
+		question.Open();
 		question.ShowQuestion(inMessage, inLeft.label, inLeft.onClick, inRight.label, inRight.onClick);
 	}
 }

@@ -272,7 +272,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMainMenuStartsANewGameWithTheNameAndDifficultyChosen()
+        public void TheMainMenuAsksForANameThenStartsANewGameAtTheDifficultyChosen()
         {
             GameMain gameMain = BootToMenu();
             MainMenuLogic menu = gameMain._uiManager.MainMenu;
@@ -288,7 +288,6 @@ namespace Game.Tests
                 EngineLoop.Step();
 
             Assert.True(nameShown && difficultyShown);
-            Assert.Equal("Ada", PlayerPrefs.GetString("Player_Name"));
             Assert.Equal(Difficulty.Expert, gameMain._reloadDifficulty);
             Assert.Equal(GameScene.World, gameMain.CurrentScene);
         }
@@ -333,6 +332,44 @@ namespace Game.Tests
             Assert.True(no);
             Assert.False(yes);
             Assert.False(dialog.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheBossTemplesEndDialogOpensWithItsMessage()
+        {
+            BootToMenu();
+            QuestionDlg dialog = UIManager.Instance._questionDialog = AddQuestionDialog();
+            var temple = Make<BossTempleCutsceneController>();
+
+            temple.DisplayEndGameDialog();
+
+            Assert.True(dialog.IsOpen && dialog.gameObject.activeSelf);
+            Assert.Equal("msg_bosstemple_end", dialog.description.text);
+        }
+
+        [Fact]
+        public void TheCreditsScrollDownThenStartAgainFromTheTop()
+        {
+            BootToMenu();
+            CreditsMenu credits = UIManager.Instance._creditsMenu = Window<CreditsMenu>("Credits", c =>
+            {
+                c.scrollRect = Child<ScrollRect>(c, "Scroll");
+                c.scrollRect.verticalScrollbar = Child<Scrollbar>(c, "Scrollbar");
+                c.backButtonGameObjects = new GameObject[0];
+                c.scrollSpeed = 0.5f;
+                c.waitToAutoScroll = 1f;
+            });
+            credits.Open();
+
+            EngineLoop.RunSeconds(1.5f);
+            float scrolled = credits.scrollRect.verticalScrollbar.value;
+            EngineLoop.RunSeconds(2f);
+            float atBottom = credits.scrollRect.verticalScrollbar.value;
+            EngineLoop.RunSeconds(0.7f);
+
+            Assert.InRange(scrolled, 0.7f, 0.8f);
+            Assert.Equal(0f, atBottom);
+            Assert.InRange(credits.scrollRect.verticalScrollbar.value, 0.85f, 0.95f);
         }
 
         [Fact]

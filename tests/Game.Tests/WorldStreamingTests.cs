@@ -43,6 +43,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnActorNearThePlayerComesInRangeOnlyUnderTheMousePointer()
+        {
+            NewWorld();
+            MakePlayer(Vector3.zero);
+            var camera = new GameObject("MainCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+            camera.transform.position = new Vector3(5f, 1f, -10f);
+            Actor wolf = Place<Actor>(new Vector3(5f, 1f, 5f), null, new Vector3(2f, 2f, 2f));
+            var data = new ActorData { _position = wolf.transform.position, InRangeRadius = 20f, CurrentLocation = ObjectData.Location.WorldOutOfRange };
+            data.ResetActor(wolf);
+            // The pointer that casts the mouse ray each frame, as the scene holds it.
+            Make<TalneRex.Data.StaticDataEditor.Mouse>();
+            Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+            EngineLoop.Step();
+            data.SwitchInRange();
+            bool underPointer = data.enabled;
+            data.SwitchInRange();
+
+            Input.SetMousePosition(Vector3.zero);
+            EngineLoop.Step();
+            data.SwitchInRange();
+
+            Assert.True(underPointer);
+            Assert.False(data.enabled);
+        }
+
+        [Fact]
         public void PlayTimeBringsARespawnEvent()
         {
             WorldData world = NewWorld();

@@ -100,20 +100,13 @@ public class MainMenuLogic : UIWindow
     {
         ShowGroup(nameGroup);
         if (nameInput != null)
-        {
-            nameInput.text = PlayerPrefs.GetString("Player_Name", nameInput.text);
             nameInput.Select();
-        }
     }
 
     public void EnterName()
     {
-        if (nameInput != null)
-        {
-            if (string.IsNullOrWhiteSpace(nameInput.text))
-                return;
-            PlayerPrefs.SetString("Player_Name", nameInput.text.Trim());
-        }
+        if (nameInput != null && string.IsNullOrWhiteSpace(nameInput.text))
+            return;
         ShowGroup(difficultyGroup);
         if (normalToggle != null && !AnyDifficultyOn())
             normalToggle.isOn = true;

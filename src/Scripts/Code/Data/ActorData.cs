@@ -4,6 +4,7 @@ using DarkTonic.MasterAudio;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using TalneRex.Data.StaticDataEditor;
 
 namespace TalneRex.Data
 {
@@ -173,6 +174,20 @@ namespace TalneRex.Data
 			}
 		}
 
+		// How far from the player the actor counts as in range: its in-range radius.
+		public float maxDistance => InRangeRadius;
+
+		// Whether the point lies on the actor: inside the bounds of one of its colliders.
+		public bool Contains(Vector3 inPoint)
+		{
+			if (Actor == null)
+				return false;
+			foreach (Collider collider in Actor.GetComponentsInChildren<Collider>())
+				if (collider.bounds.Contains(inPoint))
+					return true;
+			return false;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void OnExitInRange()
 		{
@@ -182,7 +197,7 @@ namespace TalneRex.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override bool OnEnterInRange()
 		{
-			if(Vector3.Distance(Position, Player.Instance.transform.position) <= InRangeRadius)
+			if(Vector3.Distance(Position, Player.Instance.Position) <= maxDistance && Contains(Mouse.Instance._rayHit.point))
 			{
 				enabled = true;
 				return true;

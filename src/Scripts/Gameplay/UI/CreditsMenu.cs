@@ -54,7 +54,7 @@ namespace TalneRex.UI
 
         public virtual void Update()
         {
-            if(_autoScroll < 1)
+            if(_autoScroll <= 0)
             {
                 _waitTime += Time.deltaTime;
                 if(_waitTime > waitToAutoScroll)
