@@ -27,18 +27,18 @@ namespace Game.Tests
                 Directory.Delete(SaveDir + "/" + SaveLoadManager.SaveFolderName, true);
         }
 
-        // Boots the first scene to the menu, starts a new game at expert and waits for the world: the data starts the new game,
-        // once the world's own objects, when given, are in.
+        // Boots the first scene to the menu, starts a new game at expert and waits for the world: the world's own objects, when
+        // given, come in with the scene, before GameMain takes it and the data starts the new game.
         static GameMain StartInTheWorld(System.Action inWorldObjects = null)
         {
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);
             AcceptEula(gameMain);
+            if (inWorldObjects != null)
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => inWorldObjects();
             gameMain.NewGame(Difficulty.Expert);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
-            inWorldObjects?.Invoke();
-            DataManager.Instance.NewGame(Difficulty.Expert);
             return gameMain;
         }
 
