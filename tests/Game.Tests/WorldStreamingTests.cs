@@ -1,6 +1,7 @@
 using TalneRex.Data;
 using TalneRex.Manager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -40,6 +41,37 @@ namespace Game.Tests
             Assert.DoesNotContain(rock, world._inRanges);
             Assert.Contains(rock, sector.OutOfRanges);
             Assert.Equal(ObjectData.Location.WorldOutOfRange, rock.CurrentLocation);
+        }
+
+        // The in-game mode's frame streams the world around the main player: the zone the player stands in spawns, its rock comes in range.
+        [Fact]
+        public void TheInGameFrameSpawnsTheSectorAroundThePlayer()
+        {
+            GameMain gameMain = FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
+            ObjectData rock = new ObjectData("Rock", 10f, new Vector3(5f, 0f, 0f), Quaternion.identity, false);
+            System.Action<Scene, LoadSceneMode> worldScene = null;
+            worldScene = (scene, mode) =>
+            {
+                if (scene.name != FirstScene.WorldScene) return;
+                SceneManager.sceneLoaded -= worldScene;
+                SECTR_Sector zone = Make<SECTR_Sector>("Zone0");
+                SectorSpawner.Get().ZoneList.Add(zone);
+                SectorData sector = new SectorData { _sectorIndex = 0, _sectorName = "Zone0" };
+                WorldData.Get()._allSectorData[0] = sector;
+                rock.SetSectorIndex(0, "Zone0");
+                sector.OutOfRanges.Add(rock);
+                MakePlayer(new Vector3(3f, 0f, 0f));
+            };
+            SceneManager.sceneLoaded += worldScene;
+            gameMain.NewGame(Difficulty.Veteran);
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+
+            EngineLoop.Run(2);
+            Assert.Contains(0, SectorSpawner.Get()._spawnedSectors);
+            Assert.Equal(ObjectData.Location.WorldInRange, rock.CurrentLocation);
         }
 
         [Fact]

@@ -533,6 +533,10 @@ public class InGameMode : GameMode
             }
         }
 
+        // Stream the world's sectors around the main player.
+        WorldData.Get().Update(Time.deltaTime);
+        WorldData.Get().RangeCheck(this, MainPlayer.transform.position);
+
         // PROCESS PLAYER MOVING INPUT STICK CONDITIONS
 
         if (_player != null && _gameMain != null) {
