@@ -21,5 +21,20 @@ namespace Game.Tests
             led.ExitCampfire();
             Assert.Equal((0, 0, 0), LedCSharp_1_0.Lighting);
         }
+
+        // An achievement asks for the DLC manager, which no scene holds: made then, it sets itself up and, with no Steam running, owns nothing.
+        [Fact]
+        public void TheDlcManagerMadeOnFirstAskRunsAndOwnsNothingWithoutSteam()
+        {
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+
+            TalneRex.Achievements.AchievementManager.WriteAchievement(TalneRex.Achievements.AchievementManager.SLOW_MOTION);
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Empty(exceptions);
+            Assert.NotNull(DLCManager.Instance._steamClient);
+            Assert.False(DLCManager.Instance.HasDLC(DLCManager.DLC.RavenPack));
+        }
     }
 }

@@ -122,6 +122,7 @@ namespace TalneRex.Manager
 
                     _instance = managerObj.AddComponent<DLCManager>();
                     _instance.managerType = ManagerType.Runtime;
+                    _instance.StartCoroutine(_instance.Init());
                 }
 
                 return _instance;
