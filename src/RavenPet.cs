@@ -87,6 +87,11 @@ public class RavenPet : MonoBehaviour
         }
     }
 
+    public void Start()
+    {
+        TalneRex.GameController.Instance.ravenDrops.AddRaven(this);
+    }
+
     public void OnDisable()
     {
         this._state = State.None;

@@ -1,4 +1,4 @@
-// Stand-in for Facepunch.Steamworks: Steam is not running, so the client never becomes valid, nobody is signed in and no DLC is owned; stats are kept in memory.
+// Stand-in for Facepunch.Steamworks: Steam is not running, so the client never becomes valid, nobody is signed in and no DLC is owned unless a test gives it; stats are kept in memory.
 using System.Collections.Generic;
 
 namespace Facepunch.Steamworks
@@ -11,7 +11,12 @@ namespace Facepunch.Steamworks
             public bool Set(string name, int value) { Values[name] = value; return true; }
         }
         public class ScreenshotsApi { public void Trigger() { } }
-        public class AppApi { public bool IsDlcInstalled(uint appId) => false; }
+        public class AppApi
+        {
+            // Stand-in only: the DLC that a test gives the user; none otherwise.
+            public readonly HashSet<uint> OwnedDlc = new HashSet<uint>();
+            public bool IsDlcInstalled(uint appId) => OwnedDlc.Contains(appId);
+        }
 
         public readonly uint AppId;
         public Client(uint appId) { AppId = appId; }

@@ -40,6 +40,32 @@ namespace Game.Tests
             Assert.Same(crows, spawner._crowFlock.transform);
         }
 
+        // The raven pet is DLC: a player who has it sees it come only once the pack is owned and its spawn time has passed.
+        [Fact]
+        public void AnOwnedRavenPetComesNearThePlayerOnceItsSpawnTimeHasPassed()
+        {
+            DataManager._instance = null;
+            DataManager.Init().PlayerData.HasRavenPet = true;
+            Make<TalneRex.GameController>();
+            var player = MakePlayer(new Vector3(10f, 0f, 0f));
+            var raven = Place<RavenPet>(Vector3.zero, r =>
+            {
+                r.gameObject.AddComponent<MalbersAnimations.Animal>();
+                r.spawnTime = 1f;
+                r.flyAwayDistance = 100f;
+            });
+
+            EngineLoop.RunSeconds(3f);
+            Assert.Equal(RavenPet.State.None, raven._state);
+
+            DLCManager.Instance._steamClient.App.OwnedDlc.Add(DLCManager.Instance.steamRavenPackID);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(RavenPet.State.None, raven._state);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.NotEqual(RavenPet.State.None, raven._state);
+            Assert.InRange(Vector3.Distance(player.transform.position, raven.transform.position), 1.5f, 2.5f);
+        }
+
         [Fact]
         public void AQuestMapIsPickedUpOnceItsQuestIsTakenCompletesItAndFinishesTheLinksOfTheQuestsItLeadsTo()
         {

@@ -43,6 +43,11 @@ namespace TalneRex
                 Instance = null;
         }
 
+        public void Update()
+        {
+            ravenDrops.Update(Time.deltaTime);
+        }
+
         // Objects spawned into the level are parented under the level's controller.
         public Transform GetLevelParent()
         {
