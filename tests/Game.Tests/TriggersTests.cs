@@ -359,7 +359,29 @@ namespace Game.Tests
             Assert.Equal(magnet.transform.position, mover.transform.position);
         }
 
+        // A piece that updates is ticked by the puzzle manager's fixed step: a piece that hit a magnet is pulled towards it.
         [Fact]
+        public void APuzzlePieceThatHitAMagnetIsPulledTowardsItInThePuzzleManagersFixedStep()
+        {
+            Make<Camera>().tag = "MainCamera";
+            Make<LevelManager>();
+            var puzzles = Make<TalneRex.Manager.PuzzleSystemManager>();
+            puzzles.StartCoroutine(puzzles.Init());
+            Place<PuzzleMover>(Vector3.zero, m => m.tag = "PuzzleGameObject");
+            var magnet = Place<PuzzleDamageableObjectMagnet>(new Vector3(5f, 0f, 0f));
+            var piece = Place<PuzzleDamageableObjectWithUpdate>(Vector3.zero, p =>
+            {
+                p.rb = p.gameObject.AddComponent<Rigidbody>();
+                p.upwardForce = Vector3.up;
+                p.addForceOnUpdateTowardsMagnet = 5f;
+                p._hitMagnets.Add(magnet);
+            });
+
+            EngineLoop.RunSeconds(0.2f);
+            Assert.InRange(piece.transform.position.x, 0.3f, 1f);
+        }
+
+[Fact]
         public void AnItemIdPuzzleTriggerSucceedsOnlyWithItsOwnItemInside()
         {
             MakeFireSystem();

@@ -27,6 +27,17 @@ namespace TalneRex.Manager
                 _inst = null;
         }
 
+        // The puzzle pieces that update are managed here: each fixed step ticks them.
+        public void FixedUpdate()
+        {
+            List<PuzzleDamageableObjectWithUpdate> pieces = puzzleSuccessHandler._puzzleDamageables;
+            for (int i = pieces.Count - 1; 0 <= i; --i)
+            {
+                pieces[i].InternalFixedUpdateCalled = true;
+                pieces[i].InternalFixedUpdate();
+            }
+        }
+
         public void RegisterMagnet(PuzzleDamageableObjectMagnet inPdom)
         {
             if(_pdomList.Contains(inPdom) == false)
