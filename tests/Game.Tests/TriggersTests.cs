@@ -191,6 +191,27 @@ namespace Game.Tests
             Assert.False(pullSwitch._syncPlayerHand);
         }
 
+        // The player who entered the pull switch holds it in the pull switch state; the dash pushes in as far as the body was pushed.
+        [Fact]
+        public void APullSwitchTakesThePushOfThePlayerHoldingIt()
+        {
+            var player = MakePlayer(Outside, go => go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddLayer("Base Layer").AddState(0, "Idle", 1f, true)
+                .AddState(0, "PullSwitchHolding", 1f, true, null, ScriptableObject.CreateInstance<PullSwitchBehavior>()));
+            var pullSwitch = MakePullSwitch(new GameObject("ai").AddComponent<Blackboard>());
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+
+            player.Animator.Play("PullSwitchHolding");
+            EngineLoop.Step();
+            player.m_skeletonHandler.bodyPushPercentage = 0.5f;
+            Input.SetButton(player.m_actionDash, true);
+            EngineLoop.Step();
+            Input.SetButton(player.m_actionDash, false);
+
+            Assert.InRange(pullSwitch.Power, 4.9f, 5f);
+        }
+
         [Fact]
         public void APullSwitchTakesThePlayerOnlyWhileItsBowIsPutAway()
         {

@@ -84,6 +84,7 @@ public partial class PullSwitchBehavior : FSMBehavior
 
     public override void FSMStyleEnter ( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
     {
+        _syncPullSwitch = _player.grabSwitchPoint.currPlayerPullSwitch;
         _cacheRightHand = _player.m_locomotionClientSpecific.m_currentRightHandTarget;
         _handToClimb = _player.AddOrGetFirstEnabledAction<EffectorCurveAction>( IKHandler.sRightHandID )
             ?.FindCurveByID( handToClimbCurveID );
@@ -112,6 +113,10 @@ public partial class PullSwitchBehavior : FSMBehavior
         {
             if ( Input.GetButtonDown( _player.m_actionDash ) )
             {
+                // The push goes into the pull switch the player's hand is synced with, as far as the body was pushed.
+                _pushPercent = _player.m_skeletonHandler.GetBodyPushPercentage();
+                _syncPullSwitch.PushIn( _pushPercent * 100f );
+
                 _player.m_animator.SetFloat(
                     _player.m_parameterHolder.pullSwitchPushPercentParam, 0.0f );
                 _player.m_animator.SetFloat(

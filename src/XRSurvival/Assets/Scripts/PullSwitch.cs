@@ -410,6 +410,7 @@ public class PullSwitch : TriggerOnlyByPlayer
         BellGlow = true;
 
         BellSyncPlayerHand();
+        Level.Player.grabSwitchPoint.currPlayerPullSwitch = this;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -417,6 +418,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     {
         SyncPlayerHand = false;
         Level.Player.IKOffsetReset();
+        Level.Player.grabSwitchPoint.currPlayerPullSwitch = null;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
