@@ -624,14 +624,16 @@ namespace Game.Tests
             Assert.False(bridge.activeSelf);
         }
 
-        [Fact]
-        public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
+        // A campfire that needs firewood, with its rest timeline, and the player beside it with a camera; the player's data is new.
+        static UnityEngine.Playables.PlayableDirector Campfire(out Player player, out TPCamera.ThirdPersonCameraController camera)
         {
-            var player = MakePlayer(Vector3.zero);
+            TalneRex.Manager.DataManager._instance = null;
+            TalneRex.Manager.DataManager.Init();
+            player = MakePlayer(Vector3.zero);
             var main = new GameObject("GameMain");
             main.SetActive(false);
             GameMain.inst = main.AddComponent<GameMain>();
-            var camera = player.CameraController = Make<TPCamera.ThirdPersonCameraController>();
+            camera = player.CameraController = Make<TPCamera.ThirdPersonCameraController>();
             camera.FOV = 40f;
             var go = new GameObject("Timeline");
             go.SetActive(false);
@@ -649,18 +651,43 @@ namespace Game.Tests
             {
                 c.gameObject.AddComponent<BoxCollider>();
                 c.playerSeatRock = new GameObject("Rock").transform;
-                c.itemNeed = new[] { "Firewood" };
+                c.itemNeed = new[] { TalneRex.TalneRexConstants.WoodDataID };
                 c.dynamicTimeline = dynamicTimeline;
             });
+            return director;
+        }
 
+        static void PressInteract()
+        {
             Input.SetButton(Player.InteractButton, true);
             EngineLoop.Step();
             Input.SetButton(Player.InteractButton, false);
             EngineLoop.RunSeconds(1f);
+        }
+
+        [Fact]
+        public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
+        {
+            var director = Campfire(out Player player, out var camera);
+            TalneRex.Manager.DataManager.Instance.PlayerData.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.WoodDataID), TalneRex.Data.InventoryTabType.Resource);
+
+            PressInteract();
 
             Assert.Equal(UnityEngine.Playables.PlayState.Playing, director.state);
             Assert.Equal(PlayerCamera.CampfireFov, camera.FOV);
             Assert.Equal(1, player.hpOnCamera.counter);
+        }
+
+        // The campfire answers that it needs firewood: the interact input leaves it be.
+        [Fact]
+        public void ACampfireWithoutFirewoodRefusesTheInteraction()
+        {
+            var director = Campfire(out Player player, out var camera);
+
+            PressInteract();
+
+            Assert.NotEqual(UnityEngine.Playables.PlayState.Playing, director.state);
+            Assert.Equal(40f, camera.FOV);
         }
 
         [Fact]

@@ -20,6 +20,13 @@ public partial class ActionPromptHUD : UIWindow
 
     public const string NoInteractOpened = "Opened";
 
+    // Whether an interactable's CanInteract answer is one of the reasons not to interact.
+    public static bool IsNoInteract(string inCanInteract)
+    {
+        return inCanInteract == NoInteractInCombat || inCanInteract == NoInteractInInventory || inCanInteract == NoInteractNeedItem
+            || inCanInteract == NoInteractInventoryFull || inCanInteract == NoInteractOpened;
+    }
+
     #endregion
 
     #region Enums/Classes/Structs

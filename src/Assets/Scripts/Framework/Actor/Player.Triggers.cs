@@ -38,12 +38,12 @@ public partial class Player
         return best;
     }
 
-    // The interact input: the nearest interactable starts its interaction, then gets the callback that it is done,
-    // unless it took the player over (a shrine, or the cutscene it plays), as it then calls itself back.
+    // The interact input: the nearest interactable starts its interaction, when it allows it (CanInteract gives no reason not to),
+    // then gets the callback that it is done, unless it took the player over (a shrine, or the cutscene it plays), as it then calls itself back.
     public bool Interact()
     {
         IInteractable interactable = FindInteractable();
-        if (interactable == null)
+        if (interactable == null || ActionPromptHUD.IsNoInteract(interactable.CanInteract))
             return false;
         interactable.StartInteract(this);
         if (this.interactable != interactable && !_ignorePhysics)
