@@ -230,8 +230,11 @@ namespace DarkTonic.MasterAudio
         public static void FadeInPlaylist(float targetVolume, float fadeTime) => PlaylistController.Default.FadeToVolume(targetVolume, fadeTime);
         public static void SetPlaylistVolume(float volume, float fadeTime) => PlaylistController.Default.FadeToVolume(volume, fadeTime);
         public static bool SongsIsPlaying(string controllerName) => PlaylistController.InstanceByName(controllerName, false)?.IsPlaying ?? false;
+        // A controller or group by name; the default controller type, when no controller has that name, stands for all the scene's controllers.
         public static bool SoundsFading(string name)
         {
+            if (name == DefaultPlaylistControllerType && PlaylistController.InstanceByName(name, false) == null)
+                return PlaylistController.Instances.Exists(c => c != null && fades.Exists(f => f.key == (object)c));
             object key = (object)PlaylistController.InstanceByName(name, false) ?? Find(name, false);
             return key != null && fades.Exists(f => f.key == key);
         }

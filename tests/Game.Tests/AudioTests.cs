@@ -86,9 +86,31 @@ namespace Game.Tests
             Assert.Equal(2, steps);
         }
 
+        // A continuous sound group's audio event calls back once the voice it played reaches the event's percent.
+        [Fact]
+        public void AnAudioEventCallsBackAtItsPercentOfThePlayingSound()
+        {
+            var events = Make<AudioEventManager>();
+            events.StartCoroutine(events.Init());
+            MasterAudio.AddSoundGroup("EmoteYetiBiteHappy", 1f);
+            var group = Make<PlaySoundGroupContinuous>();
+            group.group = "";
+            EngineLoop.Step();
+            bool called = false;
+
+            group.PlaySound("EmoteYetiBiteHappy");
+            group.SetAudioEvent(0.5f, () => called = true);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(called);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.True(called);
+        }
+
         [Fact]
         public void PlaylistTasksSwitchThePlaylistAndWaitForTheirFade()
         {
+            // The first scene's music playlist controller.
+            new GameObject(MusicManager.MusicPlaylistName).AddComponent<PlaylistController>();
             var music = MakeMusicManager();
             var controller = music.PlaylistControllerMusic;
             var start = new NodeCanvas.Tasks.MasterAudioIntegration.StartPlaylistByName

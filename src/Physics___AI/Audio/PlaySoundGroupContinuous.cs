@@ -69,10 +69,10 @@ public class PlaySoundGroupContinuous : MonoBehaviour
         }
     }
 
-    // A single sound played at this object, beside the group that plays continuously.
+    // A single sound played at this object, beside the group that plays continuously; its voice is the sound that audio events follow.
     public void PlaySound(string inSound)
     {
-        MasterAudio.PlaySound3DAtTransform(inSound, transform);
+        _sound = MasterAudio.PlaySound3DAtTransform(inSound, transform);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
