@@ -155,6 +155,47 @@ namespace Game.Tests
             Assert.True(MasterAudio.GroupIsPlaying("TutorialBossWalk"));
         }
 
+        // A stomp state turns the boss's named foot off until its enable time; once back on, the foot that comes down plays its step.
+        [Fact]
+        public void ABossFootTurnedBackOnByItsStompStatePlaysItsStepWhenItComesDown()
+        {
+            var stomp = ScriptableObject.CreateInstance<ToggleFootstepBehavior>();
+            stomp.footstepName = "FootL";
+            stomp.enableNormalizedTime = 0.5f;
+            HeightBasedBossFootstep foot = null;
+            var boss = Spawn<Boss>("Boss", Vector3.zero, b =>
+            {
+                var animator = b.gameObject.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                    .AddState(0, "Idle", 1f, true).AddState(0, "Stomp", 1f, false, null, stomp).AddParameter("Speed", AnimatorControllerParameterType.Float);
+                foot = Spawn<HeightBasedBossFootstep>("FootL", Vector3.zero, f =>
+                {
+                    f.heightThreshold = new Vector2(-0.5f, 0.5f);
+                    f.FootstepsActive = true;
+                    f.animator = animator;
+                    f.moveParameter = "Speed";
+                    f.footsteps = new[] { new HeightBasedBossFootstep.BossFootstepContainer
+                    {
+                        type = HeightBasedBossFootstep.FootstepMaterialType.StoneWalk, maxSpeed = 10f,
+                        fx = new PoolManagerObj { transform = new GameObject("StompDust").transform },
+                        sounds = new[] { Sound(MasterAudioGroupNames.FootstepsHuge) },
+                    } };
+                }, b.transform);
+                b.footsteps = new[] { foot };
+            });
+            EngineLoop.Step();
+
+            boss.Animator.Play("Stomp");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(foot.gameObject.activeSelf);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.True(foot.gameObject.activeSelf);
+
+            foot.transform.localPosition = new Vector3(0f, -1f, 0f);
+            EngineLoop.Step();
+            Assert.True(MasterAudio.GroupIsPlaying("FootstepsHuge"));
+        }
+
         [Fact]
         public void MasterAIPlaysTheSkirmishLoopLouderForStrongerMonstersAndEndsItWhenTheLastLeaves()
         {

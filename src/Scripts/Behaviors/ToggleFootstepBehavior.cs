@@ -16,20 +16,35 @@ public class ToggleFootstepBehavior : BaseBehavior
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void Init(Character inCharacter)
     {
+        base.Init(inCharacter);
+        _boss = inCharacter as Boss;
     }
 
+    // The named footstep is off through the stomp and back on once the state reaches enableNormalizedTime.
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        _enabled = false;
+        _boss.ToggleFootstep(footstepName, false);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        if (!_enabled && GetNormalizedTime(animator, stateInfo, layerIndex) >= enableNormalizedTime)
+        {
+            _enabled = true;
+            _boss.ToggleFootstep(footstepName, true);
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
+        if (!_enabled)
+        {
+            _enabled = true;
+            _boss.ToggleFootstep(footstepName, true);
+        }
     }
 }

@@ -44,6 +44,27 @@ public class Boss : Character
 
     }
     
+    public override void Awake()
+    {
+        base.Awake();
+        for (int i = 0; i < footsteps.Length; i++)
+            footsteps[i].onFootstep += OnFootstep;
+    }
+
+    // A foot came down: it plays its step of the current ground type for the boss's move speed.
+    public void OnFootstep(HeightBasedBossFootstep inFootstep)
+    {
+        float speed = inFootstep.animator.GetFloat(inFootstep.moveParameter);
+        foreach (HeightBasedBossFootstep.BossFootstepContainer footstep in inFootstep.footsteps)
+        {
+            if (footstep.type == inFootstep.CurrentType && speed >= footstep.minSpeed && speed <= footstep.maxSpeed)
+            {
+                inFootstep.FootstepAction(footstep);
+                return;
+            }
+        }
+    }
+
     public override void PreAwake()
     {
         // make sure player is acquired before anything else is ran
