@@ -196,6 +196,25 @@ namespace Game.Tests
             Assert.True(MasterAudio.GroupIsPlaying("FootstepsHuge"));
         }
 
+        // A monster's player trigger that registers combat has the master AI count the monster in combat while the player is in it.
+        [Fact]
+        public void AMonstersCombatTriggerRegistersItWithTheMasterAIWhileThePlayerIsInside()
+        {
+            TalneRex.Manager.DataManager.Init();
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var ai = Make<MasterAI>();
+            var wolf = Spawn<Character>("Wolf", Vector3.zero, w => w.gameObject.AddComponent<Blackboard>());
+            Place<TriggerPlayer>(Vector3.zero, t => { t.transform.SetParent(wolf.transform); t.registerCombat = true; }, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Contains(wolf, ai.CombatMonsters);
+
+            player.transform.position = new Vector3(30f, 0f, 0f);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.DoesNotContain(wolf, ai.CombatMonsters);
+        }
+
         [Fact]
         public void MasterAIPlaysTheSkirmishLoopLouderForStrongerMonstersAndEndsItWhenTheLastLeaves()
         {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-// The actors that currently target the player: the group around it and those of them that fight.
+// The actors that currently target the player: the group around it and those of them that fight, which the master AI counts in combat.
 public class ActorManager
 {
     public static ActorManager Instance { get; } = new ActorManager();
@@ -17,7 +17,10 @@ public class ActorManager
         if (!targetGroup.Contains(inActor))
             targetGroup.Add(inActor);
         if (inCombat && !combatGroup.Contains(inActor))
+        {
             combatGroup.Add(inActor);
+            MasterAI.Inst.RegisterCombatMonster((Character)inActor, inSkirmishMusic);
+        }
         if (inSkirmishMusic && !skirmishMusicGroup.Contains(inActor))
             skirmishMusicGroup.Add(inActor);
     }
@@ -25,8 +28,8 @@ public class ActorManager
     public void TargetGroupLeave(Actor inActor, bool inCombat, bool inSkirmishMusic)
     {
         targetGroup.Remove(inActor);
-        if (inCombat)
-            combatGroup.Remove(inActor);
+        if (inCombat && combatGroup.Remove(inActor))
+            MasterAI.Inst.UnregisterCombatMonster((Character)inActor);
         if (inSkirmishMusic)
             skirmishMusicGroup.Remove(inActor);
     }
