@@ -237,6 +237,10 @@ public static partial class ExtensionMethods
         inAnimator.CrossFadeInFixedTime(inStateName, inTransitionTime, inLayer, inTimeOffset);
     }
 
+    // Stops the animator's motion where it is; applying it then settles the pose at that frame.
+    public static void FreezeMotions(this Animator inAnimator) => inAnimator.speed = 0f;
+    public static void ApplyAnimatorMotion(this Animator inAnimator) => inAnimator.Update(0f);
+
     public static float GetLengthBasedOnWrapMode(this AnimationCurve inCurve)
     {
         if (inCurve.postWrapMode == WrapMode.Loop || inCurve.postWrapMode == WrapMode.PingPong)

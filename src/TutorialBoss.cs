@@ -20,7 +20,7 @@ public class TutorialBoss : Boss
 	public PoolNames.MasterAudioSound movementShort;
 	public MusicTrigger musicTrigger;
     public MusicManager.MusicClip playWhenStaticOnStart = MusicManager.MusicClip.None;
-    public MusicManager.MusicClip playWhenNotStaticOnStart = MusicManager.MusicClip.TutorialGroundCombatLoop;
+    public MusicManager.MusicClip playWhenNotStaticOnStart = MusicManager.MusicClip.music_tut_boss_active;
     public float waitTimeForMusic;
 
     public BehaviourTreeOwner _behaviorTree;
@@ -170,8 +170,14 @@ public class TutorialBoss : Boss
 
     public void Dead()
     {
-        StartCoroutine(FxEvent("Dead", null));
-        _animator.speed = 0f;
-        _animator.Update(0f);
+        StartCoroutine(DeadCR());
+        _animator.FreezeMotions();
+        _animator.ApplyAnimatorMotion();
+    }
+
+    // The boss's death plays its dead effect.
+    public System.Collections.IEnumerator DeadCR()
+    {
+        yield return FxEvent("Dead", null);
     }
 }

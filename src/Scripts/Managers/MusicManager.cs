@@ -32,6 +32,7 @@ public class MusicManager : AbstractGameManager
         TutorialStinger,
         TutorialGroundCombatLoop,
         TutorialOnCombatLoop,
+        music_tut_boss_active = TutorialGroundCombatLoop, // the tutorial boss's active music, by its clip name
         // BOAR ( 130s )
         BoarIntroLoop = 130,
         BoarStinger,
