@@ -42,6 +42,8 @@ public partial class Player
     public HeadIKController _ikController = new HeadIKController();
     [Tooltip("Where the player aims from")]
     public Transform aims;
+    [Tooltip("The player's mouth: what happens at the player's head (a bite, its cutscene) is placed under it")]
+    public Transform mouthTrans;
     [Tooltip("The frame the camera turns the player's input into movement with")]
     public Transform controlTable;
     public UpDownClimbType _upDownClimbType;

@@ -83,7 +83,7 @@ public class Yeti : Boss {
 	public void KillPlayer() {
 		playSoundGroupContinuous.PlaySound(PoolNames.MasterAudioSound.EmoteYetiBiteHappy.ToString());
 
-		_player.Kill(false);
+		PlayerDeath.Instance.Die(true);
 
 		MoreMountains.Tools.StopWatch.PauseAll();
 	}
@@ -109,7 +109,7 @@ public class Yeti : Boss {
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
         }
-        CutsceneController cutscene = Instantiate(endCutscene, _player.transform, false);
+        CutsceneController cutscene = Instantiate(endCutscene, _player.mouthTrans, false);
         CutsceneTimelineController timelineController = cutscene.timelineController;
         timelineController.bossBattle = this;
         cutscene.gameObject.SetActive(true);
