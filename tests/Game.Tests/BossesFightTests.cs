@@ -120,7 +120,7 @@ namespace Game.Tests
         {
             var record = new ParasiteRecord();
             Make<TalneRex.Manager.VibrationManager>("Vibration");
-            var host = Spawn<DestructibleObject>("Host", Vector3.zero);
+            var host = Spawn<DestructibleParasite>("Host", Vector3.zero);
             var parasite = Spawn<Parasite>("Parasite", Vector3.zero, p =>
             {
                 p.gameObject.AddComponent<Animator>();

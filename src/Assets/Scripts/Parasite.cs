@@ -101,7 +101,7 @@ public class Parasite : Boss
             else
             {
                 // Things Specific Logic for destructible Parasite Objects
-                gameObject.GetComponentInParent<DestructibleObject>().ActivateDestructibleObjectExplosion(transform.position, Vector3.up);
+                gameObject.GetComponentInParent<DestructibleParasite>().DestructibleDestruction();
                 // we make it permanently false so the parasite isn't constantly loading the mesh
                 // because the parasite isn't garbage collected it stays active but not in bounds. So it constantly renders the mesh
                 // because its not inactive. We need to prevent that.
