@@ -97,6 +97,10 @@ public partial class ItemSystemManager : AbstractGameManager
         get { return _inst; }
     }
 
+    // The items' and the actors' receivers on fire: the fire system's active fires.
+    public List<TalneRex.Objects.FireSystemReceiver> objectsOnFire => FireSystemManager.Inst.ActiveFireSystem;
+    public List<TalneRex.Objects.FireSystemReceiver> actorsOnFire => FireSystemManager.Inst.ActiveFireSystem;
+
     #region Pick Up
     [Header("Pick Up")]
     public PoolNames.PoolManagerObj pickUpNotificationParticle;

@@ -385,9 +385,9 @@ namespace TalneRex.Objects
 
             if (_item != null)
             {
-                if (ItemSystemManager.Inst.realisticFireStartSpread)
+                if (_item._iss.realisticFireStartSpread)
                 {
-                    FireSystemManager.Inst.ActiveFireSystem.Remove(this);
+                    _item._iss.objectsOnFire.Remove(this);
                 }
                 if(_effectController != null)
 				{
@@ -396,9 +396,9 @@ namespace TalneRex.Objects
             }
             if (_actor != null)
             {
-                if (ItemSystemManager.Inst.realisticFireStartSpread)
+                if (_actor._iss.realisticFireStartSpread)
                 {
-                    FireSystemManager.Inst.ActiveFireSystem.Remove(this);
+                    _actor._iss.actorsOnFire.Remove(this);
                 }
             }
 

@@ -180,6 +180,9 @@ public partial class Item : MonoBehaviour, ISpawnable
         get { return SDRecord != null ? (SDRecord.durabilityMin, SDRecord.durabilityMax) : (0f, float.MaxValue); }
     }
 
+    // The item system whose settings the item follows.
+    public ItemSystemManager _iss { get { return ItemSystemManager.Inst; } }
+
     public SRItem SDRecord
     {
         get { return _sdRecord ?? (_sdRecord = StaticDataManager.GetItemData<SRItem>(staticDataID)); }

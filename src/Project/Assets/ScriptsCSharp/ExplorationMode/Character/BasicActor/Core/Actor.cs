@@ -25,6 +25,9 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 
 	public Actor.Type m_Type;
 
+	// The item system whose settings the actor follows (fire spread among them).
+	public ItemSystemManager _iss { get { return ItemSystemManager.Inst; } }
+
 	//Sound//	
 	public Transform hitEffectAttach;
     public PoolNames.PoolManagerObj onStabHitEffect = PoolNames.PoolManagerObj.placeHolder; //In
