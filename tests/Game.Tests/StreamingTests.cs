@@ -98,6 +98,7 @@ namespace Game.Tests
             EngineLoop.RunSeconds(8f);
             var player = MakePlayer(new Vector3(30f, 0f, 0f));
             var back = new GameObject("CaveReturn").transform;
+            back.SetParent(Make<LevelInfo>("Outdoor").transform, false);
             Place<SceneAdditiveLoadTrigger>(Vector3.zero, t => { t.sceneName = "Cave"; t.returnSpawnPoint = back; }, Box);
             EngineLoop.Run(3);
             Assert.False(SceneManager.GetSceneByName("Cave").isLoaded);
@@ -107,6 +108,7 @@ namespace Game.Tests
             Scene cave = SceneManager.GetSceneByName("Cave");
             Assert.True(cave.isLoaded);
             Assert.Equal("CaveReturn", AdditiveSceneEnter.enterSpawnPoint);
+            Assert.Equal(FirstScene.MenuScene, AdditiveSceneEnter.enterExitScene);
 
             // The cave's contents, as its scene would hold them.
             var entry = new GameObject("CaveEntry").transform;

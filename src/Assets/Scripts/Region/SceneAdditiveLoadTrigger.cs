@@ -59,7 +59,7 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 	public void EnterScene(System.Action inPostLoad)
 	{
 		AdditiveSceneEnter.preLoadAction = inPostLoad;
-		AdditiveSceneEnter.enterExitScene = returnSpawnPoint.gameObject.scene.name;
+		AdditiveSceneEnter.enterExitScene = returnSpawnPoint.GetComponentInParent<ILevelInfo>().LevelData().sceneName;
 		AdditiveSceneEnter.enterSpawnPoint = returnSpawnPoint.name;
 		AdditiveSceneEnter.autoSave = autoSave;
 
