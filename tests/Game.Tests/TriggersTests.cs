@@ -108,6 +108,7 @@ namespace Game.Tests
             Assert.False(trigger.Acted);
         }
 
+        // The sight is checked as the player enters: a player who came in behind the wall is taken only on coming in again once it is gone.
         [Fact]
         public void ALineOfSightTriggerWaitsUntilNothingStandsBetween()
         {
@@ -129,6 +130,12 @@ namespace Game.Tests
             Assert.False(trigger.Acted);
 
             UnityEngine.Object.Destroy(wall);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(trigger.Acted);
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.1f);
+            player.transform.position = new Vector3(0f, 0f, 3f);
             EngineLoop.RunSeconds(0.3f);
             Assert.True(trigger.Acted);
         }
@@ -215,7 +222,7 @@ namespace Game.Tests
         [Fact]
         public void APullSwitchTakesThePlayerOnlyWhileItsBowIsPutAway()
         {
-            MakePlayer(Vector3.zero);
+            var player = MakePlayer(Vector3.zero);
             var pullSwitch = MakePullSwitch(new GameObject("ai").AddComponent<Blackboard>());
             var bow = pullSwitch.transform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject;
             bow.SetActive(true);
@@ -224,6 +231,9 @@ namespace Game.Tests
             Assert.False(pullSwitch._syncPlayerHand);
 
             bow.SetActive(false);
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.1f);
+            player.transform.position = Vector3.zero;
             EngineLoop.RunSeconds(0.2f);
             Assert.True(pullSwitch._syncPlayerHand);
         }

@@ -103,15 +103,6 @@ public abstract class TriggerOnlyByPlayer : TriggerUsingLineOfSight
         }
     }
 
-    // A player that failed the enter check (facing, line of sight) while inside gets in once it passes.
-    public void OnTriggerStay(Collider other)
-    {
-        if (!this._acted && other == this._playerCollider && this.TriggerEnterExtraCheck(other))
-        {
-            this.TriggerEnter(other, base.transform);
-        }
-    }
-
     public void OnTriggerExit(Collider other)
     {
         if (other == this._playerCollider)
