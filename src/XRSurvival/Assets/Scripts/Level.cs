@@ -57,6 +57,18 @@ public class Level : MonoBehaviour
         return inObj;
     }
 
+    // An action run once, on the level's next frame.
+    public void AddRunOnceAction(System.Action inAction)
+    {
+        StartCoroutine(RunOnce(inAction));
+    }
+
+    public System.Collections.IEnumerator RunOnce(System.Action inAction)
+    {
+        yield return null;
+        inAction();
+    }
+
     // Back to its pool when it came from one, else destroyed.
     public static void Despawn(Transform inTransform)
     {

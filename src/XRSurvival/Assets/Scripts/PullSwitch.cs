@@ -617,8 +617,10 @@ public class PullSwitch : TriggerOnlyByPlayer
     public void SmokeAttachDisable()
     {
         PullSwitch pullSwitch = this;
-        if (pullSwitch._smokeAttachPoint != null)
-            pullSwitch._smokeAttachPoint.enabled = false;
+        Level.Instance.AddRunOnceAction(() =>
+        {
+            pullSwitch._smokeAttachPoint.Disable();
+        });
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
