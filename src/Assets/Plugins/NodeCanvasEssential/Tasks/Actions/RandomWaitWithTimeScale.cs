@@ -30,7 +30,7 @@ namespace NodeCanvas.Tasks.Actions
         }
 
         public override void OnUpdate() {
-            _currentWaitTimer += Time.deltaTime;
+            _currentWaitTimer += CourseTime.deltaTime;
             if ( _currentWaitTimer >= _currentWaitTime ) { EndAction(finishStatus == CompactStatus.Success); }
         }
     }

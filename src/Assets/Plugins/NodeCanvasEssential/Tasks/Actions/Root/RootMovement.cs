@@ -87,7 +87,7 @@ namespace NodeCanvas.Tasks.Actions {
 
         public override void OnUpdate() {
             if ( _reachTarget ) {
-                agent.SetFloat( _hashMove, 0f, moveDampTime.value, Time.deltaTime );
+                agent.SetFloat( _hashMove, 0f, moveDampTime.value, CourseTime.deltaTime );
 
                 if ( targetTransform.value != null ) {
                     ComputeAndSetTurnValue( targetTransform.value.position );
@@ -104,7 +104,7 @@ namespace NodeCanvas.Tasks.Actions {
                 else if ( Vector3.Angle(_cc.transform.forward, destinationFacing.value) > deadZoneDegree.value) {
                     agent.SetFloat( _hashTurn,
                                     _cc.GetAnimatorTurnByProjection( destinationFacing.value, maxTrunDegree.value ),
-                                    turnDampTime.value, Time.deltaTime * limitMaxTurn.value );
+                                    turnDampTime.value, CourseTime.deltaTime * limitMaxTurn.value );
                 }
                 else { _reachDestinationFacing = true; }
             }
@@ -130,13 +130,13 @@ namespace NodeCanvas.Tasks.Actions {
                     _hashMove,
                     _cc.GetAnimatorMovementLerp( _cc.posInput, speed.value, scaleSpeedOnTurn.value, 0 ),
                     moveDampTime.value,
-                    Time.deltaTime );
+                    CourseTime.deltaTime );
 
                 ComputeAndSetTurnValue( _cc.posInput );
             }
 
             void ComputeAndSetTurnValue( Vector3 v_pos ) {
-                agent.SetFloat(_hashTurn, _cc.GetAnimatorTurnByProjection(v_pos, maxTrunDegree.value), turnDampTime.value, Time.deltaTime * limitMaxTurn.value);
+                agent.SetFloat(_hashTurn, _cc.GetAnimatorTurnByProjection(v_pos, maxTrunDegree.value), turnDampTime.value, CourseTime.deltaTime * limitMaxTurn.value);
             }
         }
     }
