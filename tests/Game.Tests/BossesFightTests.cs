@@ -120,7 +120,7 @@ namespace Game.Tests
         {
             var record = new ParasiteRecord();
             Make<TalneRex.Manager.VibrationManager>("Vibration");
-            var host = Spawn<DestructibleObject>("Host", Vector3.zero);
+            var host = Spawn<DestructibleParasite>("Host", Vector3.zero);
             var parasite = Spawn<Parasite>("Parasite", Vector3.zero, p =>
             {
                 p.gameObject.AddComponent<Animator>();
@@ -153,6 +153,66 @@ namespace Game.Tests
             boss.PlayMovementShortSound();
             Assert.False(boss.playSoundGroupContinuous.PlayContinuously);
             Assert.True(MasterAudio.GroupIsPlaying("TutorialBossWalk"));
+        }
+
+        // A stomp state turns the boss's named foot off until its enable time; once back on, the foot that comes down plays its step.
+        [Fact]
+        public void ABossFootTurnedBackOnByItsStompStatePlaysItsStepWhenItComesDown()
+        {
+            var stomp = ScriptableObject.CreateInstance<ToggleFootstepBehavior>();
+            stomp.footstepName = "FootL";
+            stomp.enableNormalizedTime = 0.5f;
+            HeightBasedBossFootstep foot = null;
+            var boss = Spawn<Boss>("Boss", Vector3.zero, b =>
+            {
+                var animator = b.gameObject.AddComponent<Animator>();
+                animator.runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                    .AddState(0, "Idle", 1f, true).AddState(0, "Stomp", 1f, false, null, stomp).AddParameter("Speed", AnimatorControllerParameterType.Float);
+                foot = Spawn<HeightBasedBossFootstep>("FootL", Vector3.zero, f =>
+                {
+                    f.heightThreshold = new Vector2(-0.5f, 0.5f);
+                    f.FootstepsActive = true;
+                    f.animator = animator;
+                    f.moveParameter = "Speed";
+                    f.footsteps = new[] { new HeightBasedBossFootstep.BossFootstepContainer
+                    {
+                        type = HeightBasedBossFootstep.FootstepMaterialType.StoneWalk, maxSpeed = 10f,
+                        fx = new PoolManagerObj { transform = new GameObject("StompDust").transform },
+                        sounds = new[] { Sound(MasterAudioGroupNames.FootstepsHuge) },
+                    } };
+                }, b.transform);
+                b.footsteps = new[] { foot };
+            });
+            EngineLoop.Step();
+
+            boss.Animator.Play("Stomp");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(foot.gameObject.activeSelf);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.True(foot.gameObject.activeSelf);
+
+            foot.transform.localPosition = new Vector3(0f, -1f, 0f);
+            EngineLoop.Step();
+            Assert.True(MasterAudio.GroupIsPlaying("FootstepsHuge"));
+        }
+
+        // A monster's player trigger that registers combat has the master AI count the monster in combat while the player is in it.
+        [Fact]
+        public void AMonstersCombatTriggerRegistersItWithTheMasterAIWhileThePlayerIsInside()
+        {
+            TalneRex.Manager.DataManager.Init();
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var ai = Make<MasterAI>();
+            var wolf = Spawn<Character>("Wolf", Vector3.zero, w => w.gameObject.AddComponent<Blackboard>());
+            Place<TriggerPlayer>(Vector3.zero, t => { t.transform.SetParent(wolf.transform); t.registerCombat = true; }, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Contains(wolf, ai.CombatMonsters);
+
+            player.transform.position = new Vector3(30f, 0f, 0f);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.DoesNotContain(wolf, ai.CombatMonsters);
         }
 
         [Fact]

@@ -108,6 +108,7 @@ namespace Game.Tests
             Assert.False(trigger.Acted);
         }
 
+        // The sight is checked as the player enters: a player who came in behind the wall is taken only on coming in again once it is gone.
         [Fact]
         public void ALineOfSightTriggerWaitsUntilNothingStandsBetween()
         {
@@ -129,6 +130,12 @@ namespace Game.Tests
             Assert.False(trigger.Acted);
 
             UnityEngine.Object.Destroy(wall);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.False(trigger.Acted);
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.1f);
+            player.transform.position = new Vector3(0f, 0f, 3f);
             EngineLoop.RunSeconds(0.3f);
             Assert.True(trigger.Acted);
         }
@@ -191,10 +198,31 @@ namespace Game.Tests
             Assert.False(pullSwitch._syncPlayerHand);
         }
 
+        // The player who entered the pull switch holds it in the pull switch state; the dash pushes in as far as the body was pushed.
+        [Fact]
+        public void APullSwitchTakesThePushOfThePlayerHoldingIt()
+        {
+            var player = MakePlayer(Outside, go => go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddLayer("Base Layer").AddState(0, "Idle", 1f, true)
+                .AddState(0, "PullSwitchHolding", 1f, true, null, ScriptableObject.CreateInstance<PullSwitchBehavior>()));
+            var pullSwitch = MakePullSwitch(new GameObject("ai").AddComponent<Blackboard>());
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+
+            player.Animator.Play("PullSwitchHolding");
+            EngineLoop.Step();
+            player.m_skeletonHandler.bodyPushPercentage = 0.5f;
+            Input.SetButton(player.m_actionDash, true);
+            EngineLoop.Step();
+            Input.SetButton(player.m_actionDash, false);
+
+            Assert.InRange(pullSwitch.Power, 4.9f, 5f);
+        }
+
         [Fact]
         public void APullSwitchTakesThePlayerOnlyWhileItsBowIsPutAway()
         {
-            MakePlayer(Vector3.zero);
+            var player = MakePlayer(Vector3.zero);
             var pullSwitch = MakePullSwitch(new GameObject("ai").AddComponent<Blackboard>());
             var bow = pullSwitch.transform.Find("RootGlow/kao_sword_skelton_01/root/body/hand_r/additionalHandR/Bow").gameObject;
             bow.SetActive(true);
@@ -203,6 +231,9 @@ namespace Game.Tests
             Assert.False(pullSwitch._syncPlayerHand);
 
             bow.SetActive(false);
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.1f);
+            player.transform.position = Vector3.zero;
             EngineLoop.RunSeconds(0.2f);
             Assert.True(pullSwitch._syncPlayerHand);
         }
@@ -359,7 +390,29 @@ namespace Game.Tests
             Assert.Equal(magnet.transform.position, mover.transform.position);
         }
 
+        // A piece that updates is ticked by the puzzle manager's fixed step: a piece that hit a magnet is pulled towards it.
         [Fact]
+        public void APuzzlePieceThatHitAMagnetIsPulledTowardsItInThePuzzleManagersFixedStep()
+        {
+            Make<Camera>().tag = "MainCamera";
+            Make<LevelManager>();
+            var puzzles = Make<TalneRex.Manager.PuzzleSystemManager>();
+            puzzles.StartCoroutine(puzzles.Init());
+            Place<PuzzleMover>(Vector3.zero, m => m.tag = "PuzzleGameObject");
+            var magnet = Place<PuzzleDamageableObjectMagnet>(new Vector3(5f, 0f, 0f));
+            var piece = Place<PuzzleDamageableObjectWithUpdate>(Vector3.zero, p =>
+            {
+                p.rb = p.gameObject.AddComponent<Rigidbody>();
+                p.upwardForce = Vector3.up;
+                p.addForceOnUpdateTowardsMagnet = 5f;
+                p._hitMagnets.Add(magnet);
+            });
+
+            EngineLoop.RunSeconds(0.2f);
+            Assert.InRange(piece.transform.position.x, 0.3f, 1f);
+        }
+
+[Fact]
         public void AnItemIdPuzzleTriggerSucceedsOnlyWithItsOwnItemInside()
         {
             MakeFireSystem();
@@ -581,14 +634,16 @@ namespace Game.Tests
             Assert.False(bridge.activeSelf);
         }
 
-        [Fact]
-        public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
+        // A campfire that needs firewood, with its rest timeline, and the player beside it with a camera; the player's data is new.
+        static UnityEngine.Playables.PlayableDirector Campfire(out Player player, out TPCamera.ThirdPersonCameraController camera)
         {
-            var player = MakePlayer(Vector3.zero);
+            TalneRex.Manager.DataManager._instance = null;
+            TalneRex.Manager.DataManager.Init();
+            player = MakePlayer(Vector3.zero);
             var main = new GameObject("GameMain");
             main.SetActive(false);
             GameMain.inst = main.AddComponent<GameMain>();
-            var camera = player.CameraController = Make<TPCamera.ThirdPersonCameraController>();
+            camera = player.CameraController = Make<TPCamera.ThirdPersonCameraController>();
             camera.FOV = 40f;
             var go = new GameObject("Timeline");
             go.SetActive(false);
@@ -606,18 +661,43 @@ namespace Game.Tests
             {
                 c.gameObject.AddComponent<BoxCollider>();
                 c.playerSeatRock = new GameObject("Rock").transform;
-                c.itemNeed = new[] { "Firewood" };
+                c.itemNeed = new[] { TalneRex.TalneRexConstants.WoodDataID };
                 c.dynamicTimeline = dynamicTimeline;
             });
+            return director;
+        }
 
+        static void PressInteract()
+        {
             Input.SetButton(Player.InteractButton, true);
             EngineLoop.Step();
             Input.SetButton(Player.InteractButton, false);
             EngineLoop.RunSeconds(1f);
+        }
+
+        [Fact]
+        public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
+        {
+            var director = Campfire(out Player player, out var camera);
+            TalneRex.Manager.DataManager.Instance.PlayerData.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.WoodDataID), TalneRex.Data.InventoryTabType.Resource);
+
+            PressInteract();
 
             Assert.Equal(UnityEngine.Playables.PlayState.Playing, director.state);
             Assert.Equal(PlayerCamera.CampfireFov, camera.FOV);
             Assert.Equal(1, player.hpOnCamera.counter);
+        }
+
+        // The campfire answers that it needs firewood: the interact input leaves it be.
+        [Fact]
+        public void ACampfireWithoutFirewoodRefusesTheInteraction()
+        {
+            var director = Campfire(out Player player, out var camera);
+
+            PressInteract();
+
+            Assert.NotEqual(UnityEngine.Playables.PlayState.Playing, director.state);
+            Assert.Equal(40f, camera.FOV);
         }
 
         [Fact]

@@ -410,6 +410,7 @@ public class PullSwitch : TriggerOnlyByPlayer
         BellGlow = true;
 
         BellSyncPlayerHand();
+        Level.Player.grabSwitchPoint.currPlayerPullSwitch = this;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -417,6 +418,7 @@ public class PullSwitch : TriggerOnlyByPlayer
     {
         SyncPlayerHand = false;
         Level.Player.IKOffsetReset();
+        Level.Player.grabSwitchPoint.currPlayerPullSwitch = null;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -615,8 +617,10 @@ public class PullSwitch : TriggerOnlyByPlayer
     public void SmokeAttachDisable()
     {
         PullSwitch pullSwitch = this;
-        if (pullSwitch._smokeAttachPoint != null)
-            pullSwitch._smokeAttachPoint.enabled = false;
+        Level.Instance.AddRunOnceAction(() =>
+        {
+            pullSwitch._smokeAttachPoint.Disable();
+        });
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
