@@ -88,9 +88,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UpperBodyUseStateTakesTheItemFromTheInventoryOncePlayedFarEnough()
+        public void UpperBodyUseStateEatsTheItemFromTheInventoryOncePlayedFarEnough()
         {
-            var record = new TalneRex.Data.SRItem { id = "berry" };
+            var record = new TalneRex.Data.SRConsumable { id = "berry" };
+            var berry = new GameObject("Berry").AddComponent<Consumable>();
+            berry.Effect.hungerAmount = -10f;
             var use = ScriptableObject.CreateInstance<UpperBodyInventoryActionBehavior>();
             use.performAction = true;
             use.applyNormalizedTime = 0.5f;
@@ -101,14 +103,17 @@ namespace Game.Tests
             player.ResetData(data);
             var item = new TalneRex.Data.ConsumableData();
             item.ResetRecord(record);
+            item.ResetItem(berry);
             var slot = new TalneRex.Data.InventorySlot(item);
             data.GetItemDataList(TalneRex.Data.InventoryTabType.Consumable).Add(slot);
+            player.stats.current.hunger.value = 30f;
 
             EngineLoop.RunSeconds(0.3f);
             Assert.Equal(1, player.Animator.GetInteger(BaseTransistion.keyUpperBodyActionInt));
             Assert.Equal(1, slot.Count);
             EngineLoop.RunSeconds(0.4f);
             Assert.Equal(0, slot.Count);
+            Assert.Equal(20f, player.stats.current.hunger.value);
         }
 
         [Fact]

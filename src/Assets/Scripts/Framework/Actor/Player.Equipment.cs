@@ -76,7 +76,7 @@ public partial class Player
             return data._inventory[(int)inTab];
         }
 
-        // Takes one item of that id out of the inventory, from the first slot holding it; false when none is held.
+        // Takes one item of that id out of the inventory, from the first slot holding it, and consumes it; false when none is held.
         public bool UseInventoryItem(string inItemID)
         {
             foreach (InventoryTabType tab in Enum.GetValues(typeof(InventoryTabType)))
@@ -84,7 +84,12 @@ public partial class Player
                 foreach (InventorySlot slot in GetItemsInACategory(tab))
                 {
                     if (slot.item != null && slot.item.Id == inItemID)
-                        return slot.RemoveItemData(slot.Count - 1);
+                    {
+                        ItemData used = slot.GetItemData(slot.Count - 1);
+                        slot.RemoveItemData(slot.Count - 1);
+                        used.Consume();
+                        return true;
+                    }
                 }
             }
             return false;
