@@ -338,6 +338,27 @@ namespace Game.Tests
             Assert.Equal("Consumable", player.killzoneObj.name);
         }
 
+        [Fact]
+        public void AMeleeWeaponComingInRangeTakesMeleeDataFromItsRecord()
+        {
+            MakePlayer();
+            TalneRex.Manager.StaticDataManager.Instance._sdMelee._allRecords["ID_Club01"] = new SRMelee { id = "ID_Club01", active = true, damage = 12f, durabilityMax = 60f };
+            var go = new GameObject("Club");
+            go.SetActive(false);
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            var club = go.AddComponent<Melee>();
+            club.staticDataID = "ID_Club01";
+            club.damageStates = new Item.DamageState[0];
+            club.damageArray = go.AddComponent<MeleeWeaponPointArraySweepHit>();
+            go.SetActive(true);
+
+            club.OnEnterInRange();
+
+            Assert.Same(club, club.Data.Item);
+            Assert.Equal(12f, club.Data.damage);
+            Assert.Equal(60f, club.Data.Durability);
+        }
+
         // An item that destroys itself waits until the player lets go of it, then spawns the items of its spawn points where it was.
         [Fact]
         public void AnAutoDestroyedItemSpawnsItsItemsWhereItWasOnceThePlayerLetsGoOfIt()

@@ -27,6 +27,7 @@ public static class ObjectDataSetup
     {
         switch (inRecord)
         {
+            case SRMelee _: return new MeleeData();
             case SRConsumable _: return new ConsumableData();
             case SRCraftMaterial _: return new CraftMaterialData();
             case SROutfit _: return new OutfitData();
