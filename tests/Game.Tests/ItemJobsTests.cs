@@ -15,11 +15,14 @@ namespace Game.Tests
             Make<TalneRex.GameController>();
         }
 
-        static Player MakePlayer()
+        // The animator's controller, when given, is set before the player wakes, so that its states get their player.
+        static Player MakePlayer(RuntimeAnimatorController inController = null)
         {
             var go = new GameObject("Player");
             go.SetActive(false);
             go.tag = "Player";
+            if (inController != null)
+                go.AddComponent<Animator>().runtimeAnimatorController = inController;
             var cc = go.AddComponent<CharacterController>();
             cc.height = 2f; cc.radius = 0.5f; cc.center = Vector3.up;
             var player = go.AddComponent<Player>();
@@ -88,6 +91,31 @@ namespace Game.Tests
             Assert.Equal(20f, player.stats.current.hunger.value);
             Assert.Null(slot.ObjectData);
             Assert.Empty(player.PlayerData.GetItemDataList(InventoryTabType.Consumable));
+        }
+
+        [Fact]
+        public void EatingABerryTakenUpTakesItFromItsSlotOncePlayedFarEnoughAndChangesHunger()
+        {
+            var eat = ScriptableObject.CreateInstance<UpperBodyInventoryActionBehavior>();
+            eat.performAction = true;
+            eat.applyNormalizedTime = 0.5f;
+            eat.upperBodyAction = new AnimatorActionUpperBody(1) { useItem = "berry" };
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Idle", 1f, true).AddState(0, "Eat", 1f, false, null, eat));
+            var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), Berry());
+            berry.Effect.hungerAmount = -10f;
+            player.stats.current.hunger.value = 30f;
+            EngineLoop.Step();
+            PressInteract();
+            InventorySlot slot = player.PlayerData.GetItemDataList(InventoryTabType.Consumable)[0];
+
+            player.Animator.Play("Eat");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(1, player.Animator.GetInteger(BaseTransistion.keyUpperBodyActionInt));
+            Assert.Equal(1, slot.Count);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.Equal(0, slot.Count);
+            Assert.Equal(20f, player.stats.current.hunger.value);
         }
 
         [Fact]

@@ -88,35 +88,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UpperBodyUseStateEatsTheItemFromTheInventoryOncePlayedFarEnough()
-        {
-            var record = new TalneRex.Data.SRConsumable { id = "berry" };
-            var berry = new GameObject("Berry").AddComponent<Consumable>();
-            berry.Effect.hungerAmount = -10f;
-            var use = ScriptableObject.CreateInstance<UpperBodyInventoryActionBehavior>();
-            use.performAction = true;
-            use.applyNormalizedTime = 0.5f;
-            use.upperBodyAction = new AnimatorActionUpperBody(1) { useItem = "berry" };
-            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer").AddState(0, "Use", 1f, false, null, use));
-            var data = new TalneRex.Data.PlayerData();
-            data.ResetValue();
-            player.ResetData(data);
-            var item = new TalneRex.Data.ConsumableData();
-            item.ResetRecord(record);
-            item.ResetItem(berry);
-            var slot = new TalneRex.Data.InventorySlot(item);
-            data.GetItemDataList(TalneRex.Data.InventoryTabType.Consumable).Add(slot);
-            player.stats.current.hunger.value = 30f;
-
-            EngineLoop.RunSeconds(0.3f);
-            Assert.Equal(1, player.Animator.GetInteger(BaseTransistion.keyUpperBodyActionInt));
-            Assert.Equal(1, slot.Count);
-            EngineLoop.RunSeconds(0.4f);
-            Assert.Equal(0, slot.Count);
-            Assert.Equal(20f, player.stats.current.hunger.value);
-        }
-
-        [Fact]
         public void SpawnStateSpawnsItsObjectPartWayAndPutsItBackOnExit()
         {
             var rock = new GameObject("Rock").transform;
