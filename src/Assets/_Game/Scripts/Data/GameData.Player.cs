@@ -7,6 +7,8 @@ using UnityEngine;
 public partial class GameData
 {
     public ItemStart[] StartItems = new ItemStart[0];
+    [Tooltip("The outfit a new game starts in: the first of the outfit tab, which the outfits taken up later are measured against")]
+    public ItemStart DefaultOutfit = new ItemStart { dataID = "ID_OutfitBody01" };
     public ActorPrefab PrefabActor = new ActorPrefab();
     public NameGenerator NameGenerator = new NameGenerator();
 

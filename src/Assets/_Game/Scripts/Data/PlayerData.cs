@@ -781,6 +781,7 @@ namespace TalneRex.Data
             };
             _projectileTab = new List<InventorySlot>(_projectileSlots);
             _extraLoad = new List<ItemData>(1);
+            _inventory[(int)InventoryTabType.Outfit].Add(new InventorySlot(GameData.CreateItem(GameData.Instance.DefaultOutfit.dataID, GameData.Instance.DefaultOutfit.statRange)));
 
             for (int i = 0; i < GameData.Instance.StartItems.Length; i++)
             {
