@@ -432,6 +432,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HoldingAnEquipInputOpensTheHotSwapForItsTabUntilLetGo()
+        {
+            GameMain gameMain = BootToMenu();
+            // The world scene holds the player as it comes in.
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (Player.Instance == null) MakePlayer(Vector3.zero); };
+            gameMain.NewGame(Difficulty.Veteran);
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+            HotSwapMenu hotSwap = UIManager.Instance._hotSwapMenu = Window<HotSwapMenu>("HotSwap", h =>
+            {
+                h.backgroundDim = Child<Image>(h, "Dim");
+                h.hotSwapContent = Child<RectTransform>(h, "Content");
+                h.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                h.fadeInTime = h.endTime = 0.2f;
+                h.holdToActiveTime = 0.5f;
+            });
+            hotSwap.gameObject.SetActive(false);
+
+            Input.SetButton(ActionType.EquipRange.ToString(), true);
+            EngineLoop.RunSeconds(0.3f);
+            bool openedEarly = hotSwap.Active;
+            EngineLoop.RunSeconds(0.3f);
+            bool opened = hotSwap.Active && hotSwap.gameObject.activeSelf;
+            Input.SetButton(ActionType.EquipRange.ToString(), false);
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.False(openedEarly);
+            Assert.True(opened);
+            Assert.Equal(InventoryTabType.Range, hotSwap.CurrentType);
+            Assert.False(hotSwap.Active);
+        }
+
+        [Fact]
         public void AnActionPromptShowsTheIconOfTheKeyOrOfTheControllerButtonAsTheDeviceUsedLast()
         {
             Controls controls = Controls.CreateWithDefaultBindings();

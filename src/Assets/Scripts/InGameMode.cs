@@ -125,6 +125,21 @@ public class InGameMode : GameMode
     public float _hotSwapRangeHoldTime;
     public float _hotSwapGrapplingHookHoldTime;
 
+    // How long the equip input (the button named as its action) has been held: held for the hot swap menu's hold time, it opens
+    // the hot swap for its tab, which ends once the input is let go.
+    public float HoldToHotSwap(ActionType inEquip, float inHeldTime, InventoryTabType inTab) {
+        if (Input.GetButton(inEquip.ToString())) {
+            float held = inHeldTime + Time.deltaTime;
+            if (inHeldTime < _uiManager.HotSwapMenu.holdToActiveTime && held >= _uiManager.HotSwapMenu.holdToActiveTime)
+                _uiManager.HotSwapMenu.StartHotSwap(inTab);
+            return held;
+        }
+
+        if (inHeldTime > 0f && _uiManager.HotSwapMenu.Active)
+            _uiManager.HotSwapMenu.EndHotSwap();
+        return 0f;
+    }
+
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void EnterMode() {
         _gameMain = GameMain.inst;
@@ -720,6 +735,10 @@ public class InGameMode : GameMode
                 Vector3 processedInput = _player.ProcessPlayerInputUnityInput(m_moveDirection.x, m_moveDirection.y, m_moveDirection.z);
                 _player.PhysicsCharacter.UnityInputStick = processedInput;
             }
+
+            _hotSwapMeleeHoldTime = HoldToHotSwap(ActionType.EquipMelee, _hotSwapMeleeHoldTime, InventoryTabType.Melee);
+            _hotSwapRangeHoldTime = HoldToHotSwap(ActionType.EquipRange, _hotSwapRangeHoldTime, InventoryTabType.Range);
+            _hotSwapGrapplingHookHoldTime = HoldToHotSwap(ActionType.EquipGrapplingHook, _hotSwapGrapplingHookHoldTime, InventoryTabType.GrapplingHook);
         } while (false);
     }
     
