@@ -36,7 +36,7 @@ public class SetGlowBehavior : BaseBehavior {
 			t = stateInfo.normalizedTime - animator.GetAnimatorTransitionInfo(layerIndex).duration;
 		}
 
-		if (t % 1 >= glowRange.MinValue && t % 1 <= glowRange.MaxValue)
+		if (t % 1 >= glowRange.rangeStart && t % 1 <= glowRange.rangeEnd)
 		{
 			_animationStateGlow.ForceGlowOn ();
 		}

@@ -20,7 +20,7 @@ public class SetOnHitTriggerBehavior : BaseBehavior {
 		
 		float normalizedTime = GetNormalizedTime(animator, stateInfo, layerIndex);
 		
-		if (normalizedTime >= onHitRange.MinValue && normalizedTime <= onHitRange.MaxValue)
+		if (normalizedTime >= onHitRange.rangeStart && normalizedTime <= onHitRange.rangeEnd)
 		{
 			GetCharacter(animator).SetOnHitTriggerCheck(true);
 		}

@@ -43,16 +43,16 @@ public class SetPendulumBehavior : BaseBehavior {
 	    public void Process(NodeCanvas.Framework.Blackboard inOwner, float inCurrentTime, float inDuration, Animator inAnimator)
 	    {
 		    
-		    if (_chanceSucceed == false && normalizedTime.MinValue <= inCurrentTime)
+		    if (_chanceSucceed == false && normalizedTime.rangeStart <= inCurrentTime)
 		    {
 		        if (!setWhileNoClimb && inAnimator.GetBool("Climbing") == false) return;
 		        
-		        var normalizedEndTime = normalizedTime.MaxValue;
+		        var normalizedEndTime = normalizedTime.rangeEnd;
 		        if (normalizedEndTime < 0 || normalizedEndTime > 1)
 		            normalizedEndTime = 1;
 
-		        var value = inCurrentTime - normalizedTime.MinValue;
-		        var maxValue = normalizedEndTime - normalizedTime.MinValue;
+		        var value = inCurrentTime - normalizedTime.rangeStart;
+		        var maxValue = normalizedEndTime - normalizedTime.rangeStart;
 
 		        //Determines how frequently a success can be made.
 		        const int clampRate = 10;

@@ -28,7 +28,7 @@ public class SetPlayerToPendulumAngleBehavior : BaseBehavior {
 
 		var normalizedTime = GetNormalizedTime (animator, stateInfo, layerIndex);
 
-		if (normalizedTime >= pendulumAngleChangeRange.MinValue && normalizedTime <= pendulumAngleChangeRange.MaxValue)
+		if (normalizedTime >= pendulumAngleChangeRange.rangeStart && normalizedTime <= pendulumAngleChangeRange.rangeEnd)
 		{
 			animator.SetFloat ("PlayerToPendulumAngle", _playerToPendulumAngle);
 		}

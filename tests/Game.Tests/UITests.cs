@@ -418,16 +418,16 @@ namespace Game.Tests
 
             player.CurrentStamina = 60f;
             EngineLoop.Step();
-            float full = loss.mainRingWheelMesh.amount.max;
+            float full = loss.mainRingWheelMesh.amount.rangeEnd;
             player.CurrentStamina = 40f;
             loss.LoseStamina(20f);
             EngineLoop.Step();
-            float lossShown = loss.mainRingWheelMesh.amount.max - loss.mainRingWheelMesh.amount.min;
+            float lossShown = loss.mainRingWheelMesh.amount.rangeEnd - loss.mainRingWheelMesh.amount.rangeStart;
             EngineLoop.RunSeconds(15f);
 
             Assert.Equal(0.6f, full, 3);
             Assert.InRange(lossShown, 0.1f, 0.2f);
-            Assert.Equal(0.4f, loss.mainRingWheelMesh.amount.max, 3);
+            Assert.Equal(0.4f, loss.mainRingWheelMesh.amount.rangeEnd, 3);
             Assert.Equal(0f, loss._lossAmount);
         }
 

@@ -311,29 +311,29 @@ public class Phoenix : Boss
                 if( qeBirdSettings._CurrentPendulumTypeEnum == "Angle Based" )
                 {
                     bvBoolLeftSideBodyPendulum   = qeBirdSettings._AngleBasedLeftSideBodyBoolName;
-                    leftSideBodyPendulumZRotation.min = qeBirdSettings._AngleBasedLeftSideBodyZRotationMin;
-                    leftSideBodyPendulumZRotation.max = qeBirdSettings._AngleBasedLeftSideBodyZRotationMax;
+                    leftSideBodyPendulumZRotation.rangeStart = qeBirdSettings._AngleBasedLeftSideBodyZRotationMin;
+                    leftSideBodyPendulumZRotation.rangeEnd = qeBirdSettings._AngleBasedLeftSideBodyZRotationMax;
 
                     bvBoolRightSideBodyPendulum   = qeBirdSettings._AngleBasedRightSideBodyBoolName;
-                    rightSideBodyPendulumZRotation.min = qeBirdSettings._AngleBasedRightSideBodyZRotationMin;
-                    rightSideBodyPendulumZRotation.max = qeBirdSettings._AngleBasedRightSideBodyZRotationMax;
+                    rightSideBodyPendulumZRotation.rangeStart = qeBirdSettings._AngleBasedRightSideBodyZRotationMin;
+                    rightSideBodyPendulumZRotation.rangeEnd = qeBirdSettings._AngleBasedRightSideBodyZRotationMax;
 
                     bvBoolLowerBodyPendulum   = qeBirdSettings._AngleBasedLowerBodyBoolName;
-                    lowerBodyPendulumZRotation.min = qeBirdSettings._AngleBasedLowerBodyZRotationMin;
-                    lowerBodyPendulumZRotation.max = qeBirdSettings._AngleBasedLowerBodyZRotationMax;
+                    lowerBodyPendulumZRotation.rangeStart = qeBirdSettings._AngleBasedLowerBodyZRotationMin;
+                    lowerBodyPendulumZRotation.rangeEnd = qeBirdSettings._AngleBasedLowerBodyZRotationMax;
                     // Update Angle based, and bool based pendulum
                     if (angularAcceleration > 0)
                     {
                         var euler = transform.localRotation.eulerAngles;
-                        if( leftSideBodyPendulumZRotation.IsWithinRange(euler.z))
+                        if( leftSideBodyPendulumZRotation.InRange(euler.z))
                         {
                             _animator.SetBool(bvBoolLeftSideBodyPendulum, true);
                         }
-                        else if( rightSideBodyPendulumZRotation.IsWithinRange(euler.z))
+                        else if( rightSideBodyPendulumZRotation.InRange(euler.z))
                         {
                             _animator.SetBool(bvBoolRightSideBodyPendulum, true);
                         }
-                        else if ( lowerBodyPendulumZRotation.IsWithinRange(euler.z) )
+                        else if ( lowerBodyPendulumZRotation.InRange(euler.z) )
                         {
                             _animator.SetBool(bvBoolLowerBodyPendulum, true);
                         }

@@ -112,22 +112,22 @@ namespace TalneRex.FX
 			for(int i = 0; i < attachedEffects.Length; i++)
 			{
 				AttachedEffect attachedEffect = attachedEffects[i];
-				attachedEffect.inRange.x = Mathf.Clamp(attachedEffect.inRange.x - shiftAllRangesAmount, 0, 1);
-				attachedEffect.inRange.y = Mathf.Clamp(attachedEffect.inRange.y - shiftAllRangesAmount, 0, 1);
-				attachedEffect.outRange.x = Mathf.Clamp(attachedEffect.outRange.x - shiftAllRangesAmount, 0, 1);
-				attachedEffect.outRange.y = Mathf.Clamp(attachedEffect.outRange.y - shiftAllRangesAmount, 0, 1);
+				attachedEffect.inRange.rangeStart = Mathf.Clamp(attachedEffect.inRange.rangeStart - shiftAllRangesAmount, 0, 1);
+				attachedEffect.inRange.rangeEnd = Mathf.Clamp(attachedEffect.inRange.rangeEnd - shiftAllRangesAmount, 0, 1);
+				attachedEffect.outRange.rangeStart = Mathf.Clamp(attachedEffect.outRange.rangeStart - shiftAllRangesAmount, 0, 1);
+				attachedEffect.outRange.rangeEnd = Mathf.Clamp(attachedEffect.outRange.rangeEnd - shiftAllRangesAmount, 0, 1);
 			}
 
-			tattooGlowInRange.x = Mathf.Clamp(tattooGlowInRange.x - shiftAllRangesAmount, 0, 1);
-			tattooGlowInRange.y = Mathf.Clamp(tattooGlowInRange.y- shiftAllRangesAmount, 0, 1);
-			bodyGlowInRange.x = Mathf.Clamp(bodyGlowInRange.x- shiftAllRangesAmount, 0, 1);
-			bodyGlowInRange.y = Mathf.Clamp(bodyGlowInRange.y- shiftAllRangesAmount, 0, 1);
-			neoFurFadeOut.x = Mathf.Clamp(neoFurFadeOut.x- shiftAllRangesAmount, 0, 1);
-			neoFurFadeOut.y = Mathf.Clamp(neoFurFadeOut.y- shiftAllRangesAmount, 0, 1);
-			tattooGlowOutRange.x = Mathf.Clamp(tattooGlowOutRange.x- shiftAllRangesAmount, 0, 1);
-			tattooGlowOutRange.y = Mathf.Clamp(tattooGlowOutRange.y- shiftAllRangesAmount, 0, 1);
-			bodyGlowOutRange.x = Mathf.Clamp(bodyGlowOutRange.x- shiftAllRangesAmount, 0, 1);
-			bodyGlowOutRange.y = Mathf.Clamp(bodyGlowOutRange.y- shiftAllRangesAmount, 0, 1);
+			tattooGlowInRange.rangeStart = Mathf.Clamp(tattooGlowInRange.rangeStart - shiftAllRangesAmount, 0, 1);
+			tattooGlowInRange.rangeEnd = Mathf.Clamp(tattooGlowInRange.rangeEnd- shiftAllRangesAmount, 0, 1);
+			bodyGlowInRange.rangeStart = Mathf.Clamp(bodyGlowInRange.rangeStart- shiftAllRangesAmount, 0, 1);
+			bodyGlowInRange.rangeEnd = Mathf.Clamp(bodyGlowInRange.rangeEnd- shiftAllRangesAmount, 0, 1);
+			neoFurFadeOut.rangeStart = Mathf.Clamp(neoFurFadeOut.rangeStart- shiftAllRangesAmount, 0, 1);
+			neoFurFadeOut.rangeEnd = Mathf.Clamp(neoFurFadeOut.rangeEnd- shiftAllRangesAmount, 0, 1);
+			tattooGlowOutRange.rangeStart = Mathf.Clamp(tattooGlowOutRange.rangeStart- shiftAllRangesAmount, 0, 1);
+			tattooGlowOutRange.rangeEnd = Mathf.Clamp(tattooGlowOutRange.rangeEnd- shiftAllRangesAmount, 0, 1);
+			bodyGlowOutRange.rangeStart = Mathf.Clamp(bodyGlowOutRange.rangeStart- shiftAllRangesAmount, 0, 1);
+			bodyGlowOutRange.rangeEnd = Mathf.Clamp(bodyGlowOutRange.rangeEnd- shiftAllRangesAmount, 0, 1);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -162,8 +162,8 @@ namespace TalneRex.FX
 				deathGodray.transform.localPosition			= godrayAnchor.transform.localPosition;
 				deathGodray.transform.localRotation			= godrayAnchor.transform.localRotation;
 				deathGodray.transform.localScale			= godrayAnchor.transform.localScale;
-				deathGodray.startTime						= Mathf.RoundToInt(attachedEffects[i].inRange.x * 100.0f) * 0.01f;
-				deathGodray.endTime							= Mathf.RoundToInt(attachedEffects[i].outRange.x * 100.0f) * 0.01f;
+				deathGodray.startTime						= Mathf.RoundToInt(attachedEffects[i].inRange.rangeStart * 100.0f) * 0.01f;
+				deathGodray.endTime							= Mathf.RoundToInt(attachedEffects[i].outRange.rangeStart * 100.0f) * 0.01f;
 
 				Array.Resize(ref GlowEffect.s_Instance.targetedDeathGodrays, GlowEffect.s_Instance.targetedDeathGodrays.Length + 1);
 				GlowEffect.s_Instance.targetedDeathGodrays[GlowEffect.s_Instance.targetedDeathGodrays.Length - 1] = deathGodray;
@@ -300,8 +300,8 @@ namespace TalneRex.FX
 				GlowEffect.s_Instance.targetedDeathGodrays[i].transform.rotation = _editorAttachedGodrays[i].transform.rotation;
 				GlowEffect.s_Instance.targetedDeathGodrays[i].transform.localScale = _editorAttachedGodrays[i].transform.lossyScale;
 				GlowEffect.s_Instance.targetedDeathGodrays[i].transform.parentName = "Editor";
-				GlowEffect.s_Instance.targetedDeathGodrays[i].startTime = attachedEffects[i].inRange.x;
-				GlowEffect.s_Instance.targetedDeathGodrays[i].endTime = attachedEffects[i].inRange.y;
+				GlowEffect.s_Instance.targetedDeathGodrays[i].startTime = attachedEffects[i].inRange.rangeStart;
+				GlowEffect.s_Instance.targetedDeathGodrays[i].endTime = attachedEffects[i].inRange.rangeEnd;
 				GlowEffect.s_Instance.targetedDeathGodrays[i].name = attachedEffects[i].name;
 			}
 
@@ -377,7 +377,7 @@ namespace TalneRex.FX
 
 				for (int i = 0; i < attachedEffects.Length; i++)
 				{
-					if(attachedEffects[i].inRange.x >= 0.2f)
+					if(attachedEffects[i].inRange.rangeStart >= 0.2f)
 					{
 						GlowEffect.s_Instance.targetedDeathGodrays[i].idleFadeIn.duration *= deathMaterialAnimationScale;
 					}
@@ -386,7 +386,7 @@ namespace TalneRex.FX
 						GlowEffect.s_Instance.targetedDeathGodrays[i].idleFadeIn.duration = playableDirector.duration * (1.0f / deathMaterialAnimationScale);
 					}
 
-					if(attachedEffects[i].outRange.x >= 0.2f)
+					if(attachedEffects[i].outRange.rangeStart >= 0.2f)
 					{
 						GlowEffect.s_Instance.targetedDeathGodrays[i].idleFadeOut.duration *= deathMaterialAnimationScale;
 					}

@@ -118,16 +118,16 @@ public partial class DeathMaterialAnimationBehavior : BaseBehavior
         // .... sync the materials
         foreach (var v in attachedEffects)
         {
-            _deathMaterialSequencer.AdjustAttachedEffect(v.Index, Mathf.InverseLerp(v.inRange.x, v.inRange.y, normalizedTime));
+            _deathMaterialSequencer.AdjustAttachedEffect(v.Index, Mathf.InverseLerp(v.inRange.rangeStart, v.inRange.rangeEnd, normalizedTime));
         }
 
-        _deathMaterialSequencer.AdjustTattooGlow(Mathf.InverseLerp(tattooGlowInRange.x, tattooGlowInRange.y, normalizedTime) * tattooGlowMaxBrightness);
-        _deathMaterialSequencer.AdjustBodyGlow(Mathf.InverseLerp(bodyGlowInRange.x, bodyGlowInRange.y, normalizedTime) * bodyGlowMaxBrightness);
+        _deathMaterialSequencer.AdjustTattooGlow(Mathf.InverseLerp(tattooGlowInRange.rangeStart, tattooGlowInRange.rangeEnd, normalizedTime) * tattooGlowMaxBrightness);
+        _deathMaterialSequencer.AdjustBodyGlow(Mathf.InverseLerp(bodyGlowInRange.rangeStart, bodyGlowInRange.rangeEnd, normalizedTime) * bodyGlowMaxBrightness);
 
-        _deathMaterialSequencer.AdjustNeoFurShellCount(Mathf.InverseLerp(neoFurFadeOut.x, neoFurFadeOut.y, normalizedTime));
+        _deathMaterialSequencer.AdjustNeoFurShellCount(Mathf.InverseLerp(neoFurFadeOut.rangeStart, neoFurFadeOut.rangeEnd, normalizedTime));
 
-        _deathMaterialSequencer.TattooFadeAway(Mathf.InverseLerp(tattooGlowOutRange.x, tattooGlowOutRange.y, normalizedTime));
-        _deathMaterialSequencer.BodyFadeAway(Mathf.InverseLerp(bodyGlowOutRange.x, bodyGlowOutRange.y, normalizedTime));
+        _deathMaterialSequencer.TattooFadeAway(Mathf.InverseLerp(tattooGlowOutRange.rangeStart, tattooGlowOutRange.rangeEnd, normalizedTime));
+        _deathMaterialSequencer.BodyFadeAway(Mathf.InverseLerp(bodyGlowOutRange.rangeStart, bodyGlowOutRange.rangeEnd, normalizedTime));
 
 
         if (removeNonGlowMaterial)

@@ -39,8 +39,8 @@ public class UIStaminaBurnPerSecond : MonoBehaviour
     public void UpdateStaminaImage(Renderer renderer, WheelMesh wheelMesh, float current)
     {
         //update material settings
-        wheelMesh.amount.min = (current - _amount) / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
-        wheelMesh.amount.max = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
+        wheelMesh.amount.rangeStart = (current - _amount) / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
+        wheelMesh.amount.rangeEnd = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
 
         Color gainColor = Color.Lerp(offColor, fullColor, _curTime / fadeOutTime);
         renderer.material.SetColor("_MainColor", gainColor);

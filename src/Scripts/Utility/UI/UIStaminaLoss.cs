@@ -51,8 +51,8 @@ public class UIStaminaLoss : MonoBehaviour
     public void UpdateStaminaImage(Renderer renderer, WheelMesh wheelMesh, float current, float lossAmount)
     {
         //update material settings
-        wheelMesh.amount.min = (current - lossAmount) / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
-        wheelMesh.amount.max = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
+        wheelMesh.amount.rangeStart = (current - lossAmount) / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
+        wheelMesh.amount.rangeEnd = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
 
         Color gainColor = Color.Lerp(fullColor, Color.clear, lossAmount / fadeOutSpeed);
         renderer.material.SetColor("_MainColor", gainColor);

@@ -33,24 +33,24 @@ public class UIStaminaRegain : MonoBehaviour
     public void UpdateStaminaImage(Renderer renderer, WheelMesh wheelMesh, float current, float gainAmount)
     {
         //update material settings
-        if (wheelMesh.amount.min - gainAmount < 0f)
-            gainAmount = wheelMesh.amount.min;
+        if (wheelMesh.amount.rangeStart - gainAmount < 0f)
+            gainAmount = wheelMesh.amount.rangeStart;
 
-        wheelMesh.amount.min = wheelMesh.amount.min - gainAmount;
-        wheelMesh.amount.max = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
+        wheelMesh.amount.rangeStart = wheelMesh.amount.rangeStart - gainAmount;
+        wheelMesh.amount.rangeEnd = current / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement);
 
-        Color gainColor = Color.Lerp(renderer.material.GetColor("_MainColor"), fullColor, ((wheelMesh.amount.max / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement)) / fadeOutSpeed) * Time.unscaledDeltaTime);
+        Color gainColor = Color.Lerp(renderer.material.GetColor("_MainColor"), fullColor, ((wheelMesh.amount.rangeEnd / (1f / TalneRex.Tweak.playerStats.stamina.overrideIncrement)) / fadeOutSpeed) * Time.unscaledDeltaTime);
         renderer.material.SetColor("_MainColor", gainColor);
         renderer.material.SetColor("_BackgroundColor", fullColor);
-        if(wheelMesh.amount.min <= 0f)
+        if(wheelMesh.amount.rangeStart <= 0f)
             enabled = false;
     }
 
     public void Update()
     {
-        UpdateStaminaImage(mainRingRenderer, mainRingWheelMesh, Player.CurrentStamina, Mathf.Min(Mathf.Abs(mainRingWheelMesh.amount.min - mainRingWheelMesh.amount.max) / 10f + 0.006f, 0.03f));
-        UpdateStaminaImage(outsideRingRenderer, outsideRingWheelMesh, Player.CacheMaxStamina, Mathf.Min(Mathf.Abs(outsideRingWheelMesh.amount.min - outsideRingWheelMesh.amount.max) / 10f + 0.006f, 0.03f));
-        if (mainRingWheelMesh.amount.min == 0f)
+        UpdateStaminaImage(mainRingRenderer, mainRingWheelMesh, Player.CurrentStamina, Mathf.Min(Mathf.Abs(mainRingWheelMesh.amount.rangeStart - mainRingWheelMesh.amount.rangeEnd) / 10f + 0.006f, 0.03f));
+        UpdateStaminaImage(outsideRingRenderer, outsideRingWheelMesh, Player.CacheMaxStamina, Mathf.Min(Mathf.Abs(outsideRingWheelMesh.amount.rangeStart - outsideRingWheelMesh.amount.rangeEnd) / 10f + 0.006f, 0.03f));
+        if (mainRingWheelMesh.amount.rangeStart == 0f)
             enabled = false;
     }
 }

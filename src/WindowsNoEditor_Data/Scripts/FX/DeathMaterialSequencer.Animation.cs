@@ -73,10 +73,10 @@ namespace TalneRex.FX
                 godrays[i] = new GlowEffect.DeathGodRayLocus();
                 godrays[i].name = attachedEffect.name;
                 godrays[i].transform.parentName = inCharacter != null ? inCharacter.name : name;
-                godrays[i].startTime = attachedEffect.inRange.x;
-                godrays[i].endTime = attachedEffect.inRange.y;
-                godrays[i].idleFadeIn.duration = (attachedEffect.inRange.y - attachedEffect.inRange.x) * _playingDirector.duration;
-                godrays[i].idleFadeOut.duration = (attachedEffect.outRange.y - attachedEffect.outRange.x) * _playingDirector.duration;
+                godrays[i].startTime = attachedEffect.inRange.rangeStart;
+                godrays[i].endTime = attachedEffect.inRange.rangeEnd;
+                godrays[i].idleFadeIn.duration = (attachedEffect.inRange.rangeEnd - attachedEffect.inRange.rangeStart) * _playingDirector.duration;
+                godrays[i].idleFadeOut.duration = (attachedEffect.outRange.rangeEnd - attachedEffect.outRange.rangeStart) * _playingDirector.duration;
             }
             GlowEffect.s_Instance.targetedDeathGodrays = godrays;
 
@@ -103,11 +103,11 @@ namespace TalneRex.FX
             DeathMaterialMaterials materials = _deathMaterialMaterials;
 
             TimeSync(normalizedTime);
-            AdjustTattooGlow(Mathf.InverseLerp(materials._glowInRange.x, materials._glowInRange.y, normalizedTime) * materials._glowMaxBrightness);
-            AdjustBodyGlow(Mathf.InverseLerp(materials._bodyGlowInRange.x, materials._bodyGlowInRange.y, normalizedTime) * materials._bodyGlowMaxBrightness);
-            AdjustNeoFurShellCount(Mathf.InverseLerp(materials._neoFurFadeOut.x, materials._neoFurFadeOut.y, normalizedTime));
-            TattooFadeAway(Mathf.InverseLerp(materials._glowOutRange.x, materials._glowOutRange.y, normalizedTime));
-            BodyFadeAway(Mathf.InverseLerp(materials._bodyGlowOutRange.x, materials._bodyGlowOutRange.y, normalizedTime));
+            AdjustTattooGlow(Mathf.InverseLerp(materials._glowInRange.rangeStart, materials._glowInRange.rangeEnd, normalizedTime) * materials._glowMaxBrightness);
+            AdjustBodyGlow(Mathf.InverseLerp(materials._bodyGlowInRange.rangeStart, materials._bodyGlowInRange.rangeEnd, normalizedTime) * materials._bodyGlowMaxBrightness);
+            AdjustNeoFurShellCount(Mathf.InverseLerp(materials._neoFurFadeOut.rangeStart, materials._neoFurFadeOut.rangeEnd, normalizedTime));
+            TattooFadeAway(Mathf.InverseLerp(materials._glowOutRange.rangeStart, materials._glowOutRange.rangeEnd, normalizedTime));
+            BodyFadeAway(Mathf.InverseLerp(materials._bodyGlowOutRange.rangeStart, materials._bodyGlowOutRange.rangeEnd, normalizedTime));
 
             if (!materials._originalHidden && materials.hideOriginalRendererNormalizedTime <= normalizedTime)
             {

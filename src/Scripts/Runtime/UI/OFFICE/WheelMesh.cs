@@ -33,12 +33,12 @@ public class WheelMesh : MonoBehaviour
 
     public void Update()
     {
-        if (radius != _previousRadius || amount.min != _previousStart || amount.max != _previousEnd)
+        if (radius != _previousRadius || amount.rangeStart != _previousStart || amount.rangeEnd != _previousEnd)
         {
             ResetProcessVerticesUVs();
             _previousRadius = radius;
-            _previousStart = amount.min;
-            _previousEnd = amount.max;
+            _previousStart = amount.rangeStart;
+            _previousEnd = amount.rangeEnd;
             float maxRatio = radius;
             Vector3[] vertices = _processVertices;
             Vector2[] simplifiedUVs = _processUVs;
@@ -54,7 +54,7 @@ public class WheelMesh : MonoBehaviour
 
                 if (R < 1f)
                 {
-                    if (phi < amount.min || phi > amount.max)
+                    if (phi < amount.rangeStart || phi > amount.rangeEnd)
                     {
                         simplifiedUVs[i].x = -1;
                     }

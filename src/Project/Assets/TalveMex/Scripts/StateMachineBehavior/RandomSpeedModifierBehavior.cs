@@ -23,7 +23,7 @@ public class RandomSpeedModifierBehavior : BaseBehavior
             _originalModifier = animator.GetFloat(BaseTransistion.keySpeedMultiplier);
         }
 
-        animator.SetFloat(animParameterSpeedModifier.Hash, _originalModifier * speedRandomRange.RandomInRange);
+        animator.SetFloat(animParameterSpeedModifier.Hash, _originalModifier * speedRandomRange.GetRandomValue());
     }
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

@@ -27,7 +27,7 @@ public class TumbleBehavior : FSMBehavior
 
     public override void FSMStyleUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (ableGrabRange.Contains(stateInfo.normalizedTime))
+        if (ableGrabRange.InRange(stateInfo.normalizedTime))
         {
             _player.ledgeHangBehavior.AbleToGrabLedge();
         }
