@@ -24,4 +24,10 @@ public partial class Player
     }
 
     public CharacterAttributes MyCharacterAttributes = new CharacterAttributes();
+
+    // Hands the counts that the achievements follow to the platform.
+    public void SteamAchievements()
+    {
+        MyCharacterAttributes.UpdateStats(DLCManager.Instance);
+    }
 }

@@ -217,7 +217,7 @@ public class Melee : InteractableItem
             Player.Instance.PlayerSpeedMultipliers = 1;
         }
 
-        Player.Instance.MyCharacterAttributes.UpdateStats(TalneRex.Manager.DLCManager.Instance);
+        Player.Instance.SteamAchievements();
     }
 
     public override void DestroyFromDurability(bool fire)
