@@ -26,6 +26,13 @@ public abstract partial class InteractableItem
         public bool failsItemRestrictions;
         [Tooltip("The object the inventory's pool slot held first")]
         public Transform poolOriginal;
+
+        // Back out of the scene: the inventory's pool slot holds the object it held first again.
+        public void SendToPool()
+        {
+            PathologicalGames.PoolManager.IndividualObjectPools[poolYr.indexOfPool] = poolOriginal;
+            poolYr.pullYourselfFromThePool = false;
+        }
     }
 
     [Tooltip("The item is checked against the inventory's item restrictions")]

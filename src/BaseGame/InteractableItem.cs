@@ -29,6 +29,11 @@ public abstract partial class InteractableItem : Item, IInteractable
     public Transform pickupIconLocation;
     public Transform PickupIconLocation => pickupIconLocation;
 
+    [Tooltip("The item flashes to show that it can be taken")]
+    public bool inFlash;
+    [Tooltip("Whether it flashed when it was last interacted with")]
+    public bool inactiveFlash;
+
     public override void Awake()
     {
         base.Awake();
@@ -90,15 +95,12 @@ public abstract partial class InteractableItem : Item, IInteractable
 
     public override void Despawn()
     {
-        if (ItemSystemManager.Available && Data != null)
-        {
-            ItemSystemManager.Inst.UnRegisterOnGroundInteractableItem(Data);
-        }
-
-        base.Despawn();
+        inventory.SendToPool();
     }
 	public virtual bool StartInteract(Player inActivator)
 	{
+        inactiveFlash = inFlash;
+
         IsInteracted = true;
 
         return false;
