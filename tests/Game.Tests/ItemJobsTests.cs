@@ -218,6 +218,11 @@ namespace Game.Tests
             var chest = Place<Chest>(new Vector3(1f, 0f, 0f), new ChestData());
             chest.itemNeed = new[] { "key" };
             chest.totemCount = 2;
+            chest.spawner = ScriptableObject.CreateInstance<SRSpawner>();
+            chest.spawner.name = "ChestLoot";
+            chest.spawner.countChanceTable = new CountChance[0];
+            chest.spawner.countIndexTable = new CountIndexArray[0];
+            chest.spawner.spawnTable = new SpawnInfo[0];
             chest.objectActivation = new Chest.ActiveStatus[0];
             chest.startInteractState = new Chest.StateDetail();
             chest.interactState = new Chest.StateDetail();

@@ -782,6 +782,9 @@ namespace PoolNames
 				spawnPool.Despawn(instance);
 		}
 
+		// At a place, turned as given.
+		public Transform Spawn(Vector3 inPosition, Quaternion inRotation) => SpawnOnOverride(inPosition, Vector3.zero, inRotation);
+
 		public Transform Spawn(Vector3 inPosition)
 		{
 			Transform spawned = Spawn((Transform)null);

@@ -163,9 +163,12 @@ public class Chest : InteractableItem
         inActivator.PlayerData.RemoveFromInventory(item);
         
         if (totemCount > 0)
-            inActivator.PlayerData.TotemAmount += totemCount;
+        {
+            LocalSaveManager.GetOverallGameDataCount().totemChestCount += totemCount;
+            inActivator.PlayerData.CheckForTotemFragments();
+        }
 
-        if (spawner != null)
+        if (!string.IsNullOrWhiteSpace(spawner.LootTableName))
         {
             Vector3 spawnPosition = spawnLocation != null ? spawnLocation.position : transform.position;
             spawner.Spawn(spawnPosition, Quaternion.identity);
@@ -227,8 +230,7 @@ public class Chest : InteractableItem
             if (fxSpawn != null)
             {
                 for (int i = 0; i < fxSpawn.Length; i++)
-                    if (fxSpawn[i] != null && fxSpawn[i].transform != null)
-                        UnityEngine.Object.Instantiate(fxSpawn[i].transform, inFXSpawnLocation.position, inFXSpawnLocation.rotation);
+                    fxSpawn[i].Spawn(inFXSpawnLocation.position, inFXSpawnLocation.rotation);
             }
         }
     }

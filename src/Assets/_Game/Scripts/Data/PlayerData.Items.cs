@@ -49,6 +49,14 @@ namespace TalneRex.Data
         {
             return _oneTimeConditions.Contains(inCondition);
         }
+
+        // The totems found in chests that the player has not been given yet become the player's.
+        public void CheckForTotemFragments()
+        {
+            LocalSaveManager.OverallGameDataCount count = LocalSaveManager.GetOverallGameDataCount();
+            TotemAmount += count.totemChestCount - count.totemChestCountGiven;
+            count.totemChestCountGiven = count.totemChestCount;
+        }
     }
 
     public enum OneTimeConditionType
