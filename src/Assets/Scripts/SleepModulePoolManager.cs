@@ -4,9 +4,10 @@ using UnityEngine;
 
 namespace PoolNames
 {
-    // The sound pools of the phoenix, by name; each is also the MasterAudio group it plays.
+    // Pools by name: the sound pools of the phoenix (each also the MasterAudio group it plays) and the generic spawn pool.
     public static class PoolName
     {
+        public const string Generic = "Generic";
         public const string BirdAltitudeSounds = "BirdAltitudeSounds";
         public const string BirdMaterialSounds = "BirdMaterialSounds";
         public const string BirdSpeedSounds = "BirdSpeedSounds";

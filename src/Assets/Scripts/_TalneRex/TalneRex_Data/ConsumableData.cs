@@ -84,11 +84,11 @@ namespace TalneRex.Data
 			ConsumableData data = new ConsumableData()
 			{
 				_sdRecord = record,
-				_item = null,
+				_item = record.item,
 				_position = _position,
 				_durability = _item.Durability,
 				_isInteracted = false,
-				_resourcesPath = record.id,
+				_resourcesPath = record.item.ResourcesPath,
 			};
 			
 			inInventorySlot.Clear();

@@ -3,6 +3,7 @@ using PathologicalGames;
 using TalneRex;
 using TalneRex.Manager;
 using TalneRex.Streaming;
+using PoolNames;
 using UnityEngine;
 // ReSharper disable IdentifierTypo
 
@@ -167,13 +168,15 @@ namespace TalneRex.Data
 		public virtual void Dismantle()
 		{
 			Vector3 initialPosition = _position;
-			SRBlueprint dismantle = _sdRecord != null ? _sdRecord.dismantleBlueprint : null;
+			Transform transform = PoolManager.Pools[PoolName.Generic].Spawn(_SR.SpawnableElectricSpark._path, initialPosition + (Vector3.up * 0.05f), Quaternion.identity);
+			
+			transform.DisableRecursively();
 
 			DataHandler.Instance.PlayerData._playerAudio.PlayerInteract.PlayOneShot(DataHandler.Instance.PlayerData._playerAudio.craftingJunkClip, 1);
 			
-			for (int i = 0; dismantle != null && i < dismantle.spawnCount; i++)
+			for (int i = 0; i < _SR.DismantleCount; i++)
 			{
-				ObjectData objectData = new ObjectData(dismantle.spawnID, 2, initialPosition + (Vector3.up * 0.15f), Quaternion.identity, false);
+				ObjectData objectData = new ObjectData(_SR.SpawnableScrub.item.ResourcesPath, 2, initialPosition + (Vector3.up * 0.15f), Quaternion.identity, false);
 				
 				DataHandler.Instance.CreateObjectData(objectData);
 			}
@@ -187,6 +190,9 @@ namespace TalneRex.Data
 			DataHandler.Instance.RemoveInventory(this);
 			
 			_TalneRexEvent.OnRemoveObjectDataInteraction(this);
+
+			if (transform.TryGetComponent(out AutoDestroy autoDestroy))
+				autoDestroy.Execute();
 			
 			Destroy();
 		}
@@ -231,11 +237,11 @@ namespace TalneRex.Data
 			ConsumableData consumableData = new ConsumableData
 			{
 				_sdRecord = record,
-				_item = null,
+				_item = record.item,
 				_position = _position,
 				_durability = _item.Durability,
 				_isInteracted = false,
-				_resourcesPath = record.id,
+				_resourcesPath = record.item.ResourcesPath,
 			};
 			
 			inInventorySlot.Clear();
@@ -280,6 +286,17 @@ namespace TalneRex.Data
 			switch (_nextLocation)
 			{
 				case Location.WorldInRange:
+					if (_item is Spawner spawner)
+					{
+						bool activeSelf = spawner.gameObject.activeSelf;
+
+						spawner.gameObject.SetActive(false);
+
+						_SR.SpawnableTutorialPickup.TransferToTransform(_InteractableManager.ObjectHolder.transform);
+
+						spawner.gameObject.SetActive(activeSelf);
+					}
+
 					break;
 			}
 			

@@ -23,5 +23,8 @@ namespace TalneRex.Data
         public override int StackCount { [MethodImpl(MethodImplOptions.NoInlining)] get => stackCount; }
         public bool AbleToConsume { [MethodImpl(MethodImplOptions.NoInlining)] get => health > 0.0f || hunger > 0.0f || cold > 0.0f || exhaustion > 0.0f; }
         public bool AbleToCook { [MethodImpl(MethodImplOptions.NoInlining)] get => !string.IsNullOrEmpty(spawnFromCookID); }
+
+        // The consumable of the record's prefab.
+        public Consumable item => Resources.Load<GameObject>(prefabPath).GetComponent<Consumable>();
     }
 }
