@@ -220,9 +220,6 @@ namespace Game.Tests
             chest.totemCount = 2;
             chest.spawner = ScriptableObject.CreateInstance<SRSpawner>();
             chest.spawner.name = "ChestLoot";
-            chest.spawner.countChanceTable = new CountChance[0];
-            chest.spawner.countIndexTable = new CountIndexArray[0];
-            chest.spawner.spawnTable = new SpawnInfo[0];
             chest.objectActivation = new Chest.ActiveStatus[0];
             chest.startInteractState = new Chest.StateDetail();
             chest.interactState = new Chest.StateDetail();
