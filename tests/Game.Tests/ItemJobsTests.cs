@@ -92,6 +92,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EatingABerryTakenUpTakesItFromItsSlotOncePlayedFarEnoughAndChangesHunger()
+        {
+            var eat = ScriptableObject.CreateInstance<UpperBodyInventoryActionBehavior>();
+            eat.performAction = true;
+            eat.applyNormalizedTime = 0.5f;
+            eat.upperBodyAction = new AnimatorActionUpperBody(1) { useItem = "berry" };
+            var controller = new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Idle", 1f, true).AddState(0, "Eat", 1f, false, null, eat);
+            var player = MakePlayer(go => go.AddComponent<Animator>().runtimeAnimatorController = controller);
+            var berry = Place<Consumable>(new Vector3(1f, 0f, 0f), Berry());
+            berry.Effect.hungerAmount = -10f;
+            player.stats.current.hunger.value = 30f;
+            EngineLoop.Step();
+            PressInteract();
+            InventorySlot slot = player.PlayerData.GetItemDataList(InventoryTabType.Consumable)[0];
+
+            player.Animator.Play("Eat");
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(1, player.Animator.GetInteger(BaseTransistion.keyUpperBodyActionInt));
+            Assert.Equal(1, slot.Count);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.Equal(0, slot.Count);
+            Assert.Equal(20f, player.stats.current.hunger.value);
+        }
+
+        [Fact]
         public void TheUseInputCompletesTheInventoryActionWithItsStatsAndSlot()
         {
             UIManager.inst = Make<UIManager>();
@@ -158,6 +184,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewGameHoldsItsStartOutfitAndABagTakenUpIsMeasuredAgainstIt()
+        {
+            var tables = TalneRex.Manager.StaticDataManager.Instance;
+            tables.StartCoroutine(tables.Init());
+            EngineLoop.Step();
+            var player = MakePlayer();
+            var errors = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+            player.PlayerData.NewGame(Difficulty.Veteran);
+            var bagData = new OutfitData();
+            bagData.ResetRecord(TalneRex.Manager.StaticDataManager.GetItemData<SROutfit>("ID_BagElite"));
+            var bag = Place<Outfit>(new Vector3(1f, 0f, 0f), bagData);
+            bag.staticDataID = "ID_BagElite";
+            EngineLoop.Step();
+
+            PressInteract();
+
+            // Both are plain (not crafted up): the first outfit held keeps the plain one out.
+            List<InventorySlot> outfits = player.PlayerData.GetItemDataList(InventoryTabType.Outfit);
+            Assert.Equal("ID_OutfitBody01", Assert.Single(outfits).ObjectData.Id);
+            Assert.True(bag.gameObject.activeSelf);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void AChestOpensOnceWithTheItemItNeedsAndGivesItsTotems()
         {
             var player = MakePlayer();
@@ -166,6 +217,8 @@ namespace Game.Tests
             var chest = Place<Chest>(new Vector3(1f, 0f, 0f), new ChestData());
             chest.itemNeed = new[] { "key" };
             chest.totemCount = 2;
+            chest.spawner = ScriptableObject.CreateInstance<SRSpawner>();
+            chest.spawner.name = "ChestLoot";
             chest.objectActivation = new Chest.ActiveStatus[0];
             chest.startInteractState = new Chest.StateDetail();
             chest.interactState = new Chest.StateDetail();
@@ -390,6 +443,27 @@ namespace Game.Tests
             Assert.Null(PathologicalGames.PoolManager.IndividualObjectPools[5]);
             Assert.True(berry.inventory.poolYr.pullYourselfFromThePool);
             Assert.Equal("Consumable", player.killzoneObj.name);
+        }
+
+        [Fact]
+        public void AMeleeWeaponComingInRangeTakesMeleeDataFromItsRecord()
+        {
+            MakePlayer();
+            TalneRex.Manager.StaticDataManager.Instance._sdMelee._allRecords["ID_Club01"] = new SRMelee { id = "ID_Club01", active = true, damage = 12f, durabilityMax = 60f };
+            var go = new GameObject("Club");
+            go.SetActive(false);
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            var club = go.AddComponent<Melee>();
+            club.staticDataID = "ID_Club01";
+            club.damageStates = new Item.DamageState[0];
+            club.damageArray = go.AddComponent<MeleeWeaponPointArraySweepHit>();
+            go.SetActive(true);
+
+            club.OnEnterInRange();
+
+            Assert.Same(club, club.Data.Item);
+            Assert.Equal(12f, club.Data.damage);
+            Assert.Equal(60f, club.Data.Durability);
         }
 
         // An item that destroys itself waits until the player lets go of it, then spawns the items of its spawn points where it was.

@@ -531,17 +531,50 @@ namespace Game.Tests
 
             player.CurrentStamina = 60f;
             EngineLoop.Step();
-            float full = loss.mainRingWheelMesh.amount.max;
+            float full = loss.mainRingWheelMesh.amount.rangeEnd;
             player.CurrentStamina = 40f;
             loss.LoseStamina(20f);
             EngineLoop.Step();
-            float lossShown = loss.mainRingWheelMesh.amount.max - loss.mainRingWheelMesh.amount.min;
+            float lossShown = loss.mainRingWheelMesh.amount.rangeEnd - loss.mainRingWheelMesh.amount.rangeStart;
             EngineLoop.RunSeconds(15f);
 
             Assert.Equal(0.6f, full, 3);
             Assert.InRange(lossShown, 0.1f, 0.2f);
-            Assert.Equal(0.4f, loss.mainRingWheelMesh.amount.max, 3);
+            Assert.Equal(0.4f, loss.mainRingWheelMesh.amount.rangeEnd, 3);
             Assert.Equal(0f, loss._lossAmount);
+        }
+
+        [Fact]
+        public void HoldingAnEquipInputOpensTheHotSwapForItsTabUntilLetGo()
+        {
+            GameMain gameMain = BootToMenu();
+            // The world scene holds the player as it comes in.
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (Player.Instance == null) MakePlayer(Vector3.zero); };
+            gameMain.NewGame(Difficulty.Veteran);
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+            HotSwapMenu hotSwap = UIManager.Instance._hotSwapMenu = Window<HotSwapMenu>("HotSwap", h =>
+            {
+                h.backgroundDim = Child<Image>(h, "Dim");
+                h.hotSwapContent = Child<RectTransform>(h, "Content");
+                h.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                h.fadeInTime = h.endTime = 0.2f;
+                h.holdToActiveTime = 0.5f;
+            });
+            hotSwap.gameObject.SetActive(false);
+
+            Input.SetButton(ActionType.EquipRange.ToString(), true);
+            EngineLoop.RunSeconds(0.3f);
+            bool openedEarly = hotSwap.Active;
+            EngineLoop.RunSeconds(0.3f);
+            bool opened = hotSwap.Active && hotSwap.gameObject.activeSelf;
+            Input.SetButton(ActionType.EquipRange.ToString(), false);
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.False(openedEarly);
+            Assert.True(opened);
+            Assert.Equal(InventoryTabType.Range, hotSwap.CurrentType);
+            Assert.False(hotSwap.Active);
         }
 
         [Fact]
