@@ -17,6 +17,10 @@ namespace Game.Tests
             EngineLoop.Reset();
             // The asset cache is the game's, kept across scenes: a load left pending by the last test would hold the next boot.
             TalneRex.Manager.AddressableCache._instance = null;
+            // So are the game's singletons and its data: each test is a fresh start of the game.
+            ((System.Collections.IDictionary)typeof(SingletonManager).GetField("_instances",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+            TalneRex.Manager.DataManager._instance = null;
             MakeStaticTables();
         }
 

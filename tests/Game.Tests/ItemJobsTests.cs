@@ -13,6 +13,7 @@ namespace Game.Tests
             MakeFireSystem();
             MakeItemSystem();
             Make<TalneRex.GameController>();
+            TalneRex.Manager.DataManager.Init();
         }
 
         static Player MakePlayer(System.Action<GameObject> setup = null)

@@ -52,20 +52,21 @@ namespace Game.Tests
             EngineLoop.RunSeconds(8f);
             AcceptEula(gameMain);
             ObjectData rock = new ObjectData("Rock", 10f, new Vector3(5f, 0f, 0f), Quaternion.identity, false);
-            System.Action<Scene, LoadSceneMode> worldScene = null;
-            worldScene = (scene, mode) =>
+            // The world's zone and its data as the world scene comes in, once the new game has set up the world's data.
+            System.Action<GameScene> worldScene = null;
+            worldScene = scene =>
             {
-                if (scene.name != FirstScene.WorldScene) return;
-                SceneManager.sceneLoaded -= worldScene;
+                if (scene != GameScene.World) return;
+                gameMain.onSceneLoaded -= worldScene;
                 SECTR_Sector zone = Make<SECTR_Sector>("Zone0");
                 SectorSpawner.Get().ZoneList.Add(zone);
                 SectorData sector = new SectorData { _sectorIndex = 0, _sectorName = "Zone0" };
                 WorldData.Get()._allSectorData[0] = sector;
                 rock.SetSectorIndex(0, "Zone0");
                 sector.OutOfRanges.Add(rock);
-                MakePlayer(new Vector3(3f, 0f, 0f));
             };
-            SceneManager.sceneLoaded += worldScene;
+            gameMain.onSceneLoaded += worldScene;
+            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) MakePlayer(new Vector3(3f, 0f, 0f)); };
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
