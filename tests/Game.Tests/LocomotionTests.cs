@@ -180,6 +180,21 @@ namespace Game.Tests
             Assert.True(player.consumedFood);
         }
 
+        // Jump hooks onto the character's passive system as it gets its player; the states after it get theirs too.
+        [Fact]
+        public void AJumpAndTheStatesAfterItGetThePlayer()
+        {
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Jump", 1f, false, null, ScriptableObject.CreateInstance<JumpBehavior>())
+                .AddState(0, "Climb", 1f, true, null, ScriptableObject.CreateInstance<Locomotion>()));
+            player.gameObject.AddComponent<CompositionHolder>();
+
+            EngineLoop.Step();
+            Assert.Same(player, player.Animator.GetBehaviour<JumpBehavior>()._player);
+            Assert.Equal(0.08f, player.colliderExpanded.offsetAtGround);
+            Assert.Same(player, player.Animator.GetBehaviour<Locomotion>()._player);
+        }
+
         [Fact]
         public void StateBehavioursGetTheCharacterThatOwnsTheAnimator()
         {

@@ -8,7 +8,7 @@ namespace TalneRex.Data
 	public class CharacterData : ActorData
 	{
         public CharacterData() { }
-        public CharacterData(Character inActor) { _actor = inActor; base._actor = inActor; }
+        public CharacterData(Character inActor) { _actor = inActor; base._actor = inActor; _passiveSystem = new PassiveSystem(); _passiveSystem._character = inActor; }
 
         #region Public
         public const int InvalidSubType   = -1;

@@ -361,6 +361,13 @@ public partial class Player
     public bool _forcedCharacterHeight;
     public float _originalCharacterHeight;
 
+    // The hub hands the character's passive system to the state behaviours that its data was made with.
+    public override void PreAwake()
+    {
+        base.PreAwake();
+        manager.managers.Add(_data.PassiveSystem);
+    }
+
     partial void AwakeMovement()
     {
         characterCoreTransformDetail._owner = this;
