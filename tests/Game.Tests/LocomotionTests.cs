@@ -87,6 +87,26 @@ namespace Game.Tests
             Assert.Equal(EnumCharacterState.Climb, player.currentFSMState);
         }
 
+        // The fall catch sends the hands to its targets each frame and lets them go when it ends.
+        [Fact]
+        public void AFallCatchSendsTheHandsToItsTargetsUntilItEnds()
+        {
+            var errors = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
+            var fallCatch = ScriptableObject.CreateInstance<FallCatchBehavior>();
+            fallCatch.fallCatchSound = PoolNames.MasterAudioSound.none;
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "FallCatch", 0.5f, false, null, fallCatch).AddState(0, "Climb", 1f, true).AddTransition(0, "FallCatch", "Climb"));
+            var catching = player.Animator.GetBehaviour<FallCatchBehavior>();
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Same(catching._leftHandTarget, player.LeftHandTargetDetail);
+            Assert.NotNull(player.LeftHandTargetDetail.hand);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.NotSame(catching._leftHandTarget, player.LeftHandTargetDetail);
+            Assert.Empty(errors);
+        }
+
         [Fact]
         public void UpperBodyUseStateTakesTheItemFromTheInventoryOncePlayedFarEnough()
         {

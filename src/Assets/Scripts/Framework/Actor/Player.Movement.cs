@@ -368,6 +368,25 @@ public partial class Player
         manager.managers.Add(_data.PassiveSystem);
     }
 
+    // Once the state behaviours have their player, the fall catch gets the hand targets it sends the hands to.
+    partial void AwakeStateBehaviours()
+    {
+        if (m_animator == null)
+            return;
+        foreach (FallCatchBehavior fallCatch in m_animator.GetBehaviours<FallCatchBehavior>())
+        {
+            fallCatch.LeftHandTarget = NewHandTarget("FallCatchLeftHand");
+            fallCatch.RightHandTarget = NewHandTarget("FallCatchRightHand");
+        }
+    }
+
+    EffectorAction.TargetDetail NewHandTarget(string inName)
+    {
+        var target = new EffectorAction.TargetDetail();
+        target.Init(inName, transform);
+        return target;
+    }
+
     partial void AwakeMovement()
     {
         characterCoreTransformDetail._owner = this;

@@ -252,6 +252,7 @@ public partial class Player : Character
     partial void AwakeCamp();
     partial void UpdateCamp();
     partial void UpdateTriggers();
+    partial void AwakeStateBehaviours();
 
     public override void Awake()
     {
@@ -270,6 +271,7 @@ public partial class Player : Character
         AwakeWorld();
         AwakeCamp();
         base.Awake();
+        AwakeStateBehaviours();
     }
 
     public override void Update()
