@@ -107,6 +107,40 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        // The pendulum state starts the pendulum controller and the player's frame swings its body-to-hand segment.
+        [Fact]
+        public void ThePendulumStateSwingsThePendulumSegments()
+        {
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Pendulum", 1f, true, null, ScriptableObject.CreateInstance<PendulumBehavior>());
+            var pendulum = go.AddComponent<PendulumController>();
+            pendulum.bodyToHand = new PendulumSegment { maxDisToRoot = 1.5f, minDisToRoot = 0.5f, smoothTime = 0.2f, gravityScale = 0.02f, swingScale = 0.5f, swingForwardScale = 0.1f };
+            pendulum.footToBody = new PendulumSegment { maxDisToRoot = 1f, minDisToRoot = 0.5f };
+            pendulum.rotationSpeed = 1f;
+            var player = go.AddComponent<Player>();
+            player.pendulumController = pendulum;
+            System.Func<string, Vector3, Transform> bone = (name, at) =>
+            {
+                var t = new GameObject(name).transform;
+                t.SetParent(go.transform, false);
+                t.localPosition = at;
+                return t;
+            };
+            player.controller.bones.body = bone("Body", new Vector3(0f, 1f, 0f));
+            player.controller.bones.hand_L = player.controller.bones.hand_R = bone("Hand", new Vector3(-0.2f, 2f, 0f));
+            player.controller.bones.foot_L = bone("Foot", Vector3.zero);
+            go.SetActive(true);
+
+            EngineLoop.Step();
+            Assert.True(player.penduluming);
+            var segment = pendulum.bodyToHand.segmentController.transform;
+            Vector3 start = segment.position;
+            EngineLoop.Run(10);
+            Assert.NotEqual(start, segment.position);
+        }
+
         [Fact]
         public void UpperBodyUseStateTakesTheItemFromTheInventoryOncePlayedFarEnough()
         {

@@ -223,6 +223,8 @@ public partial class PendulumBehavior : FSMBehavior
         {
             _shakeTapRegain.AlmostOffCooldown();
         }
+
+        _player.SetPendulum( true, 0.0f );
     }
 
     public override void FSMStyleUpdate( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
@@ -356,6 +358,7 @@ public partial class PendulumBehavior : FSMBehavior
             _player.ApplyTopDownLimitations();
 
         _player.NotShakingText();
+        _player.SetPendulum( false, 0.0f );
     }
 
     public void StartQuickTap()

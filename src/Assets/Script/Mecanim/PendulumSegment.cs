@@ -165,7 +165,7 @@ public partial class PendulumSegment {
 		if (TryRelativeTarget (
 				inPlayer, 
 				inParentPosition + inPlayer.cachedNewPosition,
-				_controller.forward * inPlayer.bodyToHandOverride.Evaluate_cached (Vector3.Dot(inParentPosition - inPlayer.controller.cachedSafePosition, _controller.forward) + _dampPosition.magnitude / 100), 
+				inPlayer.bodyToHandOverride.Evaluate_cached (Vector3.Dot(inParentPosition - inPlayer.controller.cachedSafePosition, _controller.forward) + _dampPosition.magnitude / 100), 
 				(inParentPosition - goalPosition).magnitude + _dampPosition.magnitude
 			 )) {
 			return true;

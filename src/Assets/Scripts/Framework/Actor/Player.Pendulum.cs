@@ -94,20 +94,22 @@ public partial class Player
         public float degree = -90f;
     }
 
-    // A curve read once per frame: Evaluate_cached gives the same answer for the same time within a frame.
+    // A direction curved over time, one curve per axis, read once per time: Evaluate_cached gives the same answer for the same time.
     [Serializable]
     public class CachedCurve
     {
-        public AnimationCurve curve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+        public AnimationCurve x = AnimationCurve.Constant(0f, 1f, 0f);
+        public AnimationCurve y = AnimationCurve.Constant(0f, 1f, 0f);
+        public AnimationCurve z = AnimationCurve.Constant(0f, 1f, 1f);
         public float _cachedTime = float.NaN;
-        public float _cachedValue;
+        public Vector3 _cachedValue;
 
-        public float Evaluate_cached(float inTime)
+        public Vector3 Evaluate_cached(float inTime)
         {
             if (inTime != _cachedTime)
             {
                 _cachedTime = inTime;
-                _cachedValue = curve.Evaluate(inTime);
+                _cachedValue = new Vector3(x.Evaluate(inTime), y.Evaluate(inTime), z.Evaluate(inTime));
             }
             return _cachedValue;
         }
@@ -146,6 +148,8 @@ public partial class Player
             bagAttach = controller.bones.body != null ? controller.bones.body : transform;
         if (head == null && controller.cachedAnimator != null)
             head = controller.cachedAnimator.GetBoneTransform(HumanBodyBones.Head);
+        if (pendulumController != null)
+            pendulumController.Init(this);
     }
 
     partial void UpdatePendulum()
@@ -154,21 +158,24 @@ public partial class Player
         cachedNewPosition = controller.cachedNewPosition - controller._lastPosition;
         if (penduluming)
         {
+            if (pendulumController != null)
+                pendulumController.ManualUpdate(false);
             momentum = Vector3.Lerp(momentum, cachedNewPosition / Mathf.Max(Time.deltaTime, 0.0001f), 0.5f);
             if (_pendulumEndTime > 0f && Time.time >= _pendulumEndTime)
                 SetPendulum(false, 0f);
         }
     }
 
-    // Turns the pendulum swing on, for the given seconds when above 0, or off.
+    // Turns the pendulum swing on, for the given seconds when above 0, or off; the swing starts as it turns on and the
+    // player's frame swings it while on.
     public void SetPendulum(bool inActive, float inDuration)
     {
+        if (inActive && !penduluming && pendulumController != null)
+            pendulumController.StartPendulum();
         penduluming = inActive;
         _pendulumEndTime = inActive && inDuration > 0f ? Time.time + inDuration : 0f;
         if (!inActive)
             momentum = Vector3.zero;
-        else if (pendulumController != null)
-            pendulumController.Init(this);
     }
 
     public void TriggerPendulum()
