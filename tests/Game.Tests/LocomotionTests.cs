@@ -195,17 +195,25 @@ namespace Game.Tests
         {
             var fly = ScriptableObject.CreateInstance<PushFlyBehavior>();
             fly.puppetStartTime = 0.5f;
-            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            var animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
                 .AddState(0, "PushFly", 1f, false, null, fly).AddState(0, "Idle", 1f, true).AddTransition(0, "PushFly", "Idle")
-                .AddParameter("ActionInteger", AnimatorControllerParameterType.Int));
-            player.isAI = true;
-            var ragdollObject = new GameObject("Ragdoll");
+                .AddParameter("ActionInteger", AnimatorControllerParameterType.Int);
+            var hips = new GameObject("Hips").transform;
+            hips.SetParent(go.transform, false);
+            animator.SetBoneTransform(HumanBodyBones.Hips, hips);
+            var ragdoll = Make<RagdollController>();
+            var ragdollObject = new GameObject("Hips");
+            ragdollObject.transform.SetParent(ragdoll.transform, false);
             ragdollObject.SetActive(false);
-            player.ragdollController = Make<RagdollController>();
-            player.ragdollController.toggleRagdollObjects = new[] { ragdollObject };
+            ragdoll.toggleRagdollObjects = new[] { ragdollObject };
+            var player = go.AddComponent<Player>();
+            player.ragdollController = ragdoll;
+            player.isAI = true;
             player.puppetMaster = Make<RootMotion.Dynamics.PuppetMaster>();
-            var hips = new AnimatorAction.BoneMapping { animator = new GameObject("Hips").transform, ragdollJoint = ragdollObject.transform };
-            AnimatorGenericAction.HashToAction[40] = new AnimatorAction(40) { boneMappings = new[] { hips }, ragdollFourcible = new RagdollForcible() };
+            go.SetActive(true);
             player.Animator.SetInteger(AnimatorGenericAction.KeyActionInteger, 40);
 
             EngineLoop.RunSeconds(0.3f);

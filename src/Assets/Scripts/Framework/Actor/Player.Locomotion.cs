@@ -257,6 +257,8 @@ public partial class Player
         locomotion._owner = this;
         if (m_FootstepMasterAudio.source == null)
             m_FootstepMasterAudio.source = transform;
+        if (ragdollController != null)
+            AnimatorGenericAction.RegisterActions(GetComponent<Animator>(), ragdollController.transform);
     }
 
     partial void UpdateLocomotion()
