@@ -84,6 +84,35 @@ namespace Game.Tests
             return c;
         }
 
+        // The player's survival stats as the world's player holds them, out of any weather: exhaustion, and cold shaking the
+        // player from 50 on, a shake costing 5 health and coming round every half second.
+        protected static Exhaustion MakeExhaustion(Player inPlayer)
+        {
+            Make<CameraEffectsManager>();
+            Make<UIManager>();
+            var exhaustion = inPlayer.gameObject.AddComponent<Exhaustion>();
+            exhaustion.exIncreaseByStamina = 0.5f;
+            exhaustion.exhaustionMultiplier = 1f;
+            exhaustion.exhaustionRecoverDelay = 1f;
+            exhaustion.exhaustionRecoverRateCurve = AnimationCurve.Constant(0f, 1f, 10f);
+            exhaustion.highExThreshold = 90f;
+            exhaustion.exEffectsPlayTime = AnimationCurve.Constant(0f, 1f, 0.5f);
+            exhaustion.heavyBreathingVolume = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            exhaustion.lowHealthHeartRateMultiplier = AnimationCurve.Constant(0f, 100f, 1f);
+            exhaustion.coldWeatherThreshold = 100f;
+            exhaustion.m_CrosshairAdd = AnimationCurve.Linear(50f, 0f, 100f, 1f);
+            exhaustion.coldLoseHealthThreshold = 50f;
+            exhaustion.coldLoseHealthTime = AnimationCurve.Linear(0f, 0f, 10f, 1f);
+            exhaustion.coldLoseHealthAmount = AnimationCurve.Constant(0f, 1f, 5f);
+            exhaustion.coldLoseHealthCoverage = AnimationCurve.Linear(0f, 0f, 10f, 1f);
+            exhaustion.coldLoseHealthWait = 0.2f;
+            exhaustion.minHealthLoseThreshold = 10f;
+            exhaustion.coldRecoverRateCurve = AnimationCurve.Constant(0f, 1f, 1f);
+            exhaustion.steamBreath = exhaustion.gameObject.AddComponent<ParticleSystem>();
+            exhaustion.onHitController = Make<TPCamera.ThirdPersonCameraController>();
+            return exhaustion;
+        }
+
         // The player as a scene holds it: tagged, on a character controller, in full health.
         protected static Player MakePlayer(Vector3 position, Action<GameObject> setup = null)
         {

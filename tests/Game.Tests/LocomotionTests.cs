@@ -264,22 +264,6 @@ namespace Game.Tests
             Assert.Same(player, player.Animator.GetBehaviour<Locomotion>()._player);
         }
 
-        static Exhaustion MakeExhaustion(Player inPlayer)
-        {
-            Make<CameraEffectsManager>();
-            Make<UIManager>();
-            var exhaustion = inPlayer.gameObject.AddComponent<Exhaustion>();
-            exhaustion.exIncreaseByStamina = 0.5f;
-            exhaustion.exhaustionMultiplier = 1f;
-            exhaustion.exhaustionRecoverDelay = 1f;
-            exhaustion.exhaustionRecoverRateCurve = AnimationCurve.Constant(0f, 1f, 10f);
-            exhaustion.highExThreshold = 90f;
-            exhaustion.exEffectsPlayTime = AnimationCurve.Constant(0f, 1f, 0.5f);
-            exhaustion.heavyBreathingVolume = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            exhaustion.lowHealthHeartRateMultiplier = AnimationCurve.Constant(0f, 100f, 1f);
-            return exhaustion;
-        }
-
         [Fact]
         public void ExhaustionRisesWithEffortAndFallsAtRest()
         {

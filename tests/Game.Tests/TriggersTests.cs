@@ -31,22 +31,52 @@ namespace Game.Tests
             Assert.InRange(player.stats.Cold, inside, inside + 0.3f);
         }
 
+        // A warm area inside a cold one: the player's own cold (a random 1 to 3 a second) and the area's stop while inside,
+        // the area warms by 4 a second and, after a second there, the cold recovers 6 a second more.
         [Fact]
-        public void WarmTriggerStopsTheColdWhileThePlayerIsInIt()
+        public void AWarmAreaInsideAColdOneStopsTheColdAndWarmsThePlayer()
         {
-            var player = MakePlayer(Vector3.zero);
+            var player = MakePlayer(new Vector3(15f, 0f, 0f));
+            var exhaustion = MakeExhaustion(player);
+            exhaustion.coldIncreaseBySecond = 2f;
+            exhaustion._coldResist = 1f;
+            exhaustion.coldLoseHealthMultiplier = 1f;
+            exhaustion._coldRecoverDelay = 1f;
+            exhaustion.coldRecoverRate = 6f;
             Place<ColdTrigger>(Vector3.zero, t => t.coldIncreaseBySecond = 10f, new Vector3(40f, 4f, 4f));
-            var warm = Place<WarmTrigger>(Vector3.zero, t => t.coldIncreaseMultiplier = 0f, Box);
+            var warm = Place<WarmTrigger>(Vector3.zero, t => { t.coldIncreaseMultiplier = 0f; t.coldDecreaseBySecond = 4f; }, Box);
 
             EngineLoop.RunSeconds(1f);
+            float cold = player.stats.Cold;
+            Assert.InRange(cold, 10f, 14f);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(1f);
             Assert.True(warm.Acted);
-            Assert.InRange(player.stats.Cold, 0f, 0.3f);
+            Assert.InRange(player.stats.Cold, cold - 4.5f, cold - 3.2f);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(0f, player.stats.Cold);
 
             player.transform.position = new Vector3(15f, 0f, 0f);
             EngineLoop.RunSeconds(1f);
             Assert.False(warm.Acted);
             Assert.Equal(1f, SyntaxHolder.coldIncreaseMultiplier);
-            Assert.InRange(player.stats.Cold, 8f, 11f);
+            Assert.InRange(player.stats.Cold, 10f, 14f);
+        }
+
+        // Past 50 the cold shakes the player; each shake, coming round every half second, costs 5 health a moment after it.
+        [Fact]
+        public void DeepColdCostsHealthAtEachShake()
+        {
+            var player = MakePlayer(Vector3.zero);
+            var exhaustion = MakeExhaustion(player);
+            Place<ColdTrigger>(Vector3.zero, t => t.coldIncreaseBySecond = 100f, Box);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(100f, player.stats.Health);
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(90f, player.stats.Health);
+            Assert.Contains(Exhaustion.ExEffects.Cold, exhaustion._effectQueue);
         }
 
         [Fact]

@@ -10,8 +10,7 @@ public class WarmTrigger : TriggerOnlyByPlayer
     public override void Update()
     {
         base.Update();
-        if (Acted)
-            SyntaxHolder.coldDecreaseBySecond = coldDecreaseBySecond;
+        SyntaxHolder.coldDecreaseBySecond = coldDecreaseBySecond;
     }
 
     public override void EnterTriggerAction()
@@ -22,7 +21,6 @@ public class WarmTrigger : TriggerOnlyByPlayer
     public override void ExitTriggerAction()
     {
         SyntaxHolder.coldIncreaseMultiplier = 1f;
-        SyntaxHolder.coldDecreaseBySecond = 0f;
     }
 
 }

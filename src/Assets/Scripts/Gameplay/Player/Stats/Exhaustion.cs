@@ -555,6 +555,8 @@ public class Exhaustion : MonoBehaviour
         onHeartBeat += OnHeartBeat;
         _player.stats.current.health.OnValueChange += OnHealthChange;
         _player.stats.current.stamina.OnValueChange += OnStaminaChange;
+        if (_player.GetFire() != null)
+            _player.GetFire().InWarmBoundsUpdate += InWarmBounds;
 
         SetPlayerWind();
     }
@@ -717,13 +719,77 @@ public class Exhaustion : MonoBehaviour
 
             lastExhaustion = Mathf.RoundToInt(CurrentExhaustion);
         }
+
+        UpdateColdRecover();
+        UpdateColdEffects();
+        CheckEffectQueue();
+    }
+
+    // A fire's warm bounds hold the player this frame.
+    public void InWarmBounds(float inDeltaTime)
+    {
+        _warmFrameCurrentFrameCount = Time.frameCount;
+    }
+
+    // In a warm place, a warm area (its cold multiplier below 1) or a fire's warm bounds, the player warms: the area's own
+    // warming at once, and once warm for the recover delay the cold recovers at the recover rate.
+    public void UpdateColdRecover()
+    {
+        bool warmArea = SyntaxHolder.coldIncreaseMultiplier < 1f;
+        bool warmBounds = _warmFrameCurrentFrameCount > 0 && Time.frameCount - _warmFrameCurrentFrameCount <= 1;
+        if (!warmArea && !warmBounds)
+        {
+            _coldCurrentDelayTimer = 0f;
+            return;
+        }
+
+        if (warmArea)
+            CurrentCold -= SyntaxHolder.coldDecreaseBySecond * Time.deltaTime;
+
+        _coldCurrentDelayTimer += Time.deltaTime;
+        if (_coldCurrentDelayTimer >= _coldRecoverDelay)
+            CurrentCold -= coldRecoverRate * coldRecoverRateCurve.Evaluate(_player.stats.current.cold.percent) * Time.deltaTime;
+    }
+
+    // Cold shakes the player (ExtraColdEffects); past the lose-health threshold each shake, once it has run its course and
+    // the wait after it has passed, costs health.
+    public void UpdateColdEffects()
+    {
+        float shakeTime = _coldLoseHealthTimer;
+        ExtraColdEffects();
+
+        if (CurrentCold < coldLoseHealthThreshold)
+        {
+            _effectQueue.Remove(ExEffects.Cold);
+            _coldLoseHealthEffectPlaying = false;
+            return;
+        }
+
+        if (!_effectQueue.Contains(ExEffects.Cold))
+            _effectQueue.Add(ExEffects.Cold);
+
+        if (_coldLoseHealthTimer < shakeTime)
+        {
+            _coldLoseHealthEffectPlaying = true;
+            _coldWaitTimer = 0f;
+        }
+
+        if (_coldLoseHealthEffectPlaying)
+        {
+            _coldWaitTimer += Time.deltaTime;
+            if (_coldWaitTimer >= coldLoseHealthWait)
+            {
+                _coldLoseHealthEffectPlaying = false;
+                ColdLoseHealth();
+            }
+        }
     }
 
     public void UpdateStatPerTimeAmount()
     {
         if (_player.stats.current.cold.value <= coldWeatherThreshold)
         {
-            _player.stats.Cold += (coldIncreaseBySecond * Time.deltaTime) * ColdResist *
+            _player.stats.Cold += (coldIncreaseBySecond * Time.deltaTime) * ColdResist * SyntaxHolder.coldIncreaseMultiplier *
                 (UnityEngine.Random.Range(coldLoseHealthMultiplier,
                     coldLoseHealthMultiplier +
                     UnityEngine.Random.Range(-0.5f, 0.5f)));
@@ -733,7 +799,7 @@ public class Exhaustion : MonoBehaviour
             _player.stats.Cold += (coldIncreaseBySecond * Time.deltaTime
                                   + _weatherMgr.WeatherIntensity
                                   * coldWeatherAdd
-                                  * Time.deltaTime) * ColdResist *
+                                  * Time.deltaTime) * ColdResist * SyntaxHolder.coldIncreaseMultiplier *
                 (UnityEngine.Random.Range(coldLoseHealthMultiplier,
                     coldLoseHealthMultiplier +
                     UnityEngine.Random.Range(-0.5f, 0.5f)));
