@@ -140,6 +140,32 @@ namespace Game.Tests
             Assert.False(helmet.isKinematic);
         }
 
+        // A wolf in the world (one that can't despawn) killed by a swing counts as an animal kill on the player's data.
+        [Fact]
+        public void AKilledWolfCountsAsAnAnimalKill()
+        {
+            DataManager._instance = new DataManager { _playerData = new PlayerData(), _worldData = new WorldData() };
+            try
+            {
+                var wolf = Enemy<Character>("Wolf", new Vector3(2f, 0f, 0.5f), 20f, e =>
+                {
+                    e.zeroHealthAutoDestroy = true;
+                    var count = e.gameObject.AddComponent<TalneRex.Utility.IncrementKillCount>();
+                    count.killType = TalneRex.Utility.IncrementKillCount.KillType.Animal;
+                    count.targetActor = e;
+                });
+                wolf.Data.CurrentLocation = ObjectData.Location.WorldInRange;
+                var blade = Blade(new Vector3(-1f, 0f, 0.25f), 30f);
+
+                Swing(blade, new Vector3(0.5f, 0f, 0f), 12);
+
+                Assert.True(wolf.IsDead);
+                Assert.Equal(1, DataManager.Instance.PlayerData.AnimalKillCount);
+                Assert.Equal(0, DataManager.Instance.PlayerData.UndeadKillCount);
+            }
+            finally { DataManager._instance = null; }
+        }
+
         [Fact]
         public void AnInvincibleCharacterTakesNoDamage()
         {

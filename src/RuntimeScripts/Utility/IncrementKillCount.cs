@@ -18,11 +18,20 @@ namespace TalneRex.Utility
         #endregion
         #region Public
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnEnable() { }
+        public void OnEnable() { targetActor.onDeath += OnDeath; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnDisable() { }
+        public void OnDisable() { targetActor.onDeath -= OnDeath; }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void OnDeath(Actor inActor) { }
+        public void OnDeath(Actor inActor)
+        {
+            TalneRex.Data.PlayerData data = TalneRex.Manager.DataManager.Instance.PlayerData;
+            switch (killType)
+            {
+                case KillType.Animal: data.AnimalKillCount++; break;
+                case KillType.Undead: data.UndeadKillCount++; break;
+                case KillType.Champion: data.ChampionKillCount++; break;
+            }
+        }
         #endregion
     }
 

@@ -242,7 +242,7 @@ public partial class Actor : MonoBehaviour, ISpawnable { public enum Type { Play
 		}
 
 		if(!IsDeSpawnable() && !(GetComponent<Player>() is Player))
-			onDeath = (inActor) => { if (inActor != null) DataManager.Instance.WorldData.Remove(inActor.Data); };
+			onDeath += (inActor) => { if (inActor != null) DataManager.Instance.WorldData.Remove(inActor.Data); };
 		if (!GetComponent<Player>())
 			_inGameMode = FindObjectOfType<InGameMode>();
 	}
