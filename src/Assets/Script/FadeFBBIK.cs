@@ -18,7 +18,7 @@ public class FadeFBBIK : MonoBehaviour {
     [Tooltip("What the attacks' tracking rays hit")]
     public LayerMask attackRaycastLayer = ~0;
 
-    // Which limbs still need their IK put back after an attack state.
+    // Which limbs an attack state's IK has taken over and not yet let go: set as the state takes a limb, cleared as it lets go.
     [System.Serializable]
     public class IKReset
     {
@@ -76,13 +76,13 @@ public class FadeFBBIK : MonoBehaviour {
                 switch(inTarget)
                 {
                     case FadeFBBIKBehavior.IKTarget.LeftHand:
-                        SetupIKEffector(fullBodyBipedIK.solver.leftHandEffector, leftHandLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.leftHandEffector, leftHandLimbIK, triggerFadeFBBIKs[i].leftHandTransformTarget, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
                         break;
                     case FadeFBBIKBehavior.IKTarget.RightHand:
-                        SetupIKEffector(fullBodyBipedIK.solver.rightHandEffector, rightHandLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.rightHandEffector, rightHandLimbIK, triggerFadeFBBIKs[i].rightHandTransformTarget, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
                         break;
                     case FadeFBBIKBehavior.IKTarget.LeftFoot:
-                        SetupIKEffector(fullBodyBipedIK.solver.leftFootEffector, leftFootLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight, inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.leftFootEffector, leftFootLimbIK, triggerFadeFBBIKs[i].leftFootTransformTarget, inPositionWeight, inRotationWeight, inRaycast, inHeightPercentage);
 
                         ParticlePool.GetOrCreateGlobalParticle(triggerFadeFBBIKs[i].particleObject, fullBodyBipedIK.solver.leftFootIK.transform);
                         if(inSetTracking)
@@ -92,7 +92,7 @@ public class FadeFBBIK : MonoBehaviour {
 
                         break;
                     case FadeFBBIKBehavior.IKTarget.RightFoot:
-                        SetupIKEffector(fullBodyBipedIK.solver.rightFootEffector, rightFootLimbIK, triggerFadeFBBIKs[i].targetObject, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
+                        SetupIKEffector(fullBodyBipedIK.solver.rightFootEffector, rightFootLimbIK, triggerFadeFBBIKs[i].rightFootTransformTarget, inPositionWeight, inRotationWeight , inRaycast, inHeightPercentage);
 
                         ParticlePool.GetOrCreateGlobalParticle(triggerFadeFBBIKs[i].particleObject, fullBodyBipedIK.solver.rightFootIK.transform);
                         if(inSetTracking)

@@ -9,6 +9,8 @@ public class TriggerFadeFBBIK : TriggerOnlyByPlayer
     public FadeFBBIKBehavior.IKTarget isInTriggerOrDefaultBehavior;
     [Tooltip("The particle shown where the limb lands")]
     public Transform particleObject;
+    [Tooltip("Where each limb reaches while the player is in this trigger")]
+    public Transform leftHandTransformTarget, rightHandTransformTarget, leftFootTransformTarget, rightFootTransformTarget;
     public Vector3 _startPosition;
     public Vector3 _lastPosition;
 

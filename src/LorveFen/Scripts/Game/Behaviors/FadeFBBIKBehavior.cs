@@ -104,21 +104,25 @@ public partial class FadeFBBIKBehavior : BaseBehavior
                     case IKTarget.LeftHand:
                     {
                             effector = _fadeFBBIK.solver.leftHandEffector;
+                            _fadeFBBIK.ikReset.leftHand = true;
                         }
                     break;
                     case IKTarget.RightHand:
                     {
                         effector = _fadeFBBIK.solver.rightHandEffector;
+                        _fadeFBBIK.ikReset.rightHand = true;
                     }
                     break;
                     case IKTarget.LeftFoot:
                     {
                         effector = _fadeFBBIK.solver.leftFootEffector;
+                        _fadeFBBIK.ikReset.leftFoot = true;
                     }
                     break;
                     case IKTarget.RightFoot:
                     {
                         effector = _fadeFBBIK.solver.rightFootEffector;
+                        _fadeFBBIK.ikReset.rightFoot = true;
                     }
                     break;
                 }
@@ -246,7 +250,7 @@ public partial class FadeFBBIKBehavior : BaseBehavior
 
 								if (targetActor != null)
 								{
-									if (targetActor is Player)
+									if (targetActor.iD == 1)
 									{
                                         if (ikGroup.requirePlayerInTrigger == false)
                                         {

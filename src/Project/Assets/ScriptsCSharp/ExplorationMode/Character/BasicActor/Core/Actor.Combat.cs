@@ -20,6 +20,9 @@ public partial class Actor
 
     public bool IsCharacter { get { return this is Character; } }
 
+    // The actor's id among the sides of a fight: the player is 1.
+    public int iD { get { return this is Player ? 1 : 0; } }
+
     public ActorData data { get { return _data; } set { _data = value; } }
 
     public Animator Animator { get { return GetComponent<Animator>(); } }
