@@ -1,4 +1,5 @@
 using TalneRex.Data;
+using UnityEngine;
 
 public partial class GameMaster
 {
@@ -10,5 +11,17 @@ public partial class GameMaster
 				if (slot != null && slot.location == inLocation)
 					return slot;
 		return new EquipSlot { location = inLocation, unequipRequest = new WeaponRequest { location = inLocation } };
+	}
+
+	// The head, calves and thighs of the humanoid rig that the root bone belongs to.
+	public void GetSkeletonMap(Transform inRoot, out Transform outHead, out Transform outLeftCalf,
+		out Transform outRightCalf, out Transform outLeftThigh, out Transform outRightThigh)
+	{
+		Animator rig = inRoot.GetComponentInParent<Animator>();
+		outHead = rig.GetBoneTransform(HumanBodyBones.Head);
+		outLeftCalf = rig.GetBoneTransform(HumanBodyBones.LeftLowerLeg);
+		outRightCalf = rig.GetBoneTransform(HumanBodyBones.RightLowerLeg);
+		outLeftThigh = rig.GetBoneTransform(HumanBodyBones.LeftUpperLeg);
+		outRightThigh = rig.GetBoneTransform(HumanBodyBones.RightUpperLeg);
 	}
 }

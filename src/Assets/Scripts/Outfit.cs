@@ -11,7 +11,7 @@ using Random = UnityEngine.Random;
 /// <summary>
 /// Outfit works like a wearable that will attach to the user
 /// </summary>
-public class Outfit : InteractableItem
+public partial class Outfit : InteractableItem
 {
     // Variables
     [Header("Outfit Settings")]

@@ -9,3 +9,12 @@ public class Penetrate : MonoBehaviour
 		set { gameObject.layer = value; }
 	}
 }
+
+public static class PenetrateDimension
+{
+	// A dimension (the physics layer something lives in) as a ragdoll bone's collider takes it: the same layer.
+	public static int ToPenetrateDimension(this int inDimension)
+	{
+		return inDimension;
+	}
+}

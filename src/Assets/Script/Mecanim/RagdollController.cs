@@ -171,7 +171,7 @@ public partial class RagdollController : MonoBehaviour {
 		switch(itemData.type) {
 		case TalneRex.Data.ItemType.Weapon_OneHand: {
 			var dontCare = UnEquipWeaponByType(itemData, TalneRex.Data.EquipLocationType.WEAPON_SECONDARY, out var secondaryPosition, out var secondaryRotation);
-			var projectile = PoolManager.Pools[Item.poolName].Spawn(dontCare.ResourcesPath, originalPosition, originalRotation).GetComponent<Rigidbody>();
+			var projectile = SpawnPoolMaster.self.projectile.pool.Spawn(dontCare.mediumItemPathToLoad);
 			projectile.transform.position = originalPosition;
 			projectile.transform.rotation = originalRotation;
 			projectile.velocity = _player.currentVelocity;
@@ -180,7 +180,7 @@ public partial class RagdollController : MonoBehaviour {
 		}
 		case TalneRex.Data.ItemType.Weapon_BothHand: {
 			var dontCare = UnEquipWeaponByType(itemData, TalneRex.Data.EquipLocationType.WEAPON_SECONDARY, out var secondaryPosition, out var secondaryRotation);
-			var projectile = PoolManager.Pools[Item.poolName].Spawn(dontCare.ResourcesPath, originalPosition, originalRotation).GetComponent<Rigidbody>();
+			var projectile = SpawnPoolMaster.self.projectile.pool.Spawn(dontCare.mediumItemPathToLoad);
 			projectile.transform.position = originalPosition;
 			projectile.transform.rotation = originalRotation;
 			projectile.velocity = _player.currentVelocity;
@@ -279,7 +279,7 @@ public partial class RagdollController : MonoBehaviour {
 		}
 		var col = inRagdollBone.GetComponent<Penetrate>();
 		if (col != null) {
-			col.dimension = _player.gameObject.layer;
+			col.dimension = _player.dimension.ToPenetrateDimension();
 		}
 		for (int i = 0; i < inRagdollBone.childCount; ++i) {
 			InitRigidbody (inRagdollBone.GetChild (i));
@@ -307,8 +307,11 @@ public partial class RagdollController : MonoBehaviour {
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void AsyncSpawnablePoolDone (PathologicalGames.SpawnPool inSpawnPool, Transform inPrefab) {
+			GameMaster.self.GetSkeletonMap(_rootBone, out var headTarget, out var leftClafTarget,
+			out var rightClafTarget, out var leftThighTarget, out var rightThighTarget);
 			_outfit = inPrefab.GetComponent<Outfit>();
-			_outfit.EquipSkin (_owner, _rootBone, _rootBone, _ui);
+			_outfit.Load (_owner, _rootBone, headTarget.transform, leftClafTarget.transform,
+				rightClafTarget.transform, leftThighTarget.transform, rightThighTarget.transform);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,10 +1,34 @@
+using PathologicalGames;
 using UnityEngine;
 
-// The master of the spawned objects: where objects made at run time are kept.
+// The master of the spawned objects: where objects made at run time are kept, and the pools items are dropped from.
 public partial class SpawnPoolMaster : MonoBehaviour
 {
     [Tooltip("Parent of the objects made at run time that are thrown away with the level")]
     public Transform disposableParent;
+
+    [Tooltip("The pool dropped and thrown items are spawned from")]
+    public MasterPool projectile = new MasterPool { poolName = PoolNames.PoolManagerPoolNames.Projectiles.ToString() };
+
+    // One of the pool manager's pools, by its name.
+    [System.Serializable]
+    public class MasterPool
+    {
+        public string poolName;
+
+        public BodyPool pool { get { return new BodyPool { spawnPool = PoolManager.Pools[poolName] }; } }
+    }
+
+    // Spawns an item from the prefab at the path (the pool holds it by its name) and hands back its body.
+    public class BodyPool
+    {
+        public SpawnPool spawnPool;
+
+        public Rigidbody Spawn(string inPrefabPath)
+        {
+            return spawnPool.Spawn(System.IO.Path.GetFileName(inPrefabPath), Vector3.zero, Quaternion.identity).GetComponent<Rigidbody>();
+        }
+    }
 
     public static SpawnPoolMaster self
     {

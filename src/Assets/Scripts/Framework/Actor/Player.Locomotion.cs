@@ -177,6 +177,8 @@ public partial class Player
     public SwingController swingController = new SwingController();
     public LedgeHangBehavior ledgeHangBehavior;
     public RagdollController ragdollController;
+    // The dimension the player is in: the physics layer it lives in, which its ragdoll's bones take too.
+    public int dimension { get { return gameObject.layer; } }
     public PuppetMaster puppetMaster;
     public Transform realObjectRoot;
     public Transform model;
