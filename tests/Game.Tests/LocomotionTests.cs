@@ -87,6 +87,60 @@ namespace Game.Tests
             Assert.Equal(EnumCharacterState.Climb, player.currentFSMState);
         }
 
+        // The fall catch sends the hands to its targets each frame and lets them go when it ends.
+        [Fact]
+        public void AFallCatchSendsTheHandsToItsTargetsUntilItEnds()
+        {
+            var errors = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
+            var fallCatch = ScriptableObject.CreateInstance<FallCatchBehavior>();
+            fallCatch.fallCatchSound = PoolNames.MasterAudioSound.none;
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "FallCatch", 0.5f, false, null, fallCatch).AddState(0, "Climb", 1f, true).AddTransition(0, "FallCatch", "Climb"));
+            var catching = player.Animator.GetBehaviour<FallCatchBehavior>();
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Same(catching._leftHandTarget, player.LeftHandTargetDetail);
+            Assert.NotNull(player.LeftHandTargetDetail.hand);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.NotSame(catching._leftHandTarget, player.LeftHandTargetDetail);
+            Assert.Empty(errors);
+        }
+
+        // The pendulum state starts the pendulum controller and the player's frame swings its body-to-hand segment.
+        [Fact]
+        public void ThePendulumStateSwingsThePendulumSegments()
+        {
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Pendulum", 1f, true, null, ScriptableObject.CreateInstance<PendulumBehavior>());
+            var pendulum = go.AddComponent<PendulumController>();
+            pendulum.bodyToHand = new PendulumSegment { maxDisToRoot = 1.5f, minDisToRoot = 0.5f, smoothTime = 0.2f, gravityScale = 0.02f, swingScale = 0.5f, swingForwardScale = 0.1f };
+            pendulum.footToBody = new PendulumSegment { maxDisToRoot = 1f, minDisToRoot = 0.5f };
+            pendulum.rotationSpeed = 1f;
+            var player = go.AddComponent<Player>();
+            player.pendulumController = pendulum;
+            System.Func<string, Vector3, Transform> bone = (name, at) =>
+            {
+                var t = new GameObject(name).transform;
+                t.SetParent(go.transform, false);
+                t.localPosition = at;
+                return t;
+            };
+            player.controller.bones.body = bone("Body", new Vector3(0f, 1f, 0f));
+            player.controller.bones.hand_L = player.controller.bones.hand_R = bone("Hand", new Vector3(-0.2f, 2f, 0f));
+            player.controller.bones.foot_L = bone("Foot", Vector3.zero);
+            go.SetActive(true);
+
+            EngineLoop.Step();
+            Assert.True(player.penduluming);
+            var segment = pendulum.bodyToHand.segmentController.transform;
+            Vector3 start = segment.position;
+            EngineLoop.Run(10);
+            Assert.NotEqual(start, segment.position);
+        }
+
         [Fact]
         public void SpawnStateSpawnsItsObjectPartWayAndPutsItBackOnExit()
         {
@@ -117,17 +171,25 @@ namespace Game.Tests
         {
             var fly = ScriptableObject.CreateInstance<PushFlyBehavior>();
             fly.puppetStartTime = 0.5f;
-            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+            var go = new GameObject("Player");
+            go.SetActive(false);
+            var animator = go.AddComponent<Animator>();
+            animator.runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
                 .AddState(0, "PushFly", 1f, false, null, fly).AddState(0, "Idle", 1f, true).AddTransition(0, "PushFly", "Idle")
-                .AddParameter("ActionInteger", AnimatorControllerParameterType.Int));
-            player.isAI = true;
-            var ragdollObject = new GameObject("Ragdoll");
+                .AddParameter("ActionInteger", AnimatorControllerParameterType.Int);
+            var hips = new GameObject("Hips").transform;
+            hips.SetParent(go.transform, false);
+            animator.SetBoneTransform(HumanBodyBones.Hips, hips);
+            var ragdoll = Make<RagdollController>();
+            var ragdollObject = new GameObject("Hips");
+            ragdollObject.transform.SetParent(ragdoll.transform, false);
             ragdollObject.SetActive(false);
-            player.ragdollController = Make<RagdollController>();
-            player.ragdollController.toggleRagdollObjects = new[] { ragdollObject };
+            ragdoll.toggleRagdollObjects = new[] { ragdollObject };
+            var player = go.AddComponent<Player>();
+            player.ragdollController = ragdoll;
+            player.isAI = true;
             player.puppetMaster = Make<RootMotion.Dynamics.PuppetMaster>();
-            var hips = new AnimatorAction.BoneMapping { animator = new GameObject("Hips").transform, ragdollJoint = ragdollObject.transform };
-            AnimatorGenericAction.HashToAction[40] = new AnimatorAction(40) { boneMappings = new[] { hips }, ragdollFourcible = new RagdollForcible() };
+            go.SetActive(true);
             player.Animator.SetInteger(AnimatorGenericAction.KeyActionInteger, 40);
 
             EngineLoop.RunSeconds(0.3f);
@@ -156,27 +218,26 @@ namespace Game.Tests
             Assert.True(player.consumedFood);
         }
 
+        // Jump hooks onto the character's passive system as it gets its player; the states after it get theirs too.
+        [Fact]
+        public void AJumpAndTheStatesAfterItGetThePlayer()
+        {
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Jump", 1f, false, null, ScriptableObject.CreateInstance<JumpBehavior>())
+                .AddState(0, "Climb", 1f, true, null, ScriptableObject.CreateInstance<Locomotion>()));
+            player.gameObject.AddComponent<CompositionHolder>();
+
+            EngineLoop.Step();
+            Assert.Same(player, player.Animator.GetBehaviour<JumpBehavior>()._player);
+            Assert.Equal(0.08f, player.colliderExpanded.offsetAtGround);
+            Assert.Same(player, player.Animator.GetBehaviour<Locomotion>()._player);
+        }
+
         [Fact]
         public void StateBehavioursGetTheCharacterThatOwnsTheAnimator()
         {
             var player = MakePlayer(ClimbController());
             Assert.Same(player, player.Animator.GetBehaviour<Locomotion>()._player);
-        }
-
-        static Exhaustion MakeExhaustion(Player inPlayer)
-        {
-            Make<CameraEffectsManager>();
-            Make<UIManager>();
-            var exhaustion = inPlayer.gameObject.AddComponent<Exhaustion>();
-            exhaustion.exIncreaseByStamina = 0.5f;
-            exhaustion.exhaustionMultiplier = 1f;
-            exhaustion.exhaustionRecoverDelay = 1f;
-            exhaustion.exhaustionRecoverRateCurve = AnimationCurve.Constant(0f, 1f, 10f);
-            exhaustion.highExThreshold = 90f;
-            exhaustion.exEffectsPlayTime = AnimationCurve.Constant(0f, 1f, 0.5f);
-            exhaustion.heavyBreathingVolume = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            exhaustion.lowHealthHeartRateMultiplier = AnimationCurve.Constant(0f, 100f, 1f);
-            return exhaustion;
         }
 
         [Fact]

@@ -177,6 +177,8 @@ public partial class Player
     public SwingController swingController = new SwingController();
     public LedgeHangBehavior ledgeHangBehavior;
     public RagdollController ragdollController;
+    // The dimension the player is in: the physics layer it lives in, which its ragdoll's bones take too.
+    public int dimension { get { return gameObject.layer; } }
     public PuppetMaster puppetMaster;
     public Transform realObjectRoot;
     public Transform model;
@@ -257,6 +259,8 @@ public partial class Player
         locomotion._owner = this;
         if (m_FootstepMasterAudio.source == null)
             m_FootstepMasterAudio.source = transform;
+        if (ragdollController != null)
+            AnimatorGenericAction.RegisterActions(GetComponent<Animator>(), ragdollController.transform);
     }
 
     partial void UpdateLocomotion()

@@ -361,6 +361,32 @@ public partial class Player
     public bool _forcedCharacterHeight;
     public float _originalCharacterHeight;
 
+    // The hub hands the character's passive system to the state behaviours that its data was made with.
+    public override void PreAwake()
+    {
+        base.PreAwake();
+        manager.managers.Add(_data.PassiveSystem);
+    }
+
+    // Once the state behaviours have their player, the fall catch gets the hand targets it sends the hands to.
+    partial void AwakeStateBehaviours()
+    {
+        if (m_animator == null)
+            return;
+        foreach (FallCatchBehavior fallCatch in m_animator.GetBehaviours<FallCatchBehavior>())
+        {
+            fallCatch.LeftHandTarget = NewHandTarget("FallCatchLeftHand");
+            fallCatch.RightHandTarget = NewHandTarget("FallCatchRightHand");
+        }
+    }
+
+    EffectorAction.TargetDetail NewHandTarget(string inName)
+    {
+        var target = new EffectorAction.TargetDetail();
+        target.Init(inName, transform);
+        return target;
+    }
+
     partial void AwakeMovement()
     {
         characterCoreTransformDetail._owner = this;

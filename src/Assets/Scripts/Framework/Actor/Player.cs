@@ -253,6 +253,7 @@ public partial class Player : Character
     partial void UpdateCamp();
     partial void UpdateTriggers();
     partial void UpdateAttack();
+    partial void AwakeStateBehaviours();
 
     public override void Awake()
     {
@@ -271,6 +272,7 @@ public partial class Player : Character
         AwakeWorld();
         AwakeCamp();
         base.Awake();
+        AwakeStateBehaviours();
     }
 
     public override void Update()
