@@ -36,6 +36,7 @@ public partial class Main : MonoBehaviour
 	public void Awake()
 	{
 		_instance = this;
+		saveLoadManager.Init();
 	}
 
 	public static bool IsJokerGame() => jokerGame;
@@ -100,13 +101,29 @@ public class SaveLoadManager
 	public string _fileFolderPath => _savePath;
 	public string _fileNamesPath => _savePath + "/FileNames.txt";
 
+	// The save folder and its file list, there before any menu lists them.
+	public void Init()
+	{
+		Directory.CreateDirectory(_savePath);
+		if (!File.Exists(_fileNamesPath))
+			File.WriteAllText(_fileNamesPath, "");
+	}
+
+	// A new file's slot: the first File_{n} folder not made yet.
+	public int NextFreeSlot()
+	{
+		int slot = 0;
+		while (Directory.Exists(_fileFolderPath + "/File_" + slot))
+			slot++;
+		return slot;
+	}
+
 	// Saves the game into the slot's folder.
 	public void SaveGame(int inSlotID)
 	{
 		SlotID = inSlotID;
 		Directory.CreateDirectory(_fileFolderPath + "/File_" + inSlotID);
-		if (!File.Exists(_fileNamesPath))
-			File.WriteAllText(_fileNamesPath, "");
+		Init();
 		_gameDuration = TalneRex.Manager.DataManager.Instance.PlayTime / 60f;
 		GameMain.inst.Save(true, false, SaveFolderName + "/File_" + inSlotID + "/" + Path.GetFileNameWithoutExtension(_fileName));
 	}

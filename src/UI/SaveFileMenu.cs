@@ -41,6 +41,12 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 		base.Awake ();
 	}
 
+	// Opened as a window (the pause menu's Load Game), it lists the saved files as the title's Load Game does.
+	public override void Open ()
+	{
+		OpenMenu (true);
+	}
+
 	public bool OpenMenu (bool inIsLoadGame)
 	{
 		base.Open ();
@@ -216,6 +222,8 @@ public class SaveFileMenu : TalneRex.UI.UIWindow
 	public void FileButtonOnClick (Button inButton)
 	{
 		bool exitScreen = true;
+		FileButton fileButton = inButton.GetComponent<FileButton> ();
+		Main.Instance.saveLoadManager.SlotID = fileButton.IsNewFileButton ? Main.Instance.saveLoadManager.NextFreeSlot () : int.Parse (fileButton.ButtonName.Substring ("File_".Length));
 
 		if (Main.Instance.saveLoadManager._fromTitleScreen)
 		{

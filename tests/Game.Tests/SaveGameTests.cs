@@ -67,6 +67,69 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoadGameOnAFreshInstallOpensWithOnlyTheNewFile()
+        {
+            GameMain gameMain = FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
+
+            gameMain._uiManager.MainMenu.LoadGame();
+
+            Assert.True(gameMain._uiManager.SaveFileMenu.IsOpen);
+            Assert.True(Assert.Single(gameMain._uiManager.SaveFileMenu.filesScrollContent.GetComponentsInChildren<FileButton>(true)).IsNewFileButton);
+        }
+
+        [Fact]
+        public void ThePauseMenusLoadGameListsTheSavedSlots()
+        {
+            StartInTheWorld();
+            MakePlayer(Vector3.zero);
+            Main.Instance.saveLoadManager.SaveGame(2);
+            EngineLoop.Run(5);
+            PauseMenu pause = UITests.AddPauseMenu();
+            GameManager.Inst.TogglePause();
+
+            pause.LoadGame();
+
+            SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
+            Assert.True(menu.IsOpen);
+            Assert.Contains(menu.filesScrollContent.GetComponentsInChildren<FileButton>(true), b => b.ButtonName == "File_2");
+        }
+
+        // Each file clicked in the world's save menu is saved over once the question is answered yes.
+        [Fact]
+        public void EachNewFileTakesTheNextSlotAndAListedFileIsSavedOverInPlace()
+        {
+            StartInTheWorld();
+            MakePlayer(Vector3.zero);
+            PauseMenu pause = UITests.AddPauseMenu();
+            SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
+            void SaveInto(string inFile)
+            {
+                pause.LoadGame();
+                EngineLoop.Step();
+                menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.ButtonName == inFile).MainButton.onClick.Invoke();
+                UIManager.Instance.QuestionDialog.ClickLeft();
+                EngineLoop.Run(5);
+            }
+            float SavedGodVision(int inSlot)
+            {
+                DataManager.Instance.LoadFileToMemory(Path.Combine(SaveDir, "SaveFiles", "File_" + inSlot, "Save" + DataManager.SaveFileExtension), SaveDir, out PlayerSave player, out BossSave boss, out PrefsSave prefs, out WorldSave world);
+                return player.godVision;
+            }
+
+            DataManager.Instance.PlayerData.GodVision = 1f;
+            SaveInto("New File");
+            SaveInto("New File");
+            DataManager.Instance.PlayerData.GodVision = 42f;
+            SaveInto("File_0");
+
+            Assert.Equal(new[] { "File_0", "File_1" }, Directory.GetDirectories(Path.Combine(SaveDir, "SaveFiles")).Select(Path.GetFileName).OrderBy(n => n));
+            Assert.Equal(42f, SavedGodVision(0));
+            Assert.Equal(1f, SavedGodVision(1));
+        }
+
+        [Fact]
         public void AGameSavedIntoASlotIsListedWithThePlayTimeAndPreviewOfItsHeaderAndLoadsBack()
         {
             StartInTheWorld();
@@ -237,19 +300,27 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheInGameUpdateAutoSavesTheGamesFileOnceItsCountdownRunsOut()
+        public void TheNameEnteredForANewGameIsTheFileTheTimedAutoSaveWrites()
         {
-            StartInTheWorld();
-            Assert.True(DataManager.Instance.CheckValidFileName("Journey", true));
-            DataManager.Instance._autoSaveCountdown = 0.5f;
+            GameMain gameMain = FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
+            MainMenuLogic menu = gameMain._uiManager.MainMenu;
+            menu.NewGame();
+            menu.nameInput.text = "Journey";
+            menu.EnterName();
+            menu.SelectDifficulty();
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
 
-            EngineLoop.RunSeconds(0.25f);
+            EngineLoop.FrameTime = 0.25f;
+            EngineLoop.RunSeconds(DataManager.AutoSaveCountdown - 5f);
             Assert.Empty(DataManager.Instance.GetSaveFiles(false, true));
-            EngineLoop.RunSeconds(0.5f);
+            EngineLoop.RunSeconds(10f);
 
             FileInfo save = Assert.Single(DataManager.Instance.GetSaveFiles(false, true));
             Assert.Equal("Journey" + DataManager.SaveFileExtension, save.Name);
-            Assert.InRange(DataManager.Instance._autoSaveCountdown, DataManager.AutoSaveCountdown - 1f, DataManager.AutoSaveCountdown);
+            Assert.InRange(DataManager.Instance._autoSaveCountdown, DataManager.AutoSaveCountdown - 10f, DataManager.AutoSaveCountdown);
         }
 
         [Fact]

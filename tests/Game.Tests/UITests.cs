@@ -69,7 +69,7 @@ namespace Game.Tests
             EngineLoop.Step();
         }
 
-        static PauseMenu AddPauseMenu()
+        internal static PauseMenu AddPauseMenu()
         {
             new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
             UIManager ui = UIManager.Instance;

@@ -105,7 +105,7 @@ public class MainMenuLogic : UIWindow
 
     public void EnterName()
     {
-        if (nameInput != null && string.IsNullOrWhiteSpace(nameInput.text))
+        if (nameInput != null && (string.IsNullOrWhiteSpace(nameInput.text) || !DataManager.Instance.CheckValidFileName(nameInput.text, true)))
             return;
         ShowGroup(difficultyGroup);
         if (normalToggle != null && !AnyDifficultyOn())

@@ -461,7 +461,6 @@ namespace TalneRex.Manager
 
         public void NewGame(Difficulty inDifficulty)
         {
-            _saveFileName = ManualSaveFileName;
             _playTimeMark = Time.unscaledTime;
             
 			_playerData.NewGame(inDifficulty);
