@@ -86,6 +86,37 @@ namespace Game.Tests
             Assert.False(menu.gameObject.activeSelf);
         }
 
+        // In a new game, the jump input takes the grounded player's animator to its Jump state, which launches the player.
+        [Fact]
+        public void JumpPressedInANewGameEntersTheJumpStateAndLiftsThePlayer()
+        {
+            GameMain gameMain = BootToMenu();
+            var jump = ScriptableObject.CreateInstance<JumpBehavior>();
+            jump.jumpHeightVelocity = 5f;
+            jump.jumpDistanceScale = 1f;
+            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) MakePlayer(Vector3.zero, go =>
+            {
+                go.AddComponent<CompositionHolder>();
+                go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                    .AddState(0, "Idle", 1f, true).AddState(0, "Jump", 1f, false, null, jump)
+                    .AddParameter("Jump", AnimatorControllerParameterType.Trigger).AddTransition(0, "Idle", "Jump", "Jump");
+            }); };
+            gameMain.NewGame(Difficulty.Veteran);
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+            Player player = gameMain.InGameMode.MainPlayer;
+            EngineLoop.Step();
+            Assert.True(player.Animator.GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+
+            Input.SetButton("jump", true);
+            EngineLoop.Run(2);
+            Input.SetButton("jump", false);
+
+            Assert.True(player.Animator.GetCurrentAnimatorStateInfo(0).IsName("Jump"));
+            EngineLoop.Run(5);
+            Assert.True(player.transform.position.y > 1f);
+        }
+
         [Fact]
         public void QuitFromTheMenuEndsTheLoop()
         {

@@ -64,6 +64,7 @@ public partial class Player
     public bool _movesetTransitionPrepared;
     public bool _canDoubleJump;
     public bool _locked;
+    public bool _forceJump;
 
     public PhysicsCharacter PhysicsCharacter => _physicsCharacter;
     public VisibleParams VisibleParameters => _visibleParameters;
@@ -72,7 +73,8 @@ public partial class Player
     public PlayerAttackEquipment Equipped => _equipped;
     public bool Locked => _locked;
     public bool IsGameplayLocked { get; set; }
-    public bool ForceJump { get; set; }
+    // A jump asked for by the input sets the animator's Jump trigger, which takes it to the Jump state.
+    public bool ForceJump { get { return _forceJump; } set { _forceJump = value; if (value && m_animator != null) m_animator.SetTrigger("Jump"); } }
     public LockOnStateType LockOnState { get; set; }
     public bool LockOnOverride { get; set; }
     public bool LockOnCancelled { get; set; }
