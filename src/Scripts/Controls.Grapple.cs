@@ -1,7 +1,7 @@
 // The movement states the grappling hook reads and clears.
 public partial class Controls
 {
-    public bool Crouching;
+    public bool Crouching => _generalAction.Crouch.IsPressed;
     public bool Grounded;
     public bool Melee;
     public bool Climbing;

@@ -42,6 +42,19 @@ namespace Game.Tests
             return logic;
         }
 
+        // The crouching that the hook's climb out reads follows the crouch action: held, then let go.
+        [Fact]
+        public void CrouchingFollowsTheCrouchActionWhileHeld()
+        {
+            Controls controls = Controls.CreateWithDefaultBindings();
+            Input.SetKey(KeyCode.C, true);
+            EngineLoop.Step();
+            Assert.True(controls.Crouching);
+            Input.SetKey(KeyCode.C, false);
+            EngineLoop.Step();
+            Assert.False(controls.Crouching);
+        }
+
         // GameMain's last update drives the hook's logic; fired at a hook spot ahead, it latches on and reels the player in.
         [Fact]
         public void TheHookFiredAtAHookSpotAttachesAndReelsThePlayerToIt()
