@@ -228,9 +228,10 @@ namespace Game.Tests
             Assert.False(pullSwitch._syncPlayerHand);
         }
 
-        // The player who entered the pull switch holds it in the pull switch state; the dash pushes in as far as the body was pushed.
+        // The player who entered the pull switch holds it in the pull switch state; each dash pushes in as far as the body is
+        // pushed there, until the switch is at full power.
         [Fact]
-        public void APullSwitchTakesThePushOfThePlayerHoldingIt()
+        public void DashPushesOfThePlayerHoldingAPullSwitchBringItToFullPower()
         {
             var player = MakePlayer(Outside, go => go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddLayer("Base Layer").AddState(0, "Idle", 1f, true)
@@ -239,14 +240,16 @@ namespace Game.Tests
             player.transform.position = Vector3.zero;
             EngineLoop.RunSeconds(0.2f);
 
-            player.Animator.Play("PullSwitchHolding");
-            EngineLoop.Step();
-            player.m_skeletonHandler.bodyPushPercentage = 0.5f;
-            Input.SetButton(player.m_actionDash, true);
-            EngineLoop.Step();
-            Input.SetButton(player.m_actionDash, false);
+            for (int push = 0; push < 5; push++)
+            {
+                player.Animator.Play("PullSwitchHolding");
+                EngineLoop.Step();
+                Input.SetButton(player.m_actionDash, true);
+                EngineLoop.Step();
+                Input.SetButton(player.m_actionDash, false);
+            }
 
-            Assert.InRange(pullSwitch.Power, 4.9f, 5f);
+            Assert.True(pullSwitch.ReachMaxPower);
         }
 
         [Fact]

@@ -130,6 +130,7 @@ public partial class PullSwitchBehavior : FSMBehavior
             {
                 float percent = Mathf.Lerp(
                     pullHandEnd, pullHandStart, _player.m_grabHoldStaminaRecoverer.currentPercentage );
+                _player.m_skeletonHandler.bodyPushPercentage = percent;
 
                 animator.CrossFadeInFixedTimeNoAbort(
                     _player.m_parameterHolder.pullSwitchHoldingAnimationNameParam,
