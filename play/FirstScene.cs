@@ -26,6 +26,12 @@ public static class FirstScene
         var timeManager = Child<TimeManager>(prefabs, "TimeManager");
         var managers = GameManagers(prefabs);
         var loadingCanvas = Child<Canvas>(prefabs, "LoadingCanvas").gameObject;
+        // The game data's player prefab, which the world's player is made from: tagged, on a character controller.
+        var player = Child<CharacterController>(prefabs, "Player");
+        player.tag = "Player";
+        player.height = 2f; player.radius = 0.5f; player.center = Vector3.up;
+        player.gameObject.AddComponent<Player>();
+        GameData.Instance.PrefabActor.prefab = player.gameObject;
 
         // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.
         var masterAudio = new GameObject("MasterAudio").AddComponent<MasterAudio>();

@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         // A world item as a scene holds it: its data bound, active, within the player's reach.
-        static T Place<T>(Vector3 position, ItemData data) where T : InteractableItem
+        internal static T Place<T>(Vector3 position, ItemData data) where T : InteractableItem
         {
             var go = new GameObject(typeof(T).Name);
             go.transform.position = position;

@@ -187,6 +187,8 @@ namespace Game.Tests
             SaveShrine shrine = null;
             StartInTheWorld(() => shrine = Place<SaveShrine>(new Vector3(1f, 0f, 0f), s =>
             {
+                foreach (var part in new[] { typeof(Rigidbody), typeof(Animator), typeof(InteractionHandler), typeof(TPCamera.ThirdPersonCameraController), typeof(CinematicSideOffset) })
+                    GameData.Instance.PrefabActor.prefab.AddComponent(part);
                 s.gameObject.AddComponent<BoxCollider>();
                 s.glowMatFade = s.gameObject.AddComponent<FadeMaterialFloat>();
                 s.glowMatFade.target = s.gameObject.AddComponent<MeshRenderer>();
@@ -198,14 +200,7 @@ namespace Game.Tests
             bool mainTitle = false;
             GameManager.Events.GetEvent(EEvents.MainTitle).AddListener(_ => mainTitle = true);
             Assert.True(shrine.ShowPrompt);
-            Player player = MakePlayer(Vector3.zero, p =>
-            {
-                p.AddComponent<Rigidbody>();
-                p.AddComponent<Animator>();
-                p.AddComponent<InteractionHandler>();
-                p.AddComponent<TPCamera.ThirdPersonCameraController>();
-                p.AddComponent<CinematicSideOffset>();
-            });
+            Player player = GameMain.inst.InGameMode.MainPlayer;
             Make<InventoryManager>();
             Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
             Make<WeatherManager>();

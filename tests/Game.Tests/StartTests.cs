@@ -62,8 +62,6 @@ namespace Game.Tests
         {
             GameMain gameMain = BootToMenu();
             MainMenuLogic menu = gameMain._uiManager.MainMenu;
-            // The world scene holds the player: it is in as the scene comes in, before GameMain takes the scene.
-            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) MakePlayer(Vector3.zero); };
             var exceptions = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
 
@@ -84,6 +82,32 @@ namespace Game.Tests
             Assert.Same(gameMain, gameMain.InGameMode._gameMain);
             Assert.False(gameMain._uiManager._inMainMenu);
             Assert.False(menu.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ANewGamesPlayerIsMadeFromItsDataAndTakesAPickUpIntoIt()
+        {
+            GameMain gameMain = BootToMenu();
+            MainMenuLogic menu = gameMain._uiManager.MainMenu;
+            menu.NewGame();
+            menu.nameInput.text = "Ada";
+            menu.EnterName();
+            menu.SelectDifficulty();
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+            var berry = ItemJobsTests.Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
+            EngineLoop.Step();
+
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.Step();
+
+            Player player = gameMain.InGameMode.MainPlayer;
+            Assert.Same(DataManager.Instance.PlayerData, player.PlayerData);
+            Assert.Same(player, Player.Instance);
+            Assert.Same(berry.Data, Assert.Single(player.PlayerData.GetItemDataList(InventoryTabType.Consumable)).ObjectData);
+            Assert.False(berry.gameObject.activeSelf);
         }
 
         [Fact]

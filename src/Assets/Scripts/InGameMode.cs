@@ -144,7 +144,6 @@ public class InGameMode : GameMode
     public override void EnterMode() {
         _gameMain = GameMain.inst;
         _uiManager = _gameMain._uiManager;
-        _player = FindObjectOfType<Player>();
         tpc = FindObjectOfType<ThirdPersonCamera>();
         mainCamera = Camera.main;
     }

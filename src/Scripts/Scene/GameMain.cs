@@ -1164,6 +1164,9 @@ public class GameMain : MonoBehaviour
             this._dataManager.LoadMemoryToData(this._reloadPlayerSave, this._reloadBossSave, this._reloadPrefsSave, this._reloadWorldSave);
         else if(this._currentScene == GameScene.World)
             this._dataManager.NewGame(this._reloadDifficulty);
+        // The world's player is made from that data: it is the player the in-game mode runs.
+        if(this._currentScene == GameScene.World && this._dataManager.PlayerData.InstantiateGameObject())
+            this.InGameMode._player = this._dataManager.PlayerData.Actor;
         this.onSceneLoaded?.Invoke(this._currentScene);
         GameEvent<GameScene>.Raise(this._currentScene);
         if(this._currentScene == GameScene.World)

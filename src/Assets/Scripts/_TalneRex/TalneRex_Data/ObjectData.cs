@@ -222,6 +222,9 @@ namespace TalneRex.Data
 		/// </summary>
 		public virtual void OnEnterEquipped() { }
 
+		// The effect of a carried object as its holder is made: what it has once equipped.
+		public void CreateEffect() => OnEnterEquipped();
+
 		/// <summary>
 		/// OnExitInventory 는 객체가 인벤토리에 있는 상황에 대한 처리다.
 		/// </summary>

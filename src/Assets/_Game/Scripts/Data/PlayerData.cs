@@ -796,7 +796,7 @@ namespace TalneRex.Data
 
             for (int i = 0; i < _projectileTab.Count; i++)
             {
-                _projectileTab[i].ObjectData.OnEnterEquipped();
+                _projectileTab[i].ObjectData.CreateEffect();
             }
 
             ItemPromptContent.Instance.onIncrementCraftItem = _actor.OnIncrementCraftItem;
