@@ -46,7 +46,7 @@ namespace Game.Tests
         public void AFileChosenInTheLoadMenuComesBackInTheWorld()
         {
             GameMain gameMain = StartInTheWorld();
-            MakePlayer(Vector3.zero);
+            gameMain.InGameMode.MainPlayer.transform.SetPositionAndRotation(new Vector3(12f, 0f, 5f), Quaternion.Euler(0f, 90f, 0f));
             DataManager.Instance.PlayerData.GodVision = 42f;
             Main.Instance.saveLoadManager.SaveGame(3);
             EngineLoop.Run(5);
@@ -64,6 +64,8 @@ namespace Game.Tests
             Assert.False(menu.IsOpen);
             Assert.Equal(42f, DataManager.Instance.PlayerData.GodVision);
             Assert.Equal(Difficulty.Expert, DataManager.Instance.PlayerData.Difficulty);
+            Assert.Equal(new Vector3(12f, 0f, 5f), gameMain.InGameMode.MainPlayer.transform.position);
+            Assert.Equal(90f, gameMain.InGameMode.MainPlayer.transform.eulerAngles.y, 3);
         }
 
         [Fact]

@@ -1164,9 +1164,11 @@ public class GameMain : MonoBehaviour
             this._dataManager.LoadMemoryToData(this._reloadPlayerSave, this._reloadBossSave, this._reloadPrefsSave, this._reloadWorldSave);
         else if(this._currentScene == GameScene.World)
             this._dataManager.NewGame(this._reloadDifficulty);
-        // The world's player is made from that data: it is the player the in-game mode runs.
+        // The world's player is made from that data: it is the player the in-game mode runs; a loaded one stands where it was saved.
         if(this._currentScene == GameScene.World && this._dataManager.PlayerData.InstantiateGameObject())
             this.InGameMode._player = this._dataManager.PlayerData.Actor;
+        if(this._currentScene == GameScene.World && this._reloadPlayerSave != null)
+            this.InGameMode._player.transform.SetPositionAndRotation(this._dataManager.PlayerData.SavePosition, this._dataManager.PlayerData.SaveRotation);
         this.onSceneLoaded?.Invoke(this._currentScene);
         GameEvent<GameScene>.Raise(this._currentScene);
         if(this._currentScene == GameScene.World)
