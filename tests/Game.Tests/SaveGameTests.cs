@@ -46,7 +46,7 @@ namespace Game.Tests
         public void AFileChosenInTheLoadMenuComesBackInTheWorld()
         {
             GameMain gameMain = StartInTheWorld();
-            MakePlayer(Vector3.zero);
+            gameMain.InGameMode.MainPlayer.transform.SetPositionAndRotation(new Vector3(12f, 0f, 5f), Quaternion.Euler(0f, 90f, 0f));
             DataManager.Instance.PlayerData.GodVision = 42f;
             Main.Instance.saveLoadManager.SaveGame(3);
             EngineLoop.Run(5);
@@ -64,6 +64,8 @@ namespace Game.Tests
             Assert.False(menu.IsOpen);
             Assert.Equal(42f, DataManager.Instance.PlayerData.GodVision);
             Assert.Equal(Difficulty.Expert, DataManager.Instance.PlayerData.Difficulty);
+            Assert.Equal(new Vector3(12f, 0f, 5f), gameMain.InGameMode.MainPlayer.transform.position);
+            Assert.Equal(90f, gameMain.InGameMode.MainPlayer.transform.eulerAngles.y, 3);
         }
 
         [Fact]
@@ -250,6 +252,8 @@ namespace Game.Tests
             SaveShrine shrine = null;
             StartInTheWorld(() => shrine = Place<SaveShrine>(new Vector3(1f, 0f, 0f), s =>
             {
+                foreach (var part in new[] { typeof(Rigidbody), typeof(Animator), typeof(InteractionHandler), typeof(TPCamera.ThirdPersonCameraController), typeof(CinematicSideOffset) })
+                    GameData.Instance.PrefabActor.prefab.AddComponent(part);
                 s.gameObject.AddComponent<BoxCollider>();
                 s.glowMatFade = s.gameObject.AddComponent<FadeMaterialFloat>();
                 s.glowMatFade.target = s.gameObject.AddComponent<MeshRenderer>();
@@ -261,14 +265,7 @@ namespace Game.Tests
             bool mainTitle = false;
             GameManager.Events.GetEvent(EEvents.MainTitle).AddListener(_ => mainTitle = true);
             Assert.True(shrine.ShowPrompt);
-            Player player = MakePlayer(Vector3.zero, p =>
-            {
-                p.AddComponent<Rigidbody>();
-                p.AddComponent<Animator>();
-                p.AddComponent<InteractionHandler>();
-                p.AddComponent<TPCamera.ThirdPersonCameraController>();
-                p.AddComponent<CinematicSideOffset>();
-            });
+            Player player = GameMain.inst.InGameMode.MainPlayer;
             Make<InventoryManager>();
             Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
             Make<WeatherManager>();
