@@ -92,13 +92,11 @@ namespace Game.Tests
             var jump = ScriptableObject.CreateInstance<JumpBehavior>();
             jump.jumpHeightVelocity = 5f;
             jump.jumpDistanceScale = 1f;
-            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) MakePlayer(Vector3.zero, go =>
-            {
-                go.AddComponent<CompositionHolder>();
-                go.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
-                    .AddState(0, "Idle", 1f, true).AddState(0, "Jump", 1f, false, null, jump)
-                    .AddParameter("Jump", AnimatorControllerParameterType.Trigger).AddTransition(0, "Idle", "Jump", "Jump");
-            }); };
+            GameObject prefab = GameData.Instance.PrefabActor.prefab;
+            prefab.AddComponent<CompositionHolder>();
+            prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Idle", 1f, true).AddState(0, "Jump", 1f, false, null, jump)
+                .AddParameter("Jump", AnimatorControllerParameterType.Trigger).AddTransition(0, "Idle", "Jump", "Jump");
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
