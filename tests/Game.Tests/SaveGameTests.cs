@@ -85,7 +85,6 @@ namespace Game.Tests
         public void ThePauseMenusLoadGameListsTheSavedSlots()
         {
             StartInTheWorld();
-            MakePlayer(Vector3.zero);
             Main.Instance.saveLoadManager.SaveGame(2);
             EngineLoop.Run(5);
             PauseMenu pause = UITests.AddPauseMenu();
@@ -103,7 +102,6 @@ namespace Game.Tests
         public void EachNewFileTakesTheNextSlotAndAListedFileIsSavedOverInPlace()
         {
             StartInTheWorld();
-            MakePlayer(Vector3.zero);
             PauseMenu pause = UITests.AddPauseMenu();
             SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
             void SaveInto(string inFile)
@@ -135,7 +133,6 @@ namespace Game.Tests
         public void AGameSavedIntoASlotIsListedWithThePlayTimeAndPreviewOfItsHeaderAndLoadsBack()
         {
             StartInTheWorld();
-            MakePlayer(new Vector3(3f, 0f, 0f));
             DataManager.Instance.PlayerData.GodVision = 42f;
             var screen = new RenderTexture(256, 144, 24);
             var red = new Texture2D(1, 1);
@@ -168,7 +165,6 @@ namespace Game.Tests
         public void SavingANewFileAddsItsSlotToTheMenuAndTheNameList()
         {
             StartInTheWorld();
-            MakePlayer(Vector3.zero);
             SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
             var events = new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             menu.OpenMenu(false);

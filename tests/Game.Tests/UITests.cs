@@ -548,8 +548,6 @@ namespace Game.Tests
         public void HoldingAnEquipInputOpensTheHotSwapForItsTabUntilLetGo()
         {
             GameMain gameMain = BootToMenu();
-            // The world scene holds the player as it comes in.
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (Player.Instance == null) MakePlayer(Vector3.zero); };
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
@@ -655,12 +653,13 @@ namespace Game.Tests
         [Fact]
         public void APointOfInterestTriggerShowsTheInteractPromptWhileThePlayerIsInside()
         {
-            BootToWorld();
+            GameMain gameMain = BootToWorld();
             Sprite keyE = Sprite.Create(null, new Rect(), Vector2.zero);
             InputIconManager.Inst.keyIcons = new[] { new InputIconManager.KeyIcon { key = Key.E, sprite = keyE } };
             ActionPromptHUD hud = AddActionPromptHUD(keyE);
             new GameObject("Menus").AddComponent<MenuManager>();
-            Player player = MakePlayer(new Vector3(20f, 0f, 0f));
+            Player player = gameMain.InGameMode.MainPlayer;
+            player.transform.position = new Vector3(20f, 0f, 0f);
             Place<TriggerShowPOIPrompt>(Vector3.zero, null, Box);
 
             player.transform.position = Vector3.zero;
@@ -699,7 +698,6 @@ namespace Game.Tests
         public void TheInventoryInputOpensTheInventoryScreenWithItsMapAndClosesIt()
         {
             BootToWorld();
-            MakePlayer(Vector3.zero);
             InventoryMenu inventory = UIManager.Instance._inventoryMenu = Window<InventoryMenu>("InventoryMenu", i => i.mapTab = AddMapTab(i));
             // The canvas lists its windows in their layer order.
             UIManager.Instance._uiWindows.Add(inventory);

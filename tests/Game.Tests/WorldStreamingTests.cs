@@ -66,7 +66,6 @@ namespace Game.Tests
                 sector.OutOfRanges.Add(rock);
             };
             gameMain.onSceneLoaded += worldScene;
-            SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) MakePlayer(new Vector3(3f, 0f, 0f)); };
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
