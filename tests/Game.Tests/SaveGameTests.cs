@@ -29,7 +29,7 @@ namespace Game.Tests
 
         // Boots the first scene to the menu, starts a new game at expert and waits for the world: the world's own objects, when
         // given, come in with the scene, before GameMain takes it and the data starts the new game.
-        static GameMain StartInTheWorld(System.Action inWorldObjects = null)
+        internal static GameMain StartInTheWorld(System.Action inWorldObjects = null)
         {
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);

@@ -146,6 +146,7 @@ namespace TalneRex.Data
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RangeCheck(InGameMode inInGameMode,Vector3 inRangeCenter)
         {
+            DataHandler.Instance.RangeCheck(inInGameMode, inRangeCenter);
             if(inInGameMode.OpenWorld)
             {
                 SectorData sectorData;

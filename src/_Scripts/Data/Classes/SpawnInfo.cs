@@ -68,12 +68,13 @@ namespace TalneRex.Data
         }
 
         /// <summary>
-        /// Spawn this entry's object within the radius around the position (dropped from the radius' height for FromTopArea).
+        /// Spawn this entry's object within the radius around the position (dropped from the radius' height for FromTopArea):
+        /// an item comes into the world as its data, as new items do, an actor from its prefab.
         /// </summary>
         public void Spawn(Vector3 inPosition, Quaternion inRotation, float inRadius, SRSpawner.SpawnOption inSpawnOption)
         {
-            string prefabPath = FindPrefabPath();
-            if (string.IsNullOrEmpty(prefabPath))
+            StaticRecord record = FindRecord();
+            if (record == null)
             {
                 Debug.LogError("Nothing to spawn for " + (string.IsNullOrEmpty(spawnObjectID) ? spawnSubCategory.ToString() : spawnObjectID));
                 return;
@@ -84,7 +85,20 @@ namespace TalneRex.Data
             if (inSpawnOption == SRSpawner.SpawnOption.FromTopArea)
                 position.y += inRadius;
 
-            Addressables.InstantiateAsync(prefabPath, position, inRotation).Completed += handle =>
+            if (record is SRItem)
+            {
+                ItemData data = GameData.CreateItem(record.id);
+                data.Position = position;
+                data.Rotation = inRotation;
+                data.IsKinematic = isKinematic;
+                data.FirstInRangeOption = inSpawnOption;
+                // It comes in once the player is as near as to dismantled scrap (ItemData.Dismantle).
+                data.InRangeRadius = 2.0f;
+                DataHandler.Instance.CreateObjectData(data);
+                return;
+            }
+
+            Addressables.InstantiateAsync(((SRActor)record).prefabPath, position, inRotation).Completed += handle =>
             {
                 if (handle.Status != AsyncOperationStatus.Succeeded)
                     return;
@@ -95,9 +109,9 @@ namespace TalneRex.Data
         }
 
         /// <summary>
-        /// The prefab of the record with the spawn ID, else of a random active record of the sub-category and ratings.
+        /// The record with the spawn ID, else a random active record of the sub-category and ratings.
         /// </summary>
-        public string FindPrefabPath()
+        public StaticRecord FindRecord()
         {
             StaticDataManager sdm = StaticDataManager.Instance;
             if (sdm == null)
@@ -108,20 +122,20 @@ namespace TalneRex.Data
                 switch (spawnObjectType)
                 {
                     case StaticDataType.Actor:
-                        return sdm.SDActor.GetRecord(spawnObjectID)?.prefabPath;
+                        return sdm.SDActor.GetRecord(spawnObjectID);
                     case StaticDataType.Character:
-                        return sdm.SDCharacter.GetRecord(spawnObjectID)?.prefabPath;
+                        return sdm.SDCharacter.GetRecord(spawnObjectID);
                     default:
-                        return StaticDataManager.GetItemData<SRItem>(spawnObjectID)?.prefabPath;
+                        return StaticDataManager.GetItemData<SRItem>(spawnObjectID);
                 }
             }
 
-            List<string> candidates = new List<string>();
-            candidates.AddRange(sdm.SDConsumable.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)).Select(r => r.prefabPath));
-            candidates.AddRange(sdm.SDMelee.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)).Select(r => r.prefabPath));
-            candidates.AddRange(sdm.SDRange.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)).Select(r => r.prefabPath));
-            candidates.AddRange(sdm.SDProjectile.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)).Select(r => r.prefabPath));
-            candidates.AddRange(sdm.SDGrapplingHook.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)).Select(r => r.prefabPath));
+            List<SRItem> candidates = new List<SRItem>();
+            candidates.AddRange(sdm.SDConsumable.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)));
+            candidates.AddRange(sdm.SDMelee.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)));
+            candidates.AddRange(sdm.SDRange.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)));
+            candidates.AddRange(sdm.SDProjectile.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)));
+            candidates.AddRange(sdm.SDGrapplingHook.AllRecords.Values.Where(r => r.active && r.subCategory == spawnSubCategory && HasRating(r.rating)));
             return candidates.Count == 0 ? null : candidates[Random.Range(0, candidates.Count)];
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TalneRex.Manager;
+using TalneRex.Mechanism.Inventory.General;
 using UnityEngine;
 
 namespace TalneRex.Data
@@ -117,6 +118,20 @@ namespace TalneRex.Data
 		{
 			if (!SaveData.WorldOutOfRangeData.Contains(inData))
 				SaveData.WorldOutOfRangeData.Add(inData);
+		}
+
+		// The world's items that the range center has come near come in: each one's object is loaded from its prefab and takes its data.
+		public void RangeCheck(MonoBehaviour inOwner, Vector3 inRangeCenter)
+		{
+			for (int i = SaveData.WorldOutOfRangeData.Count - 1; i >= 0; i--)
+			{
+				if (SaveData.WorldOutOfRangeData[i] is ItemData item && item.In(null, inRangeCenter, 0f))
+				{
+					SaveData.WorldOutOfRangeData.RemoveAt(i);
+					item.CurrentLocation = ObjectData.Location.WorldInRange;
+					CommonAsync.LoadAsync<Transform>(item.prefab, inOwner, item.AsyncSpawnableInRangeDone);
+				}
+			}
 		}
 
 		// The world's data of an object where the item was: the item itself (by default) in the given state, or the object of the given ID.

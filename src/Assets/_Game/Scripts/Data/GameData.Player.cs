@@ -16,17 +16,7 @@ public partial class GameData
     public static ItemData CreateItem(string inID, Vector2 inStatRange = default)
     {
         SRItem record = StaticDataManager.GetItemData<SRItem>(inID);
-        ItemData data;
-        switch (record)
-        {
-            case SRMelee _: data = new MeleeData(); break;
-            case SRRange _: data = new RangeData(); break;
-            case SRGrapplingHook _: data = new GrapplingHookData(); break;
-            case SRProjectile _: data = new ProjectileData(); break;
-            case SRConsumable _: data = new ConsumableData(); break;
-            case SROutfit _: data = new OutfitData(); break;
-            default: data = new ItemData(); break;
-        }
+        ItemData data = ObjectDataSetup.Create(record);
         data.ResetRecord(record);
         data._resourcesPath = inID;
         if (record != null)

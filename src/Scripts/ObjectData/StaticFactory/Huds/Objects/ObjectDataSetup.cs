@@ -22,12 +22,15 @@ public static class ObjectDataSetup
             inData.ResetItem(null);
     }
 
-    // The data kind of the record's kind of item.
+    // The data kind of the record's kind of item: every kind the records hold.
     public static ItemData Create(SRItem inRecord)
     {
         switch (inRecord)
         {
             case SRMelee _: return new MeleeData();
+            case SRRange _: return new RangeData();
+            case SRGrapplingHook _: return new GrapplingHookData();
+            case SRProjectile _: return new ProjectileData();
             case SRConsumable _: return new ConsumableData();
             case SRCraftMaterial _: return new CraftMaterialData();
             case SROutfit _: return new OutfitData();

@@ -73,6 +73,8 @@ namespace TalneRex.Data
         [Tooltip("Use this to know what kind of item and the chance to spawn it")]
         public SpawnInfo[] spawnTable;
 
+        // The spawn table as this spawn session reads it, made from the spawn table (CalculateSpawnableChances): not kept in the asset.
+        [System.NonSerialized]
         public SpawnInfo[] _modifiedChanceSpawnTable;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
