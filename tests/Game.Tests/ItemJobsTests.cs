@@ -185,31 +185,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewGameHoldsItsStartOutfitAndABagTakenUpIsMeasuredAgainstIt()
-        {
-            var tables = TalneRex.Manager.StaticDataManager.Instance;
-            tables.StartCoroutine(tables.Init());
-            EngineLoop.Step();
-            var player = MakePlayer();
-            var errors = new List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
-            player.PlayerData.NewGame(Difficulty.Veteran);
-            var bagData = new OutfitData();
-            bagData.ResetRecord(TalneRex.Manager.StaticDataManager.GetItemData<SROutfit>("ID_BagElite"));
-            var bag = Place<Outfit>(new Vector3(1f, 0f, 0f), bagData);
-            bag.staticDataID = "ID_BagElite";
-            EngineLoop.Step();
-
-            PressInteract();
-
-            // Both are plain (not crafted up): the first outfit held keeps the plain one out.
-            List<InventorySlot> outfits = player.PlayerData.GetItemDataList(InventoryTabType.Outfit);
-            Assert.Equal("ID_OutfitBody01", Assert.Single(outfits).ObjectData.Id);
-            Assert.True(bag.gameObject.activeSelf);
-            Assert.Empty(errors);
-        }
-
-        [Fact]
         public void AChestOpensOnceWithTheItemItNeedsAndGivesItsTotems()
         {
             var player = MakePlayer();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TalneRex.Data;
 using TalneRex.Manager;
 using UnityEngine;
@@ -5,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Loot in a new game started from the menu, through the interact input of the world's player.
+    // Loot, outfits and the bag in a new game started from the menu, through the interact input of the world's player.
     public class ItemsInPlayTests : EngineTest
     {
         public ItemsInPlayTests()
@@ -63,6 +64,40 @@ namespace Game.Tests
             Assert.True(chest.IsInteracted);
             Assert.Empty(data.GetItemDataList(InventoryTabType.Material));
             Assert.Equal("ID_Berries01", Assert.Single(data.GetItemDataList(InventoryTabType.Consumable)).ObjectData.Id);
+        }
+
+        [Fact]
+        public void ANewGameTakesUpAnOutfitAndABagBesideItsStartOutfit()
+        {
+            SaveGameTests.StartInTheWorld(WorldObjects);
+            var outfit = ItemJobsTests.Place<Outfit>(new Vector3(1f, 0f, 0f), GameData.CreateItem("ID_OutfitBody01"));
+            var bag = ItemJobsTests.Place<Outfit>(new Vector3(-1.5f, 0f, 0f), GameData.CreateItem("ID_BagElite"));
+            outfit.staticDataID = "ID_OutfitBody01";
+            bag.staticDataID = "ID_BagElite";
+            EngineLoop.Step();
+
+            PressInteract();
+            PressInteract();
+
+            List<InventorySlot> outfits = DataManager.Instance.PlayerData.GetItemDataList(InventoryTabType.Outfit);
+            Assert.Equal(new[] { "ID_OutfitBody01", "ID_OutfitBody01", "ID_BagElite" }, outfits.ConvertAll(s => s.ObjectData.Id).ToArray());
+            Assert.False(outfit.gameObject.activeSelf || bag.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheBagEquippedInANewGameAddsItsSlots()
+        {
+            SaveGameTests.StartInTheWorld(WorldObjects);
+            var bag = ShippedPrefab<Outfit>("Items/BagElite");
+            bag.staticDataID = "ID_BagElite";
+            bag.inventorySlotCount = 4;
+            PlayerData data = DataManager.Instance.PlayerData;
+
+            data.Equip(GameData.CreateItem("ID_BagElite"), EquipLocationType.Bag);
+            EngineLoop.Run(3);
+
+            Assert.Equal("ID_BagElite", data.EquippedBag.Id);
+            Assert.Equal(PlayerData.ConsumableSlotsWithoutBag + 4, data.ConsumableSlots);
         }
     }
 }

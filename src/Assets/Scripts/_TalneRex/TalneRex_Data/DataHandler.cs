@@ -182,7 +182,9 @@ namespace TalneRex.Data
 		}
 
 		public ItemData LastPressed;
+		public List<InventorySlot> _freeSlots = new List<InventorySlot>();
 
+		// The inventory's slot objects, whatever is carried: the slots carried, then free ones up to the player's slot count.
 		public List<InventorySlot> Slots
 		{
 			get
@@ -200,6 +202,12 @@ namespace TalneRex.Data
 						if (slot != null)
 							slots.Add(slot);
 					}
+				}
+				for (int i = 0; slots.Count < data.ConsumableSlots; i++)
+				{
+					if (i == _freeSlots.Count)
+						_freeSlots.Add(new InventorySlot());
+					slots.Add(_freeSlots[i]);
 				}
 				return slots;
 			}

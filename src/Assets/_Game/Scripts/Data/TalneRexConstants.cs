@@ -12,8 +12,9 @@ namespace TalneRex
         public const int DefaultResourceCapacity = 32;
         public const int DefaultMaterialCapacity = 32;
         public const int DefaultMapCapacity = 16;
-        public const int DefaultOutfitInitCount = 0;
-        public const int DefaultOutfitIncrement = 1;
+        // The outfit slots that an outfit tab's best status asks for (IsSlotAvaliable): 12, then 24 and 48 (PlayerData.OutfitInitSlots).
+        public const int DefaultOutfitInitCount = 12;
+        public const int DefaultOutfitIncrement = 24;
         public const float DefaultPlayerStamina = PlayerData.MaxUpgradedStamina - PlayerData.MaxStaminaOneTimeAdd;
         public const string ArrowDataID = "ID_Arrow01";
         public const string WoodDataID = "ID_Wood01";
