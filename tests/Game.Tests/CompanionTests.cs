@@ -87,10 +87,18 @@ namespace Game.Tests
                 m.questID = mapQuest.id;
                 m._unfinishLinks = new List<PairBool>();
                 m.locationLoopSound = new MasterAudioSound { group = MasterAudioGroupNames.MapLocationLoop, playSound = true };
-            });
+            }, Box);
             var player = MakePlayer(new Vector3(1f, 0f, 0f));
             Assert.True(map.GetComponent<QuestPathfindingLocation>().locationActive);
             Assert.Null(map.CanInteract);
+
+            // Before its quest is taken the map offers nothing: the interact input leaves it be.
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.Step();
+            Assert.NotEqual(QuestComplete.Completed, mapQuest.state);
+            Assert.False(MasterAudio.GroupIsPlaying("MapLocationLoop"));
 
             player.questHandler.AddQuest(mapQuest, null);
             Assert.Equal(PoolData.PROMPT_PICKUP, map.CanInteract);

@@ -664,11 +664,12 @@ namespace Game.Tests
             Assert.False(bridge.activeSelf);
         }
 
-        // A campfire that needs firewood, with its rest timeline, and the player beside it with a camera; the player's data is new.
+        // A campfire that needs firewood (its record loaded), with its rest timeline, and the player beside it with a camera; the player's data is new.
         static UnityEngine.Playables.PlayableDirector Campfire(out Player player, out TPCamera.ThirdPersonCameraController camera)
         {
             TalneRex.Manager.DataManager._instance = null;
             TalneRex.Manager.DataManager.Init();
+            TalneRex.Manager.StaticDataManager._instance._sdCraftMaterial.LoadStaticData();
             player = MakePlayer(Vector3.zero);
             var main = new GameObject("GameMain");
             main.SetActive(false);
@@ -709,7 +710,7 @@ namespace Game.Tests
         public void RestingAtACampfirePlaysItsTimelineAndTurnsTheCameraToTheCampfireView()
         {
             var director = Campfire(out Player player, out var camera);
-            TalneRex.Manager.DataManager.Instance.PlayerData.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.WoodDataID), TalneRex.Data.InventoryTabType.Resource);
+            TalneRex.Manager.DataManager.Instance.PlayerData.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.WoodDataID));
 
             PressInteract();
 

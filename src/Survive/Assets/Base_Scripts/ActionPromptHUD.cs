@@ -20,10 +20,10 @@ public partial class ActionPromptHUD : UIWindow
 
     public const string NoInteractOpened = "Opened";
 
-    // Whether an interactable's CanInteract answer is one of the reasons not to interact.
+    // Whether an interactable's CanInteract answer is nothing to do (null) or one of the reasons not to interact.
     public static bool IsNoInteract(string inCanInteract)
     {
-        return inCanInteract == NoInteractInCombat || inCanInteract == NoInteractInInventory || inCanInteract == NoInteractNeedItem
+        return inCanInteract == null || inCanInteract == NoInteractInCombat || inCanInteract == NoInteractInInventory || inCanInteract == NoInteractNeedItem
             || inCanInteract == NoInteractInventoryFull || inCanInteract == NoInteractOpened;
     }
 
