@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using TalneRex.Manager;
+using TalneRex.Mechanism.Inventory.General;
 using UnityEngine;
 
 namespace TalneRex.Data
@@ -119,6 +120,20 @@ namespace TalneRex.Data
 				SaveData.WorldOutOfRangeData.Add(inData);
 		}
 
+		// The world's items that the range center has come near come in: each one's object is loaded from its prefab and takes its data.
+		public void RangeCheck(MonoBehaviour inOwner, Vector3 inRangeCenter)
+		{
+			for (int i = SaveData.WorldOutOfRangeData.Count - 1; i >= 0; i--)
+			{
+				if (SaveData.WorldOutOfRangeData[i] is ItemData item && item.In(null, inRangeCenter, 0f))
+				{
+					SaveData.WorldOutOfRangeData.RemoveAt(i);
+					item.CurrentLocation = ObjectData.Location.WorldInRange;
+					CommonAsync.LoadAsync<Transform>(item.prefab, inOwner, item.AsyncSpawnableInRangeDone);
+				}
+			}
+		}
+
 		// The world's data of an object where the item was: the item itself (by default) in the given state, or the object of the given ID.
 		public ObjectData CreateItemData(Item inItem, Vector3 inPosition, Quaternion inRotation, ObjectState inState, float inInRangeRadius = 0f, bool inIsKinematic = false, string inID = null)
 		{
@@ -167,7 +182,9 @@ namespace TalneRex.Data
 		}
 
 		public ItemData LastPressed;
+		public List<InventorySlot> _freeSlots = new List<InventorySlot>();
 
+		// The inventory's slot objects, whatever is carried: the slots carried, then free ones up to the player's slot count.
 		public List<InventorySlot> Slots
 		{
 			get
@@ -185,6 +202,12 @@ namespace TalneRex.Data
 						if (slot != null)
 							slots.Add(slot);
 					}
+				}
+				for (int i = 0; slots.Count < data.ConsumableSlots; i++)
+				{
+					if (i == _freeSlots.Count)
+						_freeSlots.Add(new InventorySlot());
+					slots.Add(_freeSlots[i]);
 				}
 				return slots;
 			}
