@@ -127,6 +127,8 @@ public partial class RangeLogic : MonoBehaviour
     {
         _bow = GetComponent<Range>();
         _player = Player.Instance;
+        if (m_OTSCamera == null)
+            Reset();
     }
 
     public void Reset()

@@ -552,13 +552,12 @@ namespace Game.Tests
             return (camera, prefab);
         }
 
-        // A bow holding one arrow to nock, shooting the prefab's arrows along the camera's aim.
-        static void ArmBow(Range range, RangeLogic b, TPCamera.ThirdPersonCameraController camera, Projectile prefab)
+        // A bow holding one arrow to nock, shooting the prefab's arrows along the aim of the camera it finds as it comes in.
+        static void ArmBow(Range range, RangeLogic b, Projectile prefab)
         {
             range.arrowNockPoint = b.transform;
             range.projectilePrefab = prefab;
             range.storedAmmo.AddItem(Arrow("NockedArrow"));
-            b.m_OTSCamera = camera;
             b.m_ArrowAttach = new GameObject("Hand").transform;
             b._pullBackSound = b._holdOverdrawSound = b._undrawSound = new DarkTonic.MasterAudio.PlaySoundResult();
         }
@@ -572,7 +571,7 @@ namespace Game.Tests
             player.CameraController = camera;
             player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
             var enemy = Enemy<Character>("Enemy", new Vector3(0f, 1f, 15f), 100f);
-            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b => ArmBow(b.gameObject.AddComponent<Range>(), b, camera, prefab));
+            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b => ArmBow(b.gameObject.AddComponent<Range>(), b, prefab));
 
             bow.gameObject.SetActive(true); // equipped: shown again
             bow._providedInput.aim = true;
@@ -596,7 +595,7 @@ namespace Game.Tests
         {
             var (camera, prefab) = Archery();
             StaticDataManager._instance._sdRange.LoadStaticData();
-            Prefab<Range>("Items/Bow01", range => ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), camera, prefab));
+            Prefab<Range>("Items/Bow01", range => ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), prefab));
             var player = MakeArmedPlayer(Vector3.zero);
             player.gameObject.AddComponent<PlayerController>();
             player.CameraController = camera;
