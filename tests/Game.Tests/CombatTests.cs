@@ -24,7 +24,7 @@ namespace Game.Tests
             return c;
         }
 
-        static T Enemy<T>(string name, Vector3 position, float health, System.Action<T> setup = null) where T : Character
+        internal static T Enemy<T>(string name, Vector3 position, float health, System.Action<T> setup = null) where T : Character
         {
             var enemy = Spawn<T>(name, position, e =>
             {
@@ -97,6 +97,21 @@ namespace Game.Tests
             Assert.Equal(80f, enemy.Health);
         }
 
+        // A club's trail and its blade, reaching 1.5 ahead of the hand.
+        internal static void ArmClub(Melee club)
+        {
+            club.trail = club.gameObject.AddComponent<XftWeapon.XWeaponTrail>();
+            club.touchReactTrail = club.gameObject.AddComponent<TouchReactTrail>();
+            var blade = club.damageArray = club.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
+            var tip = new GameObject("Tip").transform;
+            tip.SetParent(club.transform, false);
+            tip.localPosition = new Vector3(0f, 0f, 1.5f);
+            blade.pointArray = new[] { club.transform, tip };
+            blade.hitLayers = ~0;
+            blade.damageAmount = 1f;
+            blade.damageMultipliers = new DamageTypeMultipliers[0];
+        }
+
         // The attack input swings the club equipped through the player's data: its blade, scaled by the player's stats, hurts
         // the enemy within its reach and not one beyond it.
         [Fact]
@@ -105,19 +120,7 @@ namespace Game.Tests
             MakeFireSystem();
             MakeItemSystem();
             StaticDataManager._instance._sdMelee.LoadStaticData();
-            Prefab<Melee>("Items/Club01", club =>
-            {
-                club.trail = club.gameObject.AddComponent<XftWeapon.XWeaponTrail>();
-                club.touchReactTrail = club.gameObject.AddComponent<TouchReactTrail>();
-                var blade = club.damageArray = club.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
-                var tip = new GameObject("Tip").transform;
-                tip.SetParent(club.transform, false);
-                tip.localPosition = new Vector3(0f, 0f, 1.5f);
-                blade.pointArray = new[] { club.transform, tip };
-                blade.hitLayers = ~0;
-                blade.damageAmount = 1f;
-                blade.damageMultipliers = new DamageTypeMultipliers[0];
-            });
+            Prefab<Melee>("Items/Club01", ArmClub);
             var reached = Enemy<Character>("Reached", new Vector3(0f, 1f, 1.2f), 200f);
             var beyond = Enemy<Character>("Beyond", new Vector3(0f, 1f, 4f), 200f);
             var player = MakeArmedPlayer(Vector3.zero);

@@ -34,13 +34,14 @@ namespace Game.Tests
         }
 
         // A world item as a scene holds it: its data bound, active, within the player's reach.
-        internal static T Place<T>(Vector3 position, ItemData data) where T : InteractableItem
+        internal static T Place<T>(Vector3 position, ItemData data, System.Action<T> setup = null) where T : InteractableItem
         {
             var go = new GameObject(typeof(T).Name);
             go.transform.position = position;
             go.AddComponent<BoxCollider>().isTrigger = true;
             var item = go.AddComponent<T>();
             item.damageStates = new Item.DamageState[0];
+            setup?.Invoke(item);
             item.ResetData(data);
             go.SetActive(true);
             return item;

@@ -32,9 +32,10 @@ namespace Game.Tests
             return gameMain;
         }
 
-        static GameMain BootToWorld()
+        static GameMain BootToWorld(System.Action<GameObject> inPlayerPrefab = null)
         {
             GameMain gameMain = BootToMenu();
+            inPlayerPrefab?.Invoke(GameData.Instance.PrefabActor.prefab);
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
@@ -544,6 +545,77 @@ namespace Game.Tests
             Assert.Equal(0f, loss._lossAmount);
         }
 
+        // The hot swap window with its row of four weapon squares: it wakes as the scene has it, then hides until an equip
+        // input is held.
+        static HotSwapMenu AddHotSwap()
+        {
+            HotSwapMenu hotSwap = UIManager.Instance._hotSwapMenu = Window<HotSwapMenu>("HotSwap", h =>
+            {
+                h.windowStartsActive = true;
+                h.backgroundDim = Child<Image>(h, "Dim");
+                h.hotSwapContent = Child<RectTransform>(h, "Content");
+                h.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                h.fadeInTime = h.endTime = 0.2f;
+                h.holdToActiveTime = 0.5f;
+                for (int i = 0; i < 4; i++)
+                    Child<InventoryGridSquare>(h.hotSwapContent, "Square")._selectedDecorator = new GameObject("Selected");
+            });
+            hotSwap.gameObject.SetActive(false);
+            return hotSwap;
+        }
+
+        // A club picked up in a new game is taken in hand, and the attack input swings it at the enemy in its reach.
+        [Fact]
+        public void AWeaponPickedUpInANewGameIsTheOneTheAttackInputSwings()
+        {
+            Player player = BootToWorld(p => p.AddComponent<Animator>()).InGameMode.MainPlayer;
+            Prefab<Melee>("Items/Club01", CombatTests.ArmClub);
+            var enemy = CombatTests.Enemy<Character>("Enemy", player.transform.position + new Vector3(0f, 0.5f, 1f), 200f);
+            var club = ItemJobsTests.Place<Melee>(player.transform.position + Vector3.right, GameData.CreateItem("ID_Club01"), CombatTests.ArmClub);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, true);
+            EngineLoop.Step();
+            Input.SetButton(Player.InteractButton, false);
+            EngineLoop.Run(3);
+
+            Input.SetMouseButton(0, true);
+            EngineLoop.Step();
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunSeconds(1f);
+
+            Assert.Same(club.Data, player.PlayerData.EquippedMelee);
+            Assert.Same(club.Data.Item.gameObject, player.itemModel);
+            Assert.True(enemy.Health < 200f);
+        }
+
+        // Held open for the melee weapons, the hot swap's selection moves with a push of the move input; let go, the weapon
+        // chosen is the one in hand.
+        [Fact]
+        public void ChoosingAnotherWeaponInTheHotSwapPutsItInHand()
+        {
+            Player player = BootToWorld(p => p.AddComponent<Animator>()).InGameMode.MainPlayer;
+            Prefab<Melee>("Items/Club01", CombatTests.ArmClub);
+            Prefab<Melee>("Items/Axe01", CombatTests.ArmClub);
+            ItemData club = GameData.CreateItem("ID_Club01"), axe = GameData.CreateItem("ID_Axe01");
+            player.PlayerData.AddToInventory(club);
+            player.PlayerData.AddToInventory(axe);
+            AddHotSwap();
+            EngineLoop.Run(3);
+            bool clubHeld = player.itemModel == club.Item.gameObject;
+
+            Input.SetButton(ActionType.EquipMelee.ToString(), true);
+            EngineLoop.RunSeconds(0.6f);
+            Input.SetAxis("horizontal", 1f);
+            EngineLoop.Step();
+            Input.SetAxis("horizontal", 0f);
+            Input.SetButton(ActionType.EquipMelee.ToString(), false);
+            EngineLoop.Run(3);
+
+            Assert.True(clubHeld);
+            Assert.Same(axe, player.PlayerData.EquippedMelee);
+            Assert.Same(axe.Item.gameObject, player.itemModel);
+        }
+
         [Fact]
         public void HoldingAnEquipInputOpensTheHotSwapForItsTabUntilLetGo()
         {
@@ -553,15 +625,7 @@ namespace Game.Tests
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
-            HotSwapMenu hotSwap = UIManager.Instance._hotSwapMenu = Window<HotSwapMenu>("HotSwap", h =>
-            {
-                h.backgroundDim = Child<Image>(h, "Dim");
-                h.hotSwapContent = Child<RectTransform>(h, "Content");
-                h.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-                h.fadeInTime = h.endTime = 0.2f;
-                h.holdToActiveTime = 0.5f;
-            });
-            hotSwap.gameObject.SetActive(false);
+            HotSwapMenu hotSwap = AddHotSwap();
 
             Input.SetButton(ActionType.EquipRange.ToString(), true);
             EngineLoop.RunSeconds(0.3f);

@@ -124,19 +124,28 @@ public class InGameMode : GameMode
     public float _hotSwapMeleeHoldTime;
     public float _hotSwapRangeHoldTime;
     public float _hotSwapGrapplingHookHoldTime;
+    public float _hotSwapMove;
 
     // How long the equip input (the button named as its action) has been held: held for the hot swap menu's hold time, it opens
-    // the hot swap for its tab, which ends once the input is let go.
+    // the hot swap for its tab, whose selection each push of the move input to a side moves by one; once the input is let go
+    // it ends, and the player switches to the weapon selected.
     public float HoldToHotSwap(ActionType inEquip, float inHeldTime, InventoryTabType inTab) {
         if (Input.GetButton(inEquip.ToString())) {
             float held = inHeldTime + Time.deltaTime;
             if (inHeldTime < _uiManager.HotSwapMenu.holdToActiveTime && held >= _uiManager.HotSwapMenu.holdToActiveTime)
                 _uiManager.HotSwapMenu.StartHotSwap(inTab);
+            else if (_uiManager.HotSwapMenu.Active && m_moveDirection.x != 0f && _hotSwapMove == 0f) {
+                _uiManager.HotSwapMenu.ChangeSelectedIndex(m_moveDirection.x > 0f ? 1 : -1);
+                _uiManager.HotSwapMenu.UpdateSelectedIndex();
+            }
+            _hotSwapMove = m_moveDirection.x;
             return held;
         }
 
-        if (inHeldTime > 0f && _uiManager.HotSwapMenu.Active)
+        if (inHeldTime > 0f && _uiManager.HotSwapMenu.Active) {
             _uiManager.HotSwapMenu.EndHotSwap();
+            _player.SwitchToSelectedWeapon(inTab);
+        }
         return 0f;
     }
 

@@ -50,9 +50,12 @@ public partial class Player
     }
 
     // The attack input works the weapon in hand: a melee weapon swings; the bow draws while it is held and looses when let go;
-    // the grappling hook aims while it is held and fires at what the camera aims at when let go.
+    // the grappling hook aims while it is held and fires at what the camera aims at when let go. An empty hand takes up the
+    // weapon linked for the attack equipment chosen (one started with or picked up).
     partial void UpdateAttack()
     {
+        if (itemModel == null && !IsDead)
+            HoldLinkedWeapon();
         if (_controls == null || itemModel == null || IsDead)
             return;
         InControl.PlayerAction attack = _controls.GeneralAction.Attack;

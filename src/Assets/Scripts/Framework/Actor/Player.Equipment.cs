@@ -210,6 +210,7 @@ public partial class Player
     partial void AwakeEquipment()
     {
         inventory._owner = this;
+        _controls = ControlsCache.Instance.Find("GameSetting");
         if (transformAction == null)
             transformAction = defaultTransformAction;
     }
@@ -258,13 +259,50 @@ public partial class Player
         itemModel.transform.localRotation = Quaternion.identity;
     }
 
-    // Switches the held weapon and gives the attack a short delay before it may fire.
+    // Switches the held weapon to the one linked for that kind and gives the attack a short delay before it may fire.
     public void TweenWeaponSwitch(PlayerAttackEquipment inEquipment)
     {
         currentAttackEquipment = inEquipment;
         playerAttackV2.fireConfig.firingTimer = Mathf.Max(playerAttackV2.fireConfig.firingTimer, weaponSwitchTime);
         if (m_animator != null)
             m_animator.SetInteger("AttackEquipment", (int)inEquipment);
+        HoldLinkedWeapon();
+    }
+
+    // The weapon linked for the attack equipment chosen goes in hand: equipped through the player's data, or taken up
+    // again when it already is.
+    void HoldLinkedWeapon()
+    {
+        PlayerData data = PlayerData;
+        if (data == null)
+            return;
+        EquipLocationType location = currentAttackEquipment == PlayerAttackEquipment.MELEE ? EquipLocationType.Melee
+            : currentAttackEquipment == PlayerAttackEquipment.BOW ? EquipLocationType.Range : EquipLocationType.GrapplingHook;
+        ItemData linked = location == EquipLocationType.Melee ? data.LinkedMelee
+            : location == EquipLocationType.Range ? (ItemData)data.LinkedRange : data.LinkedGrapplingHook;
+        if (linked == null)
+            return;
+        if (DataHandler.Instance.GetEquippedData(location) != linked)
+            data.Equip(linked, location, false);
+        else if (linked.Item != null && linked.Item == CharacterEquipment.itemsEquipped[(int)location])
+            itemModel = linked.Item.gameObject;
+    }
+
+    // The weapon selected in the tab (its activeItemList entry, as the hot swap records it) becomes the one linked for
+    // its kind, and is switched to.
+    public void SwitchToSelectedWeapon(InventoryTabType inTab)
+    {
+        List<InventorySlot> slots = inventory.GetItemsInACategory(inTab);
+        int selected = inventory.activeItemList[(int)inTab];
+        ItemData chosen = selected < slots.Count && slots[selected] != null ? slots[selected].ObjectData : null;
+        if (chosen is MeleeData melee)
+            PlayerData.LinkedMelee = melee;
+        else if (chosen is RangeData range)
+            PlayerData.LinkedRange = range;
+        else if (chosen is GrapplingHookData hook)
+            PlayerData.LinkedGrapplingHook = hook;
+        TweenWeaponSwitch(inTab == InventoryTabType.Melee ? PlayerAttackEquipment.MELEE
+            : inTab == InventoryTabType.Range ? PlayerAttackEquipment.BOW : PlayerAttackEquipment.THROWING_WEAPON);
     }
 
     // Makes this the player the game runs with.
