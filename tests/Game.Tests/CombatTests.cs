@@ -24,7 +24,7 @@ namespace Game.Tests
             return c;
         }
 
-        static T Enemy<T>(string name, Vector3 position, float health, System.Action<T> setup = null) where T : Character
+        internal static T Enemy<T>(string name, Vector3 position, float health, System.Action<T> setup = null) where T : Character
         {
             var enemy = Spawn<T>(name, position, e =>
             {
@@ -97,6 +97,21 @@ namespace Game.Tests
             Assert.Equal(80f, enemy.Health);
         }
 
+        // A club's trail and its blade, reaching 1.5 ahead of the hand.
+        internal static void ArmClub(Melee club)
+        {
+            club.trail = club.gameObject.AddComponent<XftWeapon.XWeaponTrail>();
+            club.touchReactTrail = club.gameObject.AddComponent<TouchReactTrail>();
+            var blade = club.damageArray = club.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
+            var tip = new GameObject("Tip").transform;
+            tip.SetParent(club.transform, false);
+            tip.localPosition = new Vector3(0f, 0f, 1.5f);
+            blade.pointArray = new[] { club.transform, tip };
+            blade.hitLayers = ~0;
+            blade.damageAmount = 1f;
+            blade.damageMultipliers = new DamageTypeMultipliers[0];
+        }
+
         // The attack input swings the club equipped through the player's data: its blade, scaled by the player's stats, hurts
         // the enemy within its reach and not one beyond it.
         [Fact]
@@ -105,19 +120,7 @@ namespace Game.Tests
             MakeFireSystem();
             MakeItemSystem();
             StaticDataManager._instance._sdMelee.LoadStaticData();
-            Prefab<Melee>("Items/Club01", club =>
-            {
-                club.trail = club.gameObject.AddComponent<XftWeapon.XWeaponTrail>();
-                club.touchReactTrail = club.gameObject.AddComponent<TouchReactTrail>();
-                var blade = club.damageArray = club.gameObject.AddComponent<MeleeWeaponPointArraySweepHit>();
-                var tip = new GameObject("Tip").transform;
-                tip.SetParent(club.transform, false);
-                tip.localPosition = new Vector3(0f, 0f, 1.5f);
-                blade.pointArray = new[] { club.transform, tip };
-                blade.hitLayers = ~0;
-                blade.damageAmount = 1f;
-                blade.damageMultipliers = new DamageTypeMultipliers[0];
-            });
+            Prefab<Melee>("Items/Club01", ArmClub);
             var reached = Enemy<Character>("Reached", new Vector3(0f, 1f, 1.2f), 200f);
             var beyond = Enemy<Character>("Beyond", new Vector3(0f, 1f, 4f), 200f);
             var player = MakeArmedPlayer(Vector3.zero);
@@ -552,13 +555,12 @@ namespace Game.Tests
             return (camera, prefab);
         }
 
-        // A bow holding one arrow to nock, shooting the prefab's arrows along the camera's aim.
-        static void ArmBow(Range range, RangeLogic b, TPCamera.ThirdPersonCameraController camera, Projectile prefab)
+        // A bow holding one arrow to nock, shooting the prefab's arrows along the aim of the camera it finds as it comes in.
+        static void ArmBow(Range range, RangeLogic b, Projectile prefab)
         {
             range.arrowNockPoint = b.transform;
             range.projectilePrefab = prefab;
             range.storedAmmo.AddItem(Arrow("NockedArrow"));
-            b.m_OTSCamera = camera;
             b.m_ArrowAttach = new GameObject("Hand").transform;
             b._pullBackSound = b._holdOverdrawSound = b._undrawSound = new DarkTonic.MasterAudio.PlaySoundResult();
         }
@@ -572,7 +574,7 @@ namespace Game.Tests
             player.CameraController = camera;
             player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
             var enemy = Enemy<Character>("Enemy", new Vector3(0f, 1f, 15f), 100f);
-            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b => ArmBow(b.gameObject.AddComponent<Range>(), b, camera, prefab));
+            var bow = Spawn<RangeLogic>("Bow", new Vector3(0f, 1.5f, 0f), b => ArmBow(b.gameObject.AddComponent<Range>(), b, prefab));
 
             bow.gameObject.SetActive(true); // equipped: shown again
             bow._providedInput.aim = true;
@@ -596,7 +598,7 @@ namespace Game.Tests
         {
             var (camera, prefab) = Archery();
             StaticDataManager._instance._sdRange.LoadStaticData();
-            Prefab<Range>("Items/Bow01", range => ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), camera, prefab));
+            Prefab<Range>("Items/Bow01", range => ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), prefab));
             var player = MakeArmedPlayer(Vector3.zero);
             player.gameObject.AddComponent<PlayerController>();
             player.CameraController = camera;
