@@ -70,6 +70,14 @@ namespace Game.Tests
             EngineLoop.Step();
         }
 
+        static void Tap(string button)
+        {
+            Input.SetButton(button, true);
+            EngineLoop.Step();
+            Input.SetButton(button, false);
+            EngineLoop.Step();
+        }
+
         internal static PauseMenu AddPauseMenu()
         {
             new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
@@ -586,6 +594,29 @@ namespace Game.Tests
             Assert.Same(club.Data, player.PlayerData.EquippedMelee);
             Assert.Same(club.Data.Item.gameObject, player.itemModel);
             Assert.True(enemy.Health < 200f);
+        }
+
+        // A tap of an equip input, let go before the hot swap opens, switches from the club in hand to that kind of weapon.
+        [Fact]
+        public void TappingAnEquipInputSwitchesToThatKindOfWeapon()
+        {
+            Player player = BootToWorld(p => p.AddComponent<Animator>()).InGameMode.MainPlayer;
+            Prefab<Melee>("Items/Club01", CombatTests.ArmClub);
+            Prefab<GrapplingHook>("Items/GrapplingHook01", h => { });
+            ItemData club = GameData.CreateItem("ID_Club01"), hook = GameData.CreateItem("ID_GrapplingHook01");
+            player.PlayerData.AddToInventory(club);
+            player.PlayerData.AddToInventory(hook);
+            HotSwapMenu hotSwap = AddHotSwap();
+            EngineLoop.Run(3);
+            bool clubHeld = player.itemModel == club.Item.gameObject;
+
+            Tap(ActionType.EquipGrapplingHook.ToString());
+            EngineLoop.Run(3);
+
+            Assert.True(clubHeld);
+            Assert.False(hotSwap.Active);
+            Assert.Same(hook, player.PlayerData.EquippedGrapplingHook);
+            Assert.Same(hook.Item.gameObject, player.itemModel);
         }
 
         // Held open for the melee weapons, the hot swap's selection moves with a push of the move input; let go, the weapon

@@ -128,7 +128,7 @@ public class InGameMode : GameMode
 
     // How long the equip input (the button named as its action) has been held: held for the hot swap menu's hold time, it opens
     // the hot swap for its tab, whose selection each push of the move input to a side moves by one; once the input is let go
-    // it ends, and the player switches to the weapon selected.
+    // it ends, and the player switches to the weapon selected. Let go sooner, the player just switches to the tab's kind of weapon.
     public float HoldToHotSwap(ActionType inEquip, float inHeldTime, InventoryTabType inTab) {
         if (Input.GetButton(inEquip.ToString())) {
             float held = inHeldTime + Time.deltaTime;
@@ -146,6 +146,9 @@ public class InGameMode : GameMode
             _uiManager.HotSwapMenu.EndHotSwap();
             _player.SwitchToSelectedWeapon(inTab);
         }
+        else if (inHeldTime > 0f)
+            _player.TweenWeaponSwitch(inTab == InventoryTabType.Melee ? PlayerAttackEquipment.MELEE
+                : inTab == InventoryTabType.Range ? PlayerAttackEquipment.BOW : PlayerAttackEquipment.THROWING_WEAPON);
         return 0f;
     }
 
