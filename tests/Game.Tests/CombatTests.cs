@@ -542,7 +542,7 @@ namespace Game.Tests
 
         // Where a bow shoots: the projectile pool with its arrow (items hide themselves on waking; the pool's preload wakes
         // its copy before the first shot), the HUD's ammo wheel and the aiming camera.
-        static (TPCamera.ThirdPersonCameraController camera, Projectile prefab) Archery()
+        internal static (TPCamera.ThirdPersonCameraController camera, Projectile prefab) Archery()
         {
             var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
             MakeFireSystem();
@@ -556,7 +556,7 @@ namespace Game.Tests
         }
 
         // A bow holding one arrow to nock, shooting the prefab's arrows along the aim of the camera it finds as it comes in.
-        static void ArmBow(Range range, RangeLogic b, Projectile prefab)
+        internal static void ArmBow(Range range, RangeLogic b, Projectile prefab)
         {
             range.arrowNockPoint = b.transform;
             range.projectilePrefab = prefab;
@@ -591,31 +591,6 @@ namespace Game.Tests
             Assert.True(shot.IsStuck);
             Assert.Equal(enemy.transform, shot.transform.parent);
         }
-        // With the bow equipped through the player's data, holding the attack input draws an arrow and letting go looses it
-        // at the wolf the camera aims at.
-        [Fact]
-        public void TheAttackInputDrawsAndLoosesTheEquippedBowAtTheWolfItAimsAt()
-        {
-            var (camera, prefab) = Archery();
-            StaticDataManager._instance._sdRange.LoadStaticData();
-            Prefab<Range>("Items/Bow01", range => ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), prefab));
-            var player = MakeArmedPlayer(Vector3.zero);
-            player.gameObject.AddComponent<PlayerController>();
-            player.CameraController = camera;
-            player.playerAnimEvents.aimLookAt = new GameObject("AimLookAt").transform;
-            var wolf = Enemy<Character>("Wolf", new Vector3(0f, 1f, 15f), 100f);
-            player.PlayerData.Equip(GameData.CreateItem("ID_Bow01"), EquipLocationType.Range);
-            EngineLoop.Run(3);
-
-            Input.SetMouseButton(0, true);
-            EngineLoop.Run(2);
-            Assert.True(player.itemModel.GetComponent<RangeLogic>().NockArrow);
-            Input.SetMouseButton(0, false);
-            EngineLoop.RunSeconds(1.5f);
-
-            Assert.Equal(75f, wolf.Health);
-        }
-
             // The trail spawned on a flying projectile stays where the projectile went out, and stops emitting.
         [Fact]
         public void AProjectileTrailIsLeftBehindAndStoppedWhenTheProjectileGoesOut()

@@ -32,10 +32,13 @@ namespace Game.Tests
             return gameMain;
         }
 
-        static GameMain BootToWorld(System.Action<GameObject> inPlayerPrefab = null)
+        // The world's own objects, when given, come in with the scene, before the player is made from its prefab.
+        static GameMain BootToWorld(System.Action<GameObject> inPlayerPrefab = null, System.Action inWorldObjects = null)
         {
             GameMain gameMain = BootToMenu();
             inPlayerPrefab?.Invoke(GameData.Instance.PrefabActor.prefab);
+            if (inWorldObjects != null)
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => inWorldObjects();
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
@@ -617,6 +620,45 @@ namespace Game.Tests
             Assert.False(hotSwap.Active);
             Assert.Same(hook, player.PlayerData.EquippedGrapplingHook);
             Assert.Same(hook.Item.gameObject, player.itemModel);
+        }
+
+        // A bow picked up in a new game is taken in hand with a tap of its equip input; the attack input held draws an arrow and
+        // let go looses it at the wolf the camera aims at, with nothing thrown on the way.
+        [Fact]
+        public void ABowPickedUpInANewGameLoosesAnArrowAtTheWolf()
+        {
+            Projectile arrow = null;
+            Player player = BootToWorld(p =>
+            {
+                p.AddComponent<Animator>();
+                var form = Child<CharacterController>(p.transform, "Form");
+                form.gameObject.AddComponent<CapsuleCollider>();
+                form.gameObject.AddComponent<RootMotion.FinalIK.GrounderFBBIK>();
+                p.AddComponent<PlayerController>();
+                var prefab = p.GetComponent<Player>();
+                prefab.playerAnimEvents.aimLookAt = Child<Transform>(p.transform, "AimLookAt");
+                prefab.weaponBone = Child<Transform>(p.transform, "Hand");
+                prefab.weaponBone.localPosition = Vector3.up;
+            }, () => { Make<TalneRex.GameController>(); arrow = CombatTests.Archery().prefab; }).InGameMode.MainPlayer;
+            Prefab<Range>("Items/Bow01", range => CombatTests.ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), arrow));
+            AddHotSwap();
+            var wolf = CombatTests.Enemy<Character>("Wolf", new Vector3(0f, 1f, 15f), 100f);
+            var bow = ItemJobsTests.Place<Range>(Vector3.right, GameData.CreateItem("ID_Bow01"));
+            EngineLoop.Step();
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+
+            Tap(Player.InteractButton);
+            Tap(ActionType.EquipRange.ToString());
+            EngineLoop.Run(3);
+            Input.SetMouseButton(0, true);
+            EngineLoop.Run(2);
+            Input.SetMouseButton(0, false);
+            EngineLoop.RunSeconds(1.5f);
+
+            Assert.Same(bow.Data, player.PlayerData.EquippedRange);
+            Assert.Equal(75f, wolf.Health);
+            Assert.Empty(exceptions);
         }
 
         // Held open for the melee weapons, the hot swap's selection moves with a push of the move input; let go, the weapon

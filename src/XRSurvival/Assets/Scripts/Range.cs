@@ -53,6 +53,7 @@ public partial class Range : RangedWeapon
     public override void ResetData(ObjectData inData)
     {
         _data = inData as RangeData;
+        base.ResetData(inData);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]

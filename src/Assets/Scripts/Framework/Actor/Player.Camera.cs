@@ -57,9 +57,10 @@ public partial class Player
     public bool _climbFinished;
     public bool moving;
 
+    // The camera set for now, else the race camera, else the world's camera rig (a player made from its prefab holds neither).
     public ThirdPersonCameraController CameraController
     {
-        get { return _cameraControllerCurrent != null ? _cameraControllerCurrent : RaceCamera; }
+        get { return _cameraControllerCurrent != null ? _cameraControllerCurrent : RaceCamera != null ? RaceCamera : ThirdPersonCameraController.inst; }
         set { _cameraControllerCurrent = value; }
     }
 
