@@ -18,7 +18,7 @@ namespace Game.Tests
         }
 
         // The player's camera and the hook's logic under the player, shooting the given hook at what is not the player.
-        static GrapplingHookLogic HookLogic(Player player, GrapplingHook hook)
+        internal static GrapplingHookLogic HookLogic(Player player, GrapplingHook hook)
         {
             var cam = Make<Camera>("Main Camera", player.gameObject);
             cam.tag = "MainCamera";

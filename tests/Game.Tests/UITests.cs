@@ -603,13 +603,16 @@ namespace Game.Tests
         [Fact]
         public void TappingAnEquipInputSwitchesToThatKindOfWeapon()
         {
-            Player player = BootToWorld(p => p.AddComponent<Animator>()).InGameMode.MainPlayer;
+            Player player = BootToWorld(p => p.AddComponent<Animator>(), () => Make<TalneRex.GameController>()).InGameMode.MainPlayer;
             Prefab<Melee>("Items/Club01", CombatTests.ArmClub);
             Prefab<GrapplingHook>("Items/GrapplingHook01", h => { });
             ItemData club = GameData.CreateItem("ID_Club01"), hook = GameData.CreateItem("ID_GrapplingHook01");
             player.PlayerData.AddToInventory(club);
             player.PlayerData.AddToInventory(hook);
             HotSwapMenu hotSwap = AddHotSwap();
+            GrapplingHookTests.HookLogic(player, null);
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
             EngineLoop.Run(3);
             bool clubHeld = player.itemModel == club.Item.gameObject;
 
@@ -620,6 +623,7 @@ namespace Game.Tests
             Assert.False(hotSwap.Active);
             Assert.Same(hook, player.PlayerData.EquippedGrapplingHook);
             Assert.Same(hook.Item.gameObject, player.itemModel);
+            Assert.Empty(exceptions);
         }
 
         // A bow picked up in a new game is taken in hand with a tap of its equip input; the attack input held draws an arrow and
