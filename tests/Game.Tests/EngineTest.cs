@@ -51,6 +51,22 @@ namespace Game.Tests
             intro.Continue();
         }
 
+        // A new game as the player starts it from the main menu: a name entered, then the difficulty chosen.
+        protected static GameMain NewGameFromMenu(string inName)
+        {
+            GameMain gameMain = FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
+            AcceptEula(gameMain);
+            MainMenuLogic menu = gameMain._uiManager.MainMenu;
+            menu.NewGame();
+            menu.nameInput.text = inName;
+            menu.EnterName();
+            menu.SelectDifficulty();
+            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
+                EngineLoop.Step();
+            return gameMain;
+        }
+
         // The fire system that a game scene holds: every item registers with it as it wakes.
         protected static TalneRex.Manager.FireSystemManager MakeFireSystem()
         {

@@ -295,16 +295,7 @@ namespace Game.Tests
         [Fact]
         public void TheNameEnteredForANewGameIsTheFileTheTimedAutoSaveWrites()
         {
-            GameMain gameMain = FirstScene.Build();
-            EngineLoop.RunSeconds(8f);
-            AcceptEula(gameMain);
-            MainMenuLogic menu = gameMain._uiManager.MainMenu;
-            menu.NewGame();
-            menu.nameInput.text = "Journey";
-            menu.EnterName();
-            menu.SelectDifficulty();
-            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
-                EngineLoop.Step();
+            NewGameFromMenu("Journey");
 
             EngineLoop.FrameTime = 0.25f;
             EngineLoop.RunSeconds(DataManager.AutoSaveCountdown - 5f);

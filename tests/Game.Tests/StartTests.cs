@@ -116,14 +116,7 @@ namespace Game.Tests
         [Fact]
         public void ANewGamesPlayerIsMadeFromItsDataAndTakesAPickUpIntoIt()
         {
-            GameMain gameMain = BootToMenu();
-            MainMenuLogic menu = gameMain._uiManager.MainMenu;
-            menu.NewGame();
-            menu.nameInput.text = "Ada";
-            menu.EnterName();
-            menu.SelectDifficulty();
-            for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
-                EngineLoop.Step();
+            GameMain gameMain = NewGameFromMenu("Ada");
             var berry = ItemJobsTests.Place<Consumable>(new Vector3(1f, 0f, 0f), new ConsumableData());
             EngineLoop.Step();
 
