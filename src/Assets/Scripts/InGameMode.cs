@@ -147,8 +147,7 @@ public class InGameMode : GameMode
             _player.SwitchToSelectedWeapon(inTab);
         }
         else if (inHeldTime > 0f)
-            _player.TweenWeaponSwitch(inTab == InventoryTabType.Melee ? PlayerAttackEquipment.MELEE
-                : inTab == InventoryTabType.Range ? PlayerAttackEquipment.BOW : PlayerAttackEquipment.THROWING_WEAPON);
+            _player.TweenWeaponSwitch(Player.AttackEquipmentOf(inTab));
         return 0f;
     }
 

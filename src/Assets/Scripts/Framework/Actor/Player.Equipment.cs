@@ -301,8 +301,14 @@ public partial class Player
             PlayerData.LinkedRange = range;
         else if (chosen is GrapplingHookData hook)
             PlayerData.LinkedGrapplingHook = hook;
-        TweenWeaponSwitch(inTab == InventoryTabType.Melee ? PlayerAttackEquipment.MELEE
-            : inTab == InventoryTabType.Range ? PlayerAttackEquipment.BOW : PlayerAttackEquipment.THROWING_WEAPON);
+        TweenWeaponSwitch(AttackEquipmentOf(inTab));
+    }
+
+    // The kind of attack equipment that a weapon tab holds.
+    public static PlayerAttackEquipment AttackEquipmentOf(InventoryTabType inTab)
+    {
+        return inTab == InventoryTabType.Melee ? PlayerAttackEquipment.MELEE
+            : inTab == InventoryTabType.Range ? PlayerAttackEquipment.BOW : PlayerAttackEquipment.THROWING_WEAPON;
     }
 
     // Makes this the player the game runs with.
