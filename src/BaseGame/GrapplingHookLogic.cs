@@ -207,6 +207,8 @@ public partial class GrapplingHookLogic : MonoBehaviour
     public void Awake()
     {
         _player = gameObject.GetComponentInParent<Player>();
+        if (_controls == null)
+            _controls = ControlsCache.Instance.Find("GameSetting");
     }
     #endregion
 

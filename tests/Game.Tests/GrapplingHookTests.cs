@@ -108,5 +108,79 @@ namespace Game.Tests
 
             Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
         }
+
+        // The aiming camera, a hand, and the hook's logic with its cameras on the player's prefab, as a Unity asset holds them,
+        // with no controls given: a prefab can't hold the running ones.
+        static void HookLogicOnThePrefab(GameObject prefab)
+        {
+            var cam = Make<Camera>("Main Camera", prefab);
+            cam.tag = "MainCamera";
+            cam.transform.localPosition = new Vector3(0f, 3f, -3f);
+            var player = prefab.GetComponent<Player>();
+            player.CharacterString = prefab.transform;
+            player.weaponBone = new GameObject("Hand").transform;
+            player.weaponBone.SetParent(prefab.transform, false);
+            var ots = Make<ThirdPersonCameraController>("OTS Camera", prefab);
+            ots.gameObject.AddComponent<LookAt>();
+            ots.gameObject.AddComponent<CameraEffectsManager>().radialBlur = ots.gameObject.AddComponent<Colorful.RadialBlur>();
+            var logic = Make<GrapplingHookLogic>("Grappling Hook Logic", prefab);
+            logic.OTSCamera = ots;
+            logic.pullCamera = Make<ThirdPersonCameraController>("Pull Camera", prefab);
+            logic.hitLayers = logic.obstructionHitLayers = ~(1 << 8);
+            logic.obstructionTimeTags = new[] { LayersAndTags.GrapplingHookSpotTag };
+        }
+
+        // In a new game, a hook picked up and tapped into hand with its equip input is aimed by the attack input held and,
+        // let go, fires at the spot the camera aims at and pulls the player there, with nothing thrown on the way.
+        [Fact]
+        public void AHookPickedUpInANewGameAndFiredPullsThePlayerToTheSpot()
+        {
+            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
+            BoxCollider spot = null;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
+            {
+                if (scene.name != FirstScene.WorldScene) return;
+                HookLogicOnThePrefab(GameData.Instance.PrefabActor.prefab);
+                GameData.Instance.PrefabActor.prefab.layer = 8;
+                Make<TalneRex.GameController>();
+                spot = Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
+            };
+            Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var hotSwap = new GameObject("HotSwap");
+            hotSwap.SetActive(false);
+            hotSwap.transform.SetParent(UIManager.Instance.transform, false);
+            UIManager.Instance._hotSwapMenu = hotSwap.AddComponent<TalneRex.UI.HotSwapMenu>();
+            UIManager.Instance._hotSwapMenu.backgroundDim = Make<UnityEngine.UI.Image>("Dim", hotSwap);
+            UIManager.Instance._hotSwapMenu.holdToActiveTime = 0.5f;
+            hotSwap.SetActive(true);
+            GrapplingHookMod._hookSetting = false;
+            System.Action<GrapplingHook> armHook = hook =>
+            {
+                var rope = Make<GrapplingHookRope>("Rope", hook.gameObject);
+                rope.render = rope.gameObject.AddComponent<MeshRenderer>();
+                hook.ropeStart = new GameObject("Rope Start").transform;
+                hook.ropeStart.SetParent(hook.transform, false);
+            };
+            Prefab("Items/GrapplingHook01", armHook);
+            ItemJobsTests.Place(Vector3.right, GameData.CreateItem("ID_GrapplingHook01"), armHook);
+            EngineLoop.Step();
+
+            foreach (string button in new[] { Player.InteractButton, ActionType.EquipGrapplingHook.ToString() })
+            {
+                Input.SetButton(button, true);
+                EngineLoop.Step();
+                Input.SetButton(button, false);
+                EngineLoop.Run(3);
+            }
+            Input.SetMouseButton(0, true);
+            EngineLoop.Run(2);
+            Input.SetMouseButton(0, false);
+            EngineLoop.Run(6);
+
+            Assert.Empty(exceptions);
+            Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
+        }
     }
 }
