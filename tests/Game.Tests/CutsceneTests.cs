@@ -171,5 +171,56 @@ namespace Game.Tests
             Assert.True(toggle.activeSelf);
             Assert.False(player._inputEnabled);
         }
+
+        // A cutscene in the world holds no player: played in a new game, it takes the player made from his data and the world's
+        // camera effects, takes the camera and locks the player, and gives them back once its time is up, with nothing thrown.
+        [Fact]
+        public void AWorldCutsceneTakesTheNewGamesPlayerAndCameraAndGivesThemBack()
+        {
+            CutsceneController cutscene = null;
+            Player player = NewGameInTheWorld(() =>
+            {
+                foreach (var part in new[] { typeof(Animator), typeof(InteractionHandler), typeof(TPCamera.ThirdPersonCameraController), typeof(CinematicSideOffset) })
+                    GameData.Instance.PrefabActor.prefab.AddComponent(part);
+                Make<InventoryManager>();
+                Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
+                // The weather manager that the cutscene hands the weather back to, its weather itself not run here.
+                Make<WeatherManager>().enabled = false;
+                var effects = Make<CameraEffectsManager>();
+                effects.globalFog = effects.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
+                effects.cam = Make<Camera>("MainCamera");
+                cutscene = Place<CutsceneController>(new Vector3(0f, 0f, 30f), c =>
+                {
+                    c.playOnPlayerEnterTrigger = true;
+                    c.time = 1f;
+                    c.lookAt = c.transform;
+                    c.blackFade = c.gameObject.AddComponent<FullscreenFade>();
+                }, Box);
+            });
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+
+            player.transform.position = new Vector3(0f, 0f, 30f);
+            EngineLoop.RunSeconds(0.5f);
+            bool taken = cutscene.tpcc._externalControl && player.Animator.GetBool("InCutscene") && player._ignorePhysics;
+            EngineLoop.RunSeconds(1f);
+
+            Assert.True(taken);
+            Assert.Same(player.GetComponent<TPCamera.ThirdPersonCameraController>(), cutscene.tpcc);
+            Assert.False(cutscene.tpcc._externalControl || player.Animator.GetBool("InCutscene") || player._ignorePhysics);
+            Assert.Empty(exceptions);
+        }
+
+        // A new game started from the menu on a fresh start of the game's statics; the world's own objects come in with the world
+        // scene, before the player is made from his prefab (what the prefab's asset holds can be added to it then).
+        internal static Player NewGameInTheWorld(System.Action inWorldObjects)
+        {
+            GameMain.alreadyCreate = false;
+            GameMain._changingScene = false;
+            GameMain._shuttingDown = false;
+            GameMain._paused = false;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) inWorldObjects(); };
+            return NewGameFromMenu("Ada").InGameMode.MainPlayer;
+        }
     }
 }

@@ -81,5 +81,27 @@ namespace Game.Tests
             Assert.Equal(1, PathologicalGames.PoolManager.Pools["Particles"].Count);
             Assert.Equal(90f, victim.Health);
         }
+
+        // A breaking zone in the world shakes the camera rig on the player made from his data in a new game, which it finds as it starts.
+        [Fact]
+        public void ABreakingZoneShakesTheNewGamesPlayerCamera()
+        {
+            FracturedObjectZone zone = null;
+            Player player = CutsceneTests.NewGameInTheWorld(() =>
+            {
+                GameData.Instance.PrefabActor.prefab.AddComponent<TPCamera.ThirdPersonCameraController>();
+                zone = Zone("Wall");
+                zone.target.transform.SetParent(new GameObject("Wall Container").transform, false);
+            });
+            var camera = player.GetComponent<TPCamera.ThirdPersonCameraController>();
+            EngineLoop.Step();
+            bool still = camera._shakeTime == 0f;
+
+            zone.target.CollapseTarget();
+            EngineLoop.Step();
+
+            Assert.True(still);
+            Assert.True(camera._shakeTime > 0f);
+        }
     }
 }

@@ -23,11 +23,14 @@ public class FracturedObjectZone : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void FindCameraController()
     {
+        shakeController = ThirdPersonCameraController.inst;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Start()
     {
+        FindCameraController();
+
         if (target.container == null)
             target.container = target.transform.parent.gameObject;
 

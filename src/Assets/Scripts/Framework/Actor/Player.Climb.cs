@@ -284,7 +284,8 @@ public partial class Player
     public ClimbableRef m_lastClimbable = new ClimbableRef();
     public ClimbableSurface m_lastClimbableBelow;
     public ClimbableSurface[] m_climbableBelow = new ClimbableSurface[2];
-    public ClimbableSurface m_targetClimbable;
+    // Null unless climbing (InClimb): not serialized, as Unity would fill it with an empty surface.
+    [NonSerialized] public ClimbableSurface m_targetClimbable;
     public List<Collider> m_targetClimbableHand = new List<Collider>();
     public GrabTarget m_secondaryTarget;
     public TransitionScore m_dynamicTransitionScore = new TransitionScore();

@@ -212,6 +212,8 @@ public class CutsceneController : EffectController {
 		if (tpcc == null) {
 			tpcc = ThirdPersonCameraController.inst;
 		}
+		if (player == null) player = Player.Instance;
+		if (_cameraEffectsManager == null) _cameraEffectsManager = CameraEffectsManager.Inst;
 
 		if (alignToSpline == null) {
 			alignToSpline = tpcc.GetComponent<AlignToSpline>();
