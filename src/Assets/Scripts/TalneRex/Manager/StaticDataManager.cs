@@ -105,7 +105,8 @@ namespace TalneRex.Manager
         }
 
         /// <summary>
-        /// The active record with the given ID from the table that holds records of that type.
+        /// The active record with the given ID from the table that holds records of that type;
+        /// a quest's record active or not, as a quest is given before its record is active (QuestMap.CanInteract).
         /// </summary>
         public static T GetItemData<T>(string inID) where T : StaticRecord
         {
@@ -115,7 +116,7 @@ namespace TalneRex.Manager
             StaticDataManager sdm = _instance;
             System.Func<string, StaticRecord>[] tables =
             {
-                sdm.SDQuest.GetRecord, sdm.SDMelee.GetRecord, sdm.SDRange.GetRecord, sdm.SDConsumable.GetRecord, sdm.SDOutfit.GetRecord,
+                id => sdm.SDQuest.AllRecords.TryGetValue(id, out SRQuest quest) ? quest : null, sdm.SDMelee.GetRecord, sdm.SDRange.GetRecord, sdm.SDConsumable.GetRecord, sdm.SDOutfit.GetRecord,
                 sdm.SDProjectile.GetRecord, sdm.SDGrapplingHook.GetRecord, sdm.SDChest.GetRecord, sdm.SDCraftMaterial.GetRecord, sdm.SDItem.GetRecord
             };
 
