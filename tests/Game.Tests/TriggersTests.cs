@@ -780,5 +780,28 @@ namespace Game.Tests
             }
             finally { TalneRex.Manager.DataManager._instance = null; }
         }
+
+        // An autosave trigger as the world holds it: its link names the prefs, a field and a default, and takes the game's prefs as it inits.
+        [Fact]
+        public void AnAutoSaveTriggerLinkedToThePrefsSavesOnceWhenThePlayerEntersIt()
+        {
+            string file = System.IO.Path.Combine(Application.persistentDataPath, "Checkpoint" + TalneRex.Manager.DataManager.SaveFileExtension);
+            System.IO.File.Delete(file);
+            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
+            Player player = NewGameFromMenu("Checkpoint").InGameMode.MainPlayer;
+            Vector3 spot = player.transform.position + Outside;
+            Place<TriggerAutoSave>(spot, t => t.linkDataOnAutoSave = new TalneRex.Data.LinkBool
+                { _className = TalneRex.Manager.DataManager.LinkPrefsData, _fieldName = "CaveEntranceAutoSave", _defaultValue = true }, Box);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.False(System.IO.File.Exists(file));
+
+            player.transform.position = spot;
+            EngineLoop.RunSeconds(1f);
+            Assert.True(System.IO.File.Exists(file));
+            // Not again while the player stays in it.
+            System.IO.File.Delete(file);
+            EngineLoop.RunSeconds(1f);
+            Assert.False(System.IO.File.Exists(file));
+        }
     }
 }

@@ -348,5 +348,40 @@ namespace Game.Tests
             Assert.False(wall.enabled);
             Assert.Equal(new Color(1f, 1f, 1f, 1f), wall.compassDecal.material.GetColor("Color_BDD760C2"));
         }
+
+        // A receiver that goes away (as an item picked up) between the fire job's start and its end: nothing is thrown and the
+        // receiver beside the fire still gets its warmth each frame.
+        [Fact]
+        public void AReceiverGoneBetweenTheFireJobsStartAndEndLeavesTheOthersTheirWarmth()
+        {
+            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
+            Player player = NewGameFromMenu("Camp").InGameMode.MainPlayer;
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            Make<GameController>();
+            var vfx = Make<AssignableMeshEffect>("FireVfx");
+            Make<AssignableMeshEffect>("SmokeVfx", vfx.gameObject);
+            PathologicalGames.PoolManager.Pools.Create(TalneRex.Objects.FireSystemReceiver.FireEffectsPool).CreatePrefabPool(new PathologicalGames.PrefabPool(vfx.transform));
+            TalneRex.Objects.FireSystemReceiver Receiver(float x) => Place<TalneRex.Objects.FireSystemReceiver>(player.transform.position + new Vector3(x, 0f, 50f), r =>
+            {
+                r.fireEffectAttach = r.gameObject.AddComponent<AssignableMesh>();
+                r.gameObject.AddComponent<AttachPoint>();
+            });
+            var fire = Receiver(0f);
+            var stick = Receiver(30f);
+            var log = Receiver(2f);
+            int warmed = 0;
+            log.InWarmBoundsUpdate += deltaTime => warmed++;
+            EngineLoop.Run(2);
+            fire.SetOnFire();
+            EngineLoop.Run(3);
+            Assert.True(warmed > 0);
+
+            stick.gameObject.SetActive(false);
+            warmed = 0;
+            EngineLoop.Run(2);
+            Assert.Empty(exceptions);
+            Assert.Equal(2, warmed);
+        }
     }
 }

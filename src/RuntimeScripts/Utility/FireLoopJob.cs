@@ -78,7 +78,8 @@ namespace TalneRex.Utility
         {
             ClearNativeLists();
             _fires = inOnFire;
-            _receivers = ((FireSystemManager)inOwner)._activeFireSystemForJobs;
+            // A copy: a receiver going away before End would shift the live list under the places kept.
+            _receivers = new List<FireSystemReceiver>(((FireSystemManager)inOwner)._activeFireSystemForJobs);
             for (int i = 0; i < _fires.Count; i++)
             {
                 FireSystemReceiver fire = _fires[i];

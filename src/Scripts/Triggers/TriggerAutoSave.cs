@@ -18,7 +18,7 @@ public class TriggerAutoSave : TriggerOnlyByPlayer
     {
         base.Awake();
 
-        if (linkDataOnAutoSave != null && linkDataOnAutoSave._object != null)
+        if (linkDataOnAutoSave != null && !string.IsNullOrEmpty(linkDataOnAutoSave._className) && linkDataOnAutoSave._className != TalneRex.Manager.DataManager.NoLinkClass)
             linkDataOnAutoSave.Init(true);
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using TalneRex;
+using TalneRex.Manager;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
@@ -71,6 +72,9 @@ namespace TalneRex.Data
 		public virtual bool Init(bool inReadonly)
 		{
 			_readonly = inReadonly;
+			// A link holding no object takes the part of the game's data that its class names.
+			_object ??= _className switch { DataManager.LinkPrefsData => DataManager.Instance.PrefsData, DataManager.LinkWorldData => DataManager.Instance.WorldData,
+				DataManager.LinkBossData => DataManager.Instance.BossData, _ => null };
 
 			// The prefs keep their values by key rather than in fields.
 			if (_object is PrefsData prefs)
