@@ -31,6 +31,9 @@ public static class FirstScene
         player.tag = "Player";
         player.height = 2f; player.radius = 0.5f; player.center = Vector3.up;
         player.gameObject.AddComponent<Player>();
+        // Its camera rig: the controller on the player, following it, with its camera among its children.
+        player.gameObject.AddComponent<TPCamera.ThirdPersonCameraController>().target = player.transform;
+        Child<Camera>(player.gameObject, "Camera");
         GameData.Instance.PrefabActor.prefab = player.gameObject;
 
         // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.

@@ -117,5 +117,39 @@ namespace Game.Tests
             Assert.False(effects.IsDOFOn());
             Assert.False(effects.IsCAOn());
         }
+
+        // In a new game the camera rig sits on the player, its camera a child: as the player walks, the rig places its camera
+        // 5 m behind, looking at the player, and leaves the player where it walked.
+        [Fact]
+        public void WalkingInANewGameKeepsTheCameraBehindAndThePlayerWhereItWalked()
+        {
+            // The game's own statics fresh, as the other new-game test classes set them.
+            GameMain.alreadyCreate = false;
+            GameMain._changingScene = false;
+            GameMain._shuttingDown = false;
+            GameMain._paused = false;
+            Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
+            var rig = player.GetComponent<ThirdPersonCameraController>();
+            Transform camera = rig.MainCamera.transform;
+            Assert.Same(rig, ThirdPersonCameraController.inst);
+            Vector3 start = player.transform.position;
+
+            player.targetVelocity = new Vector3(0f, 0f, 2f);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineLoop.Step();
+                Vector3 offset = camera.position - player.transform.position;
+                Assert.Equal(5f, offset.magnitude, 2);
+                Assert.True(offset.z < -4f, "camera at " + offset);
+                Assert.True(Vector3.Dot(camera.forward, -offset.normalized) > 0.99f);
+            }
+            player.targetVelocity = Vector3.zero;
+            EngineLoop.Step();
+
+            Vector3 walked = player.transform.position - start;
+            Assert.Equal(0f, walked.x, 3);
+            Assert.Equal(0f, walked.y, 3);
+            Assert.Equal(2f * 30 * Time.deltaTime, walked.z, 2);
+        }
     }
 }

@@ -636,6 +636,7 @@ namespace Game.Tests
             {
                 p.AddComponent<Animator>();
                 var form = Child<CharacterController>(p.transform, "Form");
+                form.transform.SetAsFirstSibling(); // the player's first child, ahead of its camera, as PlayerController reads it
                 form.gameObject.AddComponent<CapsuleCollider>();
                 form.gameObject.AddComponent<RootMotion.FinalIK.GrounderFBBIK>();
                 p.AddComponent<PlayerController>();

@@ -106,6 +106,7 @@ namespace TPCamera
 		public Vector2 _turnInput;
 		public float _resetYaw = float.NaN;
 
+		// What the rig places and turns: its camera (among its children), else the rig itself.
 		public Transform CamTransform { get { return MainCamera != null ? MainCamera.transform : transform; } }
 		public Transform FollowTarget { get { return CamTarget != null ? CamTarget : target != null ? target : player; } }
 
@@ -175,15 +176,15 @@ namespace TPCamera
 				desired += UnityEngine.Random.insideUnitSphere * _shakeStrength * shakeScale;
 			}
 
-			transform.position = robust ? Vector3.Lerp(transform.position, desired, Mathf.Clamp01(10f * dt)) : desired;
+			CamTransform.position = robust ? Vector3.Lerp(CamTransform.position, desired, Mathf.Clamp01(10f * dt)) : desired;
 			Transform lockOn = LookAtTarget == null ? LockOnTarget(follow) : null;
 			Transform look = LookAtTarget != null ? LookAtTarget : lockOn != null ? lockOn : pointOfInterest != null ? pointOfInterest : follow;
-			Vector3 forward = look.position - transform.position;
+			Vector3 forward = look.position - CamTransform.position;
 			if (forward.sqrMagnitude > 0.0001f)
 			{
 				Quaternion lookRotation = Quaternion.LookRotation(forward, Vector3.up);
-				transform.rotation = pointOfInterest != null && LookAtTarget == null
-					? Quaternion.RotateTowards(transform.rotation, lookRotation, poiSpeed * 60f * dt)
+				CamTransform.rotation = pointOfInterest != null && LookAtTarget == null
+					? Quaternion.RotateTowards(CamTransform.rotation, lookRotation, poiSpeed * 60f * dt)
 					: lookRotation;
 			}
 		}
@@ -230,7 +231,7 @@ namespace TPCamera
 			if (Spline == null || animator.targetTransform == null)
 				return;
 			Vector3 goal = animator.targetTransform.position;
-			Vector3 best = transform.position;
+			Vector3 best = CamTransform.position;
 			float bestSqr = float.MaxValue, length = Spline.Length;
 			for (int i = 0; i <= 32; i++)
 			{
@@ -242,7 +243,7 @@ namespace TPCamera
 					best = p;
 				}
 			}
-			transform.position = best;
+			CamTransform.position = best;
 		}
 
 		public void TransitionFov(float inFov, float inSpeed)
@@ -308,7 +309,7 @@ namespace TPCamera
 		public IEnumerator ControllerDistanceCheck(float inDistance, ThirdPersonCameraController inOther)
 		{
 			enabled = true;
-			while (inOther != null && Vector3.Distance(inOther.transform.position, transform.position) < inDistance)
+			while (inOther != null && Vector3.Distance(inOther.CamTransform.position, CamTransform.position) < inDistance)
 				yield return null;
 			enabled = false;
 		}
