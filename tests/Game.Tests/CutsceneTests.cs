@@ -180,7 +180,7 @@ namespace Game.Tests
             CutsceneController cutscene = null;
             Player player = NewGameInTheWorld(() =>
             {
-                foreach (var part in new[] { typeof(Animator), typeof(InteractionHandler), typeof(TPCamera.ThirdPersonCameraController), typeof(CinematicSideOffset) })
+                foreach (var part in new[] { typeof(Animator), typeof(InteractionHandler), typeof(CinematicSideOffset) })
                     GameData.Instance.PrefabActor.prefab.AddComponent(part);
                 Make<InventoryManager>();
                 Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();

@@ -89,7 +89,6 @@ namespace Game.Tests
             FracturedObjectZone zone = null;
             Player player = CutsceneTests.NewGameInTheWorld(() =>
             {
-                GameData.Instance.PrefabActor.prefab.AddComponent<TPCamera.ThirdPersonCameraController>();
                 zone = Zone("Wall");
                 zone.target.transform.SetParent(new GameObject("Wall Container").transform, false);
             });
