@@ -232,5 +232,18 @@ namespace Game.Tests
             Assert.Equal(1f, Time.timeScale);
             Assert.False(GameMain.Paused);
         }
+
+        [Fact]
+        public void ANewGameLogsNoError()
+        {
+            var errors = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Error) errors.Add(message); };
+
+            GameMain gameMain = NewGameFromMenu("Ayla");
+            EngineLoop.RunSeconds(1f);
+
+            Assert.IsType<InGameMode>(gameMain.CurrentMode);
+            Assert.Empty(errors);
+        }
     }
 }

@@ -900,14 +900,18 @@ namespace Game.Tests
             Assert.False(message.IsOpen);
         }
 
+        // What the player's prefab holds for photo mode: its colliders, and the aim target of its bow and hook.
+        static void PhotoModePlayer(GameObject inPrefab)
+        {
+            var player = inPrefab.GetComponent<Player>();
+            inPrefab.AddComponent<PlayerCollider>();
+            player._bowHandler._aimIK = inPrefab.AddComponent<RootMotion.FinalIK.AimIK>();
+            player._grapplingHookHandler._aimIK = player._bowHandler._aimIK;
+            player._bowHandler._aimIK.solver.target = Child<Transform>(player, "AimTarget");
+        }
+
         static PhotoModeMenu AddPhotoMode(GameMain gameMain)
         {
-            var player = new GameObject("Player").AddComponent<Player>();
-            Player._instance = player;
-            player.gameObject.AddComponent<PlayerCollider>();
-            player._bowHandler._aimIK = player.gameObject.AddComponent<RootMotion.FinalIK.AimIK>();
-            player._grapplingHookHandler._aimIK = player._bowHandler._aimIK;
-            player._bowHandler._aimIK.solver.target = new GameObject("AimTarget").transform;
             var main = new GameObject("Main").AddComponent<Main>();
             main._mainCanvas._frost = Child<Image>(main, "Frost");
             main._mainCanvas._screenOverlay = Child<Image>(main, "Overlay");
@@ -964,7 +968,7 @@ namespace Game.Tests
         [Fact]
         public void PhotoModeIsEnteredFromThePauseMenuAndLeftWithItsExitButton()
         {
-            GameMain gameMain = BootToWorld();
+            GameMain gameMain = BootToWorld(PhotoModePlayer);
             PauseMenu pause = AddPauseMenu();
             PhotoModeMenu photo = AddPhotoMode(gameMain);
             GameManager.Inst.TogglePause();
@@ -984,6 +988,29 @@ namespace Game.Tests
             Assert.Equal(0f, photo.postProcessVolume.weight);
             Assert.False(photo.freeCameraCharacterController.enabled);
             Assert.True(PlayerPrefs.HasKey(PhotoModeMenu.prefsFOV));
+        }
+
+        [Fact]
+        public void PhotoModesWindowWakesClosedAndOpensFromThePauseMenusButtonInANewGame()
+        {
+            GameMain gameMain = BootToWorld(PhotoModePlayer);
+            Player player = gameMain.InGameMode.MainPlayer;
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            PauseMenu pause = AddPauseMenu();
+            pause.photoMode.onClick.AddListener(pause.StartPhotoMode);
+            PhotoModeMenu photo = AddPhotoMode(gameMain);
+            EngineLoop.RunSeconds(0.2f);
+            bool wokeClosed = !photo.gameObject.activeSelf && !photo.IsOpen && !photo.Active;
+            GameManager.Inst.TogglePause();
+
+            pause.photoMode.onClick.Invoke();
+            EngineLoop.RunSeconds(0.2f);
+
+            Assert.True(wokeClosed);
+            Assert.Empty(exceptions);
+            Assert.True(photo.Active && photo.IsOpen);
+            Assert.Same(photo.postProcessVolume.transform, player._bowHandler._aimIK.solver.target.parent);
         }
     }
 }

@@ -631,6 +631,9 @@ public class PhotoModeMenu : TalneRex.UI.UIWindow
 		Main.Instance._mainCanvas._screenOverlay2.enabled = _screenOverlay2WasEnabled;
 		Main.Instance._mainCanvas._radialBlur.enabled = _radialBlurWasEnabled;
 
+		if (!_player)
+			return;
+
 		_player._bowHandler._aimIK.solver.target.parent = _previousBowAimParent;
 		_player._grapplingHookHandler._aimIK.solver.target.parent = _previousGrapplingHookAimParent;
 	}
