@@ -1,6 +1,6 @@
 // What the game's first (splash) scene holds, built in code with the settings the editor would have given it: the GameMain
 // object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen, main menu,
-// EULA and save file windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
+// EULA, save file and inventory windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using TalneRex.Manager;
@@ -142,6 +142,14 @@ public static class FirstScene
         // The main object that the save menus and options reach (save slots, post process presets), kept with GameMain.
         Child<Main>(main, "Main");
 
+        // The inventory screen that the inventory input opens in the world: its map tab and the grid its squares go in.
+        var inventory = Child<InventoryMenu>(main, "InventoryMenu");
+        inventory.isWindowInteractable = true;
+        inventory.mapTab = InventoryMap(inventory.gameObject);
+        inventory.gridContent = Child<RectTransform>(inventory.gameObject, "Grid");
+        ui._inventoryMenu = inventory;
+        ui._uiWindows.Add(inventory);
+
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();
 
@@ -182,13 +190,41 @@ public static class FirstScene
         var trees = Child<TreeManager>(prefabs, "TreeManager");
         trees.trees = new TreeManager.Tree[0];
 
+        // The inventory screen's grid square: its icon, its worn highlight and the toggle that chooses it.
+        var pools = Child<UtilityPoolManager>(prefabs, "UtilityPoolManager");
+        var square = pools.gridSquarePrefab = Child<InventoryGridSquare>(prefabs, "InventoryGridSquare");
+        square.icon = Child<Image>(square.gameObject, "Icon");
+        square.equipHighlight = Child<Image>(square.gameObject, "EquipHighlight");
+        square.toggle = square.gameObject.AddComponent<TalneRex.UI.MultiImageToggle>();
+
         return new AbstractGameManager[]
         {
             staticData, items, fires, Child<PuzzleSystemManager>(prefabs, "PuzzleSystemManager"),
             Child<DestructibleManager>(prefabs, "DestructibleManager"), quickTimeEvents, Child<AudioEventManager>(prefabs, "AudioEventManager"),
-            Child<Controls>(prefabs, "GameSetting"), inputIcons, Child<TimeDilation>(prefabs, "TimeDilation"), resources, trees,
-            Child<UtilityPoolManager>(prefabs, "UtilityPoolManager")
+            Child<Controls>(prefabs, "GameSetting"), inputIcons, Child<TimeDilation>(prefabs, "TimeDilation"), resources, trees, pools
         };
+    }
+
+    // The inventory screen's map tab with the parts its code reads.
+    static TalneRex.UI.MapTab InventoryMap(GameObject screen)
+    {
+        var map = Child<TalneRex.UI.MapTab>(screen, "MapTab");
+        map.noteSelectedGameObject = Child<Transform>(map.gameObject, "NoteSelected").gameObject;
+        map.noteHighlightGameObject = Child<Transform>(map.gameObject, "NoteHighlight").gameObject;
+        map.allNoteButtons = new[] { Child<Button>(map.gameObject, "Note") };
+        map.prefsCheck = new TalneRex.UI.MapTab.PrefsCheck[0];
+        map.icon = Child<Image>(map.gameObject, "Icon").rectTransform;
+        map._mapScrollRect = Child<RectTransform>(map.gameObject, "Scroll");
+        map.mapScrollView = map._mapScrollRect.gameObject.AddComponent<ScrollRect>();
+        map.mapScrollView.verticalScrollbar = Child<Scrollbar>(map.gameObject, "Vertical");
+        map.mapScrollView.horizontalScrollbar = Child<Scrollbar>(map.gameObject, "Horizontal");
+        map.mapScrollEnlargeView = Child<RectTransform>(map.gameObject, "Enlarge");
+        map.mapContent = Child<RectTransform>(map.gameObject, "Content");
+        map.mapUISize = map.worldSize = new Vector2(1000f, 1000f);
+        map.revealColor = new Gradient();
+        map.revealTime = 0.5f;
+        map._reveal = "";
+        return map;
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

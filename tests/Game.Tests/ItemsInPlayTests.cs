@@ -99,5 +99,65 @@ namespace Game.Tests
             Assert.Equal("ID_BagElite", data.EquippedBag.Id);
             Assert.Equal(PlayerData.ConsumableSlotsWithoutBag + 4, data.ConsumableSlots);
         }
+
+        // The inventory screen opened with the inventory input, as the player opens it.
+        static InventoryMenu OpenInventory()
+        {
+            Input.SetKey(KeyCode.Tab, true);
+            EngineLoop.Step();
+            Input.SetKey(KeyCode.Tab, false);
+            EngineLoop.Step();
+            return UIManager.Instance.InventoryMenu;
+        }
+
+        // The player chooses the square that shows the item.
+        static void Choose(InventoryMenu inScreen, ItemData inItem)
+        {
+            inScreen._inventoryGridSquares.Find(s => s._itemData == inItem).MainToggle.OnSubmit(null);
+            EngineLoop.Run(3);
+        }
+
+        [Fact]
+        public void AParkaAndABagChosenInTheInventoryScreenAreWorn()
+        {
+            SaveGameTests.StartInTheWorld(WorldObjects);
+            var shippedBag = ShippedPrefab<Outfit>("Items/BagElite");
+            shippedBag.staticDataID = "ID_BagElite";
+            shippedBag.inventorySlotCount = 4;
+            var parka = ItemJobsTests.Place<Outfit>(new Vector3(1f, 0f, 0f), GameData.CreateItem("ID_OutfitBody01"));
+            var bag = ItemJobsTests.Place<Outfit>(new Vector3(-1.5f, 0f, 0f), GameData.CreateItem("ID_BagElite"));
+            parka.staticDataID = "ID_OutfitBody01";
+            bag.staticDataID = "ID_BagElite";
+            EngineLoop.Step();
+            PressInteract();
+            PressInteract();
+            PlayerData data = DataManager.Instance.PlayerData;
+
+            InventoryMenu screen = OpenInventory();
+            Choose(screen, parka.Data);
+            EngineLoop.RunSeconds(1.5f);
+            Choose(screen, bag.Data);
+
+            Assert.Same(parka.Data, data.EquippedOutfitBody);
+            Assert.Same(bag.Data, data.EquippedBag);
+            Assert.Equal(12, data.ConsumableSlots);
+            Assert.Equal(new ItemData[] { parka.Data, bag.Data }, screen._inventoryGridSquares.FindAll(s => s.equipHighlight.enabled).ConvertAll(s => s._itemData));
+        }
+
+        [Fact]
+        public void ABerryChosenInTheInventoryScreenIsEaten()
+        {
+            SaveGameTests.StartInTheWorld(WorldObjects);
+            var berry = ItemJobsTests.Place<Consumable>(new Vector3(1f, 0f, 0f), GameData.CreateItem("ID_Berries01"));
+            berry.staticDataID = "ID_Berries01";
+            berry.Effect.hungerAmount = -10f;
+            EngineLoop.Step();
+            PressInteract();
+            Player.Instance.stats.Hunger = 50f;
+
+            Choose(OpenInventory(), berry.Data);
+
+            Assert.Equal(40f, Player.Instance.stats.Hunger, 3);
+        }
     }
 }

@@ -813,35 +813,11 @@ namespace Game.Tests
             Assert.False(hud.interactPromptIcon.gameObject.activeSelf);
         }
 
-        // The inventory screen's map tab with the parts its code reads, as the screen's prefab holds it.
-        static MapTab AddMapTab(Component screen)
-        {
-            MapTab map = Child<MapTab>(screen, "MapTab");
-            map.noteSelectedGameObject = Child<Transform>(map, "NoteSelected").gameObject;
-            map.noteHighlightGameObject = Child<Transform>(map, "NoteHighlight").gameObject;
-            map.allNoteButtons = new[] { Child<Button>(map, "Note") };
-            map.prefsCheck = new MapTab.PrefsCheck[0];
-            map.icon = Child<Image>(map, "Icon").rectTransform;
-            map._mapScrollRect = Child<RectTransform>(map, "Scroll");
-            map.mapScrollView = map._mapScrollRect.gameObject.AddComponent<ScrollRect>();
-            map.mapScrollView.verticalScrollbar = Child<Scrollbar>(map, "Vertical");
-            map.mapScrollView.horizontalScrollbar = Child<Scrollbar>(map, "Horizontal");
-            map.mapScrollEnlargeView = Child<RectTransform>(map, "Enlarge");
-            map.mapContent = Child<RectTransform>(map, "Content");
-            map.mapUISize = map.worldSize = new Vector2(1000f, 1000f);
-            map.revealColor = new Gradient();
-            map.revealTime = 0.5f;
-            map._reveal = "";
-            return map;
-        }
-
         [Fact]
         public void TheInventoryInputOpensTheInventoryScreenWithItsMapAndClosesIt()
         {
             BootToWorld();
-            InventoryMenu inventory = UIManager.Instance._inventoryMenu = Window<InventoryMenu>("InventoryMenu", i => i.mapTab = AddMapTab(i));
-            // The canvas lists its windows in their layer order.
-            UIManager.Instance._uiWindows.Add(inventory);
+            InventoryMenu inventory = UIManager.Instance.InventoryMenu;
 
             Press(KeyCode.Tab);
             bool opened = inventory.IsOpen && inventory.gameObject.activeSelf;

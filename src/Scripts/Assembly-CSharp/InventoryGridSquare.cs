@@ -74,7 +74,8 @@ public partial class InventoryGridSquare : MonoBehaviour
 
     public void Populate(ItemData inItemData)
     {
-        
+        ItemAssignSprite(inItemData);
+        equipHighlight.enabled = DataHandler.Instance.FindEquippedLocation(inItemData) != EquipLocationType.Invalid;
     }
     public void OnSpriteLoaded(AddressableCount<Sprite> inAddressableCount)
     {
