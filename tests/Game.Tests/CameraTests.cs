@@ -124,10 +124,6 @@ namespace Game.Tests
         public void WalkingInANewGameKeepsTheCameraBehindAndThePlayerWhereItWalked()
         {
             // The game's own statics fresh, as the other new-game test classes set them.
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._shuttingDown = false;
-            GameMain._paused = false;
             Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
             var rig = player.GetComponent<ThirdPersonCameraController>();
             Transform camera = rig.MainCamera.transform;

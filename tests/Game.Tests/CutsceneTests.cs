@@ -215,10 +215,6 @@ namespace Game.Tests
         // scene, before the player is made from his prefab (what the prefab's asset holds can be added to it then).
         internal static Player NewGameInTheWorld(System.Action inWorldObjects)
         {
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._shuttingDown = false;
-            GameMain._paused = false;
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == FirstScene.WorldScene) inWorldObjects(); };
             return NewGameFromMenu("Ada").InGameMode.MainPlayer;
         }

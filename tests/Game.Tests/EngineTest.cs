@@ -21,6 +21,10 @@ namespace Game.Tests
             ((System.Collections.IDictionary)typeof(SingletonManager).GetField("_instances",
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             TalneRex.Manager.DataManager._instance = null;
+            GameMain.alreadyCreate = false;
+            GameMain._changingScene = false;
+            GameMain._shuttingDown = false;
+            GameMain._paused = false;
             MakeStaticTables();
         }
 

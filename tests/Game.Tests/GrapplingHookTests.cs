@@ -10,7 +10,6 @@ namespace Game.Tests
         // The game booted (GameMain's last update drives the hook's logic), with a hook spot ahead.
         static BoxCollider BootWithHookSpot()
         {
-            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             FirstScene.Build();
             EngineLoop.RunSeconds(8f);
             GrapplingHookMod._hookSetting = false;
@@ -135,7 +134,6 @@ namespace Game.Tests
         [Fact]
         public void AHookPickedUpInANewGameAndFiredPullsThePlayerToTheSpot()
         {
-            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             BoxCollider spot = null;
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
             {

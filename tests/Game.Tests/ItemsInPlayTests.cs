@@ -9,14 +9,6 @@ namespace Game.Tests
     // Loot, outfits and the bag in a new game started from the menu, through the interact input of the world's player.
     public class ItemsInPlayTests : EngineTest
     {
-        public ItemsInPlayTests()
-        {
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._shuttingDown = false;
-            GameMain._paused = false;
-        }
-
         // The world scene's level parent, which the items' fire receivers file themselves under.
         static void WorldObjects() => Make<TalneRex.GameController>();
 

@@ -11,14 +11,6 @@ namespace Game.Tests
     // Quests in a new game started from the menu, given and followed through the interact input of the world's player.
     public class QuestTests : EngineTest
     {
-        public QuestTests()
-        {
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._paused = false;
-            GameMain._shuttingDown = false;
-        }
-
         static void PressInteract()
         {
             Input.SetButton(Player.InteractButton, true);

@@ -16,11 +16,6 @@ namespace Game.Tests
 
         public SaveGameTests()
         {
-            DataManager._instance = null;
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._shuttingDown = false;
-            GameMain._paused = false;
             if (Directory.Exists(SaveDir))
                 foreach (string f in Directory.GetFiles(SaveDir, "*" + DataManager.SaveFileExtension)) File.Delete(f);
             if (Directory.Exists(SaveDir + "/" + SaveLoadManager.SaveFolderName))

@@ -14,14 +14,6 @@ namespace Game.Tests
     // saves and loads, all on the first scene that the start builds (play/FirstScene.cs).
     public class StartTests : EngineTest
     {
-        public StartTests()
-        {
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._shuttingDown = false;
-            GameMain._paused = false;
-        }
-
         static GameMain BootToMenu()
         {
             GameMain gameMain = FirstScene.Build();

@@ -93,7 +93,6 @@ namespace Game.Tests
         [Fact]
         public void AnAdditiveSceneLoadsWhenThePlayerEntersItsTriggerAndItsExitRecordsTheWayOut()
         {
-            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             FirstScene.Build();
             EngineLoop.RunSeconds(8f);
             var player = MakePlayer(new Vector3(30f, 0f, 0f));

@@ -787,7 +787,6 @@ namespace Game.Tests
         {
             string file = System.IO.Path.Combine(Application.persistentDataPath, "Checkpoint" + TalneRex.Manager.DataManager.SaveFileExtension);
             System.IO.File.Delete(file);
-            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             Player player = NewGameFromMenu("Checkpoint").InGameMode.MainPlayer;
             Vector3 spot = player.transform.position + Outside;
             Place<TriggerAutoSave>(spot, t => t.linkDataOnAutoSave = new TalneRex.Data.LinkBool

@@ -16,10 +16,6 @@ namespace Game.Tests
     {
         public UITests()
         {
-            GameMain.alreadyCreate = false;
-            GameMain._changingScene = false;
-            GameMain._shuttingDown = false;
-            GameMain._paused = false;
             Controls._inst = null;
             GameSettings._instance = null;
         }

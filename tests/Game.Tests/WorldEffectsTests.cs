@@ -354,7 +354,6 @@ namespace Game.Tests
         [Fact]
         public void AReceiverGoneBetweenTheFireJobsStartAndEndLeavesTheOthersTheirWarmth()
         {
-            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             Player player = NewGameFromMenu("Camp").InGameMode.MainPlayer;
             var exceptions = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };

@@ -47,7 +47,6 @@ namespace Game.Tests
         [Fact]
         public void TheInGameFrameSpawnsTheSectorAroundThePlayer()
         {
-            GameMain.alreadyCreate = false; GameMain._changingScene = false; GameMain._shuttingDown = false; GameMain._paused = false;
             GameMain gameMain = FirstScene.Build();
             EngineLoop.RunSeconds(8f);
             AcceptEula(gameMain);
