@@ -42,6 +42,7 @@ namespace Game.Tests
             player.m_climbableBelow[1] = new Player.ClimbableSurface { transform = wall.transform };
             EngineLoop.Step();
 
+            player.PhysicsCharacter.UnityInputStick = Vector3.forward;
             player.TryToClimb(1f);
             EngineLoop.Run(3);
             Assert.Equal("Climb", State(player.Animator));
@@ -59,6 +60,7 @@ namespace Game.Tests
         {
             var player = MakePlayer(ClimbController());
             EngineLoop.Step();
+            player.PhysicsCharacter.UnityInputStick = Vector3.forward;
             player.TryToClimb(1f);
             EngineLoop.Run(4);
             Assert.Equal((int)PendulumTransitionType.Bump, player.Animator.GetInteger("PendulumType"));
@@ -393,6 +395,24 @@ namespace Game.Tests
             pendulum.ProcessShakeTapResult(pendulum.ShakeTap());
             Assert.True(player.m_grabHoldStaminaRecoverer.currentStamina - afterFirst < 0.15f);
             Assert.Equal(2, player.m_bumpPromptStickStick);
+        }
+
+        // In a new game the move input is the stick the player climbs by: hanging where no wall lies ahead, the player holds on
+        // while the input rests, and swings off into a pendulum once it is pushed up.
+        [Fact]
+        public void InANewGameTheMoveInputPushedUpSwingsAClimbWithNoWallAheadIntoAPendulum()
+        {
+            Player player = CutsceneTests.NewGameInTheWorld(() =>
+                GameData.Instance.PrefabActor.prefab.AddComponent<Animator>().runtimeAnimatorController = ClimbController());
+            player.TryToClimb(1f);
+            EngineLoop.Run(4);
+            Assert.Equal("Climb", State(player.Animator));
+
+            Input.SetAxis("vertical", 1f);
+            EngineLoop.Run(4);
+            Input.SetAxis("vertical", 0f);
+            Assert.Equal((int)PendulumTransitionType.Bump, player.Animator.GetInteger("PendulumType"));
+            Assert.Equal("Pendulum", State(player.Animator));
         }
     }
 }
