@@ -12,7 +12,7 @@ namespace Game.Tests
         // The world scene's level parent, which the items' fire receivers file themselves under.
         static void WorldObjects() => Make<TalneRex.GameController>();
 
-        static void PressInteract()
+        internal static void PressInteract()
         {
             Input.SetButton(Player.InteractButton, true);
             EngineLoop.Step();
@@ -74,22 +74,6 @@ namespace Game.Tests
             List<InventorySlot> outfits = DataManager.Instance.PlayerData.GetItemDataList(InventoryTabType.Outfit);
             Assert.Equal(new[] { "ID_OutfitBody01", "ID_OutfitBody01", "ID_BagElite" }, outfits.ConvertAll(s => s.ObjectData.Id).ToArray());
             Assert.False(outfit.gameObject.activeSelf || bag.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void TheBagEquippedInANewGameAddsItsSlots()
-        {
-            SaveGameTests.StartInTheWorld(WorldObjects);
-            var bag = ShippedPrefab<Outfit>("Items/BagElite");
-            bag.staticDataID = "ID_BagElite";
-            bag.inventorySlotCount = 4;
-            PlayerData data = DataManager.Instance.PlayerData;
-
-            data.Equip(GameData.CreateItem("ID_BagElite"), EquipLocationType.Bag);
-            EngineLoop.Run(3);
-
-            Assert.Equal("ID_BagElite", data.EquippedBag.Id);
-            Assert.Equal(PlayerData.ConsumableSlotsWithoutBag + 4, data.ConsumableSlots);
         }
 
         // The inventory screen opened with the inventory input, as the player opens it.

@@ -11,14 +11,6 @@ namespace Game.Tests
     // Quests in a new game started from the menu, given and followed through the interact input of the world's player.
     public class QuestTests : EngineTest
     {
-        static void PressInteract()
-        {
-            Input.SetButton(Player.InteractButton, true);
-            EngineLoop.Step();
-            Input.SetButton(Player.InteractButton, false);
-            EngineLoop.Run(3);
-        }
-
         [Fact]
         public void AChestGivesAQuestThatStartsInactiveAndItsMapIsThenPickedUp()
         {
@@ -38,7 +30,7 @@ namespace Game.Tests
             });
             EngineLoop.Step();
 
-            PressInteract();
+            ItemsInPlayTests.PressInteract();
 
             Assert.True(chest.IsInteracted);
             Assert.Contains(mapQuest, Player.Instance.questHandler.quests);
@@ -51,7 +43,7 @@ namespace Game.Tests
             }, Vector3.one);
             Assert.Equal(PoolData.PROMPT_PICKUP, map.CanInteract);
 
-            PressInteract();
+            ItemsInPlayTests.PressInteract();
 
             Assert.Equal(QuestComplete.Completed, mapQuest.state);
         }
