@@ -152,6 +152,20 @@ public static class FirstScene
         inventory.gridContent = Child<RectTransform>(inventory.gameObject, "Grid");
         ui._inventoryMenu = inventory;
         ui._uiWindows.Add(inventory);
+        // The hot swap window that a held equip input opens in the world, with its squares.
+        var hotSwap = Child<TalneRex.UI.HotSwapMenu>(main, "HotSwap");
+        hotSwap.isWindowInteractable = true;
+        hotSwap.backgroundDim = Child<Image>(hotSwap.gameObject, "Dim");
+        hotSwap.hotSwapContent = Child<RectTransform>(hotSwap.gameObject, "Content");
+        hotSwap.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        hotSwap.fadeInTime = hotSwap.endTime = 0.2f;
+        hotSwap.holdToActiveTime = 0.5f;
+        for (int i = 0; i < 4; i++)
+        {
+            var square = Child<InventoryGridSquare>(hotSwap.hotSwapContent.gameObject, "Square");
+            square._selectedDecorator = Child<Transform>(square.gameObject, "Selected").gameObject;
+        }
+        ui._hotSwapMenu = hotSwap;
 
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();

@@ -146,13 +146,6 @@ namespace Game.Tests
             Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
             var exceptions = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
-            var hotSwap = new GameObject("HotSwap");
-            hotSwap.SetActive(false);
-            hotSwap.transform.SetParent(UIManager.Instance.transform, false);
-            UIManager.Instance._hotSwapMenu = hotSwap.AddComponent<TalneRex.UI.HotSwapMenu>();
-            UIManager.Instance._hotSwapMenu.backgroundDim = Make<UnityEngine.UI.Image>("Dim", hotSwap);
-            UIManager.Instance._hotSwapMenu.holdToActiveTime = 0.5f;
-            hotSwap.SetActive(true);
             GrapplingHookMod._hookSetting = false;
             System.Action<GrapplingHook> armHook = hook =>
             {

@@ -552,25 +552,6 @@ namespace Game.Tests
             Assert.Equal(0f, loss._lossAmount);
         }
 
-        // The hot swap window with its row of four weapon squares: it wakes as the scene has it, then hides until an equip
-        // input is held.
-        static HotSwapMenu AddHotSwap()
-        {
-            HotSwapMenu hotSwap = UIManager.Instance._hotSwapMenu = Window<HotSwapMenu>("HotSwap", h =>
-            {
-                h.windowStartsActive = true;
-                h.backgroundDim = Child<Image>(h, "Dim");
-                h.hotSwapContent = Child<RectTransform>(h, "Content");
-                h.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-                h.fadeInTime = h.endTime = 0.2f;
-                h.holdToActiveTime = 0.5f;
-                for (int i = 0; i < 4; i++)
-                    Child<InventoryGridSquare>(h.hotSwapContent, "Square")._selectedDecorator = new GameObject("Selected");
-            });
-            hotSwap.gameObject.SetActive(false);
-            return hotSwap;
-        }
-
         // A club picked up in a new game is taken in hand, and the attack input swings it at the enemy in its reach.
         [Fact]
         public void AWeaponPickedUpInANewGameIsTheOneTheAttackInputSwings()
@@ -605,7 +586,7 @@ namespace Game.Tests
             ItemData club = GameData.CreateItem("ID_Club01"), hook = GameData.CreateItem("ID_GrapplingHook01");
             player.PlayerData.AddToInventory(club);
             player.PlayerData.AddToInventory(hook);
-            HotSwapMenu hotSwap = AddHotSwap();
+            HotSwapMenu hotSwap = UIManager.Instance.HotSwapMenu;
             GrapplingHookTests.HookLogic(player, null);
             var exceptions = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
@@ -642,7 +623,6 @@ namespace Game.Tests
                 prefab.weaponBone.localPosition = Vector3.up;
             }, () => { Make<TalneRex.GameController>(); arrow = CombatTests.Archery().prefab; }).InGameMode.MainPlayer;
             Prefab<Range>("Items/Bow01", range => CombatTests.ArmBow(range, range.gameObject.AddComponent<RangeLogic>(), arrow));
-            AddHotSwap();
             var wolf = CombatTests.Enemy<Character>("Wolf", new Vector3(0f, 1f, 15f), 100f);
             var bow = ItemJobsTests.Place<Range>(Vector3.right, GameData.CreateItem("ID_Bow01"));
             EngineLoop.Step();
@@ -673,7 +653,6 @@ namespace Game.Tests
             ItemData club = GameData.CreateItem("ID_Club01"), axe = GameData.CreateItem("ID_Axe01");
             player.PlayerData.AddToInventory(club);
             player.PlayerData.AddToInventory(axe);
-            AddHotSwap();
             EngineLoop.Run(3);
             bool clubHeld = player.itemModel == club.Item.gameObject;
 
@@ -697,7 +676,7 @@ namespace Game.Tests
             gameMain.NewGame(Difficulty.Veteran);
             for (int frame = 0; frame < 60 && !(gameMain.CurrentMode is InGameMode); frame++)
                 EngineLoop.Step();
-            HotSwapMenu hotSwap = AddHotSwap();
+            HotSwapMenu hotSwap = UIManager.Instance.HotSwapMenu;
 
             Input.SetButton(ActionType.EquipRange.ToString(), true);
             EngineLoop.RunSeconds(0.3f);
