@@ -197,8 +197,7 @@ namespace Game.Tests
                     c.blackFade = c.gameObject.AddComponent<FullscreenFade>();
                 }, Box);
             });
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
 
             player.transform.position = new Vector3(0f, 0f, 30f);
             EngineLoop.RunSeconds(0.5f);

@@ -40,6 +40,14 @@ namespace Game.Tests
         }
         public void Dispose() => EngineLoop.Reset();
 
+        // The exceptions logged from now on, as the game's log shows them.
+        protected static System.Collections.Generic.List<string> LoggedExceptions()
+        {
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            return exceptions;
+        }
+
         protected static T Make<T>(string name = null, GameObject parent = null) where T : Component
         {
             var go = new GameObject(name ?? typeof(T).Name);

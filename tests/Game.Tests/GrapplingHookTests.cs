@@ -144,8 +144,7 @@ namespace Game.Tests
                 spot = Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
             };
             Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
             GrapplingHookMod._hookSetting = false;
             System.Action<GrapplingHook> armHook = hook =>
             {

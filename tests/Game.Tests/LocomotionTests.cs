@@ -93,8 +93,7 @@ namespace Game.Tests
         [Fact]
         public void AFallCatchSendsTheHandsToItsTargetsUntilItEnds()
         {
-            var errors = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) errors.Add(message); };
+            var errors = LoggedExceptions();
             var fallCatch = ScriptableObject.CreateInstance<FallCatchBehavior>();
             fallCatch.fallCatchSound = PoolNames.MasterAudioSound.none;
             var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")

@@ -26,8 +26,7 @@ namespace Game.Tests
         [Fact]
         public void TheDlcManagerMadeOnFirstAskRunsAndOwnsNothingWithoutSteam()
         {
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
 
             TalneRex.Achievements.AchievementManager.WriteAchievement(TalneRex.Achievements.AchievementManager.SLOW_MOTION);
             EngineLoop.RunSeconds(1f);

@@ -54,8 +54,7 @@ namespace Game.Tests
         {
             GameMain gameMain = BootToMenu();
             MainMenuLogic menu = gameMain._uiManager.MainMenu;
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
 
             menu.NewGame();
             menu.hardToggle.isOn = true;

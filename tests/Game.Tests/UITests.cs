@@ -588,8 +588,7 @@ namespace Game.Tests
             player.PlayerData.AddToInventory(hook);
             HotSwapMenu hotSwap = UIManager.Instance.HotSwapMenu;
             GrapplingHookTests.HookLogic(player, null);
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
             EngineLoop.Run(3);
             bool clubHeld = player.itemModel == club.Item.gameObject;
 
@@ -626,8 +625,7 @@ namespace Game.Tests
             var wolf = CombatTests.Enemy<Character>("Wolf", new Vector3(0f, 1f, 15f), 100f);
             var bow = ItemJobsTests.Place<Range>(Vector3.right, GameData.CreateItem("ID_Bow01"));
             EngineLoop.Step();
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
 
             Tap(Player.InteractButton);
             Tap(ActionType.EquipRange.ToString());
@@ -947,8 +945,7 @@ namespace Game.Tests
         {
             GameMain gameMain = BootToWorld(PhotoModePlayer);
             Player player = gameMain.InGameMode.MainPlayer;
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
             PauseMenu pause = AddPauseMenu();
             pause.photoMode.onClick.AddListener(pause.StartPhotoMode);
             PhotoModeMenu photo = AddPhotoMode(gameMain);

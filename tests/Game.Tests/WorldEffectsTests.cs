@@ -355,8 +355,7 @@ namespace Game.Tests
         public void AReceiverGoneBetweenTheFireJobsStartAndEndLeavesTheOthersTheirWarmth()
         {
             Player player = NewGameFromMenu("Camp").InGameMode.MainPlayer;
-            var exceptions = new System.Collections.Generic.List<string>();
-            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+            var exceptions = LoggedExceptions();
             Make<GameController>();
             var vfx = Make<AssignableMeshEffect>("FireVfx");
             Make<AssignableMeshEffect>("SmokeVfx", vfx.gameObject);
