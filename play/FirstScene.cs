@@ -6,6 +6,7 @@ using DarkTonic.MasterAudio;
 using TalneRex.Manager;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -31,10 +32,26 @@ public static class FirstScene
         player.tag = "Player";
         player.height = 2f; player.radius = 0.5f; player.center = Vector3.up;
         player.gameObject.AddComponent<Player>();
-        // Its camera rig: the controller on the player, following it, with its camera among its children.
+        // Its camera rig: the controller on the player, following it, which places the game's camera.
         player.gameObject.AddComponent<TPCamera.ThirdPersonCameraController>().target = player.transform;
-        Child<Camera>(player.gameObject, "Camera");
         GameData.Instance.PrefabActor.prefab = player.gameObject;
+
+        // The game's camera, kept from the menu on, where the game's code finds it: Main Cameras with the camera's settings,
+        // and under it Main Camera, with its effects (the post process volume whose effects the options' presets turn on or off).
+        var cameras = new GameObject("Main Cameras");
+        Object.DontDestroyOnLoad(cameras);
+        var camera = Child<Camera>(cameras, "Main Camera");
+        camera.tag = "MainCamera";
+        var effects = camera.gameObject.AddComponent<CameraEffectsManager>();
+        effects.cam = camera;
+        effects.postProcessVolume = camera.gameObject.AddComponent<PostProcessVolume>();
+        effects.postProcessVolume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        effects.postProcessVolume.profile.AddSettings<ColorGrading>();
+        effects.postProcessVolume.profile.AddSettings<AmbientOcclusion>();
+        effects.postProcessVolume.profile.AddSettings<Bloom>();
+        effects.postProcessVolume.profile.AddSettings<ChromaticAberration>();
+        effects.postProcessVolume.profile.AddSettings<Grain>();
+        cameras.AddComponent<TPCamera.ThirdPersonCamera>().cameraEffectsManager = effects;
 
         // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.
         var masterAudio = new GameObject("MasterAudio").AddComponent<MasterAudio>();
@@ -143,7 +160,7 @@ public static class FirstScene
         saveFiles.screenshot = Child<RawImage>(saveFiles.gameObject, "Screenshot");
         ui._saveFileMenu = saveFiles;
         // The main object that the save menus and options reach (save slots, post process presets), kept with GameMain.
-        Child<Main>(main, "Main");
+        var mainObject = Child<Main>(main, "Main");
 
         // The inventory screen that the inventory input opens in the world: its map tab and the grid its squares go in.
         var inventory = Child<InventoryMenu>(main, "InventoryMenu");
@@ -158,7 +175,7 @@ public static class FirstScene
         hotSwap.backgroundDim = Child<Image>(hotSwap.gameObject, "Dim");
         hotSwap.hotSwapContent = Child<RectTransform>(hotSwap.gameObject, "Content");
         hotSwap.slideWindow = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        hotSwap.fadeInTime = hotSwap.endTime = 0.2f;
+        hotSwap.fadeInTime = hotSwap.endTime = hotSwap.fadeOutTime = 0.2f; // it fades out as it wakes, having found its squares
         hotSwap.holdToActiveTime = 0.5f;
         for (int i = 0; i < 4; i++)
         {
@@ -166,12 +183,20 @@ public static class FirstScene
             square._selectedDecorator = Child<Transform>(square.gameObject, "Selected").gameObject;
         }
         ui._hotSwapMenu = hotSwap;
+        SettingsWindows(main, ui, mainObject);
+        PauseWindows(main, ui, mainObject);
+        HudWindows(main, ui);
 
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();
 
         main.SetActive(true);
         return gameMain;
+    }
+
+    // The question dialog, and the settings hub with what it opens: options, graphics, language, pad and keyboard controls; the credits.
+    static void SettingsWindows(GameObject main, UIManager ui, Main mainObject)
+    {
     }
 
     // The game managers that the running game reaches through their instances, in the order that they are set up (the static
@@ -222,6 +247,11 @@ public static class FirstScene
         };
     }
 
+    // The in-game HUD with its stamina ring, the on-screen message, and the action prompt HUD.
+    static void HudWindows(GameObject main, UIManager ui)
+    {
+    }
+
     // The inventory screen's map tab with the parts its code reads.
     static TalneRex.UI.MapTab InventoryMap(GameObject screen)
     {
@@ -242,6 +272,11 @@ public static class FirstScene
         map.revealTime = 0.5f;
         map._reveal = "";
         return map;
+    }
+
+    // The pause menu with its buttons, the help window it checks, the stats page, the feedback form and the photo mode window.
+    static void PauseWindows(GameObject main, UIManager ui, Main mainObject)
+    {
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

@@ -16,14 +16,14 @@ namespace Game.Tests
             return Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
         }
 
-        // The player's camera and the hook's logic under the player, shooting the given hook at what is not the player.
+        // The game's camera behind the player, and the hook's logic and its over-the-shoulder rig (with the camera of its own that
+        // the hook's shot reads among the player's children) under the player, shooting the given hook at what is not the player.
         internal static GrapplingHookLogic HookLogic(Player player, GrapplingHook hook)
         {
-            var cam = Make<Camera>("Main Camera", player.gameObject);
-            cam.tag = "MainCamera";
-            cam.transform.localPosition = new Vector3(0f, 3f, -3f);
+            Camera.main.transform.position = player.transform.position + new Vector3(0f, 3f, -3f);
             player.CharacterString = player.transform;
-            var ots = Make<ThirdPersonCameraController>("OTS Camera");
+            var ots = Make<ThirdPersonCameraController>("OTS Camera", player.gameObject);
+            Make<Camera>("Camera", ots.gameObject);
             ots.gameObject.AddComponent<LookAt>();
             ots.gameObject.AddComponent<CameraEffectsManager>().radialBlur = ots.gameObject.AddComponent<Colorful.RadialBlur>();
             var logicObject = new GameObject("Grappling Hook Logic");
@@ -108,18 +108,16 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
         }
 
-        // The aiming camera, a hand, and the hook's logic with its cameras on the player's prefab, as a Unity asset holds them,
-        // with no controls given: a prefab can't hold the running ones.
+        // A hand, and the hook's logic with its camera rigs on the player's prefab (the over-the-shoulder one with its own camera),
+        // as a Unity asset holds them, with no controls given: a prefab can't hold the running ones.
         static void HookLogicOnThePrefab(GameObject prefab)
         {
-            var cam = Make<Camera>("Main Camera", prefab);
-            cam.tag = "MainCamera";
-            cam.transform.localPosition = new Vector3(0f, 3f, -3f);
             var player = prefab.GetComponent<Player>();
             player.CharacterString = prefab.transform;
             player.weaponBone = new GameObject("Hand").transform;
             player.weaponBone.SetParent(prefab.transform, false);
             var ots = Make<ThirdPersonCameraController>("OTS Camera", prefab);
+            Make<Camera>("Camera", ots.gameObject);
             ots.gameObject.AddComponent<LookAt>();
             ots.gameObject.AddComponent<CameraEffectsManager>().radialBlur = ots.gameObject.AddComponent<Colorful.RadialBlur>();
             var logic = Make<GrapplingHookLogic>("Grappling Hook Logic", prefab);
@@ -130,20 +128,21 @@ namespace Game.Tests
         }
 
         // In a new game, a hook picked up and tapped into hand with its equip input is aimed by the attack input held and,
-        // let go, fires at the spot the camera aims at and pulls the player there, with nothing thrown on the way.
+        // let go, fires at the spot the game's camera (placed by the player's rig) aims at and pulls the player there, with
+        // nothing thrown on the way.
         [Fact]
         public void AHookPickedUpInANewGameAndFiredPullsThePlayerToTheSpot()
         {
-            BoxCollider spot = null;
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) =>
             {
                 if (scene.name != FirstScene.WorldScene) return;
                 HookLogicOnThePrefab(GameData.Instance.PrefabActor.prefab);
                 GameData.Instance.PrefabActor.prefab.layer = 8;
                 Make<TalneRex.GameController>();
-                spot = Place<BoxCollider>(new Vector3(0f, 3f, 10f), b => { b.size = new Vector3(4f, 6f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
             };
             Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
+            // A tall spot ahead, where both the camera looking down from behind the player and the hook in hand aim.
+            var spot = Place<BoxCollider>(new Vector3(0f, 0f, 10f), b => { b.size = new Vector3(4f, 12f, 1f); b.tag = LayersAndTags.GrapplingHookSpotTag; });
             var exceptions = LoggedExceptions();
             GrapplingHookMod._hookSetting = false;
             System.Action<GrapplingHook> armHook = hook =>
@@ -170,6 +169,7 @@ namespace Game.Tests
             EngineLoop.Run(6);
 
             Assert.Empty(exceptions);
+            Assert.Same(player.GetComponent<ThirdPersonCameraController>(), ThirdPersonCameraController.inst);
             Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
         }
     }

@@ -645,12 +645,13 @@ namespace Game.Tests
         [Fact]
         public void ChoosingAnotherWeaponInTheHotSwapPutsItInHand()
         {
-            Player player = BootToWorld(p => p.AddComponent<Animator>()).InGameMode.MainPlayer;
+            Player player = BootToWorld(p => p.AddComponent<Animator>(), () => Make<TalneRex.GameController>()).InGameMode.MainPlayer;
             Prefab<Melee>("Items/Club01", CombatTests.ArmClub);
             Prefab<Melee>("Items/Axe01", CombatTests.ArmClub);
             ItemData club = GameData.CreateItem("ID_Club01"), axe = GameData.CreateItem("ID_Axe01");
             player.PlayerData.AddToInventory(club);
             player.PlayerData.AddToInventory(axe);
+            var exceptions = LoggedExceptions();
             EngineLoop.Run(3);
             bool clubHeld = player.itemModel == club.Item.gameObject;
 
@@ -663,6 +664,7 @@ namespace Game.Tests
             EngineLoop.Run(3);
 
             Assert.True(clubHeld);
+            Assert.Empty(exceptions);
             Assert.Same(axe, player.PlayerData.EquippedMelee);
             Assert.Same(axe.Item.gameObject, player.itemModel);
         }

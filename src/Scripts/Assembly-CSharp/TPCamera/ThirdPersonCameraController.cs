@@ -110,11 +110,15 @@ namespace TPCamera
 		public Transform CamTransform { get { return MainCamera != null ? MainCamera.transform : transform; } }
 		public Transform FollowTarget { get { return CamTarget != null ? CamTarget : target != null ? target : player; } }
 
+		// The player's own rig stays inst, whatever rig wakes after it (the hook's, photo mode's), and places the game's camera;
+		// another rig places the camera among its children.
 		public void Awake()
 		{
-			inst = this;
+			bool playersRig = GetComponent<Player>() != null;
+			if (inst == null || playersRig)
+				inst = this;
 			if (MainCamera == null)
-				MainCamera = GetComponentInChildren<Camera>();
+				MainCamera = playersRig ? Camera.main : GetComponentInChildren<Camera>();
 		}
 
 		public void OnDestroy()
