@@ -413,5 +413,27 @@ namespace Game.Tests
             Assert.Equal((int)PendulumTransitionType.Bump, player.Animator.GetInteger("PendulumType"));
             Assert.Equal("Pendulum", State(player.Animator));
         }
+
+        // In a new game the move input steers the swim too: at rest the swim state holds still, pushed up it swims forward.
+        [Fact]
+        public void InANewGameTheMoveInputPushedUpSwimsForward()
+        {
+            var exceptions = LoggedExceptions();
+            Player player = CutsceneTests.NewGameInTheWorld(() =>
+                GameData.Instance.PrefabActor.prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController()
+                    .AddLayer("Base Layer").AddState(0, "Swim", 1f, true, null, ScriptableObject.CreateInstance<SwimLocomotion>()));
+            EngineLoop.Run(4);
+            Assert.Equal(0f, player.Animator.GetFloat("RunForward"));
+            Assert.False(player.isActionHolding);
+
+            Input.SetAxis("vertical", 1f);
+            EngineLoop.RunSeconds(1f);
+            Input.SetAxis("vertical", 0f);
+            Assert.Equal(2f, player.Animator.GetBehaviour<SwimLocomotion>()._targetAxisY);
+            Assert.InRange(player.Animator.GetFloat("RunForward"), 1.9f, 2f);
+            Assert.Equal(0f, player.Animator.GetFloat("RunHorizontal"));
+            Assert.True(player.isActionHolding);
+            Assert.Empty(exceptions);
+        }
     }
 }

@@ -280,6 +280,8 @@ public partial class Player : Character
         // The move stick as the behaviours read it; one that sets the axis itself, later in the frame, wins for that frame.
         Vector3 stick = _physicsCharacter.UnityInputStick;
         _inputAxis = new Vector2(stick.x, stick.z);
+        runHorizontalBlend = stick.x;
+        runForwardBlend = stick.z;
         joystickCameraDirection = CameraController != null ? CameraController.GetYRotation() * stick : stick;
         base.Update();
         UpdateClimb();
