@@ -52,6 +52,7 @@ public static class FirstScene
         effects.postProcessVolume.profile.AddSettings<ChromaticAberration>();
         effects.postProcessVolume.profile.AddSettings<Grain>();
         cameras.AddComponent<TPCamera.ThirdPersonCamera>().cameraEffectsManager = effects;
+        cameras.AddComponent<PlayerCamera>();
 
         // The scene's music: MasterAudio with the music playlist controller and the menu's playlist.
         var masterAudio = new GameObject("MasterAudio").AddComponent<MasterAudio>();
@@ -277,6 +278,92 @@ public static class FirstScene
     // The pause menu with its buttons, the help window it checks, the stats page, the feedback form and the photo mode window.
     static void PauseWindows(GameObject main, UIManager ui, Main mainObject)
     {
+        ui.taxmanGameplayWindow = ui._helpMenu = Child<HelpMenu>(main, "Help");
+
+        var pause = ui._pauseMenu = Child<PauseMenu>(main, "PauseMenu");
+        pause.isWindowInteractable = true;
+        TalneRex.UI.MultiImageButton Button(string name, UnityEngine.Events.UnityAction onClick)
+        {
+            var button = Child<TalneRex.UI.MultiImageButton>(pause.gameObject, name);
+            button.onClick.AddListener(onClick);
+            return button;
+        }
+        Button("Resume", pause.Resume);
+        pause.manualSave = Button("ManualSave", pause.ManualSave);
+        pause.loadGame = Button("LoadGame", pause.LoadGame);
+        pause.statPage = Button("StatPage", pause.StatPage);
+        pause.photoMode = Button("PhotoMode", pause.StartPhotoMode);
+        Button("Settings", pause.Settings);
+        pause.giveFeedback = Button("GiveFeedback", pause.GiveFeedback);
+        pause.exitEchoMode = Button("ExitEchoMode", pause.ExitEchoMode);
+        pause.exitEchoMode.gameObject.SetActive(false);
+        Button("QuitToMainMenu", pause.QuitToMainMenu);
+
+        // The stats page: the run's figures, and a row per boss (its name, and under it the time it was defeated in).
+        var stats = ui._statPageMenu = Child<StatPageMenu>(main, "StatPage");
+        stats.isWindowInteractable = true;
+        int bossCount = System.Enum.GetValues(typeof(BossType)).Length;
+        stats.bosses = new TalneRex.Data.LinkBool[bossCount];
+        stats.bossDefeatTime = new TalneRex.Data.LinkFloat[bossCount];
+        for (int i = 0; i < bossCount; i++)
+        {
+            stats.bosses[i] = new TalneRex.Data.LinkBool();
+            stats.bossDefeatTime[i] = new TalneRex.Data.LinkFloat();
+        }
+        foreach (var field in typeof(StatPageMenu).GetFields())
+        {
+            if (field.FieldType != typeof(Text))
+                continue;
+            var text = Child<Text>(stats.gameObject, field.Name);
+            if (field.Name.EndsWith("Defeated") && field.Name != "minionsDefeated" && field.Name != "championsDefeated")
+                Child<Text>(text.gameObject, "Time");
+            field.SetValue(stats, text);
+        }
+
+        var feedback = ui._feedbackMenu = Child<EasyFeedback.FeedbackForm>(main, "FeedbackForm");
+        feedback.gameObject.SetActive(false);
+
+        // Photo mode: its free camera and the body that carries it, its own post process volume, and its tabs and controls.
+        mainObject._mainCanvas._frost = Child<Image>(mainObject.gameObject, "Frost");
+        mainObject._mainCanvas._screenOverlay = Child<Image>(mainObject.gameObject, "Overlay");
+        mainObject._mainCanvas._screenOverlay2 = Child<Image>(mainObject.gameObject, "Overlay2");
+        mainObject._mainCanvas._radialBlur = Child<Image>(mainObject.gameObject, "RadialBlur");
+        var photo = ui._photoModeMenu = Child<PhotoModeMenu>(main, "PhotoMode");
+        photo.isWindowInteractable = true;
+        photo.freeCamera = Child<TPCamera.ThirdPersonCameraController>(photo.gameObject, "FreeCamera");
+        var body = photo.freeCameraCharacterController = Child<CharacterController>(photo.gameObject, "FreeBody");
+        body.gameObject.AddComponent<PlayerCollider>();
+        body.gameObject.AddComponent<EntityAI_PlayerController>();
+        body.gameObject.AddComponent<GravityPointObject>();
+        photo.leash = Child<Transform>(body.gameObject, "Leash");
+        photo.postProcessVolume = Child<PostProcessVolume>(photo.gameObject, "Volume");
+        var profile = photo.postProcessVolume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
+        profile.AddSettings<AmbientOcclusion>();
+        profile.AddSettings<Bloom>();
+        profile.AddSettings<ChromaticAberration>();
+        profile.AddSettings<Vignette>();
+        profile.AddSettings<Grain>();
+        profile.AddSettings<ColorGrading>();
+        profile.AddSettings<DepthOfField>();
+        photo.mouseRotate = Child<KeyboardControl>(photo.gameObject, "MouseRotate").gameObject;
+        photo.cameraControlToggle = Child<Toggle>(photo.gameObject, "CameraTab");
+        photo.postEffectsToggle = Child<Toggle>(photo.gameObject, "EffectsTab");
+        photo.colorGradingToggle = Child<Toggle>(photo.gameObject, "GradingTab");
+        photo.depthOfFieldToggle = Child<Toggle>(photo.gameObject, "DofTab");
+        photo.playerControlToggle = Child<Toggle>(photo.gameObject, "PlayerTab");
+        foreach (var field in typeof(PhotoModeMenu).GetFields())
+        {
+            if (field.FieldType == typeof(Slider) || field.FieldType == typeof(Text) || field.FieldType == typeof(Dropdown))
+            {
+                Component control = Child<Transform>(photo.gameObject, field.Name).gameObject.AddComponent(field.FieldType);
+                if (control is Slider slider)
+                    slider.maxValue = 100f;
+                field.SetValue(photo, control);
+            }
+            else if (field.FieldType == typeof(GameObject) && field.Name.EndsWith("ScrollView"))
+                field.SetValue(photo, Child<Transform>(photo.gameObject, field.Name).gameObject);
+        }
+        photo.distanceCurveScale = AnimationCurve.Linear(0f, 0f, 1f, 10f);
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

@@ -118,16 +118,17 @@ namespace Game.Tests
             Assert.False(effects.IsCAOn());
         }
 
-        // In a new game the camera rig sits on the player, its camera a child: as the player walks, the rig places its camera
-        // 5 m behind, looking at the player, and leaves the player where it walked.
+        // In a new game the camera rig on the player places the game's one camera, kept from the first scene: as the player
+        // walks, the rig places it 5 m behind, looking at the player, and leaves the player where it walked.
         [Fact]
         public void WalkingInANewGameKeepsTheCameraBehindAndThePlayerWhereItWalked()
         {
-            // The game's own statics fresh, as the other new-game test classes set them.
             Player player = NewGameFromMenu("Ada").InGameMode.MainPlayer;
             var rig = player.GetComponent<ThirdPersonCameraController>();
             Transform camera = rig.MainCamera.transform;
             Assert.Same(rig, ThirdPersonCameraController.inst);
+            Assert.Same(Assert.Single(Object.FindObjectsOfType<Camera>()), Camera.main);
+            Assert.Same(Camera.main, rig.MainCamera);
             Vector3 start = player.transform.position;
 
             player.targetVelocity = new Vector3(0f, 0f, 2f);
@@ -146,6 +147,27 @@ namespace Game.Tests
             Assert.Equal(0f, walked.x, 3);
             Assert.Equal(0f, walked.y, 3);
             Assert.Equal(2f * 30 * Time.deltaTime, walked.z, 2);
+        }
+    
+        // In a new game a player whose animator holds a glide state wakes whole: the glide state finds the game's camera by its
+        // scene path, and the states set up after it get theirs (the fall catch's hand targets).
+        [Fact]
+        public void AGlideStateOnThePlayerFindsTheGamesCameraAsThePlayerWakes()
+        {
+            var exceptions = LoggedExceptions();
+            Player player = CutsceneTests.NewGameInTheWorld(() =>
+            {
+                Make<WeatherManager>("Weather", new GameObject("_Managers"));
+                GameObject prefab = GameData.Instance.PrefabActor.prefab;
+                prefab.GetComponent<Player>().fsmBehavior = new FSMBehavior[System.Enum.GetValues(typeof(EnumCharacterState)).Length];
+                prefab.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
+                    .AddState(0, "Locomotion").AddState(0, "Glide", 1f, true, null, ScriptableObject.CreateInstance<GlideBehavior>())
+                    .AddState(0, "FallCatch", 1f, false, null, ScriptableObject.CreateInstance<FallCatchBehavior>());
+            });
+
+            Assert.Empty(exceptions);
+            Assert.Same(Camera.main.transform, player.Animator.GetBehaviour<GlideBehavior>()._mainCamera);
+            Assert.NotNull(player.Animator.GetBehaviour<FallCatchBehavior>()._leftHandTarget);
         }
     }
 }

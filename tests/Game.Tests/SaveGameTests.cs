@@ -82,7 +82,7 @@ namespace Game.Tests
             StartInTheWorld();
             Main.Instance.saveLoadManager.SaveGame(2);
             EngineLoop.Run(5);
-            PauseMenu pause = UITests.AddPauseMenu();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
             GameManager.Inst.TogglePause();
 
             pause.LoadGame();
@@ -97,7 +97,7 @@ namespace Game.Tests
         public void EachNewFileTakesTheNextSlotAndAListedFileIsSavedOverInPlace()
         {
             StartInTheWorld();
-            PauseMenu pause = UITests.AddPauseMenu();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
             SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
             void SaveInto(string inFile)
             {

@@ -1,6 +1,7 @@
 using System.Linq;
 using InControl;
 using TalneRex.Data;
+using TalneRex.Manager;
 using TalneRex.UI;
 using TalneRex.Util;
 using UnityEngine;
@@ -75,19 +76,6 @@ namespace Game.Tests
             EngineLoop.Step();
             Input.SetButton(button, false);
             EngineLoop.Step();
-        }
-
-        internal static PauseMenu AddPauseMenu()
-        {
-            new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
-            UIManager ui = UIManager.Instance;
-            ui.taxmanGameplayWindow = Window<HelpMenu>("Taxman", t => t.isWindowInteractable = false);
-            ui._questionDialog = AddQuestionDialog();
-            return ui._pauseMenu = Window<PauseMenu>("PauseMenu", p =>
-            {
-                p.manualSave = Child<MultiImageButton>(p, "ManualSave");
-                p.photoMode = Child<MultiImageButton>(p, "PhotoMode");
-            });
         }
 
         static QuestionDlg AddQuestionDialog()
@@ -215,7 +203,7 @@ namespace Game.Tests
         public void ThePauseButtonPausesAndTheResumeButtonResumes()
         {
             GameMain gameMain = BootToWorld();
-            PauseMenu pause = AddPauseMenu();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
             // The audio fades back in over the world's first seconds.
             EngineLoop.RunSeconds(2f);
 
@@ -239,7 +227,7 @@ namespace Game.Tests
         public void CancelInThePauseMenuResumesWhenTheGameCannotBeSaved()
         {
             BootToWorld();
-            PauseMenu pause = AddPauseMenu();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
             UIManager.Instance.taxmanGameplayWindow.Open();
 
             Press(KeyCode.Escape);
@@ -251,11 +239,32 @@ namespace Game.Tests
             Assert.False(pause.IsOpen);
         }
 
+        // In a new game the pause key opens the pause menu, whose stats page button shows the run's figures as the game's data keeps them.
+        [Fact]
+        public void ThePauseMenusStatsPageShowsTheRunsFigures()
+        {
+            BootToWorld();
+            var exceptions = LoggedExceptions();
+            DataManager.Instance.PlayerData.TreeChopCount = 3;
+            DataManager.Instance.PlayerData.UndeadKillCount = 2;
+
+            Press(KeyCode.Escape);
+            UIManager.Instance.PauseMenu.statPage.onClick.Invoke();
+            StatPageMenu stats = UIManager.Instance.StatPageMenu;
+
+            Assert.True(stats.IsOpen && UIManager.Instance.PauseMenu.IsOpen);
+            Assert.Equal("3", stats.treesChoppedDown.text);
+            Assert.Equal("2", stats.minionsDefeated.text);
+            Assert.Equal("Difficulty: <b>Veteran</b>", stats.difficulty.text);
+            Assert.Equal("Yeti: 0 attempts", stats.yetiDefeated.text);
+            Assert.Empty(exceptions);
+        }
+
         [Fact]
         public void PausingOutsideTheWorldDoesNothing()
         {
             BootToMenu();
-            PauseMenu pause = AddPauseMenu();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
 
             GameManager.Inst.TogglePause();
 
@@ -267,7 +276,7 @@ namespace Game.Tests
         public void QuitToMainMenuUnpausesAndLoadsTheMenu()
         {
             GameMain gameMain = BootToWorld();
-            PauseMenu pause = AddPauseMenu();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
             GameManager.Inst.TogglePause();
 
             pause.QuitToMainMenu();
@@ -862,67 +871,15 @@ namespace Game.Tests
             player._bowHandler._aimIK.solver.target = Child<Transform>(player, "AimTarget");
         }
 
-        static PhotoModeMenu AddPhotoMode(GameMain gameMain)
-        {
-            var main = new GameObject("Main").AddComponent<Main>();
-            main._mainCanvas._frost = Child<Image>(main, "Frost");
-            main._mainCanvas._screenOverlay = Child<Image>(main, "Overlay");
-            main._mainCanvas._screenOverlay2 = Child<Image>(main, "Overlay2");
-            main._mainCanvas._radialBlur = Child<Image>(main, "RadialBlur");
-            var camera = new GameObject("PlayerCamera").AddComponent<PlayerCamera>();
-            camera._thirdPersonCamera = Child<TPCamera.ThirdPersonCamera>(camera, "ThirdPersonCamera");
-            new GameObject("Quality").AddComponent<TerrianSceneQualityHandler>();
-            new GameObject("Effects").AddComponent<CameraEffectsManager>();
-            GameManager.Inst._postProcessVolume = new GameObject("GameVolume").AddComponent<PostProcessVolume>();
-
-            return UIManager.Instance._photoModeMenu = Window<PhotoModeMenu>("PhotoMode", p =>
-            {
-                p.freeCamera = Child<TPCamera.ThirdPersonCameraController>(p, "FreeCamera");
-                p.freeCameraCharacterController = Child<CharacterController>(p, "FreeBody");
-                p.freeCameraCharacterController.gameObject.AddComponent<PlayerCollider>();
-                p.freeCameraCharacterController.gameObject.AddComponent<EntityAI_PlayerController>();
-                p.freeCameraCharacterController.gameObject.AddComponent<GravityPointObject>();
-                p.leash = Child<Transform>(p.freeCameraCharacterController, "Leash");
-                p.postProcessVolume = Child<PostProcessVolume>(p, "Volume");
-                p.postProcessVolume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
-                p.postProcessVolume.profile.AddSettings<AmbientOcclusion>();
-                p.postProcessVolume.profile.AddSettings<Bloom>();
-                p.postProcessVolume.profile.AddSettings<ChromaticAberration>();
-                p.postProcessVolume.profile.AddSettings<Vignette>();
-                p.postProcessVolume.profile.AddSettings<Grain>();
-                p.postProcessVolume.profile.AddSettings<ColorGrading>();
-                p.postProcessVolume.profile.AddSettings<DepthOfField>();
-                p.mouseRotate = Child<KeyboardControl>(p, "MouseRotate").gameObject;
-                p.cameraControlToggle = Child<Toggle>(p, "CameraTab");
-                p.postEffectsToggle = Child<Toggle>(p, "EffectsTab");
-                p.colorGradingToggle = Child<Toggle>(p, "GradingTab");
-                p.depthOfFieldToggle = Child<Toggle>(p, "DofTab");
-                p.playerControlToggle = Child<Toggle>(p, "PlayerTab");
-                foreach (var field in typeof(PhotoModeMenu).GetFields())
-                {
-                    if (field.FieldType == typeof(Slider) && field.GetValue(p) == null)
-                    {
-                        Slider slider = Child<Slider>(p, field.Name);
-                        slider.maxValue = 100f;
-                        field.SetValue(p, slider);
-                    }
-                    else if (field.FieldType == typeof(Text) && field.GetValue(p) == null)
-                        field.SetValue(p, Child<Text>(p, field.Name));
-                    else if (field.FieldType == typeof(Dropdown) && field.GetValue(p) == null)
-                        field.SetValue(p, Child<Dropdown>(p, field.Name));
-                    else if (field.FieldType == typeof(GameObject) && field.Name.EndsWith("ScrollView"))
-                        field.SetValue(p, Child<Transform>(p, field.Name).gameObject);
-                }
-                p.distanceCurveScale = AnimationCurve.Linear(0f, 0f, 1f, 10f);
-            });
-        }
+        // The world's terrain scene holds its quality level, the field of view photo mode's camera controls reset to.
+        static void PhotoModeWorld() => new GameObject("Quality").AddComponent<TerrianSceneQualityHandler>();
 
         [Fact]
         public void PhotoModeIsEnteredFromThePauseMenuAndLeftWithItsExitButton()
         {
-            GameMain gameMain = BootToWorld(PhotoModePlayer);
-            PauseMenu pause = AddPauseMenu();
-            PhotoModeMenu photo = AddPhotoMode(gameMain);
+            BootToWorld(PhotoModePlayer, PhotoModeWorld);
+            PauseMenu pause = UIManager.Instance.PauseMenu;
+            PhotoModeMenu photo = UIManager.Instance.PhotoModeMenu;
             GameManager.Inst.TogglePause();
 
             pause.StartPhotoMode();
@@ -945,13 +902,10 @@ namespace Game.Tests
         [Fact]
         public void PhotoModesWindowWakesClosedAndOpensFromThePauseMenusButtonInANewGame()
         {
-            GameMain gameMain = BootToWorld(PhotoModePlayer);
-            Player player = gameMain.InGameMode.MainPlayer;
             var exceptions = LoggedExceptions();
-            PauseMenu pause = AddPauseMenu();
-            pause.photoMode.onClick.AddListener(pause.StartPhotoMode);
-            PhotoModeMenu photo = AddPhotoMode(gameMain);
-            EngineLoop.RunSeconds(0.2f);
+            Player player = BootToWorld(PhotoModePlayer, PhotoModeWorld).InGameMode.MainPlayer;
+            PauseMenu pause = UIManager.Instance.PauseMenu;
+            PhotoModeMenu photo = UIManager.Instance.PhotoModeMenu;
             bool wokeClosed = !photo.gameObject.activeSelf && !photo.IsOpen && !photo.Active;
             GameManager.Inst.TogglePause();
 

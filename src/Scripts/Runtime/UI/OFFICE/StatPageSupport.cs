@@ -33,7 +33,8 @@ public class ResultHolderRun
     public int TotemsCollected, TreesChoppedDown, MinionsDefeated, ChampionsDefeated, LoreNotesFound, PiecesOfFoodCooked, AnimalsKilled, NumberOfItemsCrafted;
 }
 
-// The run's statistics, kept in the player's prefs (the platform's own stats are not signed in here).
+// The run's statistics as the game's data keeps them (the platform's own stats are not signed in here); a figure that the
+// data doesn't keep stays 0.
 public class SteamStatManager
 {
     public static readonly SteamStatManager Instance = new SteamStatManager();
@@ -41,18 +42,19 @@ public class SteamStatManager
 
     public static void LoadData()
     {
-        ResultHolderRun r = Instance.ResultsHolder;
-        r.TimePlayed = TimeSpan.FromSeconds(PlayerPrefs.GetFloat("Stat_TimePlayed", 0f));
-        r.Difficulty = PlayerPrefs.GetString("Stat_Difficulty", r.Difficulty);
-        r.ModeOfPlay = (GlobalBool)PlayerPrefs.GetInt("Stat_ModeOfPlay", 0);
-        r.TotemsCollected = PlayerPrefs.GetInt("Stat_TotemsCollected", 0);
-        r.TreesChoppedDown = PlayerPrefs.GetInt("Stat_TreesChoppedDown", 0);
-        r.MinionsDefeated = PlayerPrefs.GetInt("Stat_MinionsDefeated", 0);
-        r.ChampionsDefeated = PlayerPrefs.GetInt("Stat_ChampionsDefeated", 0);
-        r.LoreNotesFound = PlayerPrefs.GetInt("Stat_LoreNotesFound", 0);
-        r.PiecesOfFoodCooked = PlayerPrefs.GetInt("Stat_PiecesOfFoodCooked", 0);
-        r.AnimalsKilled = PlayerPrefs.GetInt("Stat_AnimalsKilled", 0);
-        r.NumberOfItemsCrafted = PlayerPrefs.GetInt("Stat_NumberOfItemsCrafted", 0);
+        PlayerData data = TalneRex.Manager.DataManager.Instance.PlayerData;
+        Instance.ResultsHolder = new ResultHolderRun
+        {
+            TimePlayed = TimeSpan.FromSeconds(TalneRex.Manager.DataManager.Instance.PlayTime),
+            Difficulty = data.Difficulty.ToString(),
+            TotemsCollected = data.TotemAmount,
+            TreesChoppedDown = data.TreeChopCount,
+            MinionsDefeated = data.UndeadKillCount,
+            ChampionsDefeated = data.ChampionKillCount,
+            PiecesOfFoodCooked = data.CookCount,
+            AnimalsKilled = data.AnimalKillCount,
+            NumberOfItemsCrafted = data.CraftCount
+        };
     }
 }
 
