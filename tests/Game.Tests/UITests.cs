@@ -877,7 +877,7 @@ namespace Game.Tests
         [Fact]
         public void PhotoModeIsEnteredFromThePauseMenuAndLeftWithItsExitButton()
         {
-            BootToWorld(PhotoModePlayer, PhotoModeWorld);
+            Player player = BootToWorld(PhotoModePlayer, PhotoModeWorld).InGameMode.MainPlayer;
             PauseMenu pause = UIManager.Instance.PauseMenu;
             PhotoModeMenu photo = UIManager.Instance.PhotoModeMenu;
             GameManager.Inst.TogglePause();
@@ -897,6 +897,8 @@ namespace Game.Tests
             Assert.Equal(0f, photo.postProcessVolume.weight);
             Assert.False(photo.freeCameraCharacterController.enabled);
             Assert.True(PlayerPrefs.HasKey(PhotoModeMenu.prefsFOV));
+            // The free camera that woke with photo mode leaves the player's rig the one the game goes through.
+            Assert.Same(player.GetComponent<TPCamera.ThirdPersonCameraController>(), TPCamera.ThirdPersonCameraController.inst);
         }
 
         [Fact]
