@@ -197,6 +197,148 @@ public static class FirstScene
     // The question dialog, and the settings hub with what it opens: options, graphics, language, pad and keyboard controls; the credits.
     static void SettingsWindows(GameObject main, UIManager ui, Main mainObject)
     {
+        // The question dialog: its text and its two buttons, which answer left or right.
+        var question = Child<QuestionDlg>(main, "QuestionDialog");
+        question.isWindowInteractable = true;
+        question.leftButton = Child<Button>(question.gameObject, "Left");
+        question.rightButton = Child<Button>(question.gameObject, "Right");
+        question.leftLabel = Child<Text>(question.leftButton.gameObject, "Label");
+        question.rightLable = Child<Text>(question.rightButton.gameObject, "Label");
+        question.description = Child<Text>(question.gameObject, "Description");
+        question.leftButton.onClick.AddListener(question.ClickLeft);
+        question.rightButton.onClick.AddListener(question.ClickRight);
+        ui._questionDialog = question;
+
+        // The settings hub, with a button for each window it opens.
+        var settings = Child<SettingsMenu>(main, "SettingsMenu");
+        settings.isWindowInteractable = true;
+        Child<Button>(settings.gameObject, "Options").onClick.AddListener(settings.Options);
+        Child<Button>(settings.gameObject, "Graphics").onClick.AddListener(settings.Graphics);
+        Child<Button>(settings.gameObject, "Language").onClick.AddListener(settings.Language);
+        Child<Button>(settings.gameObject, "JoypadControls").onClick.AddListener(settings.JoypadControls);
+        Child<Button>(settings.gameObject, "KeyboardControls").onClick.AddListener(settings.KeyboardControls);
+        ui._settingsMenu = settings;
+
+        // The options: each control calls its handler; the sensitivity and camera distance sliders hold the square roots of their
+        // settings (4 and 1 by default). The post process preset list has an entry per preset of the main object (the default
+        // one is the sixth), the HUD and boss shake lists one per choice, the font list one per font.
+        var presets = mainObject.saveLoadManager.PostProcessPresets = new PostProcessPreset[OptionsLogic.defaultPostProcessPreset + 1];
+        var presetNames = new List<string>();
+        for (int i = 0; i < presets.Length; i++)
+        {
+            presets[i] = new PostProcessPreset { name = "Preset " + (i + 1) };
+            presetNames.Add(presets[i].name);
+        }
+        var options = Child<OptionsLogic>(main, "OptionsMenu");
+        options.isWindowInteractable = true;
+        Slider OptionSlider(string name, float min, float max, System.Action<float> changed)
+        {
+            var slider = Child<Slider>(options.gameObject, name);
+            slider.minValue = min;
+            slider.maxValue = max;
+            slider.onValueChanged.AddListener(changed.Invoke);
+            return slider;
+        }
+        Toggle OptionToggle(string name, System.Action<bool> changed)
+        {
+            var toggle = Child<Toggle>(options.gameObject, name);
+            toggle.onValueChanged.AddListener(changed.Invoke);
+            return toggle;
+        }
+        Dropdown OptionDropdown(string name, IEnumerable<string> entries, System.Action<int> changed)
+        {
+            var dropdown = Child<Dropdown>(options.gameObject, name);
+            dropdown.AddOptions(new List<string>(entries));
+            dropdown.onValueChanged.AddListener(changed.Invoke);
+            return dropdown;
+        }
+        options.horizontalViewSensitivitySlider = OptionSlider("HorizontalViewSensitivity", 1f, 4f, _ => options.HorizontalViewSensitivity());
+        options.verticalViewSensitivitySlider = OptionSlider("VerticalViewSensitivity", 1f, 4f, _ => options.VerticalViewSensitivity());
+        options.cinematicSideOffsetSlider = OptionSlider("CinematicSideOffset", 0f, 1f, _ => options.CinematicSideOffset());
+        options.cameraShakeSlider = OptionSlider("CameraShake", 0f, 1f, _ => options.CameraShakeScale());
+        options.soundVolumeSlider = OptionSlider("SoundVolume", 0f, 1f, _ => options.SoundVolume());
+        options.musicVolumeSlider = OptionSlider("MusicVolume", 0f, 1f, _ => options.MusicVolume());
+        options.vibrationIntensitySlider = OptionSlider("VibrationIntensity", 0f, 1f, options.VibrationIntensity);
+        options.cameraDistanceSlider = OptionSlider("CameraDistance", 0.5f, 1.5f, _ => options.CameraDistance());
+        options.invertCameraVerticalToggle = OptionToggle("InvertCameraVertical", options.InvertCameraVerticalToggle);
+        options.invertCameraHorizontalToggle = OptionToggle("InvertCameraHorizontal", options.InvertCameraHorizontalToggle);
+        options.logitechLightsToggle = OptionToggle("LogitechLights", options.LogitechLights);
+        options.lockOnRequiresEnemiesToggle = OptionToggle("LockOnRequiresEnemies", options.LockOnRequiresEnemiesToggle);
+        options.adaptiveTriggerToggle = OptionToggle("AdaptiveTrigger", options.AdaptiveTriggerToggle);
+        options.postProcessPresetDropdown = OptionDropdown("PostProcessPreset", presetNames, options.PostProcessPresetChanged);
+        options.dockedHUDDropdown = OptionDropdown("DockedHUD", System.Enum.GetNames(typeof(UIManager.HUDShowOption)), options.DockedHUDOnChanged);
+        options.floatingHUDDropdown = OptionDropdown("FloatingHUD", System.Enum.GetNames(typeof(UIManager.HUDShowOption)), options.FloatingHUDOnChanged);
+        options.bossShakeDropdown = OptionDropdown("BossShake", System.Enum.GetNames(typeof(TalneRex.Data.Options.BossShakeIntensity)), options.BossShakeOnChanged);
+        options.fonts = new[] { new OptionsLogic.FontSetup() };
+        options.fontDropdown = OptionDropdown("Font", new[] { "Font 1" }, options.FontOnChanged);
+        options.debugGO = Child<Transform>(options.gameObject, "Debug").gameObject;
+        ui._optionsMenu = options;
+
+        var graphics = Child<GraphicsLogic>(main, "GraphicsMenu");
+        graphics.isWindowInteractable = true;
+        ui._graphicsMenu = graphics;
+
+        // The language window: a toggle per language, in the order of the Language enum, in one group.
+        var language = Child<TalneRex.UI.LanguageMenu>(main, "LanguageMenu");
+        language.isWindowInteractable = true;
+        var languageGroup = Child<ToggleGroup>(language.gameObject, "Languages");
+        var languageToggles = new List<Toggle>();
+        for (var id = TalneRex.Data.Language.English; id <= TalneRex.Data.Language.Japanese; id++)
+        {
+            var toggle = Child<Toggle>(languageGroup.gameObject, id.ToString());
+            toggle.group = languageGroup;
+            toggle.onValueChanged.AddListener(language.SelectLanguage);
+            languageToggles.Add(toggle);
+        }
+        language.languageToggles = languageToggles.ToArray();
+        ui._languageMenu = language;
+
+        // The pad controls: a toggle per pad layout (Xbox, PS4, PS5), in one group, each choosing its layout.
+        var pad = Child<TalneRex.UI.XboxControlsMenu>(main, "XboxControlsMenu");
+        pad.isWindowInteractable = true;
+        pad.typeToggleGroup = Child<ToggleGroup>(pad.gameObject, "Types");
+        pad.typeToggles = new Toggle[3];
+        for (int i = 0; i < pad.typeToggles.Length; i++)
+        {
+            int type = i;
+            var toggle = pad.typeToggles[i] = Child<Toggle>(pad.typeToggleGroup.gameObject, ((InputStyle)i).ToString());
+            toggle.group = pad.typeToggleGroup;
+            toggle.onValueChanged.AddListener(_ => pad.SelectControlType(type));
+        }
+        ui._xboxControlsMenu = pad;
+
+        // The keyboard controls: the rows of actions are made from the row and header sources, each row's binding buttons from its button source.
+        var keyboard = Child<TalneRex.UI.KeyboardControlsMenu>(main, "KeyboardControlsMenu");
+        keyboard.isWindowInteractable = true;
+        keyboard.excludeActions = new string[0];
+        keyboard.allowDuplicatePairs = new TalneRex.UI.KeyboardControlsMenu.AllowDuplicates[0];
+        keyboard.unsetDuplicateBindingOnSet = true;
+        keyboard.settingsSaved = Child<CanvasGroup>(keyboard.gameObject, "SettingsSaved");
+        keyboard.blockInput = Child<Transform>(keyboard.gameObject, "BlockInput").gameObject;
+        keyboard.rebindableActionParent = Child<RectTransform>(keyboard.gameObject, "Rows");
+        keyboard.rebindableActionsHeaderSource = Child<TalneRex.UI.RebindableActionsHeader>(keyboard.gameObject, "Header");
+        keyboard.rebindableActionsHeaderSource.header = Child<Text>(keyboard.rebindableActionsHeaderSource.gameObject, "Text");
+        var row = keyboard.rebindableActionSource = Child<TalneRex.UI.RebindableAction>(keyboard.gameObject, "Row");
+        row.actionNameText = Child<Text>(row.gameObject, "Name");
+        row.newBindingMessage = Child<Transform>(row.gameObject, "PressAKey").gameObject;
+        row.rebindableActionButtonParent = Child<RectTransform>(row.gameObject, "Buttons");
+        row.rebindableActionButtonSource = Child<TalneRex.UI.RebindableActionButton>(row.gameObject, "Button");
+        row.rebindableActionButtonSource.actionKeyText = Child<Text>(row.rebindableActionButtonSource.gameObject, "Key");
+        ui._keyboardControlsMenu = keyboard;
+
+        // The credits: a scroll view that scrolls itself down, and a back button, which takes the selection.
+        var credits = Child<TalneRex.UI.CreditsMenu>(main, "CreditsMenu");
+        credits.isWindowInteractable = true;
+        credits.scrollRect = Child<ScrollRect>(credits.gameObject, "Scroll");
+        credits.scrollRect.verticalScrollbar = credits.scrollbar = Child<Scrollbar>(credits.gameObject, "Scrollbar");
+        credits.scrollbar.onValueChanged.AddListener(credits.OnScroll);
+        credits.scrollSpeed = 0.5f;
+        credits.waitToAutoScroll = 1f;
+        var back = Child<Button>(credits.gameObject, "Back");
+        back.onClick.AddListener(credits.Back);
+        credits.backButtonGameObjects = new[] { back.gameObject };
+        credits.menu = back.gameObject;
+        ui._creditsMenu = credits;
     }
 
     // The game managers that the running game reaches through their instances, in the order that they are set up (the static

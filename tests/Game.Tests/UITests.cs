@@ -82,7 +82,6 @@ namespace Game.Tests
             new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
             UIManager ui = UIManager.Instance;
             ui.taxmanGameplayWindow = Window<HelpMenu>("Taxman", t => t.isWindowInteractable = false);
-            ui._questionDialog = AddQuestionDialog();
             return ui._pauseMenu = Window<PauseMenu>("PauseMenu", p =>
             {
                 p.manualSave = Child<MultiImageButton>(p, "ManualSave");
@@ -90,33 +89,11 @@ namespace Game.Tests
             });
         }
 
-        static QuestionDlg AddQuestionDialog()
-        {
-            return Window<QuestionDlg>("QuestionDialog", q =>
-            {
-                q.leftButton = Child<Button>(q, "Left");
-                q.rightButton = Child<Button>(q, "Right");
-                q.leftLabel = Child<Text>(q.leftButton, "Label");
-                q.rightLable = Child<Text>(q.rightButton, "Label");
-                q.description = Child<Text>(q, "Description");
-                q.leftButton.onClick.AddListener(q.ClickLeft);
-                q.rightButton.onClick.AddListener(q.ClickRight);
-            });
-        }
-
         [Fact]
         public void AVolumeSliderInTheOptionsSetsTheMixerAndTheSavedLevel()
         {
             GameMain gameMain = BootToMenu();
-            OptionsLogic options = UIManager.Instance._optionsMenu = Window<OptionsLogic>("Options", o =>
-            {
-                o.soundVolumeSlider = Child<Slider>(o, "Sound");
-                o.musicVolumeSlider = Child<Slider>(o, "Music");
-                o.fonts = new[] { new OptionsLogic.FontSetup() };
-                o.debugGO = Child<Transform>(o, "Debug").gameObject;
-            });
-            options.soundVolumeSlider.onValueChanged.AddListener(_ => options.SoundVolume());
-            options.musicVolumeSlider.onValueChanged.AddListener(_ => options.MusicVolume());
+            OptionsLogic options = UIManager.Instance.OptionsMenu;
 
             options.Open();
             EngineLoop.Step();
@@ -132,34 +109,12 @@ namespace Game.Tests
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"));
         }
 
-        // The options window with its controls (each dropdown with six choices), and the camera its settings go to, as the menu scene holds them.
-        static OptionsLogic AddOptions()
-        {
-            new GameObject("Camera").AddComponent<TPCamera.ThirdPersonCamera>();
-            return UIManager.Instance._optionsMenu = Window<OptionsLogic>("Options", o =>
-            {
-                foreach (var field in typeof(OptionsLogic).GetFields())
-                {
-                    if (field.FieldType == typeof(Slider) || field.FieldType == typeof(Toggle))
-                        field.SetValue(o, Child<Selectable>(o, field.Name).gameObject.AddComponent(field.FieldType));
-                    else if (field.FieldType == typeof(Dropdown))
-                    {
-                        Dropdown dropdown = Child<Dropdown>(o, field.Name);
-                        dropdown.AddOptions(new System.Collections.Generic.List<string> { "0", "1", "2", "3", "4", "5" });
-                        field.SetValue(o, dropdown);
-                    }
-                }
-                o.fonts = new[] { new OptionsLogic.FontSetup() };
-                o.debugGO = Child<Transform>(o, "Debug").gameObject;
-            });
-        }
-
         [Fact]
         public void AppliedOptionsComeBackOnTheNextStart()
         {
             PlayerPrefs.DeleteAll();
             BootToMenu();
-            OptionsLogic options = AddOptions();
+            OptionsLogic options = UIManager.Instance.OptionsMenu;
             options.Open();
             EngineLoop.Step();
             options.soundVolumeSlider.value = 0.25f;
@@ -173,7 +128,7 @@ namespace Game.Tests
             GameMain.alreadyCreate = false;
             TalneRex.Manager.AddressableCache._instance = null;
             BootToMenu();
-            options = AddOptions();
+            options = UIManager.Instance.OptionsMenu;
             options.Open();
             EngineLoop.Step();
 
@@ -186,21 +141,11 @@ namespace Game.Tests
         public void TheGraphicsPresetChosenInTheOptionsSetsTheGameCamerasEffects()
         {
             BootToMenu();
-            OptionsLogic options = AddOptions();
-            options.postProcessPresetDropdown.onValueChanged.AddListener(options.PostProcessPresetChanged);
+            OptionsLogic options = UIManager.Instance.OptionsMenu;
             Main.Instance.saveLoadManager.PostProcessPresets = new PostProcessPreset[6];
             for (int i = 0; i < 6; i++)
                 Main.Instance.saveLoadManager.PostProcessPresets[i] = new PostProcessPreset { colorGrading = true, ao = i > 3, bloom = i > 2, chromaticAberration = i > 4, grain = i > 4 };
-            var effects = new GameObject("CameraEffects").AddComponent<CameraEffectsManager>();
-            effects.postProcessVolume = effects.gameObject.AddComponent<PostProcessVolume>();
-            effects.postProcessVolume.profile = ScriptableObject.CreateInstance<PostProcessProfile>();
-            PostProcessProfile profile = effects.postProcessVolume.profile;
-            profile.AddSettings<ColorGrading>();
-            profile.AddSettings<AmbientOcclusion>();
-            profile.AddSettings<Bloom>();
-            profile.AddSettings<ChromaticAberration>();
-            profile.AddSettings<Grain>();
-            TPCamera.ThirdPersonCamera.instance.cameraEffectsManager = effects;
+            PostProcessProfile profile = TPCamera.ThirdPersonCamera.instance.cameraEffectsManager.postProcessVolume.profile;
             options.Open();
             EngineLoop.Step();
 
@@ -328,7 +273,7 @@ namespace Game.Tests
         public void AQuestionAnsweredNoCallsTheNoActionAndCloses()
         {
             BootToMenu();
-            QuestionDlg dialog = UIManager.Instance._questionDialog = AddQuestionDialog();
+            QuestionDlg dialog = UIManager.Instance.QuestionDialog;
             bool yes = false, no = false;
 
             dialog.ShowQuestion("Quit?", "Yes", () => yes = true, "No", () => no = true);
@@ -346,7 +291,7 @@ namespace Game.Tests
         public void TheBossTemplesEndDialogOpensWithItsMessage()
         {
             BootToMenu();
-            QuestionDlg dialog = UIManager.Instance._questionDialog = AddQuestionDialog();
+            QuestionDlg dialog = UIManager.Instance.QuestionDialog;
             var temple = Make<BossTempleCutsceneController>();
 
             temple.DisplayEndGameDialog();
@@ -355,18 +300,29 @@ namespace Game.Tests
             Assert.Equal("msg_bosstemple_end", dialog.description.text);
         }
 
+        // From the main menu, Settings opens the settings hub, whose buttons open each window it lists, and Credits opens the credits.
+        [Fact]
+        public void TheMainMenusSettingsAndCreditsOpenTheirWindows()
+        {
+            UIManager ui = BootToMenu()._uiManager;
+            var exceptions = LoggedExceptions();
+
+            ui.MainMenu.Settings();
+            foreach (Button button in ui.SettingsMenu.GetComponentsInChildren<Button>())
+                button.onClick.Invoke();
+            ui.MainMenu.Credits();
+            EngineLoop.Run(2);
+
+            Assert.All(new UIWindow[] { ui.SettingsMenu, ui.OptionsMenu, ui.GraphicsMenu, ui.LanguageMenu, ui.XboxControlsMenu, ui.KeyboardControlsMenu, ui.CreditsMenu },
+                window => Assert.True(window.IsOpen && window.gameObject.activeSelf, window.name));
+            Assert.Empty(exceptions);
+        }
+
         [Fact]
         public void TheCreditsScrollDownThenStartAgainFromTheTop()
         {
             BootToMenu();
-            CreditsMenu credits = UIManager.Instance._creditsMenu = Window<CreditsMenu>("Credits", c =>
-            {
-                c.scrollRect = Child<ScrollRect>(c, "Scroll");
-                c.scrollRect.verticalScrollbar = Child<Scrollbar>(c, "Scrollbar");
-                c.backButtonGameObjects = new GameObject[0];
-                c.scrollSpeed = 0.5f;
-                c.waitToAutoScroll = 1f;
-            });
+            CreditsMenu credits = UIManager.Instance.CreditsMenu;
             credits.Open();
 
             EngineLoop.RunSeconds(1.5f);
@@ -384,7 +340,7 @@ namespace Game.Tests
         public void CancellingAQuestionAnswersWithItsCancelButton()
         {
             BootToMenu();
-            QuestionDlg dialog = UIManager.Instance._questionDialog = AddQuestionDialog();
+            QuestionDlg dialog = UIManager.Instance.QuestionDialog;
             bool no = false;
             dialog.ShowQuestion("Overwrite?", "Yes", null, "No", () => no = true, QuestionDlg.CancelAutoClick.RightClick);
             dialog.Open();
@@ -416,33 +372,11 @@ namespace Game.Tests
             Assert.True(gameMain._uiManager.MainMenu.IsOpen);
         }
 
-        static KeyboardControlsMenu AddKeyboardControlsMenu()
-        {
-            return UIManager.Instance._keyboardControlsMenu = Window<KeyboardControlsMenu>("KeyboardControls", k =>
-            {
-                k.excludeActions = new string[0];
-                k.allowDuplicatePairs = new KeyboardControlsMenu.AllowDuplicates[0];
-                k.unsetDuplicateBindingOnSet = true;
-                k.settingsSaved = Child<CanvasGroup>(k, "SettingsSaved");
-                k.blockInput = Child<Transform>(k, "BlockInput").gameObject;
-                k.rebindableActionParent = Child<RectTransform>(k, "Rows");
-                k.rebindableActionsHeaderSource = Child<RebindableActionsHeader>(k, "Header");
-                k.rebindableActionsHeaderSource.header = Child<Text>(k.rebindableActionsHeaderSource, "Text");
-                RebindableAction row = k.rebindableActionSource = Child<RebindableAction>(k, "Row");
-                row.actionNameText = Child<Text>(row, "Name");
-                row.newBindingMessage = Child<Transform>(row, "PressAKey").gameObject;
-                row.rebindableActionButtonParent = Child<RectTransform>(row, "Buttons");
-                row.rebindableActionButtonSource = Child<RebindableActionButton>(row, "Button");
-                row.rebindableActionButtonSource.actionKeyText = Child<Text>(row.rebindableActionButtonSource, "Key");
-            });
-        }
-
         [Fact]
         public void AKeyRebindingIsKeptAfterSaveAndLoad()
         {
             BootToMenu();
-            UIManager.Instance._questionDialog = AddQuestionDialog();
-            KeyboardControlsMenu keyboard = AddKeyboardControlsMenu();
+            KeyboardControlsMenu keyboard = UIManager.Instance.KeyboardControlsMenu;
             keyboard.Open();
             EngineLoop.Step();
 
@@ -473,8 +407,7 @@ namespace Game.Tests
         public void ABindingTakenByAnotherActionLeavesIt()
         {
             BootToMenu();
-            UIManager.Instance._questionDialog = AddQuestionDialog();
-            KeyboardControlsMenu keyboard = AddKeyboardControlsMenu();
+            KeyboardControlsMenu keyboard = UIManager.Instance.KeyboardControlsMenu;
             keyboard.Open();
             EngineLoop.Step();
             GeneralActions general = Controls.Inst.GeneralAction;
@@ -492,17 +425,7 @@ namespace Game.Tests
         public void ChoosingALanguageSavesIt()
         {
             BootToMenu();
-            LanguageMenu language = UIManager.Instance._languageMenu = Window<LanguageMenu>("Language", l =>
-            {
-                var group = Child<ToggleGroup>(l, "Group");
-                l.languageToggles = new Toggle[12];
-                for (int i = 0; i < l.languageToggles.Length; i++)
-                {
-                    Toggle toggle = l.languageToggles[i] = Child<Toggle>(l, ((Language)i).ToString());
-                    toggle.group = group;
-                    toggle.onValueChanged.AddListener(l.SelectLanguage);
-                }
-            });
+            LanguageMenu language = UIManager.Instance.LanguageMenu;
 
             language.Open();
             language.languageToggles[(int)Language.German].isOn = true;

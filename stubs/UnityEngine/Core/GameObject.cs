@@ -271,7 +271,8 @@ namespace UnityEngine
                 if (value) Wake(); else Sleep();
             }
         }
-        public bool isActiveAndEnabled => enabledField && go != null && go.activeInHierarchy && !destroyed;
+        // As in Unity, true from the behaviour's OnEnable on: while a hierarchy wakes, one not reached yet is not.
+        public bool isActiveAndEnabled => enabledField && enabledState && go != null && go.activeInHierarchy && !destroyed;
     }
 
     // Finds and calls engine messages by name on any component or ScriptableObject, at any access level.
