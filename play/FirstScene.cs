@@ -250,6 +250,65 @@ public static class FirstScene
     // The in-game HUD with its stamina ring, the on-screen message, and the action prompt HUD.
     static void HudWindows(GameObject main, UIManager ui)
     {
+        // The in-game HUD, for display only, and under its stamina root the ring that shows the stamina lost: its main, outside
+        // and one-time rings, each a wheel mesh (on a blank placeholder mesh) with its renderer.
+        var hud = Child<InGameHUD>(main, "InGameHUD");
+        hud.isWindowInteractable = false;
+        hud.fadeInSpeed = 4f;
+        hud.fadeOutSpeed = 2f;
+        hud.staminaRoot = Child<RectTransform>(hud.gameObject, "Stamina");
+        var loss = hud.staminaLoss = Child<UIStaminaLoss>(hud.staminaRoot.gameObject, "StaminaLoss");
+        WheelMesh Ring(string name)
+        {
+            var ring = Child<WheelMesh>(loss.gameObject, name);
+            ring.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right }, uv = new Vector2[2] };
+            ring.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("UI/Default"));
+            return ring;
+        }
+        loss.mainRingWheelMesh = Ring("MainRing");
+        loss.outsideRingWheelMesh = Ring("OutsideRing");
+        loss.oneTimeRingWheelMesh = Ring("OneTimeRing");
+        loss.mainRingRenderer = loss.mainRingWheelMesh.GetComponent<MeshRenderer>();
+        loss.outsideRingRenderer = loss.outsideRingWheelMesh.GetComponent<MeshRenderer>();
+        loss.oneTimeRingRenderer = loss.oneTimeRingWheelMesh.GetComponent<MeshRenderer>();
+        loss.fadeOutSpeed = 1f;
+        loss.fullColor = Color.white;
+        ui._inGameHUD = hud;
+
+        // The on-screen message, for display only, shown for a while when a message is displayed.
+        var message = Child<GenericOnScreenMessage>(main, "GenericOnScreenMessage");
+        message.isWindowInteractable = false;
+        message.messageText = Child<Text>(message.gameObject, "Text");
+        ui._genericOnScreenMessage = message;
+
+        // The action prompt HUD, for display only and shown from the start: the icon prefab its prompts are drawn from (under an
+        // inactive holder of its own, as the prefabs are), the content they go in with its interact, hold on and range attack
+        // icons, which prompts reuse, and a prompt per action, named by its text ID and asking for the interact input.
+        ActionPromptIcon Icon(GameObject parent, string name)
+        {
+            var icon = Child<RectTransform>(parent, name).gameObject.AddComponent<ActionPromptIcon>();
+            icon.image = Child<Image>(icon.gameObject, "Image");
+            icon.stopImage = Child<Image>(icon.gameObject, "Stop");
+            icon.text = Child<Text>(icon.gameObject, "Text");
+            icon.uiOnEnableTweening = icon.gameObject.AddComponent<UIOnEnableTweening>();
+            return icon;
+        }
+        var hudPrefabs = new GameObject("HudPrefabs");
+        hudPrefabs.SetActive(false);
+        Object.DontDestroyOnLoad(hudPrefabs);
+        var prompts = Child<ActionPromptHUD>(main, "ActionPromptHUD");
+        prompts.windowStartsActive = true;
+        prompts.isWindowInteractable = false;
+        prompts.actionPrompIconPrefab = Icon(hudPrefabs, "ActionPromptIcon");
+        prompts.actionIconContent = Child<RectTransform>(prompts.gameObject, "Content");
+        prompts.interactPromptIcon = Icon(prompts.actionIconContent.gameObject, "Interact");
+        prompts.holdOnPromptIcon = Icon(prompts.actionIconContent.gameObject, "HoldOn");
+        prompts.rangeAttackPromptIcon = Icon(prompts.actionIconContent.gameObject, "RangeAttack");
+        prompts._actionPrompts.AddRange(new[] { prompts.interactPromptIcon, prompts.holdOnPromptIcon, prompts.rangeAttackPromptIcon });
+        foreach (var field in typeof(ActionPromptHUD).GetFields())
+            if (field.FieldType == typeof(ActionPromptHUD.ActionPrompt))
+                field.SetValue(prompts, new ActionPromptHUD.ActionPrompt { name = "LID_" + field.Name, controlAction = TalneRex.ControlAction.General });
+        ui._actionPromptHUD = prompts;
     }
 
     // The inventory screen's map tab with the parts its code reads.

@@ -122,9 +122,8 @@ namespace Game.Tests
         [Fact]
         public void TheUseInputCompletesTheInventoryActionWithItsStatsAndSlot()
         {
-            UIManager.inst = Make<UIManager>();
-            UIManager.inst._inGameHUD = Make<InGameHUD>();
-            UIManager.inst._actionPromptHUD = Make<ActionPromptHUD>();
+            FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
             var player = MakePlayer();
             player.stats.current.health.value = 50f;
             var actions = Make<InventoryActions>();
@@ -143,9 +142,8 @@ namespace Game.Tests
         [Fact]
         public void SleepingTurnsGodVisionOnAndWakingTurnsItOff()
         {
-            UIManager.inst = Make<UIManager>();
-            UIManager.inst._inGameHUD = Make<InGameHUD>();
-            UIManager.inst._actionPromptHUD = Make<ActionPromptHUD>();
+            FirstScene.Build();
+            EngineLoop.RunSeconds(8f);
             Make<AzureSky_Controller>();
             new GameObject("Boss");
             var vision = Make<GodVision>();

@@ -620,14 +620,9 @@ namespace Game.Tests
         [Fact]
         public void AMessageTriggerShowsItsTextAndPutsThePlayerBackWhereTheyCameIn()
         {
-            var player = MakePlayer(Outside);
-            var ui = Make<UIManager>();
-            var window = new GameObject("Message");
-            window.SetActive(false);
-            window.transform.SetParent(ui.transform, false);
-            var message = ui._genericOnScreenMessage = window.AddComponent<GenericOnScreenMessage>();
-            message.messageText = window.AddComponent<UnityEngine.UI.Text>();
-            window.SetActive(true);
+            Player player = NewGameFromMenu("Ann").InGameMode.MainPlayer;
+            player.transform.position = Outside;
+            GenericOnScreenMessage message = UIManager.Instance.GenericOnScreenMessage;
             Place<TriggerShowGenericOnScreenMessage>(Vector3.zero, t =>
             {
                 t.text = "Turn back";

@@ -515,27 +515,10 @@ namespace Game.Tests
         [Fact]
         public void TheStaminaRingFollowsThePlayersStamina()
         {
-            BootToWorld();
-            var player = new GameObject("Player").AddComponent<Player>();
-            Player._instance = player;
-            WheelMesh Ring(string name)
-            {
-                var go = new GameObject(name);
-                go.SetActive(false);
-                go.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right }, uv = new Vector2[2] };
-                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("UI/Default"));
-                WheelMesh wheel = go.AddComponent<WheelMesh>();
-                go.SetActive(true);
-                return wheel;
-            }
-            var loss = new GameObject("StaminaLoss").AddComponent<UIStaminaLoss>();
-            loss.mainRingWheelMesh = Ring("Main");
-            loss.outsideRingWheelMesh = Ring("Outside");
-            loss.oneTimeRingWheelMesh = Ring("OneTime");
-            loss.mainRingRenderer = loss.mainRingWheelMesh.GetComponent<MeshRenderer>();
-            loss.outsideRingRenderer = loss.outsideRingWheelMesh.GetComponent<MeshRenderer>();
-            loss.oneTimeRingRenderer = loss.oneTimeRingWheelMesh.GetComponent<MeshRenderer>();
-            loss.fadeOutSpeed = 1f;
+            Player player = BootToWorld().InGameMode.MainPlayer;
+            InGameHUD hud = UIManager.Instance.InGameHUD;
+            UIStaminaLoss loss = hud.staminaLoss;
+            hud.Open();
 
             player.CurrentStamina = 60f;
             EngineLoop.Step();
@@ -695,69 +678,23 @@ namespace Game.Tests
         [Fact]
         public void AnActionPromptShowsTheIconOfTheKeyOrOfTheControllerButtonAsTheDeviceUsedLast()
         {
-            Controls controls = Controls.CreateWithDefaultBindings();
+            BootToMenu();
             Sprite keyE = Sprite.Create(null, new Rect(), Vector2.zero), action4 = Sprite.Create(null, new Rect(), Vector2.zero);
-            var icons = Make<InputIconManager>();
+            InputIconManager icons = InputIconManager.Inst;
             icons.keyIcons = new[] { new InputIconManager.KeyIcon { key = Key.T }, new InputIconManager.KeyIcon { key = Key.E, sprite = keyE } };
-            icons.mouseIcons = new InputIconManager.MouseIcon[0];
             icons.controlIcons = new[] { new InputIconManager.ControlIcon { control = InputControlType.Action1 }, new InputIconManager.ControlIcon { control = InputControlType.Action4, sprite = action4 } };
-            icons.StartCoroutine(icons.Init());
-            EngineLoop.Run(2);
-            var prefab = Make<ActionPromptIcon>("Prompt");
-            prefab.image = Child<Image>(prefab, "Image");
-            prefab.stopImage = Child<Image>(prefab, "Stop");
-            prefab.text = Child<Text>(prefab, "Text");
-            var hud = Make<ActionPromptHUD>("ActionPrompts");
-            hud.actionPrompIconPrefab = prefab;
-            hud.actionIconContent = Child<RectTransform>(hud, "Content");
+            ActionPromptHUD hud = UIManager.Instance.ActionPromptHUD;
 
             Assert.Same(keyE, hud.AddActionPromptIcon(TalneRex.ControlAction.General, "Interact", true).image.sprite);
-            controls.UseController(0);
+            icons.Controls.UseController(0);
             Assert.Same(action4, hud.AddActionPromptIcon(TalneRex.ControlAction.General, "Interact", true).image.sprite);
-        }
-
-        // An action prompt icon with the parts its code reads: its key image, stop image, text and enable tween.
-        static ActionPromptIcon PromptIcon(Transform parent, string name, Sprite sprite = null)
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.SetParent(parent, false);
-            go.AddComponent<RectTransform>();
-            go.AddComponent<UIOnEnableTweening>();
-            var icon = go.AddComponent<ActionPromptIcon>();
-            icon.image = Child<Image>(icon, "Image");
-            icon.image.sprite = sprite;
-            icon.stopImage = Child<Image>(icon, "Stop");
-            icon.text = Child<Text>(icon, "Text");
-            go.SetActive(true);
-            return icon;
-        }
-
-        // The world canvas's action prompt HUD: a prompt per action (asking for the interact key), the icon prefab they are
-        // drawn from, and its own interact, hold on and range attack icons, which prompts showing their keys' icons reuse.
-        static ActionPromptHUD AddActionPromptHUD(Sprite interactKey)
-        {
-            return UIManager.Instance._actionPromptHUD = Window<ActionPromptHUD>("ActionPromptHUD", h =>
-            {
-                h.isWindowInteractable = false;
-                h.windowStartsActive = true;
-                h.actionIconContent = Child<RectTransform>(h, "Content");
-                h.actionPrompIconPrefab = PromptIcon(h.transform, "PromptPrefab");
-                foreach (var field in typeof(ActionPromptHUD).GetFields())
-                    if (field.FieldType == typeof(ActionPromptHUD.ActionPrompt))
-                        field.SetValue(h, new ActionPromptHUD.ActionPrompt { name = "LID_" + field.Name, controlAction = TalneRex.ControlAction.General });
-                h.interactPromptIcon = PromptIcon(h.actionIconContent, "Interact", interactKey);
-                h.holdOnPromptIcon = PromptIcon(h.actionIconContent, "HoldOn", Sprite.Create(null, new Rect(), Vector2.zero));
-                h.rangeAttackPromptIcon = PromptIcon(h.actionIconContent, "RangeAttack", Sprite.Create(null, new Rect(), Vector2.zero));
-                h._actionPrompts.AddRange(new[] { h.interactPromptIcon, h.holdOnPromptIcon, h.rangeAttackPromptIcon });
-            });
         }
 
         [Fact]
         public void APromptFlagSetOnTheHudShowsItsIcon()
         {
             BootToMenu();
-            ActionPromptHUD hud = AddActionPromptHUD(Sprite.Create(null, new Rect(), Vector2.zero));
+            ActionPromptHUD hud = UIManager.Instance.ActionPromptHUD;
 
             hud.Climb.Active = true;
             hud._needUpdatePrompt = true;
@@ -771,9 +708,7 @@ namespace Game.Tests
         public void APointOfInterestTriggerShowsTheInteractPromptWhileThePlayerIsInside()
         {
             GameMain gameMain = BootToWorld();
-            Sprite keyE = Sprite.Create(null, new Rect(), Vector2.zero);
-            InputIconManager.Inst.keyIcons = new[] { new InputIconManager.KeyIcon { key = Key.E, sprite = keyE } };
-            ActionPromptHUD hud = AddActionPromptHUD(keyE);
+            ActionPromptHUD hud = UIManager.Instance.ActionPromptHUD;
             new GameObject("Menus").AddComponent<MenuManager>();
             Player player = gameMain.InGameMode.MainPlayer;
             player.transform.position = new Vector3(20f, 0f, 0f);
@@ -811,12 +746,7 @@ namespace Game.Tests
         {
             BootToWorld();
             UIManager ui = UIManager.Instance;
-            InGameHUD hud = ui._inGameHUD = Window<InGameHUD>("HUD", h =>
-            {
-                h.isWindowInteractable = false;
-                h.fadeInSpeed = 4f;
-                h.fadeOutSpeed = 2f;
-            });
+            InGameHUD hud = ui.InGameHUD;
             hud.Open();
             ui.DockedHUD = UIManager.HUDShowOption.AutoHide;
 
@@ -837,11 +767,7 @@ namespace Game.Tests
         public void GenericMessagesShowForAWhile()
         {
             BootToMenu();
-            GenericOnScreenMessage message = UIManager.Instance._genericOnScreenMessage = Window<GenericOnScreenMessage>("Message", m =>
-            {
-                m.messageText = Child<Text>(m, "Text");
-                m.isWindowInteractable = false;
-            });
+            GenericOnScreenMessage message = UIManager.Instance.GenericOnScreenMessage;
 
             GenericOnScreenMessage.DisplayMessage("Saved");
             EngineLoop.RunSeconds(1f);
@@ -850,6 +776,31 @@ namespace Game.Tests
 
             Assert.True(shown);
             Assert.False(message.IsOpen);
+        }
+
+        // In a new game, the use input finishes the inventory action under way through the first scene's HUDs: its stats go to
+        // the player, and the action prompts shown over it are cleared.
+        [Fact]
+        public void TheUseInputInANewGameFinishesTheInventoryActionAndClearsThePrompts()
+        {
+            Player player = BootToWorld().InGameMode.MainPlayer;
+            var actions = Make<InventoryActions>();
+            ActionPromptHUD prompts = UIManager.Instance.ActionPromptHUD;
+            player.stats.current.health.value = 50f;
+            actions.currentActionCompleteStats = new InventoryActions.ActionCompleteStats { health = 20f };
+            ShowHideActionPrompt.ShowPrompt(-1, "LID_Interact");
+            EngineLoop.Step();
+            bool shown = prompts.interactPromptIcon.gameObject.activeSelf && prompts.interactPromptIcon.text.text == "LID_Interact";
+            var exceptions = LoggedExceptions();
+
+            Tap(MyPlayerActions.Use.name);
+
+            Assert.True(shown);
+            Assert.Equal(70f, player.stats.current.health.value);
+            Assert.Null(actions.currentActionCompleteStats);
+            Assert.False(prompts.Interact.Active);
+            Assert.False(prompts.interactPromptIcon.gameObject.activeSelf);
+            Assert.Empty(exceptions);
         }
 
         // What the player's prefab holds for photo mode: its colliders, and the aim target of its bow and hook.

@@ -295,11 +295,9 @@ namespace Game.Tests
         [Fact]
         public void WaterTriggerPutsThePlayerInTheWaterWithTheSwimPromptAndBuoysUpAFloaterUnderTheSurface()
         {
-            var player = MakePlayer(Outside);
-            var hud = new GameObject("ActionPromptHUD");
-            hud.transform.SetParent(Make<UIManager>().transform, false);
-            var prompts = hud.AddComponent<ActionPromptHUD>();
-            prompts.Swim = new ActionPromptHUD.ActionPrompt();
+            Player player = NewGameFromMenu("Ann").InGameMode.MainPlayer;
+            player.transform.position = Outside;
+            ActionPromptHUD prompts = UIManager.Instance.ActionPromptHUD;
             Make<WaterManager>().surfaceHeight = 0.5f;
             var crate = new GameObject("Crate");
             crate.transform.position = new Vector3(0f, -1f, 0f);
