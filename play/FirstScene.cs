@@ -1,6 +1,8 @@
 // What the game's first (splash) scene holds, built in code with the settings the editor would have given it: the GameMain
-// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, the splash screen, main menu,
-// EULA, save file and inventory windows, the scene's music setup, and the SplashMode that leads on to the menu. The tests build the same scene.
+// object with its UIManager, audio mixer and curves, update objects, game manager prefabs, and its windows (the splash screen,
+// main menu, EULA, save file, inventory and hot swap windows, the question dialog, the settings and what they open, the
+// credits, the pause menu and what it opens, the HUDs), the game's camera, the scene's music setup, and the SplashMode that
+// leads on to the menu. The tests build the same scene.
 using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using TalneRex.Manager;
@@ -186,7 +188,7 @@ public static class FirstScene
         ui._hotSwapMenu = hotSwap;
         SettingsWindows(main, ui, mainObject);
         PauseWindows(main, ui, mainObject);
-        HudWindows(main, ui);
+        HudWindows(main, ui, prefabs);
 
         // The splash scene's own object: it holds the splash, then asks GameMain for the menu.
         new GameObject("SplashMode").AddComponent<SplashMode>();
@@ -391,7 +393,7 @@ public static class FirstScene
     }
 
     // The in-game HUD with its stamina ring, the on-screen message, and the action prompt HUD.
-    static void HudWindows(GameObject main, UIManager ui)
+    static void HudWindows(GameObject main, UIManager ui, GameObject prefabs)
     {
         // The in-game HUD, for display only, and under its stamina root the ring that shows the stamina lost: its main, outside
         // and one-time rings, each a wheel mesh (on a blank placeholder mesh) with its renderer.
@@ -424,9 +426,9 @@ public static class FirstScene
         message.messageText = Child<Text>(message.gameObject, "Text");
         ui._genericOnScreenMessage = message;
 
-        // The action prompt HUD, for display only and shown from the start: the icon prefab its prompts are drawn from (under an
-        // inactive holder of its own, as the prefabs are), the content they go in with its interact, hold on and range attack
-        // icons, which prompts reuse, and a prompt per action, named by its text ID and asking for the interact input.
+        // The action prompt HUD, for display only and shown from the start: the icon prefab its prompts are drawn from, the content
+        // they go in with its interact, hold on and range attack icons, which prompts reuse, and a prompt per action, named by its
+        // text ID and asking for the interact input.
         ActionPromptIcon Icon(GameObject parent, string name)
         {
             var icon = Child<RectTransform>(parent, name).gameObject.AddComponent<ActionPromptIcon>();
@@ -436,13 +438,10 @@ public static class FirstScene
             icon.uiOnEnableTweening = icon.gameObject.AddComponent<UIOnEnableTweening>();
             return icon;
         }
-        var hudPrefabs = new GameObject("HudPrefabs");
-        hudPrefabs.SetActive(false);
-        Object.DontDestroyOnLoad(hudPrefabs);
         var prompts = Child<ActionPromptHUD>(main, "ActionPromptHUD");
         prompts.windowStartsActive = true;
         prompts.isWindowInteractable = false;
-        prompts.actionPrompIconPrefab = Icon(hudPrefabs, "ActionPromptIcon");
+        prompts.actionPrompIconPrefab = Icon(prefabs, "ActionPromptIcon");
         prompts.actionIconContent = Child<RectTransform>(prompts.gameObject, "Content");
         prompts.interactPromptIcon = Icon(prompts.actionIconContent.gameObject, "Interact");
         prompts.holdOnPromptIcon = Icon(prompts.actionIconContent.gameObject, "HoldOn");

@@ -232,6 +232,7 @@ namespace Game.Tests
             Assert.False(GameMain.Paused);
             Assert.Equal(GameScene.Menu, gameMain.CurrentScene);
             Assert.IsType<MenuMode>(gameMain.CurrentMode);
+            Assert.False(UIManager.Instance.InGameHUD.IsOpen);
         }
 
         [Fact]
@@ -451,7 +452,7 @@ namespace Game.Tests
             Player player = BootToWorld().InGameMode.MainPlayer;
             InGameHUD hud = UIManager.Instance.InGameHUD;
             UIStaminaLoss loss = hud.staminaLoss;
-            hud.Open();
+            EngineLoop.RunSeconds(1f);
 
             player.CurrentStamina = 60f;
             EngineLoop.Step();
@@ -680,7 +681,8 @@ namespace Game.Tests
             BootToWorld();
             UIManager ui = UIManager.Instance;
             InGameHUD hud = ui.InGameHUD;
-            hud.Open();
+            EngineLoop.RunSeconds(1f); // the world's loading screen fades out, then the HUD opens
+            bool openedInTheWorld = hud.IsOpen && hud.gameObject.activeSelf;
             ui.DockedHUD = UIManager.HUDShowOption.AutoHide;
 
             hud.visibilityTimer = 1f;
@@ -691,6 +693,7 @@ namespace Game.Tests
             ui.DockedHUD = UIManager.HUDShowOption.AlwaysShow;
             EngineLoop.RunSeconds(0.5f);
 
+            Assert.True(openedInTheWorld);
             Assert.Equal(1f, whileTimed);
             Assert.Equal(0f, afterTimer);
             Assert.Equal(1f, hud.CanvasGroup.alpha);

@@ -157,6 +157,7 @@ public class InGameMode : GameMode
         _uiManager = _gameMain._uiManager;
         tpc = FindObjectOfType<ThirdPersonCamera>();
         mainCamera = Camera.main;
+        StartCoroutine(WaitToEnableHUD());
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -177,6 +178,7 @@ public class InGameMode : GameMode
     
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public override void ExitMode() {
+        _uiManager.InGameHUD.Close(false, true);
     }
     
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -386,6 +388,7 @@ public class InGameMode : GameMode
                 yield return new WaitForEndOfFrame();
             }
         }
+        _uiManager.InGameHUD.Open();
     }
     
     public float doubleTapWait;

@@ -69,7 +69,11 @@ public partial class UIManager
 			inWindow.CanvasGroup.alpha = 1f;
 		if (!inWindow.gameObject.activeSelf)
 			inWindow.gameObject.SetActive(true);
-		this.UnFocusOtherWindows(inWindow);
+		// A window that is only shown (a HUD, a message) leaves the other windows focused.
+		if (inWindow.isWindowInteractable)
+			this.UnFocusOtherWindows(inWindow);
+		else if (!this._focusOrderStack.Contains(inWindow))
+			this._focusOrderStack.Add(inWindow);
 		inWindow.SetFocused();
 		inWindow.OnWindowOpen();
 	}
