@@ -42,19 +42,6 @@ namespace Game.Tests
             return gameMain;
         }
 
-        // A window under the UIManager, its fields set before it wakes as a scene's are.
-        static T Window<T>(string name, System.Action<T> setup = null) where T : UIWindow
-        {
-            var go = new GameObject(name);
-            go.SetActive(false);
-            go.transform.SetParent(UIManager.Instance.transform, false);
-            T window = go.AddComponent<T>();
-            window.isWindowInteractable = true;
-            setup?.Invoke(window);
-            go.SetActive(true);
-            return window;
-        }
-
         static T Child<T>(Component parent, string name) where T : Component
         {
             var go = new GameObject(name);
