@@ -120,26 +120,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheUseInputCompletesTheInventoryActionWithItsStatsAndSlot()
-        {
-            FirstScene.Build();
-            EngineLoop.RunSeconds(8f);
-            var player = MakePlayer();
-            player.stats.current.health.value = 50f;
-            var actions = Make<InventoryActions>();
-            var slot = new InventorySlot();
-            InventorySlot completed = null;
-            actions.currentActionCompleteStats = new InventoryActions.ActionCompleteStats { health = 20f, inventorySlot = slot, useCompleteCallback = s => completed = s };
-
-            Input.SetButton(MyPlayerActions.Use.name, true);
-            EngineLoop.Step();
-
-            Assert.Equal(70f, player.stats.current.health.value);
-            Assert.Same(slot, completed);
-            Assert.Null(actions.currentActionCompleteStats);
-        }
-
-        [Fact]
         public void SleepingTurnsGodVisionOnAndWakingTurnsItOff()
         {
             FirstScene.Build();

@@ -702,7 +702,7 @@ namespace Game.Tests
         }
 
         // In a new game, the use input finishes the inventory action under way through the first scene's HUDs: its stats go to
-        // the player, and the action prompts shown over it are cleared.
+        // the player, its slot to its callback, and the action prompts shown over it are cleared.
         [Fact]
         public void TheUseInputInANewGameFinishesTheInventoryActionAndClearsThePrompts()
         {
@@ -710,7 +710,9 @@ namespace Game.Tests
             var actions = Make<InventoryActions>();
             ActionPromptHUD prompts = UIManager.Instance.ActionPromptHUD;
             player.stats.current.health.value = 50f;
-            actions.currentActionCompleteStats = new InventoryActions.ActionCompleteStats { health = 20f };
+            var slot = new InventorySlot();
+            InventorySlot completed = null;
+            actions.currentActionCompleteStats = new InventoryActions.ActionCompleteStats { health = 20f, inventorySlot = slot, useCompleteCallback = s => completed = s };
             ShowHideActionPrompt.ShowPrompt(-1, "LID_Interact");
             EngineLoop.Step();
             bool shown = prompts.interactPromptIcon.gameObject.activeSelf && prompts.interactPromptIcon.text.text == "LID_Interact";
@@ -720,6 +722,7 @@ namespace Game.Tests
 
             Assert.True(shown);
             Assert.Equal(70f, player.stats.current.health.value);
+            Assert.Same(slot, completed);
             Assert.Null(actions.currentActionCompleteStats);
             Assert.False(prompts.Interact.Active);
             Assert.False(prompts.interactPromptIcon.gameObject.activeSelf);
