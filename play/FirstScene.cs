@@ -4,6 +4,7 @@
 // credits, the pause menu and what it opens, the HUDs), the game's camera, the scene's music setup, and the SplashMode that
 // leads on to the menu. The tests build the same scene.
 using System.Collections.Generic;
+using System.Linq;
 using DarkTonic.MasterAudio;
 using TalneRex.Manager;
 using UnityEngine;
@@ -53,6 +54,8 @@ public static class FirstScene
         effects.postProcessVolume.profile.AddSettings<Bloom>();
         effects.postProcessVolume.profile.AddSettings<ChromaticAberration>();
         effects.postProcessVolume.profile.AddSettings<Grain>();
+        effects.postProcessVolume.profile.AddSettings<DepthOfField>();
+        effects.globalFog = camera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
         cameras.AddComponent<TPCamera.ThirdPersonCamera>().cameraEffectsManager = effects;
         cameras.AddComponent<PlayerCamera>();
 
@@ -139,10 +142,19 @@ public static class FirstScene
         menu.boostToggle = Difficulty("Boost");
         menu.storyToggle = Difficulty("Story");
         menu.normalToggle.isOn = true;
+        menu.isWindowInteractable = true;
         ui._mainMenu = menu;
 
+        // The EULA: its text in a scroll view that starts at the top; scrolled to its end, it unlocks the accept button.
         var intro = Child<IntroLogic>(main, "Intro");
         intro.acceptButton = Child<Button>(intro.gameObject, "Accept");
+        intro.acceptButton.onClick.AddListener(intro.Continue);
+        var eula = Child<ScrollRect>(intro.gameObject, "EULA");
+        ((RectTransform)eula.transform).sizeDelta = new Vector2(800f, 400f);
+        eula.content = Child<RectTransform>(eula.gameObject, "Text");
+        eula.content.anchorMin = eula.content.anchorMax = eula.content.pivot = new Vector2(0.5f, 1f);
+        eula.content.sizeDelta = new Vector2(800f, 2000f);
+        eula.onValueChanged.AddListener(intro.EULAScrollChange);
 
         // The save file menu, with its file button prefab.
         var fileButton = Child<FileButton>(prefabs, "FileButton");
@@ -150,6 +162,7 @@ public static class FirstScene
         fileButton.time = Child<TMPro.TextMeshProUGUI>(fileButton.gameObject, "Time");
         fileButton.image = Child<RawImage>(fileButton.gameObject, "Image");
         var saveFiles = Child<SaveFileMenu>(main, "SaveFileMenu");
+        saveFiles.isWindowInteractable = true;
         saveFiles.fileButtonPrefab = fileButton;
         saveFiles.filesScrollContent = Child<RectTransform>(saveFiles.gameObject, "Files");
         saveFiles.newFileButton = Child<Button>(saveFiles.gameObject, "NewFile");
@@ -208,8 +221,8 @@ public static class FirstScene
         question.leftLabel = Child<Text>(question.leftButton.gameObject, "Label");
         question.rightLable = Child<Text>(question.rightButton.gameObject, "Label");
         question.description = Child<Text>(question.gameObject, "Description");
-        question.leftButton.onClick.AddListener(question.ClickLeft);
-        question.rightButton.onClick.AddListener(question.ClickRight);
+        question.leftButton.onClick.AddPersistentListener(question, nameof(QuestionDlg.ClickLeft));
+        question.rightButton.onClick.AddPersistentListener(question, nameof(QuestionDlg.ClickRight));
         ui._questionDialog = question;
 
         // The settings hub, with a button for each window it opens.
@@ -224,12 +237,13 @@ public static class FirstScene
 
         // The options: each control calls its handler; the sensitivity and camera distance sliders hold the square roots of their
         // settings (4 and 1 by default). The post process preset list has an entry per preset of the main object (the default
-        // one is the sixth), the HUD and boss shake lists one per choice, the font list one per font.
+        // one is the sixth), the HUD and boss shake lists one per choice, the font list one per font. Preset i turns on the first i
+        // of colour grading, bloom, ambient occlusion, chromatic aberration and grain.
         var presets = mainObject.saveLoadManager.PostProcessPresets = new PostProcessPreset[OptionsLogic.defaultPostProcessPreset + 1];
         var presetNames = new List<string>();
         for (int i = 0; i < presets.Length; i++)
         {
-            presets[i] = new PostProcessPreset { name = "Preset " + (i + 1) };
+            presets[i] = new PostProcessPreset { name = "Preset " + (i + 1), colorGrading = i > 0, bloom = i > 1, ao = i > 2, chromaticAberration = i > 3, grain = i > 4 };
             presetNames.Add(presets[i].name);
         }
         var options = Child<OptionsLogic>(main, "OptionsMenu");
@@ -272,8 +286,9 @@ public static class FirstScene
         options.dockedHUDDropdown = OptionDropdown("DockedHUD", System.Enum.GetNames(typeof(UIManager.HUDShowOption)), options.DockedHUDOnChanged);
         options.floatingHUDDropdown = OptionDropdown("FloatingHUD", System.Enum.GetNames(typeof(UIManager.HUDShowOption)), options.FloatingHUDOnChanged);
         options.bossShakeDropdown = OptionDropdown("BossShake", System.Enum.GetNames(typeof(TalneRex.Data.Options.BossShakeIntensity)), options.BossShakeOnChanged);
-        options.fonts = new[] { new OptionsLogic.FontSetup() };
-        options.fontDropdown = OptionDropdown("Font", new[] { "Font 1" }, options.FontOnChanged);
+        options.fonts = new[] { new OptionsLogic.FontSetup { font = new Font("Font 1") }, new OptionsLogic.FontSetup { font = new Font("Font 2") } };
+        options.fontDropdown = OptionDropdown("Font", new[] { "Font 1", "Font 2" }, options.FontOnChanged);
+        Child<Button>(options.gameObject, "Apply").onClick.AddListener(options.ApplyOptionValues);
         options.debugGO = Child<Transform>(options.gameObject, "Debug").gameObject;
         ui._optionsMenu = options;
 
@@ -308,6 +323,7 @@ public static class FirstScene
             toggle.group = pad.typeToggleGroup;
             toggle.onValueChanged.AddListener(_ => pad.SelectControlType(type));
         }
+        Child<Button>(pad.gameObject, "Back").onClick.AddListener(pad.Back);
         ui._xboxControlsMenu = pad;
 
         // The keyboard controls: the rows of actions are made from the row and header sources, each row's binding buttons from its button source.
@@ -327,6 +343,9 @@ public static class FirstScene
         row.rebindableActionButtonParent = Child<RectTransform>(row.gameObject, "Buttons");
         row.rebindableActionButtonSource = Child<TalneRex.UI.RebindableActionButton>(row.gameObject, "Button");
         row.rebindableActionButtonSource.actionKeyText = Child<Text>(row.rebindableActionButtonSource.gameObject, "Key");
+        var bindNew = Child<Button>(row.gameObject, "BindNew");
+        bindNew.onClick.AddPersistentListener(row, nameof(TalneRex.UI.RebindableAction.AddBinding)); // each row made from the source binds its own action
+        row.bindNewButton = bindNew.gameObject;
         ui._keyboardControlsMenu = keyboard;
 
         // The credits: a scroll view that scrolls itself down, and a back button, which takes the selection.
@@ -447,6 +466,7 @@ public static class FirstScene
         prompts.holdOnPromptIcon = Icon(prompts.actionIconContent.gameObject, "HoldOn");
         prompts.rangeAttackPromptIcon = Icon(prompts.actionIconContent.gameObject, "RangeAttack");
         prompts._actionPrompts.AddRange(new[] { prompts.interactPromptIcon, prompts.holdOnPromptIcon, prompts.rangeAttackPromptIcon });
+        prompts._actionPrompts.ForEach(icon => icon.gameObject.SetActive(false)); // hidden until a prompt shows
         foreach (var field in typeof(ActionPromptHUD).GetFields())
             if (field.FieldType == typeof(ActionPromptHUD.ActionPrompt))
                 field.SetValue(prompts, new ActionPromptHUD.ActionPrompt { name = "LID_" + field.Name, controlAction = TalneRex.ControlAction.General });
@@ -532,6 +552,7 @@ public static class FirstScene
         photo.isWindowInteractable = true;
         photo.freeCamera = Child<TPCamera.ThirdPersonCameraController>(photo.gameObject, "FreeCamera");
         var body = photo.freeCameraCharacterController = Child<CharacterController>(photo.gameObject, "FreeBody");
+        photo.freeCamera.target = body.transform;
         body.gameObject.AddComponent<PlayerCollider>();
         body.gameObject.AddComponent<EntityAI_PlayerController>();
         body.gameObject.AddComponent<GravityPointObject>();
@@ -551,6 +572,19 @@ public static class FirstScene
         photo.colorGradingToggle = Child<Toggle>(photo.gameObject, "GradingTab");
         photo.depthOfFieldToggle = Child<Toggle>(photo.gameObject, "DofTab");
         photo.playerControlToggle = Child<Toggle>(photo.gameObject, "PlayerTab");
+        photo.cameraControlToggle.onValueChanged.AddListener(photo.ToggleCameraControlScrollView);
+        photo.postEffectsToggle.onValueChanged.AddListener(photo.TogglePostEffectsScrollView);
+        photo.colorGradingToggle.onValueChanged.AddListener(photo.ToggleColorGradingScrollView);
+        photo.depthOfFieldToggle.onValueChanged.AddListener(photo.ToggleDepthOfFieldScrollView);
+        photo.playerControlToggle.onValueChanged.AddListener(photo.TogglePlayerControlScrollView);
+        // Each slider and list calls the handler named for it (aoIntensity: AOIntensity, rollSlider: Roll, the preset list:
+        // PostProcessPresetChanged).
+        string Handler(string control)
+        {
+            string name = control.Replace("Slider", "").Replace("Dropdown", "");
+            return typeof(PhotoModeMenu).GetMethods().First(m => m.GetParameters().Length == 1 && (m.Name.Equals(name, System.StringComparison.OrdinalIgnoreCase)
+                || m.Name.Equals(name + "Changed", System.StringComparison.OrdinalIgnoreCase))).Name;
+        }
         foreach (var field in typeof(PhotoModeMenu).GetFields())
         {
             if (field.FieldType == typeof(Slider) || field.FieldType == typeof(Text) || field.FieldType == typeof(Dropdown))
@@ -558,6 +592,8 @@ public static class FirstScene
                 Component control = Child<Transform>(photo.gameObject, field.Name).gameObject.AddComponent(field.FieldType);
                 if (control is Slider slider)
                     slider.maxValue = 100f;
+                UnityEngine.Events.UnityEventBase changed = control is Slider s ? s.onValueChanged : control is Dropdown d ? d.onValueChanged : null;
+                changed?.AddPersistentListener(photo, Handler(field.Name));
                 field.SetValue(photo, control);
             }
             else if (field.FieldType == typeof(GameObject) && field.Name.EndsWith("ScrollView"))

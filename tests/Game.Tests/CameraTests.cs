@@ -149,6 +149,25 @@ namespace Game.Tests
             Assert.Equal(2f * 30 * Time.deltaTime, walked.z, 2);
         }
     
+        // In a new game, a depth of field trigger sets the game camera's depth of field while the player is inside, and sets it back.
+        [Fact]
+        public void ADepthOfFieldTriggerChangesTheGameCamerasDepthOfFieldWhileThePlayerIsInside()
+        {
+            Player player = CutsceneTests.NewGameInTheWorld(() => { });
+            var dof = CameraEffectsManager.Inst.postProcessVolume.profile.GetSetting<UnityEngine.Rendering.PostProcessing.DepthOfField>();
+            float aperture = dof.aperture.value;
+            Place<DOFTriggerSettings>(new Vector3(0f, 0f, 40f), t => { t.changeAperture = true; t.aperture = 1.2f; }, Box);
+
+            player.transform.position = new Vector3(0f, 0f, 40f);
+            EngineLoop.RunSeconds(0.5f);
+            float inside = dof.aperture.value;
+            player.transform.position = new Vector3(0f, 0f, 80f);
+            EngineLoop.RunSeconds(0.5f);
+
+            Assert.Equal(1.2f, inside);
+            Assert.Equal(aperture, dof.aperture.value);
+        }
+
         // In a new game a player whose animator holds a glide state wakes whole: the glide state finds the game's camera by its
         // scene path, and the states set up after it get theirs (the fall catch's hand targets).
         [Fact]

@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         // A cutscene in the world holds no player: played in a new game, it takes the player made from his data and the world's
-        // camera effects, takes the camera and locks the player, and gives them back once its time is up, with nothing thrown.
+        // camera effects (the first scene's), takes the camera and locks the player, and gives them back once its time is up, with nothing thrown.
         [Fact]
         public void AWorldCutsceneTakesTheNewGamesPlayerAndCameraAndGivesThemBack()
         {
@@ -186,9 +186,6 @@ namespace Game.Tests
                 Make<UI_HUD>().gameObject.AddComponent<TransparentGroup>().gameObject.AddComponent<CanvasGroup>();
                 // The weather manager that the cutscene hands the weather back to, its weather itself not run here.
                 Make<WeatherManager>().enabled = false;
-                var effects = Make<CameraEffectsManager>();
-                effects.globalFog = effects.gameObject.AddComponent<UnityStandardAssets.ImageEffects.GlobalFog>();
-                effects.cam = Make<Camera>("MainCamera");
                 cutscene = Place<CutsceneController>(new Vector3(0f, 0f, 30f), c =>
                 {
                     c.playOnPlayerEnterTrigger = true;

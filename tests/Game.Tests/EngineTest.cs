@@ -55,6 +55,15 @@ namespace Game.Tests
             return go.AddComponent<T>();
         }
 
+        // A key pressed for one frame and let go on the next.
+        protected static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.Step();
+            Input.SetKey(key, false);
+            EngineLoop.Step();
+        }
+
         // The player accepts the EULA that the menu shows first, as the game's intro window takes it.
         protected static void AcceptEula(GameMain gameMain)
         {

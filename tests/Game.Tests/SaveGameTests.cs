@@ -179,6 +179,46 @@ namespace Game.Tests
             Assert.Equal("2hr 30m", menu.selectedFilePlayTime.text);
         }
 
+        // In the world, the pause menu's save button saves and goes back to the game, and so does cancelling the pause menu.
+        [Fact]
+        public void ThePauseMenusSaveAndItsCancelSaveTheGameAndResumeIt()
+        {
+            GameMain gameMain = StartInTheWorld();
+            int saves = 0;
+            gameMain.onSaveGame += autosave => saves++;
+
+            Press(KeyCode.Escape);
+            GameMain.inst._uiManager.PauseMenu.manualSave.onClick.Invoke();
+            EngineLoop.Run(5);
+            bool resumed = saves == 1 && !GameMain.Paused && !GameMain.inst._uiManager.MenuIsOpened;
+            Press(KeyCode.Escape);
+            Press(KeyCode.Escape);
+            EngineLoop.Run(5);
+
+            Assert.True(resumed);
+            Assert.Equal(2, saves);
+            Assert.False(GameMain.Paused);
+            Assert.False(GameMain.inst._uiManager.MenuIsOpened);
+        }
+
+        // In the world, the file list's New File, answered yes, saves into a new slot, closes the list and goes back to the game.
+        [Fact]
+        public void ANewFileChosenInTheWorldsFileListSavesAndResumes()
+        {
+            StartInTheWorld();
+            SaveFileMenu menu = GameMain.inst._uiManager.SaveFileMenu;
+            Press(KeyCode.Escape);
+            GameMain.inst._uiManager.PauseMenu.loadGame.onClick.Invoke();
+
+            menu.filesScrollContent.GetComponentsInChildren<FileButton>(true).Single(b => b.IsNewFileButton).MainButton.onClick.Invoke();
+            GameMain.inst._uiManager.QuestionDialog.leftButton.onClick.Invoke();
+            EngineLoop.Run(5);
+
+            Assert.True(File.Exists(Main.Instance.saveLoadManager._fileFolderPath + "/File_0/" + Main.Instance.saveLoadManager._fileName));
+            Assert.False(menu.IsOpen);
+            Assert.False(GameMain.Paused);
+        }
+
         [Fact]
         public void ThePlayersSaveCountsWoodAndFoodByTheirIDRangesAndBringsTheEquippedGearBack()
         {

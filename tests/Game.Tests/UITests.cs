@@ -49,14 +49,6 @@ namespace Game.Tests
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
-        static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            EngineLoop.Step();
-            Input.SetKey(key, false);
-            EngineLoop.Step();
-        }
-
         static void Tap(string button)
         {
             Input.SetButton(button, true);
@@ -96,7 +88,7 @@ namespace Game.Tests
             options.soundVolumeSlider.value = 0.25f;
             options.musicVolumeSlider.value = 0.5f;
             options.postProcessPresetDropdown.value = 2;
-            options.ApplyOptionValues();
+            options.transform.Find("Apply").GetComponent<Button>().onClick.Invoke();
 
             // The next start: a new engine and game, the prefs read back from their file.
             EngineLoop.Reset();
@@ -118,18 +110,31 @@ namespace Game.Tests
         {
             BootToMenu();
             OptionsLogic options = UIManager.Instance.OptionsMenu;
-            Main.Instance.saveLoadManager.PostProcessPresets = new PostProcessPreset[6];
-            for (int i = 0; i < 6; i++)
-                Main.Instance.saveLoadManager.PostProcessPresets[i] = new PostProcessPreset { colorGrading = true, ao = i > 3, bloom = i > 2, chromaticAberration = i > 4, grain = i > 4 };
             PostProcessProfile profile = TPCamera.ThirdPersonCamera.instance.cameraEffectsManager.postProcessVolume.profile;
             options.Open();
             EngineLoop.Step();
 
-            options.postProcessPresetDropdown.value = 3;
+            options.postProcessPresetDropdown.value = 2;
+            bool[] second = { profile.GetSetting<ColorGrading>().enabled.value, profile.GetSetting<Bloom>().enabled.value,
+                profile.GetSetting<AmbientOcclusion>().enabled.value, profile.GetSetting<ChromaticAberration>().enabled.value, profile.GetSetting<Grain>().enabled.value };
+            options.postProcessPresetDropdown.value = 5;
 
-            Assert.Equal(3, TPCamera.ThirdPersonCamera.instance.postProcessPreset);
-            Assert.True(profile.GetSetting<ColorGrading>().enabled.value && profile.GetSetting<Bloom>().enabled.value);
-            Assert.False(profile.GetSetting<AmbientOcclusion>().enabled.value || profile.GetSetting<ChromaticAberration>().enabled.value || profile.GetSetting<Grain>().enabled.value);
+            Assert.Equal(new[] { true, true, false, false, false }, second);
+            Assert.Equal(5, TPCamera.ThirdPersonCamera.instance.postProcessPreset);
+            Assert.True(profile.GetSetting<AmbientOcclusion>().enabled.value && profile.GetSetting<ChromaticAberration>().enabled.value && profile.GetSetting<Grain>().enabled.value);
+        }
+
+        [Fact]
+        public void ChoosingTheSecondFontSetsTheFontPref()
+        {
+            BootToMenu();
+            OptionsLogic options = UIManager.Instance.OptionsMenu;
+            options.Open();
+            EngineLoop.Step();
+
+            options.fontDropdown.value = 1;
+
+            Assert.Equal(1, PlayerPrefs.GetInt(OptionsLogic.prefsFont));
         }
 
         [Fact]
@@ -180,6 +185,7 @@ namespace Game.Tests
             var exceptions = LoggedExceptions();
             DataManager.Instance.PlayerData.TreeChopCount = 3;
             DataManager.Instance.PlayerData.UndeadKillCount = 2;
+            EngineLoop.RunSeconds(3f);
 
             Press(KeyCode.Escape);
             UIManager.Instance.PauseMenu.statPage.onClick.Invoke();
@@ -190,6 +196,7 @@ namespace Game.Tests
             Assert.Equal("2", stats.minionsDefeated.text);
             Assert.Equal("Difficulty: <b>Veteran</b>", stats.difficulty.text);
             Assert.Equal("Yeti: 0 attempts", stats.yetiDefeated.text);
+            Assert.Matches(@"^Game Time: \d+s$", stats.timePlayed.text);
             Assert.Empty(exceptions);
         }
 
@@ -248,7 +255,6 @@ namespace Game.Tests
         {
             GameMain gameMain = BootToMenu();
             MainMenuLogic menu = gameMain._uiManager.MainMenu;
-            menu.isWindowInteractable = true;
             menu.NewGame();
             menu.nameInput.text = "";
             menu.EnterName();
@@ -345,7 +351,14 @@ namespace Game.Tests
             EngineLoop.Step();
 
             Press(KeyCode.Escape);
+            bool cancelled = no && !dialog.IsOpen;
+            // The editor's calls stay on the buttons: a later question's No still answers.
+            no = false;
+            dialog.ShowQuestion("Quit?", "Yes", null, "No", () => no = true);
+            dialog.Open();
+            dialog.rightButton.onClick.Invoke();
 
+            Assert.True(cancelled);
             Assert.True(no);
             Assert.False(dialog.IsOpen);
         }
@@ -358,13 +371,16 @@ namespace Game.Tests
             IntroLogic intro = gameMain._uiManager.GetComponentInChildren<IntroLogic>(true);
             bool shownFirst = intro.IsOpen && !gameMain._uiManager.MainMenu.IsOpen;
 
-            bool lockedAtFirst = !intro.acceptButton.interactable;
-            intro.EULAScrollChange(new Vector2(0f, 0.5f));
-            bool lockedHalfway = !intro.acceptButton.interactable;
-            intro.EULAScrollChange(Vector2.zero);
-            intro.Continue();
+            ScrollRect eula = intro.GetComponentInChildren<ScrollRect>();
+            bool atTop = eula.verticalNormalizedPosition == 1f;
+            intro.acceptButton.OnSubmit(null);
+            eula.verticalNormalizedPosition = 0.5f;
+            intro.acceptButton.OnSubmit(null);
+            bool lockedHalfway = !intro.acceptButton.interactable && intro.IsOpen;
+            eula.verticalNormalizedPosition = 0f;
+            intro.acceptButton.OnSubmit(null);
 
-            Assert.True(shownFirst && lockedAtFirst && lockedHalfway);
+            Assert.True(shownFirst && atTop && lockedHalfway);
             Assert.Equal(1, PlayerPrefs.GetInt(IntroLogic.prefsEULAAccepted));
             Assert.False(intro.IsOpen);
             Assert.True(gameMain._uiManager.MainMenu.IsOpen);
@@ -379,7 +395,7 @@ namespace Game.Tests
             EngineLoop.Step();
 
             RebindableAction jump = keyboard.RebindableActions.First(r => r.PlayerAction.Name == "Jump");
-            jump.AddBinding();
+            jump.bindNewButton.GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunSeconds(0.5f);
             bool listening = jump.PlayerAction.IsListeningForBinding;
             Press(KeyCode.K);
@@ -417,6 +433,25 @@ namespace Game.Tests
 
             Assert.True(general.Jump.HasBinding(new KeyBindingSource(Key.E)));
             Assert.False(general.Interact.HasBinding(new KeyBindingSource(Key.E)));
+        }
+
+        // The pad window takes every input, so its back button is what closes it, and closing keeps the layout chosen.
+        [Fact]
+        public void ThePadWindowsBackButtonClosesItAndKeepsTheLayoutChosen()
+        {
+            BootToMenu();
+            XboxControlsMenu pad = UIManager.Instance.XboxControlsMenu;
+            pad.Open();
+            EngineLoop.Step();
+
+            pad.typeToggles[(int)InputStyle.PS5].isOn = true;
+            Press(KeyCode.Escape);
+            bool stillOpen = pad.IsOpen;
+            pad.transform.Find("Back").GetComponent<Button>().onClick.Invoke();
+
+            Assert.True(stillOpen);
+            Assert.False(pad.IsOpen);
+            Assert.Equal((int)InputStyle.PS5, PlayerPrefs.GetInt(SaveManager.prefsInputControlType));
         }
 
         [Fact]
@@ -713,6 +748,7 @@ namespace Game.Tests
             var slot = new InventorySlot();
             InventorySlot completed = null;
             actions.currentActionCompleteStats = new InventoryActions.ActionCompleteStats { health = 20f, inventorySlot = slot, useCompleteCallback = s => completed = s };
+            bool noIconFirst = !prompts._actionPrompts.Any(icon => icon.gameObject.activeSelf);
             ShowHideActionPrompt.ShowPrompt(-1, "LID_Interact");
             EngineLoop.Step();
             bool shown = prompts.interactPromptIcon.gameObject.activeSelf && prompts.interactPromptIcon.text.text == "LID_Interact";
@@ -720,6 +756,7 @@ namespace Game.Tests
 
             Tap(MyPlayerActions.Use.name);
 
+            Assert.True(noIconFirst);
             Assert.True(shown);
             Assert.Equal(70f, player.stats.current.health.value);
             Assert.Same(slot, completed);
@@ -756,15 +793,17 @@ namespace Game.Tests
             float volumeWeight = photo.postProcessVolume.weight;
             bool freeBodyOn = photo.freeCameraCharacterController.enabled;
             Press(KeyCode.Escape);
+            bool left = !photo.Active && !photo.IsOpen && photo.postProcessVolume.weight == 0f && !photo.freeCameraCharacterController.enabled;
+            // Opened again, it starts again.
+            pause.StartPhotoMode();
+            EngineLoop.RunSeconds(0.2f);
 
             Assert.True(active);
             Assert.Equal(1f, volumeWeight);
             Assert.True(freeBodyOn);
-            Assert.False(photo.Active);
-            Assert.False(photo.IsOpen);
-            Assert.Equal(0f, photo.postProcessVolume.weight);
-            Assert.False(photo.freeCameraCharacterController.enabled);
+            Assert.True(left);
             Assert.True(PlayerPrefs.HasKey(PhotoModeMenu.prefsFOV));
+            Assert.True(photo.Active && photo.IsOpen && photo.freeCameraCharacterController.enabled);
             // The free camera that woke with photo mode leaves the player's rig the one the game goes through.
             Assert.Same(player.GetComponent<TPCamera.ThirdPersonCameraController>(), TPCamera.ThirdPersonCameraController.inst);
         }
@@ -781,11 +820,18 @@ namespace Game.Tests
 
             pause.photoMode.onClick.Invoke();
             EngineLoop.RunSeconds(0.2f);
+            // Its controls move their effects, and its camera follows its body.
+            photo.aoIntensity.value = 50f;
+            Transform body = photo.freeCameraCharacterController.transform;
+            body.position += new Vector3(100f, 0f, 0f);
+            EngineLoop.Step();
 
             Assert.True(wokeClosed);
             Assert.Empty(exceptions);
             Assert.True(photo.Active && photo.IsOpen);
             Assert.Same(photo.postProcessVolume.transform, player._bowHandler._aimIK.solver.target.parent);
+            Assert.Equal(5f, photo.postProcessVolume.profile.GetSetting<AmbientOcclusion>().intensity.value);
+            Assert.InRange(Vector3.Distance(photo.freeCamera.transform.position, body.position), 0f, photo.freeCamera.boomLength + 1f);
         }
     }
 }

@@ -124,9 +124,11 @@ public partial class GameManager : MonoBehaviour
             ui.PauseMenu.Open();
     }
 
+    // Saves where the player stands, then goes back to the game, as the save menu's save does.
     public void ManualSave()
     {
         GameMain.Inst.Save(true, false);
+        Main.Instance.resumeAction();
     }
 
     public void ReturnToMainMenu()

@@ -258,6 +258,7 @@ public class PhotoModeMenu : TalneRex.UI.UIWindow
 		base.OnEnable ();
 
 		_active = false;
+		_photoModeWaitFrameCount = 3;
 
 		if (GameManager.Instance != null)
 			GameManager.Instance.pauseGame = false;

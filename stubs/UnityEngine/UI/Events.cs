@@ -14,15 +14,21 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
-        // Calls wired in the scene (target + method name); stand-in code adds them with AddPersistentListener.
-        readonly List<(Object target, string method)> persistent = new List<(Object, string)>();
+        // Calls wired in the scene (target + method name); stand-in code adds them with AddPersistentListener. Serialized, so
+        // Instantiate copies them and points a target inside the copied hierarchy at its copy.
+        [Serializable] class PersistentCall
+        {
+            public Object target; public string method;
+            public void Deconstruct(out Object target, out string method) { target = this.target; method = this.method; }
+        }
+        readonly List<PersistentCall> persistent = new List<PersistentCall>();
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
         protected void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         public void RemoveAllListeners() => listeners.Clear();
         public int GetPersistentEventCount() => persistent.Count;
         public Object GetPersistentTarget(int index) => persistent[index].target;
         public string GetPersistentMethodName(int index) => persistent[index].method;
-        public void AddPersistentListener(Object target, string methodName) => persistent.Add((target, methodName));
+        public void AddPersistentListener(Object target, string methodName) => persistent.Add(new PersistentCall { target = target, method = methodName });
 
         // Persistent calls first, then runtime listeners (a copy, so listeners may change the list while it runs).
         protected void Run(object[] args, Action<Delegate> call)

@@ -45,7 +45,7 @@ public class SteamStatManager
         PlayerData data = TalneRex.Manager.DataManager.Instance.PlayerData;
         Instance.ResultsHolder = new ResultHolderRun
         {
-            TimePlayed = TimeSpan.FromSeconds(TalneRex.Manager.DataManager.Instance.PlayTime),
+            TimePlayed = TimeSpan.FromSeconds(TalneRex.Manager.DataManager.Instance.PlayTime + Time.unscaledTime - TalneRex.Manager.DataManager.Instance._playTimeMark),
             Difficulty = data.Difficulty.ToString(),
             TotemsCollected = data.TotemAmount,
             TreesChoppedDown = data.TreeChopCount,
