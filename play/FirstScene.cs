@@ -552,7 +552,9 @@ public static class FirstScene
         photo.isWindowInteractable = true;
         photo.freeCamera = Child<TPCamera.ThirdPersonCameraController>(photo.gameObject, "FreeCamera");
         var body = photo.freeCameraCharacterController = Child<CharacterController>(photo.gameObject, "FreeBody");
+        // The free camera sits on its body (no boom) and is turned by the mouse rotate control on it.
         photo.freeCamera.target = body.transform;
+        photo.freeCamera.boomLength = 0f;
         body.gameObject.AddComponent<PlayerCollider>();
         body.gameObject.AddComponent<EntityAI_PlayerController>();
         body.gameObject.AddComponent<GravityPointObject>();
@@ -566,7 +568,7 @@ public static class FirstScene
         profile.AddSettings<Grain>();
         profile.AddSettings<ColorGrading>();
         profile.AddSettings<DepthOfField>();
-        photo.mouseRotate = Child<KeyboardControl>(photo.gameObject, "MouseRotate").gameObject;
+        photo.mouseRotate = photo.freeCamera.gameObject.AddComponent<KeyboardControl>().gameObject;
         photo.cameraControlToggle = Child<Toggle>(photo.gameObject, "CameraTab");
         photo.postEffectsToggle = Child<Toggle>(photo.gameObject, "EffectsTab");
         photo.colorGradingToggle = Child<Toggle>(photo.gameObject, "GradingTab");

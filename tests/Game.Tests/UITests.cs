@@ -809,29 +809,51 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PhotoModesWindowWakesClosedAndOpensFromThePauseMenusButtonInANewGame()
+        public void PhotoModesFreeCameraCarriesTheViewFromBesideThePlayerAndGivesItBackToThePlayersRig()
         {
             var exceptions = LoggedExceptions();
             Player player = BootToWorld(PhotoModePlayer, PhotoModeWorld).InGameMode.MainPlayer;
-            PauseMenu pause = UIManager.Instance.PauseMenu;
             PhotoModeMenu photo = UIManager.Instance.PhotoModeMenu;
-            bool wokeClosed = !photo.gameObject.activeSelf && !photo.IsOpen && !photo.Active;
-            GameManager.Inst.TogglePause();
-
-            pause.photoMode.onClick.Invoke();
-            EngineLoop.RunSeconds(0.2f);
-            // Its controls move their effects, and its camera follows its body.
+            Transform view = Camera.main.transform;
+            bool wokeClosed = !photo.gameObject.activeSelf && !photo.IsOpen;
+            Press(KeyCode.Escape);
+            UIManager.Instance.PauseMenu.photoMode.onClick.Invoke();
+            EngineLoop.Run(5);
+            Vector3 start = view.position;
+            Vector3 facing = view.forward;
+            Transform aimParent = player._bowHandler._aimIK.solver.target.parent;
             photo.aoIntensity.value = 50f;
-            Transform body = photo.freeCameraCharacterController.transform;
-            body.position += new Vector3(100f, 0f, 0f);
+            float ao = photo.postProcessVolume.profile.GetSetting<AmbientOcclusion>().intensity.value;
+
+            System.Func<Vector3> hold = () =>
+            {
+                Vector3 from = view.position;
+                Input.SetKey(KeyCode.W, true);
+                EngineLoop.Run(5);
+                Input.SetKey(KeyCode.W, false);
+                EngineLoop.Step();
+                return view.position - from;
+            };
+            Vector3 walked = hold();
+            Press(KeyCode.KeypadPlus);
+            Vector3 faster = hold();
+            Input.SetAxis("Mouse X", 10f);
+            EngineLoop.Step();
+            Input.SetAxis("Mouse X", 0f);
+            float turned = Vector3.Angle(facing, view.forward);
+            Press(KeyCode.Escape);
             EngineLoop.Step();
 
             Assert.True(wokeClosed);
+            Assert.Same(photo.postProcessVolume.transform, aimParent);
+            Assert.Equal(5f, ao);
+            Assert.Equal(0f, Vector3.Distance(player.transform.position + new Vector3(3f, 2f, 0f), start), 3);
+            Assert.InRange(Vector3.Dot(walked, facing), 4.9f, 5.1f);
+            Assert.InRange(Vector3.Dot(faster, facing), 6.1f, 6.4f);
+            Assert.InRange(turned, 19f, 21f);
+            Assert.False(photo.IsOpen);
+            Assert.Equal(player.GetComponent<TPCamera.ThirdPersonCameraController>().boomLength, Vector3.Distance(view.position, player.transform.position), 2);
             Assert.Empty(exceptions);
-            Assert.True(photo.Active && photo.IsOpen);
-            Assert.Same(photo.postProcessVolume.transform, player._bowHandler._aimIK.solver.target.parent);
-            Assert.Equal(5f, photo.postProcessVolume.profile.GetSetting<AmbientOcclusion>().intensity.value);
-            Assert.InRange(Vector3.Distance(photo.freeCamera.transform.position, body.position), 0f, photo.freeCamera.boomLength + 1f);
         }
     }
 }

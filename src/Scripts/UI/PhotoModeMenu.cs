@@ -397,6 +397,8 @@ public class PhotoModeMenu : TalneRex.UI.UIWindow
 		SoundListener.Instance.transform.position = _player.transform.position;
 		freeCamera.transform.position = new Vector3 (_player.transform.position.x + 3f, _player.transform.position.y + 2f, _player.transform.position.z);
 		freeCamera.transform.rotation = _player.transform.rotation;
+		freeCameraCharacterController.transform.position = freeCamera.transform.position;
+		ThirdPersonCamera.ApplyController (freeCamera);
 		leash.parent = Main.Instance.transform;
 		freeCameraCharacterController.enabled = true;
 
@@ -624,6 +626,7 @@ public class PhotoModeMenu : TalneRex.UI.UIWindow
 		postProcessVolume.priority = Mathf.Abs (GameManager.Instance.postProcessVolume.priority) - 2;
 		leash.parent = freeCameraCharacterController.transform;
 		freeCameraCharacterController.enabled = false;
+		ThirdPersonCamera.ApplyController (ThirdPersonCameraController.inst);
 
 		GameManager.Instance._cameraEffectsManager.TogglePlayerRenderers (_playerRenderersWereEnabled);
 

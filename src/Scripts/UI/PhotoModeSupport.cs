@@ -63,6 +63,15 @@ public class KeyboardControl : MonoBehaviour
 
 	public JoyAxis joyX = new JoyAxis();
 	public JoyAxis joyY = new JoyAxis();
+	public float sensitivity = 2f;
+
+	// Turns this object by the mouse's move each frame, whatever the time scale: across about the world's up, up and down about its own right.
+	public void Update()
+	{
+		float x = Input.GetAxis("Mouse X") * (joyX.FlipSign ? -1f : 1f), y = Input.GetAxis("Mouse Y") * (joyY.FlipSign ? -1f : 1f);
+		transform.Rotate(0f, x * sensitivity, 0f, Space.World);
+		transform.Rotate(-y * sensitivity, 0f, 0f, Space.Self);
+	}
 }
 
 // The terrain scene's quality level and the camera values (field of view) that go with it.

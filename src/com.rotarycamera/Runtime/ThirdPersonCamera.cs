@@ -55,8 +55,10 @@ namespace TPCamera
 		{
 			if (instance == null || inController == null || instance.activeController == inController)
 				return;
-			if (instance.activeController != null)
-				instance.activeController.enabled = false;
+			// Before any switch, the camera follows the player's rig.
+			ThirdPersonCameraController previous = instance.activeController != null ? instance.activeController : ThirdPersonCameraController.inst;
+			if (previous != null)
+				previous.enabled = false;
 			instance.activeController = inController;
 			inController.enabled = true;
 			instance.onControlChange?.Invoke();

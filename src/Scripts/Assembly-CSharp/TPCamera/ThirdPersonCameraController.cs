@@ -191,6 +191,10 @@ namespace TPCamera
 					? Quaternion.RotateTowards(CamTransform.rotation, lookRotation, poiSpeed * 60f * dt)
 					: lookRotation;
 			}
+			// The rig the game's camera is switched to (ThirdPersonCamera.ApplyController) carries the view.
+			Camera view = ThirdPersonCamera.instance != null && ThirdPersonCamera.instance.activeController == this ? ThirdPersonCamera.instance.Camera : null;
+			if (view != null && view.transform != CamTransform)
+				view.transform.SetPositionAndRotation(CamTransform.position, CamTransform.rotation);
 		}
 
 		public Quaternion GetYRotation()
