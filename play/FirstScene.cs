@@ -608,7 +608,8 @@ public static class FirstScene
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
+        var component = go.GetComponent<T>();
+        return component != null ? component : go.AddComponent<T>();
     }
 
     static AnimationCurve DecibelCurve() => new AnimationCurve(new Keyframe(-80f, 0f), new Keyframe(-20f, 0.5f), new Keyframe(0f, 1f));
