@@ -53,7 +53,7 @@ public class BoarBoss : Boss
 
     public void Dead()
     {
-        FxEvent("Dead", null);
+        StartCoroutine(FxEvent("Dead", null));
 
 
 
@@ -61,7 +61,7 @@ public class BoarBoss : Boss
 
     public void OnChangeDamageState()
     {
-        FxEvent("StartDamageVFX", null);
+        StartCoroutine(FxEvent("StartDamageVFX", null));
 
     }
 
