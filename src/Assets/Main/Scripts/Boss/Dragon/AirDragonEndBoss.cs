@@ -78,7 +78,7 @@ public class AirDragonEndBoss : Boss
 
     public void Dead()
     {
-        FxEvent("Dead", null);
+        StartCoroutine(FxEvent("Dead", null));
     }
 
     public override void Update()
@@ -87,12 +87,8 @@ public class AirDragonEndBoss : Boss
 
         if (IsDead) return;
 
-        _altitudeSound = null;
         ThresholdBasedSounds(Player.Instance.transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
-        _materialsSound = null;
         ThresholdBasedSounds(_splineFollower.speed / _splineFollower.maxSpeed, speedSounds, ref _speedIndex, ref _speedSound, onlyWhenInAir: true);
-        ThresholdBasedSounds(transform.position.y, altitudeSounds, ref _altitudeIndex, ref _altitudeSound, onlyWhenInAir: true);
-        _speedSound = null;
         ThresholdBasedSounds(_weatherManager.wind.windMain, windSounds, ref _windIndex, ref _windSound,sound2D: true, onlyWhenPlayerOn: true);
         if (_player)
             ThresholdBasedSounds(_player.materialIndex, materialSounds, ref _materialIndex, ref _materialsSound, onlyWhenInAir: true);
@@ -100,6 +96,10 @@ public class AirDragonEndBoss : Boss
 
     public void ThresholdBasedSounds(float checkThreshold, PoolNames.MasterAudioSoundWithThreshold[] soundArray, ref int index, ref PlaySoundResult playSoundResult, bool onlyWhenPlayerOff = false, bool onlyWhenPlayerOn = false, bool sound2D = false, bool onlyWhenInAir = false)
     {
+        if (onlyWhenInAir && !_inAir) return;
+        if (onlyWhenPlayerOn && _player == null) return;
+        if (onlyWhenPlayerOff && _player != null) return;
+
         // check to see if we need to activate any sound yet based on the current player velocity
         if (index < soundArray.Length && checkThreshold >= soundArray[index].threshold)
         {
@@ -128,13 +128,19 @@ public class AirDragonEndBoss : Boss
 
             index--;
 
+            if (playSoundResult != null)
+                playSoundResult.ActingVariation.Stop();
+            playSoundResult = null;
+            if (index == 0)
+                return;
+
             //use 3dsound unless specified 2dsound
             if (!sound2D)
-                playSoundResult = MasterAudio.PlaySound3DFollowTransform(soundArray[index].spawn, transform);
+                playSoundResult = MasterAudio.PlaySound3DFollowTransform(soundArray[index - 1].spawn, transform);
             else
-                playSoundResult = MasterAudio.PlaySound(soundArray[index].spawn);
+                playSoundResult = MasterAudio.PlaySound(soundArray[index - 1].spawn);
             // we want the volume based on the threshold so the volume fades up as we start to gain more speed
-            playSoundResult.ActingVariation.VarAudioSource.volume = MasterAudio.GetGroupByName(soundArray[index].spawn.name.ToLower()).groupMasterVolume;
+            playSoundResult.ActingVariation.VarAudioSource.volume = MasterAudio.GetGroupByName(soundArray[index - 1].spawn.name.ToLower()).groupMasterVolume;
         }
     }
 }
