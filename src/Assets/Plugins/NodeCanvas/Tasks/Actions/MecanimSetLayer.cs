@@ -36,7 +36,7 @@ namespace NodeCanvas.Tasks.Actions{
         }
 
         public override void OnUpdate(){
-            currentValue = Mathf.MoveTowards(currentValue, layerWeight.value, elapsedTime / transitTime);
+            currentValue = Mathf.MoveTowards(currentValue, layerWeight.value, Time.deltaTime / transitTime);
             agent.SetLayerWeight(layerIndex.value, currentValue);
 
             if (currentValue == layerWeight.value)
