@@ -27,8 +27,8 @@ namespace NodeCanvas.Tasks.Actions {
         public override void OnExecute() {
             Vector3 v_direction = targetUseAgentHeight ? new Vector3(target.value.transform.position.x, agent.position.y, target.value.transform.position.z) - agent.position : target.value.transform.position - agent.position;
             Vector3 v_result    = targetUseAgentHeight ? new Vector3(target.value.transform.position.x, agent.position.y, target.value.transform.position.z) : new Vector3(target.value.transform.position.x, target.value.transform.position.y, target.value.transform.position.z);
-            v_result = v_result - v_direction + ( -v_direction.normalized * distance.value);
-            v_result = Quaternion.AngleAxis(angleOffset.value, Vector3.up) * v_result;
+            v_result = v_result + ( v_direction.normalized * distance.value);
+            v_result = ( v_result - v_direction.normalized * distance.value ) + Quaternion.AngleAxis(angleOffset.value, Vector3.up) * ( v_direction.normalized * distance.value );
             storeResult.value = v_result;
             EndAction();
         }
