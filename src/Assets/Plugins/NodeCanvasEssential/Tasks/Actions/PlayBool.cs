@@ -48,7 +48,7 @@ namespace NodeCanvas.Tasks.Actions
             if ( waitUntilFinish ) {
                 _playing = true;
 
-                if ( _playing == true ) {
+                if ( t_inStateInfo.normalizedTime >= waitUntilPercent.value || ( waitUntilTime.value > 0 && elapsedTime >= waitUntilTime.value ) ) {
                     _playing = false;
                     EndAction();
 
