@@ -43,7 +43,7 @@ namespace NodeCanvas.Tasks.Actions {
             if ( waitUntilFinish ) {
                 _playing = true;
 
-                if ( _playing == true ) {
+                if ( _playing == true && t_inStateInfo.normalizedTime >= waitUntilPercent ) {
                     _playing = false;
                     EndAction();
 
