@@ -27,6 +27,7 @@ namespace NodeCanvas.Tasks.Actions {
 
                     return;
                 }
+                EndAction(false);
             }
             else {
                 storeResult.value = randomArea.value.RandomVector3();
