@@ -29,17 +29,22 @@ namespace NodeCanvas.Tasks.Actions
 
                     return;
                 }
+                EndAction(false);
             }
             else if ( raycastGroundY )
             {
                 RaycastHit t_hit;
-                Physics.Raycast(
+                if ( !Physics.Raycast(
                     new Ray( center.value + Random.insideUnitSphere * radius.value, Vector3.down ),
                     out t_hit
                     ,
                     Mathf.Infinity,
                     Physics.AllLayers,
-                    QueryTriggerInteraction.Ignore );
+                    QueryTriggerInteraction.Ignore ) ) {
+                    EndAction(false);
+
+                    return;
+                }
                 storeResult.value = t_hit.point;
                 EndAction();
 
