@@ -24,6 +24,10 @@ namespace NodeCanvas.Tasks.Actions {
             return null;
         }
 
+        public override void OnExecute() {
+            _currentWaitTime = Random.Range(waitTimeMin.value, waitTimeMax.value);
+        }
+
         public override void OnUpdate() {
             if ( elapsedTime >= _currentWaitTime ) {
                 EndAction(finishStatus == CompactStatus.Success);
