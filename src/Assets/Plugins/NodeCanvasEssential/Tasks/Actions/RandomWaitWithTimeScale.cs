@@ -29,6 +29,11 @@ namespace NodeCanvas.Tasks.Actions
             return default;
         }
 
+        public override void OnExecute() {
+            _currentWaitTime = Random.Range( waitTimeMin.value, waitTimeMax.value );
+            _currentWaitTimer = 0;
+        }
+
         public override void OnUpdate() {
             _currentWaitTimer += CourseTime.deltaTime;
             if ( _currentWaitTimer >= _currentWaitTime ) { EndAction(finishStatus == CompactStatus.Success); }
