@@ -24,6 +24,7 @@ namespace NodeCanvas.Tasks.Actions {
                     return;
                 }
             }
+            EndAction( false );
         }
     }
 
