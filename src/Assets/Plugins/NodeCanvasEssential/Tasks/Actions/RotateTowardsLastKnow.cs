@@ -49,7 +49,6 @@ namespace NodeCanvas.Tasks.Actions {
             Rotate();
 
             if ( waitActionFinish && ( angleDifference.value == -1 ||
-                                       ( target != null && target.value == null ) ||
                                        Vector3.Angle(agent.forward, lastKnow.value - agent.position) <= angleDifference.value ) ) {
                 EndAction();
             }
