@@ -28,7 +28,7 @@ namespace NodeCanvas.Tasks.Actions
             if ( value.isNoneOrNull == false ) {
                 if ( clamp.value ) { value.value = UnityEngine.Mathf.Clamp(value.value, sourceMin.value, sourceMax.value); }
 
-                if ( float.IsNaN( target.value ) && target.isNoneOrNull == false ) {
+                if ( target.isDefined ) {
                     target.value = resultMin.value + ( value.value - sourceMin.value ) * ( resultMax.value - resultMin.value ) / ( sourceMax.value - sourceMin.value );
                 }
                 else {
