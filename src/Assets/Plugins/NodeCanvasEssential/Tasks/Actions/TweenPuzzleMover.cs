@@ -112,7 +112,7 @@ namespace NodeCanvas.Tasks.Actions {
             else {
                 bool positionEnabled = puzzleMoverBB.value.useSettings.CanPosition( moveType );
                 bool rotationEnabled = puzzleMoverBB.value.useSettings.CanRotation( moveType );
-                bool scaleEnabled    = puzzleMoverBB.value.useSettings.CanRotation( moveType );
+                bool scaleEnabled    = puzzleMoverBB.value.useSettings.CanScale( moveType );
 
                 if ( puzzleMoverBB.value.tween != null ) {
                     puzzleMoverBB.value.tween.Kill();
