@@ -87,7 +87,7 @@ public class FadeFBBIK : MonoBehaviour {
                         ParticlePool.GetOrCreateGlobalParticle(triggerFadeFBBIKs[i].particleObject, fullBodyBipedIK.solver.leftFootIK.transform);
                         if(inSetTracking)
                         {
-                            fullBodyBipedIK.solver.leftHandEffector.positionOffset = new Vector3(fullBodyBipedIK.solver.leftHandEffector.positionOffset.x, fullBodyBipedIK.solver.leftHandEffector.positionOffset.y, inHeightOffset);
+                            fullBodyBipedIK.solver.leftFootEffector.positionOffset = new Vector3(fullBodyBipedIK.solver.leftFootEffector.positionOffset.x, fullBodyBipedIK.solver.leftFootEffector.positionOffset.y, inHeightOffset);
                         }
 
                         break;
@@ -97,7 +97,7 @@ public class FadeFBBIK : MonoBehaviour {
                         ParticlePool.GetOrCreateGlobalParticle(triggerFadeFBBIKs[i].particleObject, fullBodyBipedIK.solver.rightFootIK.transform);
                         if(inSetTracking)
                         {
-                            fullBodyBipedIK.solver.rightHandEffector.positionOffset = new Vector3(fullBodyBipedIK.solver.rightHandEffector.positionOffset.x, fullBodyBipedIK.solver.rightHandEffector.positionOffset.y, inHeightOffset);
+                            fullBodyBipedIK.solver.rightFootEffector.positionOffset = new Vector3(fullBodyBipedIK.solver.rightFootEffector.positionOffset.x, fullBodyBipedIK.solver.rightFootEffector.positionOffset.y, inHeightOffset);
                         }
                         break;
                 }
@@ -113,10 +113,13 @@ public class FadeFBBIK : MonoBehaviour {
             return;
 
         inIKEffector.target = inTargetObject;
-        inLimbIK.solver.IKPositionWeight = 1f;
-        inLimbIK.solver.IKRotationWeight = 1f;
-        inLimbIK.solver.IKPosition = inTargetObject.position;
-        inLimbIK.solver.IKRotation = inTargetObject.rotation;
+        if(inLimbIK != null)
+        {
+            inLimbIK.solver.IKPositionWeight = 1f;
+            inLimbIK.solver.IKRotationWeight = 1f;
+            inLimbIK.solver.IKPosition = inTargetObject.position;
+            inLimbIK.solver.IKRotation = inTargetObject.rotation;
+        }
 
         inIKEffector.positionWeight = inPositionWeight;
         inIKEffector.rotationWeight = inRotationWeight;
@@ -132,17 +135,15 @@ public class FadeFBBIK : MonoBehaviour {
             case FadeFBBIKBehavior.IKTarget.LeftFoot:
                 TweenManager.instance.TweenFloat(leftFootPositionWeight, 0f, inFadeTime, value => leftFootPositionWeight = value);
 
-                TweenManager.instance.TweenFloat(leftHandPositionWeight, 0f, inFadeTime, value => leftHandPositionWeight = value);
-                TweenManager.instance.TweenFloat(leftHandRotationWeight, 0f, inFadeTime, value => leftHandRotationWeight = value);
-                TweenManager.instance.TweenFloat(fullBodyBipedIK.solver.leftHandEffector.maxRaycastDistance, 0f, inFadeTime, value => fullBodyBipedIK.solver.leftHandEffector.maxRaycastDistance = value);
+                TweenManager.instance.TweenFloat(leftFootRotationWeight, 0f, inFadeTime, value => leftFootRotationWeight = value);
+                TweenManager.instance.TweenFloat(fullBodyBipedIK.solver.leftFootEffector.maxRaycastDistance, 0f, inFadeTime, value => fullBodyBipedIK.solver.leftFootEffector.maxRaycastDistance = value);
                 break;
 
             case FadeFBBIKBehavior.IKTarget.RightFoot:
                 TweenManager.instance.TweenFloat(rightFootPositionWeight, 0f, inFadeTime, value => rightFootPositionWeight = value);
 
-                TweenManager.instance.TweenFloat(rightHandPositionWeight, 0f, inFadeTime, value => rightHandPositionWeight = value);
-                TweenManager.instance.TweenFloat(rightHandRotationWeight, 0f, inFadeTime, value => rightHandRotationWeight = value);
-                TweenManager.instance.TweenFloat(fullBodyBipedIK.solver.rightHandEffector.maxRaycastDistance, 0f, inFadeTime, value => fullBodyBipedIK.solver.rightHandEffector.maxRaycastDistance = value);
+                TweenManager.instance.TweenFloat(rightFootRotationWeight, 0f, inFadeTime, value => rightFootRotationWeight = value);
+                TweenManager.instance.TweenFloat(fullBodyBipedIK.solver.rightFootEffector.maxRaycastDistance, 0f, inFadeTime, value => fullBodyBipedIK.solver.rightFootEffector.maxRaycastDistance = value);
                 break;
         }
     }
