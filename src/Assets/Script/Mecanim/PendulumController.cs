@@ -59,7 +59,7 @@ public partial class PendulumController : MonoBehaviour {
 			_player.controller.bones.foot_L.position - _player.controller.cachedPivotPosition, 
 			_player.controller.cachedNewPosition - _player.controller.cachedPivotPosition
 		);
-		_penduluming = false;
+		_penduluming = true;
 	}
                        
 	[MethodImpl(MethodImplOptions.NoInlining)]
