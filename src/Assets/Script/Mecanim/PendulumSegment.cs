@@ -154,7 +154,7 @@ public partial class PendulumSegment {
 		var goalPosition = inParentPosition + _controllerToParent;
 		
 		var deltaPosition = (inParentPosition - _lastPosition) / Time.fixedDeltaTime;
-		_lastVelocity = deltaPosition + (inParentPosition - _lastPosition) / Time.fixedDeltaTime;
+		_lastVelocity = deltaPosition;
 		_lastPosition = inParentPosition;
 		
 		var smoothTimeScale = 1.0f - Mathf.Clamp01(Vector3.Cross (_controllerToParent, deltaPosition).magnitude * Time.fixedDeltaTime);
@@ -278,7 +278,7 @@ public partial class PendulumSegment {
 		var lastDirection = _pendulumAround.normalized;
 		var curveDirection = Vector3.ProjectOnPlane (_controllerToParent.normalized, xVector2);
 		var direction = Vector3.ProjectOnPlane (edge, xVector2);
-		var directionAngle = Vector3.Cross (Vector3.Slerp(edge, inParentUp, limitDegree / 360.0f), xVector2).magnitude;
+		var directionAngle = Mathf.Asin (Mathf.Clamp01 (Vector3.Cross (Vector3.Slerp(edge, inParentUp, limitDegree / 360.0f), xVector2).magnitude)) * Mathf.Rad2Deg;
 		var currentAngle = Vector3.Angle(direction, lastDirection);
 		_pendulumDegree = Vector3.Angle (curveDirection, direction);
 		switch (rotationLimit) {
@@ -293,7 +293,7 @@ public partial class PendulumSegment {
 				if (Application.isEditor) {
 					Debug.Log(cross);
 				}
-				_pendulumDegree = float.IsNegativeInfinity(cross) ? 360.0f - _pendulumDegree : _pendulumDegree;
+				_pendulumDegree = cross < 0.0f ? 360.0f - _pendulumDegree : _pendulumDegree;
 			}
 			break;
 		}
