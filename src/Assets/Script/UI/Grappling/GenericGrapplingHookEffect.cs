@@ -164,7 +164,7 @@ public partial class GenericGrapplingHookEffect : MonoBehaviour
             }
             else
             {
-                shotTime =  (distance * shotTime) / 15f;
+                shotTime =  distance / 15f;
             }
         }
 
