@@ -12,6 +12,7 @@ namespace TalneRex
         public HitInfo _hitInfo = new HitInfo();
         public List<Actor> _attackActors = new List<Actor>();
         public List<HitInfo> _inside = new List<HitInfo>();
+        private Dictionary<Collider, int> _insideCount = new Dictionary<Collider, int>();
 
         public virtual void OnTriggerEnter(Collider other)
         {
@@ -26,7 +27,13 @@ namespace TalneRex
         public override void TriggerEnter(Collider other, Transform trigger)
         {
             if (_inside.Exists(h => h.collider == other))
+            {
+                int entered;
+                _insideCount.TryGetValue(other, out entered);
+                _insideCount[other] = entered + 1;
                 return;
+            }
+            _insideCount[other] = 1;
             HitInfo info = new HitInfo(other, trigger);
             _inside.Add(info);
             _hitInfo = info;
@@ -39,6 +46,14 @@ namespace TalneRex
             HitInfo info = _inside.Find(h => h.collider == other);
             if (info == null)
                 return;
+            int count;
+            _insideCount.TryGetValue(other, out count);
+            if (count > 1)
+            {
+                _insideCount[other] = count - 1;
+                return;
+            }
+            _insideCount.Remove(other);
             _inside.Remove(info);
             ExitTriggerAction(info);
         }
@@ -58,6 +73,8 @@ namespace TalneRex
                 HitInfo info = _inside[i];
                 if (info.collider == null || !info.collider.enabled || !info.collider.gameObject.activeInHierarchy)
                 {
+                    if ((object)info.collider != null)
+                        _insideCount.Remove(info.collider);
                     _inside.RemoveAt(i);
                     continue;
                 }
