@@ -56,6 +56,7 @@ public class TriggerHitOrGrab : TriggerByActor
 
     public override bool TriggerUpdateExtraCheck(HitInfo inActivator)
     {
+        Vector3 previousPos = this._previousPos;
         if (this.hitSpeedThreshold > 0f)
         {
             this._velocity = (base.transform.position - this._previousPos) / Mathf.Max(Time.smoothDeltaTime, 0.001f);
@@ -69,17 +70,22 @@ public class TriggerHitOrGrab : TriggerByActor
         {
             if (this.directionInWorld)
             {
-                this._velocity = this._previousPos - base.transform.position;
+                this._velocity = previousPos - base.transform.position;
             }
             else
             {
-                this._velocity = (base.transform.InverseTransformPoint(this._previousPos) - base.transform.InverseTransformPoint(base.transform.position)) / Mathf.Max(Time.deltaTime, 0.001f);
+                this._velocity = (base.transform.InverseTransformPoint(previousPos) - base.transform.InverseTransformPoint(base.transform.position)) / Mathf.Max(Time.deltaTime, 0.001f);
             }
             this._previousPos = base.transform.position;
             if (Vector3.Angle(this._velocity, this.velocityDirectionCheck) > this.velocityAngleMax)
             {
                 return false;
             }
+        }
+        if (this.useForceFromVelocity && this.hitSpeedThreshold <= 0f && this.velocityDirectionCheck == Vector3.zero)
+        {
+            this._velocity = (base.transform.position - this._previousPos) / Mathf.Max(Time.smoothDeltaTime, 0.001f);
+            this._previousPos = base.transform.position;
         }
         return true;
     }
