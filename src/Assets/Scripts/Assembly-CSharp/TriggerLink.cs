@@ -64,7 +64,10 @@ public class TriggerLink : MonoBehaviour
     public void Awake()
     {
         this._cacheForm = base.transform;
-        this._triggerParents = new List<TriggerParent>();
+        if (this._triggerParents == null)
+        {
+            this._triggerParents = new List<TriggerParent>();
+        }
     }
 
     public void OnTriggerEnter(Collider other)
