@@ -10,7 +10,10 @@ public abstract class TriggerParent : MonoBehaviour
     {
         if (this.m_TriggerLinks.Length != 0)
         {
-            this.m_TriggerLinks[0].AddParent(this);
+            for (int i = 0; i < this.m_TriggerLinks.Length; i++)
+            {
+                this.m_TriggerLinks[i].AddParent(this);
+            }
         }
     }
 
@@ -18,7 +21,10 @@ public abstract class TriggerParent : MonoBehaviour
     {
         if (this.m_TriggerLinks.Length != 0)
         {
-            this.m_TriggerLinks[0].RemoveParent(this);
+            for (int i = 0; i < this.m_TriggerLinks.Length; i++)
+            {
+                this.m_TriggerLinks[i].RemoveParent(this);
+            }
         }
     }
 
