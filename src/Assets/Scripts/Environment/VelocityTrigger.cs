@@ -19,6 +19,7 @@ public class VelocityTrigger : MonoBehaviour
 
     public void FixedUpdate()
     {
+	    _lastPosition = transform.position;
     }
 
     public void OnTriggerEnter(Collider col)
