@@ -81,6 +81,7 @@ public class WeightButton : MonoBehaviour
             foreach (ReactiveObjects x in affectedObjects)
             {
                 x.getCurrentPositionForOn = true;                
+                x.getCurrentPositionForOff = false;
             }
 
             return;
@@ -91,6 +92,7 @@ public class WeightButton : MonoBehaviour
         foreach (ReactiveObjects x in affectedObjects)
         {
             x.getCurrentPositionForOff = true;            
+            x.getCurrentPositionForOn = false;
         }
     }
 }
