@@ -160,7 +160,9 @@ public partial class Player
         if (_character == null)
             _character = gameObject;
         if (_playerControllerWrapper == null)
-            _playerControllerWrapper = GetComponent<ControllerWrapper>() ?? gameObject.AddComponent<ControllerWrapper>();
+            _playerControllerWrapper = GetComponent<ControllerWrapper>();
+        if (_playerControllerWrapper == null)
+            _playerControllerWrapper = gameObject.AddComponent<ControllerWrapper>();
         ControllerWrapper wrapper = _playerControllerWrapper;
         if (wrapper._character == null)
             wrapper._character = _character;
