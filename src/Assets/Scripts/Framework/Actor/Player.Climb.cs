@@ -630,6 +630,7 @@ public partial class Player
             m_lastClimbable.Set(inClimbable.transform);
             _climbAttachPoint = inClimbable.transform;
             m_climbingTimeStart = Time.time;
+            m_climbableGrabHoldTimer = 0f;
         }
     }
 
