@@ -246,7 +246,7 @@ public partial class Player
 
     void AttachItemModel(string inResource, Transform inBone)
     {
-        if (itemModel != null)
+        if (itemModel != null && (itemModel.GetComponent<Item>() == null || Array.IndexOf(CharacterEquipment.itemsEquipped, itemModel.GetComponent<Item>()) < 0))
             Destroy(itemModel);
         itemModel = null;
         if (string.IsNullOrEmpty(inResource))
