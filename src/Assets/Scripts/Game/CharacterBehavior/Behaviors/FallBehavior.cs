@@ -383,6 +383,7 @@ public class FallBehavior : FSMBehavior
 		var left1 = false;
 		var left2 = false;
 
+		if (right1 == false)
 		m_player.GetHandTargetForRetargetingOnHandTransform(
 			climbLeftHandOriginal,
 			m_player.defaultClimbYOffset,
@@ -398,6 +399,7 @@ public class FallBehavior : FSMBehavior
 			out temp1.parentVariance
 		);
 
+		if (right1 == false)
 		m_player.GetHandTargetForRetargetingOnHandTransform(
 			climbRightHandOriginal,
 			m_player.defaultClimbYOffset,
@@ -415,10 +417,10 @@ public class FallBehavior : FSMBehavior
 
 		var leftHandCenterDistDotSqr = (temp1.hand.position - temp2.hand.position).OnlyXZ().sqrMagnitude;
 
-		if (m_player.TryFindNearestEffector(
+		if (right1 == false && m_player.TryFindNearestEffector(
 			climbLeftHandOriginal,
 			m_player.defaultClimbYOffset,
-			Vector3.up * 0.5f /* 0.5 for hand center */,
+			transform.position + Vector3.up * 0.5f /* 0.5 for hand center */,
 			leftHandCenterDistDotSqr_right,
 			m_player.sphereCast.magnitude,
 			temp1,
@@ -441,7 +443,7 @@ public class FallBehavior : FSMBehavior
 			temp2.hand,
 			climbRightHandOriginal,
 			m_player.defaultClimbYOffset,
-			Vector3.up * 0.5f /* 0.5 for hand center */ ,
+			transform.position + Vector3.up * 0.5f /* 0.5 for hand center */ ,
 			rightHandCenterDistDotSqr_right,
 			m_player.sphereCast.magnitude,
 			temp1,
@@ -534,9 +536,9 @@ public class FallBehavior : FSMBehavior
 			}
 			else if (left1)
 			{
-				ioTempLeftHand = temp1_3;
-				ioTempRightHand = temp2_3;
-				ioTempDistanceSqr = (transform.position - temp2_3.hand.position).sqrMagnitude;
+				ioTempLeftHand = temp1;
+				ioTempRightHand = temp2;
+				ioTempDistanceSqr = (transform.position - temp2.hand.position).sqrMagnitude;
 			}
 			else
 			{
