@@ -124,7 +124,7 @@ public class FallCatchBehavior : FSMBehavior
             m_player.targetVelocity = leavingDirection * magnitude;
             
             StatChangeData staminaData = new StatChangeData();
-            staminaData.value = maxStaminaDrain / magnitude;
+            staminaData.value = magnitude > 0f ? maxStaminaDrain / magnitude : maxStaminaDrain;
             
             m_player.rigidbodyExpanded.DoMove(m_player.velocity + m_player.targetVelocity, staminaData);
         }
