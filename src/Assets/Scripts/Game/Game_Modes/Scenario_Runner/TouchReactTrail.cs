@@ -85,6 +85,7 @@ public class TouchReactTrail : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
+        GameEvent<GameScene>.Raised -= OnSceneLoaded;
         GameEvent<GameScene>.Raised += OnSceneLoaded;
     }
 
@@ -102,7 +103,7 @@ public class TouchReactTrail : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDestroy()
     {
-        GameEvent<GameScene>.Clear();
+        GameEvent<GameScene>.Raised -= OnSceneLoaded;
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
