@@ -134,5 +134,13 @@ public class SnowTerrain : MonoBehaviour
         {
             Destroy(_displacementPing);
         }
+        if (SnowDeformationMap)
+        {
+            Destroy(SnowDeformationMap);
+        }
+        if (SnowDisplacementDestinationRT)
+        {
+            Destroy(SnowDisplacementDestinationRT);
+        }
     }
 }
