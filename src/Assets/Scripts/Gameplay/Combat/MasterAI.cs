@@ -111,7 +111,7 @@ public class MasterAI : MonoBehaviour
     {
         get
         {
-            return _combatMonsterEnergy > 100.0f;
+            return _combatMonsterEnergy >= 100.0f;
         }
     }
 
