@@ -129,6 +129,8 @@ public partial class MeleeWeaponPointArraySweepHit : MonoBehaviour
     public void OnDisable()
     {
         Actor.onUpdateEvent -= _internalUpdateAction;
+        if (_currentSlowTime > 0f)
+            Time.timeScale = 1f;
     }
 
     public void InternalUpdate()
