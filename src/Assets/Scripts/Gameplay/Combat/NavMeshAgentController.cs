@@ -176,7 +176,7 @@ public class NavMeshAgentController : MonoBehaviour
                     }
                 }
 
-                Vector3 relativePos = (targetObject.position - _cacheForm.position);
+                Vector3 relativePos = (inTarget - _cacheForm.position);
                 relativePos.y = 0.0f;
 
                 Quaternion quaternion = Quaternion.LookRotation(relativePos);
@@ -360,9 +360,11 @@ public class NavMeshAgentController : MonoBehaviour
 
     public void CheckRotation()
     {
-        if (targetObject != null)
+        Vector3 checkPos = (useFaceTarget == true) ? ((faceObject != null) ? faceObject.position : _face) : ((targetObject != null) ? targetObject.position : _target);
+
+        if (float.IsNaN(checkPos.x) == false && float.IsNaN(checkPos.y) == false && float.IsNaN(checkPos.z) == false)
         {
-            Vector3 relativePos = (targetObject.position - _cacheForm.position);
+            Vector3 relativePos = (checkPos - _cacheForm.position);
             
             relativePos.y = 0.0f;
 
@@ -463,7 +465,10 @@ public class NavMeshAgentController : MonoBehaviour
 
             _agent.nextPosition = _cacheForm.position;
 
-            _targetBaseOffset = -1;
+            if (_onOffMeshLinkTime > 0.0f)
+            {
+                _targetBaseOffset = -1;
+            }
             _onOffMeshLinkTime = 0.0f;
         }
 
@@ -534,16 +539,22 @@ public class NavMeshAgentController : MonoBehaviour
         float radialTargetForwardSpeed = 0.0f;
         float radialTargetRightSpeed = 0.0f;
         
-        if (_agent.desiredVelocity.magnitude <= 0.0f || RotationReachOrCannotRotate == false)
+        bool isMoving = _agent.desiredVelocity.magnitude > 0.0f && RotationReachOrCannotRotate == true;
+
+        if (isMoving == false)
         {
             _speed = Mathf.MoveTowards(_speed, 0.0f, _deceleration * Time.deltaTime);
-            radialForwardSpeed = _animator.GetFloat(animParameterMove + "_HASH");
-            
-            if (_hasStrafeParameter == true)
-            {
-                radialRightSpeed = _animator.GetFloat(animParameterStrafe + "_HASH");
-            }
-           
+        }
+
+        radialForwardSpeed = _animator.GetFloat(animParameterMove + "_HASH");
+        
+        if (_hasStrafeParameter == true)
+        {
+            radialRightSpeed = _animator.GetFloat(animParameterStrafe + "_HASH");
+        }
+
+        if (isMoving == true)
+        {
             if (canMove == true)
             {
                 if (Vector3.Angle(_cacheForm.forward, inTargetOffset) < slowdownInTurn)
@@ -603,7 +614,12 @@ public class NavMeshAgentController : MonoBehaviour
             {
                 _yVelocity += gravity.y * Time.deltaTime;
                 
-                MoveDelta(new Vector3(0.0f, _yVelocity, 0.0f));
+                MoveDelta(new Vector3(0.0f, _yVelocity * Time.deltaTime, 0.0f));
+                
+                if (_controller != null && _controller.isGrounded == true)
+                {
+                    _yVelocity = 0.0f;
+                }
                 
                 _rotationDampVelocity = 0.0f;
             }
@@ -662,7 +678,12 @@ public class NavMeshAgentController : MonoBehaviour
             else
             {
                 _yVelocity += gravity.y * Time.deltaTime;
-                MoveDelta(new Vector3(0.0f, _yVelocity, 0.0f));
+                MoveDelta(new Vector3(0.0f, _yVelocity * Time.deltaTime, 0.0f));
+                
+                if (_controller != null && _controller.isGrounded == true)
+                {
+                    _yVelocity = 0.0f;
+                }
             }
         }
     }
@@ -682,7 +703,7 @@ public class NavMeshAgentController : MonoBehaviour
                 _yVelocity = 0.0f;
             }
             
-            _cacheForm.position = new Vector3(_cacheForm.position.x, _cacheForm.position.y - _yVelocity, _cacheForm.position.z);
+            _cacheForm.position = new Vector3(_cacheForm.position.x, _cacheForm.position.y + _yVelocity * Time.fixedDeltaTime, _cacheForm.position.z);
         }
     }
     
