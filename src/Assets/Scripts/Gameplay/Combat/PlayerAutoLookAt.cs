@@ -181,14 +181,14 @@ public class PlayerAutoLookAt : MonoBehaviour
                     //Calculates the height difference in tilt of the Player
                     player.controller.transform.localRotation.ToAngleAxis(out float heightAngle, out Vector3 heightAxis);
                     float cosAngle = Mathf.Cos(heightAngle * Mathf.Deg2Rad);
-                    float heightDifference = Vector3.Distance(hit.transform.position, player.controller.transform.position) * cosAngle;
+                    float heightDifference = Vector3.Distance(hit.point, player.controller.transform.position) * cosAngle;
 
                     //Checks to see the if the difference in height is big enough and if the normal of the gorund is a hill
                     if (heightDifference > minVerticalRequiredHeightDifference || Vector3.Angle(hit.normal, Vector3.up) > 30f)
                     {
                         float verticalAngle = Vector3.Angle(Vector3.up, hit.normal);
-                        float lerpTime = (verticalLerpSpeed / verticalAngle) * 0.001f * Time.deltaTime;
-                        _verticalOffset = Mathf.Lerp(0.0f, -verticalAngle, lerpTime);
+                        float lerpTime = (verticalLerpSpeed / verticalAngle) * Time.deltaTime;
+                        _verticalOffset = Mathf.Lerp(_verticalOffset, -verticalAngle, lerpTime);
                         _ikWeightTarget = 1.0f;
                     }
                 }
@@ -259,7 +259,7 @@ public class PlayerAutoLookAt : MonoBehaviour
             // Player is walking to an object or enemy
             // Once the player isn't looking at the item, they should still look along their path.
             _lookAtTimer += Time.deltaTime;
-            gameObject.transform.position = _lookAt.transform.localPosition;
+            gameObject.transform.position = _lookAt.transform.position;
             
             // Set the time that the player looks at an object or enemy
             if (_lookAtTimer >= lookAtTime / 2)
@@ -315,7 +315,7 @@ public class PlayerAutoLookAt : MonoBehaviour
             
             Vector3 toBoss = transform.parent.parent.InverseTransformVector((_bossLookAt.position - transform.parent.parent.position));
 
-            if (Mathf.Abs(toBoss.y) < maxBossLookAtHeightDifference)
+            if (Mathf.Abs(toBoss.y) > maxBossLookAtHeightDifference)
             {
                 if (toBoss.y < 0)
                 {
@@ -323,7 +323,7 @@ public class PlayerAutoLookAt : MonoBehaviour
                 }
                 else
                 {
-                    toBoss.y = -Mathf.Clamp(toBoss.y, 0, maxBossLookAtHeightDifference);
+                    toBoss.y = Mathf.Clamp(toBoss.y, 0, maxBossLookAtHeightDifference);
                 }
             }
 
