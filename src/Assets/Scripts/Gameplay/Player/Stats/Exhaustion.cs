@@ -640,11 +640,10 @@ public class Exhaustion : MonoBehaviour
                 (float)_player.stats.current.health)
             {
                 //We need to get the actual amount of health lost per co based on the difference
-                //between the current health and the next "hit". This allows us to stop going past
+                //between the current health and the threshold. This allows us to stop going past
                 //the health threshold (default is 10).
                 _healthLost = (float)_player.stats.current.health.value -
-                    coldLoseHealthAmount.Evaluate(
-                        _player.stats.current.cold.percent);
+                    minHealthLoseThreshold;
 
                 _player.stats.current.health.value -= _healthLost;
             }
