@@ -485,6 +485,7 @@ public class InGameMode : GameMode
     }
     
     public bool _lookAtPOIActive = false;
+    public bool _lookAtPOINeedsRelease = false;
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void DelayAutoSaveWithCurrentPosition() {
@@ -530,13 +531,15 @@ public class InGameMode : GameMode
         var test = Input.GetAxis("lookatpoi");
         var test2 = Input.GetAxis("MouseLookX");
         
-        if (test > 0.5f || test < -0.5f) {
+        if ((test > 0.5f || test < -0.5f) && _lookAtPOINeedsRelease == false) {
             _lookAtPOIActive = _lookAtPOIActive == false;
         }
             
-        if (test2 > highClampAxisX || test2 < -highClampAxisX) {
+        else if ((test2 > highClampAxisX || test2 < -highClampAxisX) && _lookAtPOINeedsRelease == false) {
             _lookAtPOIActive = _lookAtPOIActive == false;
         }
+
+        _lookAtPOINeedsRelease = test > 0.5f || test < -0.5f || test2 > highClampAxisX || test2 < -highClampAxisX;
         
         MainPlayer.InLookAtPOI = _lookAtPOIActive;
 
@@ -737,7 +740,7 @@ public class InGameMode : GameMode
                         if (-Input.GetAxisRaw("StratifyHorizontal") > 0) {
                             m_moveDirection.x = -1f;
                         }
-                        else if (Input.GetAxisRaw("StratifyHorizontal") < 0) {
+                        else if (Input.GetAxisRaw("StratifyHorizontal") > 0) {
                             m_moveDirection.x = 1f;
                         }
 
