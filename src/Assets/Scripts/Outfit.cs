@@ -239,7 +239,7 @@ public class Overlord : Outfit
         _start          = transform.position;
         _faceDirection  = Vector3.forward;
         _targetRotation = Quaternion.identity;
-        _timer          = 0;
+        _timer          = hideTime;
         _collisionMask  = LayerMask.GetMask( "Meshable", "Default" );
     }
 
@@ -270,6 +270,8 @@ public class Overlord : Outfit
                 {
                     _state = State.Idle;
                     _timer = Random.Range( idleTime * .75f, idleTime * 1.25f );
+                    _collide.SetActive( true );
+                    _cacheAnimator.Play( "Idle" );
                 }
 
                 break;
@@ -285,6 +287,7 @@ public class Overlord : Outfit
                     _targetRotation = Quaternion.identity;
                     
                     _cacheAnimator.Play( "Walk" );
+                    _timer = wanderStraightTime;
                 }
 
                 break;
