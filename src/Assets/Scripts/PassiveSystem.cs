@@ -244,7 +244,7 @@ public class PassiveSystem
                         }
                         else
                         {                            
-                            Player.Instance.fpMotor.isJumpFree = false;
+                            Player.Instance.motor.movement.isJumpFree = false;
                             gGUIEvent.OnReserveStamina?.Invoke("Jump", false);
                         }
                         break;
