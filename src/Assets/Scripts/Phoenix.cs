@@ -289,8 +289,8 @@ public class Phoenix : Boss
         _splineFollower.speed = _splineFollower.speed.LerpWithClampAndEpsilon( _targetSpeed, speedChangeSpeed, Time.deltaTime );
         _splineFollower.offset.z = _splineFollower.offset.z.LerpWithClampAndEpsilon( _downwardSpeed, speedChangeSpeed, Time.deltaTime );
 
-        ThresholdBasedSounds( _splineFollower.speed, birdAltitudeSounds, ref _altitudeIndex, ref _altitudeSound );
-        ThresholdBasedSounds(_splineFollower.offset.z*-1, birdSpeedSounds, ref _speedIndex, ref _speedSound);
+        ThresholdBasedSounds( _splineFollower.offset.z*-1, birdAltitudeSounds, ref _altitudeIndex, ref _altitudeSound );
+        ThresholdBasedSounds(_splineFollower.speed, birdSpeedSounds, ref _speedIndex, ref _speedSound);
         ThresholdBasedSounds(_player != null ? _player.velocity.magnitude : 0f, birdWindSounds, ref _windIndex, ref _windSound, false, true);
 
         // PLAYER OFF
@@ -328,13 +328,19 @@ public class Phoenix : Boss
                         if( leftSideBodyPendulumZRotation.InRange(euler.z))
                         {
                             _animator.SetBool(bvBoolLeftSideBodyPendulum, true);
+                            _animator.SetBool(bvBoolRightSideBodyPendulum, false);
+                            _animator.SetBool(bvBoolLowerBodyPendulum, false);
                         }
                         else if( rightSideBodyPendulumZRotation.InRange(euler.z))
                         {
+                            _animator.SetBool(bvBoolLeftSideBodyPendulum, false);
                             _animator.SetBool(bvBoolRightSideBodyPendulum, true);
+                            _animator.SetBool(bvBoolLowerBodyPendulum, false);
                         }
                         else if ( lowerBodyPendulumZRotation.InRange(euler.z) )
                         {
+                            _animator.SetBool(bvBoolLeftSideBodyPendulum, false);
+                            _animator.SetBool(bvBoolRightSideBodyPendulum, false);
                             _animator.SetBool(bvBoolLowerBodyPendulum, true);
                         }
                         else
@@ -404,6 +410,7 @@ public class Phoenix : Boss
         bool sound2D = false,
         bool onlyWhenInAir = false )
     {
+        var pool = soundArray == birdAltitudeSounds ? PoolName.BirdAltitudeSounds : soundArray == birdMaterialSounds ? PoolName.BirdMaterialSounds : soundArray == birdWindSounds ? PoolName.BirdWindSounds : PoolName.BirdSpeedSounds;
         if( sound2D )
         {
             index = GetThresholdIndex( checkThreshold, soundArray, index );
@@ -412,11 +419,11 @@ public class Phoenix : Boss
 
             if( soundArray[ index ].audioLocation == MasterAudio.AudioLocation.Clip )
             {
-                playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, soundArray[ index ].sound, 1, soundArray[ index ].pitch, soundArray[ index ].audioClip );
+                playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, soundArray[ index ].sound, 1, soundArray[ index ].pitch, soundArray[ index ].audioClip );
             }
             else
             {
-                playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, soundArray[ index ].sound,1, soundArray[ index ].pitch );
+                playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, soundArray[ index ].sound,1, soundArray[ index ].pitch );
             }
 
             return;
@@ -437,13 +444,13 @@ public class Phoenix : Boss
 
                     if( soundArray[ index ].audioLocation == MasterAudio.AudioLocation.Clip )
                     {
-                        playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, transform, 1,
+                        playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, transform, 1,
                         soundArray[ index ].pitch, soundArray[ index ].audioClip );
                     }
                     else
                     {
-                        playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, transform,1,
-                        soundArray[ index ].pitch );
+                        playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, transform,1,
+                        soundArray[ index ].pitch, inVariation: soundArray[ index ].sound );
                     }
                 }
             }
@@ -457,13 +464,13 @@ public class Phoenix : Boss
 
                     if( soundArray[ index ].audioLocation == MasterAudio.AudioLocation.Clip )
                     {
-                        playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, _player.transform, 1,
+                        playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, _player.transform, 1,
                         soundArray[ index ].pitch, soundArray[ index ].audioClip );
                     }
                     else
                     {
-                        playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, _player.transform, 1,
-                        soundArray[ index ].pitch );
+                        playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, _player.transform, 1,
+                        soundArray[ index ].pitch, inVariation: soundArray[ index ].sound );
                     }
                 }
             }
@@ -477,13 +484,13 @@ public class Phoenix : Boss
 
                     if( soundArray[ index ].audioLocation == MasterAudio.AudioLocation.Clip )
                     {
-                        playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, transform, 1,
+                        playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, transform, 1,
                         soundArray[ index ].pitch, soundArray[ index ].audioClip, false, true, true );
                     }
                     else
                     {
-                        playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, transform,1,
-                        soundArray[ index ].pitch, null, false, true, true );
+                        playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, transform,1,
+                        soundArray[ index ].pitch, null, false, true, true, soundArray[ index ].sound );
                     }
                 }
             }
@@ -495,13 +502,13 @@ public class Phoenix : Boss
 
                 if( soundArray[ index ].audioLocation == MasterAudio.AudioLocation.Clip )
                 {
-                    playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, transform, 1,
+                    playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, transform, 1,
                     soundArray[ index ].pitch, soundArray[ index ].audioClip, false, true, true );
                 }
                 else
                 {
-                    playSoundResult = SleepModulePoolManager.Get( PoolName.BirdSpeedSounds ).TrackedPlaySoundAndForget( PoolName.BirdSpeedSounds, transform, 1,
-                    soundArray[ index ].pitch, null, false, true, true );
+                    playSoundResult = SleepModulePoolManager.Get( pool ).TrackedPlaySoundAndForget( pool, transform, 1,
+                    soundArray[ index ].pitch, null, false, true, true, soundArray[ index ].sound );
                 }
             }
         }

@@ -48,10 +48,10 @@ namespace TalneRex.Utility
             return result;
         }
 
-        // Plays the group at the source, from the clip when one is given, without keeping the sound.
-        public PlaySoundResult TrackedPlaySoundAndForget(string inSoundGroup, Transform inSource, float inVolume, float inPitch, AudioClip inClip = null, bool inLoop = false, bool inFollow = false, bool in3D = false)
+        // Plays the group (or the given variation of it) at the source, from the clip when one is given, without keeping the sound.
+        public PlaySoundResult TrackedPlaySoundAndForget(string inSoundGroup, Transform inSource, float inVolume, float inPitch, AudioClip inClip = null, bool inLoop = false, bool inFollow = false, bool in3D = false, string inVariation = null)
         {
-            return Play(inSoundGroup, null, inSource, inVolume, inPitch, inClip, inLoop, inFollow, in3D);
+            return Play(inSoundGroup, inVariation, inSource, inVolume, inPitch, inClip, inLoop, inFollow, in3D);
         }
 
         // Plays a variation of the group without a source (2D).

@@ -34,6 +34,9 @@ public class PoolBoss
     {
         if (inTransform == null)
             return;
+        // A MasterAudio variation goes back to its group, stopped.
+        var variation = inTransform.GetComponent<DarkTonic.MasterAudio.SoundGroupVariation>();
+        if (variation != null) { variation.Stop(); return; }
         foreach (List<AudioSource> list in _sounds.Values)
             list.RemoveAll(s => s == null || s.transform == inTransform);
         Object.Destroy(inTransform.gameObject);
