@@ -42,6 +42,8 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 		if(!col.CompareTag("Player"))
 			return;
 
+		_entering = true;
+
 
 		EnterScene();
     }
@@ -79,7 +81,7 @@ public class SceneAdditiveLoadTrigger : MonoBehaviour
 			GameMain.inst.StartCoroutine(TalneRex.Manager.DataManager.Instance.Save(true, true));
 		}
 
-		DoEnterScene(null);
+		DoEnterScene(() => _entering = false);
 	}
 
 	public void DoEnterScene(System.Action inPostLoad)
