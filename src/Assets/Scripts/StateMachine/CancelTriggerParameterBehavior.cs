@@ -29,7 +29,7 @@ public class CancelTriggerParameterBehavior : BaseBehavior
 
         foreach (TriggerParameter t in triggers)
         {    
-            if (t.normalizedTime <= stateInfo.normalizedTime)
+            if (t.normalizedTime <= stateInfo.normalizedTime && stateInfo.normalizedTime < t.normalizedTimeEnd)
             {
                 _effectors.TriggerAnimationEffectors(t.valueName);
             }
