@@ -39,6 +39,9 @@ public class DespawnAttachedGameObjectBehavior : BaseBehavior
     {
         foreach(var g in gameObjects)
         {
+            if (g.despawnOnExit)
+                continue;
+
             if(g.normalizedTime <= stateInfo.normalizedTime)
             {
                 if (!g.despawned)
