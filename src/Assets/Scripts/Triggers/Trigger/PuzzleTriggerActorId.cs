@@ -56,10 +56,12 @@ namespace TalneRex.Puzzle
             if (_finished)
                 return;
 
-            if (_actor == null)
+            Actor exitingActor = other.GetComponentInParent<Actor>();
+
+            if (exitingActor == null)
                 return;
 
-            if (_actor.staticDataID != actorId)
+            if (exitingActor.staticDataID != actorId)
                 return;
 
             _success = false;
