@@ -38,7 +38,7 @@ namespace TalneRex.Data
 		{
 			if (_item.Effect != null && _item.Effect.OnUseInInventory != null)
 				_item.Effect.OnUseInInventory();
-			else if (_item.Effect.OnUse != null)
+			else if (_item.Effect?.OnUse != null)
 				_item.Effect.OnUse();
 			else
 				Debug.Log("Consumable: " + _item.ID);
