@@ -87,6 +87,8 @@ namespace TalneRex.Data
 				return IsValid;
 			}
 
+			if (_object == null) return false;
+
 			FieldInfo fieldInfo = _object.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Instance);
 
 			_fieldInfo = fieldInfo;
