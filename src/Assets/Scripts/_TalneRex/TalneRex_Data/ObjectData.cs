@@ -81,7 +81,7 @@ namespace TalneRex.Data
 		public virtual StaticDataType StaticDataType => StaticDataType.Invalid;
 
 		// The world's view of the object: which sector keeps it, how it was placed, what saves it.
-		public virtual ObjectDataType DataType => this is ItemData ? ObjectDataType.Item : StaticDataType == StaticDataType.Chest ? ObjectDataType.Chest : ObjectDataType.NONE;
+		public virtual ObjectDataType DataType => StaticDataType == StaticDataType.Chest ? ObjectDataType.Chest : this is ItemData ? ObjectDataType.Item : ObjectDataType.NONE;
 		public string StaticID => _resourcesPath;
 		public int SectorIndex => _sectorIndex;
 		public SectorData SectorData => _sectorIndex == SectorData.InvalidSectorIndex ? WorldData.Get().GetSectorData(_sectorName) : WorldData.Get().GetSectorData(_sectorIndex);
