@@ -169,9 +169,9 @@ namespace TalneRex.Manager
             {
                 if(_dilationCount > 0)
                 {
-                    EndTimeScaleDilation(gameObject);
+                    _dilationCount = -_objs.Count;
                 }
-                while(_dilationCount < 0)
+                while(_dilationCount < -_objs.Count)
                 {
                     if(++_dilationCount == 0)
                     {
