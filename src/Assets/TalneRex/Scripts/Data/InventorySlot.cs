@@ -91,7 +91,9 @@ namespace TalneRex.Data
                 _items[i]._stackIndex--;
             }
 
-            return _items.Remove(inData);
+            bool removed = _items.Remove(inData);
+            _item = ObjectData;
+            return removed;
         }
 
         public bool RemoveItemData(int inStackIndex){
@@ -102,12 +104,14 @@ namespace TalneRex.Data
             }
 
             _items.RemoveAt(itemIndex);
+            _item = ObjectData;
 
             return true;
         }
 
         public void Clear(){
             _items.Clear();
+            _item = null;
         }
 
         public int GetItemStackIndex(ItemData inItemData){
