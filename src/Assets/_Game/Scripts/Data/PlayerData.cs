@@ -310,7 +310,7 @@ namespace TalneRex.Data
                 posValid = false;
             }
             else if (_actor != null && (inOption == SaveOption.UseCurrentPosition ||
-                posValid && _saveLocationType == _currentLocationType && _saveLocationName == _currentLocationName))
+                posValid && inOption != SaveOption.SaveWithoutPlayerAction && _saveLocationType == _currentLocationType && _saveLocationName == _currentLocationName))
             {
                 saveData.position = _actor.Position;
                 saveData.rotation = _actor.Rotation;
@@ -455,9 +455,6 @@ namespace TalneRex.Data
             if (inSave.equippedGrapplingHook == null) _equippedGrapplingHook = null;
             else _equippedGrapplingHook = (GrapplingHookData)GameData.CreateItem(inSave.equippedGrapplingHook[SaveKeys.DataID]).Load(inSave.equippedGrapplingHook);
 
-            _linkedProjectileSlot = inSave.linkedProjectileSlot == InvalidIndex || 
-                _inventory[(int)InventoryTabType.Resource].Count <= inSave.linkedProjectileSlot
-                ? null : _inventory[(int)InventoryTabType.Resource][inSave.linkedProjectileSlot];
             _hasRavenPet = inSave.hasRavenPet;
             _hasOverlord = inSave.hasOverlord;
             _craftMaterialTab.Clear();
@@ -468,6 +465,9 @@ namespace TalneRex.Data
             }
 
             _inventory[(int)InventoryTabType.Resource].Load(inSave.inventoryTab);
+            _linkedProjectileSlot = inSave.linkedProjectileSlot == InvalidIndex || 
+                _inventory[(int)InventoryTabType.Resource].Count <= inSave.linkedProjectileSlot
+                ? null : _inventory[(int)InventoryTabType.Resource][inSave.linkedProjectileSlot];
             _inventory[(int)InventoryTabType.Material].Load(inSave.craftMaterialTab);
             _inventory[(int)InventoryTabType.Map].Load(inSave.mapTab);
             _inventory[(int)InventoryTabType.Melee].Load(inSave.meleeTab);
@@ -518,14 +518,12 @@ namespace TalneRex.Data
         }
         public void AddOrDropExtraLoad() // handle overflow
         {
-            int equipWriteIndex = 0;
-
             // If the body, hands, feet, or sail cloth items can't fit into their equip slot,
             // then add them to extra load so they are not lost.
             if (_equipBodyAfterSpawn != null)
             {
                 if (!_inventory[(int)InventoryTabType.Outfit][(int)EquipLocationType.OutfitBody].TransferItems(_equipBodyAfterSpawn))
-                    _extraLoad[equipWriteIndex++] = _equipBodyAfterSpawn;
+                    _extraLoad.Add(_equipBodyAfterSpawn);
 
                 _equipBodyAfterSpawn = null;
             }
@@ -533,7 +531,7 @@ namespace TalneRex.Data
             if (_equipHandsAfterSpawn != null)
             {
                 if (!_inventory[(int)InventoryTabType.Outfit][(int)EquipLocationType.OutfitHands].TransferItems(_equipHandsAfterSpawn))
-                    _extraLoad[equipWriteIndex++] = _equipHandsAfterSpawn;
+                    _extraLoad.Add(_equipHandsAfterSpawn);
 
                 _equipHandsAfterSpawn = null;
             }
@@ -541,7 +539,7 @@ namespace TalneRex.Data
             if (_equipFeetAfterSpawn != null)
             {
                 if (!_inventory[(int)InventoryTabType.Outfit][(int)EquipLocationType.OutfitFeet].TransferItems(_equipFeetAfterSpawn))
-                    _extraLoad[equipWriteIndex++] = _equipFeetAfterSpawn;
+                    _extraLoad.Add(_equipFeetAfterSpawn);
 
                 _equipFeetAfterSpawn = null;
             }
@@ -549,7 +547,7 @@ namespace TalneRex.Data
             if (_equipSailClothAfterSpawn != null)
             {
                 if (!_inventory[(int)InventoryTabType.Outfit][(int)EquipLocationType.SailCloth].TransferItems(_equipSailClothAfterSpawn))
-                    _extraLoad[equipWriteIndex++] = _equipSailClothAfterSpawn;
+                    _extraLoad.Add(_equipSailClothAfterSpawn);
 
                 _equipSailClothAfterSpawn = null;
             }
@@ -557,7 +555,7 @@ namespace TalneRex.Data
             if (_equipBagAfterSpawn != null)
             {
                 if (!_inventory[(int)InventoryTabType.Outfit][(int)EquipLocationType.Bag].TransferItems(_equipBagAfterSpawn))
-                    _extraLoad[equipWriteIndex++] = _equipBagAfterSpawn;
+                    _extraLoad.Add(_equipBagAfterSpawn);
 
                 _equipBagAfterSpawn = null;
             }
@@ -1010,7 +1008,7 @@ namespace TalneRex.Data
                     }
             }
 
-            if (changedLocation != EquipLocationType.Invalid && _inventory[(int)inTab].Count > 1)
+            if (changedLocation != EquipLocationType.Invalid && inTab != InventoryTabType.Resource && _inventory[(int)inTab].Count > 1)
             {
                 Equip(_inventory[(int)inTab][_inventory[(int)inTab].FindIndex(x => x.ObjectData == inData) == 0 ? 1 : 0].ObjectData, changedLocation);
             }
