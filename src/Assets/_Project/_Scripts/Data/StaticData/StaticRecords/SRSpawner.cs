@@ -83,7 +83,7 @@ namespace TalneRex.Data
             int spawnsToMake = 0;
             if (countIndexTable.Length > 0)
             {
-                spawnsToMake = CalculateCountIndex() - 1;
+                spawnsToMake = CountChance.CalculateSpawnableCount(countIndexTable[CalculateCountIndex() - 1].countChanceTable);
             }
             else
             {
