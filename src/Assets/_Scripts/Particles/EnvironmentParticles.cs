@@ -80,6 +80,11 @@ public class EnvironmentParticles : MonoBehaviour
                     }
                 }
 
+                if (foundPosition == false)
+                {
+                    return;
+                }
+
                 _count += 1;
             }
 
