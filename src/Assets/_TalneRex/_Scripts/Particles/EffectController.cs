@@ -719,12 +719,19 @@ public partial class EffectController : MonoBehaviour
 
                 RaycastHit foundRaycast;
 
-                if (Physics.Raycast(center, direction, out foundRaycast, 1000, hitLayers))
+                bool foundHit = Physics.Raycast(center, direction, out foundRaycast, 1000, hitLayers);
+
+                col.enabled = true;
+
+                if (foundHit)
                 {
 #if UNITY_EDITOR
                     Gizmos.color = Color.blue;
                     Gizmos.DrawRay(center, foundRaycast.point);
 #endif
+                    if (setAtPosition)
+                        transform.position = foundRaycast.point;
+
                     return foundRaycast;
                 }
                 else
@@ -751,6 +758,9 @@ public partial class EffectController : MonoBehaviour
             Gizmos.color = Color.magenta;
             Gizmos.DrawRay(transform.position, rayHit.point);
 #endif
+            if (setAtPosition)
+                transform.position = rayHit.point;
+
             return rayHit;
         }
 
@@ -758,7 +768,8 @@ public partial class EffectController : MonoBehaviour
         Vector3 raycastPosition;
         bool foundPosition = MUtility.FindRaycastPosition(Camera.main, transform.position, hitLayers, out raycastPosition);
 
-        transform.position = raycastPosition;
+        if (foundPosition)
+            transform.position = raycastPosition;
 
         return new RaycastHit();
     }
@@ -1064,7 +1075,7 @@ public partial class EffectController : MonoBehaviour
 
                     if (Physics.Raycast(lookPosition + (Vector3.up * 100), Vector3.down, out hit, Mathf.Infinity, 1 << LayersAndTags.GroundLayer))
                     {
-                        lookPosition = hit.transform.position;
+                        lookPosition = hit.point;
                     }
                     else
                     {
@@ -1574,8 +1585,8 @@ public partial class EffectController : MonoBehaviour
 
             case EffectEventType.ToggleDynamicBoneBySceneReference:
 
-                if (transform.GetComponent<DynamicBone>() != null)
-                    transform.GetComponent<DynamicBone>().enabled = sequence[curIdx].boolValue;
+                if (sequence[curIdx].transformValue.GetComponent<DynamicBone>() != null)
+                    sequence[curIdx].transformValue.GetComponent<DynamicBone>().enabled = sequence[curIdx].boolValue;
 
                 break;
 
