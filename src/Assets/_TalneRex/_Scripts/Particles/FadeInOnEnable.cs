@@ -11,15 +11,23 @@ public class FadeInOnEnable : MonoBehaviour
     public float _fadeInTimer;
     public float _totalFadeTime;
     public float _lastTime;
+    private Dictionary<Material, Color> _baseColors = new Dictionary<Material, Color>();
 
     public void Awake()
     {
         _totalFadeTime = fadeInCurve.keys[fadeInCurve.length - 1].time;
+        foreach (Material m in GetComponentInChildren<MeshRenderer>().materials)
+        {
+            if (m.HasProperty("_TintColor"))
+                _baseColors[m] = m.GetColor("_TintColor");
+        }
         _lastTime = 0;
     }
 
     public void OnEnable()
     {
+        _fadeInTimer = 0;
+        _lastTime = 0;
         StartCoroutine(FadeIn());
     }
 
@@ -31,8 +39,9 @@ public class FadeInOnEnable : MonoBehaviour
 
             foreach(Material m in GetComponentInChildren<MeshRenderer>().materials)
             {
-                if(m.HasProperty("_TintColor"))
-                    m.SetColor("_TintColor", m.GetColor("_TintColor") * (fadeInCurve.Evaluate(_fadeInTimer) - _lastTime));
+                Color baseColor;
+                if(m.HasProperty("_TintColor") && _baseColors.TryGetValue(m, out baseColor))
+                    m.SetColor("_TintColor", baseColor * fadeInCurve.Evaluate(_fadeInTimer));
             }
 
             _lastTime = fadeInCurve.Evaluate(_fadeInTimer);
