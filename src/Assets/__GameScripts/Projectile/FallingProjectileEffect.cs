@@ -148,7 +148,7 @@ public class FallingProjectileEffect : MonoBehaviour
             }
 
 
-            if (warningParticleEffect != null && _spawnedWarning.localPosition == warningParticleEffect.spawnLocalPosition)
+            if (warningParticleEffect != null && _spawnedWarning != null && _spawnedWarning.localPosition == warningParticleEffect.spawnLocalPosition)
             {
                 var layers = warningParticleEffect.spawnLayers;
                 warningParticleEffect.spawnLayers = instantDestroyLayers;
@@ -164,7 +164,7 @@ public class FallingProjectileEffect : MonoBehaviour
     {
         if (_fallingLoopResult != null && _fallingLoopResult.ActingVariation != null)
             _fallingLoopResult.ActingVariation.FadeOutNow();
-        if (warningParticleEffect != null)
+        if (warningParticleEffect != null && _spawnedWarning != null)
             _spawnedWarning.localScale = Vector3.zero;
 
         if (inInstantDestroy)
