@@ -16,6 +16,9 @@ public abstract class Footstep : MonoBehaviour
             if (footstep.fx != null)
                 if (volume > 0)
                 {
+                    bool savedAttachToTransform = footstep.fx.attachToTransform;
+                    bool savedAttachRotation = footstep.fx.attachRotation;
+                    bool savedRelocatePosition = footstep.fx.reloactePosition;
                     if (footstep.fx.reloactePosition)
                     {
                         footstep.fx.attachToTransform = true;
@@ -44,6 +47,9 @@ public abstract class Footstep : MonoBehaviour
 
 
                     footstep.fx.Spawn(parent).transform.Rotate(new Vector3(0, -5f, 0));
+                    footstep.fx.attachToTransform = savedAttachToTransform;
+                    footstep.fx.attachRotation = savedAttachRotation;
+                    footstep.fx.reloactePosition = savedRelocatePosition;
                 }
             if (footstep.sounds != null && footstep.sounds.Length > 0)
                 if (volume > 0)
