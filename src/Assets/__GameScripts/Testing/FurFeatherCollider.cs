@@ -73,6 +73,12 @@ public class FurFeatherCollider : MonoBehaviour
     {
         if (_material == null)
             return;
+        if (_player != null)
+        {
+            _adjustFurHeight = (_player.state.HandAimFactor * _player.state.HipHandFactor) + (_player.state.Carrying * 0.2f);
+            _adjustFurCenter = Vector3.Lerp(furClimbCenter, furCenter, _adjustFurHeight);
+            _adjustFeatherZ = _player.state.HandAimFactor;
+        }
         if (_skinnedMesh && _featherRoot != null)
         {
             _material.SetVector("_CollideSphere_B", ExtensionMethods.GameTransform(gameObject).position - (_featherRoot.root.forward * _adjustFeatherZ * 0.3f) + _featherRoot.root.up * featherHeight);
