@@ -44,6 +44,7 @@ public class LineRendererSmoke : MonoBehaviour
                 if(_positions[i] == Vector3.zero)
                 {
                     _currentNumberOfPoints = i;
+                    _positions[i] = _trans.position;
                     break;
                 }
             }
