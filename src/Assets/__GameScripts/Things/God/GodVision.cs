@@ -51,6 +51,7 @@ public class GodVision : MonoBehaviour
                     if (sceneReferences.Length > 0)
                         for (int i = 0; i < sceneReferences.Length; i++)
                             _sceneReferenceGOs.Add(GameObject.Find(sceneReferences[i]));
+                    _sceneReferenceGOs.RemoveAll(go => go == null);
 
                     if (_sceneReferenceGOs.Count > 0)
                     {
