@@ -24,7 +24,7 @@ public class SetActiveGroupBehavior : BaseBehavior
         {
             if (_called && inCurrentTime < normalizedTime)
                 _called = false;
-            if (inCurrentTime >= normalizedTime)
+            if (inCurrentTime > normalizedTime)
             {
                 _called = true;
                 inTarget.InternalActive(group, false);
