@@ -122,8 +122,8 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
                 Shoot(t, animator);
             else
             {
+                Shoot(t, animator);
                 _firstShot = false;
-                _spawned = false;
                 return;
             }
         }
@@ -183,7 +183,7 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
         {
             _projectile = TalneRexManager.PoolManager.GameObjectGeneralSpawn(TalneRexManager.GetPoolManager(_arrow.Item.spawnPool), animator.transform.position, animator.transform.rotation).GetComponentInChildren<Projectile>();          
         }
-        else if (_projectile == null)
+        else
         {
             _projectile = TalneRexManager.PoolManager.GameObjectGeneralSpawn(TalneRexManager.GetPoolManager(arrowID), animator.transform.position, animator.transform.rotation).GetComponentInChildren<Projectile>();
         }
@@ -244,7 +244,7 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 			return;
         }
 		
-		if (tryMissFirstShot)
+		if (tryMissFirstShot && _firstShot)
             GetCharacter(animator).TargetPlayer().TryToMissProjectile(_projectile, Vector3.forward * tryMissDistance + Vector3.up * tryMissHeight);
 
 		Vector3 shootDir = animator.transform.forward;
