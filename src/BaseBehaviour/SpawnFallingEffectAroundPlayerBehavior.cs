@@ -82,7 +82,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
                     {
                         if (!hit.collider.isTrigger && hit.collider.GetComponentInParent<Character>() == null)
                         {
-                            groundedPos = hit.collider.transform.position;
+                            groundedPos = hit.point;
                             break;
                         }
                     }
@@ -94,7 +94,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
             
                 int attempt = 100;
                 Vector3 foundPosition = randomPosition;
-                while (Physics.CheckSphere(foundPosition, toSpawn.sphereCheckRadiusForStart, layerMask) && attempt > 0)
+                while (toSpawn.sphereCheckRadiusForStart > 0 && Physics.CheckSphere(foundPosition, toSpawn.sphereCheckRadiusForStart, layerMask) && attempt > 0)
                 {
                     var direction = UnityEngine.Random.onUnitSphere;
                     direction.y = 0;
@@ -125,7 +125,7 @@ public class SpawnFallingEffectAroundPlayerBehavior : BaseBehavior
                 }
 
                 Level.SpawnObj(toSpawn.spawnObject,
-                    topPos, Quaternion.identity);
+                    new Vector3(foundPosition.x, topPos.y, foundPosition.z), Quaternion.identity);
 
             }
         }
