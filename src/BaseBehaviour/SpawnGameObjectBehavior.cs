@@ -272,6 +272,7 @@ public class SpawnGameObjectBehavior : BaseBehavior {
                 {
                     TalneRexManager.PoolManager.GameObjectDespawn(gameObjects[i]._spawnedObj);
                 }
+                gameObjects[i]._spawnedObj = null;
 
                 //Reset spawn and effect values
                 if (gameObjects[i].playEffectController == false || gameObjects[i].onlyResetIfBothSpawnedAndEffectPlayed == false || (gameObjects[i].playEffectController && gameObjects[i].effectPlayed) )
