@@ -343,6 +343,9 @@ public partial class GrapplingHookLogic : MonoBehaviour
     {
         RaycastHit hit;
         Vector3 inFire = Camera.main.transform.forward;
+        _hitClimbArea = false;
+        _hitCharacter = null;
+        _justShot = false;
 
         if (Physics.Raycast(Camera.main.transform.position, inFire, out hit, Mathf.Infinity, hitLayers))
         {
@@ -408,7 +411,7 @@ public partial class GrapplingHookLogic : MonoBehaviour
         CalculateSurfaceNormal(startHit, _startRay, out normal);
 
         //Get Starting Position to move from
-        var cross = Vector3.Cross(inBodyPosition, normal);
+        var cross = Vector3.Cross(inBodyUp, normal);
         var startHandlePos = inBodyPosition + (inAttachLeftHandDynamic ? -cross : cross);
 
         var hit = startHit.point;
@@ -578,11 +581,11 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
                 if (isEnough || inTryClimb)
                 {
-                    if (GrapplingHookMod._ropeSetting == 1)
+                    if (shooting && GrapplingHookMod._ropeSetting == 1)
                         _ropeRelease = MasterAudio.PlaySound3DFollowTransform(hookShotAttach.ToString(), transform);
 
                     _missSoundPlayed = false;
-                    if ((inTryClimb || _hitClimbArea) && !_hitCharacter)
+                    if (shooting && (inTryClimb || _hitClimbArea) && !_hitCharacter)
                     {
                         _grounder = true;
                         _player.gameObject.transform.position = _player.gameObject.transform.position + new Vector3(0f, 0.5f, 0f);
@@ -963,7 +966,8 @@ public partial class GrapplingHookLogic : MonoBehaviour
         if (Aim == false || GlobalInputManager.CursorLocked == false || GlobalInputManager.MouseInputReset == false || _autoAim == false)
         {
             _autoAim = false;
-            DoUnAim();
+            if (!Aim)
+                DoUnAim();
 
             if (Aim == false || !GlobalInputManager.CursorLocked)
             {
@@ -1009,7 +1013,8 @@ public partial class GrapplingHookLogic : MonoBehaviour
                 }
             }
 
-            _cameraEffectsMgr.radialBlur.Strength.Override(radialBlurStrength);
+            if (_shouldAim || _shotStage != ShotStage.None)
+                _cameraEffectsMgr.radialBlur.Strength.Override(radialBlurStrength);
 
             if (_shotStage != ShotStage.None)
             {
