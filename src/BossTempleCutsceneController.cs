@@ -141,7 +141,13 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 				
 				if (this.bosses != null)
 				{
-					bossCount = this.bosses.Length;
+					for (int i = 0; i < this.bosses.Length; ++i)
+					{
+						if ((this.bosses[i] != null) && (this.bosses[i].enabled))
+						{
+							bossCount += 1;
+						}
+					}
 				}
 				
 				int bossKills = _deadBossCount;
