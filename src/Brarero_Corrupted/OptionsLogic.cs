@@ -280,6 +280,7 @@ public class OptionsLogic : UIWindow {
         PlayerPrefs.SetFloat (prefsMusicVolume, musicVolumeSlider.value);
         PlayerPrefs.SetFloat ("Vibration_Intensity", vibrationIntensitySlider.value);
         PlayerPrefs.SetInt("Adaptive_Trigger_Toggle", adaptiveTriggerToggle.isOn ? 1 : 0);
+        if (logitechLightsToggle != null) PlayerPrefs.SetInt (prefsLogitechLights, logitechLightsToggle.isOn ? 1 : 0);
 
         PlayerPrefs.SetInt (prefsPostProcessPreset, postProcessPresetDropdown.value);
 
@@ -616,9 +617,10 @@ public class OptionsLogic : UIWindow {
         }
 
         if (inText.font != inFontSetup.font) {
+            int lOldDelta = SizeDeltaOf (inText.font);
             inText.font = inFontSetup.font;
             if (!IsIgnoreText(inText))
-                inText.fontSize += inFontSetup.sizeDelta;
+                inText.fontSize += inFontSetup.sizeDelta - lOldDelta;
         }
     }
 
@@ -628,9 +630,18 @@ public class OptionsLogic : UIWindow {
         }
 
         if (inTextMesh.font != inFontSetup.font) {
+            int lOldDelta = SizeDeltaOf (inTextMesh.font);
             inTextMesh.font = inFontSetup.font;
-            inTextMesh.fontSize += inFontSetup.sizeDelta;
+            inTextMesh.fontSize += inFontSetup.sizeDelta - lOldDelta;
         }
+    }
+
+    private int SizeDeltaOf (Font inFont) {
+        for (int i = 0; i < fonts.Length; i++) {
+            if (fonts [i].font == inFont)
+                return fonts [i].sizeDelta;
+        }
+        return 0;
     }
 
     public bool IsIgnoreText(Text inText) {
