@@ -43,6 +43,9 @@ public class PauseMenu : UIWindow {
     public override void OnEnable () {
         
         base.OnEnable ();
+        manualSave.gameObject.SetActive (true);
+        manualSave.enabled = true;
+        manualSave.interactable = true;
         if (TPCamera.ThirdPersonCamera.instance.lostTheRace) {
             manualSave.interactable = false;
             manualSave.enabled = false;
