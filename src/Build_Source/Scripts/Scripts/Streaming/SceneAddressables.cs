@@ -141,8 +141,8 @@ namespace TalneRex.Streaming
                             new AddressableConfig()
                             {
                                 isKinematic = addressable.isKinematic,
-                                position = transform.position,
-                                rotation = Quaternion.identity,
+                                position = addressable.position,
+                                rotation = addressable.rotation,
                                 type = StaticDataManager.Instance.LoadImmediately(addressable.type),
                                 id = addressable.staticID
                             });
