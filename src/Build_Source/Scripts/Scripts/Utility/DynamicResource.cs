@@ -55,7 +55,10 @@ namespace TalneRex
                     if (_loadStatus == ResourceStatus.Loading)
                     {
                         if (material.OperationHandle.IsValid())
-                            material.OperationHandle.Completed += (inMatrial) => { inMatrial.unLoadReference(); };
+                        {
+                            material.OperationHandle.Completed += (inMatrial) => { if (_refCount == 0 && _loadStatus == ResourceStatus.Loading) { inMatrial.unLoadReference(); _loadStatus = ResourceStatus.UnLoaded; } };
+                            return true;
+                        }
                         else
                         {
                             Addressables.Release(material.OperationHandle);
@@ -152,7 +155,10 @@ namespace TalneRex
                     if (_loadStatus == ResourceStatus.Loading)
                     {
                         if (soundGroup.OperationHandle.IsValid())
-                            soundGroup.OperationHandle.Completed += (inMatrial) => { inMatrial.unLoadReference(); };
+                        {
+                            soundGroup.OperationHandle.Completed += (inMatrial) => { if (_refCount == 0 && _loadStatus == ResourceStatus.Loading) { inMatrial.unLoadReference(); _loadStatus = ResourceStatus.UnLoaded; } };
+                            return true;
+                        }
                         else
                         {
                             Addressables.Release(soundGroup.OperationHandle);
@@ -213,7 +219,10 @@ namespace TalneRex
                     if (_loadStatus == ResourceStatus.Loading)
                     {
                         if (animationClip.OperationHandle.IsValid())
-                            animationClip.OperationHandle.Completed += (inAnimationClip) => { inAnimationClip.unLoadReference(); };
+                        {
+                            animationClip.OperationHandle.Completed += (inAnimationClip) => { if (_refCount == 0 && _loadStatus == ResourceStatus.Loading) { inAnimationClip.unLoadReference(); _loadStatus = ResourceStatus.UnLoaded; } };
+                            return true;
+                        }
                         else
                         {
                             Addressables.Release(animationClip.OperationHandle);
@@ -261,6 +270,7 @@ namespace TalneRex
 
         public bool loadOnEnable;
         public Coroutine _endOfFrameLoadAsync;
+        private int _loadCount;
         public ExternalTrigger _loadExternalTrigger;
         public ExternalTrigger _unloadExternalTrigger;
         public void OnEnable()
@@ -310,6 +320,7 @@ namespace TalneRex
         
         public void LoadAsync()
         {
+            _loadCount++;
 
             for (int j = 0; j < dynamicMaterials.Length; ++j)
             {
@@ -327,6 +338,9 @@ namespace TalneRex
         
         public void Release()
         {
+            if (_loadCount == 0)
+                return;
+            _loadCount--;
             for (int j = 0; j < dynamicMaterials.Length; ++j)
             {
                 if (dynamicMaterials[j].Release() && dynamicMaterials[j].targetRenderer != null)
