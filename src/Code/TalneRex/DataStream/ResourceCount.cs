@@ -46,6 +46,7 @@ namespace TalneRex.Manager
         // Add One Reference , If It's 1st, Actually Load the asset.
         public bool AddReference()
         {
+            _countdown = 0f;
             if (_count == 0)
             {
                 resource = Resources.Load<T>(resourcePath);
@@ -64,6 +65,7 @@ namespace TalneRex.Manager
 
         public bool AddReferenceAsync(System.Action<ResourceCount<T>> inCallback)
         {
+            _countdown = 0f;
             if (_count == 0)
             {
                 var request = Resources.LoadAsync<T>(this.resourcePath);
@@ -78,6 +80,10 @@ namespace TalneRex.Manager
                 _completed = inCallback;
                 request.completed += OnLoaded;
             }
+            else if (resource != null)
+                inCallback?.Invoke(this);
+            else
+                _completed += inCallback;
             _count++;
 
             return true;
@@ -152,7 +158,8 @@ namespace TalneRex.Manager
 
         public async void AddReferenceAsync(System.Action<AddressableCount<T>> inCallback, bool inCallbackWhenNotExist)
         {
-            if (_count == 0 || !_asyncRequest.IsValid())
+            _countdown = 0f;
+            if (!_asyncRequest.IsValid())
             {
                 // Search Label name assetPath. 
                 _asyncRequest = Addressables.LoadAssetAsync<T>(this.resourcePath);
@@ -178,6 +185,7 @@ namespace TalneRex.Manager
             }
             else if(_asyncRequest.IsValid())
             {
+                await _asyncRequest.Task;
                 if (_asyncRequest.Result == null)
                 {
                     UnityEngine.Debug.LogError("Addressable Async Resource Not Found 1" + resourcePath);
@@ -222,6 +230,7 @@ namespace TalneRex.Manager
                 if (_countdown <= 0f)
                 {
                     Addressables.Release(this._asyncRequest);
+                    this._asyncRequest = default;
                     this.resource = null;
                     return true;
                 }
