@@ -296,7 +296,7 @@ namespace TalneRex.Manager
             if (ObjectiveManager.Instance != null)
             {
                 if (unlockedPouch) ObjectiveManager.Instance.Unlocked(ID.UnlockedElitePouch, true);
-                if (grapplinghook) ObjectiveManager.Instance.Unlocked(ID.ObtainedGrapplingHook, false);
+                if (grapplinghook) ObjectiveManager.Instance.Unlocked(ID.ObtainedGrapplingHook, true);
             }
 
             if (GearDataManager.Instance != null)
