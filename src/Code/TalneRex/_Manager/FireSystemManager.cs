@@ -94,7 +94,7 @@ namespace TalneRex.Manager
             int onIn = 0;
             Bounds activeBounds = new Bounds();
             activeBounds.center = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            activeBounds.size = Vector3.zero;
+            activeBounds.size = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
             for (int i = 0; i < _activeFireSystemForJobs.Count; i++)
             {
                 FireSystemReceiver fireSystemReceiver = _activeFireSystemForJobs[i];
@@ -175,10 +175,11 @@ namespace TalneRex.Manager
                         activeBounds.size = boundsSize;
                     }
                     else
-                        activeBounds.size = new Vector3
-                        (i == 0 ? 5f : activeBounds.center.x,
-                        i == 1 ? 5f : activeBounds.center.y,
-                        i == 2 ? 5f : activeBounds.center.z);
+                    {
+                        Vector3 boundsSize = activeBounds.size;
+                        boundsSize[i] = 5f;
+                        activeBounds.size = boundsSize;
+                    }
 
                 }
             }
