@@ -61,12 +61,12 @@ public class TriggerStomp : TriggerOnlyByPlayer
         // so forward is always using owner's right dir, if closer to center of this collider, we can stomp
         if (middleLineOffset > 0)
         {
-            stompForward = _player.transform.right;
+            stompForward = m_cacheForm.right;
         }
         else
         {
             // if no back target stomp, then just use collider forward
-            stompForward = _noBackTarget ? _player.transform.up : -_player.transform.up;
+            stompForward = _noBackTarget ? m_cacheForm.up : -m_cacheForm.up;
         }
 
 
@@ -75,7 +75,7 @@ public class TriggerStomp : TriggerOnlyByPlayer
             // the right transform is around the center line of this trigger
             // use a plane to check
 
-            var plane = new Plane(_player.transform.right, m_cacheForm.position);
+            var plane = new Plane(m_cacheForm.right, m_cacheForm.position);
 
             var distance = plane.GetDistanceToPoint(other.transform.position);
 
