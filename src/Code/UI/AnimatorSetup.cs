@@ -19,8 +19,8 @@ public class AnimatorSetup
         float angularTime = adjustWithTimescale ? m_AngularSpeedDampTime * Time.timeScale : m_AngularSpeedDampTime;
         m_anim.SetFloat(m_angularHash, angle, angularTime, Time.deltaTime);
 
-        axisX = m_stopAllMovement ? 0 : axisX;
-        axisY = m_stopAllMovement ? 0 : axisY;
+        axisX = (m_stopAllMovement || m_stopAllMovementSlow) ? 0 : axisX;
+        axisY = (m_stopAllMovement || m_stopAllMovementSlow) ? 0 : axisY;
 
         m_anim.SetFloat(m_axisXHash, axisX, dampTime, Time.deltaTime);
         m_anim.SetFloat(m_axisYHash, axisY, dampTime, Time.deltaTime);
