@@ -220,7 +220,7 @@ public partial class EffectorAction
                     && null != _toNextTarget.m_ShiftTarget
                     && _toNextTarget.m_ShiftTarget.length > 0)
             {
-                _toNextTargetTime = _toNextTarget.m_ShiftTarget[_toNextTarget.m_ShiftTarget.length - 1].time;
+                _toNextTargetTime = 0;
             }
             else
             {
@@ -1075,7 +1075,7 @@ public partial class EffectorAction
             }
 
 
-            Vector3 toNextTargetResult  = _toNextTarget.m_ShiftTarget.Evaluate(t) * (_next.attachPoint.target.position - _start.attachPoint.target.position) * _toNextTargetLength + _start.attachPoint.target.position;
+            Vector3 toNextTargetResult  = _toNextTarget.m_ShiftTarget.Evaluate(t) * (_next.attachPoint.target.position - _start.attachPoint.target.position).normalized * _toNextTargetLength + _start.attachPoint.target.position;
             
             EffectorTarget.SetPosition (toNextTargetResult);
 
