@@ -131,17 +131,17 @@ public class EffectorCurve
 
                 case EffectorCurve.WeightCurve.Type.OwnerOffsetX:
                 {
-                    inTargetForm.position = inOwnerForm.position + (((inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(weightCurve.m_Curve.Evaluate(inTime), 0, 0)) - inOwnerForm.position) - inTargetForm.position).XZ();
+                    inTargetForm.position = (inTargetForm.position) + inOwnerForm.TransformVectorWithoutScale(new Vector3(weightCurve.m_Curve.Evaluate(inTime), 0, 0)).XZ();
                     break;
                 }
                 case EffectorCurve.WeightCurve.Type.OwnerOffsetY:
                 {
-                    inTargetForm.position = inOwnerForm.position + (((inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(0, weightCurve.m_Curve.Evaluate(inTime), 0)) - inOwnerForm.position) - inTargetForm.position).XZ();
+                    inTargetForm.position = (inTargetForm.position) + inOwnerForm.TransformVectorWithoutScale(new Vector3(0, weightCurve.m_Curve.Evaluate(inTime), 0)).XZ();
                     break;
                 }
                 case EffectorCurve.WeightCurve.Type.OwnerOffsetZ:
                 {
-                    inTargetForm.position = inOwnerForm.position + (((inTargetForm.position) + inTargetForm.TransformVectorWithoutScale(new Vector3(0, 0, weightCurve.m_Curve.Evaluate(inTime))) - inOwnerForm.position) - inTargetForm.position).XZ();
+                    inTargetForm.position = (inTargetForm.position) + inOwnerForm.TransformVectorWithoutScale(new Vector3(0, 0, weightCurve.m_Curve.Evaluate(inTime))).XZ();
                     break;
                 }
             }
