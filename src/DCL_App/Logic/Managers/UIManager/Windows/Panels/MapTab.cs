@@ -230,7 +230,8 @@ namespace TalneRex.UI
                 _count += (_pos.magnitude < 12f) ? 1 : 0;
             }
 
-            _recyleIcons.Peek().image.gameObject.SetActive( _inCave && _count < 2);
+            if (_recyleIcons.Count > 0 && _recyleIcons.Peek().image != null)
+                _recyleIcons.Peek().image.gameObject.SetActive( _inCave && _count < 2);
 
             for (int _i = 0; _i < _mapIcons.Count; _i ++)
             {
@@ -337,6 +338,8 @@ namespace TalneRex.UI
         public void Populate(AddressableCount<Sprite> inSprite, string inName, bool inInsideCave, Vector2 inWorldPos, bool inReveal)
         {
             var _newIcon = _recyleIcons.Pop();
+            while (_newIcon.image == null)
+                _newIcon = _recyleIcons.Pop();
 
             _newIcon.insideCave = inInsideCave;
 
@@ -395,6 +398,18 @@ namespace TalneRex.UI
             {
                 switch (CurrentMap)
                 {
+                    case MapStatus.Enlarging:
+                        _mapEnlargeLerp = Mathf.Clamp01(_mapEnlargeLerp + Time.deltaTime * mapEnlargeSpeed);
+                        if (_mapEnlargeLerp >= 1f)
+                            CurrentMap = MapStatus.Enlarge;
+                        break;
+
+                    case MapStatus.Normalizing:
+                        _mapEnlargeLerp = Mathf.Clamp01(_mapEnlargeLerp - Time.deltaTime * mapEnlargeSpeed);
+                        if (_mapEnlargeLerp <= 0f)
+                            CurrentMap = MapStatus.Normal;
+                        break;
+
                     case MapStatus.Enlarge:
                         mapScrollView.verticalScrollbarVisibility = ScrollRect.ScrollbarVisibility.Permanent;
                         mapScrollView.horizontalScrollbarVisibility = ScrollRect.ScrollbarVisibility.Permanent;
