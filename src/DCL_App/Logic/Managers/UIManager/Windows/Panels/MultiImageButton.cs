@@ -58,6 +58,9 @@ namespace TalneRex.UI
                     case Selectable.SelectionState.Pressed:
                         _color = colors.pressedColor;
                         break;
+                    case Selectable.SelectionState.Selected:
+                        _color = colors.selectedColor;
+                        break;
                 }
 
                 if (targetGraphic != null)
@@ -78,6 +81,9 @@ namespace TalneRex.UI
                             break;
                         case Selectable.SelectionState.Pressed:
                             _color = secondaryPressedColor;
+                            break;
+                        case Selectable.SelectionState.Selected:
+                            _color = secondarySelectedColor;
                             break;
                     }
 
