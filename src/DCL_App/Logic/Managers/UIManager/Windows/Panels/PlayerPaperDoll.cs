@@ -58,6 +58,7 @@ namespace TalneRex.UI
             }
             _playerRagdoll.SetLayerRecursively(GameManager.Instance.layersController.LayerIndex(Layers.player));
             _playerRagdoll.UpdateTransforms(GameManager.Instance.SpawnManager.GetPlayer().GetComponent<Animator>());
+            _playerRagdoll = null;
         }
         
         public void RemovePaperDoll()
