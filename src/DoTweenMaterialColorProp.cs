@@ -52,7 +52,7 @@ public class DoTweenMaterialColorProp : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Tween(Color insStartValue, Color inEndValue)
     {
-        var tween = DOTween.To(() => targetRenderer.material.GetColor(shaderProp),
+        var tween = DOTween.To(() => insStartValue,
             UpdateColor, inEndValue, time);
         tween.SetUpdate(ignoreTimeScale);
         tween.SetDelay(delay);
