@@ -179,7 +179,7 @@ public static partial class ExtensionMethods
     {
         NodeCanvas.Framework.Blackboard found = null;
         for (Transform it = t; it != null; it = it.parent)
-            found = it.GetComponent<NodeCanvas.Framework.Blackboard>() ?? found;
+            found = it.GetComponent<NodeCanvas.Framework.Blackboard>() is var bb && bb != null ? bb : found;
         return found;
     }
 
