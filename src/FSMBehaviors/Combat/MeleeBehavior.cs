@@ -38,12 +38,9 @@ public class MeleeBehavior : FSMBehavior
         _momentum = Vector3.zero;
 
         AIStateHandler aiStateHandler = _player.m_targetCharacter.GetComponent<AIStateHandler>();
-        if ( aiStateHandler != null )
-        {
-            _masterAI = aiStateHandler.masterAI;
-        }
+        _masterAI = aiStateHandler != null ? aiStateHandler.masterAI : null;
 
-        if ( turnPlayerToBetterFaceForwardEnemy )
+        if ( turnPlayerToBetterFaceForwardEnemy && _masterAI != null )
         {
             _player.m_skeletonHandler.AdjustForwardToFaceBestOf(
                 _masterAI.transform.position, _masterAI.transform.position, 90.0f );
@@ -52,7 +49,7 @@ public class MeleeBehavior : FSMBehavior
 
     public override void FSMStyleUpdate( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
     {
-        if ( _pullTimer > 0.0f )
+        if ( _pullTimer > 0.0f && _masterAI != null )
         {
             _pullTimer = Mathf.MoveTowards( _pullTimer, 0.0f, Time.deltaTime );
             _player.m_transform.position = Vector3.Lerp(
@@ -62,6 +59,10 @@ public class MeleeBehavior : FSMBehavior
 
     public override void OnStateMove ( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
     {
+        if ( _masterAI == null )
+        {
+            return;
+        }
         if ( _pullTimer <= 0.0f )
         {
             animator.rootPosition = _masterAI.transform.position;
