@@ -54,8 +54,7 @@ public class FadeMaterialFloat : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable()
     {
-        if (!ignoreTimeScale)
-            StartCoroutine(ForwardOnEnableWait());
+        StartCoroutine(ForwardOnEnableWait());
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
