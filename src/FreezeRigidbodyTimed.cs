@@ -27,6 +27,13 @@ public class FreezeRigidbodyTimed : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Freeze(GameScene inCurrent, GameScene inNew)
     {
+        if (_rb == null)
+        {
+            _rb = GetComponent<Rigidbody>();
+            if (_rb != null)
+                _kinematic = _rb.isKinematic;
+        }
+
         if (_rb != null)
         {
             _rb.isKinematic = true;
