@@ -101,7 +101,8 @@ namespace Game.Tests
 
             Assert.True(player.Animator.GetCurrentAnimatorStateInfo(0).IsName("Jump"));
             EngineLoop.Run(5);
-            Assert.True(player.transform.position.y > 1f);
+            // One jump's lift: the state's enter (and its jump) runs once, not again each frame.
+            Assert.InRange(player.transform.position.y, 0.3f, 1f);
         }
 
         [Fact]

@@ -45,7 +45,7 @@ public class FSMBehavior : BaseBehavior
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 	{
-		if (_updatedFrame != Time.frameCount)
+		if (_updatedFrame == 0)
 		{
 			OnStateEnter(animator, stateInfo, layerIndex);
 		}
