@@ -145,7 +145,7 @@ public partial class FadeFBBIKBehavior : BaseBehavior
 			{
                 if (ikGroup.finished)
                 {
-                    break;
+                    continue;
                 }
 
                 float normalizeTime = 1 - ((ikGroup.endTime - Time.time) / (ikGroup.endTime - ikGroup.startTime));
@@ -316,7 +316,7 @@ public partial class FadeFBBIKBehavior : BaseBehavior
         for (int i = 0; i < ikGroups.Length; ++i)
         {
             IKGroup ikGroup = ikGroups[i];
-            if (ikGroup.raycasted == false)
+            if (stateInfo.IsName(ikGroup.triggerName) && ikGroup.raycasted == false)
             {
                 IKEffector effector = null;
 
