@@ -214,7 +214,7 @@ public partial class PlaySoundGroupBehavior : BaseBehavior
 					}
 				}
 			}
-			else if(played == false)
+			else if(played == true)
 			{
 				stopped = true;
 			}
