@@ -21,15 +21,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.PausePlaylist();
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allPlaylists)
+            if (allPlaylists)
+            {
+                MasterPlaylistController.PausePlaylist();
+            }
+            else
             {
                 MasterPlaylistController.PausePlaylist(playlistController.value.PlaylistName);
             }
