@@ -21,15 +21,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.PlayNextSong();
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allPlaylists)
+            if (allPlaylists)
+            {
+                MasterPlaylistController.PlayNextSong();
+            }
+            else
             {
                 MasterPlaylistController.PlayNextSong(playlistController.value.PlaylistName);
             }
