@@ -21,15 +21,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.PlayRandomSong();
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allPlaylists)
+            if (allPlaylists)
+            {
+                MasterPlaylistController.PlayRandomSong();
+            }
+            else
             {
                 MasterPlaylistController.PlayRandomSong(playlistController.value.PlaylistName);
             }
