@@ -52,7 +52,7 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
             }
             if (attachSound.value && playSoundResult.ActingVariation != null)
             {
-                MasterAudio.AttachToSource(playSoundResult.ActingVariation.VariationTransform, null);
+                MasterAudio.AttachToSource(playSoundResult.ActingVariation.VariationTransform, agent);
             }
             EndAction();
         }
