@@ -21,15 +21,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.StopPlaylist();
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allPlaylists)
+            if (allPlaylists)
+            {
+                MasterPlaylistController.StopPlaylist();
+            }
+            else
             {
                 MasterPlaylistController.StopPlaylist(playlistController.value.PlaylistName);
             }
