@@ -22,15 +22,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allGroups)
-            {
-                MasterAudio.StopAllSoundsOfTransform(agent);
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allGroups)
+            if (allGroups)
+            {
+                MasterAudio.StopAllSoundsOfTransform(agent);
+            }
+            else
             {
                 MasterAudio.StopAllOfSound(soundGroup.value.name, agent);
             }
