@@ -21,15 +21,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.UnMuteAllPlaylists();
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allPlaylists)
+            if (allPlaylists)
+            {
+                MasterPlaylistController.UnMuteAllPlaylists();
+            }
+            else
             {
                 MasterPlaylistController.UnMutePlaylist(playlistController.value.PlaylistName);
             }
