@@ -11,6 +11,7 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
         public override void OnExecute()
         {
             MasterAudio.UnpauseMixer();
+            EndAction();
         }
     }
 }
