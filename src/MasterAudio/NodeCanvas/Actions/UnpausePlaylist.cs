@@ -21,10 +21,6 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.UnPausePlaylist();
-            }
             return null;
         }
         public override void OnExecute()
@@ -32,6 +28,10 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
             if (!allPlaylists)
             {
                 MasterPlaylistController.UnPausePlaylist(playlistController.value.PlaylistName);
+            }
+            else
+            {
+                MasterPlaylistController.UnPausePlaylist();
             }
             EndAction();
         }
