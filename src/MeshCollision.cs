@@ -91,7 +91,7 @@ public class MeshCollision : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool IsClimbArea(int inTriangleIndex)
     {
-        return wholeReserveArea != CollisionArea.ReserveArea.Null
+        return wholeReserveArea.HasFlag(CollisionArea.ReserveArea.ClimbingWall)
                 || (collisionArea != null && !collisionArea.IsNullDetails(inTriangleIndex, CollisionArea.ReserveArea.ClimbingWall));
     }
 
