@@ -39,6 +39,8 @@ public class TriggerLightingOverride : TriggerOnlyByPlayer
 
 	public AzureSky_Controller _skyControl;
 
+	private Coroutine _fadeInRoutine;
+
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public IEnumerator WaitToFadeIn()
 	{
@@ -111,7 +113,7 @@ public class TriggerLightingOverride : TriggerOnlyByPlayer
 	public override void EnterTriggerAction()
 	{
 		if (waitToFadeInTime > 0)
-			StartCoroutine(WaitToFadeIn());
+			_fadeInRoutine = StartCoroutine(WaitToFadeIn());
 		else
 			DoEnterTriggerAction();
 	}
@@ -119,6 +121,11 @@ public class TriggerLightingOverride : TriggerOnlyByPlayer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void ExitTriggerAction()
 	{
+		if (_fadeInRoutine != null)
+		{
+			StopCoroutine(_fadeInRoutine);
+			_fadeInRoutine = null;
+		}
 		SingletonManager.Get<WeatherManager>().SetSimulationSpeed(1);
 		if (overrideAmbient)
 		{
