@@ -361,7 +361,7 @@ public class TriggerObjectActivation : TriggerOnlyByPlayer
 				bool condition = onlyInstIfLinkBools[i] == null ? true : onlyInstIfLinkBools[i].Value;
 
 				value = inFlipDeadAlive ? !condition : condition;
-				if (value == true)
+				if (value == false)
 					break;
 			}
 			if (!value && onlyInstIfLinkBools.Length > 0)
