@@ -123,6 +123,7 @@ public class TriggerObjectActivationByFrame : MonoBehaviour
 			TriggeredObject to = objects[i];
 			to.gameObject.SetActive(false);
 		}
+		_triggered = false;
 	}
 
 	[Serializable]
