@@ -247,7 +247,7 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 	public override void Update()
 	{
 		PlayerController player = PlayerController.Instance;
-		if (aimWithView)
+		if (aimWithView && _inPushPullWithThis)
 		{
 			Vector3 target = player.lockOnTarget.transform.position;
 			player.lockOnTarget.transform.parent = lockOnTarget;
@@ -274,8 +274,8 @@ public class TriggerPullableTetheredObject : TriggerPushPullObject
 			}
 			else
 			{
-				if (capsuleCollider.radius != triggerDefaultRadius)
-					capsuleCollider.radius = triggerDefaultRadius;
+				if (capsuleCollider.radius != triggerPullRadius)
+					capsuleCollider.radius = triggerPullRadius;
 			}
 			SingletonManager.Get<VibrationManager>().HandleOneShot(hapticTrigger, Time.unscaledDeltaTime);
 			VibrationManager.QueueStaticEffect(1f, VibrationManager.CreateTrigger(VibrationManager.GetCustomTrigger("Wrecking Ball"), InputDeviceManager.Instance.isPS4 ? .01f : .001f));
