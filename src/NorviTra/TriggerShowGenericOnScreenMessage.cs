@@ -23,7 +23,7 @@ public class TriggerShowGenericOnScreenMessage : TriggerOnlyByPlayer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void EnterTriggerAction()
 	{
-		if ((int)GlobalData.instance.totem.value >= (int)GlobalData.Totem.Water)
+		if (setStorm && (int)GlobalData.instance.totem.value >= (int)GlobalData.Totem.Water)
 			WeatherManager.Thunderous();
 
 		GenericOnScreenMessage ps = UIManager.Instance._genericOnScreenMessage;
@@ -54,6 +54,7 @@ public class TriggerShowGenericOnScreenMessage : TriggerOnlyByPlayer
 	[MethodImpl(MethodImplOptions.NoInlining)]
 	public override void ExitTriggerAction()
 	{
+		_teleportCountdown = 0;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
