@@ -60,9 +60,9 @@ public class Floater : MonoBehaviour
 
     public List<Vector3> SliceIntoVoxels(bool concave)
     {
-        Vector3 bounds = col.bounds.size;
-        Vector3 worldCenter = transform.TransformPoint(col.bounds.center);
-        Vector3 bottomCorner = worldCenter - Vector3.Scale(bounds, transform.lossyScale);
+        Vector3 bounds = Vector3.Scale(col.bounds.size, new Vector3(1f / transform.lossyScale.x, 1f / transform.lossyScale.y, 1f / transform.lossyScale.z));
+        Vector3 worldCenter = col.bounds.center;
+        Vector3 bottomCorner = worldCenter - 0.5f * Vector3.Scale(bounds, transform.lossyScale);
 
         List<Vector3> tempVoxels = new List<Vector3>();
 
