@@ -42,6 +42,7 @@ public class OmniCollision : MonoBehaviour
             CacheController = GetComponentInChildren<CharacterController>();
             _ccForm = GetComponentInChildren<CharacterController>().transform;
         }
+        if (_cacheController && !_ccForm) _ccForm = _cacheController.transform;
 
         if (GetComponentInChildren<Rigidbody>() && !GetComponentInChildren<Rigidbody>().isKinematic)
         {
@@ -113,7 +114,7 @@ public class OmniCollision : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void TryRelativeTargets()
     {
-        TryRelativeTargets(transform.position);
+        TryRelativeTargets(Vector3.zero);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -254,7 +255,7 @@ public class OmniCollision : MonoBehaviour
                 }
             }
         }
-        else if (_cacheRigidbody)
+        else if (_cacheRigidbody && _cacheCapsule)
         {
             var allActiveTransforms = new List<Transform>();
             allActiveTransforms.Add(_rigidForm ? _rigidForm : transform);
