@@ -147,6 +147,8 @@ public class OverrideAnimationController : MonoBehaviour
             }
             _leftArmWeightNeedsReset = true;
 
+            if (_animatorActionLeftArm != AnimatorActionLeftArm.Null)
+                _leftArmSetNonUpdate = false;
             _animatorActionLeftArm = AnimatorActionLeftArm.Null;
             if (_animator && _leftArmSetNonUpdate == false)
             {
@@ -217,6 +219,8 @@ public class OverrideAnimationController : MonoBehaviour
             }
             _rightArmWeightNeedsReset = true;
 
+            if (_animatorActionRightArm != AnimatorActionRightArm.Null)
+                _rightArmSetNonUpdate = false;
             _animatorActionRightArm = AnimatorActionRightArm.Null;
             if (_animator && _rightArmSetNonUpdate == false)
             {
