@@ -40,8 +40,8 @@ public class DistanceTriggerBasedSound : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public virtual void TriggerEntered()
 	{
-		// don't play unless player is in trigger
-		if (_acted == false)
+		// don't play again while already acted
+		if (_acted == true)
 		{
 			return;
 		}
@@ -107,6 +107,7 @@ public class DistanceTriggerBasedSound : MonoBehaviour
 
 		if (distance > maxVariationDistance * maxVariationDistance)
 		{
+			_acted = false;
 			return;
 		}
 		if (_acted == false)
