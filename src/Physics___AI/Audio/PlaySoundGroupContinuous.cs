@@ -126,7 +126,7 @@ public class PlaySoundGroupContinuous : MonoBehaviour
             MasterAudio.StopPlaylist();
         }
 
-        var newGroup = _setGroupVolume + "Volume " + volume.ToString();
+        var newGroup = group;
         SetVolumeForGroup(newGroup, volume);
 
         if (_isPlaying)
