@@ -83,7 +83,7 @@ public class PlaySoundRandomWaitOnEnable : MonoBehaviour
 
         if (useRandomWait)
         {
-            StartCoroutine("RandomWait");
+            actingSource.StartCoroutine(RandomWait());
         }
         else
         {
@@ -106,6 +106,10 @@ public class PlaySoundRandomWaitOnEnable : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnDeath(Actor actor)
     {
+        if (_sound == null)
+        {
+            return;
+        }
         if (useRandomWait)
         {
             StartCoroutine("RandomWait");
