@@ -35,7 +35,11 @@ public class SplineStopPoint
             float currentDistance = 0f;
             for (int num = 0; num != timeStampsDistances.Length; num++)
             {
-                if (timeStampsDistances[num] > totalDistance) break;
+                if (timeStampsDistances[num] > totalDistance)
+                {
+                    inBB.SetValue<float>(bvFloatStopPointTF, timeStampsTFS[num]);
+                    return true;
+                }
                 var diff = timeStampsDistances[num] - currentDistance;
                 if (diff < 0.05f)
                 {
