@@ -82,7 +82,7 @@ public class SplineFollower : MonoBehaviour
 
 				if (_playSpeedBasedOnAnimationCurve)
 				{
-					_curvePlayTime = 0f;
+					_curvePlayTime = Time.time;
 					_numberOfTimesCurvePlayed = 0;
 				}
 				else
@@ -235,7 +235,7 @@ public class SplineFollower : MonoBehaviour
 		if (scaleSpeedByAngle)
 		{
 			float num3 = Vector3.Angle(transform.forward, Vector3.up) / 180;
-			num *= 1 - Mathf.Lerp(0, 2, num3) - 1;
+			num *= 1 + Mathf.Lerp(0, 2, num3) - 1;
 		}
 
 		if (!_playSpeedBasedOnAnimationCurve)
@@ -244,7 +244,7 @@ public class SplineFollower : MonoBehaviour
 		}
 		else
 		{
-			ProcessSpline(Dir*curves[speedCurveIndex].curve.Evaluate(curves[speedCurveIndex].playBasedOnRelativePosition ? TF : Time.time - _curvePlayTime), Time.deltaTime);
+			_scaledSpeed = curves[speedCurveIndex].curve.Evaluate(curves[speedCurveIndex].playBasedOnRelativePosition ? TF : Time.time - _curvePlayTime);
 			if (TF == 1 || TF == 0)
 			{
 				_curvePlayTime = Time.time;
@@ -477,7 +477,7 @@ public class SplineFollower : MonoBehaviour
 			float num;
 			if (moveByWorldUnits)
 			{
-				num = spline.DistanceToF(inSpeed * inDeltaTime * spline.Length);
+				num = spline.DistanceToF(inSpeed * inDeltaTime);
 			}
 			else
 			{
