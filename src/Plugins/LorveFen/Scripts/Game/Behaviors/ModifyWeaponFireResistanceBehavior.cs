@@ -17,6 +17,11 @@ public class ModifyWeaponFireResistanceBehavior : BaseBehavior
             _player = character as Player;
         }
 
+        if (_player == null)
+        {
+            return;
+        }
+
         _item = _player.currentWeaponItem;
         if (_item == null)
         {
