@@ -21,6 +21,11 @@ public class ModifyWeaponMassBehavior : BaseBehavior
             _player = character as Player;
         }
 
+        if (_player == null)
+        {
+            return;
+        }
+
         if (_player.currentWeaponItem != null)
         {
             _mwpash = _player.currentWeaponItem.weaponFunctionality as MeleeWeaponPointArraySweepHit;
