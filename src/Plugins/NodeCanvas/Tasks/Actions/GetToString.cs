@@ -19,7 +19,7 @@ namespace NodeCanvas.Tasks.Actions
 
 
         override public void OnExecute(){
-            toString.value = variable.ToString();
+            toString.value = System.Convert.ToString(variable.value);
             EndAction();
         }
     }
