@@ -349,6 +349,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
             _snowLevel._target = (int)_dataManager.WorldData.autoSaveData["SnowTargetLevel"];
             _snowLevel._lerpTo = (int)_dataManager.WorldData.autoSaveData["SnowLerpTo"];
 
+            _vibrationManager = VibrationManager.inst;
             ResetActiveVibration();
             _activeVibration.vibrationTag = weatherSoundVibrationTags[_snowLevel.Index + 1];
             _vibrationManager.ChangeActiveVibration(_activeVibration);
@@ -715,7 +716,10 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
                     if (newRandomLevel <= -1)
                     {
-                        float randomFrequency = UnityEngine.Random.Range(0f, _totalFrequency - 1);
+                        if (_totalFrequency <= 0)
+                            for (int i = 0, n = inSettings.Length; i < n; i++)
+                                _totalFrequency += inSettings[i].levelFrequency;
+                        float randomFrequency = UnityEngine.Random.Range(0f, _totalFrequency);
 
                         for (int i = 0, n = inSettings.Length; i < n; i++)
                         {
@@ -748,7 +752,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
             float totalTime = inLevelTransistion * 60f;
 
-            float value = (goal - (((float)_index) / (WeatherManager.inst.weatherSettings.Length - 1))) / (100f * totalTime);
+            float value = Mathf.Abs(goal - (((float)_index) / (WeatherManager.inst.weatherSettings.Length - 1))) / (100f * totalTime);
 
             float old = (((float)_lerpTo) / (WeatherManager.inst.weatherSettings.Length - 1));
 
