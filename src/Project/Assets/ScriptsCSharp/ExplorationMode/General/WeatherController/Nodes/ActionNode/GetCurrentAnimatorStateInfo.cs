@@ -17,9 +17,11 @@ public class GetCurrentAnimatorStateInfo : ActionTask<Animator> {
 	
 		var info = agent.GetCurrentAnimatorStateInfo(layerIndex.value);
 		if ( !string.IsNullOrEmpty(specificStateName.value) && !info.IsName(specificStateName.value)){
+			EndAction(false);
 			return;
 		}
 		normalizedTime.value = info.normalizedTime;
 		length.value = info.length;
+		EndAction(true);
 	}
 }
