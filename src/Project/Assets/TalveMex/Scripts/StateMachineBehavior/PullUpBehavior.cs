@@ -247,7 +247,7 @@ public partial class PullUpBehavior : FSMBehavior
     {
         bool joyStickUpZero = Mathf.Approximately(inCameraJoyStickDir.y, 0f);
         bool joyStickPullUp = (joyStickUpZero && Vector2.Dot(inCameraJoyStickDir, _player.locomotion.inputMoveDirection) >= _pullUpJoyStickUpCos)
-            || (!joyStickUpZero && Mathf.Abs(inCameraJoyStickDir.x / inCameraJoyStickDir.y) <= pullupJoystickUpAngle);
+            || (!joyStickUpZero && Mathf.Abs(inCameraJoyStickDir.x / inCameraJoyStickDir.y) <= Mathf.Tan(pullupJoystickUpAngle * Mathf.Deg2Rad));
         return joyStickPullUp;
     }
 
@@ -433,6 +433,8 @@ public partial class PullUpBehavior : FSMBehavior
             _pullUpWorldUpOffset.animationCurve.SetKey(_pullUpWorldUpOffset.animationCurve.keys.Length - 1, _pullUpWorldUpOffsetLastKey);
         }
 
+#if UNITY_EDITOR
+        if (_player.DebugToggles.MasterToggle && _player.DebugToggles.AutoPull && _player.DebugToggles.ShowDebugText)
         {
             debugText.enabled = true;
             debugText.text = inSource.ToString() + "\n";
@@ -444,6 +446,7 @@ public partial class PullUpBehavior : FSMBehavior
             debugText.text += "yOffset: " + yOffset.ToString() + "\n";
             debugText.text += "finalSwipeResult: " + finalSwipeResult.ToString() + "\n";
         }
+#endif
 
         if (_player.realObjectRoot.rotation != inTargetBodyRotation)
         {
@@ -661,7 +664,7 @@ public partial class PullUpBehavior : FSMBehavior
                                         _player.ikLedgeHangSetting.maximumHandEmptyPositionMultiplier);
 
                         if ((leftCanSlide || rightCanSlide)
-                            && !Physics.SphereCast(position, _player.m_meleeSetting.meleeRadius, inBodyRotation * Vector3.down,
+                            && Physics.SphereCast(position, _player.m_meleeSetting.meleeRadius, inBodyRotation * Vector3.down,
                                     out RaycastHit aboveHit, _player.m_hangVerticalDistance + 0.1f, _player._layerWallClimbing, QueryTriggerInteraction.Ignore)
                             && (!leftCanSlide || (aboveHit.point - _player.m_leftHandReach).magnitude < _player.ikLedgeHangSetting.handHitMaximumPositionFromWrist))
                         {
@@ -739,7 +742,7 @@ public partial class PullUpBehavior : FSMBehavior
     {
         if (_player.locomotion.ApproximatelySlope(inSurfaceNormal)
             || _staticPullUpMaxFlatCos < Vector3.Dot(Vector3.up, inSurfaceNormal)
-            || ((inHit.layer == _player._layerMoveCheckHolding) && _dynamicPullUpMaxFlatCos < Vector3.Dot(Vector3.up, inSurfaceNormal)))
+            || ((((1 << inHit.layer) & _player._layerMoveCheckHolding) != 0) && _dynamicPullUpMaxFlatCos < Vector3.Dot(Vector3.up, inSurfaceNormal)))
         {
             return true;
         }
@@ -753,7 +756,7 @@ public partial class PullUpBehavior : FSMBehavior
     {
         Vector3 reverseWallNormal = new Vector3(-inWallNormal.x, -inWallNormal.y, -inWallNormal.z);
         float xzAngleCos;
-        if (inHit.layer == _player._layerMoveCheckHolding)
+        if (((1 << inHit.layer) & _player._layerMoveCheckHolding) != 0)
         {
             xzAngleCos = Vector3.Dot(new Vector3(inWallNormal.x, 0f, inWallNormal.z), new Vector3(reverseWallNormal.x, 0f, reverseWallNormal.z));
             return _dynamicPullUpWallCos.x <= xzAngleCos && xzAngleCos <= _dynamicPullUpWallCos.y;
