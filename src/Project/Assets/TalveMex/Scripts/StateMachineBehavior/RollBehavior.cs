@@ -87,6 +87,11 @@ public class RollBehavior : FSMBehavior
             m_player.SetCapsuleCenter(_capsuleCenter);
             m_player.SetCapsuleHeight(_capsuleHeight);
         }
+        else
+        {
+            m_player.SetCapsuleCenter(capsuleCenter);
+            m_player.SetCapsuleHeight(capsuleHeight);
+        }
     }
 
     public override void FSMStyleExit()
