@@ -147,17 +147,28 @@ public partial class RangeLogic : MonoBehaviour
         return m_OTSCamera.MainCamera.ScreenPointToRay(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0));
     }
 
+    private Collider[] _overlapBuffer;
+
+    private Collider[] GetOverlapBuffer()
+    {
+        int size = _bow.ownerComponent.colliders.Length;
+        if (_overlapBuffer == null || _overlapBuffer.Length != size)
+            _overlapBuffer = new Collider[size];
+        return _overlapBuffer;
+    }
+
     public bool IsImmediateAreaClear()
     {
         Vector3 targetPos = m_OTSCamera.CamTransform.position + (m_OTSCamera.CamTransform.forward * 2.0f);
         targetPos.y = _bow.ProjectileSpawn.position.y;
 
-        int hitCount = Physics.OverlapSphereNonAlloc(targetPos, immediateAreaOverlapRadius, _bow.ownerComponent.colliders, ~0, QueryTriggerInteraction.Ignore);
+        Collider[] buffer = GetOverlapBuffer();
+        int hitCount = Physics.OverlapSphereNonAlloc(targetPos, immediateAreaOverlapRadius, buffer, ~0, QueryTriggerInteraction.Ignore);
         bool hitEnemy = false;
 
         for (int i = 0; i < hitCount; i++)
         {
-            if (_bow.ownerComponent.colliders[i].gameObject.GetComponentInParent<Boss>() == true || _bow.ownerComponent.colliders[i].gameObject.GetComponentInParent<Enemy>() == true)
+            if (buffer[i].gameObject.GetComponentInParent<Boss>() == true || buffer[i].gameObject.GetComponentInParent<Enemy>() == true)
                 hitEnemy = true;
         }
 
@@ -194,12 +205,13 @@ public partial class RangeLogic : MonoBehaviour
             Vector3 targetPos = m_OTSCamera.CamTransform.position + (m_OTSCamera.CamTransform.forward * 2.0f);
             targetPos.y = _bow.ProjectileSpawn.position.y;
 
-            int hitCount = Physics.OverlapSphereNonAlloc(targetPos, immediateAreaOverlapRadius, _bow.ownerComponent.colliders, ~0, QueryTriggerInteraction.Ignore);
+            Collider[] buffer = GetOverlapBuffer();
+            int hitCount = Physics.OverlapSphereNonAlloc(targetPos, immediateAreaOverlapRadius, buffer, ~0, QueryTriggerInteraction.Ignore);
             bool hitEnemy = false;
 
             for (int i = 0; i < hitCount; i++)
             {
-                if (_bow.ownerComponent.colliders[i].gameObject.GetComponentInParent<Boss>() == true || _bow.ownerComponent.colliders[i].gameObject.GetComponentInParent<Enemy>() == true)
+                if (buffer[i].gameObject.GetComponentInParent<Boss>() == true || buffer[i].gameObject.GetComponentInParent<Enemy>() == true)
                     hitEnemy = true;
             }
 
@@ -216,7 +228,7 @@ public partial class RangeLogic : MonoBehaviour
 
     public void ToggleCrosshairUpdate(bool toggle)
     {
-        _crosshairSize = Mathf.PingPong(Time.time * (float)coldShakeSpeed, 0.15f);
+        m_ColdAimAdd = toggle ? Mathf.PingPong(Time.time * (float)coldShakeSpeed, 0.15f) : 0f;
     }
 
     public void ToggleOnCrosshair()
@@ -426,7 +438,7 @@ public partial class RangeLogic : MonoBehaviour
         Vector3 targetPos = m_OTSCamera.CamTransform.position + (m_OTSCamera.CamTransform.forward * 2.0f);
         targetPos.y = _bow.ProjectileSpawn.position.y;
 
-        int hitCount = Physics.OverlapSphereNonAlloc(targetPos, sensitivitySphereRadius, _bow.ownerComponent.colliders, raycastHitOverEnemy);
+        int hitCount = Physics.OverlapSphereNonAlloc(targetPos, sensitivitySphereRadius, GetOverlapBuffer(), raycastHitOverEnemy);
 
         if (hitCount > 0)
             m_OTSCamera.Sensitivity = Mathf.Lerp(m_OTSCamera.Sensitivity, 0.05f, Time.deltaTime * 5);
@@ -478,7 +490,7 @@ public partial class RangeLogic : MonoBehaviour
             }
         }
 
-        if (!_crosshairsOn)
+        if (_crosshairsOn)
         {
             CalculateCrosshairSize();
         }
