@@ -196,7 +196,7 @@ public partial class UIManager : AbstractGameManager
             {
                 string ch = Locale.GetEnumText("MenuText", "CHARACTER_SAVE_RESTR");
 
-                string res = Locale.Replace(Locale.Replace(ch, "{ character_1 }", Locale.GetCharacterName(primary.CharacterID)), "{ character_2 }", Locale.GetCharacterName(secondary.CharacterID));
+                string res = Locale.Replace(Locale.Replace(ch, "{ character_1 }", Locale.GetCharacterName(primary.CharacterID)), "{ character_2 }", secondary != null ? Locale.GetCharacterName(secondary.CharacterID) : string.Empty);
 
                 GenericOnScreenMessage.DisplayMessage(res);
                 return false;
@@ -228,7 +228,7 @@ public partial class UIManager : AbstractGameManager
             {
                 string ch = Locale.GetEnumText("MenuText", "CHARACTER_LOAD_RESTR");
 
-                string res = Locale.Replace(Locale.Replace(ch, "{ character_1 }", Locale.GetCharacterName(primary.CharacterID)), "{ character_2 }", Locale.GetCharacterName(secondary.CharacterID));
+                string res = Locale.Replace(Locale.Replace(ch, "{ character_1 }", Locale.GetCharacterName(primary.CharacterID)), "{ character_2 }", secondary != null ? Locale.GetCharacterName(secondary.CharacterID) : string.Empty);
 
                 GenericOnScreenMessage.DisplayMessage(res);
                 return false;
