@@ -171,7 +171,7 @@ public class RavenPet : MonoBehaviour
                     this.StartFlyAway(this.flyAwayDistance);
                     return;
                 }
-                if ((position - this._followTarget).sqrMagnitude <= this.stopDistance * this.stopDistance)
+                if ((this.transform.position - this._followTarget).sqrMagnitude <= this.stopDistance * this.stopDistance)
                 {
                     this._state = State.Circle;
                     this._initForward = player.transform.forward;
