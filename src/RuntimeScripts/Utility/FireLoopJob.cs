@@ -135,6 +135,7 @@ namespace TalneRex.Utility
                         receiver.SetOnFire();
                 }
             }
+            warmResults.Dispose(); lightResults.Dispose(); damageResults.Dispose();
         }
         #endregion
     }
