@@ -41,7 +41,7 @@ namespace TalneRex.Utility
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Process(bool inBuild)
         {
-            BuildTarget current = Application.isEditor && !inBuild ? BuildTarget.Editor : BuildTarget.Standalone;
+            BuildTarget current = Application.isEditor && !inBuild ? BuildTarget.Editor : GetBuildPlatform();
             if (contents == null)
                 return;
             foreach (Content content in contents)
@@ -83,6 +83,18 @@ namespace TalneRex.Utility
                 if (nav.selectOnRight == inSelectable) nav.selectOnRight = removed.selectOnRight;
                 other.navigation = nav;
             }
+        }
+        private static BuildTarget GetBuildPlatform()
+        {
+#if UNITY_PS4
+            return BuildTarget.PS4;
+#elif UNITY_PS5
+            return BuildTarget.PS5;
+#elif UNITY_XBOXONE
+            return BuildTarget.XboxOne;
+#else
+            return BuildTarget.Standalone;
+#endif
         }
         #endregion
     }
