@@ -17,7 +17,7 @@ IScrollHandler
     public RectTransform _cacheRect;
     public Vector2 _rectSizeDelta;
 
-    public override void Awake()
+    protected override void Awake()
     {
        
     }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    // Unity declares these protected; the game overrides them as public, so they are public here.
+    // Unity declares these protected; the game overrides all but Awake as public, so those are public here.
     public abstract class UIBehaviour : MonoBehaviour
     {
-        public virtual void Awake() { }
+        protected virtual void Awake() { }
         public virtual void OnEnable() { }
         public virtual void Start() { }
         public virtual void OnDisable() { }
