@@ -680,7 +680,7 @@ namespace PoolNames
 		public float pitch = 1f;
 		public AudioClip audioClip;
 
-		public MasterAudioSound spawn => new MasterAudioSound { group = group, playSound = playSound };
+		public MasterAudioSound spawn => new MasterAudioSound { group = group, playSound = playSound, variationName = sound, pitch = pitch };
 	}
 
 	[Serializable]
