@@ -43,7 +43,7 @@ public class AssignSplines : MonoBehaviour
 						spAssignment.splineFollower.spline = t.GetComponent<CurvySpline>();
 					}
 				}
-				else
+				else if (spAssignment.blackboard != null)
 				{
 					CurvySpline sp = spAssignment.blackboard.GetVariableValue(spAssignment.bvCurvySpline) as CurvySpline;
 					if (sp == null)
