@@ -266,7 +266,7 @@ public class AttractProjectile : MonoBehaviour
         if (_ignoreAllCollisionCurrentTime < _ignoreAllCollisionTime)
             return;
 
-        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>() ?? Player.Instance.playerHazardCheck;
+        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>();
 
         if (hitLayers == (hitLayers | (1 << inOther.gameObject.layer)) || (phc != null && hitLayers == (hitLayers | (1 << phc.PlayerLayer))))
         {
@@ -283,11 +283,12 @@ public class AttractProjectile : MonoBehaviour
         if (!enabled || _ignoreAllCollisionCurrentTime < _ignoreAllCollisionTime)
             return;
 
-        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>() ?? Player.Instance.playerHazardCheck;
+        PlayerHazardCheck phc = inOther.GetComponent<PlayerHazardCheck>();
 
         if (hitLayers == (hitLayers | (1 << inOther.gameObject.layer)) || (phc != null && hitLayers == (hitLayers | (1 << phc.PlayerLayer))))
         {
-            phc.PlayerHitCheck(inOther);
+            if (phc != null)
+                phc.PlayerHitCheck(inOther);
 
             ProjectileHit(inOther.transform, new RaycastHit());
         }
