@@ -51,6 +51,14 @@ public class BasicProjectile : MonoBehaviour
 
 	#region Disable
 	[MethodImpl(MethodImplOptions.NoInlining)]
+	public void OnEnable()
+	{
+		destroy = false;
+		_killTimer = 0f;
+		_lastPosition = transform.position;
+	}
+
+	[MethodImpl(MethodImplOptions.NoInlining)]
 	public void OnDisable()
 	{
 		destroy = true;
