@@ -26,6 +26,8 @@ public class BossInitialTrigger : MonoBehaviour
     public bool        _triggerEntered;
 	public bool        _slowTimetriggered;
 	public float       _slowTimeTimer;
+	private bool       _lockOnStarted;
+	private bool       _bossInitStarted;
 	
 	#region Trigger function
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -138,9 +140,9 @@ public class BossInitialTrigger : MonoBehaviour
                 WorldEnableTrigger.Inst.lerpContinuityPerGround = 1f;
             }
 
-            enabled = false;
             if (string.IsNullOrEmpty(initAnimTrigger) == false)
                 _animator.enabled = false;
+            enabled = false;
         }
     }
     #endregion
@@ -150,6 +152,9 @@ public class BossInitialTrigger : MonoBehaviour
 	{
 		Debug.Log("Bosstrigger Off");
 		_animator = null;
+		// coroutines die with the object: let the next Update start them again
+		_lockOnStarted = false;
+		_bossInitStarted = false;
 	}
 
 	[MethodImpl(MethodImplOptions.NoInlining)]
@@ -159,6 +164,7 @@ public class BossInitialTrigger : MonoBehaviour
 		{
 			if (slowTime && _slowTimetriggered == false)
 			{
+				_slowTimetriggered = true;
 				StartCoroutine(WaitForSlowTime());
 			}
 
@@ -172,8 +178,9 @@ public class BossInitialTrigger : MonoBehaviour
 				}
 			}
 			
-			if (lockOnDelay > 0.1f)
+			if (lockOnDelay > 0.1f && _lockOnStarted == false)
 			{
+				_lockOnStarted = true;
 				StartCoroutine(WaitForLockOn());
 			}
 
@@ -188,7 +195,11 @@ public class BossInitialTrigger : MonoBehaviour
 				}
 			}
 			
-			StartCoroutine(WaitForBossInit());
+			if (_bossInitStarted == false)
+			{
+				_bossInitStarted = true;
+				StartCoroutine(WaitForBossInit());
+			}
 		}
 	}
 }
