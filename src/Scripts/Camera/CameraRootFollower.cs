@@ -181,9 +181,10 @@ namespace TalneRex.Camera
 				}
 				else
 				{
-					if(_player._simulationBasedFollows[i].fixedUpdate)
+					if(_player._simulationBasedFollows[i].lateUpdate)
 					{
 						Follow(target);
+						return;
 					}
 				}	
 			}
@@ -243,8 +244,8 @@ namespace TalneRex.Camera
 
 			if (!_mainCamera.lookAtPOI)
 			{
-				desiredTargetAngleX = Mathf.SmoothDamp(transform.eulerAngles.x, desiredRotation.x, ref _rotVelocityX, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
-				desiredTargetAngleY = Mathf.SmoothDamp(transform.eulerAngles.y, desiredRotation.y, ref _rotVelocityY, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
+				desiredTargetAngleX = Mathf.SmoothDampAngle(transform.eulerAngles.x, desiredRotation.x, ref _rotVelocityX, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
+				desiredTargetAngleY = Mathf.SmoothDampAngle(transform.eulerAngles.y, desiredRotation.y, ref _rotVelocityY, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
 			}
 			else
 			{
@@ -258,7 +259,7 @@ namespace TalneRex.Camera
 			}
 			else
 			{
-				desiredTargetAngleZ = Mathf.SmoothDamp(transform.eulerAngles.z, desiredRotation.z, ref _rotVelocityZ, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
+				desiredTargetAngleZ = Mathf.SmoothDampAngle(transform.eulerAngles.z, desiredRotation.z, ref _rotVelocityZ, GetSmoothTime(_mainCamera.transform.eulerAngles, desiredRotation));
 			}		
 			
 			transform.position = smoothedDirection;
