@@ -875,7 +875,6 @@ public partial class PlayerController : MonoBehaviour
                         {
                             _following.StoreLastValidBone();
                         }
-                        _attachEffectors[_attachIndex]._recordEffectorVelocity = false;
                     }
                 }
             }
@@ -895,11 +894,9 @@ public partial class PlayerController : MonoBehaviour
                         if (_recordEffectorVelocity == true)
                         {
                             _following.StoreLastValidBone();
-                            _attachEffectors[_attachIndex]._recordEffectorVelocity = false;
                         }
                     }
                     _following._recordEffectorVelocity = true;
-                    _following = _attachEffectors[_attachIndex];
                 }
                 else
                 {
@@ -907,7 +904,6 @@ public partial class PlayerController : MonoBehaviour
                     {
                         _following._recordEffectorVelocity = false;
                     }
-                    _following = _attachEffectors[_attachIndex];
                     _following._recordEffectorVelocity = true;
                 }
             }
@@ -986,9 +982,12 @@ public partial class PlayerController : MonoBehaviour
             if (_isGrounded == true)
             {
                 //self adjust to current position
-                Vector3 skinAdjust = _following.transform.position;
-                skinAdjust = transform.position + (skinAdjust - transform.position) + (Vector3.up * 0.001f);
-                move += ((_playerData.groundCurrentPosition - skinAdjust) - move)  * Time.deltaTime * 0.25f;
+                if (_following != null)
+                {
+                    Vector3 skinAdjust = _following.transform.position;
+                    skinAdjust = transform.position + (skinAdjust - transform.position) + (Vector3.up * 0.001f);
+                    move += ((_playerData.groundCurrentPosition - skinAdjust) - move)  * Time.deltaTime * 0.25f;
+                }
 
                 passThroughVelocity =  CoreMath.Polerp(
                     new CoreMath.Polar2D(notMotion), 
@@ -1045,9 +1044,12 @@ public partial class PlayerController : MonoBehaviour
             ApplyForce(passThroughVelocity);
 
             //swap y stuff
-            var skinAdjust = _following.transform.position;
-            skinAdjust = transform.position + (Vector3.down * (skinAdjust.y - transform.position.y)) + (Vector3.up * 0.01f);
-            move += ((_playerData.groundCurrentPosition - skinAdjust) - move) * Time.deltaTime;
+            if (_following != null)
+            {
+                var skinAdjust = _following.transform.position;
+                skinAdjust = transform.position + (Vector3.down * (skinAdjust.y - transform.position.y)) + (Vector3.up * 0.01f);
+                move += ((_playerData.groundCurrentPosition - skinAdjust) - move) * Time.deltaTime;
+            }
         }
 
         Move(move);
