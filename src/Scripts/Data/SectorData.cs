@@ -268,11 +268,12 @@ namespace TalneRex.Data
                     }
                     else
                     {
-                        if (objectData.DataType == ObjectDataType.Item)
                         {
-                            itemData = objectData as ItemData;
-                            ioSave.objects[index].quantity = itemData.Count;
                             if (objectData.DataType == ObjectDataType.Item)
+                            {
+                                itemData = objectData as ItemData;
+                                ioSave.objects[index].quantity = itemData.Count;
+                            }
                             {
                                 if (objectData.DataType == ObjectDataType.Item)
                                 {
