@@ -29,7 +29,9 @@ namespace TalneRex.Data
             {
                 if (_virtualSector == null)
                 {
-                    _virtualSector = GetComponent<SECTR_Sector>() ?? gameObject.AddComponent<SECTR_Sector>();
+                    _virtualSector = GetComponent<SECTR_Sector>();
+                    if (_virtualSector == null)
+                        _virtualSector = gameObject.AddComponent<SECTR_Sector>();
                     _virtualSector.SectorIndex = VirtualSectorIndex;
                 }
                 return _virtualSector;
