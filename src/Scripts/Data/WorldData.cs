@@ -384,7 +384,6 @@ namespace TalneRex.Data
                     OrderManager.Get().AddObject(_temp[i]);
                 }
                 _inRanges.Clear();
-                _allSectorData.Clear();
                 SectorSpawner.Get().Disable();
                 _eventCaller.InvokeAll(event_id.WorldMajorEvent_OnAfterExitOpenWorld);
                 _eventCaller.InvokeAll(event_id.WorldMajorEvent_OnExitOpenWorld);
