@@ -22,6 +22,7 @@ public class Breakable : MonoBehaviour
     public void BreakObject()
     {
         mesh.enabled = false;
+        float topY = col.bounds.max.y;
         col.enabled = false;
         rb.isKinematic = true;
 
@@ -45,7 +46,7 @@ public class Breakable : MonoBehaviour
 		
 		if(fx != PoolNames.PoolManagerObj.None) {
 			Vector3 tempPos = transform.position;
-			tempPos.y = col.bounds.max.y;
+			tempPos.y = topY;
 			
 			PoolManager.Pools[fx.pool.ToString()].Spawn(fx.transform, tempPos, transform.rotation);
 		}
