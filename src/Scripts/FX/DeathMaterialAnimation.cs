@@ -248,10 +248,14 @@ namespace TalneRex.FX
 			}
 
 			deathMaterialSequencer.playableDirector.initialTime = playableDirector.time;
-			_editorAttachedGodrays = new GameObject[attachedEffects.Length];
+			Array.Resize(ref _editorAttachedGodrays, attachedEffects.Length);
 
 			for (int i = 0; i < attachedEffects.Length; i++)
 			{
+				if (_editorAttachedGodrays[i] != null)
+				{
+					continue;
+				}
 				GameObject godray = (GameObject)Instantiate(deathMaterialSequencer.editorGodray);
 				_editorAttachedGodrays[i] = godray;
 				godray.name = attachedEffects[i].name;
@@ -295,6 +299,10 @@ namespace TalneRex.FX
 
 			for (int i = 0; i < attachedEffects.Length; i++)
 			{
+				if (_editorAttachedGodrays[i] == null)
+				{
+					continue;
+				}
 				GlowEffect.s_Instance.targetedDeathGodrays[i] = new GlowEffect.DeathGodRayLocus();
 				GlowEffect.s_Instance.targetedDeathGodrays[i].transform.position = _editorAttachedGodrays[i].transform.position;
 				GlowEffect.s_Instance.targetedDeathGodrays[i].transform.rotation = _editorAttachedGodrays[i].transform.rotation;
@@ -319,7 +327,7 @@ namespace TalneRex.FX
 			deathMaterialSequencer._justDeathMaterialAnimation						= this;
 			deathMaterialSequencer.characterReference								= gameObject.GetComponentInParent<Character>();
 
-			float updateTime = Time.time;
+			float updateTime = (float)(playableDirector.time / playableDirector.duration);
 
 			if (GlowEffect.s_Instance.targetedDeathGodrays.Length > attachedEffects.Length)
 			{
@@ -330,7 +338,7 @@ namespace TalneRex.FX
 			{
 				GlowEffect.DeathGodRayLocus deathGodRayLocus = GlowEffect.s_Instance.targetedDeathGodrays[i];
 
-				if (updateTime > deathGodRayLocus.startTime.Lerp(deathGodRayLocus.endTime, deathMaterialSequencer.playableDirector.time))
+				if (_editorAttachedGodrays[i] != null && updateTime > deathGodRayLocus.startTime.Lerp(deathGodRayLocus.endTime, deathMaterialSequencer.playableDirector.time))
 				{
 					UnityEngine.Object.DestroyImmediate(_editorAttachedGodrays[i]);
 					_editorAttachedGodrays[i] = null;
@@ -356,7 +364,7 @@ namespace TalneRex.FX
 				{
 					if(_characterHidden == false)
 					{
-						if ((effectStartTimeScale == 1.0f && playableDirector.time >= disableCharacterNormalizedTime * playableDirector.duration) || effectStartTimeScale != 1.0f && playableDirector.time == effectStartTimeScale)
+						if ((effectStartTimeScale == 1.0f && playableDirector.time >= disableCharacterNormalizedTime * playableDirector.duration) || effectStartTimeScale != 1.0f && playableDirector.time >= disableCharacterNormalizedTime * effectStartTimeScale * playableDirector.duration)
 						{
 							if(_character.poseOnDeathSerializer.poseAssetWrapper != null)
 							{
