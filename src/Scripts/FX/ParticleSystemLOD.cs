@@ -31,13 +31,13 @@ namespace TalneRex.FX
 						_renderers[i].enabled = value <= lodDistance.Length;
 					}
 
-					if (value < _originalEmission.Count)
+					if (lodQualityScale != null && value < lodQualityScale.Length)
 				{
-						for (int i = 0; i < _particles.Count; i++)
+						for (int i = 0; i < _particles.Count && i < _originalEmission.Count; i++)
 						{
-							Debug.Log("_originalEmission[" + value + "]:" + _originalEmission[value]);
+							Debug.Log("_originalEmission[" + i + "]:" + _originalEmission[i]);
 							ParticleSystem.MainModule particleinMain = _particles[i].main;
-							particleinMain.maxParticles = (int)_originalEmission[value];
+							particleinMain.maxParticles = (int)(_originalEmission[i] * lodQualityScale[value]);
 						}
 					}
 
@@ -73,6 +73,7 @@ namespace TalneRex.FX
 				_renderers = new List<Renderer>();
 			}
 
+			_renderers.Clear();
 			_renderers.AddRange(GetComponentsInChildren<Renderer>(true));
 
 			for (int i = 0; i < _renderers.Count; i++)
@@ -85,6 +86,7 @@ namespace TalneRex.FX
 				_particles = new List<ParticleSystem>();
 			}
 
+			_particles.Clear();
 			_particles.AddRange(GetComponentsInChildren<ParticleSystem>(true));
 
 			for (int i = 0; i < _particles.Count; i++)
@@ -93,12 +95,15 @@ namespace TalneRex.FX
 
 				mainModule			= _particles[i].main;
 				mainModule.loop		= true;
-				_originalEmission.Add(mainModule.maxParticles);
-
-				if(_lodIndex < _originalEmission.Count)
+				if (i >= _originalEmission.Count)
 				{
-					Debug.Log("_originalEmission[" + _lodIndex + "]:" + _originalEmission[_lodIndex]);
-					mainModule.maxParticles = (int)_originalEmission[_lodIndex];
+					_originalEmission.Add(mainModule.maxParticles);
+				}
+
+				if(lodQualityScale != null && _lodIndex < lodQualityScale.Length)
+				{
+					Debug.Log("_originalEmission[" + i + "]:" + _originalEmission[i]);
+					mainModule.maxParticles = (int)(_originalEmission[i] * lodQualityScale[_lodIndex]);
 				}
 
 				if (!_particles[i].isPlaying)
