@@ -25,6 +25,7 @@ namespace TalneRex.FX
 		public DestructPoint[]		destructPoints;
 		public SimpleDestructible[]	connectedDestructibles;
 		public bool					_exploded = false;
+		private Transform[]			_spawnedInstances;
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnEnable()
@@ -40,7 +41,11 @@ namespace TalneRex.FX
 			{
 				for (int i = 0; i < destructPoints.Length; i++)
 				{
-					PoolManager.Pools[destructPoints[i].spawnObject.pool.ToString()].Despawn(destructPoints[i].spawnObject.transform);
+					if (_spawnedInstances != null && _spawnedInstances[i] != null)
+					{
+						PoolManager.Pools[destructPoints[i].spawnObject.pool.ToString()].Despawn(_spawnedInstances[i]);
+						_spawnedInstances[i] = null;
+					}
 				}
 
 				if (connectedDestructibles.Length > 0)
@@ -56,11 +61,13 @@ namespace TalneRex.FX
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Explode()
 		{
+			_spawnedInstances = new Transform[destructPoints.Length];
 			for(int i = 0; i < destructPoints.Length; i++)
 			{
 				SpawnPool	spawnPool = PoolManager.Pools[destructPoints[i].spawnObject.pool.ToString()];
 
 				Transform spawned = spawnPool.Spawn(destructPoints[i].spawnObject.transform, destructPoints[i].spawnPoint.position, destructPoints[i].spawnPoint.rotation);
+				_spawnedInstances[i] = spawned;
 
 				for (int j = 0; j < spawnPool.prefabPools.Count; j++)
 				{
