@@ -32,7 +32,7 @@ namespace TalneRex.UI
 
         public void EndInventoryCamera()
         {
-            StartCoroutine(inventoryCamera.ExitInventoryLerp());
+            inventoryCamera.StartCoroutine(inventoryCamera.ExitInventoryLerp());
         }
 
         public void OnDisable()
