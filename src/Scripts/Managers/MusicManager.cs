@@ -226,6 +226,18 @@ public class MusicManager : AbstractGameManager
                 MasterAudio.StartPlaylist("Boss_End");
                 _currentClip = MusicClip.Boss_End;
                 break;
+            case MusicClip.BossLong_End:
+                FadeOutMusic();
+                MasterAudio.FadeInPlaylist(1.0f, fadeInMusicTime);
+                MasterAudio.StartPlaylist("BossLong_End");
+                _currentClip = MusicClip.BossLong_End;
+                break;
+            case MusicClip.BossFinal_End:
+                FadeOutMusic();
+                MasterAudio.FadeInPlaylist(1.0f, fadeInMusicTime);
+                MasterAudio.StartPlaylist("BossFinal_End");
+                _currentClip = MusicClip.BossFinal_End;
+                break;
 
             case MusicClip.NornsLoop:
                 FadeOutMusic();
