@@ -121,7 +121,6 @@ public class OpenWorldManager : MonoBehaviour
     public void GrabProxies()
     {
         List<int> siblings = new List<int>();
-        siblings.Add(transform.GetSiblingIndex());
 
         for (int i = 0; i < proxies.Length; ++i)
         {
