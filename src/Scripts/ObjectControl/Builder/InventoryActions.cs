@@ -98,7 +98,7 @@ public class InventoryActions : MonoBehaviour
     {
         var currentTimeDay = _azureSky._timeOfTheDay;
         // Night plus Noon
-        _azureSky._timeOfTheDay = 720f - 1080f + currentTimeDay;
+        _azureSky._timeOfTheDay = 1080f - 720f + currentTimeDay;
 
         MasterAudio.StopBusFadeIn(SoundGroupVariationNames.AudioBusNames.Background, 0,
             "SleepSequenceBackgroundLayeringSoundFade");
