@@ -522,8 +522,11 @@ public partial class Item : MonoBehaviour, ISpawnable
         }
 
         this.gameObject.SetActive(false);
-        _rb.isKinematic = false;
-        _rb.useGravity = true;
+        if (_rb != null)
+        {
+            _rb.isKinematic = false;
+            _rb.useGravity = true;
+        }
     }
 
     public virtual void DestroyFromDurability(bool fire)
@@ -587,7 +590,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                     this,
                     new Vector3(currentItemData.Position.x, currentItemData.Position.y,
                         currentItemData.Position.z), currentItemData.Rotation, ObjectState.Default,
-                    0, true, currentItemData.StaticID);
+                    0, true, fire ? spawnOnDestroyFromFireID : spawnOnDestroyFromDamageID);
 
                 if (fire == true)
                 {
@@ -741,7 +744,7 @@ public partial class Item : MonoBehaviour, ISpawnable
                                     }
                                     else
                                     {
-                                        damage = force;
+                                        damage = Mathf.Max(force, 0f);
                                     }
 
                                     if (force < 0) force = 0;
@@ -895,6 +898,7 @@ public partial class Item : MonoBehaviour, ISpawnable
             if (inAmount > _durabilityMultiplier)
             {
                 _data.Durability = 0;
+                DestroyFromDurability(false);
             }
             else
             {
