@@ -81,7 +81,8 @@ public class Melee : InteractableItem
             ((Player.Instance.totalStats + 3) *
              Player.Instance.TotalStatEffectGear()));
         trail.Emit = false;
-        Player.Instance.m_animator.speed = attackAnimationSpeed;
+        if (Player.Instance.m_animator != null)
+            Player.Instance.m_animator.speed = attackAnimationSpeed;
     }
 
     public override void OnExitEquipped()
@@ -94,12 +95,10 @@ public class Melee : InteractableItem
     {
         if (_sdRecord == null)
         {
-            ObjectDataSetup.SetupObject(Data, this);
-        }
-        else
-        {
             _sdRecord = TalneRex.Manager.StaticDataManager.GetItemData<SRMelee>(staticDataID);
         }
+
+        ObjectDataSetup.SetupObject(Data, this);
     }
 
     public override void ResetData(ObjectData inData)
@@ -174,11 +173,7 @@ public class Melee : InteractableItem
                 {
                     closest = Time.time;
                     dif = dif1;
-                }
-                else
-                {
                     _trackedC = con;
-                    break;
                 }
 
                 count++;
