@@ -26,15 +26,15 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
 
         public override string OnInit()
         {
-            if (allPlaylists)
-            {
-                MasterPlaylistController.TriggerPlaylistFade(MasterAudio.DefaultPlaylistControllerType, volume.value, fadeTime.value);
-            }
             return null;
         }
         public override void OnExecute()
         {
-            if (!allPlaylists)
+            if (allPlaylists)
+            {
+                MasterPlaylistController.TriggerPlaylistFade(MasterAudio.DefaultPlaylistControllerType, volume.value, fadeTime.value);
+            }
+            else
             {
                 MasterPlaylistController.TriggerPlaylistFade(playlistController.value.PlaylistName, volume.value, fadeTime.value);
                 EndAction();
