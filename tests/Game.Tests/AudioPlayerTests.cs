@@ -102,6 +102,26 @@ namespace Game.Tests
             Assert.Equal(new Vector3(0f, 0f, 5f), sound._soundPlaying.ActingVariation.transform.position);
         }
 
+        [Fact]
+        public void ADistanceTriggeredSoundPlaysWhenItIsEnabledNearThePlayer()
+        {
+            MasterAudio.AddSoundGroup("Wind", 3f);
+            var player = MakePlayer(new Vector3(0f, 0f, 5f));
+            player.gameObject.AddComponent<PlayerController>();
+            var source = new GameObject("WindSource");
+            new GameObject("Voice").AddComponent<AudioSource>().transform.SetParent(source.transform, false);
+            var sound = source.AddComponent<DistanceTriggerBasedSound>();
+            sound.sound = new PoolNames.MasterAudioSound { group = PoolNames.MasterAudioGroupNames.Wind, playSound = true };
+            sound.volume = 1f;
+            sound.pitch = 1f;
+            sound.overrideDistance = 10f;
+            EngineLoop.Step();
+
+            source.SetActive(false);
+            source.SetActive(true);
+            Assert.True(MasterAudio.GroupIsPlaying("Wind"));
+        }
+
         static PlayerFootstep.PlayerFootstepContainer Step(GroundSurfaceType inType, string inGroup)
         {
             return new PlayerFootstep.PlayerFootstepContainer
@@ -245,6 +265,33 @@ namespace Game.Tests
             root.actorLink.cinematicFollower = true;
             EngineLoop.RunSeconds(2f);
             Assert.Equal(3f, root.transform.position.y, 1);
+        }
+
+        // A target turning a little past north is followed the short way round, not spun the long way.
+        [Fact]
+        public void TheCameraRootTurnsWithItsTargetTheShortWayRound()
+        {
+            var camera = Make<TPCamera.ThirdPersonCamera>("MainCamera");
+            var target = new GameObject("Target");
+            target.AddComponent<Rigidbody>().isKinematic = true;
+            target.transform.rotation = Quaternion.Euler(0f, 10f, 0f);
+            var root = Make<TalneRex.Camera.CameraRootFollower>("CameraRoot");
+            root.transform.rotation = target.transform.rotation;
+            root._mainCamera = camera;
+            root.actorLink = root.gameObject.AddComponent<ActorLink>();
+            root.followRotationY = true;
+            root.highAttachVelocityThreshold = float.MaxValue;
+            root.simulationBasedFollows = new TalneRex.Camera.CameraRootFollower.SimulationBasedFollow[0];
+            root.AssignTarget(target.transform);
+
+            target.transform.rotation = Quaternion.Euler(0f, 350f, 0f);
+            for (int frame = 0; frame < 30; frame++)
+            {
+                EngineLoop.Step();
+                Assert.InRange(Mathf.DeltaAngle(0f, root.transform.eulerAngles.y), -10.5f, 10.5f);
+            }
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(350f, root.transform.eulerAngles.y, 0);
         }
 
         [Fact]

@@ -143,5 +143,20 @@ namespace Game.Tests
             Assert.Equal(NodeCanvas.Framework.Status.Success, fade.status);
             Assert.Equal(0.2f, controller.Volume, 3);
         }
+
+        [Fact]
+        public void APausePlaylistTaskPausesAllPlaylistsEachTimeItRuns()
+        {
+            var music = MakeMusicManager();
+            music.PlayMusic(MusicManager.MusicClip.NornsLoop);
+            var controller = music.PlaylistControllerMusic;
+            var pause = new NodeCanvas.Tasks.MasterAudioIntegration.PausePlaylist { allPlaylists = true };
+            var unpause = new NodeCanvas.Tasks.MasterAudioIntegration.UnpausePlaylist { allPlaylists = true };
+            pause.Execute(controller, null);
+            unpause.Execute(controller, null);
+            Assert.True(controller.IsPlaying);
+            pause.Execute(controller, null);
+            Assert.Equal(PlaylistController.PlaylistStates.Paused, controller.PlaylistState);
+        }
     }
 }

@@ -90,6 +90,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABoarBossThatDiesPlaysItsDeathEffect()
+        {
+            bool played = false;
+            var call = new UnityEngine.Events.UnityEvent();
+            call.AddListener(() => played = true);
+            var deathFx = Make<EffectController>("BoarDeathFx");
+            deathFx.sequence = new System.Collections.Generic.List<EffectController.EffectValues>
+            {
+                new EffectController.EffectValues { type = EffectController.EffectEventType.MethodCall, methodCall = call }
+            };
+            var boar = Spawn<BoarBoss>("Boar", Vector3.zero, b => b.effectControllers = new[] { new Character.EffectControllerByName { name = "Dead", effectController = deathFx } });
+            EngineLoop.Step();
+
+            boar.Dead();
+            EngineLoop.Step();
+            Assert.True(played);
+        }
+
+        [Fact]
         public void TheCastleBossKneelsWithTheSoundOfSnowOnceTheSnowPostIsActive()
         {
             var snowPost = TalneRex.Manager.DataManager.Init().PrefsData.GetBool(WorldProgressionTags.Quenef_SnowPostActive);
@@ -359,13 +378,13 @@ namespace Game.Tests
             var phoenix = Spawn<Phoenix>("Phoenix", Vector3.zero, p =>
             {
                 p.gameObject.AddComponent<SplineFollower>();
-                p.birdAltitudeSounds = new[] { new MasterAudioSoundWithThreshold(), new MasterAudioSoundWithThreshold { threshold = 100f, pitch = 1.2f } };
-                p.birdSpeedSounds = new[] { new MasterAudioSoundWithThreshold() };
+                p.birdAltitudeSounds = new[] { new MasterAudioSoundWithThreshold() };
+                p.birdSpeedSounds = new[] { new MasterAudioSoundWithThreshold(), new MasterAudioSoundWithThreshold { threshold = 100f, pitch = 1.2f } };
                 p.birdWindSounds = new[] { new MasterAudioSoundWithThreshold() };
             });
 
             EngineLoop.Step();
-            Assert.Equal(1, phoenix._altitudeIndex);
+            Assert.Equal(1, phoenix._speedIndex);
             Assert.True(MasterAudio.GroupIsPlaying("BirdSpeedSounds"));
             Assert.True(weather.WeatherChase);
             Assert.Equal(1000000f, phoenix.Data.damageGiven);
@@ -373,7 +392,7 @@ namespace Game.Tests
             phoenix.speedChangeSpeed = 1000f;
             EngineLoop.Step();
             Assert.Equal(0f, phoenix._splineFollower.speed);
-            Assert.Equal(0, phoenix._altitudeIndex);
+            Assert.Equal(0, phoenix._speedIndex);
         }
     }
 }

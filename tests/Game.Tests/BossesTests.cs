@@ -54,6 +54,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARandomWaitWithTimeScaleWaitsAgainEachTimeItRuns()
+        {
+            var wait = new RandomWaitWithTimeScale { waitTimeMin = 0.5f, waitTimeMax = 0.5f };
+            Status status = wait.Execute(null, null);
+            for (int i = 0; i < 60 && status == Status.Running; i++) { EngineLoop.Step(); status = wait.Execute(null, null); }
+            Assert.Equal(Status.Success, status);
+            EngineLoop.Step();
+            Assert.Equal(Status.Running, wait.Execute(null, null));
+        }
+
+        [Fact]
         public void ABodyTakenOffTheGrassGridNoLongerBendsTheGrass()
         {
             var dragon = new GameObject("AirDragon");

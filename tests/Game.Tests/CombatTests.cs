@@ -725,6 +725,34 @@ namespace Game.Tests
             Assert.True(played.GetComponentInChildren<ParticleSystem>().isPlaying);
         }
 
+        // A spore that only hits the player flies on through a trigger of another layer, with the player elsewhere.
+        [Fact]
+        public void ASporeThatOnlyHitsThePlayerFliesOnThroughOtherTriggers()
+        {
+            var block = Make<BlockMain>();
+            block.terrain.frictionCasterMono = Make<FrictionCasterMono>();
+            var player = MakePlayer(new Vector3(0f, 1f, 20f));
+            player.gameObject.layer = 9;
+            player.playerHazardCheck = player.gameObject.AddComponent<PlayerHazardCheck>();
+            var mist = new GameObject("Mist");
+            mist.transform.position = new Vector3(0f, 1f, 1f);
+            mist.AddComponent<BoxCollider>().isTrigger = true;
+            var spore = Spawn<AttractProjectile>("Spore", new Vector3(0f, 1f, -1f), a =>
+            {
+                var body = a.gameObject.AddComponent<Rigidbody>();
+                body.useGravity = false;
+                body.velocity = new Vector3(0f, 0f, 5f);
+                a.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+                a.launchOnEnable = true;
+                a.hitLayers = 1 << 9;
+                a.explosion = a.explosionDiffuse = a.deathExplosion = new PoolNames.PoolManagerObj();
+            });
+
+            EngineLoop.RunSeconds(0.7f);
+            Assert.True(spore != null);
+            Assert.InRange(spore.transform.position.z, 1.5f, 3f);
+        }
+
         // An archer's shoot state takes its arrow from the pools into its hand, then shoots it along the way the archer faces.
         [Fact]
         public void AnArchersShootStateHoldsItsArrowThenShootsItAlongItsFacing()

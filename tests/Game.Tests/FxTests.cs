@@ -134,6 +134,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TimeDilationHeldPastItsCountUpStillEndsAndSlowsTimeAgain()
+        {
+            Make<PostProcessController>();
+            var dilation = Make<TimeDilation>();
+            var init = dilation.Init();
+            while (init.MoveNext()) { }
+
+            dilation.StartTimeScaleDilation(this);
+            EngineLoop.RunSeconds(4f);
+            dilation.EndTimeScaleDilation(this);
+            EngineLoop.RunSeconds(4f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(dilation.TimeDilationActive);
+
+            dilation.StartTimeScaleDilation(this);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(TimeDilation.defaultScale, Time.timeScale);
+        }
+
+        [Fact]
         public void GodVisionSendsATendrilTowardsTheBossAndRises()
         {
             var boss = new GameObject("Boss");
@@ -177,6 +197,26 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.Equal(2f, glow.target.material.GetFloat("_Glow"));
             Assert.False(glow.enabled);
+        }
+
+        [Fact]
+        public void AGlowOnUnscaledTimePlayedForwardOnEnableFadesItsMaterialFloatToo()
+        {
+            var go = new GameObject("Glow");
+            go.SetActive(false);
+            var glow = go.AddComponent<FadeMaterialFloat>();
+            glow.target = go.AddComponent<MeshRenderer>();
+            glow.target.sharedMaterial = new Material((Shader)null);
+            glow.ignoreTimeScale = true;
+            glow.playForwardOnEnable = true;
+            glow.propName = "_Glow";
+            glow.time = 0.5f;
+            glow.timeMax = -1f;
+            glow.endValue = 2f;
+            go.SetActive(true);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(2f, glow.target.material.GetFloat("_Glow"));
         }
     }
 }

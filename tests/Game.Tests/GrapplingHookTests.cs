@@ -108,6 +108,31 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
         }
 
+        // Held aimed for a while, the equipped hook plays its rope release sound once, not again every frame.
+        [Fact]
+        public void TheHookHeldAimedPlaysItsRopeReleaseSoundOnce()
+        {
+            BootWithHookSpot();
+            Prefab<GrapplingHook>("Items/GrapplingHook01", hook =>
+            {
+                var rope = Make<GrapplingHookRope>("Rope", hook.gameObject);
+                rope.render = rope.gameObject.AddComponent<MeshRenderer>();
+                hook.ropeStart = new GameObject("Rope Start").transform;
+                hook.ropeStart.SetParent(hook.transform, false);
+            });
+            var player = MakeArmedPlayer(Vector3.zero, go => go.layer = 8);
+            var logic = HookLogic(player, null);
+            var release = DarkTonic.MasterAudio.MasterAudio.AddSoundGroup(logic.hookShotRopeRelease.ToString(), 5f, 4);
+            player.PlayerData.Equip(GameData.CreateItem("ID_GrapplingHook01"), EquipLocationType.GrapplingHook);
+            EngineLoop.Run(3);
+
+            Input.SetMouseButton(0, true);
+            EngineLoop.Run(5);
+
+            Assert.True(logic.Aim);
+            Assert.Equal(1, release.ActiveVoices);
+        }
+
         // A hand, and the hook's logic with its camera rigs on the player's prefab (the over-the-shoulder one with its own camera),
         // as a Unity asset holds them, with no controls given: a prefab can't hold the running ones.
         static void HookLogicOnThePrefab(GameObject prefab)

@@ -362,6 +362,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASlotWhoseLastItemIsTakenOutSavesAsAnEmptyPlace()
+        {
+            var berry = Berry();
+            var slot = new InventorySlot(berry);
+
+            Assert.True(slot.RemoveItemData(berry));
+
+            Assert.Null(slot.item);
+            Assert.Null(slot.SaveData());
+        }
+
+        [Fact]
         public void ATabIsSavedOneEntryPerSlotAndLoadedBack()
         {
             var slot = new InventorySlot(Berry());
@@ -419,6 +431,21 @@ namespace Game.Tests
             Assert.Same(club, club.Data.Item);
             Assert.Equal(12f, club.Data.damage);
             Assert.Equal(60f, club.Data.Durability);
+        }
+
+        // A hit harder than an item's material can take breaks it: the item is gone from the world.
+        [Fact]
+        public void AnItemHitHarderThanItsMaterialTakesBreaks()
+        {
+            var crate = Place<Consumable>(Vector3.zero, new ConsumableData(), i => i.willDamageFromAttack = true);
+            var blast = Make<DamageItemsOnDisable>();
+            blast.items = new Item[] { crate };
+            blast.damageAmount = 5f;
+
+            blast.enabled = false;
+
+            Assert.Equal(0f, crate.Data.Durability);
+            Assert.False(crate.gameObject.activeSelf);
         }
 
         // An item that destroys itself waits until the player lets go of it, then spawns the items of its spawn points where it was.

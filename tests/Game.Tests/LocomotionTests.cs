@@ -108,6 +108,21 @@ namespace Game.Tests
             Assert.Empty(errors);
         }
 
+        // A fall catch with no leap left to its hand hold drains the stamina at its maximum rate, not all at once.
+        [Fact]
+        public void AFallCatchWithNoLeapLeftDrainsTheStaminaAtItsMaximumRate()
+        {
+            var fallCatch = ScriptableObject.CreateInstance<FallCatchBehavior>();
+            fallCatch.fallCatchSound = PoolNames.MasterAudioSound.none;
+            fallCatch.maxStaminaDrain = 10f;
+            var player = MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "FallCatch", 0.5f, false, null, fallCatch).AddState(0, "Climb", 1f, true).AddTransition(0, "FallCatch", "Climb"));
+            float before = player.CurrentStamina;
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.InRange(before - player.CurrentStamina, 2f, 4f);
+        }
+
         // The pendulum state starts the pendulum controller and the player's frame swings its body-to-hand segment.
         [Fact]
         public void ThePendulumStateSwingsThePendulumSegments()

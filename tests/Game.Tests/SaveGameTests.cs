@@ -241,6 +241,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheArrowSlotLinkedInASaveIsLinkedToTheLoadedSlot()
+        {
+            StartInTheWorld();
+            PlayerData data = DataManager.Instance.PlayerData;
+            data.AddToInventory(GameData.CreateItem(TalneRex.TalneRexConstants.ArrowDataID), InventoryTabType.Resource);
+            data._linkedProjectileSlot = data._inventory[(int)InventoryTabType.Resource][0];
+
+            Assert.True(data.Load(data.Save(PlayerData.SaveOption.UseCurrentLocation)));
+
+            Assert.Same(data._inventory[(int)InventoryTabType.Resource][0], data._linkedProjectileSlot);
+        }
+
+        [Fact]
         public void AnAutoSaveTriggerSavesWhenThePlayerEntersIt()
         {
             StartInTheWorld();

@@ -65,5 +65,18 @@ namespace Game.Tests
                 Assert.InRange(spot.z, 48f, 52f);
             }
         }
+
+        [Fact]
+        public void ScaleFloatWritesItsTargetVariableAndLeavesTheSourceAsItWas()
+        {
+            var bb = RunTree(new ActionNode(new ScaleFloat
+            {
+                value = new BBParameter<float> { name = "Speed" },
+                target = new BBParameter<float> { name = "Blend" },
+                sourceMin = 0f, sourceMax = 10f, resultMin = 0f, resultMax = 1f
+            }), b => { b.AddVariable("Speed", 5f); b.AddVariable("Blend", 0f); });
+            Assert.Equal(0.5f, bb.GetVariableValue<float>("Blend"));
+            Assert.Equal(5f, bb.GetVariableValue<float>("Speed"));
+        }
     }
 }

@@ -79,6 +79,21 @@ namespace Game.Tests
             Assert.Contains(Exhaustion.ExEffects.Cold, exhaustion._effectQueue);
         }
 
+        // A shake that costs more than the player has left takes the player down to the threshold, no lower and no higher.
+        [Fact]
+        public void AColdShakeCostingMoreThanTheHealthLeftStopsAtTheThreshold()
+        {
+            var player = MakePlayer(Vector3.zero);
+            var exhaustion = MakeExhaustion(player);
+            exhaustion.coldLoseHealthAmount = AnimationCurve.Constant(0f, 1f, 30f);
+            exhaustion.coldLoseHealthTime = AnimationCurve.Linear(0f, 0f, 60f, 1f);
+            player.stats.current.health.value = 20f;
+            Place<ColdTrigger>(Vector3.zero, t => t.coldIncreaseBySecond = 100f, Box);
+
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(10f, player.stats.Health);
+        }
+
         [Fact]
         public void FogTriggerThickensTheFogWhileThePlayerIsInsideAndRestoresIt()
         {
@@ -399,6 +414,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWeightButtonLetsItsObjectsBackOnceTheWeightIsTakenOff()
+        {
+            var gate = new GameObject("gate").transform;
+            var button = new GameObject("button");
+            button.AddComponent<BoxCollider>().size = new Vector3(2f, 0.2f, 2f);
+            button.AddComponent<WeightButton>().affectedObjects = new[] { new WeightButton.ReactiveObjects { transform = gate, offPosition = Vector3.zero, onPosition = new Vector3(0f, 3f, 0f), speed = 3f } };
+            var crate = Crate(new Vector3(0f, 0.5f, 0f), 10f);
+            EngineLoop.RunSeconds(1.5f);
+
+            crate.transform.position = Outside;
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(Vector3.zero, gate.position);
+        }
+
+        [Fact]
         public void AWeakHitTurnsAPuzzlePieceOffAndAHardOneSendsItsMoverToTheMagnet()
         {
             Make<Camera>().tag = "MainCamera";
@@ -505,6 +535,22 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.Equal(CharacterMotor.MovementControl.Manual, motor.movementControl);
             Assert.False(tether.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ATetheredObjectAimedWithTheViewLeavesThePlayersMovementAloneUntilPulled()
+        {
+            MakePlayer(Outside, go => go.AddComponent<PlayerController>().lockOnTarget = new GameObject("lock").transform);
+            var tether = Place<TriggerPullableTetheredObject>(Vector3.zero, t =>
+            {
+                t.pullHeightTarget = new GameObject("height").transform;
+                t.capsuleCollider = t.gameObject.AddComponent<CapsuleCollider>();
+                t.aimWithView = true;
+                t.lockOnTarget = t.transform;
+            }, Box);
+
+            EngineLoop.RunSeconds(0.3f);
+            Assert.Equal(CharacterMotor.MovementControl.Manual, PlayerController.Instance.cMotor.movementControl);
         }
 
         [Fact]
@@ -642,6 +688,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMessageTriggerLeftBeforeItsTimeLeavesThePlayerWhereTheyWent()
+        {
+            Player player = NewGameFromMenu("Ann").InGameMode.MainPlayer;
+            player.transform.position = Outside;
+            Place<TriggerShowGenericOnScreenMessage>(Vector3.zero, t =>
+            {
+                t.text = "Turn back";
+                t.teleportOut = true;
+                t.teleportTime = 1f;
+                t.showMessageSound = PoolNames.MasterAudioSound.none;
+            }, Box);
+
+            player.transform.position = Vector3.zero;
+            EngineLoop.RunSeconds(0.2f);
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(1.5f);
+            Assert.Equal(Outside, player.transform.position);
+        }
+
+        [Fact]
         public void AnObjectActivationTriggerShowsItsObjectsWhileThePlayerIsInside()
         {
             var player = MakePlayer(Outside);
@@ -658,6 +724,21 @@ namespace Game.Tests
             Assert.True(bridge.activeSelf);
 
             player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.False(bridge.activeSelf);
+        }
+
+        [Fact]
+        public void AnObjectActivationTriggerShowsAnObjectOnlyWhenAllItsLinksAreSet()
+        {
+            var player = MakePlayer(Outside);
+            var bridge = new GameObject("Bridge");
+            bridge.SetActive(false);
+            var links = new[] { new TalneRex.Data.LinkBool { _defaultValue = true }, new TalneRex.Data.LinkBool { _defaultValue = false } };
+            Place<TriggerObjectActivation>(Vector3.zero, t =>
+                t.objects = new[] { new TriggerObjectActivation.TriggeredObject { spawnedGameObject = bridge, onlyInstIfLinkBools = links } }, Box);
+
+            player.transform.position = Vector3.zero;
             EngineLoop.RunSeconds(0.2f);
             Assert.False(bridge.activeSelf);
         }

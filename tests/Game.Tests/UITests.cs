@@ -177,6 +177,23 @@ namespace Game.Tests
             Assert.False(pause.IsOpen);
         }
 
+        // The save button hidden while the game couldn't be saved is back in the pause menu once it can be.
+        [Fact]
+        public void ThePauseMenusSaveButtonIsBackOnceTheGameCanBeSavedAgain()
+        {
+            BootToWorld();
+            PauseMenu pause = UIManager.Instance.PauseMenu;
+            UIManager.Instance.taxmanGameplayWindow.Open();
+            Press(KeyCode.Escape);
+            Press(KeyCode.Escape);
+            UIManager.Instance.taxmanGameplayWindow.Close();
+
+            Press(KeyCode.Escape);
+
+            Assert.True(pause.IsOpen);
+            Assert.True(pause.manualSave.gameObject.activeSelf);
+        }
+
         // In a new game the pause key opens the pause menu, whose stats page button shows the run's figures as the game's data keeps them.
         [Fact]
         public void ThePauseMenusStatsPageShowsTheRunsFigures()

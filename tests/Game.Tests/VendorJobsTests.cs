@@ -41,6 +41,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASplineFollowerMovingByWorldUnitsGoesItsSpeedInMetresASecond()
+        {
+            var spline = StraightSpline(new Vector3(0, 0, 5), new Vector3(10, 0, 5), new Vector3(20, 0, 5));
+            var follower = Make<SplineFollower>("follower");
+            follower.transform.position = new Vector3(5, 0, 5);
+            follower.spline = spline;
+            follower.speed = 2f;
+            follower.moveByWorldUnits = true;
+            follower.clamping = CurvyClamping.Clamp;
+
+            EngineLoop.RunSeconds(1f);   // 2 m of the 20 m spline, its F a little more near the end point
+            Assert.InRange(follower.TF, 0.05f, 0.3f);
+        }
+
+        [Fact]
         public void AimIKConditionComparesTheSolverTarget()
         {
             var aim = Make<AimIK>();
