@@ -93,6 +93,6 @@ public class CastleBoss : Boss
     public void Dead()
     {
         _isDead = true;
-        FxEvent("Dead", null);
+        StartCoroutine(FxEvent("Dead", null));
     }
 }
