@@ -58,6 +58,9 @@ namespace TalneRex.UI
                 case Selectable.SelectionState.Pressed:
                     _color = colors.pressedColor;
                     break;
+                case Selectable.SelectionState.Selected:
+                    _color = colors.selectedColor;
+                    break;
             }
 
             if (targetGraphic != null)
