@@ -80,10 +80,12 @@ namespace TalneRex.Puzzle
             if (_finished)
                 return;
 
-            if (_item == null)
+            Item item = other.GetComponentInParent<Item>();
+
+            if (item == null)
                 return;
 
-            if (_item.staticDataID != itemId)
+            if (item.staticDataID != itemId)
                 return;
 
             _success = false;
