@@ -18,6 +18,7 @@ public class WeatherBasedSounds: DistanceTriggerBasedSound
 
                 if (_acted == true)
                 {
+                    _acted = false;
                     PlaySound();
                 }
 
