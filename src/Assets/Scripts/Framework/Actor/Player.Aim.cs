@@ -103,7 +103,9 @@ public partial class Player
     partial void AwakeAim()
     {
         if (IKControl == null)
-            IKControl = GetComponentInChildren<AimIKControl>() ?? gameObject.AddComponent<AimIKControl>();
+            IKControl = GetComponentInChildren<AimIKControl>();
+        if (IKControl == null)
+            IKControl = gameObject.AddComponent<AimIKControl>();
     }
 }
 
