@@ -400,7 +400,9 @@ public class AttractProjectile : MonoBehaviour
 		//Ignore collision with the initial ignore collider list, for instance the source of where this is being launched from
 		if(_initialIgnore != null && _initialIgnore.Count > 0)
 		{
-			var tempParticle = _initialIgnore[0].GetComponentInParent<ParticleSystem>() ?? _initialIgnore[0].GetComponentInChildren<ParticleSystem>();
+			var tempParticle = _initialIgnore[0].GetComponentInParent<ParticleSystem>();
+			if (tempParticle == null)
+				tempParticle = _initialIgnore[0].GetComponentInChildren<ParticleSystem>();
 			if( tempParticle != null && tempParticle.emission.enabled )
 				tempParticle.Clear();
 		
