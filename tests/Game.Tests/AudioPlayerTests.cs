@@ -77,19 +77,8 @@ namespace Game.Tests
         [Fact]
         public void ADistanceTriggeredSoundPlaysOnlyWithinItsDistanceOfThePlayer()
         {
-            MasterAudio.AddSoundGroup("Wind", 3f);
             var player = MakePlayer(new Vector3(0f, 0f, 20f));
-            player.gameObject.AddComponent<PlayerController>();
-            var source = new GameObject("WindSource");
-            var child = new GameObject("Voice");
-            child.transform.SetParent(source.transform, false);
-            child.AddComponent<AudioSource>();
-            var sound = source.AddComponent<DistanceTriggerBasedSound>();
-            sound.sound = new PoolNames.MasterAudioSound { group = PoolNames.MasterAudioGroupNames.Wind, playSound = true };
-            sound.volume = 1f;
-            sound.pitch = 1f;
-            sound.overrideDistance = 10f;
-            EngineLoop.Step();
+            var sound = WindSound(player);
 
             sound.PlaySound();
             Assert.False(MasterAudio.GroupIsPlaying("Wind"));
@@ -105,9 +94,18 @@ namespace Game.Tests
         [Fact]
         public void ADistanceTriggeredSoundPlaysWhenItIsEnabledNearThePlayer()
         {
+            var source = WindSound(MakePlayer(new Vector3(0f, 0f, 5f))).gameObject;
+
+            source.SetActive(false);
+            source.SetActive(true);
+            Assert.True(MasterAudio.GroupIsPlaying("Wind"));
+        }
+
+        // A wind sound heard within 10 of the player, with its audio source on a child.
+        static DistanceTriggerBasedSound WindSound(Player inPlayer)
+        {
             MasterAudio.AddSoundGroup("Wind", 3f);
-            var player = MakePlayer(new Vector3(0f, 0f, 5f));
-            player.gameObject.AddComponent<PlayerController>();
+            inPlayer.gameObject.AddComponent<PlayerController>();
             var source = new GameObject("WindSource");
             new GameObject("Voice").AddComponent<AudioSource>().transform.SetParent(source.transform, false);
             var sound = source.AddComponent<DistanceTriggerBasedSound>();
@@ -116,10 +114,7 @@ namespace Game.Tests
             sound.pitch = 1f;
             sound.overrideDistance = 10f;
             EngineLoop.Step();
-
-            source.SetActive(false);
-            source.SetActive(true);
-            Assert.True(MasterAudio.GroupIsPlaying("Wind"));
+            return sound;
         }
 
         static PlayerFootstep.PlayerFootstepContainer Step(GroundSurfaceType inType, string inGroup)

@@ -96,41 +96,19 @@ namespace Game.Tests
             });
             var player = MakeArmedPlayer(Vector3.zero, go => go.layer = 8);
             var logic = HookLogic(player, null);
-            player.PlayerData.Equip(GameData.CreateItem("ID_GrapplingHook01"), EquipLocationType.GrapplingHook);
-            EngineLoop.Run(3);
-
-            Input.SetMouseButton(0, true);
-            EngineLoop.Run(2);
-            Assert.True(logic.Aim);
-            Input.SetMouseButton(0, false);
-            EngineLoop.Run(6);
-
-            Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
-        }
-
-        // Held aimed for a while, the equipped hook plays its rope release sound once, not again every frame.
-        [Fact]
-        public void TheHookHeldAimedPlaysItsRopeReleaseSoundOnce()
-        {
-            BootWithHookSpot();
-            Prefab<GrapplingHook>("Items/GrapplingHook01", hook =>
-            {
-                var rope = Make<GrapplingHookRope>("Rope", hook.gameObject);
-                rope.render = rope.gameObject.AddComponent<MeshRenderer>();
-                hook.ropeStart = new GameObject("Rope Start").transform;
-                hook.ropeStart.SetParent(hook.transform, false);
-            });
-            var player = MakeArmedPlayer(Vector3.zero, go => go.layer = 8);
-            var logic = HookLogic(player, null);
             var release = DarkTonic.MasterAudio.MasterAudio.AddSoundGroup(logic.hookShotRopeRelease.ToString(), 5f, 4);
             player.PlayerData.Equip(GameData.CreateItem("ID_GrapplingHook01"), EquipLocationType.GrapplingHook);
             EngineLoop.Run(3);
 
             Input.SetMouseButton(0, true);
             EngineLoop.Run(5);
-
             Assert.True(logic.Aim);
+            // held aimed, its rope release sound plays once, not again each frame
             Assert.Equal(1, release.ActiveVoices);
+            Input.SetMouseButton(0, false);
+            EngineLoop.Run(6);
+
+            Assert.True(Vector3.Distance(player.transform.position, spot.transform.position) < 0.5f);
         }
 
         // A hand, and the hook's logic with its camera rigs on the player's prefab (the over-the-shoulder one with its own camera),
