@@ -177,18 +177,7 @@ namespace Game.Tests
         [Fact]
         public void AGlowPlayedForwardOnEnableFadesItsMaterialFloatOverItsTimeThenSwitchesItselfOff()
         {
-            var go = new GameObject("Glow");
-            go.SetActive(false);
-            var glow = go.AddComponent<FadeMaterialFloat>();
-            glow.target = go.AddComponent<MeshRenderer>();
-            glow.target.sharedMaterial = new Material((Shader)null);
-            glow.playForwardOnEnable = true;
-            glow.disableOnFinish = true;
-            glow.propName = "_Glow";
-            glow.time = 1f;
-            glow.timeMax = -1f;
-            glow.endValue = 2f;
-            go.SetActive(true);
+            var glow = Glow(1f, g => g.disableOnFinish = true);
 
             EngineLoop.RunSeconds(0.5f);
             float halfway = glow.target.material.GetFloat("_Glow");
@@ -202,21 +191,28 @@ namespace Game.Tests
         [Fact]
         public void AGlowOnUnscaledTimePlayedForwardOnEnableFadesItsMaterialFloatToo()
         {
+            var glow = Glow(0.5f, g => g.ignoreTimeScale = true);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(2f, glow.target.material.GetFloat("_Glow"));
+        }
+
+        // A glow that fades its material's _Glow to 2 over the time given once enabled, set up further by the caller before it wakes.
+        static FadeMaterialFloat Glow(float inTime, System.Action<FadeMaterialFloat> inSetup)
+        {
             var go = new GameObject("Glow");
             go.SetActive(false);
             var glow = go.AddComponent<FadeMaterialFloat>();
             glow.target = go.AddComponent<MeshRenderer>();
             glow.target.sharedMaterial = new Material((Shader)null);
-            glow.ignoreTimeScale = true;
             glow.playForwardOnEnable = true;
             glow.propName = "_Glow";
-            glow.time = 0.5f;
+            glow.time = inTime;
             glow.timeMax = -1f;
             glow.endValue = 2f;
+            inSetup(glow);
             go.SetActive(true);
-
-            EngineLoop.RunSeconds(1f);
-            Assert.Equal(2f, glow.target.material.GetFloat("_Glow"));
+            return glow;
         }
     }
 }
