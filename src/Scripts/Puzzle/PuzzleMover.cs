@@ -252,7 +252,8 @@ namespace TalneRex.Puzzle
                 bool local = inRotationSpace == TransformSpace.Local;
                 Quaternion from = local ? moved.localRotation : moved.rotation;
                 Quaternion to = inRotateMode == RotateMode.LocalAxisAdd ? from * Quaternion.Euler(inRotation)
-                    : inRotateMode == RotateMode.WorldAxisAdd || additive ? Quaternion.Euler(inRotation) * from : Quaternion.Euler(inRotation);
+                    : inRotateMode == RotateMode.WorldAxisAdd ? Quaternion.Euler(inRotation) * from
+                    : additive ? (finishWorldPoint != null ? Quaternion.Euler(inRotation) * Quaternion.Inverse(tweenSettings.startRotation) : Quaternion.identity) * from : Quaternion.Euler(inRotation);
                 Vector3 fromEuler = from.eulerAngles, toEuler = inRotateMode == RotateMode.FastBeyond360 ? inRotation : to.eulerAngles;
                 rotationTweener = Part(k =>
                 {
@@ -270,7 +271,7 @@ namespace TalneRex.Puzzle
                     inScaleDelay = scaleDelay; inScaleDuration = scaleDuration; inScaleLoops = scaleLoops; inScaleEase = scaleEaseType; inScaleLoopType = scaleLoopType;
                 }
                 StopScale(false);
-                Vector3 from = moved.localScale, to = additive ? from + inScale : inScale;
+                Vector3 from = moved.localScale, to = additive ? from + (finishWorldPoint != null ? inScale - tweenSettings.startScale : Vector3.zero) : inScale;
                 scaleTweener = Part(k => moved.localScale = Vector3.LerpUnclamped(from, to, k), inScaleDelay, inScaleDuration, inScaleLoops, inScaleEase, inScaleLoopType);
                 wait = Track(scaleTweener, inScaleDelay, inWaitForFinish, MoveType.Scale, wait);
                 any = true;
@@ -286,7 +287,8 @@ namespace TalneRex.Puzzle
             StopSoundsAndEffects();
             _loopingSound = PlaySoundGroup(loopSoundGroup, loopSoundPoint, loopSoundAttachToPoint, loopSoundVolume);
             _loopingFx = PlayFx(loopingFx, loopingFxPoint, loopingFxAttachToPoint);
-            tween.OnComplete(OnFinished);
+            Tween current = tween;
+            current.OnComplete(() => { if (tween == current) OnFinished(); });
             if (loopFirst)
                 tween.SetLoops(-1, loopType);
             return wait;
