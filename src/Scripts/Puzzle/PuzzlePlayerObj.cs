@@ -79,7 +79,7 @@ namespace TalneRex.Puzzle
 
         public bool CheckRequiredOrder(ActionEventTriggerValues inTrigger)
         {
-            if(requireOrderNoBacktracking && _requiredOrderCurrentIndex - 1 >= 0 && inTrigger.GameObject.gameObject != requireOrder[_requiredOrderCurrentIndex -1])
+            if(requireOrderNoBacktracking && _requiredOrderCurrentIndex - 1 >= 0 && inTrigger.GameObject.gameObject == requireOrder[_requiredOrderCurrentIndex -1])
             {
                 inTrigger.success = false;
                 return false;
