@@ -208,6 +208,8 @@ namespace TalneRex.Puzzle
 
             _isDown = false;
             _currentMassInTrigger = 0;
+            _inTrigger.Clear();
+            _inTriggerWeights.Clear();
 
             _failDelayCurrentTime = failDelay;
 
@@ -241,7 +243,7 @@ namespace TalneRex.Puzzle
                 {
                     _failDelayCurrentTime -= Time.deltaTime;
 
-                    if (secondsBeforeFinishToStartDelayLoopSound > 0 && _failDelayCurrentTime <= secondsBeforeFinishToStartDelayLoopSound && _delayLoopPlaying == false)
+                    if (secondsBeforeFinishToStartDelayLoopSound > 0 && _failDelayCurrentTime > 0 && _failDelayCurrentTime <= secondsBeforeFinishToStartDelayLoopSound && _delayLoopPlaying == false)
                     {
                         _delayLoopPlaying = true;
                         _delayloopSound = PlaySoundGroup(delayLoopSound, delayLoopSoundPoint, delayLoopSoundAttachToPoint);
@@ -321,6 +323,11 @@ namespace TalneRex.Puzzle
             if (_loopingFx != null)
                 PoolManager.TryGetPoolManager().DespawnObject(_loopingFx);
             _loopingFx = null;
+
+            if (_delayloopSound != null)
+                _delayloopSound.StopSound();
+            _delayloopSound = null;
+            _delayLoopPlaying = false;
 
         }
 
