@@ -187,7 +187,12 @@ public partial class StatDisplay : MonoBehaviour
 
     public void SpriteLoaded(TalneRex.Manager.AddressableCount<Sprite> inAddressableCount)
     {
-        Unpopulate();
+        if (UIManager.Instance != null)
+        {
+            Generic_Functions.TurnOff(deltaChangeText.gameObject);
+            Generic_Functions.TurnOff(decreaseIcon.gameObject);
+            Generic_Functions.TurnOff(increaseIcon.gameObject);
+        }
         Sprite goodspr = DataDepot.gameIcons[(int)GameIconsFileIndex.Good];
         Sprite badspr = DataDepot.gameIcons[(int)GameIconsFileIndex.Bad];
         increaseIcon.sprite = goodspr;
