@@ -99,7 +99,7 @@ public class StatPerTimeChangeUI : MonoBehaviour
             gainImage.color = color;
         }
         
-        gainImage.transform.localEulerAngles = Mathf.Clamp(Mathf.Lerp(gainImage.transform.localEulerAngles.z, ((-45f) * percent) + ((-45f * inTotal) * percent), offset), -90f, 90f) * Vector3.forward;
+        gainImage.transform.localEulerAngles = Mathf.Clamp(Mathf.Lerp(Mathf.DeltaAngle(0f, gainImage.transform.localEulerAngles.z), ((-45f) * percent) + ((-45f * inTotal) * percent), offset), -90f, 90f) * Vector3.forward;
     }
 
     public void Burn(float inDelta, float inTotal)
