@@ -15,6 +15,7 @@ public class WheelMesh : MonoBehaviour
     public float _previousRadius;
     public float _previousStart;
     public float _previousEnd;
+    [SerializeField] private Mesh _sourceMesh;
 
     #region Functions
 
@@ -25,7 +26,10 @@ public class WheelMesh : MonoBehaviour
 
     public void ResetProcessVerticesUVs()
     {
-        var mesh = GetComponent<MeshFilter>().sharedMesh;
+        var filter = GetComponent<MeshFilter>();
+        if (_sourceMesh == null || filter.sharedMesh != _processMesh)
+            _sourceMesh = filter.sharedMesh;
+        var mesh = _sourceMesh;
         _processMesh = new Mesh();
         _processVertices = (Vector3[])mesh.vertices.Clone();
         _processUVs = (Vector2[])mesh.uv.Clone();
