@@ -527,6 +527,8 @@ public class GameMain : MonoBehaviour
         }
         foreach(MonoBehaviour currentMonoBehaviour in this._needRemove)
             this._timeScales.Remove(currentMonoBehaviour);
+        if(this._needRemove.Count > 0)
+            Time.timeScale = this._timeScales.Count > 0 ? this._timeScales.Values.Min() : 1f;
         this._needRemove.Clear();
     }
     #endregion
@@ -688,7 +690,8 @@ public class GameMain : MonoBehaviour
         }
         set
         {
-            this._currentMode.ExitMode();
+            if(this._currentMode != null)
+                this._currentMode.ExitMode();
             this._currentMode = value;
             this._currentMode.EnterMode();
         }
@@ -744,11 +747,8 @@ public class GameMain : MonoBehaviour
         DontDestroyOnLoad(this.gameObject);
         alreadyCreate = true;
 
-        PlayerPrefs.SetFloat("MusicVolume", 0.4f);
-        PlayerPrefs.SetFloat("SFXVolume", 0.4f);
-
         float _musicVolume = -1f;
-        if(!float.TryParse(PlayerPrefs.GetString("MusicVolume"), out _musicVolume))
+        if(!PlayerPrefs.HasKey("MusicVolume"))
         {
             _musicVolume = 0.7f;
             PlayerPrefs.SetFloat("MusicVolume", _musicVolume);
@@ -757,7 +757,7 @@ public class GameMain : MonoBehaviour
         this.MusicVolumeLevel = PlayerPrefs.GetFloat("MusicVolume");
 
         float _sfxVolume = -1f;
-        if(!float.TryParse(PlayerPrefs.GetString("SFXVolume"), out _sfxVolume))
+        if(!PlayerPrefs.HasKey("SFXVolume"))
         {
             _sfxVolume = 0.7f;
             PlayerPrefs.SetFloat("SFXVolume", _sfxVolume);
