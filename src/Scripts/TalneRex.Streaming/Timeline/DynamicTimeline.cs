@@ -463,8 +463,8 @@ namespace TalneRex.Streaming
             if (GameMain.Inst != null)
             {
                 if (linkDataBool != null && linkDataBool.IsValid &&
-                    (linkDataBool.Value == true || (_ignoreSaveData == false && disableCutsceneIfLinkBoolTrue &&
-                    linkDataBool.Value == false)))
+                    _ignoreSaveData == false && disableCutsceneIfLinkBoolTrue &&
+                    linkDataBool.Value == true)
                 {
                     if (disableGameObjectOnStop != null)
                     {
@@ -472,6 +472,7 @@ namespace TalneRex.Streaming
                         return;
                     }
                     if (selfDestroyOnStop) Destroy(gameObject);
+                    return;
                 }
                 if (godMode)
                     GameManager.globalInvincible = true;
@@ -590,8 +591,6 @@ namespace TalneRex.Streaming
                         if (_tpc) _tpc.gameObject.SetActive(false);
                     }
 
-                    if (waitToDisableGodMode && Application.isPlaying)
-                        StartCoroutine(WaitToDisableGodMode());
                     if (pausePlayerUpdate && Application.isPlaying && Player.Instance)
                         Player.Instance.IsGameplayLocked = true;
                     if (toggleHUD && Application.isPlaying && Player.Instance && Player.Instance.HeadUpDisplay)
@@ -653,7 +652,9 @@ namespace TalneRex.Streaming
                     player.transform.SetPositionAndRotation(onStopPlayerTeleportLocation.position, onStopPlayerTeleportLocation.rotation);
             }
             _moveControlDisabled = false;
-            if (godMode && !waitToDisableGodMode)
+            if (godMode && waitToDisableGodMode && Application.isPlaying && GameMain.Inst != null && GameMain.Inst.isActiveAndEnabled)
+                GameMain.Inst.StartCoroutine(WaitToDisableGodMode());
+            else if (godMode)
                 GameManager.globalInvincible = false;
             if (_cutsceneAdded && GameMain.Inst != null)
             {
@@ -661,6 +662,18 @@ namespace TalneRex.Streaming
                 _cutsceneAdded = false;
             }
             if (cutsceneEnd) cutsceneEnd.EvaluateAudioFaders();
+            if (noPauseDuringCutscene && GameMain.Inst != null && GameMain.Inst._currentMode is InGameMode inGameMode)
+                inGameMode._allowPauseMenu = true;
+            if (_tpc)
+            {
+                if (useCinemachineBrain) _tpc.enabled = true;
+                if (setFOVOnCutsceneStart != 0) _tpc.gameObject.SetActive(true);
+            }
+            if (_vegetationSystemPro && Application.isPlaying)
+            {
+                _vegetationSystemPro.DrawDistance = _previousGrassDrawDistance;
+                _vegetationSystemPro.UpdateGrassInstances(true);
+            }
         }
         public IEnumerator DisableGameObjectAtEndOfFrame()
         {
@@ -696,6 +709,8 @@ namespace TalneRex.Streaming
                 playableDirector.time = 0;
                 playableDirector.RebuildGraph();
             }
+            if (_isPlaying)
+                GiveBackPlayerControl();
             _isPlaying = false;
             if (vibrationTag != string.Empty)
                 ResetActiveVibration();
@@ -709,14 +724,14 @@ namespace TalneRex.Streaming
 
         public void OnPreCull()
         {
-            if (_vegetationSystemPro && setGrassDrawDistance != 0)
+            if (_isPlaying && _vegetationSystemPro && setGrassDrawDistance != 0)
                 _vegetationSystemPro.DrawDistance = setGrassDrawDistance;
         }
         public void LateUpdate()
         {
             if (_isPlaying && autoStopTimeline && playableDirector && playableDirector.time >= playableDirector.duration)
                 StopDynamicTimeline();
-            if (_vegetationSystemPro && setGrassDrawDistance != 0)
+            if (_isPlaying && _vegetationSystemPro && setGrassDrawDistance != 0)
                 _vegetationSystemPro.DrawDistance = setGrassDrawDistance;
         }
         public void PlayChainedCutscene()
@@ -744,7 +759,7 @@ namespace TalneRex.Streaming
         }
         public override void EnterTriggerAction()
         {
-            if (_triggered && onlyTriggerOnce)
+            if (!playOnPlayerEnterTrigger || (_triggered && onlyTriggerOnce))
                 return;
             _triggered = true;
             PlayDyanmicTimeline();
