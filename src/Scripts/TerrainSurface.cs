@@ -19,10 +19,10 @@ public class TerrainSurface
             var terrain = t.terrainData.bounds.extents;
             var terrainPos = t.transform.position;
 
-            var xSize = terrain.x + terrainPos.x;
-            var zSize = terrain.z + terrainPos.z;
+            var xSize = (terrain.x * 2) + terrainPos.x;
+            var zSize = (terrain.z * 2) + terrainPos.z;
 
-            if (worldPos.x <= xSize && worldPos.x >= -xSize && worldPos.z <= zSize && worldPos.z >= -zSize)
+            if (worldPos.x <= xSize && worldPos.x >= terrainPos.x && worldPos.z <= zSize && worldPos.z >= terrainPos.z)
             {
                 return t;
             }
@@ -41,10 +41,10 @@ public class TerrainSurface
             var terrain = t.terrainData.bounds.extents;
             var terrainPos = t.transform.position;
 
-            var xSize = terrain.x + terrainPos.x;
-            var zSize = terrain.z + terrainPos.z;
+            var xSize = (terrain.x * 2) + terrainPos.x;
+            var zSize = (terrain.z * 2) + terrainPos.z;
 
-            if (worldPos.x <= xSize && worldPos.x >= -xSize && worldPos.z <= zSize && worldPos.z >= -zSize)
+            if (worldPos.x <= xSize && worldPos.x >= terrainPos.x && worldPos.z <= zSize && worldPos.z >= terrainPos.z)
             {
                 return t;
             }
@@ -63,10 +63,10 @@ public class TerrainSurface
             var terrain = t.terrainData.bounds.extents;
             var terrainPos = t.transform.position;
 
-            var xSize = terrain.x + terrainPos.x;
-            var zSize = terrain.z + terrainPos.z;
+            var xSize = (terrain.x * 2) + terrainPos.x;
+            var zSize = (terrain.z * 2) + terrainPos.z;
 
-            if (worldPos.x <= xSize && worldPos.x >= -xSize && worldPos.z <= zSize && worldPos.z >= -zSize)
+            if (worldPos.x <= xSize && worldPos.x >= terrainPos.x && worldPos.z <= zSize && worldPos.z >= terrainPos.z)
             {
                 var modifiedPos = worldPos;
 
@@ -98,7 +98,7 @@ public class TerrainSurface
             var t = list[i];
             var terrain = t.terrainData.bounds.extents;
             var terrainPos = t.transform.position * 2;
-            terrainPos = Vector3.zero;
+            terrainPos = t.transform.position;
 
             var xSize = (terrain.x * 2) + terrainPos.x;
             var zSize = (terrain.z * 2) + terrainPos.z;
@@ -151,7 +151,7 @@ public class TerrainSurface
             var t = list[i];
             var terrain = t.terrainData.bounds.extents;
             var terrainPos = t.transform.position * 2;
-            terrainPos = Vector3.zero;
+            terrainPos = t.transform.position;
 
             var xSize = (terrain.x * 2) + terrainPos.x;
             var zSize = (terrain.z * 2) + terrainPos.z;
@@ -207,9 +207,9 @@ public class TerrainSurface
             static Vector3 ConvertToSplatMapCoordinate(Vector3 worldPos, Terrain ter)
             {
                 Vector3 coord = Vector3.zero;
-                coord.x = worldPos.x / ter.terrainData.size.x;
+                coord.x = worldPos.x / ter.terrainData.size.x * (ter.terrainData.alphamapWidth - 1);
                 coord.y = worldPos.y / ter.terrainData.size.y;
-                coord.z = worldPos.z / ter.terrainData.size.z;
+                coord.z = worldPos.z / ter.terrainData.size.z * (ter.terrainData.alphamapHeight - 1);
                 return coord;
             }
             
