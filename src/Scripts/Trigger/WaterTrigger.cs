@@ -109,7 +109,7 @@ public class WaterTrigger : MonoBehaviour
                     : 1.0f;
                 Vector3 speedPush = new Vector3(
                     currentDirection.x * speedMultiplier,
-                    WaterManager.Instance.surfaceHeightAtPosition(_triggeredPlayer.transform.position),
+                    0f,
                     currentDirection.y * speedMultiplier) * extraSpeedDamping;
 
                 _triggeredPlayer.rigidbodyExpanded.DoMove(speedPush, null);
@@ -193,14 +193,15 @@ public class WaterTrigger : MonoBehaviour
     
     public void PlaySplash(Vector3 position, float mass, float? downwardVelocity)
     {
-        position = new Vector3(position.x, effectOffset, position.z);
+        float surface = WaterManager.Instance != null ? WaterManager.Instance.surfaceHeightAtPosition(position) : _waterSurfaceHeight;
+        position = new Vector3(position.x, surface + effectOffset, position.z);
             
         if (mass >= MinMassForLargeSplash || downwardVelocity >= MinMagnitudeForLargeSplash)
         {
             if (waterImpactSplashBigFX != PoolNames.PoolManagerObj.none)
                 waterImpactSplashBigFX.Spawn(position);
 
-            if (_triggeredPlayer.state.current != PlayerStateType.Dead)
+            if (Player.Local.state.current != PlayerStateType.Dead)
             {
                 if (landWaterHard != PoolNames.MasterAudioSound.none)
                     DarkTonic.MasterAudio.MasterAudio.PlaySound3DAtTransform(landWaterHard, Player.Local.transform);
@@ -298,7 +299,8 @@ public class WaterTrigger : MonoBehaviour
     
     public void RippleEffect(Vector3 position)
     {
-        position = new Vector3(position.x, effectOffset, position.z);
+        float surface = WaterManager.Instance != null ? WaterManager.Instance.surfaceHeightAtPosition(position) : _waterSurfaceHeight;
+        position = new Vector3(position.x, surface + effectOffset, position.z);
         if (waterRipple != PoolNames.PoolManagerObj.none)
             waterRipple.Spawn(position);
     }
@@ -325,6 +327,7 @@ public class WaterTrigger : MonoBehaviour
             
 
             triggeredPlayer.InWater = false;
+            _waterSurfaceHeight = 0f;
             NoControlSlide nsc = triggeredPlayer.GetComponent<NoControlSlide>();
             if (nsc != null)
             {
