@@ -13,7 +13,7 @@ public class SlowTrigger : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnTriggerEnter(Collider col)
     {
-        if (Player.IsAncestor(col.transform))
+        if (_player == null && Player.IsAncestor(col.transform))
         {
             _player = Player.Instance;
             _player.moveSettings.ApplyModifiers(slowAmount, false);
