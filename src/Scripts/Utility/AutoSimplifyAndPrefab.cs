@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using UnityEngine;
 using Utility.MeshSimplifier;
+#if UNITY_EDITOR
 using UnityEditor;
+#endif
 
 [ExecuteInEditMode]
 public class AutoSimplifyAndPrefab : MonoBehaviour
@@ -50,9 +52,11 @@ public class AutoSimplifyAndPrefab : MonoBehaviour
 
             Mesh simplifiedMesh = meshSimplifier.ToMesh();
 
+#if UNITY_EDITOR
             AssetDatabase.CreateAsset(simplifiedMesh, strFile + meshFilter.sharedMesh.name + "_Simplified_From_" + originalMesh.vertexCount + "_To_" + simplifiedMesh.vertexCount + ".asset");
             AssetDatabase.SaveAssets();
             AssetDatabase.Refresh();
+#endif
         }
 
         if (bRecurseIntoChildren)
@@ -85,7 +89,9 @@ public class AutoSimplifyAndPrefab : MonoBehaviour
         {
             s_nLastProgress = nProgress;
 
+#if UNITY_EDITOR
             EditorUtility.DisplayProgressBar(s_strLastTitle, s_strLastMessage, fT);
+#endif
         }
     }
 }
