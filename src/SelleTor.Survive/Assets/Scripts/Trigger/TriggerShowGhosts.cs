@@ -40,6 +40,7 @@ public class TriggerShowGhosts : TriggerOnlyByPlayer
 
     public override void EnterTriggerAction()
     {
+        _timeSinceEnter = 0;
         Update();
     }
 
@@ -55,6 +56,7 @@ public class TriggerShowGhosts : TriggerOnlyByPlayer
     {
         if (_fadedOut != inOn) return;
         _fadedOut = !inOn;
+        if (inOn) rootGOToggle.SetActive(true);
         for (int i = 0; i < ghostRenderers.Length; ++i)
         {
             var ghostRenderer = ghostRenderers[i];
@@ -116,7 +118,7 @@ public class TriggerShowGhosts : TriggerOnlyByPlayer
                     rootGOToggle.SetActive(true);
                     for (int i = 0; i < ghostRenderers.Length; ++i)
                     {
-                        _intensity[i] -= (Time.deltaTime + Mathf.Clamp01(moveSpeed * distanceFadeSpeed)) / fadeDuration * 0.65f;
+                        _intensity[i] = ghostRenderers[i].material.GetFloat(intensityProperty) - (Time.deltaTime + Mathf.Clamp01(moveSpeed * distanceFadeSpeed)) / fadeDuration * 0.65f;
                         _intensity[i] = Mathf.Clamp(_intensity[i], 0, 0.65f);
                         ghostRenderers[i].material.SetFloat(intensityProperty, _intensity[i]);
                     }
