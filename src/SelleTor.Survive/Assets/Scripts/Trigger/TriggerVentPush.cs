@@ -104,7 +104,8 @@ public class TriggerVentPush : TriggerOnlyByPlayer
         if (_windLoopResult?.ActingVariation != null)
             _windLoopResult.ActingVariation.FadeOutNow(1);
 
-        ventParticle.Pause();
+        if (ventParticle != null)
+            ventParticle.Pause();
     }
 
     public void PlayVent()
@@ -114,7 +115,8 @@ public class TriggerVentPush : TriggerOnlyByPlayer
         _isPaused = false;
         if (windLoop != PoolNames.MasterAudioSound.none && _windLoopResult?.ActingVariation!=null)
             _windLoopResult.ActingVariation.PlaySound();
-        ventParticle.Play();
+        if (ventParticle != null)
+            ventParticle.Play();
     }
     
     public override void OnDestroy()
@@ -132,6 +134,9 @@ public class TriggerVentPush : TriggerOnlyByPlayer
     public override void ExitTriggerAction()
     {
         _inTrigger = false;
+        if (_cacheInAirMoveSpeed > 0)
+            Player.Local.movementHandler.maximumMagnitude = _cacheInAirMoveSpeed;
+        _cacheInAirMoveSpeed = 0;
     }
 
     
@@ -153,6 +158,7 @@ public class TriggerVentPush : TriggerOnlyByPlayer
             {
                 PauseVent();
                 SpawnFromSpawner();
+                Destroy(gameObject);
                 
                 _ventTotalLifeCurTime = _ventTotalLifeTime;
             }
@@ -181,13 +187,15 @@ public class TriggerVentPush : TriggerOnlyByPlayer
                     _ventInitialStartDelayCurTime -= Time.deltaTime;
                     if (_ventInitialStartDelayCurTime <= 0)
                     {
-                        ventParticle.emissionRate = rateOverTimeParticleMax;
+                        if (ventParticle != null)
+                            ventParticle.emissionRate = rateOverTimeParticleMax;
                         if (_windLoopResult?.ActingVariation != null)
                             _windLoopResult.ActingVariation.MixerVolume = 0;
                     }
                     else
                     {
-                        ventParticle.emissionRate = rateOverTimeParticleMax * (1 - (_ventInitialStartDelayCurTime / ventInitialStartDelay.y));
+                        if (ventParticle != null)
+                            ventParticle.emissionRate = rateOverTimeParticleMax * (1 - (_ventInitialStartDelayCurTime / ventInitialStartDelay.y));
                     }
                 }
                 else
@@ -195,20 +203,23 @@ public class TriggerVentPush : TriggerOnlyByPlayer
                     if (_ventEnabledCurTime < _ventEnabledTime)
                     {
                         _ventEnabledCurTime += Time.deltaTime;
-                        ventParticle.emissionRate = rateOverTimeParticleMax;
+                        if (ventParticle != null)
+                            ventParticle.emissionRate = rateOverTimeParticleMax;
                         if (_windLoopResult?.ActingVariation != null)
                             _windLoopResult.ActingVariation.MixerVolume = 0;
                     }
                     else
                     {
-                        ventParticle.emissionRate = 0;
+                        if (ventParticle != null)
+                            ventParticle.emissionRate = 0;
                         if (_windLoopResult?.ActingVariation != null)
                             _windLoopResult.ActingVariation.MixerVolume = -20;
                         
                         if (_ventDisabledCurTime < _ventDisabledTime)
                         {
                             _ventDisabledCurTime += Time.deltaTime;
-                            ventParticle.emissionRate = 0;
+                            if (ventParticle != null)
+                                ventParticle.emissionRate = 0;
                         }
                         else
                         {
@@ -233,6 +244,14 @@ public class TriggerVentPush : TriggerOnlyByPlayer
         if (_inTrigger == false )
             return;
 
+        if (_isPaused || (_ventEnabledTime >= 0 && _ventEnabledCurTime >= _ventEnabledTime))
+        {
+            if (_cacheInAirMoveSpeed > 0)
+                Player.Local.movementHandler.maximumMagnitude = _cacheInAirMoveSpeed;
+            _cacheInAirMoveSpeed = 0;
+            return;
+        }
+
         if (_cacheCapsuleCollider == null)
         {
             _cacheCapsuleCollider = GetComponent<CapsuleCollider>();
@@ -250,6 +269,8 @@ public class TriggerVentPush : TriggerOnlyByPlayer
             Ray upVent = new Ray(hit.point, transform.up);
 
             Vector3 endOfVentPush = upVent.GetPoint(_cacheCapsuleCollider.height);
+            if (holdPlayerInVentDistance <= 0)
+                Player.Local.rigidbodyExpanded.DoMove(upVent.direction * (forceInVent * capsuleFallOffValue), null);
             if (holdPlayerInVentDistance > 0)
             {
                 Vector3 forceDir = upVent.direction;
@@ -309,7 +330,7 @@ public class TriggerVentPush : TriggerOnlyByPlayer
         shape.texture = null;
         var position = transform.position;
         position = new Vector3(position.x,position.y-cap.height*0.5f,position.z);
-        shape.position = position;
+        shape.position = ventParticle.transform.InverseTransformPoint(position);
         shape.rotation =new Vector3(ventParticle.gameObject.transform.eulerAngles.x +-90, transform.eulerAngles.y, 0);
         shape.randomPositionAmount = ventParticle.gameObject.transform.localScale.x;
         shape.angle = 0.1f;
