@@ -40,7 +40,8 @@ public class TriggerWeatherOverride : TriggerOnlyByPlayer
         if (increaseColdEffect)
         {
             DOVirtual.Float( 0, 1, 1f, (a)=>SyntaxHolder.coldIncreaseMultiplier = a );
-            DOVirtual.Float(SyntaxHolder.coldIncreaseMultiplier, coldIncreaseMultiplier, 5f, (a)=>SyntaxHolder.coldIncreaseMultiplier = a );
+            _tweener?.Kill();
+            _tweener = DOVirtual.Float(SyntaxHolder.coldIncreaseMultiplier, coldIncreaseMultiplier, 5f, (a)=>SyntaxHolder.coldIncreaseMultiplier = a );
         }
 
     }
