@@ -10,7 +10,8 @@ public class WarmTrigger : TriggerOnlyByPlayer
     public override void Update()
     {
         base.Update();
-        SyntaxHolder.coldDecreaseBySecond = coldDecreaseBySecond;
+        if (Acted)
+            SyntaxHolder.coldDecreaseBySecond = coldDecreaseBySecond;
     }
 
     public override void EnterTriggerAction()
@@ -21,6 +22,7 @@ public class WarmTrigger : TriggerOnlyByPlayer
     public override void ExitTriggerAction()
     {
         SyntaxHolder.coldIncreaseMultiplier = 1f;
+        SyntaxHolder.coldDecreaseBySecond = 0f;
     }
 
 }
