@@ -63,7 +63,7 @@ public class Skin : MonoBehaviour
                         copy.skinnedMeshCopy.bones[sourceIndex] = newBone;
                         copy.skinnedMeshCopy.bones[sourceIndex].MapAndCopyRigidbody(bone);
 
-                        if (copy.overrideSourceRootBone == true)
+                        if (copy.overrideSourceRootBone == true && sourceCopyCache.bones != null)
                         {
                             int sourceRootBoneIndex = 0;
                             foreach (var sourceBone in sourceCopyCache.bones)
