@@ -64,6 +64,8 @@ public partial class ActionPromptHUD : UIWindow
                         _curEnableTime = 0;
                         _show = false;
                     }
+                    if (disableTime > 0 && _active)
+                        _curDisableTime = disableTime;
                 }
                 else
                 {
@@ -72,6 +74,8 @@ public partial class ActionPromptHUD : UIWindow
                         _curDisableTime = 0;
                         _show = enableTime <= 0;
                     }
+                    if (enableTime > 0 && !_active)
+                        _curEnableTime = enableTime;
                 }
 
                 _active = value;
@@ -270,9 +274,9 @@ public partial class ActionPromptHUD : UIWindow
                     || (firstIcon = _actionPrompts[0])== _recycle[0]
                     || firstIcon.text.text != Localization.Get("LID_RAMMING") 
                     || firstIcon.text.text == Localization.Get("LID_GATHERING")
-                    || _actionPrompts.Count > 1 && ((primaryIcon = _actionPrompts[1]) == _recycle[1] 
+                    || _actionPrompts.Count > 1 && ((primaryIcon = _actionPrompts[1]) == (_recycle.Count > 1 ? _recycle[1] : null) 
                                                     || primaryIcon.text.text != Localization.Get("LID_RAMMING"))
-                    || _actionPrompts.Count > 1 && ((primaryIcon = _actionPrompts[1]) == _recycle[1] 
+                    || _actionPrompts.Count > 1 && ((primaryIcon = _actionPrompts[1]) == (_recycle.Count > 1 ? _recycle[1] : null) 
                                                     || primaryIcon.text.text == Localization.Get("LID_GATHERING")))
                     tween.Play();
                 else
@@ -311,7 +315,7 @@ public partial class ActionPromptHUD : UIWindow
 
             foreach (var actionPromptIcon in _recycle)
             {
-                if (_actionPrompts.Count == 0)
+                if (_actionPrompts.Count <= 1)
                 {
                     actionPromptIcon.CacheRectForm.anchoredPosition = Vector2.zero;
                 }
@@ -329,6 +333,7 @@ public partial class ActionPromptHUD : UIWindow
                     }
                 }   
             }
+            _actionPrompts.RemoveAll(_recycle.Contains);
             _actionPrompts.InsertRange(0,_recycle);
             _recycle.Clear();
             _needUpdatePrompt = false;
@@ -361,6 +366,8 @@ public partial class ActionPromptHUD : UIWindow
                 for (int i = bindingsCount - 1; i >= 0 ; i--)
                 {
                     var pc = bindings[i];
+                    if (pc.BindingSourceType != InControl.BindingSourceType.DeviceBindingSource && pc.BindingSourceType != InControl.BindingSourceType.MouseBindingSource)
+                        continue;
                     var controlName = pc.BindingSourceType == InControl.BindingSourceType.DeviceBindingSource
                         ? ((InControl.DeviceBindingSource) pc).Control.ToString() + "_"
                         : ((InControl.MouseBindingSource) pc).Control.ToString() + "_";
@@ -415,6 +422,8 @@ public partial class ActionPromptHUD : UIWindow
             actionPrompt = Instantiate(actionPrompIconPrefab.gameObject, actionIconContent)
                 .GetComponent<ActionPromptIcon>();
             actionPrompt.image.sprite = inSprite;
+            _actionPrompts.Add(actionPrompt);
+            _recycle.Add(actionPrompt);
         }
         else
         {
