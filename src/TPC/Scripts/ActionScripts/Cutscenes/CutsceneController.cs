@@ -156,7 +156,7 @@ public class CutsceneController : EffectController {
 	#region Default Values
 
 	public void SetDefaultVariables() {
-		if (tpcc == null) return;
+		if (tpcc == null) tpcc = ThirdPersonCameraController.inst;
 		// Trying to keep this as minimal as possible
 		switch (getSceneValues)	{
 			case true:
@@ -294,6 +294,7 @@ public class CutsceneController : EffectController {
 	#region Default Variable Values
 
 	public void OnDisable() {
+		if (tpcc == null) return;
 		EnableCutsceneCameraMode(false);
 
 		if (_toggleHUD) {
@@ -312,6 +313,8 @@ public class CutsceneController : EffectController {
 
 		if (_enabled) {
 			player.Animator.SetBool("InCutscene", false);
+			if (godMode) player.isGod = false;
+			if (autoToggleHUD) UI_HUD.inst.gameObject.SetActive(true);
 			
 			player.GetComponent<CinematicSideOffset>().DisableSideOffsets();
 
@@ -377,7 +380,7 @@ public class CutsceneController : EffectController {
 	public void OnTriggerEnter(Collider col) {
 
 		if(playOnPlayerEnterTrigger) {
-			if (col.CompareTag(TagManager.inst.names.player) && (!triggerOneTime || !_started)) {
+			if (col.CompareTag(TagManager.inst.names.player) && (!triggerOneTime || (!_started && !_enabled))) {
 				StartEffect();
 				Play();
 			}
@@ -387,7 +390,7 @@ public class CutsceneController : EffectController {
 	public void OnTriggerExit(Collider col) {
 
 		if (playOnPlayerExitTrigger) {
-			if (col.CompareTag(TagManager.inst.names.player) && (!triggerOneTime || !_started)) {
+			if (col.CompareTag(TagManager.inst.names.player) && (!triggerOneTime || (!_started && !_enabled))) {
 				StartEffect();
 				Play();
 			}
@@ -407,7 +410,8 @@ public class CutsceneController : EffectController {
 
 				//Do any set up here
 				_cAlignToSpline = alignToSpline;
-				blackFade.FadeOut(2f, false);
+				if (blackFade != null)
+					blackFade.FadeOut(2f, false);
 
 				_cFov = tpcc.FOV;
 				fovValues = new CameraEffectsManager.CameraValues();
