@@ -147,18 +147,20 @@ public class CinematicSideOffset : MonoBehaviour {
                 Quaternion lookQuaternion = Quaternion.LookRotation(targetCenterRayClampedToLayerAngle - targetCenterRay, Vector3.up);
 
                 _capsuleCommands[0] = new CapsulecastCommand(
-                    new Vector3(transform.position.x, 0f, transform.position.z) + (lookQuaternion * new Vector3(-0.4f, 0f, 0f)),
-                    new Vector3(transform.position.x, 0f, transform.position.z) + (lookQuaternion * new Vector3(-0.4f, 2f, 0f)),
+                    transform.position + (lookQuaternion * new Vector3(-0.4f, 0f, 0f)),
+                    transform.position + (lookQuaternion * new Vector3(-0.4f, 2f, 0f)),
                     0.15f,
                     forwardOffset,
+                    forwardOffset.magnitude,
                     capsuleHitMask
                 );
 
                 _capsuleCommands[1] = new CapsulecastCommand(
-                    new Vector3(transform.position.x, 0f, transform.position.z) + (lookQuaternion * new Vector3(0.4f, 0f, 0f)),
-                    new Vector3(transform.position.x, 0f, transform.position.z) + (lookQuaternion * new Vector3(0.4f, 2f, 0f)),
+                    transform.position + (lookQuaternion * new Vector3(0.4f, 0f, 0f)),
+                    transform.position + (lookQuaternion * new Vector3(0.4f, 2f, 0f)),
                     0.15f,
                     forwardOffset,
+                    forwardOffset.magnitude,
                     capsuleHitMask
                 );
 
@@ -169,6 +171,7 @@ public class CinematicSideOffset : MonoBehaviour {
                     upperPos + (lookQuaternion * new Vector3(-0.4f, 0f, 0f)),
                     0.15f,
                     forwardOffset,
+                    forwardOffset.magnitude,
                     capsuleHitMask
                 );
 
@@ -176,6 +179,7 @@ public class CinematicSideOffset : MonoBehaviour {
                     upperPos + (lookQuaternion * new Vector3(0.4f, 0f, 0f)),
                     0.15f,
                     forwardOffset,
+                    forwardOffset.magnitude,
                     capsuleHitMask
                 );
 
