@@ -44,7 +44,7 @@ public class PickNextCameraRandom : MonoBehaviour {
 			_camController.enabled = false;
 
 		} else { // + 1 or -1 doesn't matter because it's random
-			cameras[Random.Range(0, cameras.Length)].enabled = true;
+			cameras[(System.Array.IndexOf(cameras, tpcc) + 1) % cameras.Length].enabled = true;
 			Debug.Log("Previous camera: " + _camController);
 
 			_camController.enabled = false;
