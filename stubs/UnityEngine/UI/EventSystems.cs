@@ -3,12 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    // Unity declares these protected; the game overrides all but Awake as public, so those are public here.
+    // Unity declares these protected; the game overrides OnEnable, OnDisable and OnDestroy as public, so those are public here.
     public abstract class UIBehaviour : MonoBehaviour
     {
         protected virtual void Awake() { }
         public virtual void OnEnable() { }
-        public virtual void Start() { }
+        protected virtual void Start() { }
         public virtual void OnDisable() { }
         public virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
@@ -181,7 +181,7 @@ namespace UnityEngine.EventSystems
 
         public override void OnEnable() { base.OnEnable(); s_Systems.Add(this); }
         public override void OnDisable() { s_Systems.Remove(this); base.OnDisable(); }
-        public override void Start() { base.Start(); if (firstSelectedGameObject != null && m_Selected == null) SetSelectedGameObject(firstSelectedGameObject); }
+        protected override void Start() { base.Start(); if (firstSelectedGameObject != null && m_Selected == null) SetSelectedGameObject(firstSelectedGameObject); }
         static EventSystem() { EngineLoop.AddReset(() => s_Systems.Clear()); }
     }
 }

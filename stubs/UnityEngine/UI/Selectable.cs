@@ -336,7 +336,7 @@ namespace UnityEngine.UI
         public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
         protected readonly List<Toggle> m_Toggles = new List<Toggle>();
 
-        public override void Start() { EnsureValidState(); base.Start(); }
+        protected override void Start() { EnsureValidState(); base.Start(); }
         public override void OnEnable() { EnsureValidState(); base.OnEnable(); }
 
         public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }

@@ -12,7 +12,7 @@ namespace TalneRex.UI
     /// This class extends Unity's Toggle group to add change event functionality
     /// </summary>
     public class BetterToggleGroup : ToggleGroup {
-        public override void Start () {
+        protected override void Start () {
         	base.Start();
             if (initOnStart)
                 Init();
