@@ -18,8 +18,10 @@ public class ScaleUI : MonoBehaviour
 	{
 		if (pingPongScale)
 			transform.localScale = new Vector3 (Mathf.Lerp (minSize, scaleSize, Mathf.PingPong (Time.unscaledTime * scaleSpeed, 1f)), Mathf.Lerp (minSize, scaleSize, Mathf.PingPong (Time.unscaledTime * scaleSpeed, 1f)), 1);
+		else if (lerpToNormalSize)
+			ScaleThenLerpToNormalSize ();
 		else
-			transform.localScale = new Vector3 (Mathf.Lerp (minSize, scaleSize, Time.unscaledTime * 15), Mathf.Lerp (minSize, scaleSize, Mathf.PingPong (Time.unscaledTime * 15, 1f)), 1);
+			transform.localScale = new Vector3 (Mathf.Lerp (minSize, scaleSize, Mathf.PingPong (Time.unscaledTime * 15, 1f)), Mathf.Lerp (minSize, scaleSize, Mathf.PingPong (Time.unscaledTime * 15, 1f)), 1);
 	}
 
 	public void ScaleThenLerpToNormalSize ()
