@@ -25,9 +25,9 @@ public class ScrollHider : MonoBehaviour
 				_rectTransforms [i].offsetMin = new Vector2 (_rectTransforms [i].offsetMin.x, (_rectTransforms [i].rect.height + _rectTransforms [i].offsetMin.y));
 			else if (canvasGroups [i].alpha != 1)
 			{
-				if (_rectTransforms [i].transform.position.x < contentTop)
+				if (_rectTransforms [i].transform.position.y < contentTop)
 					HideObject (canvasGroups [i], contentTop, _rectTransforms [i].rect.height + contentTop);
-				else if (_rectTransforms [i].transform.position.x > contentBottom)
+				else if (_rectTransforms [i].transform.position.y > contentBottom)
 					HideObject (canvasGroups [i], contentBottom, contentBottom - _rectTransforms [i].rect.height);
 				else
 					_rectTransforms [i].offsetMin = new Vector2 (_rectTransforms [i].offsetMin.x, 0f);
