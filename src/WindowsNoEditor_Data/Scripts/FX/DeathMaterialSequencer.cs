@@ -39,6 +39,8 @@ namespace TalneRex.FX
 
         public static Material[] _tempOneMaterial = new Material[1];
 
+        private readonly HashSet<Material> _fadingEffectMaterials = new HashSet<Material>();
+
         [Header("Where to Apply Death Material, choose one.")]
         public SkinSwapper skinSwapper;
         public Renderer[] renderers;
@@ -222,12 +224,14 @@ namespace TalneRex.FX
                 {
                     Material m = attachedEffects[effectIndex].renderers[i].materials[j];
                     
-                    if (Math.Abs(AssetManager.GetColor("bottomPanel").r - m.color.r) < 0.001f &&
+                    if (_fadingEffectMaterials.Contains(m) ||
+                        Math.Abs(AssetManager.GetColor("bottomPanel").r - m.color.r) < 0.001f &&
                         Math.Abs(AssetManager.GetColor("bottomPanel").g - m.color.g) < 0.001f &&
                         Math.Abs(AssetManager.GetColor("bottomPanel").b - m.color.b) < 0.001f &&
                         Math.Abs(AssetManager.GetColor("bottomPanel").a - m.color.a) < 0.001f)
                     {
-                        m.color = Color.Lerp(m.color, new Color(0, 0, 0, 0), t);
+                        _fadingEffectMaterials.Add(m);
+                        m.color = Color.Lerp(AssetManager.GetColor("bottomPanel"), new Color(0, 0, 0, 0), t);
                     }
                 }
             }
