@@ -368,6 +368,8 @@ namespace TalneRex.Manager
                 string appLocalFolder = Application.persistentDataPath;
                 DirectoryInfo di = new DirectoryInfo(appLocalFolder);
                 FileInfo[] files = di.GetFiles("*.sav");
+                if (inAutosave)
+                    files = (from f in files where f.Name.Contains(AutoSaveAppend) select f).ToArray();
 
                 int limitFiles = ManualSaveFileCount;
                 if (inAutosave)
@@ -502,7 +504,7 @@ namespace TalneRex.Manager
                     Debug.LogError(e);
                 }
                 
-                return true;
+                return result;
             }
             catch (Exception e)
             {
