@@ -6,6 +6,7 @@ public class Wolf : Character
     public float turnDampTime;
     public NavMeshAgent _navMeshAgent;
     public float _currentTurn;
+    private float _turnVelocity;
 
     public override void Awake()
     {
@@ -26,7 +27,7 @@ public class Wolf : Character
             if (directionToLookingAt.magnitude > 0.0f)
             {
                 float signedCrossZ = Vector3.Cross(transform.forward.normalized, directionToLookingAt.normalized).y;
-                _currentTurn = Mathf.SmoothDamp(_currentTurn, signedCrossZ, ref _currentTurn, turnDampTime);
+                _currentTurn = Mathf.SmoothDamp(_currentTurn, signedCrossZ, ref _turnVelocity, turnDampTime);
 
                 var euler = transform.rotation.eulerAngles;
                 euler.y += _currentTurn * 45;
