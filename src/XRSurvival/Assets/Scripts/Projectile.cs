@@ -280,6 +280,7 @@ public partial class Projectile : InteractableItem
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void InstantHitProjectile(Transform inTransform, Vector3 inPoint, Vector3 inNormal, float damage)
     {
+        _shoot = true;
         _arrowDamage = damage;
         _physicsTransform.localPosition = Vector3.zero;
         _physicsTransform.localEulerAngles = Vector3.zero;
@@ -458,7 +459,7 @@ public partial class Projectile : InteractableItem
                 Level.PlayAudioAtPoint(onHitSound, inPoint);
             }
 
-            Level.Despawn(gameObject.transform.root);
+            Level.Despawn(_cacheTransform);
             return true;
         }
         else
@@ -660,6 +661,8 @@ public partial class Projectile : InteractableItem
 
                         break;
                     }
+
+                    break;
                 }
                 else //If this arrow is a projectile or is turned to trigger, we will use onTriggerEnter check
                 {
