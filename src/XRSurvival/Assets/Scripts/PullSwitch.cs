@@ -567,7 +567,7 @@ public class PullSwitch : TriggerOnlyByPlayer
             }
         }
 
-        if (_power > 0)
+        if (_power > 0 && !ReachMaxPower)
         {
             _power -= (Time.deltaTime * PowerReduceSpeed) >= _power ? _power : (Time.deltaTime * PowerReduceSpeed);
 
