@@ -74,7 +74,7 @@ public class Quiver : InteractableItem
 
         proj.ResetData(settings);
         proj.onDestroyRemoveItem = false;
-        proj.OnEquipmentResetData(_spawnedInQuiver[(int) settings.parentEquipmentSlot], true);
+        proj.OnEquipmentResetData(_spawnedInQuiver[_spawnedInQuiver.Count - 1], true);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
