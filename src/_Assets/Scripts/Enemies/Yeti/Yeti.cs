@@ -94,8 +94,8 @@ public class Yeti : Boss {
 			_player._animator.applyRootMotion = true;
 			Vector3 offset = _player.transform.position - transform.position;
 			MoreMountains.Tools.StopWatch.ResumeAll();
-			NavMesh.SamplePosition(offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable"));
-			_player.transform.position = hit.position;
+			if (NavMesh.SamplePosition(transform.position + offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable")))
+				_player.transform.position = hit.position;
 			Character playerChar = _player;
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
@@ -103,8 +103,8 @@ public class Yeti : Boss {
 			_player._animator.applyRootMotion = true;
 			Vector3 offset = _player.transform.position - transform.position;
 			MoreMountains.Tools.StopWatch.ResumeAll();
-			NavMesh.SamplePosition(offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable"));
-			_player.transform.position = hit.position;
+			if (NavMesh.SamplePosition(transform.position + offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable")))
+				_player.transform.position = hit.position;
 			Character playerChar = _player;
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
