@@ -87,6 +87,7 @@ public class PuzzleDamageableObject : MonoBehaviour {
                         notFound = false;
                         StartCoroutine(WaitToAllowHit());
                     };
+                    notFound = false;
                 }
 
                 if (notFound && !wishingCaveLevelController.HasForm(LevelSpecificControllers.WishingCaveLevelController.wishingCaveFormTypes.BabyYeti)) {
@@ -94,6 +95,7 @@ public class PuzzleDamageableObject : MonoBehaviour {
                         notFound = false;
                         StartCoroutine(WaitToAllowHit());
                     };
+                    notFound = false;
                 }
 
                 if (!notFound) {
