@@ -45,6 +45,8 @@ public class PuzzleDamageableObjectWithUpdate : PuzzleDamageableObject {
     }
 
 	public override void OnDisable() {
+		base.OnDisable();
+
 		foreach (PuzzleDamageableObjectMagnet inMagnet in _hitMagnets) {
 			inMagnet.attachedItem.AttachedOut = false;
 		}
