@@ -130,7 +130,7 @@ public class BalanceBarInput : BaseQuickTimeEvent {
                         phase = calculatedDirectionOne.endTime;
                     }
                     calculatedDirectionTwo = calculatedDirections[inIndex];
-                    phaseNormalized = calculatedDirectionTwo.endTime;
+                    phaseNormalized = calculatedDirectionTwo.endTime - calculatedDirectionOne.endTime;
                     phaseEndNormalized = calculatedDirectionTwo.endTime - calculatedDirectionOne.endTime;
                     time = Time.unscaledTime - (_startTime + phase);
                     if (time <= phaseNormalized) {
