@@ -82,7 +82,7 @@ public class RapidTapInput : BaseQuickTimeEvent {
             bool mainClicked;
 
             mainClicked = false;
-            if (Math.Abs(Input.GetAxisRaw(_tapInputNameMain)) == 1 && timedIncrement) {
+            if (Math.Abs(Input.GetAxisRaw(_tapInputNameMain)) == 1 && timedIncrement && (_totalIncremented < _totalIncrementClamp || _totalIncrementClamp == 0)) {
                 mainClicked = true;
                 _totalIncremented += _increment;
                 _incrementValue?.Invoke(_increment);
