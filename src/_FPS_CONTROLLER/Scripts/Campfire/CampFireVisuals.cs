@@ -33,6 +33,11 @@ public class CampfireVisuals
         }
 
         _particleScale = fireParticlesParent.transform.localScale.x;
+        _particleLifetimes = new float[fireParticlesParent.m_particles.Length];
+        for (int i = 0; i < fireParticlesParent.m_particles.Length; i++)
+        {
+            _particleLifetimes[i] = fireParticlesParent.m_particles[i].main.startLifetimeMultiplier;
+        }
 
         _ashesEmissive = ashes.material.GetColor("_EmissionColor");
         _woodEmissive = wood.material.GetColor("_EmissionColor");
@@ -42,6 +47,7 @@ public class CampfireVisuals
     public float[] _lightsIntensity;
 
     public float _particleScale;
+    private float[] _particleLifetimes;
 
     public Color _ashesEmissive;
     public Color _woodEmissive;
@@ -82,7 +88,7 @@ public class CampfireVisuals
         for (var i = 0; i < fireParticlesParent.m_particles.Length; i++)
         {
             ParticleSystem.MainModule m = fireParticlesParent.m_particles[i].main;
-            m.startLifetime = m.startLifetimeMultiplier * curveValue;
+            m.startLifetime = _particleLifetimes[i] * curveValue;
         }
     }
 
@@ -130,7 +136,7 @@ public class CampfireVisuals
     {
         if (_campfireLoopSound.IsPlaying)
         {
-            MasterAudio.StopSoundGroupOfTransform(fireParticlesParent.transform, campfireLoopSound.SoundType);
+            _campfireLoopSound.ActingVariation.Stop();
         }
     }
 
