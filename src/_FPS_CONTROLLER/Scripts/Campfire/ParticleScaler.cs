@@ -15,6 +15,8 @@ public class ParticleScaler : MonoBehaviour
 
     public void Reset()
     {
+        if (_startScale == Vector3.zero)
+            _startScale = transform.localScale;
         transform.localScale = _startScale;
         if (m_particles == null)
             return;
