@@ -13,7 +13,12 @@ public partial class CollisionArea
 
     public bool Contain(int inTriangleIndex, int inArea, ReserveArea inReserve)
     {
-        return (Details(inTriangleIndex) & (ulong)inReserve) != 0;
+        switch (inReserve)
+        {
+            case ReserveArea.Trigger: return Contain(inTriangleIndex, ReserveAreaCount + inArea);
+            case ReserveArea.CameraArea: return Contain(inTriangleIndex, ReserveAreaCount + TriggerAreaCount + inArea);
+            default: return (Details(inTriangleIndex) & (ulong)inReserve) != 0;
+        }
     }
 
     public ReserveArea GetReserveAreaDetails(int inTriangleIndex)
