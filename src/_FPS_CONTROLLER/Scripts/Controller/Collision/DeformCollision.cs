@@ -401,7 +401,7 @@ public partial class DeformCollision : MeshCollision
 		vInd = tris[inTriangleIndex * 3 + 2];
 		var v3 = this.m_copyVerts[vInd];
 
-		var triangleNormal = Vector3.Cross(v2 - v1, v3 - v1).normalized;
+		var triangleNormal = this.transform.TransformDirection(Vector3.Cross(v2 - v1, v3 - v1)).normalized;
 
 		var rayEndPoint = inPoint + -inRayDirection * CameraCollision._LedgeDistance;
 		Physics.Raycast(rayEndPoint, -triangleNormal, out var hit);
@@ -497,7 +497,7 @@ public partial class DeformCollision : MeshCollision
 		Vector3 f1 = v0 - project, f2 = v1 - project, f3 = v2 - project;
 		Vector3 a  = Vector3.Cross(v0 - v1, v0 - v2), a1 = Vector3.Cross(f2, f3), a2 = Vector3.Cross(f3, f1), a3 = Vector3.Cross(f1, f2);
 		
-		outBarycentricCoordinate = new Vector3(a.magnitude / a1.magnitude, a.magnitude / a2.magnitude, a.magnitude / a3.magnitude);
+		outBarycentricCoordinate = new Vector3(a1.magnitude / a.magnitude, a2.magnitude / a.magnitude, a3.magnitude / a.magnitude);
 		return outBarycentricCoordinate.x == outBarycentricCoordinate.x
 		       && outBarycentricCoordinate.y == outBarycentricCoordinate.y
 		       && outBarycentricCoordinate.z == outBarycentricCoordinate.z;
