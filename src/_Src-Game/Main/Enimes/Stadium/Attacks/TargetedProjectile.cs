@@ -129,7 +129,7 @@ public class TargetedProjectile : MonoBehaviour
         if (onFireSound != null)
             onFireSound.Play(transform);
         if (flyLoopSound != null)
-            flyLoopSound.Play(transform);
+            _flyLoopSoundResult = flyLoopSound.Play(transform);
         if (steamParticle != null)
             steamParticle.Play();
     }
