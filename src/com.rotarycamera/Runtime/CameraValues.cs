@@ -116,7 +116,8 @@ namespace TPCamera
             }
             else
             {
-                deltas[tpcc] = deltaTargets[tpcc];
+                float previous;
+                deltas[tpcc] = deltaTargets.TryGetValue(tpcc, out previous) ? previous : 0f;
                 deltaTargets[tpcc] = value;
             }
         }
