@@ -338,6 +338,13 @@ namespace Game.Tests
             heavy.transform.position = new Vector3(1f, 0f, 0f);
             EngineLoop.RunSeconds(0.2f);
             Assert.True(plate.Success);
+
+            // Turned off and on again with the crates still on it, the plate weighs them again.
+            plate.gameObject.SetActive(false);
+            EngineLoop.RunSeconds(0.2f);
+            plate.gameObject.SetActive(true);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(plate.Success);
         }
 
         [Fact]
