@@ -639,6 +639,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APuzzleWithNoBacktrackingIsSolvedByItsPlatesPressedInOrder()
+        {
+            var plateA = Place<PuzzleTriggerMassDetect>(new Vector3(-10f, 0f, 0f), MassPlate, Box);
+            var plateB = Place<PuzzleTriggerMassDetect>(new Vector3(10f, 0f, 0f), MassPlate, Box);
+            var puzzle = Place<PuzzlePlayer>(Vector3.zero, p =>
+            {
+                p.conditionValues = new List<ActionEventTriggerValues>
+                {
+                    new ActionEventTriggerValues { GameObject = plateA.gameObject },
+                    new ActionEventTriggerValues { GameObject = plateB.gameObject },
+                };
+                p.requireOrder = new[] { plateA.gameObject, plateB.gameObject };
+                p.requireOrderNoBacktracking = true;
+            });
+
+            Crate(new Vector3(-10f, 0f, 0f), 25f);
+            EngineLoop.RunSeconds(0.3f);
+            Crate(new Vector3(10f, 0f, 0f), 25f);
+            EngineLoop.RunSeconds(0.3f);
+            Assert.True(puzzle._totalSuccess);
+        }
+
+        [Fact]
         public void AVentPushesThePlayerUpWhileItHoldsThemWithLessAirControl()
         {
             var player = MakePlayer(Outside);
