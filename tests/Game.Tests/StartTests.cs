@@ -25,6 +25,7 @@ namespace Game.Tests
         [Fact]
         public void BootReachesTheMainMenuAndItsMusic()
         {
+            PlayerPrefs.SetFloat("MusicVolume", 0.3f);
             GameMain gameMain = FirstScene.Build();
             var second = new GameObject("GameMain").AddComponent<GameMain>();
             EngineLoop.RunSeconds(8f);
@@ -47,6 +48,7 @@ namespace Game.Tests
             Assert.True(gameMain._uiManager._inMainMenu);
             Assert.True(gameMain._uiManager.MainMenu.gameObject.activeInHierarchy);
             Assert.Equal(MusicManager.MusicClip.MenuLoop, MusicManager.Inst.CurrentClip);
+            Assert.Equal(0.3f, gameMain.MusicVolumeLevel);
         }
 
         [Fact]
