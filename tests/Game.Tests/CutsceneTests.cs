@@ -133,6 +133,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACutsceneTurnedOffWhilePlayingGivesThePlayerBackHisControl()
+        {
+            var gameMain = new GameObject("GameMain");
+            gameMain.SetActive(false);
+            GameMain.inst = gameMain.AddComponent<GameMain>();
+            var player = MakePlayer(new Vector3(30f, 0f, 0f));
+            var cutscene = MakeCutscene(new GameObject("Cutscene"));
+            cutscene.disablePlayerMoveControl = true;
+
+            cutscene.PlayDyanmicTimeline();
+            Assert.False(player._inputEnabled);
+            cutscene.gameObject.SetActive(false);
+            Assert.True(player._inputEnabled);
+        }
+
+        [Fact]
         public void TheBossTempleSwitchesOnItsCutsceneToggleWhileBossesAreLeftToKill()
         {
             var player = MakePlayer(new Vector3(30f, 0f, 0f));
