@@ -94,6 +94,7 @@ namespace Game.Tests
             Assert.False(player.Animator.GetBool("InCutscene"));
             Assert.False(player._ignorePhysics);
             Assert.False(cutscene.tpcc._externalControl);
+            Assert.True(UI_HUD.inst.gameObject.activeSelf);
         }
 
         [Fact]
