@@ -691,6 +691,10 @@ namespace Game.Tests
 
             Assert.True(player.transform.position.y > 2.5f);
             Assert.Equal(maxMove * 0.5f, player.movementHandler.maximumMagnitude, 3);
+
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(maxMove, player.movementHandler.maximumMagnitude, 3);
         }
 
         [Fact]
