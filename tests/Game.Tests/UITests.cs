@@ -677,6 +677,25 @@ namespace Game.Tests
             Assert.False(hud._needUpdatePrompt);
         }
 
+        // More prompts than the HUD's own three icons: the extra icon is made, and hidden again with the others when they end.
+        [Fact]
+        public void PromptsBeyondTheHudsOwnIconsAreHiddenWhenTheyEnd()
+        {
+            BootToMenu();
+            ActionPromptHUD hud = UIManager.Instance.ActionPromptHUD;
+
+            hud.Climb.Active = hud.ClimbJump.Active = hud.Release.Active = hud.Cancel.Active = true;
+            hud._needUpdatePrompt = true;
+            EngineLoop.Step();
+            int shown = hud.actionIconContent.GetComponentsInChildren<ActionPromptIcon>().Length;
+            hud.Climb.Active = hud.ClimbJump.Active = hud.Release.Active = hud.Cancel.Active = false;
+            hud._needUpdatePrompt = true;
+            EngineLoop.Step();
+
+            Assert.Equal(4, shown);
+            Assert.Empty(hud.actionIconContent.GetComponentsInChildren<ActionPromptIcon>());
+        }
+
         [Fact]
         public void APointOfInterestTriggerShowsTheInteractPromptWhileThePlayerIsInside()
         {
