@@ -697,6 +697,25 @@ namespace Game.Tests
             Assert.Equal(maxMove, player.movementHandler.maximumMagnitude, 3);
         }
 
+        // A vent may have no particle system; once its life is up it is gone.
+        [Fact]
+        public void AVentWithoutParticlesRunsItsLifeAndGoes()
+        {
+            MakePlayer(Outside);
+            var exceptions = LoggedExceptions();
+            var vent = Place<TriggerVentPush>(Vector3.zero, v =>
+            {
+                v.ventEnabledTime = new Vector2(5f, 5f);
+                v.ventTotalLifeTime = new Vector2(0.5f, 0.5f);
+                v.windLoop = PoolNames.MasterAudioSound.none;
+                v._windLoopResult = null;
+            });
+
+            EngineLoop.RunSeconds(1f);
+            Assert.True(vent == null);
+            Assert.Empty(exceptions);
+        }
+
         [Fact]
         public void AMessageTriggerShowsItsTextAndPutsThePlayerBackWhereTheyCameIn()
         {
