@@ -240,6 +240,7 @@ namespace Game.Tests
 
             EngineLoop.RunSeconds(1f);
             Assert.Equal(0.65f, ghosts.ghostRenderers[0].material.GetFloat("_Intensity"), 2);
+            Assert.True(ghosts.rootGOToggle.activeSelf);
         }
 
         [Fact]
