@@ -64,6 +64,25 @@ namespace Game.Tests
             Assert.InRange(player.stats.Cold, 10f, 14f);
         }
 
+        // Leaving a colder area before its multiplier has eased in: the multiplier eases back to 1 and stays there.
+        [Fact]
+        public void AColdAreaLeftEarlyGivesBackTheNormalColdMultiplier()
+        {
+            var player = MakePlayer(Vector3.zero);
+            Place<TriggerWeatherOverride>(Vector3.zero, t =>
+            {
+                t.m_IntensityOverrideIndex = -1;
+                t.increaseColdEffect = true;
+                t.coldIncreaseMultiplier = 3f;
+                t.duration = 0.5f;
+            }, Box);
+
+            EngineLoop.RunSeconds(1f);
+            player.transform.position = Outside;
+            EngineLoop.RunSeconds(5f);
+            Assert.Equal(1f, SyntaxHolder.coldIncreaseMultiplier);
+        }
+
         // Past 50 the cold shakes the player; each shake, coming round every half second, costs 5 health a moment after it.
         [Fact]
         public void DeepColdCostsHealthAtEachShake()
