@@ -591,6 +591,25 @@ namespace Game.Tests
             Assert.True(shot.IsStuck);
             Assert.Equal(enemy.transform, shot.transform.parent);
         }
+
+        // An arrow checking several body parts hurts the enemy it crosses once; when it breaks there, only the arrow goes.
+        [Fact]
+        public void AnArrowWithSeveralBodyPartsHitsOnceAndBreaksWithoutTheEnemy()
+        {
+            Archery();
+            var enemy = Enemy<Character>("Enemy", new Vector3(0f, 1f, 5f), 100f);
+            var arrow = Arrow("Arrow");
+            arrow._bodyPart.Add(new GameObject("Fletching").transform);
+            arrow.breakChance = 1f;
+            arrow.gameObject.SetActive(true);
+            arrow.transform.position = new Vector3(0f, 1f, 0f);
+            arrow.OnFire();
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(75f, enemy.Health);
+            Assert.True(enemy != null);
+            Assert.True(arrow == null);
+        }
             // The trail spawned on a flying projectile stays where the projectile went out, and stops emitting.
         [Fact]
         public void AProjectileTrailIsLeftBehindAndStoppedWhenTheProjectileGoesOut()
