@@ -256,6 +256,8 @@ namespace Game.Tests
             Assert.True(blackboard.GetVariableValue<bool>("finished"));
             EngineLoop.RunSeconds(2f);
             Assert.False(pullSwitch.disableOnFinish[0].activeSelf);
+            // Finished, it stays at full power.
+            Assert.True(pullSwitch.ReachMaxPower);
 
             player.transform.position = Outside;
             EngineLoop.RunSeconds(0.2f);
