@@ -355,6 +355,23 @@ namespace Game.Tests
             Assert.InRange(DataManager.Instance._autoSaveCountdown, DataManager.AutoSaveCountdown - 10f, DataManager.AutoSaveCountdown);
         }
 
+        // An autosave clears only autosaves past their count, however many other files the folder holds.
+        [Fact]
+        public void AnAutoSaveAmongManyFilesKeepsTheFewAutoSaves()
+        {
+            GameMain gameMain = StartInTheWorld();
+            for (int i = 0; i < 6; i++)
+                File.WriteAllText(Path.Combine(SaveDir, "Manual" + i + DataManager.SaveFileExtension), "");
+            string autosave = Path.Combine(SaveDir, "Cave" + DataManager.AutoSaveAppend + DataManager.SaveFileExtension);
+            File.WriteAllText(autosave, "");
+            File.SetLastWriteTime(autosave, System.DateTime.Now.AddDays(-1));
+
+            gameMain.Save(false, true);
+            EngineLoop.Run(5);
+            Assert.True(DataManager.Instance.SaveResult);
+            Assert.True(File.Exists(autosave));
+        }
+
         [Fact]
         public void NothingIsSavedOutsideTheWorld()
         {
