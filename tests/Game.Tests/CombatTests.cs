@@ -260,15 +260,19 @@ namespace Game.Tests
         [Fact]
         public void AProjectileThatFliesTooLongDespawnsWithoutAHit()
         {
+            DarkTonic.MasterAudio.MasterAudio.AddSoundGroup("ProjectileLoop", 1f, 1, null, true);
             var projectile = Spawn<TargetedProjectile>("Projectile", Vector3.zero, p =>
             {
                 p.moveSpeed = 10f;
                 p.killTime = 0.5f;
+                p.flyLoopSound = new PoolNames.MasterAudioSound("ProjectileLoop", null);
             });
             EngineLoop.RunSeconds(0.4f);
             Assert.True(projectile.gameObject.activeSelf);
+            Assert.True(DarkTonic.MasterAudio.MasterAudio.GroupIsPlaying("ProjectileLoop"));
             EngineLoop.RunSeconds(0.3f);
             Assert.False(projectile.gameObject.activeSelf);
+            Assert.False(DarkTonic.MasterAudio.MasterAudio.GroupIsPlaying("ProjectileLoop"));
         }
 
         [Fact]
