@@ -81,7 +81,7 @@ public class CaveWallMap : MonoBehaviour, IInteractable
     {
         if (_locationLoopSoundResult.IsPlaying)
         {
-            MasterAudio.StopSoundGroupOfTransform(gameObject.transform, locationLoopSound.SoundType);
+            _locationLoopSoundResult.ActingVariation.Stop();
         }
     }
     
