@@ -614,6 +614,7 @@ namespace Game.Tests
             Assert.True(enemy != null);
             Assert.True(arrow == null);
         }
+
             // The trail spawned on a flying projectile stays where the projectile went out, and stops emitting.
         [Fact]
         public void AProjectileTrailIsLeftBehindAndStoppedWhenTheProjectileGoesOut()
