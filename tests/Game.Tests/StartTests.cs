@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The start (G01): GameMain boots through the splash to the main menu, a new game enters in-game mode, the game quits,
+    // The start: GameMain boots through the splash to the main menu, a new game enters in-game mode, the game quits,
     // saves and loads, all on the first scene that the start builds (play/FirstScene.cs).
     public class StartTests : EngineTest
     {

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Menus, HUD, input and photo mode (G04, G05, input): windows open and close through UIManager, the controls reach
+    // Menus, HUD, input and photo mode: windows open and close through UIManager, the controls reach
     // them, and their handlers reach GameMain. All start on the first scene that the start builds (play/FirstScene.cs).
     public partial class UITests : EngineTest
     {
