@@ -31,7 +31,7 @@ public class AnimationStateGlow : MonoBehaviour
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Awake() {
         foreach (var renderer in _renderers){
-            _mats.Add((renderer.gameObject as GameObject).GetNonsharedMaterial());
+            _mats.Add(renderer.gameObject.GetNonsharedMaterial());
         }
     }
 
