@@ -528,18 +528,18 @@ public class InGameMode : GameMode
             MainPlayer.LockOnCancelled = true;
         }
 
-        var test = Input.GetAxis("lookatpoi");
-        var test2 = Input.GetAxis("MouseLookX");
+        var lookAtPOIAxis = Input.GetAxis("lookatpoi");
+        var mouseLookXAxis = Input.GetAxis("MouseLookX");
         
-        if ((test > 0.5f || test < -0.5f) && _lookAtPOINeedsRelease == false) {
+        if ((lookAtPOIAxis > 0.5f || lookAtPOIAxis < -0.5f) && _lookAtPOINeedsRelease == false) {
             _lookAtPOIActive = _lookAtPOIActive == false;
         }
             
-        else if ((test2 > highClampAxisX || test2 < -highClampAxisX) && _lookAtPOINeedsRelease == false) {
+        else if ((mouseLookXAxis > highClampAxisX || mouseLookXAxis < -highClampAxisX) && _lookAtPOINeedsRelease == false) {
             _lookAtPOIActive = _lookAtPOIActive == false;
         }
 
-        _lookAtPOINeedsRelease = test > 0.5f || test < -0.5f || test2 > highClampAxisX || test2 < -highClampAxisX;
+        _lookAtPOINeedsRelease = lookAtPOIAxis > 0.5f || lookAtPOIAxis < -0.5f || mouseLookXAxis > highClampAxisX || mouseLookXAxis < -highClampAxisX;
         
         MainPlayer.InLookAtPOI = _lookAtPOIActive;
 
