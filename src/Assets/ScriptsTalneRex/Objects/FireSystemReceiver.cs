@@ -405,10 +405,10 @@ namespace TalneRex.Objects
             //stop sounds playing
             if (_ameFire != null)
             {
-                AudioSource[] mahfes = _ameFire.GetComponentsInChildren<AudioSource>(true);
-                for (int i = 0; i < mahfes.Length; i++)
+                AudioSource[] audioSources = _ameFire.GetComponentsInChildren<AudioSource>(true);
+                for (int i = 0; i < audioSources.Length; i++)
                 {
-                    mahfes[i].Stop();
+                    audioSources[i].Stop();
                 }
             }
 
