@@ -134,12 +134,12 @@ public class FallCatchBehavior : FSMBehavior
             switch (effectorPoser.effectorTarget)
             {
                 case AvatarIKGoal.LeftHand:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(leftHandAnimCurvesValue, 3);
-                    effectorPoser.rotationWeight = (float)Mathf.Pow(leftHandAnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(leftHandAnimCurvesValue, 3);
+                    effectorPoser.rotationWeight = Mathf.Pow(leftHandAnimCurvesValue, 3);
                     break;
                 case AvatarIKGoal.RightHand:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(rightHandAnimCurvesValue, 3);
-                    effectorPoser.rotationWeight = (float)Mathf.Pow(rightHandAnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(rightHandAnimCurvesValue, 3);
+                    effectorPoser.rotationWeight = Mathf.Pow(rightHandAnimCurvesValue, 3);
                     break;
                 case AvatarIKGoal.LeftFoot:
                     effectorPoser.positionWeight = 0;

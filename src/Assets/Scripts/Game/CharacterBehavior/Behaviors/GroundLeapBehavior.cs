@@ -98,19 +98,19 @@ public class GroundLeapBehavior : FSMBehavior
             switch (effectorPoser.effectorTarget)
             {
                 case AvatarIKGoal.LeftHand:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0f;
                     break;
                 case AvatarIKGoal.RightHand:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0f;
                     break;
                 case AvatarIKGoal.LeftFoot:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0f;
                     break;
                 case AvatarIKGoal.RightFoot:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0f;
                     break;
             }

@@ -76,23 +76,23 @@ public class HookShotAttachBehavior : FSMBehavior
             switch (effectorPoser.effectorTarget)
             {
                 case AvatarIKGoal.LeftHand:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0;
 
                     m_player.LeftHandTargetDetail = _leftHandTarget;
                     break;
                 case AvatarIKGoal.RightHand:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0;
                     m_player.rightHandTargetDetail = _rightHandTarget;
                     break;
                 case AvatarIKGoal.LeftFoot:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0;
                     m_player.LeftFootTargetDetail = _leftFootTarget;
                     break;
                 case AvatarIKGoal.RightFoot:
-                    effectorPoser.positionWeight = 1 - (float)Mathf.Pow(AnimCurvesValue, 3);
+                    effectorPoser.positionWeight = 1 - Mathf.Pow(AnimCurvesValue, 3);
                     effectorPoser.rotationWeight = 0;
                     m_player.rightFootTargetDetail = _rightFootTarget;
                     break;

@@ -642,7 +642,7 @@ public class Exhaustion : MonoBehaviour
                 //We need to get the actual amount of health lost per co based on the difference
                 //between the current health and the threshold. This allows us to stop going past
                 //the health threshold (default is 10).
-                _healthLost = (float)_player.stats.current.health.value -
+                _healthLost = _player.stats.current.health.value -
                     minHealthLoseThreshold;
 
                 _player.stats.current.health.value -= _healthLost;
