@@ -159,8 +159,7 @@ namespace TalneRex.UI
                         break;
                     }
 
-                    Transform t = parent;
-                    if (!t.gameObject.activeInHierarchy)
+                    if (!parent.gameObject.activeInHierarchy)
                         enabled = false;
 
                     parent = parent.parent;
