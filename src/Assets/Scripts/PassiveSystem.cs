@@ -191,10 +191,10 @@ public class PassiveSystem
             var passive = _passives[ i ];
             passive.passiveType.Call();
 
-            foreach (SRPassive.ActiveItem enumerable in passive.passiveType.LinkedSkill)
+            foreach (SRPassive.ActiveItem activeItem in passive.passiveType.LinkedSkill)
             {
 
-                switch (enumerable)
+                switch (activeItem)
                 {
                     case SRPassive.ActiveItem.FreeClimb:
                         if (passive.function == PassiveFunction.Add)
