@@ -663,7 +663,7 @@ public partial class EffectorAction
             else
             {
                 LogHelper.DebugColor("green", "Found a wall!");
-                _start.attachPoint._meshCollision._triangleIndex = -1;
+                _start.attachPoint._meshCollision._triangleIndex = InvalidTriangleIndex;
             }
 
             while (prevIKComponent != null && !inIsShimmy)
@@ -714,7 +714,7 @@ public partial class EffectorAction
             return null;
         }
 
-        Start.attachPoint._meshCollision._triangleIndex = -1;
+        Start.attachPoint._meshCollision._triangleIndex = InvalidTriangleIndex;
 
         Vector3 lastRotatedExtend       = ( (Effector.bone.position - Effector.bone.forward) - EffectorTarget.position).RotatedBy(Quaternion.FromToRotation(inBodyRotation * Vector3.up, inBodyRotation * inExtend.XZ())) + inBodyRotation * (Vector3.up * inExtend.y);
         Vector3 downCheckStart          = capsuleTop + lastRotatedExtend;
@@ -726,7 +726,7 @@ public partial class EffectorAction
 
         if (badHitValid)
         {
-            Start.attachPoint._meshCollision._triangleIndex = -1;
+            Start.attachPoint._meshCollision._triangleIndex = InvalidTriangleIndex;
             return null;
         }
 
