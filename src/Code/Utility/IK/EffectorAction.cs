@@ -424,12 +424,12 @@ public partial class EffectorAction
 
         Vector3     rayShadowStart = rayStart - XOffsetFromOriginal(inTargetBodyPosition) * sideFactor * castRotation.eulerAngles.xzy().Normalized();
 
-        if (4 == EffectorTarget.transform.parent.gameObject.layer)
+        if ((int)UnityLayer.Water == EffectorTarget.transform.parent.gameObject.layer)
         {
             climbDirection = (Const.DownVector * sideFactor).RotatedBy(inTargetBodyRotation);
         }
 
-        bool bIsReverse     = !EffectorTargetParent.Equals(_characterForm) && 4 != EffectorTargetParent.gameObject.layer;
+        bool bIsReverse     = !EffectorTargetParent.Equals(_characterForm) && (int)UnityLayer.Water != EffectorTargetParent.gameObject.layer;
 
         if (bIsReverse)
         {
@@ -463,7 +463,7 @@ public partial class EffectorAction
             rayStart        = inBodyPosition + inRayStartOffset;
             newRayStart     = rayStart + climbDirection * inReachDistance / 4f;
             MyDebug.DrawRay(newRayStart, rayDirection, Color.black);
-            castResult = TryRaycast(tryResult, newRayStart, rayDirection, inReachDistance, castRotation, true, m_PullUpPostRotate, false, 4 == newRayStart.GetLayer());
+            castResult = TryRaycast(tryResult, newRayStart, rayDirection, inReachDistance, castRotation, true, m_PullUpPostRotate, false, (int)UnityLayer.Water == newRayStart.GetLayer());
 
             if (CastResult.NoCollision == castResult            ||
                 CastResult.DefaultCollision == castResult       ||
@@ -638,7 +638,7 @@ public partial class EffectorAction
                 floorClimbMgr.targetIKPoint = prevIKComponent;
             }
 
-            CastResult ccRayResult2 = TryRaycast(Start, newRayStart, rayForward, inReachDistance, outRotation, inUseDebug, m_ClimbPostRotate, false, 4 == _effectorTarget.parent.gameObject.layer);
+            CastResult ccRayResult2 = TryRaycast(Start, newRayStart, rayForward, inReachDistance, outRotation, inUseDebug, m_ClimbPostRotate, false, (int)UnityLayer.Water == _effectorTarget.parent.gameObject.layer);
 
             //Failure means there is nothing around, can cast in any direction
             bool failedTheCast = ccRayResult2 == CastResult.ClimbCollision || ccRayResult2 == CastResult.DefaultCollision || ccRayResult2 == CastResult.OtherCollision;
@@ -1012,7 +1012,7 @@ public partial class EffectorAction
             _effectorTarget.localRotation   = Quaternion.identity;
         }
 
-        if (!inIgnoreNextAttachCheck && 8 == inTarget.attachPoint.target.GetFirstLayerInParent(inTarget.attachPoint.utilizedMeshCollision._collider))
+        if (!inIgnoreNextAttachCheck && (int)UnityLayer.Ground == inTarget.attachPoint.target.GetFirstLayerInParent(inTarget.attachPoint.utilizedMeshCollision._collider))
         {
             _reachTarget = true;
         }
