@@ -1558,7 +1558,7 @@ namespace TalneRex.Data
                 }
             }
 
-            return -1;
+            return InvalidIndex;
         }
 
         public InventorySlot FindSlotWithLeastCount(List<InventorySlot> inTab, SRItem inItemRecord, InventorySlot inIgnore)
