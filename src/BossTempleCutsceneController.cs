@@ -85,7 +85,7 @@ public class BossTempleCutsceneController : TriggerOnlyByPlayer
 					
 					if (exists) // gameobject needs instantiation
 					{
-						si.InstantiatedGO = UnityEngine.Object.Instantiate(si.obj, si.position, Quaternion.Euler(si.rotation)) as GameObject;
+						si.InstantiatedGO = UnityEngine.Object.Instantiate(si.obj, si.position, Quaternion.Euler(si.rotation));
 						si.InstantiatedGO.gameObject.SetActive(true);
 					}
 					else // gameobject needs deletion

@@ -48,7 +48,7 @@ public class PlayerFootstep : TriggeredFootstep
             var speed = Mathf.Clamp(_player.velocity.magnitude, 0.1f, 10);
             var health = Mathf.Clamp((_player.hpRatio), 0.4f, 1);
             var volume = 1f;
-            PlayerFootstepAction((GroundSurfaceType)m, s, snowDepth, speed, health, volume);
+            PlayerFootstepAction(m, s, snowDepth, speed, health, volume);
         }
     }
 

@@ -1392,7 +1392,7 @@ namespace TalneRex.Data
             {
                 if (_outfitSlots <= 0) return false;
 
-                int status = (int)(inData == null ? (int)ManufactureStarStatusType.Recipe_Intact : (int)inData.Status);
+                int status = inData == null ? (int)ManufactureStarStatusType.Recipe_Intact : (int)inData.Status;
                 int lowest = Convert.ToInt32(_inventory[(int)InventoryTabType.Outfit][0].ObjectData.Status);
                 
                 if (status == TalneRexConstants.DefaultOutfitInitCount && lowest == TalneRexConstants.DefaultOutfitInitCount)
