@@ -658,11 +658,11 @@ public partial class GrapplingHookLogic : MonoBehaviour
         {
             var item = _player.QueryAttachPoints(AttachPoint.LeftHand);
             var useItem = item == null;
-            var health = _player;
+            var player = _player;
             var actAdj = useItem ? 0.1f : 0.6f;
 
             var velocityAdj = posMag + (2f * (_obstructionEndT / 100));
-            var actorPos = health.transform.position;
+            var actorPos = player.transform.position;
             var tranForward = hookPos - actorPos;
             var velocity = velocityAdj * (Mathf.Max(.01f, actAdj) * (tranForward * Time.deltaTime)) * 300;
 
@@ -905,17 +905,17 @@ public partial class GrapplingHookLogic : MonoBehaviour
 
             if (mag.magnitude <= autoAimMinDistance && ang <= 25f && !did)
             {
-                var cstrId = actor as CharacterString;
+                var characterString = actor as CharacterString;
 
                 var endhandle = actS[i];
 
                 var dstNoCam = Vector3.Distance(hook.position, cams.transform.position);
 
-                var realDist = cstrId ? dstNoCam + (mag.magnitude * 2f) : mag.magnitude * 2f;
+                var realDist = characterString ? dstNoCam + (mag.magnitude * 2f) : mag.magnitude * 2f;
 
-                if (cstrId && cstrId.character != null)
+                if (characterString && characterString.character != null)
                 {
-                    var chS = cstrId.character.state;
+                    var chS = characterString.character.state;
 
                     if (chS == Character.CharacterState.Dormant || GrapplingHookModders.ReturnTrue(true))
                         realDist *= 4f;
@@ -1170,32 +1170,32 @@ public partial class GrapplingHookLogic : MonoBehaviour
     {
         var inPos = _grapplingHook.ropeStart.position;
 
-        var sphrI = Physics.OverlapSphere(inPos, _grapplingHook._charge.maxIdleSpread / 4, obstructionHitLayers);
+        var colliders = Physics.OverlapSphere(inPos, _grapplingHook._charge.maxIdleSpread / 4, obstructionHitLayers);
 
-        if (sphrI == null || sphrI.Length == 0)
+        if (colliders == null || colliders.Length == 0)
         {
             return true;
         }
 
-        var itAttCol = new Voloid(inPos);
+        var ropeProbe = new Voloid(inPos);
         ShadowMonobehavior closer = null;
 
-        for (int i = 0; i < sphrI.Length; i++)
+        for (int i = 0; i < colliders.Length; i++)
         {
-            var col = sphrI[i];
+            var col = colliders[i];
             var trCol = col.transform;
             var gObj = trCol.gameObject;
-            var findGam = gObj.GetComponent<ShadowMonobehavior>();
+            var found = gObj.GetComponent<ShadowMonobehavior>();
             var rBod = col.attachedRigidbody;
             var pRBod = rBod ? rBod.transform.position : gObj.transform.position;
-            var woot = new Voloid(Vector3.Lerp(pRBod, itAttCol.position, 0.8f), (pRBod - itAttCol.position).normalized);
+            var targetProbe = new Voloid(Vector3.Lerp(pRBod, ropeProbe.position, 0.8f), (pRBod - ropeProbe.position).normalized);
 
             var hasCloser = closer != null;
-            var goE = PGameStatics.ProximityAndRaycast(transform, Camera.main.transform, itAttCol, woot, _grapplingHook.ropeStart.forward);
+            var reachable = PGameStatics.ProximityAndRaycast(transform, Camera.main.transform, ropeProbe, targetProbe, _grapplingHook.ropeStart.forward);
 
-            if (findGam && GrapplingHookMod.Valid(findGam, hasCloser, closer, goE, out int m))
+            if (found && GrapplingHookMod.Valid(found, hasCloser, closer, reachable, out int m))
             {
-                closer = findGam;
+                closer = found;
             }
         }
 
