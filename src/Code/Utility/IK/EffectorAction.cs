@@ -852,7 +852,7 @@ public partial class EffectorAction
             GetStartPosition = inGetStartPosition;
         }
 
-        else if (inGetStartPointAndRotation(_start.attachPoint, out outStartPosition, out Quaternion outStartPosition2))
+        else if (inGetStartPointAndRotation(_start.attachPoint, out outStartPosition, out Quaternion outStartRotation))
         {
             _getStartPointAndRotation = inGetStartPointAndRotation;
         }
@@ -867,7 +867,7 @@ public partial class EffectorAction
             _getNextTargetPosition = inGetNextPosition;
         }
 
-        else if (inGetNextPointAndRotation(_next.attachPoint, out outNextPosition, out Quaternion outNextPosition2))
+        else if (inGetNextPointAndRotation(_next.attachPoint, out outNextPosition, out Quaternion outNextRotation))
         {
             GetNextPointAndRotation = inGetNextPointAndRotation;
         }
