@@ -29,7 +29,7 @@ namespace NodeCanvas.Tasks.Actions
                     continue;
                 }
 
-                if (cer(go) < cer(closer))
+                if (DistanceToAgent(go) < DistanceToAgent(closer))
                     closer = go;
             }
 
@@ -38,7 +38,7 @@ namespace NodeCanvas.Tasks.Actions
             EndAction();
         }
 
-        public float cer(GameObject go)
+        public float DistanceToAgent(GameObject go)
         {
             return Vector3.Distance(agent.position, go.transform.position);
         }

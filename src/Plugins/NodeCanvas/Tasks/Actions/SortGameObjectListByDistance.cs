@@ -25,7 +25,7 @@ namespace NodeCanvas.Tasks.Actions
         
         public override void OnExecute()
         {
-            List<GameObject> list = targetList.value.OrderBy(cer).ToList();
+            List<GameObject> list = targetList.value.OrderBy(DistanceToAgent).ToList();
 
             if (reverse) list.Reverse();
                 
@@ -34,7 +34,7 @@ namespace NodeCanvas.Tasks.Actions
             EndAction();
         }
 
-        public float cer(GameObject go)
+        public float DistanceToAgent(GameObject go)
         {
             return Vector3.Distance(agent.position, go.transform.position);
         }
