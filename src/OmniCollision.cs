@@ -161,9 +161,9 @@ public class OmniCollision : MonoBehaviour
     {
         bool changed = false;
         //Move it's form so that the point is alway at its targetPoint.
-        Vector3 shift = (Vector3)(inAttachPoint.GetShift(inAttachPoint.uniteRotationForceReliability
+        Vector3 shift = inAttachPoint.GetShift(inAttachPoint.uniteRotationForceReliability
             ? Quaternion.FromToRotation(inAttachPoint.vector, (transform.up + Vector3.down) * 0.5f) * _cacheForm.rotation
-            : _cacheForm.rotation) + inShifted);
+            : _cacheForm.rotation) + inShifted;
 
                 if (float.IsNaN(shift.x)) shift.x = 0;
         if (float.IsNaN(shift.y)) shift.y = 0;
@@ -188,9 +188,9 @@ public class OmniCollision : MonoBehaviour
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool RigidBodyProcessAttachPoint(AttachPoint inAttachPoint, Vector3 inShifted, bool inAllowOneFrame = false)
     {
-        Vector3 shift = (Vector3)(inAttachPoint.GetShift(inAttachPoint.uniteRotationForceReliability
+        Vector3 shift = inAttachPoint.GetShift(inAttachPoint.uniteRotationForceReliability
             ? Quaternion.FromToRotation(inAttachPoint.vector, (_cacheRigidbody.transform.up + Vector3.down) * 0.5f) * _rigidForm.rotation
-            : _rigidForm.rotation) + inShifted);
+            : _rigidForm.rotation) + inShifted;
 
         if (shift.sqrMagnitude > (inAttachPoint.canShiftDistance * inAttachPoint.canShiftDistance) * 4)
         {

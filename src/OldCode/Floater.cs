@@ -85,9 +85,9 @@ public class Floater : MonoBehaviour
                     Vector3 voxelCenter = new Vector3(x, y, z);
                     voxelCenter -= 0.5f * new Vector3(transform.lossyScale.x * bounds.x / slicesPerAxis, transform.lossyScale.y * bounds.y / slicesPerAxis, transform.lossyScale.z * bounds.z / slicesPerAxis);
 
-                    voxelCenter.x = (float)(Mathf.Round((float)(voxelCenter.x) * 10.0f) / 10.0f);
-                    voxelCenter.y = (float)(Mathf.Round(voxelCenter.y * 10.0f) / 10.0f);
-                    voxelCenter.z = (float)(Mathf.Round(voxelCenter.z * 10.0f) / 10.0f);
+                    voxelCenter.x = Mathf.Round(voxelCenter.x * 10.0f) / 10.0f;
+                    voxelCenter.y = Mathf.Round(voxelCenter.y * 10.0f) / 10.0f;
+                    voxelCenter.z = Mathf.Round(voxelCenter.z * 10.0f) / 10.0f;
 
 
                     if (concave)

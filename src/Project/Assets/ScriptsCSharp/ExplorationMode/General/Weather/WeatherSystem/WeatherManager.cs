@@ -483,7 +483,7 @@ public partial class WeatherManager : MonoBehaviour { public const int BaseLevel
 
     public int GetScaledWeatherIntensity { [MethodImpl(MethodImplOptions.NoInlining)] get { return Mathf.RoundToInt(_snowLevel.Index == -1 ? 0 : (_weatherIntensity * (weatherSettings.Length - 1))); } }
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void SetScaledWeather(float value) {  _weatherIntensity = (((float)value) / (float)(weatherSettings.Length - 1)); }
+    public void SetScaledWeather(float value) {  _weatherIntensity = (value / (float)(weatherSettings.Length - 1)); }
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void SetWeatherOverride(int index, bool add)
     {
