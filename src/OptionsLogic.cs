@@ -380,7 +380,7 @@ public class OptionsLogic : UIWindow {
         ioSave.musicVolume = PlayerPrefs.GetFloat (prefsMusicVolume);
         ioSave.vibrationIntensity = PlayerPrefs.GetFloat ("Vibration_Intensity");
         ioSave.adaptiveTriggerToggle = PlayerPrefs.GetInt("Adaptive_Trigger_Toggle", 1);
-        ioSave.fontID = PlayerPrefs.GetInt(prefsFont, 0);
+        ioSave.fontID = PlayerPrefs.GetInt(prefsFont, defaultFont);
         ioSave.statPagePos = PlayerPrefs.GetInt ("Stat_Page");
         ioSave.ppPreset = PlayerPrefs.GetInt (prefsPostProcessPreset);
         ioSave.logitechLightLevels = PlayerPrefs.GetInt(prefsLogitechLights);
@@ -613,7 +613,7 @@ public class OptionsLogic : UIWindow {
 
     public void RefreshFont(Text inText, FontSetup inFontSetup = null) {
         if (inFontSetup == null) {
-            inFontSetup = fonts [PlayerPrefs.GetInt (prefsFont, 0)];
+            inFontSetup = fonts [PlayerPrefs.GetInt (prefsFont, defaultFont)];
         }
 
         if (inText.font != inFontSetup.font) {
@@ -626,7 +626,7 @@ public class OptionsLogic : UIWindow {
 
     public void RefreshFont(TextMesh inTextMesh, FontSetup inFontSetup = null) {
         if (inFontSetup == null) {
-            inFontSetup = fonts [PlayerPrefs.GetInt (prefsFont, 0)];
+            inFontSetup = fonts [PlayerPrefs.GetInt (prefsFont, defaultFont)];
         }
 
         if (inTextMesh.font != inFontSetup.font) {
@@ -669,7 +669,7 @@ public class OptionsLogic : UIWindow {
         }
 
         Text[] lTexts = inFontParentGameObject.GetComponentsInChildren<Text> (true);
-        FontSetup lFontSetup = fonts [PlayerPrefs.GetInt (prefsFont, 0)];
+        FontSetup lFontSetup = fonts [PlayerPrefs.GetInt (prefsFont, defaultFont)];
         for (int i = 0; i < lTexts.Length; i++) {
             RefreshFont (lTexts [i], lFontSetup);
         }
@@ -706,12 +706,12 @@ public class OptionsLogic : UIWindow {
         case TalneRex.Data.Options.BossShakeIntensity.reduced:
             GameManager.globalCameraFXMult = 0.5f;
             GameManager.Instance.sGlobalVibrationMult = 0.5f;
-            GameManager.globalVibrationMultiplier = PlayerPrefs.GetFloat("Vibration_Intensity", 0.5f);
+            GameManager.globalVibrationMultiplier = PlayerPrefs.GetFloat("Vibration_Intensity", defaultVibration);
             break;
         case TalneRex.Data.Options.BossShakeIntensity.full:
             GameManager.globalCameraFXMult = 1f;
             GameManager.Instance.sGlobalVibrationMult = 1f;
-            GameManager.globalVibrationMultiplier = PlayerPrefs.GetFloat("Vibration_Intensity", 0.5f);
+            GameManager.globalVibrationMultiplier = PlayerPrefs.GetFloat("Vibration_Intensity", defaultVibration);
             break;
         }
     }
