@@ -35,7 +35,7 @@ namespace TalneRex.Data
             }
         }
 
-		public Character Actor { [MethodImpl(MethodImplOptions.NoInlining)] get { return (Character)_actor; } }
+		public Character Actor { [MethodImpl(MethodImplOptions.NoInlining)] get { return _actor; } }
 
 		public Vector3 ChaseCenter
 		{
@@ -85,9 +85,9 @@ namespace TalneRex.Data
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void Destroy(bool inIncludeGameObject = true)
 		{
-			if (_actor != null && ((Character)_actor)._factionInfo != null)
+			if (_actor != null && _actor._factionInfo != null)
 			{
-				((Character)_actor)._factionInfo.allies.Remove((Character)_actor);
+				_actor._factionInfo.allies.Remove(_actor);
 			}
 
 			base.Destroy(inIncludeGameObject);
@@ -101,7 +101,7 @@ namespace TalneRex.Data
 			if (_passiveSystem == null)
 			{
 				_passiveSystem = new PassiveSystem();
-				_passiveSystem._character = (Character)_actor;
+				_passiveSystem._character = _actor;
 			}
 			_passiveSystem.Reset();
 		}
@@ -122,8 +122,8 @@ namespace TalneRex.Data
 				_passiveSystem._character = Actor;
 			}
 
-			((Character)_actor)._factionInfo = Character._factions[Actor.factionInfo.factionId];
-			((Character)_actor)._factionInfo.allies.Add((Character)_actor);
+			_actor._factionInfo = Character._factions[Actor.factionInfo.factionId];
+			_actor._factionInfo.allies.Add(_actor);
 		}
 		#endregion
 

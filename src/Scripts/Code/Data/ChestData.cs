@@ -29,7 +29,7 @@ namespace TalneRex.Data
 			}
 		}
 
-		public Chest Item { [MethodImpl(MethodImplOptions.NoInlining)] get { return (Chest)_item; } }
+		public Chest Item { [MethodImpl(MethodImplOptions.NoInlining)] get { return _item; } }
 		#endregion
 
 		#region Public Function
