@@ -136,7 +136,7 @@ namespace TalneRex.FX
 			playableDirector.time				= 0.0f;
 			playableDirector.initialTime		= 0.0f;
 			playableDirector.timeUpdateMode		= UnityEngine.Playables.DirectorUpdateMode.UnscaledGameTime;
-			_deathMaterialSequencer				= ((GameObject)Instantiate(deathMaterialSequencer.gameObject)).GetComponent<DeathMaterialSequencer>();
+			_deathMaterialSequencer				= Instantiate(deathMaterialSequencer.gameObject).GetComponent<DeathMaterialSequencer>();
 			deathMaterialSequencer.enabled		= false;
 			_deathMaterialSequencer.onComplete	+= Stop;
 			_deathMaterialSequencer.Play(this, gameObject.GetComponentInParent<Character>());
@@ -194,7 +194,7 @@ namespace TalneRex.FX
 					_editorAttachedGodrays = new GameObject[attachedEffects.Length];
 					for(int i = 0; i < attachedEffects.Length; i++)
 					{
-						GameObject godray = (GameObject)Instantiate(deathMaterialSequencer.editorGodray);
+						GameObject godray = Instantiate(deathMaterialSequencer.editorGodray);
 						_editorAttachedGodrays[i] = godray;
 						godray.name = attachedEffects[i].name;
 
@@ -256,7 +256,7 @@ namespace TalneRex.FX
 				{
 					continue;
 				}
-				GameObject godray = (GameObject)Instantiate(deathMaterialSequencer.editorGodray);
+				GameObject godray = Instantiate(deathMaterialSequencer.editorGodray);
 				_editorAttachedGodrays[i] = godray;
 				godray.name = attachedEffects[i].name;
 
