@@ -1,6 +1,6 @@
 using system=System;
 using collections=System.Collections;
-using genericScript = System.Collections.Generic;
+using generic = System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -9,7 +9,7 @@ namespace TalneRex.Utility
     public class Spreadsheet
     {
         public string _fileName;
-        public genericScript.Dictionary<string, int> _headings;
+        public generic.Dictionary<string, int> _headings;
         public string[][] _datas;
 
         #region Set/Get
@@ -28,7 +28,7 @@ namespace TalneRex.Utility
             int first = system.Array.FindIndex(lines, l => l.Trim().Length > 0);
             if (first < 0) return false;
             LoadHeadings(lines[first]);
-            var rows = new genericScript.List<string[]>();
+            var rows = new generic.List<string[]>();
             for (int i = first + 1; i < lines.Length; i++)
             {
                 if (lines[i].Trim().Length > 0)
@@ -116,7 +116,7 @@ namespace TalneRex.Utility
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadHeadings(string line)
         {
-            _headings = new genericScript.Dictionary<string, int>();
+            _headings = new generic.Dictionary<string, int>();
             string[] headings = SplitLine(line);
             for (int i = 0; i < headings.Length; i++)
             {
@@ -128,7 +128,7 @@ namespace TalneRex.Utility
         // Cells are separated by commas; a cell in double quotes may hold commas, and "" stands for one quote.
         static string[] SplitLine(string inLine)
         {
-            var cells = new genericScript.List<string>();
+            var cells = new generic.List<string>();
             var cell = new system.Text.StringBuilder();
             bool quoted = false;
             for (int i = 0; i < inLine.Length; i++)
