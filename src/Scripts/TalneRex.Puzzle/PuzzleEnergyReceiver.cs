@@ -36,9 +36,9 @@ namespace TalneRex.Puzzle
         }
         public void SetEnergyOn()
         {
-            var dl = Player.Instance;
-            if (dl && energyStartSound != null)
-                MasterAudio.PlaySound3DFollowTransformAndForget(energyStartSound.group.ToString(), dl.transform); 
+            var player = Player.Instance;
+            if (player && energyStartSound != null)
+                MasterAudio.PlaySound3DFollowTransformAndForget(energyStartSound.group.ToString(), player.transform); 
             if (glowParticle)
                 glowParticle.Play();
             this._success = true;
@@ -79,9 +79,9 @@ namespace TalneRex.Puzzle
         }
         public void SetEnergyOff()
         {
-            var dl = Player.Instance;
-            if (dl && energyStopSound != null)
-                MasterAudio.PlaySound3DAtTransformAndForget(energyStopSound.group.ToString(), dl.transform);
+            var player = Player.Instance;
+            if (player && energyStopSound != null)
+                MasterAudio.PlaySound3DAtTransformAndForget(energyStopSound.group.ToString(), player.transform);
 
             if (glowParticle)
                 glowParticle.Stop();
