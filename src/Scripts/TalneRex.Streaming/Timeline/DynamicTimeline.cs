@@ -394,9 +394,7 @@ namespace TalneRex.Streaming
                                             }
                                             else
                                             {
-                                                HumanBodyBones bones = HumanBodyBones.Chest;
-
-                                                Transform chest = animator.GetBoneTransform(bones);
+                                                Transform chest = animator.GetBoneTransform(HumanBodyBones.Chest);
                                                 if (chest)
                                                 {
                                                     _virtualCameras[j].Follow = playableDirector.gameObject.transform;

@@ -220,8 +220,7 @@ public class Melee : InteractableItem
         var currentHasSkill = Player.Instance.HasSkill;
         var currentStatUsingIndex = Player.Instance.CurrentStatUsingIndex;
 
-        var tt = Player.Instance;
-        tt.RemoveNamedItemFromBelt(SDRecord == null ? "" : SDRecord.id);
+        Player.Instance.RemoveNamedItemFromBelt(SDRecord == null ? "" : SDRecord.id);
 
         base.DestroyFromDurability(fire);
 
