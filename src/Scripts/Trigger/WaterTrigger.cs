@@ -331,7 +331,7 @@ public class WaterTrigger : MonoBehaviour
             NoControlSlide nsc = triggeredPlayer.GetComponent<NoControlSlide>();
             if (nsc != null)
             {
-                (WaterManager.Instance as WaterManager)?.noControlWaterExit.Invoke(Time.time + playerDelayNoControlSlideOnExit,nsc,this);
+                WaterManager.Instance?.noControlWaterExit.Invoke(Time.time + playerDelayNoControlSlideOnExit,nsc,this);
             }
 
             ActionPromptHUD actionPromptHud;
