@@ -71,8 +71,8 @@ namespace TalneRex.UI
         /// </param>
         public virtual void DoOnChange(Toggle newactive)
         {
-            if(cll != null)
-                cll(newactive);
+            if(_onChange != null)
+                _onChange(newactive);
         }
 
         public void ToggleOnChanged(bool inSelected)
@@ -81,16 +81,16 @@ namespace TalneRex.UI
         }
 
         public delegate void ChangedEventHandler(Toggle newActive);
-        private ChangedEventHandler cll;
+        private ChangedEventHandler _onChange;
         public event ChangedEventHandler OnChange
         {
             add
             {
-                cll = (ChangedEventHandler)Delegate.Combine(cll, value);
+                _onChange = (ChangedEventHandler)Delegate.Combine(_onChange, value);
             }
             remove
             {
-                cll = (ChangedEventHandler)Delegate.Remove(cll, value);
+                _onChange = (ChangedEventHandler)Delegate.Remove(_onChange, value);
             }
         }
     }
