@@ -72,7 +72,6 @@ public class Yeti : Boss {
     }
 
 	public IEnumerator CoroutineReleaseAtMouth(string inHand) {
-        Character playerChar = _player;
         yield return new WaitForSeconds(0.4f);
         Transform hand = _player.transform;
         hand.SetParent(null);
@@ -96,7 +95,6 @@ public class Yeti : Boss {
 			MoreMountains.Tools.StopWatch.ResumeAll();
 			if (NavMesh.SamplePosition(transform.position + offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable")))
 				_player.transform.position = hit.position;
-			Character playerChar = _player;
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
 		} else {
@@ -105,7 +103,6 @@ public class Yeti : Boss {
 			MoreMountains.Tools.StopWatch.ResumeAll();
 			if (NavMesh.SamplePosition(transform.position + offset, out NavMeshHit hit, 5, 1 << NavMesh.GetAreaFromName("WalkableClimable")))
 				_player.transform.position = hit.position;
-			Character playerChar = _player;
 			_player.gameObject.SetActive(true);
 			_player.state.ChangeState(PlayerStateType.Climbing);
         }
