@@ -82,7 +82,7 @@ public class TriggerVentPush : TriggerOnlyByPlayer
 
         _isPaused = false;
 
-        _weatherManager = (WeatherManager.Instance as WeatherManager);
+        _weatherManager = WeatherManager.Instance;
         
         CapsuleCollider capsuleCollider;
         if (TryGetComponent(out capsuleCollider))

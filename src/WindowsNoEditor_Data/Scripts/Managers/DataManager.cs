@@ -623,7 +623,7 @@ namespace TalneRex.Manager
             switch (num)
             {
                 case 0:
-                    outPlayTime = (float)inBR.ReadSingle();
+                    outPlayTime = inBR.ReadSingle();
             
                     {
                         long temp = headerEnd;
