@@ -91,7 +91,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode, false, -1, true);
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { var p = Queue(sceneName, parameters.loadSceneMode, false, -1, true); return default; }
+        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { Queue(sceneName, parameters.loadSceneMode, false, -1, true); return default; }
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
