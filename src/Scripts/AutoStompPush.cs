@@ -163,7 +163,11 @@ public class AutoStompPush : TriggerParent
             if (m_highest < Player.Instance.transform.position.y)
                 m_highest = Player.Instance.transform.position.y;
 
-            if (m_onGround)
+            m_onGround = false;
+        }
+        else
+        {
+            if (!m_onGround)
             {
                 {                    
                     float height = m_highest - Player.Instance.transform.position.y;
@@ -172,18 +176,14 @@ public class AutoStompPush : TriggerParent
                     {
                         height -= m_MinHeight;
 
-                        float clampScale = 1.0f - (m_MaxHeight - m_MinHeight);
+                        float clampScale = m_MaxHeight - m_MinHeight;
                         float clampedHeight = Mathf.Clamp(height, 0, clampScale);
-                        float ratio = 1 + clampedHeight / clampScale;
+                        float ratio = clampedHeight / clampScale;
                         StompPush(ratio);
                     }
-
-                    m_onGround = false;
                 }
             }
-        }
-        else
-        {
+
             m_highest = Player.Instance.transform.position.y;
             m_onGround = true;
         }

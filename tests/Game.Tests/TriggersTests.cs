@@ -952,5 +952,36 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.False(System.IO.File.Exists(file));
         }
+
+        // The stomp trigger (obsolete, so only a scene adds it) pushes when the player lands from above its minimum height,
+        // the force scaled from 0 at the minimum to 1 at the maximum, and puts out the dragon foot's fire.
+        [Fact]
+        public void LandingFromAHighFallStompsWithAForceScaledByTheFallHeight()
+        {
+            var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+            ground.transform.position = new Vector3(0f, -0.5f, 0f);
+            ground.size = new Vector3(20f, 1f, 20f);
+            Player player = MakePlayer(new Vector3(0f, 5f, 0f));
+            var fire = new GameObject("FootFire");
+            player.dragonFoot.spawnedParticles.Add(fire);
+            dynamic push = new GameObject("Push").AddComponent(typeof(TriggerParent).Assembly.GetType("TriggerPush"));
+            var go = new GameObject("Stomp");
+            go.SetActive(false);
+            dynamic stomp = go.AddComponent(typeof(TriggerParent).Assembly.GetType("AutoStompPush"));
+            stomp.m_TriggerLinks = new TriggerLink[0];
+            stomp._hitInfos = new List<TalneRex.HitInfo>();
+            stomp.m_TriggerPush = push;
+            stomp.m_MinHeight = 1f;
+            stomp.m_MaxHeight = 9f;
+            go.SetActive(true);
+            EngineLoop.Run(3);
+            Assert.Single(player.dragonFoot.spawnedParticles);
+
+            player.transform.position = Vector3.zero;
+            for (int i = 0; i < 10 && player.dragonFoot.spawnedParticles.Count > 0; i++)
+                EngineLoop.Step();
+            Assert.Empty(player.dragonFoot.spawnedParticles);
+            Assert.InRange((float)push.m_forceScale, 0.4f, 0.6f);
+        }
     }
 }
