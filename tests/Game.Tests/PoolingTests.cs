@@ -57,5 +57,22 @@ namespace Game.Tests
             Assert.Empty(again);
             Assert.NotSame(again, recycle.Request());
         }
+
+        // An outfit taken off leaves its pool for good: the pool hands out a new one, never the one being destroyed.
+        [Fact]
+        public void AnInstanceDespawnedAndDestroyedIsNotHandedOutAgain()
+        {
+            var pool = new GameObject("ObjectsPool").AddComponent<SpawnPool>();
+            var prefab = new GameObject("Outfit");
+            prefab.SetActive(false);
+            Transform worn = pool.Spawn(prefab.transform);
+
+            SpawnPoolMaster.self.DespawnAndDestroy(Item.poolName, worn);
+            Transform next = pool.Spawn(prefab.transform);
+            EngineLoop.Step();
+            Assert.True(worn == null);
+            Assert.True(next != null);
+            Assert.True(pool.IsSpawned(next));
+        }
     }
 }

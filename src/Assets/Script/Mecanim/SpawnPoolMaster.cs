@@ -43,11 +43,14 @@ public partial class SpawnPoolMaster : MonoBehaviour
         }
     }
 
-    // The object leaves its pool for good: despawned from the pool of that name when spawned there, then destroyed.
+    // The object leaves its pool for good: despawned from the pool of that name when spawned there, dropped from it, then destroyed.
     public void DespawnAndDestroy(string inPoolName, Transform inInstance)
     {
         if (PoolManager.Pools.TryGetValue(inPoolName, out SpawnPool pool) && pool.IsSpawned(inInstance))
+        {
             pool.Despawn(inInstance);
+            pool.prefabPools.ForEach(prefabPool => prefabPool.despawnedItems.Remove(inInstance));
+        }
         Destroy(inInstance.gameObject);
     }
 }
