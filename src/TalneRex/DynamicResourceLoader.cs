@@ -19,7 +19,7 @@ namespace TalneRex
             if (onlyLoadIfNotActive && gameObject.activeInHierarchy)
                 return;
 
-            GameObject go = instantiate ? gameObject.InstantiateAsyncOrNot() : gameObject;
+            GameObject go = instantiate ? gameObject.InstNotInScripts() : gameObject;
             if (positionAndRotation)
             {
                 go.transform.position = position;

@@ -817,6 +817,28 @@ namespace Game.Tests
             Assert.False(bridge.activeSelf);
         }
 
+        // An object that the trigger loads as it inits is a copy of the scene's template beside it, placed and shown; the template stays hidden.
+        [Fact]
+        public void AnObjectActivationTriggerLoadsACopyOfItsTemplateAsItInits()
+        {
+            var template = new GameObject("Bridge");
+            template.SetActive(false);
+            template.AddComponent<TalneRex.DynamicResourceLoader>();
+            Place<TriggerObjectActivation>(Vector3.zero, t =>
+            {
+                t.initOnStart = true;
+                t.objects = new[] { new TriggerObjectActivation.TriggeredObject { gameObject = template, instantiate = true, setPositionAndRotation = true, position = new Vector3(1f, 2f, 3f),
+                    loadDynamicResource = TriggerObjectActivation.ExternalTrigger.Init, onlyInstIfLinkBools = new TalneRex.Data.LinkBool[0] } };
+            }, Box);
+
+            EngineLoop.Step();
+            Assert.Empty(LoggedExceptions());
+            Assert.False(template.activeSelf);
+            GameObject bridge = GameObject.Find("Bridge(Clone)");
+            Assert.NotNull(bridge);
+            Assert.Equal(new Vector3(1f, 2f, 3f), bridge.transform.position);
+        }
+
         // A campfire that needs firewood (its record loaded), with its rest timeline, and the player beside it with a camera; the player's data is new.
         static UnityEngine.Playables.PlayableDirector Campfire(out Player player, out TPCamera.ThirdPersonCameraController camera)
         {
