@@ -13,6 +13,20 @@ namespace TalneRex
         public static AssetManager _instance;
         public static Dictionary<string, Color> _colors;
 
+        // The color table as the data file holds it: the engine's JSON reader fills arrays of serializable classes, not dictionaries.
+        [System.Serializable]
+        public class NamedColor
+        {
+            public string name;
+            public Color color;
+        }
+
+        [System.Serializable]
+        public class ColorTable
+        {
+            public NamedColor[] colors;
+        }
+
         public static AssetManager Get()
         {
             return _instance ?? (_instance = new AssetManager());
@@ -26,7 +40,10 @@ namespace TalneRex
             if (_colors == null)
             {
                 string file = Path.Combine(AddressableCache.Instance.DataRoot, ColorsPath + AddressableCache.DataExtension);
-                _colors = File.Exists(file) ? JsonUtility.FromJson<Dictionary<string, Color>>(File.ReadAllText(file)) : new Dictionary<string, Color>();
+                _colors = new Dictionary<string, Color>();
+                if (File.Exists(file))
+                    foreach (NamedColor named in JsonUtility.FromJson<ColorTable>(File.ReadAllText(file)).colors)
+                        _colors[named.name] = named.color;
             }
 
             Color res;
