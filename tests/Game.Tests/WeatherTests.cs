@@ -105,5 +105,28 @@ namespace Game.Tests
             Assert.NotNull(near._fireVfx);
             Assert.False(far.OnFire);
         }
+
+        // A character beside a fire, in its damage bounds but not catching fire, loses its damage per second while it stays there.
+        [Fact]
+        public void AFireDamagesACharacterBesideItEveryDamageInterval()
+        {
+            var fires = Make<FireSystemManager>();
+            fires.StartCoroutine(fires.Init());
+            Make<TalneRex.GameController>();
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            var vfx = new GameObject("FireVfx", typeof(AssignableMeshEffect));
+            vfx.transform.SetParent(holder.transform, false);
+            new GameObject("SmokeVfx", typeof(AssignableMeshEffect)).transform.SetParent(vfx.transform, false);
+            PathologicalGames.PoolManager.Pools.Create(FireSystemReceiver.FireEffectsPool).CreatePrefabPool(new PathologicalGames.PrefabPool(vfx.transform));
+
+            var burning = MakeReceiver(Vector3.zero);
+            var character = CombatTests.Enemy<Character>("Beside", new Vector3(2f, 0f, 0f), 100f, e => e.gameObject.AddComponent<FireSystemReceiver>());
+            EngineLoop.Run(2);
+            burning.SetOnFire();
+
+            EngineLoop.RunSeconds(1f);
+            Assert.InRange(character.Health, 100f - 10f - 2.5f, 100f - 10f + 2.5f);
+        }
     }
 }

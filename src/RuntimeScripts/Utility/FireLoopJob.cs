@@ -113,7 +113,8 @@ namespace TalneRex.Utility
             inScheduled(default(JobHandle));
         }
 
-        // Hands the results to the receivers: warmth, and fire catching once a receiver has been in the flames for its resistance time.
+        // Hands the results to the receivers: warmth, fire catching once a receiver has been in the flames for its resistance time,
+        // and an actor's damage from the fire, taken every damage interval.
         public void End()
         {
             float deltaTime = Time.deltaTime;
@@ -133,6 +134,15 @@ namespace TalneRex.Utility
                     receiver._fireResistanceCurrentTime -= deltaTime;
                     if (receiver._fireResistanceCurrentTime <= 0f)
                         receiver.SetOnFire();
+                }
+                if (damageResults[i] && receiver.VerifyActor())
+                {
+                    receiver._damageIntervalCurTime += deltaTime;
+                    if (receiver._damageIntervalCurTime >= receiver.damageIntervalTime)
+                    {
+                        receiver._damageIntervalCurTime -= receiver.damageIntervalTime;
+                        receiver._actor.AffectHealth(-receiver.thisOnDamageIntensity * receiver.damageIntervalTime, receiver.transform.position, receiver.transform.eulerAngles);
+                    }
                 }
             }
             warmResults.Dispose(); lightResults.Dispose(); damageResults.Dispose();
