@@ -70,6 +70,20 @@ namespace Game.Tests
             Assert.False(MasterAudio.GroupIsPlaying("CalmWind"));
         }
 
+        [Fact]
+        public void AForceStoppedVibrationEndsWithoutTellingItsOwner()
+        {
+            var vibrations = Place<VibrationManager>(Vector3.zero, v => v.settings = new[] { new VibrationManager.VibrationSetting { name = "Rumble" } });
+            bool told = false;
+            var rumble = vibrations.SetVibration("Rumble", vibrations.transform, null, () => told = true);
+            EngineLoop.Step();
+
+            rumble.ForceStop(false);
+            EngineLoop.Step();
+            Assert.Null(vibrations.GetActiveVibration("Rumble", vibrations.transform));
+            Assert.False(told);
+        }
+
         static FireSystemReceiver MakeReceiver(Vector3 inPosition) => Place<FireSystemReceiver>(inPosition, r =>
         {
             r.canLightOnFire = true;

@@ -145,10 +145,9 @@ namespace TalneRex.Manager
             // Ends the vibration at once; with inCallReset its owner hears that it was reset.
             public void ForceStop(bool inCallReset)
             {
-                _countdown = 0f;
-                _pause = true;
-                if (inCallReset && resetCallback != null)
-                    resetCallback();
+                if (!inCallReset)
+                    resetCallback = null;
+                VibrationManager.Remove(this);
             }
 
             public bool Init(VibrationSetting inSetting, Transform inSource)
