@@ -641,7 +641,7 @@ namespace TalneRex.Manager
                     
                     if (Application.platform == RuntimePlatform.PS5)
                     {
-                        float pan = (panStereo * TalneRex.Utility.Audio.current.pan2D) + (panStereo2 * (1 - TalneRex.Utility.Audio.current.pan2D));
+                        float pan = (panStereo * (1 - TalneRex.Utility.Audio.current.pan2D)) + (panStereo2 * TalneRex.Utility.Audio.current.pan2D);
                         
                         _active[i].SetIntensityVolumePitch(_active[i].intensity.x, _active[i].intensity.y, volumeScale * distanceScale, pitch, pan);
                     }
