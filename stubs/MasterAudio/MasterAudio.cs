@@ -121,7 +121,7 @@ namespace DarkTonic.MasterAudio
             return r;
         }
         public static PlaySoundResult PlaySound(PlaySoundParams p)
-            => Play(p.soundType, p.volumePercentage, p.pitch, p.delaySoundTime, p.variationName, p.sourceTrans, p.spawnPos, false);
+            => Play(p.soundType, p.volumePercentage, p.useFixedPitch ? p.pitch : null, p.delaySoundTime, p.variationName, p.sourceTrans, p.spawnPos, false);
         public static bool PlaySoundAndForget(string sType, float volumePercentage = 1, float? pitch = null, float delaySoundTime = 0, string variationName = null)
             => PlaySound(sType, volumePercentage, pitch, delaySoundTime, variationName).SoundPlayed;
         public static bool PlaySoundAndForget(string sType, GameObject source) => PlaySound3DAtTransform(sType, source != null ? source.transform : null).SoundPlayed;

@@ -158,5 +158,25 @@ namespace Game.Tests
             pause.Execute(controller, null);
             Assert.Equal(PlaylistController.PlaylistStates.Paused, controller.PlaylistState);
         }
+
+        [Fact]
+        public void APlaySoundTaskWithAFixedPitchPlaysAtThatPitch()
+        {
+            var horn = MasterAudio.AddSoundGroup("Horn", 1f);
+            var agent = new GameObject("Agent").transform;
+            var play = new NodeCanvas.Tasks.MasterAudioIntegration.PlaySound
+            {
+                soundGroup = new NodeCanvas.Framework.BBParameter<string>("Horn"),
+                variationName = new NodeCanvas.Framework.BBParameter<string>(null),
+                volume = new NodeCanvas.Framework.BBParameter<float>(1f),
+                delay = new NodeCanvas.Framework.BBParameter<float>(0f),
+                useLocation = new NodeCanvas.Framework.BBParameter<bool>(false),
+                attachSound = new NodeCanvas.Framework.BBParameter<bool>(false),
+                useFixedPitch = new NodeCanvas.Framework.BBParameter<bool>(true),
+                fixedPitch = new NodeCanvas.Framework.BBParameter<float>(1.5f),
+            };
+            Assert.Equal(NodeCanvas.Framework.Status.Success, play.Execute(agent, null));
+            Assert.Equal(1.5f, horn.GetComponentInChildren<SoundGroupVariation>().VarAudio.pitch);
+        }
     }
 }

@@ -38,7 +38,8 @@ namespace NodeCanvas.Tasks.MasterAudioIntegration
                 variationName = variationName.value,
                 volumePercentage = volume.value,
                 delaySoundTime = delay.value,
-                useFixedPitch = useFixedPitch.value
+                useFixedPitch = useFixedPitch.value,
+                pitch = fixedPitch.value
             };
             if (useLocation.value)
             {
