@@ -196,9 +196,12 @@ public class SpawnAndShootArrowBehavior : BaseBehavior {
 		}
 
 		if (targetAll)
-			character.Faction = Actor.FactionEnum.Neutral;
+			arrowData.faction = Actor.FactionEnum.Neutral;
 		else if (character.Faction == Actor.FactionEnum.Player)
-			character.Faction = Actor.FactionEnum.Enemy;
+			arrowData.faction = Actor.FactionEnum.Enemy;
+		else
+			arrowData.faction = character.Faction;
+		arrowData.damage = arrowDamage;
 		arrowData.weaponHolder = character;
 
 		_projectile.GetComponent<Rigidbody> ().isKinematic = true;

@@ -818,6 +818,56 @@ namespace Game.Tests
             Assert.InRange(arrow.transform.position.z, -0.1f, 0.1f);
         }
 
+        // An archer whose shoot state takes its arrow from the projectile pool, set as a test needs.
+        static Character ShootingArcher(System.Action<SpawnAndShootArrowBehavior> setup, RuntimeAnimatorController controller)
+        {
+            var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
+            MakeFireSystem();
+            Make<AudioController>();
+            var prefab = Spawn<Arrow>("EnemyArrow", new Vector3(0f, -50f, 0f), p =>
+            {
+                p.gameObject.AddComponent<BoxCollider>();
+                p.gameObject.AddComponent<Rigidbody>();
+                p.gameObject.AddComponent<ArrowData>();
+                p.hideInQuiver = new GameObject[0];
+                p.opt_gravity = 0f;
+            });
+            pool.Despawn(pool.Spawn(prefab.transform));
+            var shoot = ScriptableObject.CreateInstance<SpawnAndShootArrowBehavior>();
+            shoot.arrowID = "EnemyArrow";
+            shoot.spawnTime = 0.2f;
+            shoot.shootTime = 0.6f;
+            shoot.shootForce = 20f;
+            setup(shoot);
+            return Spawn<Character>("Archer", Vector3.zero, c =>
+                c.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller.AddState(0, "Shoot", 1f, false, null, shoot));
+        }
+
+        // An archer set to target all shoots an arrow that targets all, and stays on its own side.
+        [Fact]
+        public void AnArcherThatTargetsAllKeepsItsFactionAndItsArrowTargetsAll()
+        {
+            var archer = ShootingArcher(s => s.targetAll = true, new RuntimeAnimatorController().AddLayer("Base Layer"));
+
+            EngineLoop.RunSeconds(0.9f);
+            Assert.True(archer.Animator.GetBehaviours<SpawnAndShootArrowBehavior>()[0]._projectile._targetAll);
+            Assert.Equal(Actor.FactionEnum.Enemy, archer.Faction);
+        }
+
+        // An archer whose arrow damage follows a difficulty parameter shoots its arrow with that damage.
+        [Fact]
+        public void AnArchersArrowCarriesTheDamageOfItsDifficultyParameter()
+        {
+            var archer = ShootingArcher(s =>
+            {
+                s.overrideArrowDamage = true;
+                s.arrowOverrideDamageDifficulty = "ArrowDamage";
+            }, new RuntimeAnimatorController().AddLayer("Base Layer").AddParameter("ArrowDamage", AnimatorControllerParameterType.Float, 35f));
+
+            EngineLoop.RunSeconds(0.9f);
+            Assert.Equal(35f, archer.Animator.GetBehaviours<SpawnAndShootArrowBehavior>()[0]._projectile._arrowDamage);
+        }
+
         // An arrow shot into a projectile trigger tells its owner's blackboard that it was hit, and from where the arrow was shot.
         [Fact]
         public void AnArrowShotIntoAProjectileTriggerSetsTheHitAndFirePositionOnItsBlackboard()

@@ -13,7 +13,7 @@ public partial class Projectile
         ownerIdentity = holder;
         Quaternion rotation = inVelocity != Vector3.zero ? Quaternion.LookRotation(inVelocity) : _cacheTransform.rotation;
         ResetProjectile(false);
-        ShootProjectile(inVelocity, overrideArrowDamage, true, holder != null && holder.Faction == Actor.FactionEnum.Neutral);
+        ShootProjectile(inVelocity, arrowData != null && arrowData.damage != 0 ? arrowData.damage : overrideArrowDamage, true, arrowData != null && arrowData.faction == Actor.FactionEnum.Neutral);
         _cacheTransform.SetPositionAndRotation(inFrom, rotation);
         _fireLocation = _lastPosition = inFrom;
     }
