@@ -136,9 +136,9 @@ public class SpawnGameObjectBehavior : BaseBehavior {
 				}
 			}
 
-			if ( playEffectController && playOnlyOnExit == false && exit == false && effectPlayed == false)
+			if ( playEffectController && playOnlyOnExit == exit && effectPlayed == false)
 			{
-				if (_spawnedObj != null && (effectControllerNormalizedTime <= normalizedTime || effectControllerNormalizedTime <= inCurrentTime))
+				if (_spawnedObj != null && (exit || effectControllerNormalizedTime <= normalizedTime || effectControllerNormalizedTime <= inCurrentTime))
 				{
 					effectPlayed = true;
 					var effectController = _spawnedObj.GetComponentInChildren<IEffectController>();

@@ -182,6 +182,35 @@ namespace Game.Tests
             Assert.False(pool.IsSpawned(spawned));
         }
 
+        // An entry set to play its effect only on exit plays it on the object it spawned as the state ends.
+        [Fact]
+        public void SpawnStatePlaysTheEffectOfItsSpawnedObjectOnExitWhenSetToPlayOnlyOnExit()
+        {
+            bool played = false;
+            var call = new UnityEngine.Events.UnityEvent();
+            call.AddListener(() => played = true);
+            var fx = new GameObject("Fx").AddComponent<EffectController>();
+            fx.pool = PoolNames.PoolManagerPoolNames.NoPool;
+            fx.sequence = new System.Collections.Generic.List<EffectController.EffectValues>
+            {
+                new EffectController.EffectValues { type = EffectController.EffectEventType.MethodCall, methodCall = call }
+            };
+            var spawn = ScriptableObject.CreateInstance<SpawnGameObjectBehavior>();
+            spawn.gameObjects = new[] { new SpawnGameObjectBehavior.SpawnGameObject
+            {
+                spawnObj = new PoolNames.PoolManagerObj { transform = fx.transform, pool = PoolNames.PoolManagerPoolNames.Spawnables },
+                normalizedTime = 0.5f, playEffectController = true, playOnlyOnExit = true
+            } };
+            MakePlayer(new RuntimeAnimatorController().AddLayer("Base Layer")
+                .AddState(0, "Throw", 1f, false, null, spawn).AddState(0, "Idle", 1f, true).AddTransition(0, "Throw", "Idle"));
+            PathologicalGames.PoolManager.Pools.Create("Spawnables");
+
+            EngineLoop.RunSeconds(0.7f);
+            Assert.False(played);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(played);
+        }
+
         [Fact]
         public void PushFlyStateHandsAnAIOverToItsFlyingRagdollAtTheStartTime()
         {
