@@ -82,6 +82,29 @@ namespace Game.Tests
             Assert.Equal(90f, victim.Health);
         }
 
+        [Fact]
+        public void SimpleBombPushesTheBodiesAroundItWhenItsTimerIsUpThenHides()
+        {
+            var bomb = Place<SimpleBomb>(Vector3.zero, b =>
+            {
+                b.explodeTimer = 1f; b.radius = 5f; b.power = 100f;
+                new GameObject("Shell").AddComponent<Rigidbody>().transform.SetParent(b.transform, false);
+            });
+            var crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(2f, 0f, 0f);
+            crate.AddComponent<BoxCollider>();
+            var body = crate.AddComponent<Rigidbody>();
+            body.useGravity = false;
+
+            bomb.Explode();
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(Vector3.zero, body.velocity);
+            EngineLoop.RunSeconds(1f);
+
+            Assert.True(body.velocity.x > 0f);
+            Assert.False(bomb.gameObject.activeSelf);
+        }
+
         // A breaking zone in the world shakes the camera rig on the player made from his data in a new game, which it finds as it starts.
         [Fact]
         public void ABreakingZoneShakesTheNewGamesPlayerCamera()

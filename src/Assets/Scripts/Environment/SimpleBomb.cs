@@ -25,8 +25,6 @@ public class SimpleBomb : MonoBehaviour
 
     public IEnumerator Explosion(Vector3 explosionPos)
     {
-        gameObject.SetActive(false);
-
         yield return new WaitForSeconds(explodeTimer);
 
         foreach (Rigidbody rb in _rbs)
@@ -44,5 +42,7 @@ public class SimpleBomb : MonoBehaviour
                     rb2.AddExplosionForce(power, explosionPos, radius, upwardsModifier);
             }
         }
+
+        gameObject.SetActive(false);
     }
 }
