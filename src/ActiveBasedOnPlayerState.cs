@@ -27,7 +27,6 @@ public class ActiveBasedOnPlayerState : MonoBehaviour
 
     public void Update()
     {
-        target.SetActive(false);
         for (int i = 0; i < activeActions.Length; ++i)
         {
             switch (activeActions[i])
@@ -62,6 +61,7 @@ public class ActiveBasedOnPlayerState : MonoBehaviour
                     break;
             }
         }
+        target.SetActive(false);
     }
 
     #endregion

@@ -57,6 +57,32 @@ namespace Game.Tests
             EngineLoop.Step();
         }
 
+        class EnableCounter : MonoBehaviour
+        {
+            public int enables;
+            void OnEnable() => enables++;
+        }
+
+        // A hint shown while the player dodges comes on once and stays on, then goes once the dodge ends.
+        [Fact]
+        public void AHintShownWhileThePlayerDodgesIsEnabledOnceAndHiddenAfter()
+        {
+            Player player = MakePlayer(Vector3.zero);
+            var hint = Make<EnableCounter>("Dodge Hint");
+            var shower = Make<ActiveBasedOnPlayerState>();
+            shower.target = hint.gameObject;
+            shower.activeActions = new AnimatorAction[] { AnimatorAction.Dash };
+
+            player.state.ChangeState(PlayerStateType.Dash);
+            EngineLoop.Run(3);
+            Assert.True(hint.gameObject.activeSelf);
+            Assert.Equal(1, hint.enables);
+
+            player.state.ChangeState(PlayerStateType.Idle);
+            EngineLoop.Step();
+            Assert.False(hint.gameObject.activeSelf);
+        }
+
         [Fact]
         public void AVolumeSliderInTheOptionsSetsTheMixerAndTheSavedLevel()
         {
