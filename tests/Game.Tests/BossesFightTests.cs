@@ -307,6 +307,26 @@ namespace Game.Tests
             Assert.False(trigger.enabled);
         }
 
+        // A deforming body sets its root bone back after every late update of the frame, one beside it switched off or not.
+        [Fact]
+        public void ADeformingBodyResetsItsRootBoneAfterTheFramesLateUpdatesWhenAnotherIsSwitchedOff()
+        {
+            var skin = Make<SkinnedMeshRenderer>("Wolf Body");
+            skin.gameObject.AddComponent<DeformCollision>();
+            var tail = Make<SkinnedMeshRenderer>("Wolf Tail").gameObject.AddComponent<DeformCollision>();
+            skin.rootBone = new GameObject("Hips").transform;
+            skin.rootBone.SetParent(skin.transform, false);
+            var follow = skin.rootBone.gameObject.AddComponent<FollowPosition>();
+            follow.target = new GameObject("Target").transform;
+            follow.target.position = new Vector3(0f, 3f, 0f);
+            follow.followY = true;
+
+            tail.gameObject.SetActive(false);
+            EngineLoop.Step();
+
+            Assert.Equal(Vector3.zero, skin.rootBone.localPosition);
+        }
+
         [Fact]
         public void TheBossInitialTriggerStartsTheFightWithItsBossOnceThePlayerIsInAndTheDelayHasPassed()
         {

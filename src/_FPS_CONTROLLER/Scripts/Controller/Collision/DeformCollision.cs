@@ -108,7 +108,7 @@ public partial class DeformCollision : MeshCollision
 						loop.subSystemList[i].subSystemList[j].subSystemList = Array.FindAll
 						(
 							loop.subSystemList[i].subSystemList[j].subSystemList,
-							match => match.type != typeof(DeformCollision)
+							match => match.type != typeof(DeformCollision) || match.updateDelegate.Target != (object)this
 						);
 
 						UnityEngine.LowLevel.PlayerLoop.SetPlayerLoop(loop);
