@@ -519,6 +519,33 @@ namespace Game.Tests
             Assert.True(trigger.Success);
         }
 
+        // The idol comes from the puzzle pool, so destroying it on the puzzle's finish puts it back there.
+        [Fact]
+        public void AnItemIdPuzzleTriggerBringsItsDestroyedItemBackWhenARespawnStarts()
+        {
+            MakeFireSystem();
+            Item idol = CrateItem("Idol");
+            idol.gameObject.SetActive(false);
+            PoolManager.TryGetPoolManager().SpawnObject<Item>(idol.transform, Vector3.zero, Quaternion.identity).gameObject.SetActive(true);
+            var trigger = Place<PuzzleTriggerItemId>(Vector3.zero, t =>
+            {
+                t.itemId = "Idol";
+                t.destroyItemOnPuzzleFinish = true;
+                t.destroyItemEffect = new PoolNames.PoolManagerObj { transform = new GameObject("Dust").transform };
+                t._itemPosition = Outside;
+                t._itemRotation = Quaternion.identity;
+            }, Box);
+
+            trigger.DestroyItem();
+            trigger.OnRespawnStarted();
+            EngineLoop.Run(4);
+
+            Assert.NotNull(trigger._item);
+            Assert.Equal("Idol", trigger._item.staticDataID);
+            Assert.True(trigger._item.gameObject.activeSelf);
+            Assert.Equal(Outside, trigger._item.transform.position);
+        }
+
         static Item CrateItem(string id)
         {
             var item = Crate(Outside, 1f).gameObject.AddComponent<Item>();

@@ -133,7 +133,7 @@ namespace TalneRex.Puzzle
 
             yield return new WaitForEndOfFrame();
 
-            _item = PoolManager.TryGetPoolManager().SpawnObject<Transform>(destroyItemEffect.transform, _itemPosition, _itemRotation).GetComponentInChildren<Item>();
+            _item = PoolManager.TryGetPoolManager().SpawnObject<Transform>(_item.transform, _itemPosition, _itemRotation).GetComponentInChildren<Item>(true);
 
             yield return new WaitForEndOfFrame();
 
