@@ -777,47 +777,6 @@ namespace Game.Tests
             Assert.InRange(spore.transform.position.z, 1.5f, 3f);
         }
 
-        // An archer's shoot state takes its arrow from the pools into its hand, then shoots it along the way the archer faces.
-        [Fact]
-        public void AnArchersShootStateHoldsItsArrowThenShootsItAlongItsFacing()
-        {
-            var pool = PathologicalGames.PoolManager.Pools.Create("Projectiles");
-            Make<AudioController>();
-            var prefab = Spawn<Arrow>("EnemyArrow", new Vector3(0f, -50f, 0f), p =>
-            {
-                p.gameObject.AddComponent<BoxCollider>();
-                p.gameObject.AddComponent<Rigidbody>();
-                p.gameObject.AddComponent<ArrowData>();
-                p.hideInQuiver = new GameObject[0];
-                p.opt_gravity = 0f;
-            });
-            pool.Despawn(pool.Spawn(prefab.transform));
-            var shoot = ScriptableObject.CreateInstance<SpawnAndShootArrowBehavior>();
-            shoot.arrowID = "EnemyArrow";
-            shoot.spawnTime = 0.2f;
-            shoot.shootTime = 0.6f;
-            shoot.shootForce = 20f;
-            var archer = Spawn<Character>("Archer", Vector3.zero, c =>
-            {
-                c.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-                c.gameObject.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController().AddLayer("Base Layer")
-                    .AddState(0, "Shoot", 1f, false, null, shoot);
-            });
-
-            EngineLoop.RunSeconds(0.4f);
-            var arrow = (Arrow)archer.Animator.GetBehaviours<SpawnAndShootArrowBehavior>()[0]._projectile;
-            Assert.True(pool.IsSpawned(arrow.transform));
-            Assert.Equal(archer.transform, arrow.transform.parent);
-            Assert.True(arrow.isBeingHeld);
-            Assert.False(arrow.Shoot);
-
-            EngineLoop.RunSeconds(0.5f);
-            Assert.True(arrow.Shoot);
-            Assert.Null(arrow.transform.parent);
-            Assert.InRange(arrow.transform.position.x, 3f, 10f);
-            Assert.InRange(arrow.transform.position.z, -0.1f, 0.1f);
-        }
-
         // An archer whose shoot state takes its arrow from the projectile pool, set as a test needs.
         static Character ShootingArcher(System.Action<SpawnAndShootArrowBehavior> setup, RuntimeAnimatorController controller)
         {
@@ -841,6 +800,28 @@ namespace Game.Tests
             setup(shoot);
             return Spawn<Character>("Archer", Vector3.zero, c =>
                 c.gameObject.AddComponent<Animator>().runtimeAnimatorController = controller.AddState(0, "Shoot", 1f, false, null, shoot));
+        }
+
+        // An archer's shoot state takes its arrow from the pools into its hand, then shoots it along the way the archer faces.
+        [Fact]
+        public void AnArchersShootStateHoldsItsArrowThenShootsItAlongItsFacing()
+        {
+            var archer = ShootingArcher(s => { }, new RuntimeAnimatorController().AddLayer("Base Layer"));
+            archer.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            var pool = PathologicalGames.PoolManager.Pools["Projectiles"];
+
+            EngineLoop.RunSeconds(0.4f);
+            var arrow = (Arrow)archer.Animator.GetBehaviours<SpawnAndShootArrowBehavior>()[0]._projectile;
+            Assert.True(pool.IsSpawned(arrow.transform));
+            Assert.Equal(archer.transform, arrow.transform.parent);
+            Assert.True(arrow.isBeingHeld);
+            Assert.False(arrow.Shoot);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(arrow.Shoot);
+            Assert.Null(arrow.transform.parent);
+            Assert.InRange(arrow.transform.position.x, 3f, 10f);
+            Assert.InRange(arrow.transform.position.z, -0.1f, 0.1f);
         }
 
         // An archer set to target all shoots an arrow that targets all, and stays on its own side.

@@ -92,8 +92,8 @@ namespace Game.Tests
             r.gameObject.AddComponent<AttachPoint>();
         });
 
-        [Fact]
-        public void AFireLightsAReceiverInItsFlamesAfterItsResistanceTimeAndSparesOneFarAway()
+        // The fire system of a game scene with the pool of fire and smoke effects that a receiver set on fire takes.
+        static void MakeFireWithItsEffects()
         {
             var fires = Make<FireSystemManager>();
             fires.StartCoroutine(fires.Init());
@@ -104,6 +104,12 @@ namespace Game.Tests
             vfx.transform.SetParent(holder.transform, false);
             new GameObject("SmokeVfx", typeof(AssignableMeshEffect)).transform.SetParent(vfx.transform, false);
             PathologicalGames.PoolManager.Pools.Create(FireSystemReceiver.FireEffectsPool).CreatePrefabPool(new PathologicalGames.PrefabPool(vfx.transform));
+        }
+
+        [Fact]
+        public void AFireLightsAReceiverInItsFlamesAfterItsResistanceTimeAndSparesOneFarAway()
+        {
+            MakeFireWithItsEffects();
 
             var burning = MakeReceiver(Vector3.zero);
             var near = MakeReceiver(new Vector3(2f, 0f, 0f));
@@ -124,15 +130,7 @@ namespace Game.Tests
         [Fact]
         public void AFireDamagesACharacterBesideItEveryDamageInterval()
         {
-            var fires = Make<FireSystemManager>();
-            fires.StartCoroutine(fires.Init());
-            Make<TalneRex.GameController>();
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            var vfx = new GameObject("FireVfx", typeof(AssignableMeshEffect));
-            vfx.transform.SetParent(holder.transform, false);
-            new GameObject("SmokeVfx", typeof(AssignableMeshEffect)).transform.SetParent(vfx.transform, false);
-            PathologicalGames.PoolManager.Pools.Create(FireSystemReceiver.FireEffectsPool).CreatePrefabPool(new PathologicalGames.PrefabPool(vfx.transform));
+            MakeFireWithItsEffects();
 
             var burning = MakeReceiver(Vector3.zero);
             var character = CombatTests.Enemy<Character>("Beside", new Vector3(2f, 0f, 0f), 100f, e => e.gameObject.AddComponent<FireSystemReceiver>());
